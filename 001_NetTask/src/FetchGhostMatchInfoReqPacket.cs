@@ -1,0 +1,41 @@
+using UnityEngine;
+using ConvUtil;
+
+namespace _NetTask
+{
+	public class FetchGhostMatchInfoReqPacket : PacketBase
+	{
+		public FetchGhostMatchInfoReqPacket()
+			: base( PACKET_ID.PACKET_ID_FETCH_GHOST_MATCH_INFO_REQ, DATA_SIZE )
+		{
+		}
+
+		public const int DATA_SIZE = 28;
+		public uint mUserID;
+		public override byte[] ToArray()
+		{
+			System.IO.MemoryStream ms = new System.IO.MemoryStream( DATA_SIZE );
+			System.IO.BinaryWriter bw = new System.IO.BinaryWriter( ms );
+			bw.Write( base.ToArray() );
+
+			bw.Write(mUserID);
+
+			return ms.ToArray();
+		}
+
+		public override void FromArray(byte[] data)
+		{
+			using( System.IO.MemoryStream ms = new System.IO.MemoryStream( data ) )
+			using( System.IO.BinaryReader br = new System.IO.BinaryReader( ms ) ){
+				FromBR( br );
+			}
+		}
+
+		public override void FromBR( System.IO.BinaryReader br )
+		{
+			base.FromBR( br );
+			
+			mUserID = br.ReadUInt32();
+		}
+	}
+}

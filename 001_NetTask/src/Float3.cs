@@ -1,0 +1,37 @@
+using System.IO;
+
+public class Float3
+{
+	public const int DATA_SIZE = 12;
+
+	public float x;
+
+	public float y;
+
+	public float z;
+
+	public virtual byte[] ToArray()
+	{
+		MemoryStream memoryStream = new MemoryStream(12);
+		BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
+		binaryWriter.Write(this.x);
+		binaryWriter.Write(this.y);
+		binaryWriter.Write(this.z);
+		return memoryStream.ToArray();
+	}
+
+	public virtual void FromArray(byte[] data)
+	{
+		using (BinaryReader binaryReader = new BinaryReader(new MemoryStream(data)))
+		{
+			this.FromBR(binaryReader);
+		}
+	}
+
+	public virtual void FromBR(BinaryReader br)
+	{
+		this.x = br.ReadSingle();
+		this.y = br.ReadSingle();
+		this.z = br.ReadSingle();
+	}
+}

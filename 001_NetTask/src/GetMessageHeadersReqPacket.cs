@@ -1,0 +1,37 @@
+using System.IO;
+namespace _NetTask
+{
+	public class GetMessageHeadersReqPacket : PacketBase
+	{
+		public const int DATA_SIZE = 28;
+
+		public uint mUserID;
+
+		public GetMessageHeadersReqPacket() : base(PACKET_ID.PACKET_ID_GET_MESSAGE_HEADERS_REQ, 28)
+		{
+		}
+
+		public override byte[] ToArray()
+		{
+			MemoryStream memoryStream = new MemoryStream(28);
+			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
+			binaryWriter.Write(base.ToArray());
+			binaryWriter.Write(this.mUserID);
+			return memoryStream.ToArray();
+		}
+
+		public override void FromArray(byte[] data)
+		{
+			using (BinaryReader binaryReader = new BinaryReader(new MemoryStream(data)))
+			{
+				this.FromBR(binaryReader);
+			}
+		}
+
+		public override void FromBR(BinaryReader br)
+		{
+			base.FromBR(br);
+			this.mUserID = br.ReadUInt32();
+		}
+	}
+}

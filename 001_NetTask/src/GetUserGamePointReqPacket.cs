@@ -1,0 +1,37 @@
+namespace _NetTask
+{
+    public class GetUserGamePointReqPacket : PacketBase
+    {
+        public const int DATA_SIZE = 28;
+        public uint mUserID;
+
+        public GetUserGamePointReqPacket()
+            : base(PACKET_ID.PACKET_ID_GET_USER_GAME_POINT_REQ, DATA_SIZE)
+        {
+        }
+
+        public override byte[] ToArray()
+        {
+            System.IO.MemoryStream ms = new System.IO.MemoryStream(DATA_SIZE);
+            System.IO.BinaryWriter bw = new System.IO.BinaryWriter(ms);
+            bw.Write(base.ToArray());
+            bw.Write(mUserID);
+
+            return ms.ToArray();
+        }
+
+        public override void FromArray(byte[] data)
+        {
+            using (System.IO.BinaryReader br = new System.IO.BinaryReader(new System.IO.MemoryStream(data)))
+            {
+                FromBR(br);
+            }
+        }
+
+        public override void FromBR(System.IO.BinaryReader br)
+        {
+            base.FromBR(br);
+            mUserID = br.ReadUInt32();
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using UnityEngine;
+using ConvUtil;
+
+namespace _NetTask
+{
+	public class HorseGrowCompleteReqPacket : PacketBase
+	{
+		public HorseGrowCompleteReqPacket()
+			: base( PACKET_ID.PACKET_ID_HORSE_GROW_COMPLETE_REQ, DATA_SIZE )
+		{
+		}
+
+		public const int DATA_SIZE = 40;
+		public uint mUserID;
+		public ulong mHorseID;
+		public uint mFinishNow;
+		public override byte[] ToArray()
+		{
+			System.IO.MemoryStream ms = new System.IO.MemoryStream( DATA_SIZE );
+			System.IO.BinaryWriter bw = new System.IO.BinaryWriter( ms );
+			bw.Write( base.ToArray() );
+
+			bw.Write(mUserID);
+			bw.Write(mHorseID);
+			bw.Write(mFinishNow);
+
+			return ms.ToArray();
+		}
+
+		public override void FromArray(byte[] data)
+		{
+			using( System.IO.MemoryStream ms = new System.IO.MemoryStream( data ) )
+			using( System.IO.BinaryReader br = new System.IO.BinaryReader( ms ) ){
+				FromBR( br );
+			}
+		}
+
+		public override void FromBR( System.IO.BinaryReader br )
+		{
+			base.FromBR( br );
+			
+			mUserID = br.ReadUInt32();
+			mHorseID = br.ReadUInt64();
+			mFinishNow = br.ReadUInt32();
+		}
+	}
+}

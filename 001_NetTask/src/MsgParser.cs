@@ -1,0 +1,63 @@
+using UnityEngine;
+using System;
+
+/**
+<summary>
+ウマデータ(XmlDocument.OuterXml()されたもの)から名前・値を取得する。
+</summary>
+*/
+public class MsgParser
+{
+	public MsgParser()
+	{ }
+	
+	/**
+	<summary>
+	指定名に対する値を取得する。
+	</summary>
+	@return 見つからない場合は空文字列を返す。
+	*/
+	public static string getString(string msg, string key)
+	{
+		string tag_begin = '<' + key + '>';
+		int n1 = msg.IndexOf(tag_begin);
+		string tag_end = "</" + key + '>';
+		int n2 = msg.IndexOf(tag_end);
+		
+		if (n1 < 0)
+			return string.Empty;
+		
+		n1 += tag_begin.Length;
+		
+		if (n2 < 0)
+			return msg.Substring(n1);
+		
+		return msg.Substring(n1, n2 - n1);
+	}
+
+	/**
+	<summary>
+	指定名に対する値を整数取得する。
+	</summary>
+	@return 見つからない場合は0を返す。
+	*/
+	public static int getInt(string msg, string key)
+	{
+		string tag_begin = '<' + key + '>';
+		int n1 = msg.IndexOf(tag_begin);
+		string tag_end = "</" + key + '>';
+		int n2 = msg.IndexOf(tag_end);
+		
+		if (n1 < 0)
+			return 0;
+		
+		n1 += tag_begin.Length;
+		int result = 0;
+		if (n2 < 0)
+			int.TryParse(msg.Substring(n1), out result);
+		else
+			int.TryParse(msg.Substring(n1, n2 - n1), out result);
+		
+		return result;
+	}
+}

@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+
+namespace _NetTask
+{
+	public class TutorialInfoReqPacket : PacketBase
+	{
+		public TutorialInfoReqPacket()
+		  : base(PACKET_ID.PACKET_ID_TUTORIAL_INFO_REQ, DATA_SIZE)
+		{
+
+		}
+
+		override public byte[] ToArray()
+		{
+			MemoryStream mStream = new MemoryStream(DATA_SIZE);
+			BinaryWriter mWriter = new BinaryWriter(mStream);
+			mWriter.Write(base.ToArray());
+			mWriter.Write(mUserID);
+			mWriter.Write(mTutorialId);
+			return mStream.ToArray();
+		}
+
+		override public void FromArray(byte[] data)
+		{
+			using (BinaryReader mReader = new BinaryReader(new MemoryStream(data)))
+			{
+				FromBR(mReader);
+			}
+		}
+
+		override public void FromBR(BinaryReader br)
+		{
+			base.FromBR(br);
+			mUserID = br.ReadUInt32();
+			mTutorialId = br.ReadByte();
+		}
+
+
+		public const int DATA_SIZE = (29);
+
+		public UInt32 mUserID = new UInt32();
+
+		public Byte mTutorialId = new Byte();
+
+	}
+}

@@ -1,0 +1,81 @@
+using System.IO;
+
+namespace _NetTask
+{
+	public class UpdateGamePointReqPacket : PacketBase
+	{
+		public const int	DATA_SIZE	= 28;
+
+		public uint			mUserID;				// ユーザーID
+
+		public UpdateGamePointReqPacket() : base(PACKET_ID.PACKET_ID_UPDATE_GAME_POINT_REQ, DATA_SIZE)
+		{
+		}
+
+		public override byte[] ToArray()
+		{
+			using(MemoryStream ms = new MemoryStream(DATA_SIZE)) {
+				BinaryWriter bw = new BinaryWriter(ms);
+
+				bw.Write(base.ToArray());
+				bw.Write(mUserID);
+
+				return ms.ToArray();
+			}
+		}
+
+		public override void FromArray(byte[] data)
+		{
+			using(BinaryReader br = new BinaryReader(new MemoryStream(data))) {
+				FromBR(br);
+			}
+		}
+
+		public override void FromBR(BinaryReader br)
+		{
+			base.FromBR(br);
+
+			mUserID = br.ReadUInt32();
+		}
+	}
+
+	public class UpdateGamePointRepPacket : PacketBase
+	{
+		public const int	DATA_SIZE	= 76;
+
+		public PacketResult	mServerResult	= new PacketResult();		// サーバーリザルト
+		public GamePoint	mGamePoint		= new GamePoint();			// ゲームポイント
+
+		public UpdateGamePointRepPacket() : base(PACKET_ID.PACKET_ID_UPDATE_GAME_POINT_REP, DATA_SIZE)
+		{
+		}
+
+		public override byte[] ToArray()
+		{
+			using(MemoryStream ms = new MemoryStream(DATA_SIZE)) {
+				BinaryWriter bw = new BinaryWriter(ms);
+
+				bw.Write(base.ToArray());
+				bw.Write(mServerResult.ToArray());
+				bw.Write(mGamePoint.ToArray());
+
+				return ms.ToArray();
+			}
+		}
+
+		public override void FromArray(byte[] data)
+		{
+			using(BinaryReader br = new BinaryReader(new MemoryStream(data))) {
+				FromBR(br);
+			}
+		}
+
+		public override void FromBR(BinaryReader br)
+		{
+			base.FromBR(br);
+
+			mServerResult.FromBR(br);
+			mGamePoint.FromBR(br);
+		}
+	}
+}

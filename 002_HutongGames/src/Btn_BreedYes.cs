@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class Btn_BreedYes : MonoBehaviour {
+	public int mBtnID;
+
+	// Use this for initialization
+	void Start () {
+		UIButton btn = GetComponent< UIButton >();
+		btn.AddInputDelegate(MyInputDelegate);
+	}
+	
+	void MyInputDelegate (ref POINTER_INFO ptr)
+	{
+		switch(ptr.evt)
+		{
+		case POINTER_INFO.INPUT_EVENT.TAP:
+			Tapped();
+			break;
+		}
+	}
+	
+	void Tapped()
+	{
+		GameObject obj = this.transform.parent.gameObject;
+		ParentSelectDlg parentSelectDlg = obj.GetComponent< ParentSelectDlg >();
+
+		parentSelectDlg.OnClickYes(obj);
+	}
+}

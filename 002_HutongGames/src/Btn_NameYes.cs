@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class Btn_NameYes : MonoBehaviour {
+	public int mBtnID;
+	
+	// Use this for initialization
+	void Start () {
+		UIButton btn = GetComponent< UIButton >();
+		btn.AddInputDelegate(MyInputDelegate);
+	}
+	
+	void MyInputDelegate (ref POINTER_INFO ptr)
+	{
+		switch(ptr.evt)
+		{
+		case POINTER_INFO.INPUT_EVENT.TAP:
+			Tapped();
+			break;
+		}
+	}
+	
+	void Tapped()
+	{
+		GameObject obj = this.transform.parent.gameObject;
+		NameHorseDlg nameHorseDlg = obj.GetComponent< NameHorseDlg >();
+		
+		nameHorseDlg.OnClickYes(obj);
+	}
+
+}

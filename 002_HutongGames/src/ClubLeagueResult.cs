@@ -1,0 +1,161 @@
+using System.Text;
+using UnityEngine;
+
+public class ClubLeagueResult : CategoryIconHolderSimple
+{
+  public GameObject clubLeagueInformationPrefab_;
+  public GameObject itemCardPrefab_;
+  public GameObject scrollable_;
+  public UIButton buttonOK_;
+  public SpriteText textUpdateDate_;
+  public SpriteText textRank_;
+  public SpriteText textResult_;
+  public SpriteText textRewardTitle_;
+  public SpriteText textReward_;
+  public GameObject fireworks_;
+  public GameObject prizeFrame_;
+  public GameObject[] chara_;
+  private _NetTask.FetchLeagueRewardReceivedInfoRepPacket leagueReward_;
+
+  public void set(_NetTask.FetchLeagueRewardReceivedInfoRepPacket leagueReward)
+  {
+    this.leagueReward_ = leagueReward;
+  }
+
+  private void showChara(int index)
+  {
+    if (!((Object) this.chara_[index] != (Object) null))
+      return;
+    GameObject gameObject = Object.Instantiate<GameObject>(this.chara_[index]);
+    gameObject.transform.parent = this.scrollable_.transform;
+    gameObject.transform.localPosition = new Vector3(-326.3682f, 75.73511f, -0.4f);
+  }
+
+  private void initialize()
+  {
+    _NetTask.ClubLeagueRewardReceivedInfo rewardReceivedInfo = this.leagueReward_.mClubLeagueRewardReceivedInfo;
+    _NetTask.ClubLegueRewardInfo leagueRewardInfo = this.leagueReward_.mLastClubLeagueRewardInfo;
+    StringBuilder strBuilder = GameStatic.getTempStrBuilder();
+    System.DateTime dateTime = DOCMTimeUtil.fromUTC(rewardReceivedInfo.mDateStart);
+    System.DateTime local = DOCMTimeUtil.fromUTC(rewardReceivedInfo.mDateEnd);
+    strBuilder.AppendFormat("集計期間：{0}～{1}", (object) dateTime.ToString("MM/dd"), (object) local.ToString("MM/dd"));
+    this.textUpdateDate_.Text = strBuilder.ToString();
+    strBuilder.Length = 0;
+    strBuilder.AppendFormat("リーグ内順位：{0}位", (object) rewardReceivedInfo.mLeagueRank);
+    this.textRank_.Text = strBuilder.ToString();
+    strBuilder.Length = 0;
+    strBuilder.AppendFormat("{0}リーグに", (object) GameStatic.ClubLeagueName[(int) rewardReceivedInfo.mLeagueNew]);
+    if (rewardReceivedInfo.mLeague == rewardReceivedInfo.mLeagueNew)
+    {
+      strBuilder.Append("残留");
+      Color color;
+      this.textRank_.Color = this.textResult_.Color = color = new Color(0.0f, 0.8549019f, 0.180392161f);
+      if ((int) rewardReceivedInfo.mLeague == 6)
+      {
+        Object.Instantiate<GameObject>(this.fireworks_, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
+        this.showChara(3);
+      }
+      else
+        this.showChara(1);
+    }
+    else if ((int) rewardReceivedInfo.mLeague < (int) rewardReceivedInfo.mLeagueNew)
+    {
+      strBuilder.Append("昇格");
+      Object.Instantiate<GameObject>(this.fireworks_, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
+      Color color;
+      this.textRank_.Color = this.textResult_.Color = color = new Color(255f, 0.9058824f, 0.14901961f);
+      this.showChara(0);
+    }
+    else
+    {
+      strBuilder.Append("降格");
+      Color color;
+      this.textRank_.Color = this.textResult_.Color = color = new Color(0.5882353f, 0.5882353f, 0.5882353f);
+      this.showChara(2);
+    }
+    this.textResult_.Text = strBuilder.ToString();
+    int num1 = 0;
+    strBuilder.Length = 0;
+    if ((int) rewardReceivedInfo.mOwnerGrade <= 0)
+    {
+      strBuilder.Append("オーナーランクＣ＋以下での賞品を獲得しました！");
+    }
+    else
+    {
+      int index = (int) rewardReceivedInfo.mOwnerGrade + 6;
+      strBuilder.AppendFormat("オーナーランク{0}での賞品を獲得しました！", (object) GameStatic.RankName[index]);
+      num1 = Mathf.Min((int) (rewardReceivedInfo.mOwnerGrade - 1U) / 5 + 1, 4);
+    }
+    this.textRewardTitle_.Text = strBuilder.ToString();
+    _NetTask.ObjectData objectData1;
+    if ((int) rewardReceivedInfo.mLeagueNew < 6)
+    {
+      int num2 = Mathf.Clamp((int) rewardReceivedInfo.mLeagueNew - 1, 0, 5);
+      objectData1 = leagueRewardInfo.mLeague[num2].mRank[num1].mReward;
+    }
+    else
+    {
+      int num2 = (int) Mathf.Clamp((float) (rewardReceivedInfo.mLeagueRank - 1U), 0.0f, (float) (leagueRewardInfo.mMaster.Length - 1));
+      if ((int) rewardReceivedInfo.mLeague < 6)
+        num2 = 4;
+      objectData1 = leagueRewardInfo.mMaster[num2].mRank[num1].mReward;
+    }
+    GameContext instance = GameContext.instance;
+    if ((int) objectData1.mObjectType != 0)
+    {
+      ObjectParam.ObjectInfo info;
+      if (instance.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE) (int) objectData1.mObjectType, out info))
+      {
+        this.setItemCard(info, objectData1.mNum);
+        strBuilder.Length = 0;
+        strBuilder.AppendFormat("「{0}」×{1}", (object) info.mName, (object) objectData1.mNum);
+        this.textReward_.Text = strBuilder.ToString();
+      }
+      else
+        this.textReward_.Text = string.Empty;
+    }
+    else
+      this.textReward_.Text = string.Empty;
+    if ((int) objectData1.mNum == 0)
+    {
+      this.prizeFrame_.SetActive(false);
+      this.buttonOK_.transform.localPosition = new Vector3(0.0f, -440f, -1f);
+    }
+    GameObject gameObject = Object.Instantiate<GameObject>(this.clubLeagueInformationPrefab_);
+    gameObject.transform.parent = this.scrollable_.transform;
+    gameObject.transform.localPosition = new Vector3(-317f, 24f, -0.6f);
+    LeagueInformation component = gameObject.GetComponent<LeagueInformation>();
+    _NetTask.CLUB_LEAGUE index1 = (_NetTask.CLUB_LEAGUE) Mathf.Clamp((int) rewardReceivedInfo.mLeagueNew, 1, 6);
+    _NetTask.CLUB_LEAGUE index2 = (_NetTask.CLUB_LEAGUE) Mathf.Clamp((int) rewardReceivedInfo.mLeague, 1, 6);
+    component.ChangeBar((int) index2);
+    component.setRewards(instance, index2, leagueRewardInfo);
+    component.setRank(index2, rewardReceivedInfo.mLeagueRank, rewardReceivedInfo.mLeagueAllNum, leagueRewardInfo);
+    component.setLeagueArrowPosition((int) index1);
+    component.explainText_.SetActive(false);
+    component.buttonRewardDetail_.gameObject.SetActive(false);
+  }
+
+  private void Start()
+  {
+    this.initialize();
+    GameContext instance = GameContext.instance;
+    AudioDB mAudioDb = instance.mAudioDB;
+    this.buttonOK_.soundOnClick = mAudioDb.get(AudioDB.Category.System, 3);
+    this.buttonOK_.SetValueChangedDelegate(new EZValueChangedDelegate(this.onClickOK));
+  }
+
+  private void onClickOK(IUIObject obj)
+  {
+    Object.Destroy((Object) this.gameObject);
+  }
+
+  private void setItemCard(ObjectParam.ObjectInfo info, uint num)
+  {
+    GameObject itemObject = Object.Instantiate<GameObject>(this.itemCardPrefab_);
+    itemObject.GetComponent<DepotItem>().set(info, (CategoryIconHolderSimple) this);
+    itemObject.GetComponent<DepotItem>().number_.Text = num <= 0U ? string.Empty : DOCMStringUtil.getItemNumString(num, true);
+    itemObject.transform.parent = this.scrollable_.transform;
+    itemObject.transform.localScale = new Vector3(0.8f, 0.8f, 1f);
+    itemObject.transform.localPosition = new Vector3(-200f, -715.5f, -0.6f);
+  }
+}

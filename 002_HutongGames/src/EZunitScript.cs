@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class EZunitScript:MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class HUDFPS : MonoBehaviour
+{
+    public void Start()
+    {
+        this.timeleft = 0.5f;
+        this.m_spr_txt_comp = base.GetComponent<SpriteText>();
+    }
+
+    public void Update()
+    {
+        this.timeleft -= Time.deltaTime;
+        this.accum += Time.timeScale / Time.deltaTime;
+        this.frames++;
+        if ((double)this.timeleft <= 0.0)
+        {
+            float num = this.accum / (float)this.frames;
+            this.m_spr_txt_comp.Text = string.Format("{0:F2} FPS\nLast {1} msec", num, this.time_);
+            this.timeleft = 0.5f;
+            this.accum = 0f;
+            this.frames = 0;
+        }
+    }
+
+    public void handleTime(long time)
+    {
+        this.time_ = time;
+    }
+
+    public const float updateInterval = 0.5f;
+
+    private float accum;
+
+    private int frames;
+
+    private float timeleft;
+
+    private SpriteText m_spr_txt_comp;
+
+    private long time_;
+}

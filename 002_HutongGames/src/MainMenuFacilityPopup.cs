@@ -1,0 +1,265 @@
+using System;
+using UnityEngine;
+
+public class MainMenuFacilityPopup : MonoBehaviour
+{
+	private const float MaskYOffset = 17f;
+
+	private const float UpIconXOffset = 50f;
+
+	private const float UpIconScale = 0.5f;
+
+	private const float MaskAnimTime = 1f;
+
+	private static readonly Vector3 MaskTopPos = new Vector3(-156f, -62.9f, -0.2f);
+
+	public Vector3 iconLocalPosition_;
+
+	public SpriteText name_;
+
+	public SpriteText level_;
+
+	public SpriteText comment_;
+
+	public UIButton close_;
+
+	public UIButton toDepot_;
+
+	public GameObject upAbility_;
+
+	public GameObject upMaskPrefab_;
+
+	public GameObject trainIconPrefab_;
+
+	public Material replaceMaterial_;
+
+	public ObjectParam.OBJECT_CATEGORY[] canRemoveCategory;
+
+	[HideInInspector]
+	public GameObject[] upMasks_;
+
+	[HideInInspector]
+	public GameObject[] upIcons_;
+
+	public GameObject DepotButtonObj;
+
+	private float animCount_;
+
+	private bool _isDecide;
+
+	private bool _isClose;
+
+	private bool _isDepot;
+
+	private bool mCanRemove;
+
+	private void Awake()
+	{
+		this.close_.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClickClose));
+		if (this.toDepot_ != null)
+		{
+			this.toDepot_.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClickToDepot));
+		}
+		this.DepotButtonObj.SetActive(false);
+		this.upAbility_.SetActive(false);
+		this.upMasks_ = new GameObject[6];
+		this.upIcons_ = new GameObject[6];
+	}
+
+	private void Start()
+	{
+		this.animCount_ = 1f;
+		AudioDB expr_16 = GameContext.instance.mAudioDB;
+		this.close_.soundOnClick = expr_16.get(AudioDB.Category.System, 11);
+		if (this.toDepot_ != null)
+		{
+			this.toDepot_.soundOnClick = expr_16.get(AudioDB.Category.System, 3);
+		}
+	}
+
+	private void Update()
+	{
+		if (this.upMasks_ == null)
+		{
+			return;
+		}
+		float r = this.animCount_;
+		Color color = Color.white;
+		color.a = r;
+		GameObject[] array = this.upMasks_;
+		for (int i = 0; i < array.Length; i++)
+		{
+			GameObject gameObject = array[i];
+			if (gameObject != null)
+			{
+				UIButton component = gameObject.GetComponent<UIButton>();
+				component.SetColor(color);
+			}
+		}
+		this.animCount_ -= (float)Time.deltaTime;
+		if (this.animCount_ < 0f)
+		{
+			this.animCount_ += 1f;
+		}
+	}
+
+	public void setRemoveButton(ObjectParam.ObjectInfo info)
+	{
+		this.mCanRemove = false;
+		int num = this.canRemoveCategory.Length;
+		int num2 = 0;
+		while (num > num2)
+		{
+			if (info.mObjectCategory == this.canRemoveCategory[num2])
+			{
+				this.mCanRemove = true;
+			}
+			num2++;
+		}
+		this.DepotButtonObj.SetActive(this.mCanRemove);
+	}
+
+	public void set_personal(ObjectParam.ObjectInfo info)
+	{
+		this.mCanRemove = false;
+		this.DepotButtonObj.SetActive(this.mCanRemove);
+	}
+
+	private GameObject createMask()
+	{
+		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.upMaskPrefab_);
+		UIButton component = gameObject.GetComponent<UIButton>();
+		component.SetMaterial(this.replaceMaterial_);
+		gameObject.transform.parent = base.transform;
+		return gameObject;
+	}
+
+	private GameObject createUpIcon()
+	{
+		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.trainIconPrefab_);
+		gameObject.transform.parent = base.transform;
+		gameObject.transform.localScale = new Vector3(0.5f, 0.5f);
+		TrainingIcon component = gameObject.GetComponent<TrainingIcon>();
+		component.length_ = 14f;
+		return gameObject;
+	}
+
+	private void OnClickToDepot(IUIObject obj)
+	{
+		this.playSE(AudioDB.Category.System, 3);
+		this._isDecide = true;
+		this._isDepot = true;
+	}
+
+	private void OnClickClose(IUIObject obj)
+	{
+		this.playSE(AudioDB.Category.System, 0);
+		this._isDecide = true;
+		this._isClose = true;
+	}
+
+	public void setActive(bool isActive)
+	{
+		this._isDecide = false;
+		this._isDepot = false;
+		this._isClose = false;
+		base.gameObject.SetActive(isActive);
+		if (isActive)
+		{
+			this.DepotButtonObj.SetActive(this.mCanRemove);
+		}
+	}
+
+	public bool isDecide()
+	{
+		return this._isDecide;
+	}
+
+	public bool isDepot()
+	{
+		return this._isDepot;
+	}
+
+	public bool isClose()
+	{
+		return this._isClose;
+	}
+
+	public void setName(string str)
+	{
+		this.name_.Text = str;
+	}
+
+	public void setLevel(string str)
+	{
+		this.level_.Text = str;
+	}
+
+	public void setComment(string str)
+	{
+		this.comment_.Text = str;
+	}
+
+	public void setFacilityParam(_NetTask.FacilityData facilityData)
+	{
+		GameContext instance = GameContext.instance;
+		ObjectParam.ObjectInfo objectInfo;
+		if (!instance.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)facilityData.mType, out objectInfo))
+		{
+			return;
+		}
+		ObjectParam.OBJECT_CATEGORY mObjectCategory = objectInfo.mObjectCategory;
+		if (mObjectCategory != ObjectParam.OBJECT_CATEGORY.FACILITY)
+		{
+			this.upAbility_.SetActive(false);
+			for (int i = 0; i < 6; i++)
+			{
+				ObjectUtil.destroyGameObject(ref this.upMasks_[i]);
+				ObjectUtil.destroyGameObject(ref this.upIcons_[i]);
+			}
+			return;
+		}
+		AddParams.AddParamInfo addParamInfo;
+		if (!GameContext.instance.mAddParams.TryGetAddParamInfo((_NetTask.OBJECT_TYPE)facilityData.mType, out addParamInfo))
+		{
+			return;
+		}
+		Vector3 vector = MainMenuFacilityPopup.MaskTopPos;
+		int num = 0;
+		for (int j = 0; j < 6; j++)
+		{
+			if (0 < addParamInfo.mAddParam[j])
+			{
+				GameObject gameObject = this.upMasks_[num];
+				if (null == gameObject)
+				{
+					this.upMasks_[num] = this.createMask();
+					this.upMasks_[num].transform.localPosition = vector;
+				}
+				gameObject = this.upIcons_[num];
+				if (null == gameObject)
+				{
+					this.upIcons_[num] = this.createUpIcon();
+				}
+				TrainingIcon component = this.upIcons_[num].GetComponent<TrainingIcon>();
+				Vector3 pos = vector;
+				pos.x += 50f;
+				component.setInitPos(pos);
+				component.reset();
+			}
+			else
+			{
+				ObjectUtil.destroyGameObject(ref this.upMasks_[num]);
+				ObjectUtil.destroyGameObject(ref this.upIcons_[num]);
+			}
+			vector.y -= 17f;
+			num++;
+		}
+		this.upAbility_.SetActive(true);
+	}
+
+	private void playSE(AudioDB.Category category, int id)
+	{
+		GameContext.instance.mAudioDB.get(category, id).Play();
+	}
+}

@@ -1,0 +1,87 @@
+using System;
+using System.Text;
+using UnityEngine;
+
+public class OwnerRankBonusNext : CategoryIconHolderSimple
+{
+	private const string RewardStringFormat = "{0}x{1}";
+
+	private const string Empty = "-";
+
+	public SpriteText[] rewardText_;
+
+	public SpriteText rankName_;
+
+	public UIButton button_;
+
+	public GameObject itemCardPrefab_;
+
+	public GameObject horseCardPrefab_;
+
+	public void setOnClick(EZValueChangedDelegate buttonDelegate)
+	{
+		this.button_.SetValueChangedDelegate(buttonDelegate);
+		AudioDB expr_11 = GameContext.instance.mAudioDB;
+		this.button_.soundOnClick = expr_11.get(AudioDB.Category.System, 3);
+	}
+
+	private GameObject createItemCard(_NetTask.ObjectData objData)
+	{
+		GameObject gameObject;
+		if (ObjectUtil.isItemHorse(objData.mObjectType))
+		{
+			gameObject = UnityEngine.Object.Instantiate<GameObject>(this.horseCardPrefab_);
+			_NetTask.HorseData horseDataFromItemID = ObjectUtil.getHorseDataFromItemID(objData.mObjectType);
+			DepotItem component = gameObject.GetComponent<DepotItem>();
+			component.set(horseDataFromItemID, this, false);
+		}
+		else
+		{
+			gameObject = UnityEngine.Object.Instantiate<GameObject>(this.itemCardPrefab_);
+			DepotItem component2 = gameObject.GetComponent<DepotItem>();
+			component2.set(objData, this);
+		}
+		return gameObject;
+	}
+
+	private void Start()
+	{
+		StringBuilder tempStrBuilder = GameStatic.getTempStrBuilder();
+		GameContext instance = GameContext.instance;
+		_NetTask.UserData mUserData = instance.mUserData;
+		TextTable table = GameStatic.instance.getTable(GameStatic.TableID.CommonText);
+		_NetTask.ObjectData objectData = mUserData.mOwnerClassReward[mUserData.mOwnerClassReward.Length - 1];
+		if (objectData != null && objectData.mObjectType != 0u && 0u < objectData.mNum)
+		{
+			ObjectParam.ObjectInfo objectInfo;
+			instance.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)objectData.mObjectType, out objectInfo);
+			tempStrBuilder.Length = 0;
+			tempStrBuilder.AppendFormat("{0}x{1}", objectInfo.mName, objectData.mNum);
+			GameObject gameObject = this.createItemCard(objectData);
+			gameObject.transform.parent = base.transform;
+			gameObject.transform.localPosition = new Vector3(-212f, 20f, -0.6f);
+		}
+		for (int i = 0; i < 5; i++)
+		{
+			objectData = mUserData.mOwnerClassReward[i + 8];
+			if (objectData != null && objectData.mObjectType != 0u && 0u < objectData.mNum)
+			{
+				ObjectParam.ObjectInfo objectInfo2;
+				if (!instance.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)objectData.mObjectType, out objectInfo2))
+				{
+					this.rewardText_[i].Text = "-";
+				}
+				else
+				{
+					tempStrBuilder.Length = 0;
+					tempStrBuilder.AppendFormat("{0}x{1}", objectInfo2.mName, objectData.mNum);
+					this.rewardText_[i].Text = tempStrBuilder.ToString();
+				}
+			}
+			else
+			{
+				this.rewardText_[i].Text = "-";
+			}
+		}
+	}
+}

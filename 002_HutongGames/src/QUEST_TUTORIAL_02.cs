@@ -1,0 +1,137 @@
+using PlayMakerCustom;
+using System;
+using UnityEngine;
+
+public class QUEST_TUTORIAL_02 : FieldQuestBase
+{
+	private void Awake()
+	{
+		UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+		allMask(true);
+		QuestMng.mask_FeildMenu(true);
+		MainMenuCamera.LockCamera(true);
+	}
+
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+	}
+
+	private void OnDestroy()
+	{
+		allMask(false);
+	}
+
+	public void TrainingHorseTouchWait_Update()
+	{
+		string scenePath = "/SceneRoot/MapUnitTrainingPrefab(Clone)";
+		bool flag = isFindObjectInterval_True(scenePath);
+		if (flag)
+		{
+			send(ActionBase.Event.ok);
+		}
+	}
+
+	public void TrainEndDispWait_Update()
+	{
+	}
+
+	public void TrainingWindowCheck_Update()
+	{
+		GameObject x = GameObject.Find("MainMenuTrainEndPopupPrefab(Clone)");
+		GameObject x2 = GameObject.Find("SceneRoot/TrainingResultPrefab(Clone)");
+		if (x == null && x2 == null)
+		{
+			send(ActionBase.Event.cancel);
+		}
+	}
+
+	public void FeedHorseTouchWait_Enter()
+	{
+		MainMenuCamera.LockCamera(true);
+	}
+
+	public void FeedHorseTouchWait_Update()
+	{
+		string scenePath = "/InfoHorse";
+		bool flag = isFindObjectInterval_True(scenePath);
+		if (flag)
+		{
+			send(ActionBase.Event.cancel);
+		}
+		mInterval--;
+		string scenePath2 = "/SceneRoot/MapUnitTrainingPrefab(Clone)";
+		bool flag2 = isFindObjectInterval_True(scenePath2);
+		if (flag2)
+		{
+			send(ActionBase.Event.ok);
+		}
+	}
+
+	public void waitTrainTouch_Update()
+	{
+		string scenePath = "/InfoHorse";
+		bool flag = isFindObjectInterval_NULL(scenePath);
+		if (flag)
+		{
+			send(ActionBase.Event.ok);
+		}
+	}
+
+	public void isPanelShowing_Update()
+	{
+		string scenePath = "/Feeding/horse_facial";
+		GameObject gameObject = findObjectInterval(scenePath);
+		if (gameObject != null)
+		{
+			FeedSceneScript component = gameObject.GetComponent<FeedSceneScript>();
+			if (component != null && !component.isPannelHidden())
+			{
+				send(ActionBase.Event.ok);
+			}
+		}
+	}
+
+	public void FeedItemDispWait_Update()
+	{
+		string scenePath = "/Feeding/GUI/FeedAbilityBarPrefab";
+		GameObject gameObject = findObjectInterval(scenePath);
+		if (gameObject != null && gameObject.activeSelf)
+		{
+			send(ActionBase.Event.ok);
+		}
+	}
+
+	public void FeedItemTouchWait_Update()
+	{
+		string scenePath = "/Feeding/GUI/FeedMenuPrefab/ScrollPanel/ButtonFeed";
+		bool flag = isFindObjectInterval_True(scenePath);
+		if (flag)
+		{
+			send(ActionBase.Event.ok);
+		}
+	}
+
+	public void isFeedDrop_Update()
+	{
+		int mFeedCount = GameContext.instance.mUserData.mHorseData[0].mFeedCount;
+		if (mFeedCount != 0)
+		{
+			send(ActionBase.Event.ok);
+		}
+	}
+
+	public void isFeedEnd_Update()
+	{
+		int mFeedCount = GameContext.instance.mUserData.mHorseData[0].mFeedCount;
+		if (mFeedCount != 0)
+		{
+			send(ActionBase.Event.ok);
+			return;
+		}
+		send(ActionBase.Event.cancel);
+	}
+}

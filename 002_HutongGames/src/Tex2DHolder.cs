@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Tex2DHolder : MonoBehaviour
+{
+    public Texture2D tex;
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+
+public class TouchEffectScript : MonoBehaviour
+{
+	//--------------------------------------
+	void Start ()
+	{
+	}
+	//--------------------------------------
+	void Update()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class UnitCollisionScript : MonoBehaviour {
+	void Start () {
+	}
+	void Update () {
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/*
+ * ユニット
+ */
+public class UnitManagerScript : MonoBehaviour {
+	void Start () {
+	}
+	void Update () {
+	}
+}
