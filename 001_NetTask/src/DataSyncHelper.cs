@@ -815,7 +815,7 @@ namespace _NetTask
 			if (rep.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK) {
 
 				// メッセージ
-				if (req.mReply == (uint)MESSAGE_TITLE_TYPE.MESSAGE_TYPE_FRIEND_REQUEST_CONFIRM) {
+				if (req.mReply == (uint)MESSAGE_TYPE.REPLY_BE_MY_FRIEND_OK) {
 					// 対象のメッセージヘッダ取得
 					MessageHeader target = null;
 					foreach(MessageHeader head in mUserData.mMessageHeaders) {
@@ -837,7 +837,7 @@ namespace _NetTask
 					UpdateFriendData ( friendData );
 
 					RemoveMessage(target.mMessageID);
-				} else if(req.mReply == (uint)MESSAGE_TITLE_TYPE.MESSAGE_TYPE_FRIEND_REQUEST_DENY){
+				} else if(req.mReply == (uint)MESSAGE_TYPE.REPLY_BE_MY_FRIEND_NG){
 					// 即メッセージ削除
 					RemoveMessage(req.mMessageID);
 				}

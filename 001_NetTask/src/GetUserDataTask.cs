@@ -1,5 +1,4 @@
 using ConvUtil;
-using ExternalLib;
 using System;
 using System.IO;
 using UnityEngine;

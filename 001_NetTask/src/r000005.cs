@@ -1,4 +1,3 @@
-using _System;
 using System.IO;
 
 namespace _NetTask

@@ -176,7 +176,7 @@ public class AssetBundleLoader : MonoBehaviour {
     count_ += Time.deltaTime;
     if( 0.25f <= count_ ){
       count_ -= 0.25f;
-      if( request_.state != RequestState.getReady ){
+      if( request_.state != RequestState.Waiting ){
         request_.response.takeBytes(buffer_);
         buffer_.WriteTo( file_ );
         buffer_.SetLength(0);

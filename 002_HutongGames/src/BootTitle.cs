@@ -88,7 +88,7 @@ public class BootTitle : MonoBehaviour
 			}
 
 			AudioDB audioDB = GameContext.instance.mAudioDB;
-			AudioSource critetag = audioDB.get(AudioDB.Category.System, (int)AudioDB.SystemSE.TAP_1);
+			AudioSource critetag = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 			startButton_.soundOnClick = critetag;
 			accountButton_.soundOnClick = critetag;
 			moveAccountButton_.soundOnClick = critetag;
@@ -169,7 +169,7 @@ public class BootTitle : MonoBehaviour
 
 	private void SubTitle2(){
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		AudioSource audioSource = audioDB.get(AudioDB.Category.System, (int)AudioDB.SystemSE.COMMON_BUTTON);
+		AudioSource audioSource = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.kettei);
 		if(audioSource != null)
 		{
 			audioSource.Play();

@@ -4,8 +4,8 @@ public class ButtonDebug : MonoBehaviour {
     int m_id = -1;
 
     //!< デフォルトで押したい操作.
-    INPUT_TYPE m_prev_op = INPUT_TYPE.INPUT_NONE;
-    INPUT_TYPE m_curr_op = INPUT_TYPE.INPUT_NONE;
+    INPUT_TYPE m_prev_op = INPUT_TYPE.IT_NONE;
+    INPUT_TYPE m_curr_op = INPUT_TYPE.IT_NONE;
 
     UIButton m_ui_bt_comp = null;
 
@@ -28,7 +28,7 @@ public class ButtonDebug : MonoBehaviour {
         transform.position = pos;
         
         //!< 操作情報が変化したとき.
-        if ( m_curr_op != m_prev_op && m_curr_op != INPUT_TYPE.INPUT_NONE )
+        if ( m_curr_op != m_prev_op && m_curr_op != INPUT_TYPE.IT_NONE )
         {
             Vector3 scale = transform.localScale;
             scale.x = 1.0f;
@@ -42,15 +42,15 @@ public class ButtonDebug : MonoBehaviour {
         {
             switch ( m_curr_op )
             {
-                case INPUT_TYPE.INPUT_LEFT:
+                case INPUT_TYPE.IT_WHIP:
                     m_ui_bt_comp.SetColor(Color.red);
                     m_cnt = 1;
                     break;
-                case INPUT_TYPE.INPUT_DOWN:
+                case INPUT_TYPE.IT_CHASE:
                     m_ui_bt_comp.SetColor(Color.yellow);
                     m_cnt = 1;
                     break;
-                case INPUT_TYPE.INPUT_RIGHT:
+                case INPUT_TYPE.IT_HOLD:
                     m_ui_bt_comp.SetColor(Color.green);
                     m_cnt = 1;
                     break;

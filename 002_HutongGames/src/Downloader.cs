@@ -361,7 +361,7 @@ public class Downloader
         else if (0.1f <= this.count_)
         {
             this.count_ -= 0.1f;
-            if (this.request_.state != RequestState.Init)
+            if (this.request_.state != RequestState.Waiting)
             {
                 this.request_.response.takeBytes(this.buffer_);
                 if (8192L <= this.buffer_.Length)

@@ -547,7 +547,7 @@ public class InputMng : Photon.MonoBehaviour {
 		foreach(HorseMove horse in m_horses){
 			Queue<InputInfo> queue = m_input_queue[horse.getEntryID()];
 			InputInfo info;
-			info.input = INPUT_TYPE.NONE;
+			info.input = INPUT_TYPE.IT_NONE;
 			info.frame = m_frame_cnt;
 			if (queue != null && queue.Count > 0){
 				info = queue.Dequeue();

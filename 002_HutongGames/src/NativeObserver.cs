@@ -344,24 +344,24 @@ public class NativeObserver : MonoBehaviour {
 		mTask.Proc();
 
 		switch( mTask.GetStat() ){
-		case TaskBase.TASK_STAT.ON_END: {
+		case TaskBase.TASK_STAT.STAT_DONE: {
 			VerifyIapRecieptRepPacket res = (VerifyIapRecieptRepPacket)mTask.GetResult();
-			// The five codes listed go through per-transaction handling; BILLING_INSPECTED and
-			// INVALID_REQUEST skip it, so nothing is closed, synced or rewarded.
+			// The five codes listed go through per-transaction handling; SERVER_RESULT_NG_IAP_IGNORED and
+			// SERVER_RESULT_NG_IGNORED skip it, so nothing is closed, synced or rewarded.
 			switch( res.mServerResult.reply_code ) {
-			case SERVER_RESULT.SERVER_OK:
-			case SERVER_RESULT.INVALID_AMOUNT:
-			case SERVER_RESULT.UNTACKED_TRANSACTION:
-			case SERVER_RESULT.COMPLETE_TRANSACTION:
-			case SERVER_RESULT.VERIFY_ERROR:
+			case SERVER_RESULT.SERVER_RESULT_OK:
+			case SERVER_RESULT.SERVER_RESULT_NG_IAP_VERIFY_INVALID:
+			case SERVER_RESULT.SERVER_RESULT_HAS_MORE_TRANSACTION:
+			case SERVER_RESULT.SERVER_RESULT_NG_IAP_DUPLICATE:
+			case SERVER_RESULT.SERVER_RESULT_NG_IAP_VERIFY_FAILED:
 				//各トランザクションを検査
 				mTransactionResults = new IAPTransactionResult[res.mTransactionResult.Length];
 				mTotalItemCounts	= new int[res.mTransactionResult.Length];
 				foreach( IAPTransactionResult p in res.mTransactionResult ) {
 					switch( p.mResult ){
-					case IAPTRANSACTION_RESULT.SUCCESS:
-					case IAPTRANSACTION_RESULT.COMLETE_TRANSACTION:
-					case IAPTRANSACTION_RESULT.NOT_BEARED_TO_OWNER:	//同じレシートから所有権の異なる２回めからのリクエスト。とりあえず問答無用でトランザクションを閉じる
+					case IAPTRANSACTION_RESULT.IAPTRANSACTION_RESULT_OK:
+					case IAPTRANSACTION_RESULT.IAPTRANSACTION_RESULT_DUPLICATE:
+					case IAPTRANSACTION_RESULT.IAPTRANSACTION_RESULT_VERIFY_INVALID:	//同じレシートから所有権の異なる２回めからのリクエスト。とりあえず問答無用でトランザクションを閉じる
 						//トランザクションを終了させる（これしないとトランザクションが溜ってSKPaymentTransactionObserverServerErrorが起こり、クラッシュすることがある)
 						//トランザクションIDでクローズできるのはサーバー側から応答がちゃんと返ってきたとき。通信不通などで正規のレスポンスがかえってきてなかったら、iosの更新からキャッシュから手持ちのトランザクションから持ってきたものでクローズする
 
@@ -375,7 +375,7 @@ public class NativeObserver : MonoBehaviour {
 						}
 						Binding.FinishTransaction(close_transaction);
 
-						if( p.mResult == IAPTRANSACTION_RESULT.SUCCESS ) {
+						if( p.mResult == IAPTRANSACTION_RESULT.IAPTRANSACTION_RESULT_OK ) {
 							string prodid = Binding.GetProductIdentifier(close_transaction);
 							//ここでプロダクトの価格をとっておく
 							string price_str = Binding.GetProductInfoPrice(prodid);
@@ -407,7 +407,7 @@ public class NativeObserver : MonoBehaviour {
 							// unique ID; OpenBuyCompleteWindow uses this total to choose the
 							// dialog.
 							for (int n=0; n<p.mObjectData.Length; ++n) {
-								if (p.mObjectData[n].mObjectType != OBJECT_TYPE.NONE) {
+								if (p.mObjectData[n].mObjectType != (ushort)OBJECT_TYPE.NONE) {
 									item_count++;
 								}
 							}
@@ -422,7 +422,7 @@ public class NativeObserver : MonoBehaviour {
 							mBuyCompleteCount++;
 						}
 						break;
-					case IAPTRANSACTION_RESULT.ALREADY_LINKED: {
+					case IAPTRANSACTION_RESULT.IAPTRANSACTION_RESULT_VERIFY_FAILED: {
 						break;
 					}
 					}
@@ -435,7 +435,7 @@ public class NativeObserver : MonoBehaviour {
 				// reached this branch.
 				helper.Update( req, res );
 
-				if( res.mServerResult.reply_code == SERVER_RESULT.VERIFY_ERROR ) {
+				if( res.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_NG_IAP_VERIFY_FAILED ) {
 					mReSendReceipt = req.mReceipt;
 				}
 
@@ -446,8 +446,8 @@ public class NativeObserver : MonoBehaviour {
 
 				Binding.ResetPaymentQueueDelegate();
 				break;
-			case SERVER_RESULT.BILLING_INSPECTED: 
-			case SERVER_RESULT.INVALID_REQUEST: {
+			case SERVER_RESULT.SERVER_RESULT_NG_IAP_IGNORED: 
+			case SERVER_RESULT.SERVER_RESULT_NG_IGNORED: {
 				//不正検出or不正なリクエスト
 				break;
 			}
@@ -470,7 +470,7 @@ public class NativeObserver : MonoBehaviour {
 			}
 
 		}break;
-		case TaskBase.TASK_STAT.ON_ERROR: {
+		case TaskBase.TASK_STAT.STAT_ERROR: {
 			// A failed request drops the task and leaves recovery to OnIAPError, which reboots the
 			// game.
 			VerifyIapRecieptRepPacket res = (VerifyIapRecieptRepPacket)mTask.GetResult();

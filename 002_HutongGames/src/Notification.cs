@@ -214,7 +214,7 @@ public class Notification : MonoBehaviour {
 		} while (!request.End());
 
 		_NetTask.RegisterDeviceIDRepPacket response = request.GetResult() as _NetTask.RegisterDeviceIDRepPacket;
-		if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SUCCESS) {
+		if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
 			endProcess(true);
 			setPref(enable);
 			if (enable) {

@@ -131,7 +131,7 @@ public class PlayDataBase : MonoBehaviour
 			var ownerRankButton = button.GetComponent<UIButton>();
 			ownerRankButton.SetValueChangedDelegate(onClickOwnerPoint);
 			ownerRankButton.soundOnClick =
-				GameContext.instance.mAudioDB.get(AudioDB.Category.System, AudioDB.System.BUTTON_YES);
+				GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		}
 
 		return button;
@@ -383,7 +383,7 @@ public class PlayDataBase : MonoBehaviour
 
 		// 総合成績の切り替えボタンにタッチイベントをつける
 		changeRecordInfo_.soundOnClick =
-			instance.mAudioDB.get(AudioDB.Category.System, AudioDB.System.BUTTON_YES);
+			instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		changeRecordInfo_.SetValueChangedDelegate(onClickChangeRecordInfo);
 
 		// 総合成績情報を表示モードに合わせて切り替える
@@ -450,42 +450,42 @@ public class PlayDataBase : MonoBehaviour
 
 			switch ((RaceCategory)lastResult[raceNum].mCategory)
 			{
-				case RaceCategory.GRADE_TYPE:
-				case RaceCategory.PRETTY_TYPE:
-				case RaceCategory.RAW_TYPE:
-				case RaceCategory.MIDDLE_TYPE:
-				case RaceCategory.HEAVY_TYPE:
-				case RaceCategory.OPEN_TYPE:
-				case RaceCategory.LADY_TYPE:
-				case RaceCategory.PROGRESS_TYPE:
+				case RaceCategory.RACE_CATEGORY_G1:
+				case RaceCategory.RACE_CATEGORY_G2:
+				case RaceCategory.RACE_CATEGORY_ALLOWANCE:
+				case RaceCategory.RACE_CATEGORY_OPEN_SP:
+				case RaceCategory.RACE_CATEGORY_G3:
+				case RaceCategory.RACE_CATEGORY_OPEN:
+				case RaceCategory.RACE_CATEGORY_MAIDEN:
+				case RaceCategory.RACE_CATEGORY_HORSE_PROMOTE:
 					raceResultModes_[raceNum].Text =
 						DOCMStringUtil.getRaceDifficultyStringShort(lastResult[raceNum].mDifficulty);
 					break;
-				case RaceCategory.DAILY_REWARD_TYPE:
-				case RaceCategory.RETRY_TYPE:
-				case RaceCategory.LOGIN_BONUS_TYPE:
-				case RaceCategory.LEADERBOARD_TYPE:
-				case RaceCategory.GOAL_BONUS_TYPE:
+				case RaceCategory.RACE_CATEGORY_FRIEND_MATCH:
+				case RaceCategory.RACE_CATEGORY_CARNIVAL_MATCH:
+				case RaceCategory.RACE_CATEGORY_OWNER_CLASS_MATCH:
+				case RaceCategory.RACE_CATEGORY_TUTORIAL:
+				case RaceCategory.RACE_CATEGORY_HIGH_ROLLER:
 					raceResultModes_[raceNum].Text = "---";
 					break;
-				case RaceCategory.FREE_TASK_TYPE:
+				case RaceCategory.RACE_CATEGORY_GATHERING:
 					raceResults_[raceNum].Color = textColor;
 					raceResultModes_[raceNum].Text = "---";
 					break;
-				case RaceCategory.COMPETITION_TYPE:
-				case RaceCategory.COMPETITION_RANKING_TYPE:
+				case RaceCategory.RACE_CATEGORY_P2P_LEAGUE:
+				case RaceCategory.RACE_CATEGORY_GHOST_MATCH:
 					raceResults_[raceNum].Color = new Color(0.9607843f, 1f, 0f);
 					raceResultModes_[raceNum].Text = "クラブ対戦";
 					break;
-				case RaceCategory.NET_RANK_TYPE:
+				case RaceCategory.RACE_CATEGORY_P2P_WORLD_RANK:
 					raceResultModes_[raceNum].Text = "ランクマッチ";
 					raceResults_[raceNum].Color = new Color(0.9607843f, 1f, 0f);
 					break;
-				case RaceCategory.NET_GROW_TYPE:
+				case RaceCategory.RACE_CATEGORY_P2P_WORLD_GROW:
 					raceResults_[raceNum].Color = new Color(0.9607843f, 1f, 0f);
 					raceResultModes_[raceNum].Text = "育成レース";
 					break;
-				case RaceCategory.NET_PRIVATE_TYPE:
+				case RaceCategory.RACE_CATEGORY_P2P_PRIVATE:
 					raceResults_[raceNum].Color = new Color(0.9607843f, 1f, 0f);
 					raceResultModes_[raceNum].Text = "プライベート";
 					break;

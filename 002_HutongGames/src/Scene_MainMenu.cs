@@ -983,7 +983,7 @@ public class Scene_MainMenu : MonoBehaviour {
 		{
 			_NetTask.RenewUserDataReqPacket packet = new _NetTask.RenewUserDataReqPacket();
 			packet.mUserID = mGameCtx.mUserData.mUserID;
-			packet.mRuntimePlatform = Application.platform;
+			packet.mRuntimePlatform = (_NetTask.UNITY_RUNTIME_PLATFORM)Application.platform;
 			task_ = new _NetTask.TaskBase(packet);
 		}
 	}

@@ -291,7 +291,7 @@ public class SeqBootAccount : MonoBehaviour
 		task_.Proc();
 
 		_NetTask.TaskBase.TASK_STAT taskStat = task_.GetStat();
-		if (_NetTask.TaskBase.TASK_STAT.REPLY != taskStat)
+		if (_NetTask.TaskBase.TASK_STAT.STAT_DONE != taskStat)
 		{
 			return;
 		}
@@ -299,7 +299,7 @@ public class SeqBootAccount : MonoBehaviour
 		_NetTask.GetUserIDRepPacket repPacket = (_NetTask.GetUserIDRepPacket)task_.GetResult();
 		switch (repPacket.mServerResult.reply_code)
 		{
-		case _NetTask.SERVER_RESULT.SUCCESS:// 成功
+		case _NetTask.SERVER_RESULT.SERVER_RESULT_OK:// 成功
 			parent_.mUserID = repPacket.mUserID;
 
 			_NetTask.GetUserIDReqPacket getUserIDReqPacket = (_NetTask.GetUserIDReqPacket)task_.GetRequest();
@@ -332,12 +332,12 @@ public class SeqBootAccount : MonoBehaviour
 			initResult();
 			break;
 
-		case _NetTask.SERVER_RESULT.ERROR_PASS_KEY:	// パスわーど
+		case _NetTask.SERVER_RESULT.SERVER_RESULT_KEY_FALSE:	// パスわーど
 			termConnect();
 			setToError(CommonError.Error.Login);
 			break;
 
-		case _NetTask.SERVER_RESULT.VERSION_MISMATCH:	// バージョンエラー
+		case _NetTask.SERVER_RESULT.SERVER_ERROR_APP_VERSION_INVALID:	// バージョンエラー
 		default:
 			Debug.Log("VERsion");
 			termConnect();
@@ -365,7 +365,7 @@ public class SeqBootAccount : MonoBehaviour
 	{
 		task_.Proc();
 		_NetTask.TaskBase.TASK_STAT taskStat = task_.GetStat();
-		if (_NetTask.TaskBase.TASK_STAT.REPLY != taskStat)
+		if (_NetTask.TaskBase.TASK_STAT.STAT_DONE != taskStat)
 		{
 			return;
 		}
@@ -374,7 +374,7 @@ public class SeqBootAccount : MonoBehaviour
 
 		_NetTask.GetUserDataRepPacket repPacket = (_NetTask.GetUserDataRepPacket)task_.GetResult();
 
-		if (repPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SUCCESS)
+		if (repPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 		{
 			GameContext gameContext = GameContext.instance;
 			_NetTask.GetUserDataReqPacket getUserPacket = (_NetTask.GetUserDataReqPacket)task_.GetRequest();

@@ -164,7 +164,7 @@ public class SeqBootChange : MonoBehaviour
 		task_.Proc();
 
 		_NetTask.TaskBase.TASK_STAT taskStat = task_.GetStat();
-		if (_NetTask.TaskBase.TASK_STAT.REPLY != taskStat)
+		if (_NetTask.TaskBase.TASK_STAT.STAT_DONE != taskStat)
 		{
 			return;
 		}
@@ -174,19 +174,19 @@ public class SeqBootChange : MonoBehaviour
 		switch (repPacket.mServerResult.reply_code)
 		{
 		// 成功
-		case _NetTask.SERVER_RESULT.SUCCESS:
+		case _NetTask.SERVER_RESULT.SERVER_RESULT_OK:
 			parent_.m_UserPass = newPass0_.Text;
 			parent_.savePref();
 			termConnect();
 			initResult();
 			break;
 
-		case _NetTask.SERVER_RESULT.ERROR_INVALID_PASSWORD:		// 旧パスワード
+		case _NetTask.SERVER_RESULT.SERVER_RESULT_KEY_FALSE:		// 旧パスワード
 			termConnect();
 			setToError(CommonError.Error.OldPass);
 			break;
 
-		case _NetTask.SERVER_RESULT.ERROR_XXX:					// 使用禁銘文字
+		case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_BADWORD:					// 使用禁銘文字
 			termConnect();
 			setToError(CommonError.Error.InvalidChar);
 			break;

@@ -1,6 +1,4 @@
-using strings;
 using UnityEngine;
-using DerbyDatas;
 using _NetTask;
 
 /// <summary>
@@ -211,19 +209,19 @@ public class SeqBootMoveAccount : MonoBehaviour
 				}
 				getUserIdResult_ = null;
 				TaskBase.TASK_STAT result = task_.GetStat ();
-				if (result != TaskBase.TASK_STAT.SUCCEEDED) {
+				if (result != TaskBase.TASK_STAT.STAT_DONE) {
 						state_ = State.Error;
 				} else {
 						getUserIdResult_ = task_.GetResult () as GetUserIDRepPacket;
 						switch(getUserIdResult_.mServerResult.reply_code) {
-						case SERVER_RESULT.SUCCESS:
+						case SERVER_RESULT.SERVER_RESULT_OK:
 								parent_.mUserID = getUserIdResult_.mUserID;
 								GetUserIDReqPacket request = (task_.GetRequest () as GetUserIDReqPacket);
 								DataSyncHelper syncHelper = new DataSyncHelper (GameContext.instance.mUserData);
 								syncHelper.Update (request, getUserIdResult_);
 								createConfirmDialog ();
 								break;
-						case SERVER_RESULT.GUEST_USER:
+						case SERVER_RESULT.SERVER_RESULT_NG_SAME_PLATFORM:
 								createErrorDialog ();
 								break;
 						default:
@@ -322,13 +320,13 @@ public class SeqBootMoveAccount : MonoBehaviour
 				}			
 			
 				TaskBase.TASK_STAT result = task_.GetStat ();
-				if (result != TaskBase.TASK_STAT.SUCCEEDED) {
+				if (result != TaskBase.TASK_STAT.STAT_DONE) {
 						state_ = State.Error;
 				} else {
 						Debug.Log("GetUserDataRepPacket ::::::::::::::::03");
 				
 						GetUserDataRepPacket packet = task_.GetResult () as GetUserDataRepPacket;
-						if (packet.mServerResult.reply_code == SERVER_RESULT.SUCCESS) {
+						if (packet.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK) {
 								GameContext context = GameContext.instance;
 								context.mUserData = packet.mUserData;
 								context.isGuest = (0 != packet.mIsGuestUser);
@@ -339,7 +337,7 @@ public class SeqBootMoveAccount : MonoBehaviour
 								parent_.m_UserName = textUserName_.Text;
 								parent_.m_UserPass = textUserPass_.Text;
 								createSuccessDialog ();
-						} else if (packet.mServerResult.reply_code == SERVER_RESULT.GUEST_USER) {
+						} else if (packet.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_NG_SAME_PLATFORM) {
 								createErrorDialog ();
 						} else {
 								setToError (CommonError.Error.Login);

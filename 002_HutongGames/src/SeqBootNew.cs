@@ -2,10 +2,7 @@ using System;
 using System.Text;
 using System.Security.Cryptography;
 using UnityEngine;
-using strings;
-using DerbyDatas;
 using _NetTask;
-using _Binding;
 
 /// <summary>
 /// 新規作成.
@@ -37,7 +34,7 @@ public class SeqBootNew : MonoBehaviour
 	public UITextField invite_ = null;
 	public SpriteText textInviteCode_ = null;
 
-	public DEBUG_USER_TYPE debugUserType_ = DEBUG_USER_TYPE.NORMAL;
+	public DEBUG_USER_TYPE debugUserType_ = DEBUG_USER_TYPE.DEBUG_USER_TYPE_NORMAL;
 	public Scene_Boot parent_ = null;
 	
 	private State state_ = State.Init;
@@ -285,14 +282,14 @@ public class SeqBootNew : MonoBehaviour
 	{
 		task_.Proc();
 		TaskBase.TASK_STAT result = task_.GetStat();
-		if(result != TaskBase.TASK_STAT.SUCCEEDED) {
+		if(result != TaskBase.TASK_STAT.STAT_DONE) {
 			return;
 		}
 		
 		// CreateUserIDRepPacket
 		CreateUserIDRepPacket packet = (CreateUserIDRepPacket)task_.GetResult();
 		switch(packet.mServerResult.reply_code) {
-		case SERVER_RESULT.SUCCESS:
+		case SERVER_RESULT.SERVER_RESULT_OK:
 			parent_.mUserID = packet.mUserID;
 			// syncHelper
 			CreateUserIDReqPacket request = (CreateUserIDReqPacket)task_.GetRequest();
@@ -306,19 +303,19 @@ public class SeqBootNew : MonoBehaviour
             Scene_Boot.retriveFox (packet.mUserID);
 			break;
 
-		case SERVER_RESULT.USED_PLAYER_NAME:	// ユーザー名が使用済み
+		case SERVER_RESULT.SERVER_RESULT_NG_USER_ID_DUPLICATE:	// ユーザー名が使用済み
 			termConnect();
             setToError(CommonError.Error.UsedOwnerName,false);
 			break;
-		case SERVER_RESULT.INVALID_INVITE_CODE:	// 無効な招待コード
+		case SERVER_RESULT.SERVER_RESULT_NG_WRONG_CODE:	// 無効な招待コード
 			termConnect();
 			setToError(CommonError.Error.InviteCode,false);
 			break;
-		case SERVER_RESULT.INVITED_GRANT_ALREADY:	// すでに招待報酬を受け取っている
+		case SERVER_RESULT.SERVER_RESULT_NG_INVITE_FAILED_DUPLICATE:	// すでに招待報酬を受け取っている
 			termConnect();
 			setToError(CommonError.Error.InviteDuplicate,false);
 			break;
-		case SERVER_RESULT.INVALID_USER_NAME:	// ユーザー名に利用不可な文字が使われている
+		case SERVER_RESULT.SERVER_RESULT_NG_BADWORD:	// ユーザー名に利用不可な文字が使われている
 			termConnect();
 			setToError(CommonError.Error.InvalidChar,false);
 			break;
@@ -363,13 +360,13 @@ public class SeqBootNew : MonoBehaviour
 	{
 		task_.Proc();
 		TaskBase.TASK_STAT result = task_.GetStat();
-		if(result != TaskBase.TASK_STAT.SUCCEEDED) {
+		if(result != TaskBase.TASK_STAT.STAT_DONE) {
 			return;
 		}
 		
 		GetUserDataRepPacket packet = (GetUserDataRepPacket)task_.GetResult();
         Debug.Log("GetUserDataRepPacket ::::::::::::::::::::::02");
-		if(packet.mServerResult.reply_code == SERVER_RESULT.SUCCESS) {
+		if(packet.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK) {
 			GameContext context = GameContext.instance;
 			context.mUserData = packet.mUserData;
 			context.isGuest = (0 != packet.mIsGuestUser);
@@ -548,13 +545,13 @@ public class SeqBootNew : MonoBehaviour
 	{
 		task_.Proc();
 	    TaskBase.TASK_STAT result = task_.GetStat();
-		if(result != TaskBase.TASK_STAT.SUCCEEDED) {
+		if(result != TaskBase.TASK_STAT.STAT_DONE) {
 			return;
 		}
 
 		ChangeUserIDRepPacket packet = task_.GetResult() as ChangeUserIDRepPacket;
 		switch(packet.mServerResult.reply_code) {
-		case SERVER_RESULT.SUCCESS:
+		case SERVER_RESULT.SERVER_RESULT_OK:
 			{
 				ChangeUserIDReqPacket request = task_.GetRequest() as ChangeUserIDReqPacket;
 				GameContext context = GameContext.instance;
@@ -576,19 +573,19 @@ public class SeqBootNew : MonoBehaviour
 			// 成功時は本アカ化の完了メッセージ
 			initGuestResult();
 			break;
-		case SERVER_RESULT.USED_PLAYER_NAME:	// ユーザー名が使用済み
+		case SERVER_RESULT.SERVER_RESULT_NG_USER_ID_DUPLICATE:	// ユーザー名が使用済み
 			termConnect();
 			setToError(CommonError.Error.UsedOwnerName, true);
 			break;
-		case SERVER_RESULT.INVALID_INVITE_CODE:	// 無効な招待コード
+		case SERVER_RESULT.SERVER_RESULT_NG_WRONG_CODE:	// 無効な招待コード
 			termConnect();
 			setToError(CommonError.Error.InviteCode, true);
 			break;
-		case SERVER_RESULT.INVITED_GRANT_ALREADY:	// すでに招待報酬を受け取っている
+		case SERVER_RESULT.SERVER_RESULT_NG_INVITE_FAILED_DUPLICATE:	// すでに招待報酬を受け取っている
 			termConnect();
 			setToError(CommonError.Error.InviteDuplicate, true);
 			break;
-		case SERVER_RESULT.INVALID_USER_NAME:	// ユーザー名に利用不可な文字が使われている
+		case SERVER_RESULT.SERVER_RESULT_NG_BADWORD:	// ユーザー名に利用不可な文字が使われている
 			termConnect();
 			setToError(CommonError.Error.InvalidChar, true);
 			break;

@@ -145,22 +145,22 @@ public class SeqBootReissue : MonoBehaviour
 		task_.Proc();
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
 			
-		if (stat == _NetTask.TaskBase.TASK_STAT.FINISHED)
+		if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			// 応答データを取得
 			_NetTask.ResetPasswordRepPacket recv = (_NetTask.ResetPasswordRepPacket)task_.GetResult();
 	        // 再発行成功
 			switch (recv.mServerResult.reply_code)
 			{
-			case _NetTask.SERVER_RESULT.SUCCESS :
+			case _NetTask.SERVER_RESULT.SERVER_RESULT_OK :
                 parent_.m_UserPass = string.Empty;
                 parent_.savePref();
 				mode_.Set(State.Result);
 				break;
-			case _NetTask.SERVER_RESULT.ERROR_SYMBOL_STRING :
+			case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_BADWORD :
 				setToError(CommonError.Error.InvalidChar);
 				break;
-			case _NetTask.SERVER_RESULT.FAIL :
+			case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_USER_NOT_FOUND :
                 dialog_ = CommonDialog.createInstance(false, true, false, null, "登録されたオーナー名とメールアドレスが\n一致しませんでした。", OnClickError, null, null, true, -22f, true);
                 mode_.Set(State.Error);
                 break;

@@ -51,42 +51,42 @@ public class WarningDisp: MonoBehaviour
         set 
         {
             // Codes that are not listed leave mText unchanged, and success and
-            // SERVER_FACILITY_RECOVERING clear it, so an empty label is drawn.
+            // SERVER_RESULT_NON clear it, so an empty label is drawn.
             switch( value ) 
             {
-                case _NetTask.SERVER_RESULT.SERVER_ACTION_FAILED: mText = "処理が生成できません。"; break;
+                case _NetTask.SERVER_RESULT.SERVER_ERROR_CALC_FAILED: mText = "処理が生成できません。"; break;
 
-                case _NetTask.SERVER_RESULT.SERVER_SUCCESS: mText = ""; break; // エラー文章なし.
+                case _NetTask.SERVER_RESULT.SERVER_RESULT_OK: mText = ""; break; // エラー文章なし.
 
-                case _NetTask.SERVER_RESULT.SERVER_FAILED: mText = "不明のエラーです。"; break;
-                case _NetTask.SERVER_RESULT.SERVER_DB_FAILED: mText = "DBのエラーです。"; break;
-                case _NetTask.SERVER_RESULT.SERVER_DATA_NOT_FOUND: mText = "データが見つかりませんでした。"; break;
-                case _NetTask.SERVER_RESULT.SERVER_DATA_NOT_ENOUGH: mText = "データが足りませんでした。"; break;
-                case _NetTask.SERVER_RESULT.SERVER_INVALID_PARAM: mText = "データが不正です。"; break;
-                case _NetTask.SERVER_RESULT.SERVER_DATA_DUPLICATE: mText = "データが重複しています。"; break;
-                case _NetTask.SERVER_RESULT.SERVER_PROC_FAILED: mText = "データが処理が失敗しました。"; break;
+                case _NetTask.SERVER_RESULT.SERVER_ERROR_UNKNOWN: mText = "不明のエラーです。"; break;
+                case _NetTask.SERVER_RESULT.SERVER_ERROR_DB_UNKNOWN: mText = "DBのエラーです。"; break;
+                case _NetTask.SERVER_RESULT.SERVER_ERROR_DB_DATA_NOT_FOUND: mText = "データが見つかりませんでした。"; break;
+                case _NetTask.SERVER_RESULT.SERVER_ERROR_DB_DATA_NOT_ENOUGH: mText = "データが足りませんでした。"; break;
+                case _NetTask.SERVER_RESULT.SERVER_ERROR_DB_DATA_INVALID: mText = "データが不正です。"; break;
+                case _NetTask.SERVER_RESULT.SERVER_ERROR_DB_DATA_DUPLICATE: mText = "データが重複しています。"; break;
+                case _NetTask.SERVER_RESULT.SERVER_ERROR_DB_DATA_ACCESSERR: mText = "データが処理が失敗しました。"; break;
 
-                case _NetTask.SERVER_RESULT.SERVER_CRITICAL_FAILED: mText = "致命的なエラーです。"; break;
-                case _NetTask.SERVER_RESULT.SERVER_VERSION_MISSMATCH: mText = "バージョンが違います。"; break;
+                case _NetTask.SERVER_RESULT.SERVER_ERROR_FATAL: mText = "致命的なエラーです。"; break;
+                case _NetTask.SERVER_RESULT.SERVER_ERROR_VERSION_INVALID: mText = "バージョンが違います。"; break;
 
-                case _NetTask.SERVER_RESULT.SERVER_BLANK_NAME: mText = "不正な名前です。"; break;    // 空白の名前
-                case _NetTask.SERVER_RESULT.SERVER_FACILITY_RECOVERY_NOT_STARTED   : mText = "まだ回復していません。"; break;    //回復していない
-                case _NetTask.SERVER_RESULT.SERVER_FACILITY_RECOVERING: mText = ""; break;
+                case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_BADWORD: mText = "不正な名前です。"; break;    // 空白の名前
+                case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_RECOVER_NOT_YET   : mText = "まだ回復していません。"; break;    //回復していない
+                case _NetTask.SERVER_RESULT.SERVER_RESULT_NON: mText = ""; break;
 
-                case _NetTask.SERVER_RESULT.SERVER_FACILITY_NOT_CONSTRUCTING: mText = "建設中ではありません。"; break;
-                case _NetTask.SERVER_RESULT.SERVER_FACILITY_ALREADY_BUILDED:  mText = "すでにかんせいしています。"; break;
-                case _NetTask.SERVER_RESULT.SERVER_FACILITY_BUILD_NOT_DONE:   mText = "まだ建設されていません。"; break; 
+                case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_NOT_IN_CONSTRUCTION: mText = "建設中ではありません。"; break;
+                case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_ALREADY_BUILD_COMPLETE:  mText = "すでにかんせいしています。"; break;
+                case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_CONSTRUCTION_NOT_YET:   mText = "まだ建設されていません。"; break; 
 
-                case _NetTask.SERVER_RESULT.SERVER_NOT_ENOUGH_ITEM: mText = "持ち物が足りません。"; break;
-                case _NetTask.SERVER_RESULT.SERVER_NOT_ENOUGH_MATERIALS: mText = "資材が足りませ。"; break;
-                case _NetTask.SERVER_RESULT.SERVER_NOT_ENOUGH_DP: mText = "DPが足りません。"; break;
-                case _NetTask.SERVER_RESULT.SERVER_NOT_ENOUGH_CP: mText = "CPが足りません。"; break;
+                case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_INVENTORY_NOT_ENOUGH: mText = "持ち物が足りません。"; break;
+                case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_RESOURCE_NOT_ENOUGH: mText = "資材が足りませ。"; break;
+                case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_DP_NOT_ENOUGH: mText = "DPが足りません。"; break;
+                case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_CP_NOT_ENOUGH: mText = "CPが足りません。"; break;
 
-                case _NetTask.SERVER_RESULT.SERVER_REQUIRE_TRAINING: mText = "調教が必要です。"; break;
-                case _NetTask.SERVER_RESULT.SERVER_REQUIRE_RACING: mText = "レースに出場しましょう。"; break;
+                case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_NEED_TRAINING: mText = "調教が必要です。"; break;
+                case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_NEED_RACE: mText = "レースに出場しましょう。"; break;
 
-                case _NetTask.SERVER_RESULT.SERVER_UNKNOWN_ERROR: mText = "不明なエラーです。"; break;
-                case _NetTask.SERVER_RESULT.SERVER_SKIP: mText = "処理を無視しました。"; break;
+                case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_UNKNOWN: mText = "不明なエラーです。"; break;
+                case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_IGNORED: mText = "処理を無視しました。"; break;
             }
         }
     }

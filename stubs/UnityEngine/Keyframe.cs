@@ -1,0 +1,19 @@
+// Stands in for the Unity engine: UnityEngine.Keyframe, one key of an AnimationCurve.
+namespace UnityEngine
+{
+	public struct Keyframe
+	{
+		public float time;
+		public float value;
+		public float inTangent;
+		public float outTangent;
+
+		public Keyframe(float time, float value, float inTangent, float outTangent)
+		{
+			this.time = time;
+			this.value = value;
+			this.inTangent = inTangent;
+			this.outTangent = outTangent;
+		}
+	}
+}

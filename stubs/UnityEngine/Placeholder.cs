@@ -1,0 +1,108 @@
+// Stands in for the Unity engine: what a scene or an asset file would hold. Not a Unity type; internal.
+// Scenes and prefabs can't be read here, so each serialized reference (public or [SerializeField]) of a
+// Component or GameObject type that a loaded scene's component leaves null gets a blank placeholder object,
+// and a placeholder object answers GetComponent with a blank component of the asked type. As Unity's
+// loading does, null serialized arrays and lists become empty, strings "", serializable classes new.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	internal static class Placeholder
+	{
+		internal const int SceneDepth = 3;
+
+		// A blank object standing for an asset (a prefab): outside the world until instantiated.
+		internal static GameObject Asset(string name)
+		{
+			GameObject go = new GameObject(name, -1);
+			go.mPlaceholder = true;
+			go.mDepth = SceneDepth;
+			return go;
+		}
+
+		// Fills the components of a freshly loaded scene's objects.
+		internal static void FillScene(IEnumerable<GameObject> roots)
+		{
+			foreach (GameObject root in roots) {
+				foreach (GameObject go in root.transform.Subtree()) {
+					foreach (Component c in go.mComponents.ToArray()) {
+						if (!(c is Transform)) {
+							Fill(c, go, SceneDepth);
+						}
+					}
+				}
+			}
+		}
+
+		// The blank component that a placeholder object gives for GetComponent.
+		internal static Component Blank(GameObject go, Type type)
+		{
+			Engine.sDefer++;
+			Component c;
+			try {
+				c = go.Attach(type);
+				Fill(c, go, go.mDepth);
+			} finally {
+				Engine.sDefer--;
+			}
+			Engine.Refresh(go);
+			return c;
+		}
+
+		static void Fill(object target, GameObject owner, int depth)
+		{
+			for (Type t = target.GetType(); t != null && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType) {
+				if (t.Assembly == typeof(Object).Assembly) {
+					continue;
+				}
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					if (f.IsInitOnly || !Object.IsSerialized(f) || f.GetValue(target) != null) {
+						continue;
+					}
+					object v = Make(f.FieldType, f.Name, owner, depth);
+					if (v != null) {
+						f.SetValue(target, v);
+					}
+				}
+			}
+		}
+
+		static object Make(Type type, string name, GameObject owner, int depth)
+		{
+			if (type == typeof(string)) {
+				return "";
+			}
+			if (type.IsArray) {
+				return Array.CreateInstance(type.GetElementType(), 0);
+			}
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
+				return Activator.CreateInstance(type);
+			}
+			bool component = typeof(Component).IsAssignableFrom(type);
+			if (component || type == typeof(GameObject)) {
+				if (depth <= 0 || (component && type.IsAbstract)) {
+					return null;
+				}
+				GameObject go = new GameObject(name, owner.mPlaceholder ? owner.mScene : owner.transform.root.gameObject.mScene);
+				go.mPlaceholder = true;
+				go.mDepth = depth - 1;
+				if (owner.mPlaceholder) {
+					go.transform.SetParent(owner.transform, false);
+				} else {
+					go.mOwner = owner;
+				}
+				return component ? (object)Blank(go, type) : go;
+			}
+			if (!typeof(Object).IsAssignableFrom(type) && type.Assembly != typeof(object).Assembly && type.IsClass && !type.IsAbstract && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type)
+					&& type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null && depth > 0) {
+				object o = Activator.CreateInstance(type, true);
+				Fill(o, owner, depth - 1);
+				return o;
+			}
+			return null;
+		}
+	}
+}

@@ -1,0 +1,56 @@
+// Stands in for the Unity engine: UnityEngine.Resources, the assets built into the player.
+// No asset files are here: Load gives a blank placeholder of the asked type (a GameObject when no type is
+// asked), the same object for the same path and type, and never null.
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		static readonly Dictionary<string, Object> sLoaded = new Dictionary<string, Object>();
+
+		public static Object Load(string path)
+		{
+			return Load(path, typeof(Object));
+		}
+
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			string key = systemTypeInstance.FullName + ":" + path;
+			Object asset;
+			if (sLoaded.TryGetValue(key, out asset) && asset) {
+				return asset;
+			}
+			string name = path.Substring(path.LastIndexOf('/') + 1);
+			if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject)) {
+				asset = Placeholder.Asset(name);
+			} else if (typeof(Component).IsAssignableFrom(systemTypeInstance)) {
+				asset = Placeholder.Asset(name).GetComponent(systemTypeInstance);
+			} else {
+				asset = Blank(systemTypeInstance);
+				asset.name = name;
+			}
+			sLoaded[key] = asset;
+			return asset;
+		}
+
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			AsyncOperation op = new AsyncOperation();
+			op.Done();
+			return op;
+		}
+
+		// A new object of the type as an asset file would give it: the parameterless constructor when there is one.
+		internal static Object Blank(Type type)
+		{
+			try {
+				return (Object)Activator.CreateInstance(type, true);
+			} catch (MissingMethodException) {
+				return (Object)RuntimeHelpers.GetUninitializedObject(type);
+			}
+		}
+	}
+}
