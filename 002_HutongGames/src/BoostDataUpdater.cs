@@ -119,10 +119,10 @@ public class BoostDataUpdater : MonoBehaviour
             case State.Update:
                 {
                     task_.Proc();
-                    if (task_.GetStat() == _NetTask.TaskBase.TASK_STAT.FINISHED)
+                    if (task_.GetStat() == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
                     {
                         _NetTask.UpdateTrainingBoostRepPacket repPacket = task_.GetResult() as _NetTask.UpdateTrainingBoostRepPacket;
-                        if (repPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.RESULT_SUCCESS)
+                        if (repPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
                         {
                             _NetTask.UpdateTrainingBoostReqPacket reqPacket = task_.GetRequest() as _NetTask.UpdateTrainingBoostReqPacket;
                             new _NetTask.DataSyncHelper(GameContext.instance.mUserData).Update(reqPacket, repPacket);

@@ -238,8 +238,8 @@ public class ClubBBSView : MonoBehaviour
 
 	bool isJoinedClub()
 	{
-		return gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.R_MEMBER
-			|| gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.R_LEADER;
+		return gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.CLUB_ROLL_MEMBER
+			|| gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.CLUB_ROLL_LEADER;
 	}
 
 	// Use this for initialization
@@ -250,9 +250,9 @@ public class ClubBBSView : MonoBehaviour
 		gameContext_ = GameContext.instance;
 
 		AudioDB audioDB = gameContext_.mAudioDB;
-		AudioSource sound = audioDB.get(AudioDB.Category.System, (int)SystemAudio.cursor);
+		AudioSource sound = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
-		buttonKnob_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)SystemAudio.touch2);
+		buttonKnob_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		buttonSend_.soundOnClick = sound;
 		buttonUpdate_.soundOnClick = sound;
 		buttonThreadList_.soundOnClick = sound;
@@ -757,11 +757,11 @@ public class ClubBBSView : MonoBehaviour
 			task_.Proc();
 			yield return null;
 
-			if( _NetTask.TaskBase.TASK_STAT.END == task_.GetStat() )
+			if( _NetTask.TaskBase.TASK_STAT.STAT_DONE == task_.GetStat() )
 			{
 				// 成功したら
 				_NetTask.BbsFetchRepPacket result = task_.GetResult() as _NetTask.BbsFetchRepPacket;
-				if( _NetTask.SERVER_RESULT.SR_SUCCESS == result.mServerResult.reply_code )
+				if( _NetTask.SERVER_RESULT.SERVER_RESULT_OK == result.mServerResult.reply_code )
 				{
 					for( uint i = 0; i < result.mMsgLen; ++i )
 					{
@@ -828,18 +828,18 @@ public class ClubBBSView : MonoBehaviour
 			task_.Proc();
 			yield return null;
 			
-			if( _NetTask.TaskBase.TASK_STAT.END == task_.GetStat() )
+			if( _NetTask.TaskBase.TASK_STAT.STAT_DONE == task_.GetStat() )
 			{
 				// 成功したら
 				_NetTask.BbsPostRepPacket result = task_.GetResult() as _NetTask.BbsPostRepPacket;
-				if( _NetTask.SERVER_RESULT.SR_SUCCESS == result.mServerResult.reply_code )
+				if( _NetTask.SERVER_RESULT.SERVER_RESULT_OK == result.mServerResult.reply_code )
 				{
 					textField.Text = string.Empty;
 					ObjectUtil.destroyTask( ref task_ );
 					ulong date = getDate( cacher );
 					StartCoroutine( procFetchBBS( clubID, date, cacher, scroll) );
 				}
-				else if( _NetTask.SERVER_RESULT.SR_PROHIBIT_CHAR == result.mServerResult.reply_code )
+				else if( _NetTask.SERVER_RESULT.SERVER_RESULT_NG_BADWORD == result.mServerResult.reply_code )
 				{
 					CommonDialog.CommonDialogDB commonDialogDB = GameContext.instance.mCommonDialogDB;
 					commonDialogDB.createDialog(CommonDialog.ID.ErrorProhibitChar, CommonDialog.onClickDefault);

@@ -29,9 +29,9 @@ public class ClubChangeLeader : MonoBehaviour
 		gameContext_ = GameContext.instance;
 
 		AudioDB       audioDB         = gameContext_.mAudioDB;
-		AudioSource   decideSound     = audioDB.get( AudioDB.Category.System, (int)SystemAudio.cursor );
+		AudioSource   decideSound     = audioDB.get( AudioDB.Category.System, (int)AudioDB.System.ok );
 
-		buttonClose_.soundOnClick = audioDB.get( AudioDB.Category.System, (int)SystemAudio.back );
+		buttonClose_.soundOnClick = audioDB.get( AudioDB.Category.System, (int)AudioDB.System.window_close_a );
 
 		buttonClose_.SetValueChangedDelegate( onClickClose );
 
@@ -62,7 +62,7 @@ public class ClubChangeLeader : MonoBehaviour
 			{
 				me.set( clubData.mMember[ i ] );
 				
-				if( _NetTask.CLUB_ROLL.R_LEADER == clubData.mMember[ i ].mRoll )
+				if( _NetTask.CLUB_ROLL.CLUB_ROLL_LEADER == clubData.mMember[ i ].mRoll )
 				{
 					ObjectUtil.enableButton2( false, me.object_.GetComponent<UIButton>() );
 				}
@@ -77,7 +77,7 @@ public class ClubChangeLeader : MonoBehaviour
 		gameContext_ = GameContext.instance;
 
 		AudioDB       audioDB         = gameContext_.mAudioDB;
-		AudioSource   decideSound     = audioDB.get( AudioDB.Category.System, (int)SystemAudio.cursor );
+		AudioSource   decideSound     = audioDB.get( AudioDB.Category.System, (int)AudioDB.System.ok );
 
 		int i = 0;
 		foreach( ClubMain.Member member in members_ )
@@ -94,7 +94,7 @@ public class ClubChangeLeader : MonoBehaviour
 			parent_.setNeedReset();
 		}
 		
-		parent_.setState( Scene_Club.State.Main, gameObject );
+		parent_.setState( Scene_Club.State_Main, gameObject );
 	}
 
 	void onClickClubMember( IUIObject obj )
@@ -117,7 +117,7 @@ public class ClubChangeLeader : MonoBehaviour
 
 			CommonDialog.CommonDialogDB commonDialogDB = gameContext_.mCommonDialogDB;
 			commonDialogDB.setString( CommonDialog.ParamID.OwnerName, clubData.mMember[ index ].mUserName );
-			CommonDialog.ID dialogID = (mode_ == Mode_ChangeLeader) ? CommonDialog.ID.ClubChangeLeader : CommonDialog.ID.ClubRemoveMember;
+			CommonDialog.ID dialogID = (mode_ == Mode_ChangeLeader) ? CommonDialog.ID.ClubChangeLeaderConfirm : CommonDialog.ID.ClubManageConfirm;
 			
 			gameContext_.mCommonDialogDB.createDialog( dialogID, onClickManage );
 		}
@@ -134,7 +134,7 @@ public class ClubChangeLeader : MonoBehaviour
 				{
 					return;
 				}
-				_NetTask.CLUB_MNG_REQ reqType = mode_ == Mode_ChangeLeader ? _NetTask.CLUB_MNG_REQ.C_CHANGE_LEADER : _NetTask.CLUB_MNG_REQ.C_REMOVE_MEMBER;
+				_NetTask.CLUB_MNG_REQ reqType = mode_ == Mode_ChangeLeader ? _NetTask.CLUB_MNG_REQ.CLUB_MNG_DEVOLVE : _NetTask.CLUB_MNG_REQ.CLUB_MNG_EXPEL;
 				parent_.manageClub( gameContext_.mUserData.mClubInfo.mClubID, target_.mUserID, reqType, onResult );
 			}
 		}
@@ -148,7 +148,7 @@ public class ClubChangeLeader : MonoBehaviour
 		{
 			changed_ = true;
 			commonDialogDB.setString(CommonDialog.ParamID.OwnerName, target_.mUserName);
-			CommonDialog.ID dialogID = (mode_ == Mode_ChangeLeader) ? CommonDialog.ID.ClubChangeLeaderSuccess : CommonDialog.ID.ClubRemoveMemberSuccess;
+			CommonDialog.ID dialogID = (mode_ == Mode_ChangeLeader) ? CommonDialog.ID.ClubChangeLeaderSuccess : CommonDialog.ID.ClubManageSuccess;
 			commonDialogDB.createDialog(dialogID, onClickManageSuccess);
 		}
 		else

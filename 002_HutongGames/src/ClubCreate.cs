@@ -26,8 +26,8 @@ public class ClubCreate : MonoBehaviour
 	public SpriteText	textClubProfileLength_;
 	
 	private Scene_Club parent_;
-	private _NetTask.CLUB_PLAY_ATTR clubPolicy_ 		= _NetTask.CLUB_PLAY_ATTR.JOSHU;				//入会の条件
-	private _NetTask.CLUB_RECRUIT_STATE clubRecruite_	= _NetTask.CLUB_RECRUIT_STATE.OPEN;				//入会の募集
+	private _NetTask.CLUB_PLAY_ATTR clubPolicy_ 		= _NetTask.CLUB_PLAY_ATTR.CLUB_PLAY_ATTR_EASY;				//入会の条件
+	private _NetTask.CLUB_RECRUIT_STATE clubRecruite_	= _NetTask.CLUB_RECRUIT_STATE.CLUB_RECRUIT_STATE_WELCOME;				//入会の募集
 	
 	void		Start()
 	{
@@ -199,7 +199,7 @@ public class ClubCreate : MonoBehaviour
 			Destroy(dialog);
 			
 			parent_.setNeedReset();
-			parent_.setState(Scene_Club.State.CLUB, this.gameObject);
+			parent_.setState(Scene_Club.State_Main, this.gameObject);
 		}
 	}
 	

@@ -10,7 +10,6 @@
  */
 using UnityEngine;
 using System.Collections;
-using _ScheduleSystem;
 using System;
 
 
@@ -397,7 +396,7 @@ public class ClubHorseSelect : MonoBehaviour
 			switch ((_NetTask.RaceRegulation)mRegulationID)
 			{
 				//父母指定
-				case _NetTask.RaceRegulation.ITEMID:
+				case _NetTask.RaceRegulation.RACE_REG_PARENT_ID_EQUAL:
 					_NetTask.HorseData hdata = null;
 					// The regulation value is an item horse ID. If it is found, the text uses the
 					// sire or dam template chosen by that horse's mSexType, and the candidate
@@ -434,7 +433,7 @@ public class ClubHorseSelect : MonoBehaviour
 					Debug.Log("lockText###################");
 					break;
 				//脚質指定
-				case _NetTask.RaceRegulation.LEG_TYPE:
+				case _NetTask.RaceRegulation.RACE_REG_LEG_TYPE_EQUAL:
 					// The value is cast to a leg type for the text, and the candidate passes when
 					// its mLegType equals the value.
 					cddb.setString(CommonDialog.ParamID.OwnerName, DOCMStringUtil.getLegTypeStr((DOCMParam.LEG_TYPE)(byte)mRegulationVal));
@@ -465,7 +464,7 @@ public class ClubHorseSelect : MonoBehaviour
 					Debug.Log(tempStr);
 					break;
 				//性別
-				case _NetTask.RaceRegulation.SEX:
+				case _NetTask.RaceRegulation.RACE_REG_SEX_TYPE:
 					cddb.setString(CommonDialog.ParamID.OwnerName, DOCMStringUtil.getSexTypeStr((DOCMParam.SEX_TYPE)(byte)mRegulationVal));
 					tempStr = cddb.getText(raceSelectTable.get(@"reg_sex"));
 					event_text += tempStr; ///NGToggle
@@ -502,7 +501,7 @@ public class ClubHorseSelect : MonoBehaviour
 					Debug.Log(tempStr);
 					break;
 				//ガチャ(ガチャ出身馬一覧)
-				case _NetTask.RaceRegulation.GATCHA_ID: 
+				case _NetTask.RaceRegulation.RACE_REG_GATCHA_ID: 
 					// The text comes from the first gacha whose mCategory equals the value.
 					// event_text is assigned below rather than appended to, so afterwards it holds
 					// only this rule's text.
@@ -546,7 +545,7 @@ public class ClubHorseSelect : MonoBehaviour
 					break;
 
 				//トレセン所属馬のみ指定
-				case _NetTask.RaceRegulation.HORSE:
+				case _NetTask.RaceRegulation.RACE_REG_HORSE_BREEDING_ITEM_ID:
 					_NetTask.HorseData hdata2 = null;
 					// Applies only when the value names a known item horse. The candidate passes
 					// when its mBreedingItemID equals the value.
@@ -584,7 +583,7 @@ public class ClubHorseSelect : MonoBehaviour
 					Debug.Log(tempStr);
 					break;
 
-				case _NetTask.RaceRegulation.EVO_HORSE:
+				case _NetTask.RaceRegulation.RACE_REG_HORSE_EVO:
 					// Values 1 to 5 each test the awakening fields. 1 needs mEvoFuncFlag above 0
 					// with mEvoHeredityFlag 1; 2 and 3 need mEvoFuncFlag above 0 with heredity 0;
 					// 4 needs all three fields at 0; 5 needs mEvoFuncFlag above 0 with heredity 0
@@ -706,7 +705,7 @@ public class ClubHorseSelect : MonoBehaviour
 					Debug.Log(tempStr);
 					break;
 
-				case _NetTask.RaceRegulation.RACE_HORSE:
+				case _NetTask.RaceRegulation.RACE_REG_HORSE_AROUSAL_TYPE01:
 					tempStr = "覚醒能力を持った競争馬専用";
 					event_text += tempStr;
 					// Refuses horses whose mEvoFuncFlag is above 0 and passes those at 0.
@@ -732,7 +731,7 @@ public class ClubHorseSelect : MonoBehaviour
 					Debug.Log(tempStr);
 					break;
 
-				case _NetTask.RaceRegulation.RACE_HORSE_2:
+				case _NetTask.RaceRegulation.RACE_REG_ADAROUSAL:
 
 					tempStr = "殿堂現役馬を除く覚醒能力を持った競争馬専用";
 					event_text += tempStr;
@@ -759,7 +758,7 @@ public class ClubHorseSelect : MonoBehaviour
 					Debug.Log(tempStr);
 					break;
 
-				case _NetTask.RaceRegulation.RACE_HORSE_GROUND:
+				case _NetTask.RaceRegulation.RACE_REG_TURF_DIRT:
 					// Text is set only for values 1 and 0, but any value passes when it equals
 					// mGroundType.
 					if (mRegulationVal == (uint)1)

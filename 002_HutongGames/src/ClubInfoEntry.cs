@@ -31,7 +31,7 @@ public class ClubInfoEntry: MonoBehaviour
 	void Start () {
 		var gameContext = GameContext.instance;	
 		var audioDB = gameContext.mAudioDB;
-		var audioDef = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.Click1);
+		var audioDef = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		buttonDetail_.soundOnClick = audioDef;
 
 		buttonDetail_.SetValueChangedDelegate(onClickDetail);

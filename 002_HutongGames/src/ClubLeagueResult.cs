@@ -84,7 +84,7 @@ public class ClubLeagueResult : CategoryIconHolderSimple
     {
       int index = (int) rewardReceivedInfo.mOwnerGrade + 6;
       strBuilder.AppendFormat("オーナーランク{0}での賞品を獲得しました！", (object) GameStatic.RankName[index]);
-      num1 = Mathf.Min((int) (rewardReceivedInfo.mOwnerGrade - 1U) / 5 + 1, 4);
+      num1 = Mathf.Min((int) (rewardReceivedInfo.mOwnerGrade - 1) / 5 + 1, 4);
     }
     this.textRewardTitle_.Text = strBuilder.ToString();
     _NetTask.ObjectData objectData1;

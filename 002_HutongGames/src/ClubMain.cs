@@ -112,8 +112,8 @@ public class ClubMain : MonoBehaviour {
 
 	public const double LimitManageTime = 10;
 
-	private _NetTask.CLUB_PLAY_ATTR manageClubPolicy_ = _NetTask.CLUB_PLAY_ATTR.RANDOM;
-	private _NetTask.CLUB_RECRUIT_STATE manageClubRecruite_ = _NetTask.CLUB_RECRUIT_STATE.FREE;
+	private _NetTask.CLUB_PLAY_ATTR manageClubPolicy_ = _NetTask.CLUB_PLAY_ATTR.CLUB_PLAY_ATTR_EASY;
+	private _NetTask.CLUB_RECRUIT_STATE manageClubRecruite_ = _NetTask.CLUB_RECRUIT_STATE.CLUB_RECRUIT_STATE_WELCOME;
 
 	public GameObject memberInfoPrefab_;
 	public GameObject matchHistoryPrefab_;
@@ -215,8 +215,8 @@ public class ClubMain : MonoBehaviour {
 		if((int)clubInfo.mLeagueInfo.mPrevLeague <= 0) {
 			return false;
 		}
-		if(gameContext.mUserData.mClubRoll == _NetTask.CLUB_ROLL.LEADER
-		|| gameContext.mUserData.mClubRoll == _NetTask.CLUB_ROLL.MEMBER) {
+		if(gameContext.mUserData.mClubRoll == _NetTask.CLUB_ROLL.CLUB_ROLL_LEADER
+		|| gameContext.mUserData.mClubRoll == _NetTask.CLUB_ROLL.CLUB_ROLL_MEMBER) {
 			int lastRound = GameStatic.getPrefInt(GameStatic.PrefKey.ClubLeagueUpdate, 0);
 			return lastRound != (int)clubInfo.mLeagueInfo.mCurrRound;
 		}
@@ -296,8 +296,8 @@ public class ClubMain : MonoBehaviour {
 		}
 
 		AudioDB audioDB = gameContext_.mAudioDB;
-		AudioSource seEntry = audioDB.get(AudioDB.Category.System, (int)AudioDB.SystemSE.Entry);
-		buttonClose_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.SystemSE.Cancel);
+		AudioSource seEntry = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
+		buttonClose_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 		buttonHelp_.soundOnClick = seEntry;
 
 		buttonFindClub_.soundOnClick = seEntry;
@@ -373,7 +373,7 @@ public class ClubMain : MonoBehaviour {
 		list.AddItem(scrollable_);
 
 		initialize();
-		if(gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.APPLICANT) {
+		if(gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.CLUB_ROLL_MEMBER_REQ) {
 			if(0 >= clubInfo_.mUserNum) {
 				gameContext_.mCommonDialogDB.createDialog(CommonDialog.ID.ClubErrorEmpty, CommonDialog.onClickDefault);
 			}
@@ -459,7 +459,7 @@ public class ClubMain : MonoBehaviour {
 	private void initializeMemberEntries() {
 		gameContext_ = GameContext.instance;
 		AudioDB audioDB = gameContext_.mAudioDB;
-		AudioSource seEntry = audioDB.get(AudioDB.Category.System, (int)AudioDB.SystemSE.Entry);
+		AudioSource seEntry = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		int index = 0;
 		foreach(Member member in members_) {
 			member.initialize(index, onClickClubMember, seEntry);
@@ -509,8 +509,8 @@ public class ClubMain : MonoBehaviour {
 		} else {
 			clubInfo_ = clubData_.mClubInfo;
 		}
-		if(isOwnClub() && gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.NO_CLUB && parent_) {
-			parent_.setState((int)ClubMainStates.NOCLUB, this.gameObject);
+		if(isOwnClub() && gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.CLUB_ROLL_NONE && parent_) {
+			parent_.setState(Scene_Club.State_Unjoined, this.gameObject);
 			return;
 		}
 		setClubData(clubData);
@@ -570,7 +570,7 @@ public class ClubMain : MonoBehaviour {
 			tabs_[0].gameObject.SetActive(true);
 			_NetTask.UserData userData = gameContext_.mUserData;
 			_NetTask.CLUB_ROLL roll = gameContext_.mUserData.mClubRoll;
-			if(clubInfo_.mReqUserNum <= 0 || roll != _NetTask.CLUB_ROLL.LEADER) {
+			if(clubInfo_.mReqUserNum <= 0 || roll != _NetTask.CLUB_ROLL.CLUB_ROLL_LEADER) {
 				numRequests_.gameObject.SetActive(false);
 				numRequests2_.gameObject.SetActive(false);
 			} else {
@@ -578,12 +578,12 @@ public class ClubMain : MonoBehaviour {
 				numRequests_.Text = num;
 				numRequests2_.Text = num;
 			}
-			if(userData.mClubRoll != _NetTask.CLUB_ROLL.LEADER) {
+			if(userData.mClubRoll != _NetTask.CLUB_ROLL.CLUB_ROLL_LEADER) {
 				tabs_[2].gameObject.SetActive(false);
 				buttonRequestList_.gameObject.SetActive(false);
 				buttonChangeLeader_.gameObject.SetActive(false);
 				buttonLeave_.Text = "脱退";
-				if(userData.mClubRoll == _NetTask.CLUB_ROLL.MEMBER) {
+				if(userData.mClubRoll == _NetTask.CLUB_ROLL.CLUB_ROLL_MEMBER) {
 					buttonLeave_.gameObject.SetActive(true);
 				} else {
 					buttonLeave_.gameObject.SetActive(false);
@@ -731,12 +731,12 @@ public class ClubMain : MonoBehaviour {
 				if(userData.mUserID == clubData.mMember[i].mUserID) {
 					member.object_.GetComponent<UIButton>().controlIsEnabled = false;
 					setOwn(member);
-					if(clubData.mMember[i].mRoll == _NetTask.CLUB_ROLL.LEADER) {
+					if(clubData.mMember[i].mRoll == _NetTask.CLUB_ROLL.CLUB_ROLL_LEADER) {
 						setLeader(member);
 					}
 				} else {
 					member.object_.GetComponent<UIButton>().controlIsEnabled = true;
-					if(clubData.mMember[i].mRoll == _NetTask.CLUB_ROLL.LEADER) {
+					if(clubData.mMember[i].mRoll == _NetTask.CLUB_ROLL.CLUB_ROLL_LEADER) {
 						setLeader(member);
 					}
 				}
@@ -833,11 +833,11 @@ public class ClubMain : MonoBehaviour {
 	}
 
 	private void onClickFindClub(IUIObject obj) {
-		parent_.setState((int)ClubMainStates.FIND, this.gameObject);
+		parent_.setState(Scene_Club.State_FindClub, this.gameObject);
 	}
 
 	private void onClickRequestList(IUIObject obj) {
-		parent_.setState((int)ClubMainStates.REQUESTS, this.gameObject);
+		parent_.setState(Scene_Club.State_RequestList, this.gameObject);
 	}
 
 	private void onClickChangeLeader(IUIObject obj) {
@@ -847,22 +847,22 @@ public class ClubMain : MonoBehaviour {
 		if(!canManageClubMember()) {
 			return;
 		}
-		parent_.setState((int)ClubMainStates.CHANGE_MASTER, this.gameObject);
+		parent_.setState(Scene_Club.State_ChangeLeader, this.gameObject);
 	}
 
 	private void onClickLeave(IUIObject obj) {
 		if(!canManageClubMember()) {
 			return;
 		}
-		if(1 < clubInfo_.mUserNum && gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.LEADER) {
+		if(1 < clubInfo_.mUserNum && gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.CLUB_ROLL_LEADER) {
 			if(null == parent_.getClubData()) {
 				return;
 			}
-			parent_.setState((int)ClubMainStates.SELECT_MASTER_LEAVE, this.gameObject);
+			parent_.setState(Scene_Club.State_ChangeLeader, this.gameObject);
 		} else {
 			CommonDialog.CommonDialogDB db = gameContext_.mCommonDialogDB;
-			CommonDialog.ID dialogID = (gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.LEADER) ?
-									   CommonDialog.ID.ClubLeaveLastConfirm :
+			CommonDialog.ID dialogID = (gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.CLUB_ROLL_LEADER) ?
+									   CommonDialog.ID.ClubBreakConfirm :
 									   CommonDialog.ID.ClubLeaveConfirm;
 			db.createDialog(dialogID, onClickConfirmLeave);
 		}
@@ -875,10 +875,10 @@ public class ClubMain : MonoBehaviour {
 				if(!canManageClubMember()) {
 					return;
 				}
-				if(gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.LEADER) {
-					parent_.manageClub(clubInfo_.mClubID, gameContext_.mUserData.mUserID, _NetTask.CLUB_MNG_REQ.CANCEL_MEMBER, onResultBreak);
+				if(gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.CLUB_ROLL_LEADER) {
+					parent_.manageClub(clubInfo_.mClubID, gameContext_.mUserData.mUserID, _NetTask.CLUB_MNG_REQ.CLUB_MNG_LEAVE, onResultBreak);
 				} else {
-					parent_.manageClub(clubInfo_.mClubID, gameContext_.mUserData.mUserID, _NetTask.CLUB_MNG_REQ.CANCEL_MEMBER, onResultLeave);
+					parent_.manageClub(clubInfo_.mClubID, gameContext_.mUserData.mUserID, _NetTask.CLUB_MNG_REQ.CLUB_MNG_LEAVE, onResultLeave);
 				}
 			}
 		}
@@ -888,8 +888,8 @@ public class ClubMain : MonoBehaviour {
 		IconCaches.instance.deleteClub(clubInfo_.mClubID);
 		clubInfo_ = gameContext_.mUserData.mClubInfo;
 		ClubBBSView.resetClub();
-		if(gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.NO_CLUB) {
-			parent_.setState((int)ClubMainStates.NOCLUB, this.gameObject);
+		if(gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.CLUB_ROLL_NONE) {
+			parent_.setState(Scene_Club.State_Unjoined, this.gameObject);
 		} else {
 			initialize();
 		}
@@ -917,7 +917,7 @@ public class ClubMain : MonoBehaviour {
 		clubJoinInfo_.SetActive(true);
 		buttonCancelJoin_.gameObject.SetActive(false);
 		buttonJoin_.gameObject.SetActive(true);
-		if(clubInfo_.mRecruitState == _NetTask.CLUB_RECRUIT_STATE.APPLICATION) {
+		if(clubInfo_.mRecruitState == _NetTask.CLUB_RECRUIT_STATE.CLUB_RECRUIT_STATE_CONFIRM) {
 			buttonJoin_.Text = "参加申請する";
 		} else {
 			buttonJoin_.Text = "参加する";
@@ -935,8 +935,8 @@ public class ClubMain : MonoBehaviour {
 	private void setJoinInfo() {
 		bool ownClub = isOwnClub();
 		if(!ownClub) {
-			if(clubInfo_.mRecruitState == _NetTask.CLUB_RECRUIT_STATE.LOCKED
-			|| (clubInfo_.mRecruitState != _NetTask.CLUB_RECRUIT_STATE.APPLICATION
+			if(clubInfo_.mRecruitState == _NetTask.CLUB_RECRUIT_STATE.CLUB_RECRUIT_STATE_NO_THX
+			|| (clubInfo_.mRecruitState != _NetTask.CLUB_RECRUIT_STATE.CLUB_RECRUIT_STATE_CONFIRM
 				&& 8 <= clubInfo_.mUserNum)) {
 				createJoinInfoNone();
 				ObjectUtil.enableButton(false, buttonJoin_);
@@ -944,11 +944,11 @@ public class ClubMain : MonoBehaviour {
 			}
 		}
 		switch(gameContext_.mUserData.mClubRoll) {
-		case _NetTask.CLUB_ROLL.NO_CLUB:
+		case _NetTask.CLUB_ROLL.CLUB_ROLL_NONE:
 			createJoinInfoNone();
 			ObjectUtil.enableButton(true, buttonJoin_);
 			break;
-		case _NetTask.CLUB_ROLL.APPLICANT:
+		case _NetTask.CLUB_ROLL.CLUB_ROLL_MEMBER_REQ:
 			if(ownClub) {
 				createJoinInfoMemberReq();
 			} else {
@@ -996,17 +996,17 @@ public class ClubMain : MonoBehaviour {
 		StringBuilder builder = GameStatic.getTempStrBuilder();
 		builder.Append(raceProgram.mCourseName);
 		builder.Append(" ");
-		if(raceProgram.mGroundType == DOCMParam.GROUND_TYPE.DIRT) {
-			builder.Append(DOCMStringUtil.getGroundTypeStrColor(DOCMParam.GROUND_TYPE.DIRT));
-			builder.Append(DOCMStringUtil.getGroundTypeStr(DOCMParam.GROUND_TYPE.DIRT, 0));
+		if(raceProgram.mGroundType == DOCMParam.GROUND_TYPE.GROUND_TYPE_DIRT) {
+			builder.Append(DOCMStringUtil.getGroundTypeStrColor(DOCMParam.GROUND_TYPE.GROUND_TYPE_DIRT));
+			builder.Append(DOCMStringUtil.getGroundTypeStr(DOCMParam.GROUND_TYPE.GROUND_TYPE_DIRT, 0));
 		} else {
-			builder.Append(DOCMStringUtil.getGroundTypeStrColor(DOCMParam.GROUND_TYPE.TURF));
-			builder.Append(DOCMStringUtil.getGroundTypeStr(DOCMParam.GROUND_TYPE.TURF, (int)raceProgram.mCourseID));
+			builder.Append(DOCMStringUtil.getGroundTypeStrColor(DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF));
+			builder.Append(DOCMStringUtil.getGroundTypeStr(DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF, (int)raceProgram.mCourseID));
 		}
 		builder.Append(Color.white);
 
-		if(raceProgram.mInOutType == (uint)DOCMParam.INOUT_TYPE.OUTER) {
-			builder.AppendFormat("{0} ", DOCMStringUtil.getInOutTypeStr(DOCMParam.INOUT_TYPE.OUTER));
+		if(raceProgram.mInOutType == (uint)DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT) {
+			builder.AppendFormat("{0} ", DOCMStringUtil.getInOutTypeStr(DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT));
 		}
 		builder.Append(" ");
 		builder.Append(raceProgram.mDistance);
@@ -1021,23 +1021,23 @@ public class ClubMain : MonoBehaviour {
 		StringBuilder builder = GameStatic.getTempStrBuilder();
 		builder.Append(raceProgram.mCourseName);
 		builder.Append(" ");
-		if(raceProgram.mGroundType == DOCMParam.GROUND_TYPE.DIRT) {
+		if(raceProgram.mGroundType == DOCMParam.GROUND_TYPE.GROUND_TYPE_DIRT) {
 			if(coloredGround) {
-				builder.Append(DOCMStringUtil.getGroundTypeStrColor(DOCMParam.GROUND_TYPE.DIRT));
+				builder.Append(DOCMStringUtil.getGroundTypeStrColor(DOCMParam.GROUND_TYPE.GROUND_TYPE_DIRT));
 			}
-			builder.Append(DOCMStringUtil.getGroundTypeStr(DOCMParam.GROUND_TYPE.DIRT, 0));
+			builder.Append(DOCMStringUtil.getGroundTypeStr(DOCMParam.GROUND_TYPE.GROUND_TYPE_DIRT, 0));
 		} else {
 			if(coloredGround) {
-				builder.Append(DOCMStringUtil.getGroundTypeStrColor(DOCMParam.GROUND_TYPE.TURF));
+				builder.Append(DOCMStringUtil.getGroundTypeStrColor(DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF));
 			}
-			builder.Append(DOCMStringUtil.getGroundTypeStr(DOCMParam.GROUND_TYPE.TURF, (int)raceProgram.mCourseID));
+			builder.Append(DOCMStringUtil.getGroundTypeStr(DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF, (int)raceProgram.mCourseID));
 		}
 		if(coloredGround) {
 			builder.Append(Color.white);
 		}
 
-		if(raceProgram.mInOutType == (uint)DOCMParam.INOUT_TYPE.OUTER) {
-			builder.AppendFormat("{0}", DOCMStringUtil.getInOutTypeStr(DOCMParam.INOUT_TYPE.OUTER));
+		if(raceProgram.mInOutType == (uint)DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT) {
+			builder.AppendFormat("{0}", DOCMStringUtil.getInOutTypeStr(DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT));
 		}
 
 		builder.Append(" ");
@@ -1199,8 +1199,8 @@ public class ClubMain : MonoBehaviour {
 			return;
 		}
 		switch(gameContext_.mUserData.mClubRoll) {
-		case _NetTask.CLUB_ROLL.LEADER:
-		case _NetTask.CLUB_ROLL.MEMBER:
+		case _NetTask.CLUB_ROLL.CLUB_ROLL_LEADER:
+		case _NetTask.CLUB_ROLL.CLUB_ROLL_MEMBER:
 			clubMatchInfo_.SetActive(true);
 			updateClubMatch();
 			break;
@@ -1217,7 +1217,7 @@ public class ClubMain : MonoBehaviour {
 
 	private void onClickMatchHistory(IUIObject obj) {
 		if(isOwnClub() && null != parent_) {
-			parent_.setState((int)ClubMainStates.MATCH_HISTORY, this.gameObject);
+			parent_.setState(Scene_Club.State_MatchHistory, this.gameObject);
 		} else {
 			gameContext_.sendMessage(GameContext.MessageID.Param0, (object)clubInfo_);
 			GameObject container = Instantiate(matchHistoryPrefab_) as GameObject;
@@ -1334,7 +1334,7 @@ public class ClubMain : MonoBehaviour {
 				parent_.setNeedReset();
 			}
 			initialize();
-			if(gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.APPLICANT) {
+			if(gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.CLUB_ROLL_MEMBER_REQ) {
 				gameContext_.mCommonDialogDB.createDialog(CommonDialog.ID.ClubJoinRequestSuccess, CommonDialog.onClickDefault);
 			} else {
 				gameContext_.mCommonDialogDB.createDialog(CommonDialog.ID.ClubJoinSuccess, CommonDialog.onClickDefault);
@@ -1351,17 +1351,17 @@ public class ClubMain : MonoBehaviour {
 		_NetTask.ClubManagementReqPacket request = new _NetTask.ClubManagementReqPacket();
 		request.mUserID = userData.mUserID;
 		request.mClubID = clubInfo_.mClubID;
-		request.mReqID = _NetTask.CLUB_MNG_REQ.JOIN;
+		request.mReqID = _NetTask.CLUB_MNG_REQ.CLUB_MNG_REQ_JOIN;
 		task_ = new _NetTask.TaskBase(request);
 		while(true) {
 			task_.Proc();
-			if(task_.GetStat() == _NetTask.TaskBase.TASK_STAT.COMPLETE) {
+			if(task_.GetStat() == _NetTask.TaskBase.TASK_STAT.STAT_DONE) {
 				_NetTask.ClubManagementRepPacket response = task_.GetResult() as _NetTask.ClubManagementRepPacket;
-				if(response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SUCCESS) {
+				if(response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
 					_NetTask.DataSyncHelper helper = new _NetTask.DataSyncHelper(userData);
 					helper.Update(request, response);
-				} else if(response.mServerResult.reply_code == _NetTask.SERVER_RESULT.ERROR_CLUB_MNG_BAN) {
-					gameContext.mCommonDialogDB.createDialog(CommonDialog.ID.ClubErrorMoveProhibited, CommonDialog.onClickDefault, true);
+				} else if(response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_CLUB_MOVE_PROHIBITED) {
+					gameContext.mCommonDialogDB.createDialog(CommonDialog.ID.ClubErrorMoveProhibited, CommonDialog.onClickDefault, true, CommonDialog.DefaultZOffset);
 					ObjectUtil.destroyTask(ref task_);
 					break;
 				} else {
@@ -1382,7 +1382,7 @@ public class ClubMain : MonoBehaviour {
 			if(parent_) {
 				clubInfo_ = gameContext_.mUserData.mClubInfo;
 				parent_.setNeedReset();
-				parent_.setState((int)ClubMainStates.NOCLUB, this.gameObject);
+				parent_.setState(Scene_Club.State_Unjoined, this.gameObject);
 				gameContext_.mCommonDialogDB.createDialog(CommonDialog.ID.ClubBackDownSuccess, CommonDialog.onClickDefault);
 			} else {
 				gameContext_.mCommonDialogDB.createDialog(CommonDialog.ID.ClubBackDownSuccess, onClickResultCancelClub);
@@ -1404,20 +1404,20 @@ public class ClubMain : MonoBehaviour {
 		_NetTask.ClubManagementReqPacket request = new _NetTask.ClubManagementReqPacket();
 		request.mUserID = userData.mUserID;
 		request.mClubID = clubInfo_.mClubID;
-		request.mReqID = _NetTask.CLUB_MNG_REQ.CANCEL_MEMBER;
+		request.mReqID = _NetTask.CLUB_MNG_REQ.CLUB_MNG_LEAVE;
 		request.mTgtUserID = userData.mUserID;
 		task_ = new _NetTask.TaskBase(request);
 		while(true) {
 			task_.Proc();
-			if(task_.GetStat() == _NetTask.TaskBase.TASK_STAT.COMPLETE) {
+			if(task_.GetStat() == _NetTask.TaskBase.TASK_STAT.STAT_DONE) {
 				_NetTask.ClubManagementRepPacket response = task_.GetResult() as _NetTask.ClubManagementRepPacket;
-				if(response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SUCCESS) {
+				if(response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
 					_NetTask.DataSyncHelper helper = new _NetTask.DataSyncHelper(userData);
 					helper.Update(request, response);
 					clubInfo_ = userData.mClubInfo;
-				} else if(response.mServerResult.reply_code == _NetTask.SERVER_RESULT.ERROR_CLUB_MNG_BAN) {
+				} else if(response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_CLUB_MOVE_PROHIBITED) {
 					response = null;
-					gameContext.mCommonDialogDB.createDialog(CommonDialog.ID.ClubErrorMoveProhibited, CommonDialog.onClickDefault, true);
+					gameContext.mCommonDialogDB.createDialog(CommonDialog.ID.ClubErrorMoveProhibited, CommonDialog.onClickDefault, true, CommonDialog.DefaultZOffset);
 				} else {
 					response = null;
 				}
@@ -1524,7 +1524,7 @@ public class ClubMain : MonoBehaviour {
 		_NetTask.ClubManagementReqPacket request = new _NetTask.ClubManagementReqPacket();
 		request.mUserID = userData.mUserID;
 		request.mClubID = clubInfo_.mClubID;
-		request.mReqID = _NetTask.CLUB_MNG_REQ.CHANGE_INFO;
+		request.mReqID = _NetTask.CLUB_MNG_REQ.CLUB_MNG_STATUS;
 		request.mClubName = clubInfo_.mClubName;
 		request.mClubComment = profile;
 		request.mPlayAttr = manageClubPolicy_;
@@ -1532,15 +1532,15 @@ public class ClubMain : MonoBehaviour {
 		task_ = new _NetTask.TaskBase(request);
 		while(true) {
 			task_.Proc();
-			if(task_.GetStat() == _NetTask.TaskBase.TASK_STAT.COMPLETE) {
+			if(task_.GetStat() == _NetTask.TaskBase.TASK_STAT.STAT_DONE) {
 				_NetTask.ClubManagementRepPacket response = task_.GetResult() as _NetTask.ClubManagementRepPacket;
-				if(response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SUCCESS) {
+				if(response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
 					_NetTask.DataSyncHelper helper = new _NetTask.DataSyncHelper(userData);
 					helper.Update(request, response);
-				} else if(response.mServerResult.reply_code == _NetTask.SERVER_RESULT.ERROR_PROHIBIT_CHAR) {
+				} else if(response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_BADWORD) {
 					response = null;
 					gameContext_.mCommonDialogDB.createDialog(CommonDialog.ID.ErrorProhibitChar, CommonDialog.onClickDefault);
-				} else if(response.mServerResult.reply_code == _NetTask.SERVER_RESULT.ERROR_CLUB_MNG_BAN) {
+				} else if(response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_CLUB_MOVE_PROHIBITED) {
 					response = null;
 					gameContext_.mCommonDialogDB.createDialog(CommonDialog.ID.ClubErrorMoveProhibited, CommonDialog.onClickDefault);
 				} else {
@@ -1597,10 +1597,10 @@ public class ClubMain : MonoBehaviour {
 		task_ = new _NetTask.TaskBase(request);
 		while(true) {
 			task_.Proc();
-			if(task_.GetStat() == _NetTask.TaskBase.TASK_STAT.COMPLETE) {
+			if(task_.GetStat() == _NetTask.TaskBase.TASK_STAT.STAT_DONE) {
 				_NetTask.FetchClubDataRepPacket response = task_.GetResult() as _NetTask.FetchClubDataRepPacket;
 				_NetTask.ClubData clubData = null;
-				if(response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SUCCESS) {
+				if(response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
 					_NetTask.DataSyncHelper helper = new _NetTask.DataSyncHelper(gameContext_.mUserData);
 					helper.Update(request, response);
 					//ソート//
@@ -1622,7 +1622,7 @@ public class ClubMain : MonoBehaviour {
 		if(null == result) {
 			return;
 		}
-		if(result.mClubLeagueRewardReceivedInfo.mLeague == _NetTask.CLUB_LEAGUE.NO_LEAGUE) {
+		if(result.mClubLeagueRewardReceivedInfo.mLeague == _NetTask.CLUB_LEAGUE.LEAGUE_NONE) {
 			return;
 		}
 		GameObject container = Instantiate(clubLeagueResultPrefab_) as GameObject;
@@ -1643,9 +1643,9 @@ public class ClubMain : MonoBehaviour {
 		_NetTask.TaskBase task = new _NetTask.TaskBase(request);
 		while(true) {
 			task.Proc();
-			if(task.GetStat() == _NetTask.TaskBase.TASK_STAT.COMPLETE) {
+			if(task.GetStat() == _NetTask.TaskBase.TASK_STAT.STAT_DONE) {
 				_NetTask.FetchLeagueRewardReceivedInfoRepPacket response = task.GetResult() as _NetTask.FetchLeagueRewardReceivedInfoRepPacket;
-				if(null != response && response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SUCCESS) {
+				if(null != response && response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
 					// error not handling//
 				} else {
 					response = null;
@@ -1807,10 +1807,10 @@ public class ClubMain : MonoBehaviour {
 			raceData.mMatchingClubID[1] = result.mClub1;
 			raceData.mClubInfo[0].mClubID = result.mClub0;
 			raceData.mClubInfo[0].mClubName = result.mClubName0;
-			raceData.mClubInfo[0].mLeagueInfo.mLeague = _NetTask.CLUB_LEAGUE.MASTER;
+			raceData.mClubInfo[0].mLeagueInfo.mLeague = _NetTask.CLUB_LEAGUE.LEAGUE_06;
 			raceData.mClubInfo[1].mClubID = result.mClub1;
 			raceData.mClubInfo[1].mClubName = result.mClubName1;
-			raceData.mClubInfo[1].mLeagueInfo.mLeague = _NetTask.CLUB_LEAGUE.MASTER;
+			raceData.mClubInfo[1].mLeagueInfo.mLeague = _NetTask.CLUB_LEAGUE.LEAGUE_06;
 
 			return raceData;
 		}
@@ -1836,9 +1836,9 @@ public class ClubMain : MonoBehaviour {
 		UIManager.instance.LockInput();
 		while(true) {
 			task_.Proc();
-			if(task_.GetStat() == _NetTask.TaskBase.TASK_STAT.COMPLETE) {
+			if(task_.GetStat() == _NetTask.TaskBase.TASK_STAT.STAT_DONE) {
 				_NetTask.FetchReplayDataRepPacket response = (_NetTask.FetchReplayDataRepPacket)task_.GetResult();
-				if(response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SUCCESS) {
+				if(response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
 				} else {
 					response = null;
 				}

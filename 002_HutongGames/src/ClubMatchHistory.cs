@@ -95,7 +95,7 @@ public class ClubMatchHistory : MonoBehaviour
     {
         if (clubInfo_ == gameContext_.mUserData.mClubInfo)
         {
-            parent_.setState(Scene_Club.State.Menu, gameObject);
+            parent_.setState(Scene_Club.State_Main, gameObject);
         }
         else
         {
@@ -250,10 +250,10 @@ public class ClubMatchHistory : MonoBehaviour
         while (true)
         {
             task_.Proc();
-            if (task_.GetStat() == TaskBase.TASK_STAT.SUCCEEDED)
+            if (task_.GetStat() == TaskBase.TASK_STAT.STAT_DONE)
             {
                 FetchCvcResultRepPacket result = task_.GetResult() as FetchCvcResultRepPacket;
-                if (result.mServerResult.reply_code == SERVER_RESULT.SUCCEEDED)
+                if (result.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
                 {
                     onResultDelegate(result);
                 }
@@ -290,17 +290,17 @@ public class ClubMatchHistory : MonoBehaviour
         while (true)
         {
             task_.Proc();
-            if (task_.GetStat() == TaskBase.TASK_STAT.SUCCEEDED)
+            if (task_.GetStat() == TaskBase.TASK_STAT.STAT_DONE)
             {
                 FetchReplayDataRepPacket result = (FetchReplayDataRepPacket)task_.GetResult();
                 bool isWhileCreating = false;
                 switch( result.mServerResult.reply_code )
                 {
                     // success.
-                    case SERVER_RESULT.SUCCEEDED:
+                    case SERVER_RESULT.SERVER_RESULT_OK:
                         break;
                     // while creating.
-                    case SERVER_RESULT.REJECTED:
+                    case SERVER_RESULT.SERVER_RESULT_NG_REPLAY_DATA_WHILE_CREATING:
                         isWhileCreating = true;
                         GameContext gameContext = GameContext.instance;
                         gameContext.mCommonDialogDB.createDialog(

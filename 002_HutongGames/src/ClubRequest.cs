@@ -229,7 +229,7 @@ public class ClubRequest : MonoBehaviour
             {
                 parent_.manageClub(clubInfo_.mClubID,
                                    0,
-                                   CLUB_MNG_REQ.REF_DENY_ALL,
+                                   CLUB_MNG_REQ.CLUB_MNG_DENY_ALL,
                                    onResultRefuseAll);
             }
         }

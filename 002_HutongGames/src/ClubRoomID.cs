@@ -49,7 +49,7 @@ public class ClubRoomID : MonoBehaviour {
 	
 	private void onClickClose(IUIObject obj) {
 		if (this.onClickDelegate_ != null) {
-			this.onClickDelegate_(this.gameObject, CommonDialog.ButtonType.BUTTON_CANCEL);
+			this.onClickDelegate_(this.gameObject, (int)CommonDialog.Return.Cancel);
 		}
 	}
 	/// <summary>
@@ -62,7 +62,7 @@ public class ClubRoomID : MonoBehaviour {
 		}
 		this.code_ = code;
 		if (this.onClickDelegate_ != null) {
-			this.onClickDelegate_(this.gameObject, CommonDialog.ButtonType.BUTTON_OK);
+			this.onClickDelegate_(this.gameObject, (int)CommonDialog.Return.OK);
 		}
 	}
 	/// <summary>

@@ -191,7 +191,7 @@ public class CommonMenuPanel : MonoBehaviour
             getLotteryNumberTask.Proc();
             getLotteryNumberResultTastStat = getLotteryNumberTask.GetStat();
 
-            if (getLotteryNumberResultTastStat != TaskBase.TASK_STAT.TASK_STAT_FINISHED)
+            if (getLotteryNumberResultTastStat != TaskBase.TASK_STAT.STAT_DONE)
             {
                 continue;
             }

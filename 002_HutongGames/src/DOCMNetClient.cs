@@ -447,10 +447,10 @@ public class DOCMNetClient : Photon.MonoBehaviour
 		task_ = new NetTask.TaskBase(request);
 		while (true) {
 			task_.Proc();
-			if (task_.GetStat() == NetTask.TaskBase.TASK_STAT.SUCCESS) {
+			if (task_.GetStat() == NetTask.TaskBase.TASK_STAT.STAT_DONE) {
 				var response = task_.GetResult() as NetTask.FetchNetRaceParamRepPacket;
 				int result;
-				if (response.mServerResult.reply_code == NetTask.SERVER_RESULT.NORMAL) {
+				if (response.mServerResult.reply_code == NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
 					result = Result_OK;
 					nextRaceParam_ = response;
 					nextRaceInformation_ = null;
@@ -684,10 +684,10 @@ public class DOCMNetClient : Photon.MonoBehaviour
 		task_ = new NetTask.TaskBase(request);
 		while (true) {
 			task_.Proc();
-			if (task_.GetStat() == NetTask.TaskBase.TASK_STAT.SUCCESS) {
+			if (task_.GetStat() == NetTask.TaskBase.TASK_STAT.STAT_DONE) {
 				var response = task_.GetResult() as NetTask.CvCEntryRepPacket;
 				int result;
-				if (response.mServerResult.reply_code == NetTask.SERVER_RESULT.NORMAL) {
+				if (response.mServerResult.reply_code == NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
 					result = Result_OK;
 					setEntryDone(true);
 				} else {
@@ -740,12 +740,12 @@ public class DOCMNetClient : Photon.MonoBehaviour
 				yield return null;
 			}
 			var response = task_.GetResult() as NetTask.CvCMatchingRepPacket;
-			if (response.mServerResult.reply_code == NetTask.SERVER_RESULT.NORMAL) {
+			if (response.mServerResult.reply_code == NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
 				matchResult_ = response;
 				ObjectUtil.destroyTask(ref task_);
 				onResult(Result_OK);
 				break;
-			} else if (response.mServerResult.reply_code == NetTask.SERVER_RESULT.CVCM_NOTMATCH) {
+			} else if (response.mServerResult.reply_code == NetTask.SERVER_RESULT.SERVER_RESULT_NG_MATCHING_NOT_READY) {
 				ObjectUtil.destroyTask(ref task_);
 				if (++retryCount < 10) {
 					yield return new WaitForSeconds(1f + paramLeagueEntryDurationTime_);
@@ -777,28 +777,28 @@ public class DOCMNetClient : Photon.MonoBehaviour
 		return false;
 	}
 
-	public float getWaitTime(NetTask.RaceCategory raceCategory)
+	public float getWaitTime(ushort raceCategory)
 	{
-		switch (raceCategory) {
-		case NetTask.RaceCategory.CLUB_VS_CLUB:
+		switch ((NetTask.RaceCategory)raceCategory) {
+		case NetTask.RaceCategory.RACE_CATEGORY_P2P_LEAGUE:
 			return paramLeagueJoinWaitTime_;
-		case NetTask.RaceCategory.RANK_RACE:
+		case NetTask.RaceCategory.RACE_CATEGORY_P2P_WORLD_RANK:
 			return paramRankJoinWaitTime_;
-		case NetTask.RaceCategory.GROW_RACE:
+		case NetTask.RaceCategory.RACE_CATEGORY_P2P_WORLD_GROW:
 			return paramGrowJoinWaitTime_;
 		default: // 募集中フレンド戦はおまけ
 			return 36000f; // 10時間
 		}
 	}
 
-	public int getMaxPlayers(NetTask.RaceCategory raceCategory)
+	public int getMaxPlayers(ushort raceCategory)
 	{
-		switch (raceCategory) {
-		case NetTask.RaceCategory.CLUB_VS_CLUB:
+		switch ((NetTask.RaceCategory)raceCategory) {
+		case NetTask.RaceCategory.RACE_CATEGORY_P2P_LEAGUE:
 			return MaxOpenMatchNumPlayers;
-		case NetTask.RaceCategory.RANK_RACE:
+		case NetTask.RaceCategory.RACE_CATEGORY_P2P_WORLD_RANK:
 			return MaxOpenMatchNumPlayers;
-		case NetTask.RaceCategory.GROW_RACE:
+		case NetTask.RaceCategory.RACE_CATEGORY_P2P_WORLD_GROW:
 			return MaxOpenMatchNumPlayers;
 		default : // 募集中フレンド戦はおまけ
 			return MaxNumPlayers;
@@ -824,7 +824,7 @@ public class DOCMNetClient : Photon.MonoBehaviour
 
 	void OnConnectedToMaster()
 	{
-		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.ConnectedToMaster);
+		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.OnConnectedToMaster);
 		connectedToMaster_ = true;
 	}
 	private IEnumerator procJoinLeagueTeamLobby(onResultDelegate onResult)
@@ -1043,7 +1043,7 @@ public class DOCMNetClient : Photon.MonoBehaviour
 		var request = new NetTask.FetchNetRaceInitDataReqPacket();
 		request.mProgramID = programID;
 		request.mSpRaceID = spRaceID;
-		request.mCategory = raceInformation.mCategory;
+		request.mCategory = (NetTask.RaceCategory)raceInformation.mCategory;
 		request.mPlayerUserID = gameContext_.mUserData.mUserID;
 		request.mRaceDataID = 0ul;
 
@@ -1087,10 +1087,10 @@ public class DOCMNetClient : Photon.MonoBehaviour
 		task_ = new NetTask.TaskBase(request);
 		while (true) {
 			task_.Proc();
-			if (task_.GetStat() == NetTask.TaskBase.TASK_STAT.SUCCESS) {
+			if (task_.GetStat() == NetTask.TaskBase.TASK_STAT.STAT_DONE) {
 				var response = task_.GetResult() as NetTask.FetchNetRaceInitDataRepPacket;
 				int result;
-				if (response.mServerResult.reply_code == NetTask.SERVER_RESULT.NORMAL) {
+				if (response.mServerResult.reply_code == NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
 					raceInitData_ = response;
 					result = Result_OK;
 				} else {
@@ -1177,7 +1177,7 @@ public class DOCMNetClient : Photon.MonoBehaviour
 		request.mRaceDataID = getRaceDataID();
 		request.mProgramID = programID;
 		request.mSpRaceID = spRaceID;
-		request.mCategory = raceInformation.mCategory;
+		request.mCategory = (NetTask.RaceCategory)raceInformation.mCategory;
 		request.mUserID[0] = gameContext_.mUserData.mUserID;
 		request.mHorseID[0] = gameContext_.mCurrHorseData.mUniqueID;
 		request.mGuid[0] = (ulong)PhotonNetwork.player.ID;
@@ -1185,10 +1185,10 @@ public class DOCMNetClient : Photon.MonoBehaviour
 		task_ = new NetTask.TaskBase(request);
 		while (true) {
 			task_.Proc();
-			if (task_.GetStat() == NetTask.TaskBase.TASK_STAT.SUCCESS) {
+			if (task_.GetStat() == NetTask.TaskBase.TASK_STAT.STAT_DONE) {
 				var response = task_.GetResult() as NetTask.FetchNetRaceInitDataRepPacket;
 				int result;
-				if (response.mServerResult.reply_code == NetTask.SERVER_RESULT.NORMAL) {
+				if (response.mServerResult.reply_code == NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
 					raceInitData_ = response;
 					result = Result_OK;
 				} else {
@@ -1233,8 +1233,8 @@ public class DOCMNetClient : Photon.MonoBehaviour
 		var builder = GameStatic.getTempStrBuilder();
 		var lobby = new TypedLobby("OpenLobby", LobbyType.SqlLobby);
 		builder.AppendFormat("C0 = {0} ", raceProgram);
-		switch (nextRaceInformation_.mCategory) {
-		case NetTask.RaceCategory.RANK_RACE: {
+		switch ((NetTask.RaceCategory)nextRaceInformation_.mCategory) {
+		case NetTask.RaceCategory.RACE_CATEGORY_P2P_WORLD_RANK: {
 			int horseLevelLower = horseLevel - paramRankHorseLevelLower_;
 			int horseLevelUpper = horseLevel + paramRankHorseLevelUpper_;
 			int ownerLevelLower = ownerLevel - paramRankOwnerLevelLower_;
@@ -1242,7 +1242,7 @@ public class DOCMNetClient : Photon.MonoBehaviour
 			builder.AppendFormat("AND C1 > {0} AND C1 < {1} ", horseLevelLower, horseLevelUpper);
 			builder.AppendFormat("AND C2 > {0} AND C2 < {1} ", ownerLevelLower, ownerLevelUpper);
 		} break;
-		case NetTask.RaceCategory.GROW_RACE: {
+		case NetTask.RaceCategory.RACE_CATEGORY_P2P_WORLD_GROW: {
 			int horseLevelLower = horseLevel - paramGrowHorseLevelLower_;
 			int horseLevelUpper = horseLevel + paramGrowHorseLevelUpper_;
 			builder.AppendFormat("AND C1 > {0} AND C1 < {1} ", horseLevelLower, horseLevelUpper);
@@ -1786,26 +1786,26 @@ public class DOCMNetClient : Photon.MonoBehaviour
 
 	void OnCreatedRoom()
 	{
-		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.CreatedRoom);
+		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.OnCreatedRoom);
 	}
 	void OnLeftLobby()
 	{
-		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.LeftLobby);
+		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.OnLeftLobby);
 	}
 	void OnReceivedRoomListUpdate()
 	{
-		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.ReceivedRoomListUpdate);
+		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.OnReceivedRoomListUpdate);
 	}
 	void OnUpdatedFriendList()
 	{
-		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.UpdatedFriendList);
+		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.OnUpdatedFriendList);
 	}
 	void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
 	{
 	}
 	void OnPhotonInstantiate(PhotonMessageInfo info)
 	{
-		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.PhotonInstantiate);
+		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.OnPhotonInstantiate);
 	}
 
 	protected void downloadIconCache(PhotonPlayer player, MatchIconDownloader.OnIconDownloaded onIconDownloaded)

@@ -153,7 +153,7 @@ public class DataCenterAchieve : MonoBehaviour {
 		yield return 0;
 
 
-		Utility.Sort.introsort(entries_,(int)numEntries_, AchieveEntryCmpFunc );
+		Sort.introsort(entries_,(int)numEntries_, AchieveEntryCmpFunc );
 		
 
 		yield return 0;

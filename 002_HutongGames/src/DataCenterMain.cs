@@ -117,11 +117,11 @@ public class DataCenterMain : PlayDataBase{
 		nextRewardButton_.SetValueChangedDelegate(OnClickNextReward);
 
 		AudioDB audio = GameContext.instance.mAudioDB;
-		AudioSource se = closeButton_.soundOnClick = audio.get(AudioDB.Category.System, (int)SystemSE.BUTTON24);
+		AudioSource se = closeButton_.soundOnClick = audio.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		sraButton_.soundOnClick = se;
 		commentButton_.soundOnClick = se;
 		nextRewardButton_.soundOnClick = se;
-		closeButton_.soundOnClick = audio.get(AudioDB.Category.System, (int)SystemSE.CLIP_IPHONE);
+		closeButton_.soundOnClick = audio.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 
 		StartCoroutine(checkUnlockCreateOwnerIcon());
 	}
@@ -144,8 +144,8 @@ public class DataCenterMain : PlayDataBase{
 
 		iconUploadButton_.SetValueChangedDelegate(OnClickIconUpLoad);
 		AudioDB audio = GameContext.instance.mAudioDB;
-		iconUploadButton_.soundOnClick = unlockCreateOwnerIcon_ ? audio.get(AudioDB.Category.System, (int)SystemSE.BUTTON24) :
-			audio.get(AudioDB.Category.System, (int)SystemSE.BUTTON21);
+		iconUploadButton_.soundOnClick = unlockCreateOwnerIcon_ ? audio.get(AudioDB.Category.System, (int)AudioDB.System.ok) :
+			audio.get(AudioDB.Category.System, (int)AudioDB.System.kettei_huka);
 	}
 
 	void OnEnable()

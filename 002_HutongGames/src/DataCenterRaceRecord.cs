@@ -77,7 +77,7 @@ public class DataCenterRaceRecord : MonoBehaviour {
 		menuScroll_.AddItemSnappedDelegate(MyMenuScrollSnappedDelegate);
 		closeButton_.SetValueChangedDelegate(OnClickClose);
 		AudioDB audio = GameContext.instance.mAudioDB;
-		closeButton_.soundOnClick = audio.get(AudioDB.Category.System, (int)SystemSE.CLIP_IPHONE);
+		closeButton_.soundOnClick = audio.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 
 		GameContext context = GameContext.instance;
 		if (context.mUserData == null) {
@@ -104,7 +104,7 @@ public class DataCenterRaceRecord : MonoBehaviour {
 			++num_[scrollIndex].numWins_;
 		}
 		++num_[scrollIndex].total_;
-		GameObject go = (raceProgram.mGroundType == DOCMParam.GROUND_TYPE.SOD)? itemTurfPrefab_ : itemDartPrefab_;
+		GameObject go = (raceProgram.mGroundType == DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF)? itemTurfPrefab_ : itemDartPrefab_;
 		GameObject obj = GameObject.Instantiate(go) as GameObject;
 		obj.GetComponent<DataCenterTicket>().@set(index, raceProgram, win, trophyTextures_, trophyDark_);
 		panelScrolls_[scrollIndex].AddItem(obj);
@@ -120,10 +120,10 @@ public class DataCenterRaceRecord : MonoBehaviour {
 
 		DOCMParam.GRADE grade;
 		switch (scrollIndex) {
-		case 0: grade = DOCMParam.GRADE.G1; break;
-		case 1: grade = DOCMParam.GRADE.G2; break;
-		case 2: grade = DOCMParam.GRADE.G3; break;
-		case 3: grade = DOCMParam.GRADE.G4; break;
+		case 0: grade = DOCMParam.GRADE.RACE_GRADE_G1; break;
+		case 1: grade = DOCMParam.GRADE.RACE_GRADE_G2; break;
+		case 2: grade = DOCMParam.GRADE.RACE_GRADE_G3; break;
+		case 3: grade = DOCMParam.GRADE.RACE_GRADE_OPEN_SP; break;
 		default:           yield break;
 		}
 		DOCMParam raceParam = GameContext.instance.mRaceParam;

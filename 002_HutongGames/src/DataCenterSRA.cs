@@ -69,7 +69,7 @@ public class DataCenterSRA : HorseListBase {
 		closeButton_.SetValueChangedDelegate(OnClickClose);
 		init();
 		AudioDB audio = GameContext.instance.mAudioDB;
-		closeButton_.soundOnClick = audio.get(AudioDB.Category.System, (int)SystemSE.CLIP_IPHONE);
+		closeButton_.soundOnClick = audio.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 	}
 
 	void FixedUpdate()

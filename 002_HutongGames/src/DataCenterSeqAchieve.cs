@@ -79,10 +79,10 @@ public class DataCenterSeqAchieve : MonoBehaviour
 
 		switch (task_.GetStat())
 		{
-			case TaskBase.TASK_STAT.RESULT:
+			case TaskBase.TASK_STAT.STAT_DONE:
 				var result = task_.GetResult() as AchievementRepPacket;
 
-				if (result.mServerResult.reply_code == SERVER_RESULT.OK)
+				if (result.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
 				{
 					var packet = task_.GetRequest() as AchievementReqPacket;
 					var dataSyncHelper = new DataSyncHelper(GameContext.instance.mUserData);
@@ -150,19 +150,14 @@ public class DataCenterSeqAchieve : MonoBehaviour
 
 		switch (task_.GetStat())
 		{
-			case TaskBase.TASK_STAT.RESULT:
+			case TaskBase.TASK_STAT.STAT_DONE:
 				var packet = task_.GetResult() as AchievementRepPacket;
 				reply_code = packet.mServerResult.reply_code.ToString();
 				break;
 		}
 
-		CommonDialog.createInstance(
-			enableCancel: false,
-			enableNo: true,
-			immediately: false,
-			caption: null,
-			message: reply_code,
-			callback: OnErrorClick);
+		CommonDialog.createInstance(false, true, false, null,
+			reply_code, OnErrorClick, null, null, true, -22f, true);
 
 		ObjectUtil.destroyTask(ref task_);
 	}

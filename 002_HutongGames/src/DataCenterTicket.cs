@@ -37,7 +37,7 @@ public class DataCenterTicket : MonoBehaviour
 		if (win)
 		{
 			// 競馬場順で付与
-			if (program.mRaceGrade == DOCMParam.GRADE.ALL_GRADE)
+			if (program.mRaceGrade == DOCMParam.GRADE.RACE_GRADE_G1)
 			{
 				if ((int)index < trophyTextures.Length)
 				{

@@ -1,8 +1,8 @@
 using UnityEngine;
 using System;
 
-using AddParams;
-using ObjectParam;
+using static AddParams;
+using static ObjectParam;
 using _NetTask;
 
 public class DepotItem : HorseCardBase

@@ -417,33 +417,33 @@ public class FacilityUI : MonoBehaviour {
 		if (mCanDrop) {
 			switch( mObjectCategory )
 			{
-				case ObjectParam.OBJECT_CATEGORY.TRAINING:			//	研究所
-					if( status == HorseButtonUI2.Status.Stand ){
+				case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY:			//	研究所
+					if( status == HorseButtonUI2.Status.Train ){
 						mIsDroped = InvokeTrainingStartDlg();
 					}
 					break;
-				case ObjectParam.OBJECT_CATEGORY.ALLWAYS_TRAINING:	//	放牧地
-					if( status == HorseButtonUI2.Status.Stand ){
+				case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_GROW_CENTER:	//	放牧地
+					if( status == HorseButtonUI2.Status.Train ){
 						mIsDroped = InvokeGrowOrQuickStartDlg();
 					}
 					break;
-				case ObjectParam.OBJECT_CATEGORY.COMMUNICATION:		//	フレンズ
+				case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_COMMUNICATION:		//	フレンズ
 					mIsDroped = InvokeCommunicationStartDlg();
 					trainingScript.onFinishDelegate = null;
 					break;
-				case ObjectParam.OBJECT_CATEGORY.DATASTORE:			//	調教師会館
+				case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DATACENTER:			//	調教師会館
 					break;
-				case ObjectParam.OBJECT_CATEGORY.TUTORIAL:			//	白楊高校
+				case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TUTORIAL:			//	白楊高校
 					break;
-				case ObjectParam.OBJECT_CATEGORY.EVENT:				//	オークス
+				case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_RANKING_CENTER:				//	オークス
 					break;
-				case ObjectParam.OBJECT_CATEGORY.PARKING:			//	パーキング
+				case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_PARKING:			//	パーキング
 					if( status == HorseButtonUI2.Status.Race ){
 						mIsDroped = InvokeGotoParkingDlg();
 						trainingScript.onFinishDelegate = null;
 					}	
 				break;
-				case ObjectParam.OBJECT_CATEGORY.RACECENTER:		//	本場 (レースセンター)
+				case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_OTHER_FACILITY:		//	本場 (レースセンター)
 					if( status == HorseButtonUI2.Status.Race ){
 						switch( mType ){
 							case _NetTask.OBJECT_TYPE.SCHOOL_OF_STILLATWHITE:

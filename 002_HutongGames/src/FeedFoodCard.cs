@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using _NetTask;
-using ObjectParam;
+using static ObjectParam;
 
 public class FeedFoodCard : MonoBehaviour {
 	public SpriteText name_;

@@ -20,7 +20,7 @@ public class FeedGatchaDialog : Scene_Shop, IScene_Gatcha {
 	public SpriteText textNumSRATicket_;	// GachaTicket。でかいぞ。
 	
 	// Gatcha
-	protected	DOCMParam.GatchaType	targetGatchaType_ = DOCMParam.GatchaType.normal;
+	protected	DOCMParam.GatchaType	targetGatchaType_ = DOCMParam.GatchaType.FOOD;
 	private		string					 bannerURL_ = null;
 	private		bool					 loadCP_;
 	
@@ -50,7 +50,7 @@ public class FeedGatchaDialog : Scene_Shop, IScene_Gatcha {
 	protected override void Awake()
 	{
 		base.Awake();
-		targetGatchaType_ = DOCMParam.GatchaType.normal;
+		targetGatchaType_ = DOCMParam.GatchaType.FOOD;
 	}
 	
 	protected override void Start()
@@ -143,7 +143,7 @@ public class FeedGatchaDialog : Scene_Shop, IScene_Gatcha {
 		
 		GatchaInfo[] infoes = userData.mGatchaInfo;
 		
-		GatchaStepUp gatchaStepUp = ((targetGatchaType_ == DOCMParam.GatchaType.stepup) ? new GatchaStepUp() : null);
+		GatchaStepUp gatchaStepUp = ((targetGatchaType_ == DOCMParam.GatchaType.SPECIAL) ? new GatchaStepUp() : null);
 		
 		// ガチャリスト作成
 		foreach (GatchaInfo info in infoes) {
@@ -181,7 +181,7 @@ public class FeedGatchaDialog : Scene_Shop, IScene_Gatcha {
 			// GatchaObjMenu	Category
 			// GatchaHorseMenu	Category
 			// GatchaMenuHorse	HorseType
-			if (targetGatchaType_ == DOCMParam.GatchaType.normal) {
+			if (targetGatchaType_ == DOCMParam.GatchaType.FOOD) {
 				foreach (GatchaObjMenu gatchaObjMenu in userData.mGatchaObjMenu) {
 					if (gatchaObjMenu.mCategory == info.mCategory) {
 						count++;

@@ -94,7 +94,7 @@ public class FeedMenu : StableMenuBase
 	{
 		lock_ = false;
 		AudioSource se = GameContext.instance.mAudioDB.get(AudioDB.Category.System,
-		                                                   (int)MenuSound.GetMore);
+		                                                   (int)AudioDB.System.window_open_a);
 		buttonShop_.SetValueChangedDelegate(openShopDialog);
 		buttonShop_.soundOnClick = se;
 		buttonShop_.gameObject.SetActive(false);
@@ -118,9 +118,9 @@ public class FeedMenu : StableMenuBase
 	public void initUI()
 	{
 		AudioDB adb = GameContext.instance.mAudioDB;
-		nextButton_.soundOnClick = adb.get(AudioDB.Category.System, (int)MenuSound.BtnConfirm);
-		returnButton_.soundOnClick = adb.get(AudioDB.Category.System, (int)MenuSound.BtnConfirm);
-		buttonFeed_.soundOnClick = adb.get(AudioDB.Category.System, (int)MenuSound.BtnFeed);
+		nextButton_.soundOnClick = adb.get(AudioDB.Category.System, (int)AudioDB.System.ok);
+		returnButton_.soundOnClick = adb.get(AudioDB.Category.System, (int)AudioDB.System.ok);
+		buttonFeed_.soundOnClick = adb.get(AudioDB.Category.System, (int)AudioDB.System.kettei);
 
 		nextButton_.AddValueChangedDelegate( OnClickNextButton );
 		returnButton_.AddValueChangedDelegate( OnClickReturnButton );
@@ -227,7 +227,7 @@ public class FeedMenu : StableMenuBase
 					continue;
 				}
 
-				if (oi.mObjectCategory != ObjectParam.OBJECT_CATEGORY.FOOD) {
+				if (oi.mObjectCategory != ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD) {
 					continue;
 				}
 
@@ -273,7 +273,7 @@ public class FeedMenu : StableMenuBase
 					continue;
 				}
 
-				if (oi.mObjectCategory == ObjectParam.OBJECT_CATEGORY.FOOD) {
+				if (oi.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD) {
 					card = GameObject.Instantiate(foodCardPrefab_) as GameObject;
 					feedFoodCards_[numFeedFoodCard_] = card.GetComponentInChildren<FeedFoodCard>();
 					feedFoodCards_[numFeedFoodCard_].set(od, oi, this);

@@ -234,7 +234,7 @@ public class FeedSceneScript : PlayMakerCustom.ActionBase
 
 		mTask.Proc();
 		switch (mTask.GetStat()) {
-		case TaskBase.TASK_STAT.EXEC_OK:
+		case TaskBase.TASK_STAT.STAT_DONE:
 			
 			FetchFeedParamRepPacket result=(FetchFeedParamRepPacket)mTask.GetResult();
 
@@ -275,10 +275,10 @@ public class FeedSceneScript : PlayMakerCustom.ActionBase
 		else{
 	        switch (FeedSceneScript.mTrainingResult)
 	        {
-	            case DOCMParam.TRAINING_RESULT.PERFECT:
+	            case DOCMParam.TRAINING_RESULT.TRAINING_RESULT_PERFECT:
 					sendlabel="INTRO_0";
 					break;
-	            case DOCMParam.TRAINING_RESULT.SUCCESS:
+	            case DOCMParam.TRAINING_RESULT.TRAINING_RESULT_GOOD:
 					sendlabel="INTRO_1";
 	                break;
 				default:
@@ -352,11 +352,11 @@ public class FeedSceneScript : PlayMakerCustom.ActionBase
         mTask.Proc();
         switch (mTask.GetStat())
         {
-            case TaskBase.TASK_STAT.EXEC_OK:
+            case TaskBase.TASK_STAT.STAT_DONE:
                 mRequest = (FeedReqPacket)mTask.GetRequest();
                 mResult = (FeedRepPacket)mTask.GetResult();
 
-                if (mResult.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+                if (mResult.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
                 {
 					m_taste=mResult.mTaste;
 

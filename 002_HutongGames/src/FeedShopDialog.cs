@@ -40,7 +40,7 @@ public class FeedShopDialog : Scene_Shop, IScene_Gatcha
 	protected override void Awake()
 	{
 		base.Awake();
-		targetItemCategory_ = ObjectParam.OBJECT_CATEGORY.FEED;
+		targetItemCategory_ = ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD;
 	}
 
 	protected override void Start()
@@ -77,7 +77,7 @@ public class FeedShopDialog : Scene_Shop, IScene_Gatcha
 		shopLevelBreedingItem_ = OwnerRankExpTable.GetShopLevelBreedingItem(GameContext.instance.mUserData);
 		shopLevelLand_ = OwnerRankExpTable.GetShopLevelLand(GameContext.instance.mUserData);
 		GameContext gameContext = GameContext.instance;
-		if (targetItemCategory_ == ObjectParam.OBJECT_CATEGORY.FEED)
+		if (targetItemCategory_ == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD)
 		{
 			ShoppingMenu[] shoppingMenu = gameContext.mUserData.mShoppingMenu;
 			foreach (ShoppingMenu shoppingMenu2 in shoppingMenu)

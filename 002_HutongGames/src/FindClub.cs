@@ -5,14 +5,14 @@ void resetPage(){page_=0;lastClubName_=String.Empty;lastClubPolicy_=0;lastLeague
 void setNotFound(bool enable){message_.gameObject.SetActive(enable);}
 void setPolicy(){textPolicy_.Text=GameStatic.ClubPolcyName[(int)clubPolicy_];}
 void setLeagueRank(){textRank_.Text=GameStatic.ClubLeagueName[leagueRank_];}
-void clampPolicy(int t){if(t<0){clubPolicy_=CLUB_PLAY_ATTR.MAX-1;}else if((int)(CLUB_PLAY_ATTR.MAX-1)<t){clubPolicy_=CLUB_PLAY_ATTR.ALL;}else{clubPolicy_=(CLUB_PLAY_ATTR)t;}}
+void clampPolicy(int t){if(t<0){clubPolicy_=CLUB_PLAY_ATTR.CLUB_PLAY_ATTR_MANIACS;}else if((int)CLUB_PLAY_ATTR.CLUB_PLAY_ATTR_MANIACS<t){clubPolicy_=CLUB_PLAY_ATTR.CLUB_PLAY_ATTR_NONE;}else{clubPolicy_=(CLUB_PLAY_ATTR)t;}}
 void onClickPolicyLeft(IUIObject obj){clampPolicy((int)clubPolicy_-1);setPolicy();}
 void onClickPolicyRight(IUIObject obj){clampPolicy((int)clubPolicy_+1);setPolicy();}
 void clampLeagueRank(int t){if(t<0){leagueRank_=6;}else if(6<t){leagueRank_=0;}else{leagueRank_=t;}}
 void onClickRankLeft(IUIObject obj){clampLeagueRank(leagueRank_-1);setLeagueRank();}
 void onClickRankRight(IUIObject obj){clampLeagueRank(leagueRank_+1);setLeagueRank();}
 void onClickClose(IUIObject obj){parent_.setState(parent_.getPrevState(),gameObject);}
-void onClickFind(IUIObject obj){resetPage();var clubName=textFieldName_.Text;if(String.IsNullOrEmpty(clubName)&&(leagueRank_==0)&&(clubPolicy_==CLUB_PLAY_ATTR.ALL)){var gameContext=GameContext.instance;var db=gameContext.mCommonDialogDB;db.createDialog(CommonDialog.ID.ClubErrorFindFilter,onClickError);return;}
+void onClickFind(IUIObject obj){resetPage();var clubName=textFieldName_.Text;if(String.IsNullOrEmpty(clubName)&&(leagueRank_==0)&&(clubPolicy_==CLUB_PLAY_ATTR.CLUB_PLAY_ATTR_NONE)){var gameContext=GameContext.instance;var db=gameContext.mCommonDialogDB;db.createDialog(CommonDialog.ID.ClubErrorFindFilter,onClickError);return;}
 setNotFound(false);gameObjectCache_.push(scroll_);parent_.findClub(onResultFindClubDelegate,page_,clubName,leagueRank_,clubPolicy_,false);}
 void onClickError(UnityEngine.GameObject dialog,int buttonNo){if(buttonNo>=0){UnityEngine.Object.Destroy(dialog);}}
 void setClubInfoes(ClubInfo[]clubInfoes){var scriptCustomSlider=scroll_.GetComponent<CustomSlider>();var gameContext=GameContext.instance;var clubID=gameContext.mUserData.mClubInfo.mClubID;gameObjectCache_.push(scroll_);for(int i=0;i<clubInfoes.Length;++i){if((clubInfoes[i].mClubID==0)||(clubID==clubInfoes[i].mClubID)){continue;}
@@ -24,10 +24,10 @@ return count;}
 void onResultFindClubDelegate(ClubInfo[]clubInfoes){if(clubInfoes==null){setNotFound(true);return;}
 lastClubName_=textFieldName_.Text;lastClubPolicy_=clubPolicy_;lastLeagueRank_=leagueRank_;var count=countClubInfoes(clubInfoes);if(count<=0){setNotFound(true);}
 setClubInfoes(clubInfoes);}
-void onClickPageLeft(IUIObject obj){if(String.IsNullOrEmpty(lastClubName_)&&(lastLeagueRank_==0)&&(lastClubPolicy_==CLUB_PLAY_ATTR.ALL)){return;}
+void onClickPageLeft(IUIObject obj){if(String.IsNullOrEmpty(lastClubName_)&&(lastLeagueRank_==0)&&(lastClubPolicy_==CLUB_PLAY_ATTR.CLUB_PLAY_ATTR_NONE)){return;}
 if(0<page_){--page_;}
 setNotFound(false);gameObjectCache_.push(scroll_);parent_.findClub(onResultNextClubDelegate,page_,lastClubName_,lastLeagueRank_,lastClubPolicy_,false);}
-void onClickPageRight(IUIObject obj){if(String.IsNullOrEmpty(lastClubName_)&&(lastLeagueRank_==0)&&(lastClubPolicy_==CLUB_PLAY_ATTR.ALL)){return;}
+void onClickPageRight(IUIObject obj){if(String.IsNullOrEmpty(lastClubName_)&&(lastLeagueRank_==0)&&(lastClubPolicy_==CLUB_PLAY_ATTR.CLUB_PLAY_ATTR_NONE)){return;}
 ++page_;setNotFound(false);gameObjectCache_.push(scroll_);parent_.findClub(onResultNextClubDelegate,page_,lastClubName_,lastLeagueRank_,lastClubPolicy_,false);}
 void decPage(){if(0<page_){--page_;}}
 void onResultNextClubDelegate(ClubInfo[]clubInfoes){if(clubInfoes==null){decPage();setNotFound(true);return;}

@@ -43,7 +43,7 @@ public class HarnessItem : MonoBehaviour
 		button_.SetValueChangedDelegate(OnClickUse);
 		button2_.SetValueChangedDelegate(OnClickUse);
 
-		AudioDB.AudioData data0 = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 3);
+		AudioSource data0 = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 3);
 		button_.soundOnClick = data0;
 		button2_.soundOnClick = data0;
 		UIButton button = GetComponent<UIButton>();
@@ -61,9 +61,9 @@ public class HarnessItem : MonoBehaviour
 		ObjectUtil.GetHarnessTypeId getId;
 		switch (info.mObjectCategory)
 		{
-		case ObjectParam.OBJECT_CATEGORY.MIS_FT_BOOT: getId = ObjectUtil.getMaskId; break;
-		case ObjectParam.OBJECT_CATEGORY.MIS_FT_BANDAGE: getId = ObjectUtil.getBandageId; break;
-		case ObjectParam.OBJECT_CATEGORY.MIS_FT_SHADOWROLL: getId = ObjectUtil.getShadowId; break;
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_MASK: getId = ObjectUtil.getMaskId; break;
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_BANDAGE: getId = ObjectUtil.getBandageId; break;
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_SHADOW: getId = ObjectUtil.getShadowId; break;
 		default: return;
 		}
 

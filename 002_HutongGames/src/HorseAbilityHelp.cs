@@ -85,7 +85,7 @@ public class HorseAbilityHelp : MonoBehaviour
 		if(null != onStartDelegate_) {
 			onStartDelegate_();
 		}
-		GameObject dialog = CommonDialog.createInstance(false, true, false, title, content, onClickDialog, texture);
+		GameObject dialog = CommonDialog.createInstance(false, true, false, title, content, onClickDialog, texture, null, true, -22, (texture == null));
 		CommonDialog.setDialogMask(dialog);
 	}
 
@@ -164,7 +164,7 @@ public class HorseAbilityHelp : MonoBehaviour
 
         switch (legType_)
         {
-            case DOCMParam.LEG_TYPE.NIGE:
+            case DOCMParam.LEG_TYPE.LEG_TYPE_FRONT_RUNNER:
                 key.AppendFormat("room_ability_nige_title{0:D3}", count);
                 titleKey = key.ToString();
 
@@ -174,7 +174,7 @@ public class HorseAbilityHelp : MonoBehaviour
 
                 texture = textureFrontRunner_[legTypeCount_];
                 break;
-            case DOCMParam.LEG_TYPE.SENKO:
+            case DOCMParam.LEG_TYPE.LEG_TYPE_START_DASH:
                 key.AppendFormat("room_ability_senko_title{0:D3}", count);
                 titleKey = key.ToString();
 
@@ -184,7 +184,7 @@ public class HorseAbilityHelp : MonoBehaviour
 
                 texture = textureStartDash_[legTypeCount_];
                 break;
-            case DOCMParam.LEG_TYPE.SASI:
+            case DOCMParam.LEG_TYPE.LEG_TYPE_LAST_SPURT:
                 key.AppendFormat("room_ability_sashi_title{0:D3}", count);
                 titleKey = key.ToString();
 
@@ -194,7 +194,7 @@ public class HorseAbilityHelp : MonoBehaviour
 
                 texture = textureLastSpurt_[legTypeCount_];
                 break;
-            case DOCMParam.LEG_TYPE.OIKOMI:
+            case DOCMParam.LEG_TYPE.LEG_TYPE_STRETCH_RUNNER:
                 key.AppendFormat("room_ability_oikomi_title{0:D3}", count);
                 titleKey = key.ToString();
 
@@ -204,7 +204,7 @@ public class HorseAbilityHelp : MonoBehaviour
 
                 texture = textureStretchRunner_[legTypeCount_];
                 break;
-            case DOCMParam.LEG_TYPE.JIZAI:
+            case DOCMParam.LEG_TYPE.LEG_TYPE_ALMIGHTY:
                 key.AppendFormat("room_ability_jizai_title{0:D3}", count);
                 titleKey = key.ToString();
 
@@ -236,11 +236,11 @@ public class HorseAbilityHelp : MonoBehaviour
         getLegTypeHelp(out title, out content, out texture);
 
         string leftButtonLabel;
-        if (legType_ == DOCMParam.LEG_TYPE.OIKOMI)
+        if (legType_ == DOCMParam.LEG_TYPE.LEG_TYPE_STRETCH_RUNNER)
         {
             leftButtonLabel = (legTypeCount_ == LegTypeHelpMaxCount ? "OK" : "次へ");
         }
-        else if (legType_ == DOCMParam.LEG_TYPE.JIZAI)
+        else if (legType_ == DOCMParam.LEG_TYPE.LEG_TYPE_ALMIGHTY)
         {
             leftButtonLabel = (legTypeCount_ == 1 ? "OK" : "次へ");
         }
@@ -249,7 +249,7 @@ public class HorseAbilityHelp : MonoBehaviour
             leftButtonLabel = (legTypeCount_ == 5 ? "OK" : "次へ");
         }
 
-        GameObject dialog = CommonDialog.createInstance(false, true, false, title, content, string.Empty, leftButtonLabel, onClickHelpDialog, texture);
+        GameObject dialog = CommonDialog.createInstance(false, true, false, title, content, string.Empty, leftButtonLabel, onClickHelpDialog, texture, null, true, -22);
         CommonDialog.setDialogMask(dialog);
     }
 
@@ -279,11 +279,11 @@ public class HorseAbilityHelp : MonoBehaviour
 
             int legCount;
 
-            if (legType_ == DOCMParam.LEG_TYPE.OIKOMI)
+            if (legType_ == DOCMParam.LEG_TYPE.LEG_TYPE_STRETCH_RUNNER)
             {
                 legCount = 7;
             }
-            else if (legType_ == DOCMParam.LEG_TYPE.JIZAI)
+            else if (legType_ == DOCMParam.LEG_TYPE.LEG_TYPE_ALMIGHTY)
             {
                 legCount = 2;
             }

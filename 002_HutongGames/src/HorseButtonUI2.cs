@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CommonDialog;
+using static CommonDialog;
 using _NetTask;
 
 public class HorseButtonUI2 : MonoBehaviour {
@@ -813,7 +813,7 @@ public class HorseButtonUI2 : MonoBehaviour {
 		if(type == 2){	//訓練キャンセル
 			HorseGrowCancelReqPacket request = (HorseGrowCancelReqPacket)task_.GetRequest();
 			HorseGrowCancelRepPacket result = (HorseGrowCancelRepPacket)task_.GetResult();
-			if(result.mServerResult.reply_code == SERVER_RESULT.NML){
+			if(result.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK){
 				// ユーザーデータに反映
 				DataSyncHelper helper = new DataSyncHelper( context.mUserData );
 				helper.Update( request, result );
@@ -825,7 +825,7 @@ public class HorseButtonUI2 : MonoBehaviour {
 		}else{
 			HorseGrowCompleteReqPacket request = (HorseGrowCompleteReqPacket)task_.GetRequest();
 			HorseGrowCompleteRepPacket result = (HorseGrowCompleteRepPacket)task_.GetResult();
-			if(result.mServerResult.reply_code == SERVER_RESULT.NML){
+			if(result.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK){
 				TrainingResult.Result trainingResult = new TrainingResult.Result();
 				trainingResult.prevStart_ = mHorseData.mStart;
 				trainingResult.prevCorner_ = mHorseData.mCorner;
@@ -994,7 +994,7 @@ public class HorseButtonUI2 : MonoBehaviour {
 		//引退が近すぎる
 		if (40 <= horseData.mRaceCount)
 		{
-			if (category == ObjectParam.OBJECT_CATEGORY.PRE_FEED)
+			if (category == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DATACENTER)
 			{
 				return Drop.None;	//NGでもNOと表示
 			}
@@ -1006,18 +1006,18 @@ public class HorseButtonUI2 : MonoBehaviour {
 
 		switch(category){
 		default: break;
-		case ObjectParam.OBJECT_CATEGORY.OWNER_ITEM:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY:
 			switch(status){
 			default: return Drop.False;
 			case Status.Train: return Drop.True;
 			}
-		case ObjectParam.OBJECT_CATEGORY.OWNER_CHARACTER:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_GROW_CENTER:
 			switch(status){
 			default: return Drop.False;
 			case Status.Train: return Drop.True;
 			}
-		case ObjectParam.OBJECT_CATEGORY.FEED_ITEM:
-			if(type == _NetTask.OBJECT_TYPE.PRESENT_BOX){
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_OTHER_FACILITY:
+			if(type == _NetTask.OBJECT_TYPE.VS_CUP_RACE_COURSE){
 				return GameStatic.getvsDataFlag() && status == Status.Race ? Drop.True : Drop.False;	
 			}else{
 				switch(status){
@@ -1025,14 +1025,14 @@ public class HorseButtonUI2 : MonoBehaviour {
 				case Status.Race: return Drop.True;
 				}
 			}
-		case ObjectParam.OBJECT_CATEGORY.GATE: 
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_PARKING: 
 			switch(status){
 			default: return Drop.False;
 			case Status.Race: return Drop.True;
 			}
-		case ObjectParam.OBJECT_CATEGORY.EVENT_TOKEN:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_COMMUNICATION:
 			return Drop.True;
-		case ObjectParam.OBJECT_CATEGORY.PRE_FEED:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DATACENTER:
 			return Drop.None;
 		}
 

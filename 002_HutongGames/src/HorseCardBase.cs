@@ -53,7 +53,7 @@ public class HorseCardBase : MonoBehaviour
 	{
 		string sex_str = DOCMStringUtil.getSexTypeStr2(horseData.mSexType);
 		// Every sex value other than MALE gets the female color.
-		Color sex_color = horseData.mSexType == (int)DOCMParam.SEX_TYPE.MALE ? GameStatic.TextColorMale : GameStatic.TextColorFemale;
+		Color sex_color = horseData.mSexType == (int)DOCMParam.SEX_TYPE.SEX_TYPE_MALE ? GameStatic.TextColorMale : GameStatic.TextColorFemale;
 		StringBuilder sb = GameStatic.getTempStrBuilder();
 
 		// 引退ガチャ出来る馬は毛色を表示しない
@@ -68,11 +68,11 @@ public class HorseCardBase : MonoBehaviour
 			// gets no color of its own.
 			switch (horseData.mGroundType)
 			{
-				case (byte)DOCMParam.GROUND_TYPE.DIRT:
+				case (byte)DOCMParam.GROUND_TYPE.GROUND_TYPE_DIRT:
 					sb.Append(GameStatic.TextColorDirt.ToString());
 					break;
 
-				case (byte)DOCMParam.GROUND_TYPE.GLASS:
+				case (byte)DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF:
 					sb.Append(GameStatic.TextColorGlass.ToString());
 					break;
 			}
@@ -93,11 +93,11 @@ public class HorseCardBase : MonoBehaviour
 
 			switch (horseData.mGroundType)
 			{
-				case (byte)DOCMParam.GROUND_TYPE.DIRT:
+				case (byte)DOCMParam.GROUND_TYPE.GROUND_TYPE_DIRT:
 					sb.Append(GameStatic.TextColorDirt.ToString());
 					break;
 
-				case (byte)DOCMParam.GROUND_TYPE.GLASS:
+				case (byte)DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF:
 					sb.Append(GameStatic.TextColorGlass.ToString());
 					break;
 			}

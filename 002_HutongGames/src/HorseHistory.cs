@@ -433,17 +433,17 @@ public class HorseHistory : MonoBehaviour
 		if(this.taskHorse_!= null){
 			this.taskHorse_.Proc();
 			_NetTask.TaskBase.TASK_STAT taskStat = this.taskHorse_.GetStat();
-			if(taskStat != _NetTask.TaskBase.TASK_STAT.FINISHED){
+			if(taskStat != _NetTask.TaskBase.TASK_STAT.STAT_DONE){
 				return;
 			}
 			_NetTask.FetchPedigreeDataRepPacket response = this.taskHorse_.GetResult() as _NetTask.FetchPedigreeDataRepPacket;
 			switch(response.mServerResult.reply_code){
-				case _NetTask.SERVER_RESULT.OK:
+				case _NetTask.SERVER_RESULT.SERVER_RESULT_OK:
 					if(this.data_ != null){
 						this.showHorseData( response.mHorseData );
 					}
 					break;
-				case _NetTask.SERVER_RESULT.FetchRetireHorseDataIsOld:
+				case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_HORSE_DATA_IS_OLD:
 					{
 						CommonDialog.CommonDialogDB db	= GameContext.instance.mCommonDialogDB;
 						db.setString(CommonDialog.ParamID.HorseName, this.selectHorseName);
@@ -470,12 +470,12 @@ public class HorseHistory : MonoBehaviour
 		}
 		task_.Proc();
 		_NetTask.TaskBase.TASK_STAT taskStat2 = task_.GetStat();
-		if (taskStat2 != _NetTask.TaskBase.TASK_STAT.FINISHED) {
+		if (taskStat2 != _NetTask.TaskBase.TASK_STAT.STAT_DONE) {
 			return;
 		}
 		_NetTask.FetchPedigreeDataRepPacket fetchPedigreeDataRepPacket = task_.GetResult() as _NetTask.FetchPedigreeDataRepPacket;
 		if (fetchPedigreeDataRepPacket != null) {
-            if (fetchPedigreeDataRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK) {
+            if (fetchPedigreeDataRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
 				data_ = fetchPedigreeDataRepPacket.mPedigreeData;
 				cache_.save(horse_.mUniqueID, horse_.mRetired != 0, data_);
                 ObjectUtil.destroyTask(ref task_);

@@ -218,10 +218,10 @@ public class HorseInfoPopup : MonoBehaviour
 			task_.Proc();
 
 			_NetTask.TaskBase.TASK_STAT taskStat = task_.GetStat();
-			if (taskStat == _NetTask.TaskBase.TASK_STAT.COM)
+			if (taskStat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 			{
 				_NetTask.HorseMemoRepPacket rep = task_.GetResult() as _NetTask.HorseMemoRepPacket;
-				if (rep.mServerResult.reply_code == _NetTask.SERVER_RESULT.SUCCESS)
+				if (rep.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 				{
 					GameContext gameContext = GameContext.instance;
 					_NetTask.HorseMemoReqPacket req = task_.GetRequest() as _NetTask.HorseMemoReqPacket;
@@ -604,19 +604,19 @@ public class HorseInfoPopup : MonoBehaviour
 			Debug.Log(@"horseData_ staminaMutation:" + horseData_.mMutation[1]);
 			Debug.Log(@"horseData_ sharpMutation:" + horseData_.mMutation[2]);
 			Debug.Log(@"horseData_ gutMutation:" + horseData_.mMutation[3]);
-			bool b_speed = DOCMParam.IsPotentialBoosted(horseData_, DOCMParam.POTENTIAL_BOOST.BOOST_SPEED);
-			bool b_stamina = DOCMParam.IsPotentialBoosted(horseData_, DOCMParam.POTENTIAL_BOOST.BOOST_STAMINA);
-			bool b_sharpness = DOCMParam.IsPotentialBoosted(horseData_, DOCMParam.POTENTIAL_BOOST.BOOST_SHARPNESS);
-			bool b_guts = DOCMParam.IsPotentialBoosted(horseData_, DOCMParam.POTENTIAL_BOOST.BOOST_GUTS);
+			bool b_speed = DOCMParam.IsPotentialBoosted(horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SPEED);
+			bool b_stamina = DOCMParam.IsPotentialBoosted(horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_STAMINA);
+			bool b_sharpness = DOCMParam.IsPotentialBoosted(horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SHARPNESS);
+			bool b_guts = DOCMParam.IsPotentialBoosted(horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_GUTS);
 			Debug.Log(@"horseData_ b_speed:" + b_speed);
 			Debug.Log(@"horseData_ b_stamina:" + b_stamina);
 			Debug.Log(@"horseData_ b_sharpness:" + b_sharpness);
 			Debug.Log(@"horseData_ b_guts:" + b_guts);
 			// ポテンシャル
-			setPotential(DOCMParam.GetPotentialDigital(horseData_, (int)Constant.Status.SPEED), speedShoes_, b_speed, DOCMParam.GetPotentialval(horseData_, (int)Constant.Status.SPEED));
-			setPotential(DOCMParam.GetPotentialDigital(horseData_, (int)Constant.Status.STAMINA), staminaShoes_, b_stamina, DOCMParam.GetPotentialval(horseData_, (int)Constant.Status.STAMINA));
-			setPotential(DOCMParam.GetPotentialDigital(horseData_, (int)Constant.Status.SHARPNESS), sharpShoes_, b_sharpness, DOCMParam.GetPotentialval(horseData_, (int)Constant.Status.SHARPNESS));
-			setPotential(DOCMParam.GetPotentialDigital(horseData_, (int)Constant.Status.GUTS), gutShoes_, b_guts, DOCMParam.GetPotentialval(horseData_, (int)Constant.Status.GUTS));
+			setPotential(DOCMParam.GetPotentialDigital(horseData_, 0), speedShoes_, b_speed, DOCMParam.GetPotentialval(horseData_, 0));
+			setPotential(DOCMParam.GetPotentialDigital(horseData_, 1), staminaShoes_, b_stamina, DOCMParam.GetPotentialval(horseData_, 1));
+			setPotential(DOCMParam.GetPotentialDigital(horseData_, 2), sharpShoes_, b_sharpness, DOCMParam.GetPotentialval(horseData_, 2));
+			setPotential(DOCMParam.GetPotentialDigital(horseData_, 3), gutShoes_, b_guts, DOCMParam.GetPotentialval(horseData_, 3));
 
 			////////////////////
 			// ヘルプ用のテーブルを作る

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using UIDef = GameMain_UIDefine;
 
 public class HorseListEntry : DraggableScrollListItem
 {
@@ -70,7 +69,7 @@ public class HorseListEntry : DraggableScrollListItem
 		this.resetGrowLock();
 		this.iconButton_.SetValueChangedDelegate(this.OnClickIcon);
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		AudioSource audioCommon = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.Click);
+		AudioSource audioCommon = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 	}
 
 	void Update()

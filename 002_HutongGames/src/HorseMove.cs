@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Text;
-using DOCMParam;
+using static DOCMParam;
 
 	/// <summary>
 	/// 馬とジョッキーの移動・モーション制御

@@ -85,7 +85,7 @@ public class HorseSelect : MonoBehaviour {
 	void Start() {
 		var gameContext = GameContext.instance;
 		var audioDB = gameContext.mAudioDB;
-		var soundOnClick = audioDB.get(AudioDB.Category.System, AudioDB.SystemID.BTN_MID);
+		var soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
 		buttonKnob_.soundOnClick = soundOnClick;
 		buttonKnob_.SetValueChangedDelegate(onClickButton);
@@ -186,7 +186,7 @@ public class HorseSelect : MonoBehaviour {
 		_parent = scene_RaseSelectVsData;
 
 		GameContext context = GameContext.instance;
-		AudioSource soundDecide = context.mAudioDB.get(AudioDB.Category.System, AudioDB.SystemID.BTN_MID);
+		AudioSource soundDecide = context.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
 		int defaultIndex = -1;
 		if (horseInstancePrefab == null) {

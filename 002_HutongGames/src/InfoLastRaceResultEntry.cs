@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-using UIDef = GameMain_UIDefine;
 
 public class InfoLastRaceResultEntry : MonoBehaviour
 {
@@ -98,7 +97,7 @@ public class InfoLastRaceResultEntry : MonoBehaviour
 		this.visit_.SetValueChangedDelegate(this.OnClickVisit);
 
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		AudioSource audioForClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.Click);
+		AudioSource audioForClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		this.visit_.soundOnClick = audioForClick;
 
 		if (type == Type.Friend)

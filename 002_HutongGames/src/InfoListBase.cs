@@ -1,7 +1,6 @@
 using UnityEngine;
 
 
-using UIDef = GameMain_UIDefine;
 
 public class InfoListBase : MonoBehaviour
 {
@@ -26,7 +25,7 @@ public class InfoListBase : MonoBehaviour
 
 		// SE
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		AudioSource audioForClose = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.Back);
+		AudioSource audioForClose = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 		this.closeButton_.soundOnClick = audioForClose;
     }
     //==========================================================================

@@ -34,7 +34,7 @@ public class InfoMoveRetireHorse : MonoBehaviour
 	{
 		this.showInfo_.SetValueChangedDelegate(this.onClickShowInfo);
 		this.showInfo_.soundOnClick = GameContext.instance.mAudioDB
-			.get(AudioDB.Category.System, (int)AudioDB.System.Click);
+			.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
 		this.setHorse(horse);
 		this.setDrop(parent, parentScroll);

@@ -83,7 +83,7 @@ public class InfoTrainItemHorse : HorseCardBase
         this.back_.SetValueChangedDelegate(this.OnClick);
 
         AudioDB audioDB = GameContext.instance.mAudioDB;
-        AudioSource audioForClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.Click);
+        AudioSource audioForClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
         this.back_.soundOnClick = audioForClick;
     }
 

@@ -118,10 +118,10 @@ public class inforHorse : MonoBehaviour
 
 		if((speedShoes_ != null)&&(0 < speedShoes_.Length)){
 			bool[] boosted = new bool[4];
-			boosted[0] = DOCMParam.IsPotentialBoosted(horseData, DOCMParam.POTENTIAL_BOOST.SPEED);
-			boosted[1] = DOCMParam.IsPotentialBoosted(horseData, DOCMParam.POTENTIAL_BOOST.STAMINA);
-			boosted[2] = DOCMParam.IsPotentialBoosted(horseData, DOCMParam.POTENTIAL_BOOST.SHARP);
-			boosted[3] = DOCMParam.IsPotentialBoosted(horseData, DOCMParam.POTENTIAL_BOOST.GUTS);
+			boosted[0] = DOCMParam.IsPotentialBoosted(horseData, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SPEED);
+			boosted[1] = DOCMParam.IsPotentialBoosted(horseData, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_STAMINA);
+			boosted[2] = DOCMParam.IsPotentialBoosted(horseData, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SHARPNESS);
+			boosted[3] = DOCMParam.IsPotentialBoosted(horseData, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_GUTS);
 
 			HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(horseData, 0), speedShoes_, boosted[0], DOCMParam.GetPotentialval(horseData, 0));
 			HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(horseData, 1), staminaShoes_, boosted[1], DOCMParam.GetPotentialval(horseData, 1));

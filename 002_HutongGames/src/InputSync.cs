@@ -21,7 +21,7 @@ public class InputSync : MonoBehaviour {
 	private GameContext mGameCtx;
 
 	//SE用に前フレームの情報を取得
-	INPUT_TYPE m_before_input_type = INPUT_TYPE.NONE;
+	INPUT_TYPE m_before_input_type = INPUT_TYPE.IT_NONE;
 	RaceSEAudioManager m_race_se_mng_comp;
 
 	// タイムキーパー
@@ -80,12 +80,12 @@ public class InputSync : MonoBehaviour {
 			return;
 		}
 		
-		INPUT_TYPE 	input = INPUT_TYPE.NONE;
+		INPUT_TYPE 	input = INPUT_TYPE.IT_NONE;
 		
 		//ゲーム用の処理
 		//ムチ打）押された
 		if (m_whip_bt_comp.isActive()){
-			input = INPUT_TYPE.WHIP;
+			input = INPUT_TYPE.IT_WHIP;
 			if (m_assist_button_obj && m_assist_button_obj.activeSelf){
 				AssistButtonAction am = m_assist_button_obj.GetComponent<AssistButtonAction>();
 				am.resetMove();
@@ -94,12 +94,12 @@ public class InputSync : MonoBehaviour {
 				m_race_se_mng_comp.play(RaceSEAudioManager.SE.Muchi);
 			}
 		}else if (m_chase_bt_comp && m_chase_bt_comp.isActive()){
-			input = INPUT_TYPE.CHASE;
+			input = INPUT_TYPE.IT_CHASE;
 			if (m_before_input_type != input) {
 				m_race_se_mng_comp.play(RaceSEAudioManager.SE.Oi);
 			}
 		}else if (m_hold_bt_comp && m_hold_bt_comp.isActive()){
-			input = INPUT_TYPE.HOLD;
+			input = INPUT_TYPE.IT_HOLD;
 			if (m_before_input_type != input) {
 				m_race_se_mng_comp.play(RaceSEAudioManager.SE.Osae);
 			}
@@ -121,7 +121,7 @@ public class InputSync : MonoBehaviour {
 				info.frame = m_frame_cnt;
 				
 				setInputMng(info);
-				input = INPUT_TYPE.NONE;
+				input = INPUT_TYPE.IT_NONE;
 			}
 		}
 	}

@@ -230,24 +230,24 @@ public class LeagueInformation : MonoBehaviour
 		ObjectParam objectParam = gameContext.mObjectParam;
 
 		switch (league) {
-		case _NetTask.CLUB_LEAGUE.Z:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_01:
 			setReward(this.rewardNames_[1], this.leagueRewards_[1], leagueRewardInfo.mLeague[0], objectParam);
 			setReward(this.rewardNames_[2], this.leagueRewards_[2], leagueRewardInfo.mLeague[1], objectParam);
 			break;
-		case _NetTask.CLUB_LEAGUE.Y:
-		case _NetTask.CLUB_LEAGUE.X:
-		case _NetTask.CLUB_LEAGUE.W:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_02:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_03:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_04:
 			int reserveIndex = (int)league - 1;
 			setReward(this.rewardNames_[0], this.leagueRewards_[0], leagueRewardInfo.mLeague[reserveIndex-1], objectParam);
 			setReward(this.rewardNames_[1], this.leagueRewards_[1], leagueRewardInfo.mLeague[reserveIndex], objectParam);
 			setReward(this.rewardNames_[2], this.leagueRewards_[2], leagueRewardInfo.mLeague[reserveIndex+1], objectParam);
 			break;
-		case _NetTask.CLUB_LEAGUE.V:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_05:
 			setReward(this.rewardNames_[0], this.leagueRewards_[0], leagueRewardInfo.mLeague[3], objectParam);
 			setReward(this.rewardNames_[1], this.leagueRewards_[1], leagueRewardInfo.mLeague[4], objectParam);
 			setReward(this.rewardNames_[2], this.leagueRewards_[2], leagueRewardInfo.mMaster[4], objectParam);
 			break;
-		case _NetTask.CLUB_LEAGUE.U:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_06:
 			setReward(this.rewardNames_[0], this.leagueRewards_[0], leagueRewardInfo.mLeague[4], objectParam);
 			setReward(this.rewardNames_[3], this.leagueRewards_[6], leagueRewardInfo.mMaster[0], objectParam);
 			setReward(this.rewardNames_[3], this.leagueRewards_[5], leagueRewardInfo.mMaster[1], objectParam);
@@ -260,14 +260,14 @@ public class LeagueInformation : MonoBehaviour
 	private void calcRankRange(out uint promote, out uint demote, 
 		_NetTask.CLUB_LEAGUE league, uint rankAllNum) {
 		switch (league) {
-		case _NetTask.CLUB_LEAGUE.Z:
-		case _NetTask.CLUB_LEAGUE.Y:
-		case _NetTask.CLUB_LEAGUE.X:
-		case _NetTask.CLUB_LEAGUE.W:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_01:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_02:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_03:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_04:
 			promote = (uint)(rankAllNum * 0.3f) + 1;
 			demote = (uint)(rankAllNum * 0.6f) + 1;
 			break;
-		case _NetTask.CLUB_LEAGUE.V:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_05:
 			promote = 5;
 			demote = (uint)(rankAllNum * 0.6f) + 1;
 			break;
@@ -291,15 +291,15 @@ public class LeagueInformation : MonoBehaviour
 		System.Text.StringBuilder sb = GameStatic.getTempStrBuilder();
 
 		switch(league) {
-		case _NetTask.CLUB_LEAGUE.Z:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_01:
 			sb.Length = 0;
 			rankRange_[2].Text = sb.AppendFormat("1～{0}", promote-1).ToString();
 			sb.Length = 0;
 			rankRange_[1].Text = sb.AppendFormat("{0}～{1}", promote, rankAllNum).ToString();
 			break;
-		case _NetTask.CLUB_LEAGUE.Y:
-		case _NetTask.CLUB_LEAGUE.X:
-		case _NetTask.CLUB_LEAGUE.W:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_02:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_03:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_04:
 			sb.Length = 0;
 			rankRange_[2].Text = sb.AppendFormat("1～{0}", promote-1).ToString();
 			sb.Length = 0;
@@ -307,7 +307,7 @@ public class LeagueInformation : MonoBehaviour
 			sb.Length = 0;
 			rankRange_[0].Text = sb.AppendFormat("{0}～{1}", demote+1, rankAllNum).ToString();
 			break;
-		case _NetTask.CLUB_LEAGUE.V:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_05:
 			sb.Length = 0;
 			rankRange_[2].Text = sb.Append("1～4").ToString();
 			sb.Length = 0;
@@ -315,7 +315,7 @@ public class LeagueInformation : MonoBehaviour
 			sb.Length = 0;
 			rankRange_[0].Text = sb.AppendFormat("{0}～{1}", demote+1, rankAllNum).ToString();
 			break;
-		case _NetTask.CLUB_LEAGUE.U:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_06:
 			sb.Length = 0;
 			rankRange_[3].Text = sb.Append("1～4").ToString();
 			sb.Length = 0;
@@ -333,7 +333,7 @@ public class LeagueInformation : MonoBehaviour
 		rankArrow_.SetActive(true);
 		float arrowY;
 		switch (league) {
-		case _NetTask.CLUB_LEAGUE.Z:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_01:
 			if (rank < promote) {
 				rank = 0 < rank ? rank-1 : rank;
 				uint p = 1 < promote ? promote-1 : 1;
@@ -346,10 +346,10 @@ public class LeagueInformation : MonoBehaviour
 				arrowY = ArrowYOffset1 - (ArrowHeight2 * t);
 			}
 			break;
-		case _NetTask.CLUB_LEAGUE.Y:
-		case _NetTask.CLUB_LEAGUE.X: 
-		case _NetTask.CLUB_LEAGUE.W:
-		case _NetTask.CLUB_LEAGUE.V:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_02:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_03: 
+		case _NetTask.CLUB_LEAGUE.LEAGUE_04:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_05:
 			if (rank < promote) {
 				rank = 0 < rank ? rank-1 : rank;
 				uint p = 1 < promote ? promote-1 : 1; 
@@ -367,7 +367,7 @@ public class LeagueInformation : MonoBehaviour
 				arrowY = ArrowYOffset1 - (ArrowHeight2 * t);
 			}
 			break;
-		case _NetTask.CLUB_LEAGUE.U:
+		case _NetTask.CLUB_LEAGUE.LEAGUE_06:
 			uint rankOrIndex = 0 < rank ? rank - 1 : rank;
 			if (rankOrIndex < 4) {
 				float t = rankOrIndex/3f;

@@ -289,7 +289,7 @@ public class MainMenuATProgress : MonoBehaviour
 		task_.Proc();
 		_NetTask.TaskBase.TASK_STAT	state = task_.GetStat();
 		switch (state) {
-		case _NetTask.TaskBase.TASK_STAT.FINISH:	// 成功完了
+		case _NetTask.TaskBase.TASK_STAT.STAT_DONE:	// 成功完了
 		{
 			_NetTask.RecoverAPRepPacket	rep = task_.GetResult() as _NetTask.RecoverAPRepPacket;
 			_NetTask.RecoverAPReqPacket req = task_.GetRequest() as _NetTask.RecoverAPReqPacket;

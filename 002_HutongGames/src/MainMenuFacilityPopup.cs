@@ -209,7 +209,7 @@ public class MainMenuFacilityPopup : MonoBehaviour
 			return;
 		}
 		ObjectParam.OBJECT_CATEGORY mObjectCategory = objectInfo.mObjectCategory;
-		if (mObjectCategory != ObjectParam.OBJECT_CATEGORY.FACILITY)
+		if (mObjectCategory != ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY)
 		{
 			this.upAbility_.SetActive(false);
 			for (int i = 0; i < 6; i++)

@@ -98,7 +98,7 @@ public class MainMenuObjectPopup : MonoBehaviour
 			icon_.SetMaterial( iconMaterial_ );
 		}
 		ObjectUtil.setTextureToSprite( icon_ , texture , uvRect , w , h );
-		if( info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.CATEGORY_COMBINE ){
+		if( info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY ){
 			switch( info.mObjectType ){
 			case _NetTask.OBJECT_TYPE.HORSE_COMBINE_03:
 			case _NetTask.OBJECT_TYPE.HORSE_COMBINE_04:
@@ -184,14 +184,14 @@ public class MainMenuObjectPopup : MonoBehaviour
 	}
 	void OnEnable()
 	{
-		AudioSource source = GameContext.instance.mAudioDB.get( AudioDB.Category.System,(int)SystemVoice.OPEN_POPUP_1 );
+		AudioSource source = GameContext.instance.mAudioDB.get( AudioDB.Category.System,(int)AudioDB.System.window_open_a );
 		if( null != source ){
 			ObjectUtil.PlayOneShot( source );
 		}				
 	}
 	void OnDisable()
 	{
-		AudioSource source = GameContext.instance.mAudioDB.get( AudioDB.Category.System,(int)SystemVoice.CLOSE_POPUP_1 );
+		AudioSource source = GameContext.instance.mAudioDB.get( AudioDB.Category.System,(int)AudioDB.System.window_close_a );
 		if( null != source ){
 			ObjectUtil.PlayOneShot( source );
 		}				
@@ -210,7 +210,7 @@ public class MainMenuObjectPopup : MonoBehaviour
 	
 	public void setFacilityParam( ObjectParam.ObjectInfo info )
 	{
-		if( info.mObjectCategory != ObjectParam.OBJECT_CATEGORY.CATEGORY_COMBINE ){
+		if( info.mObjectCategory != ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY ){
 			upAbility_.SetActive( false );
 			// outしている物があったら削除
 			for( int i = 0 ; i < 6 ; ++i ){
@@ -251,7 +251,7 @@ public class MainMenuObjectPopup : MonoBehaviour
 	}
 	public void setHorseSkin( ObjectParam.ObjectInfo info )
 	{
-		if(info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.CATEGORY_SKIN && info.mObjectType > _NetTask.OBJECT_TYPE.HORSE_SKIN_START ){
+		if(info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_BREEDING_ITEM && info.mObjectType > _NetTask.OBJECT_TYPE.HORSE_SKIN_START ){
 			int skinIndex = ( int )System.Math.Floor( ((int)info.mObjectType - (int)_NetTask.OBJECT_TYPE.HORSE_SKIN_START*1.0f)/4.0f );
 			//演出用馬のスキンを変更する
 			HorseTextureChange2 htc = m_horse.GetComponent<HorseTextureChange2>();

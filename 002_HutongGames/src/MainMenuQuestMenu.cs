@@ -52,14 +52,14 @@ public class MainMenuQuestMenu : MonoBehaviour
 		resetAchieveFlag();
 
 		AudioDB AUDIO_DB = context.mAudioDB;
-		AudioSource asClose = AUDIO_DB.get(AudioDB.Category.System, (int)AudioDB.System.MENU_CLOSE);
+		AudioSource asClose = AUDIO_DB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_b);
 		if (isCloseMenu_)
 		{
 			button_.soundOnClick = asClose;
 		}
 		else
 		{
-			button_.soundOnClick = AUDIO_DB.get(AudioDB.Category.System, (int)AudioDB.System.MENU_OPEN);
+			button_.soundOnClick = AUDIO_DB.get(AudioDB.Category.System, (int)AudioDB.System.window_open_b);
 		}
 		buttonAchieve_.soundOnClick = asClose;
 
@@ -96,7 +96,7 @@ public class MainMenuQuestMenu : MonoBehaviour
 			{
 				buttonHelp_.gameObject.SetActive(false);
 			}
-			else if (QuestMng.instance.isTutorialEndBase(_NetTask.QUEST_ID.QUEST_ID_TUTORIAL_005) == false)
+			else if (QuestMng.instance.isTutorialEndBase(_NetTask.QUEST_ID.QUEST_TUTORIAL_05) == false)
 			{
 				ObjectUtil.enableButton(false, buttonHelp_);
 			}
@@ -108,7 +108,7 @@ public class MainMenuQuestMenu : MonoBehaviour
 				System.DateTime now_time = DOCMTimeUtil.getLocalNow();
 				foreach (_NetTask.AdvertiseInfo advinfo in context.mUserData.mAdvertiseInfo)
 				{
-					if (advinfo.mAdvType == _NetTask.ADVERTISE_TYPE.FLASH_HELP)
+					if (advinfo.mAdvType == _NetTask.ADVERTISE_TYPE.ADV_TYPE_GUIDE)
 					{
 						System.DateTime st = DOCMTimeUtil.fromUTC(advinfo.mInfoStart);
 						System.DateTime ed = DOCMTimeUtil.fromUTC(advinfo.mInfoEnd);
@@ -385,12 +385,12 @@ public class MainMenuQuestMenu : MonoBehaviour
 		if (!isCloseMenu_)
 		{
 			isCloseMenu_ = true;
-			button_.soundOnClick = AUDIO_DB.get(AudioDB.Category.System, (int)AudioDB.System.MENU_CLOSE);
+			button_.soundOnClick = AUDIO_DB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_b);
 		}
 		else
 		{
 			isCloseMenu_ = false;
-			button_.soundOnClick = AUDIO_DB.get(AudioDB.Category.System, (int)AudioDB.System.MENU_OPEN);
+			button_.soundOnClick = AUDIO_DB.get(AudioDB.Category.System, (int)AudioDB.System.window_open_b);
 		}
 
 		StartCoroutine(startAnimatePanel());
@@ -485,7 +485,7 @@ public class MainMenuQuestMenu : MonoBehaviour
 
 		//実績
 		//印無しで　印有りの実績がある場合
-		for (int n = (int)_NetTask.ACHIEVEMENT_ID.ACHIEVEMENT_ID_003; n <= (int)_NetTask.ACHIEVEMENT_ID.ACHIEVEMENT_ID_042; n = n + 2)
+		for (int n = (int)_NetTask.ACHIEVEMENT_ID.ACHIEVEMENT_03; n <= (int)_NetTask.ACHIEVEMENT_ID.ACHIEVEMENT_42; n = n + 2)
 		{
 			if (tempBits.Get(n) && !tempBits.Get(n + 1))
 			{
@@ -498,7 +498,7 @@ public class MainMenuQuestMenu : MonoBehaviour
 		}
 
 		//実績v4
-		for (int n = (int) _NetTask.ACHIEVEMENT_ID.ACHIEVEMENT_ID_401; n <= (int) _NetTask.ACHIEVEMENT_ID.ACHIEVEMENT_ID_425; n = n + 2)
+		for (int n = (int) _NetTask.ACHIEVEMENT_ID.ACHIEVEMENT_101; n <= (int) _NetTask.ACHIEVEMENT_ID.ACHIEVEMENT_125; n = n + 2)
 		{
 			if (tempBits.Get(n) && !tempBits.Get(n + 1))
 			{

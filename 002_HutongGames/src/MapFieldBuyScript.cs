@@ -172,7 +172,7 @@ public class MapFieldBuyScript : MonoBehaviour
         ObjectParam.ObjectInfo buyObjInfo;
         if (GameContext.instance.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)mFacilityUI.mFacilityData.mType, out buyObjInfo)
             &&
-            buyObjInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.FIELD_DECO)
+            buyObjInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_SELL_LAND)
         {
           mMapManagerScript.isCursorDisp(true);
           Int2 parent = new Int2(facPos.x - mFacilityUI.mPanelSize.x, facPos.y);
@@ -389,7 +389,7 @@ public class MapFieldBuyScript : MonoBehaviour
     if (task.End())
     {
       _NetTask.RemoveFacilityRepPacket rep = (_NetTask.RemoveFacilityRepPacket)task.GetResult();
-      if (rep.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+      if (rep.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
       {
         _NetTask.RemoveFacilityReqPacket req = (_NetTask.RemoveFacilityReqPacket)task.GetRequest();
         _NetTask.DataSyncHelper sync = new _NetTask.DataSyncHelper(GameContext.instance.mUserData);

@@ -651,7 +651,7 @@ public class MapManagerScript : MonoBehaviour
 			return null;
 		}
 		string key = trainerInfo.mName;
-		if (trainerInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.EMBLEM) {
+		if (trainerInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_OTHER) {
 			int id = (int)type - (int)_NetTask.OBJECT_TYPE.EMBLEM_DRAGON;
 			if (loaded [id] != null) {
 				obj = Instantiate (loaded [id]) as GameObject;
@@ -673,16 +673,16 @@ public class MapManagerScript : MonoBehaviour
 		facilityUI.setIndex (fac.mPosX, fac.mPosY);
 		// 吹き出しコンポーネント追加
 		if (!isOtherPlayerMode ()) {
-			if ((trainerInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.VS_RACE) && (trainerInfo.mObjectType != _NetTask.OBJECT_TYPE.TRAIN_GROW)) {
+			if ((trainerInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_OTHER_FACILITY) && (trainerInfo.mObjectType != _NetTask.OBJECT_TYPE.TRAIN_GROW)) {
 				facilityUI.addFukidashiComponent ();
-			} else if (trainerInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.FACILITY_GROUP) {
+			} else if (trainerInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_GROW_CENTER) {
 				if (mContext.m_grow_center_used == false) {
 					bool flag = isAutoTrainLocked ();
 					if (!flag) {
 						facilityUI.addGrowCenterInfoComponent ();
 					}
 				}
-			} else if (trainerInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.EMBLEM_ACTIVE) {
+			} else if (trainerInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_AP_EFF) {
 				facilityUI.addFukidashiComponent ();
 			}
 		}
@@ -739,7 +739,7 @@ public class MapManagerScript : MonoBehaviour
 		float rod = (float) facilityUI.mPanelSize.x / (float) (facilityUI.mPanelSize.x + facilityUI.mPanelSize.y);
 		ox += 200.0f * rod;
 		float oy = -(b.height * s / 2.0f);
-		if (info.mObjectCategory != ObjectParam.OBJECT_CATEGORY.GRADE_UP_FACILITY) {
+		if (info.mObjectCategory != ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY) {
 			oy += -22.0f;
 		}
 
@@ -747,8 +747,8 @@ public class MapManagerScript : MonoBehaviour
 		
 		string info_str = string.Empty;
 		mMainMenuFacilityScript.setName(key);
-		if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.GRADE_UP_FACILITY) {
-			UnityStringTable stable = GameStatic.instance.getTable (GameStatic.TableID.Text);
+		if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY) {
+			TextTable stable = GameStatic.instance.getTable (GameStatic.TableID.Text);
 			info_str = stable.get ("TrCn_info_panel_level") + fac.mLevel;
  		}
 		mMainMenuFacilityScript.setLevel (info_str);
@@ -1141,7 +1141,7 @@ public class MapManagerScript : MonoBehaviour
 				ui.isTextDisp (false);
 				ui.activeAddExObject(false);
 				switch(ui.mObjectCategory) {
-				case ObjectParam.OBJECT_CATEGORY.FACILITY_GROUP:
+				case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_GROW_CENTER:
 					for(int i = 0; ui.mExtUseObj.Length > i; i++){
 						ui.mExtUseObj[i].SetActive(false);
 					}
@@ -1153,13 +1153,13 @@ public class MapManagerScript : MonoBehaviour
 			}
 			switch (ui.mObjectCategory) {
 
-			case ObjectParam.OBJECT_CATEGORY.GRADE_UP_FACILITY:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY:
 				ui.setMaterial (FacilityUI.MaterialState.Green);
 				ui.isTextDisp (true);
 				ui.mCanDrop = true;
 				ui.activeAddExObject(false);
 				break;
-			case ObjectParam.OBJECT_CATEGORY.FACILITY_GROUP:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_GROW_CENTER:
 				bool atf = (!isAutoTrainLocked() && isAutoTrainOpen());
 				bool stf = (!isSpeedTrainLocked() && isSpeedTrainOpen());
 				if (atf || stf) {
@@ -1179,7 +1179,7 @@ public class MapManagerScript : MonoBehaviour
 					ui.mExtUseObj[2].SetActive(false);
 				}
 				break;
-			case ObjectParam.OBJECT_CATEGORY.VS_RACE:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_OTHER_FACILITY:
 				if (ui.mType == _NetTask.OBJECT_TYPE.TRAIN_RACE
 				    || ui.mType == _NetTask.OBJECT_TYPE.TRAIN_GROW) {
 					ui.setMaterial (FacilityUI.MaterialState.Red);
@@ -1205,13 +1205,13 @@ public class MapManagerScript : MonoBehaviour
 					}
 				}
 				break;
-			case ObjectParam.OBJECT_CATEGORY.EMBLEM_ACTIVE:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_AP_EFF:
 				ui.setMaterial(FacilityUI.MaterialState.Red);
 				ui.isTextDisp (true);
 				ui.mCanDrop = true;
 				ui.activeAddExObject (true);
 				break;
-			case ObjectParam.OBJECT_CATEGORY.EMBLEM_ITEM:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_FLOWER:
 				ui.setMaterial (FacilityUI.MaterialState.Yellow);
 				ui.isTextDisp (true);
 				ui.mCanDrop = true;

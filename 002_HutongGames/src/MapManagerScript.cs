@@ -89,7 +89,7 @@ public class FacilityObjectEnumerator
 			{
 				break;
 			}
-			if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.TRAIN)
+			if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY)
 			{
 				break;
 			}
@@ -121,7 +121,7 @@ public class FacilityObjectEnumerator
 			{
 				continue;
 			}
-			if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.TRAIN)
+			if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY)
 			{
 				break;
 			}
@@ -153,7 +153,7 @@ public class FacilityObjectEnumerator
 			{
 				continue;
 			}
-			if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.TRAIN_ASSIST)
+			if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_GROW_CENTER)
 			{
 				break;
 			}

@@ -303,7 +303,7 @@ public class MapUnitBuildScript : MonoBehaviour
 	{
 		if (task.End ()) {
 			FacilityConstructionRepPacket result = (FacilityConstructionRepPacket)task.GetResult();
-			if(result.mServerResult.reply_code == SERVER_RESULT.OK){
+			if(result.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK){
 				//--データ更新--
 				FacilityConstructionReqPacket reqPacket = (FacilityConstructionReqPacket)task.GetRequest();
 				new DataSyncHelper(GameContext.instance.mUserData).Update (reqPacket, result);
@@ -338,7 +338,7 @@ public class MapUnitBuildScript : MonoBehaviour
 	{
 		if (task.End ()) {
 			_NetTask.PlaceDecorationRepPacket result = (PlaceDecorationRepPacket)task.GetResult();
-			if(result.mServerResult.reply_code == SERVER_RESULT.OK){
+			if(result.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK){
 				//--データ更新--
 				_NetTask.PlaceDecorationReqPacket reqPacket = (PlaceDecorationReqPacket)task.GetRequest();
 				new DataSyncHelper(GameContext.instance.mUserData).Update (reqPacket, result);
@@ -446,7 +446,7 @@ public class MapUnitBuildScript : MonoBehaviour
 	private void questCheck(){
 		QUEST_ID questID = 0;
 
-		questID = QUEST_ID.BUILD_STOCK;
+		questID = QUEST_ID.QUEST_NORMAL_202;
 		if( !QuestMng.instance.IsQuestClear(questID) && facilityType == OBJECT_TYPE.STORAGE )
 		{
 			QuestMng.instance.SetQuestClearFlag(questID);

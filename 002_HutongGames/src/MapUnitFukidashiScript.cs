@@ -107,31 +107,31 @@ public class MapUnitFukidashiScript : MonoBehaviour
 
         ObjectUtil.destroyGameObject(ref FukidashiPrefab);
 
-        ADVERTISE_TYPE advertiseType = ADVERTISE_TYPE.EVENT_PROGRESS;
+        ADVERTISE_TYPE advertiseType = ADVERTISE_TYPE.ADV_TYPE_EVENT;
         z_ = 26.0f;
         switch (type)
         {
         case OBJECT_TYPE.BLACKJACK:
         {
-            advertiseType = ADVERTISE_TYPE.EVENT_PROGRESS;
+            advertiseType = ADVERTISE_TYPE.ADV_TYPE_EVENT;
             z_ = 26.0f;
             break;
         }
         case OBJECT_TYPE.ICECREAM_DEVICE:
         {
-            advertiseType = ADVERTISE_TYPE.EVENT_GACHA;
+            advertiseType = ADVERTISE_TYPE.ADV_TYPE_VS_EVENT;
             z_ = 25.0f;
             break;
         }
         case OBJECT_TYPE.SONY:
         {
-            advertiseType = ADVERTISE_TYPE.EVENT_PROGRESS;
+            advertiseType = ADVERTISE_TYPE.ADV_TYPE_EVENT;
             z_ = 26.0f;
             break;
         }
         case OBJECT_TYPE.CLUB_MATCH:
         {
-            advertiseType = ADVERTISE_TYPE.CLUB_MATCH;
+            advertiseType = ADVERTISE_TYPE.ADV_TYPE_GATHERING_RACE;
             z_ = 24.0f;
             break;
         }
@@ -141,7 +141,7 @@ public class MapUnitFukidashiScript : MonoBehaviour
         }
         }
 
-        DateTime now = TORMEREXTimeUtil.getLocalNow(); // 現在時間を出しておく
+        DateTime now = DOCMTimeUtil.getLocalNow(); // 現在時間を出しておく
         string icon = null;
 
         // ここで฀MajiでLocal時間。
@@ -152,7 +152,7 @@ public class MapUnitFukidashiScript : MonoBehaviour
                 continue;
             }
 
-            DateTime    timeTo = TORMEREXTimeUtil.fromUTC(info[i].mInfoEnd);
+            DateTime    timeTo = DOCMTimeUtil.fromUTC(info[i].mInfoEnd);
 
             if (timeTo < now) // 表示時間つぶれてたらはなす。
             {
@@ -161,7 +161,7 @@ public class MapUnitFukidashiScript : MonoBehaviour
 
             Entry entry;
 
-            entry.timeFrom_ = TORMEREXTimeUtil.fromUTC(info[i].mInfoStart);
+            entry.timeFrom_ = DOCMTimeUtil.fromUTC(info[i].mInfoStart);
             entry.timeTo_ = timeTo;
             entry.message_ = info[i].mMessage;
             _StringList.Add(entry);
@@ -176,12 +176,12 @@ public class MapUnitFukidashiScript : MonoBehaviour
                     {
                         switch (advertiseType)
                         {
-                        case ADVERTISE_TYPE.EVENT_PROGRESS:
+                        case ADVERTISE_TYPE.ADV_TYPE_EVENT:
                         {
                             icon = PrefabName;
                             break;
                         }
-                        case ADVERTISE_TYPE.EVENT_GACHA:
+                        case ADVERTISE_TYPE.ADV_TYPE_VS_EVENT:
                         {
                             icon = VSPrefabName;
                             break;
@@ -217,7 +217,7 @@ public class MapUnitFukidashiScript : MonoBehaviour
     private GameObject setForClubMatch()
     {
         UserData data = GameContext.instance.mUserData;
-        if (data.mClubRoll == CLUB_ROLL.NONE || data.mClubRoll == CLUB_ROLL.ADMIN)
+        if (data.mClubRoll == CLUB_ROLL.CLUB_ROLL_NONE || data.mClubRoll == CLUB_ROLL.CLUB_ROLL_MEMBER_REQ)
         {
             return null;
         }
@@ -227,7 +227,7 @@ public class MapUnitFukidashiScript : MonoBehaviour
         z_ = 24.0f;
 
         CvCInfo[] info = data.mCvCInfo;
-        DateTime now = TORMEREXTimeUtil.getLocalNow();
+        DateTime now = DOCMTimeUtil.getLocalNow();
         string icon = string.Empty;
 
         for (int i = 0; i < info.Length; ++i)
@@ -237,14 +237,14 @@ public class MapUnitFukidashiScript : MonoBehaviour
                 continue;
             }
 
-            DateTime timeEnd = TORMEREXTimeUtil.fromUTC(info[i].mEntryEnd);
+            DateTime timeEnd = DOCMTimeUtil.fromUTC(info[i].mEntryEnd);
             if (timeEnd < now)
             {
                 continue;
             }
 
             Entry entry;
-            entry.timeFrom_ = TORMEREXTimeUtil.fromUTC(info[i].mEntryStart);
+            entry.timeFrom_ = DOCMTimeUtil.fromUTC(info[i].mEntryStart);
             entry.timeTo_ = timeEnd;
             entry.message_ = "　　クラブ対戦\nエントリー受付中！";
             _StringList.Add(entry);
@@ -286,7 +286,7 @@ public class MapUnitFukidashiScript : MonoBehaviour
     {
         if (0 < _StringList.Count)
         {
-            updateCurrent(TORMEREXTimeUtil.UTCNow());
+            updateCurrent(DOCMTimeUtil.UTCNow());
         }
     }
 
@@ -349,7 +349,7 @@ public class MapUnitFukidashiScript : MonoBehaviour
 
             if (0 < _StringList.Count)
             {
-                DateTime    now         = TORMEREXTimeUtil.getLocalNow();
+                DateTime    now         = DOCMTimeUtil.getLocalNow();
 
                 int         temp        = (current_ + 1) % _StringList.Count;
                 while (temp != current_)

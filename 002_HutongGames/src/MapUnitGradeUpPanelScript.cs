@@ -14,8 +14,8 @@ public class MapUnitGradeUpPanelScript : MonoBehaviour
 		mMapManagerScript = GameObject.Find("MapManagerPrefab").GetComponent<MapManagerScript>();
 
 		AudioDB db = GameContext.instance.mAudioDB;
-		cancel_.soundOnClick = db.get(AudioDB.Category.System, (int)ButtonSE.System.CANCEL);	
-		ok_.soundOnClick	 = db.get(AudioDB.Category.System, (int)ButtonSE.System.CLOSE);	
+		cancel_.soundOnClick = db.get(AudioDB.Category.System, (int)AudioDB.System.cancel);	
+		ok_.soundOnClick	 = db.get(AudioDB.Category.System, (int)AudioDB.System.ok);	
 	}
 
     public void isOKButton() 

@@ -227,7 +227,7 @@ public class MapUnitGradeUpScript : MonoBehaviour {
 			if((mFacilityUI.mFacilityData.mPosX != ((sbyte)mBuildPos.x)) ||
 			   (mFacilityUI.mFacilityData.mPosY != ((sbyte)mBuildPos.y)))
 			{
-				playSE(AudioDB.Category.Train, (int)SoundDef.SE.TRAIN_DRAG);
+				playSE(AudioDB.Category.Train, (int)AudioDB.Train.shisetu);
 			}
 
 			mFacilityUI.mFacilityData.mPosX = (sbyte)mBuildPos.x;
@@ -241,17 +241,17 @@ public class MapUnitGradeUpScript : MonoBehaviour {
 				if(true == collissionCheck)
 				{
 					mMapManagerScript.SetActiveUnitGradeUpPanel(true);
-					playSE(AudioDB.Category.System, (int)ButtonSE.System.INVALID);
+					playSE(AudioDB.Category.System, (int)AudioDB.System.kettei_huka);
 				}
 				else
 				{
-					playSE(AudioDB.Category.Train, (int)SoundDef.SE.TRAIN_DECIDE);
+					playSE(AudioDB.Category.Train, (int)AudioDB.Train.construction_end);
 					m_st_mode.Set(MODE.MODE_SEND_PACKET);
 				}
 			}
 			else
 			{
-				playSE(AudioDB.Category.System, (int)ButtonSE.System.CANCEL);
+				playSE(AudioDB.Category.System, (int)AudioDB.System.cancel);
 				m_st_mode.Set(MODE.MODE_CANCEL);
 			}
 		}
@@ -283,7 +283,7 @@ public class MapUnitGradeUpScript : MonoBehaviour {
 		{
 			_NetTask.FacilityConstructionRepPacket rep = (_NetTask.FacilityConstructionRepPacket)task.GetResult();
 
-			if(rep.mServerResult.reply_code == _NetTask.SERVER_RESULT.STS_SUCCESS)
+			if(rep.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 			{
 				// 動的データを更新する
 				_NetTask.FacilityConstructionReqPacket request = (_NetTask.FacilityConstructionReqPacket)task.GetRequest();

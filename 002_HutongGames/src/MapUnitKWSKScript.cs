@@ -92,7 +92,7 @@ public class MapUnitKWSKScript : MonoBehaviour {
         if (f)
         {
             // クエストを一つクリア
-            QuestMng.instance.SetQuestClearFlag(_NetTask.QUEST_ID.BANK_OPEN);
+            QuestMng.instance.SetQuestClearFlag(_NetTask.QUEST_ID.QUEST_NORMAL_201);
         }
 
         // クエスト番号201
@@ -109,7 +109,7 @@ public class MapUnitKWSKScript : MonoBehaviour {
         }
 
         int i3 = i2;
-        QuestMng.instance.updateQuestValue(_NetTask.QUEST_ID.BANK_OPEN, i3);
+        QuestMng.instance.updateQuestValue(_NetTask.QUEST_ID.QUEST_NORMAL_201, i3);
     }
 
     // オブジェクトが消されるとき呼ばれるよ
@@ -287,7 +287,7 @@ public class MapUnitKWSKScript : MonoBehaviour {
             _NetTask.RemoveFacilityRepPacket p = (_NetTask.RemoveFacilityRepPacket)task.GetResult();
 
             // サーバーからの結果が正常な場合・・・
-            if (p.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+            if (p.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
             {
                 _NetTask.RemoveFacilityReqPacket reqPacket = (_NetTask.RemoveFacilityReqPacket)task.GetRequest();
                 var sync = new _NetTask.DataSyncHelper(GameContext.instance.mUserData);

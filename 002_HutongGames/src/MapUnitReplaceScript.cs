@@ -219,7 +219,7 @@ public class MapUnitReplaceScript : MonoBehaviour {
         switch (info.mObjectCategory)
         {
             // 交配
-            case ObjectParam.OBJECT_CATEGORY.FUCK_TRAINING:
+            case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_BREEDING_ITEM:
                 ret = false;
                 break;
 
@@ -452,7 +452,7 @@ public class MapUnitReplaceScript : MonoBehaviour {
 
             _NetTask.MoveFacilityRepPacket p = (_NetTask.MoveFacilityRepPacket)task.GetResult();
 
-            if (p.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK) {
+            if (p.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
                 
                 _NetTask.MoveFacilityReqPacket reqPacket = (_NetTask.MoveFacilityReqPacket)task.GetRequest();
                 _NetTask.DataSyncHelper sync = new _NetTask.DataSyncHelper(GameContext.instance.mUserData);

@@ -569,28 +569,28 @@ public class MapUnitTrainingScript : MonoBehaviour
 			UIButton uIButton;
 			switch (item.mAdvType)
 			{
-			case _NetTask.ADVERTISE_TYPE.GRADE1_RACE:
+			case _NetTask.ADVERTISE_TYPE.ADV_TYPE_BANNER_EVENT_RACE:
 				uIButton = bannerEventRace_;
 				break;
-			case _NetTask.ADVERTISE_TYPE.GRADE3_RACE:
+			case _NetTask.ADVERTISE_TYPE.ADV_TYPE_BANNER_EVENT_TIME_ATACK_RACE:
 				uIButton = bannerEventTimeAttackRace_;
 				break;
-			case _NetTask.ADVERTISE_TYPE.KAKURYO_RACE:
+			case _NetTask.ADVERTISE_TYPE.ADV_TYPE_BANNER_SPECIAL_RACE:
 				uIButton = bannerEventSpecialRace_;
 				break;
-			case _NetTask.ADVERTISE_TYPE.GROW_CHARA_RACE:
+			case _NetTask.ADVERTISE_TYPE.ADV_TYPE_BANNER_EXTRA_RACE:
 				uIButton = bannerEventSpecialRaceGrowRace_;
 				break;
-			case _NetTask.ADVERTISE_TYPE.GUILD_RACE:
+			case _NetTask.ADVERTISE_TYPE.ADV_TYPE_BANNER_FRIEND_RACE:
 				uIButton = bannerFriendRace_;
 				break;
-			case _NetTask.ADVERTISE_TYPE.MASTER_RANK_RACE:
+			case _NetTask.ADVERTISE_TYPE.ADV_TYPE_BANNER_OWNER_GRADE_RACE:
 				uIButton = bannerOwnerGradeRace_;
 				break;
-			case _NetTask.ADVERTISE_TYPE.SENTOU_VS:
+			case _NetTask.ADVERTISE_TYPE.ADV_TYPE_BANNER_VS_EVENT:
 			{
 				_NetTask.EventSchedule mEventSchedule = instance.mUserData.mEventSchedule;
-				bool raceEvent = mEventSchedule.mEventID != 0 && _NetTask.DOCM_GAMEEVENT_TYPE.RACE == mEventSchedule.mEventType;
+				bool raceEvent = mEventSchedule.mEventID != 0 && _NetTask.DOCM_GAMEEVENT_TYPE.DOCM_GAMEEVENT_TYPE_VS == mEventSchedule.mEventType;
 				if (!raceEvent)
 				{
 					continue;
@@ -604,13 +604,13 @@ public class MapUnitTrainingScript : MonoBehaviour
 				uIButton = bannerVSRace_;
 				break;
 			}
-			case _NetTask.ADVERTISE_TYPE.SAKUSAKU_EVENT:
+			case _NetTask.ADVERTISE_TYPE.ADV_TYPE_SAKUSAKU_EVENT:
 				uIButton = bannerSakusakuEvent_;
 				break;
-			case _NetTask.ADVERTISE_TYPE.VS_DATA_MATCH_EVENT:
+			case _NetTask.ADVERTISE_TYPE.ADV_TYPE_VSDATA_EVENT:
 				uIButton = bannerVsDataEvent_;
 				break;
-			case _NetTask.ADVERTISE_TYPE.GRADE7_RACE:
+			case _NetTask.ADVERTISE_TYPE.ADV_TYPE_GATHERING_RACE:
 				uIButton = bannerGatheringRace_;
 				break;
 			default:
@@ -672,12 +672,12 @@ public class MapUnitTrainingScript : MonoBehaviour
 		gameObject.transform.localPosition = Vector3.zero;
 		MapUnitBusScript mapUnitBusScript = gameObject.AddComponent<MapUnitBusScript>();
 		_NetTask.ADVERTISE_TYPE advType = (_NetTask.ADVERTISE_TYPE)obj.Data;
-		if (advType == _NetTask.ADVERTISE_TYPE.SENTOU_VS)
+		if (advType == _NetTask.ADVERTISE_TYPE.ADV_TYPE_BANNER_VS_EVENT)
 		{
 			mapUnitBusScript.scene_ = MapUnitBusScript.Scene.DataMatch;
 			return;
 		}
-		if (advType == _NetTask.ADVERTISE_TYPE.SAKUSAKU_EVENT)
+		if (advType == _NetTask.ADVERTISE_TYPE.ADV_TYPE_SAKUSAKU_EVENT)
 		{
 			GameContext instance = GameContext.instance;
 			instance.isAutoRace = true;
@@ -685,9 +685,9 @@ public class MapUnitTrainingScript : MonoBehaviour
 			GameContext.instance.sendMessage(GameContext.MessageID.Param0, obj.Data);
 			return;
 		}
-		if (advType == _NetTask.ADVERTISE_TYPE.VS_DATA_MATCH_EVENT)
+		if (advType == _NetTask.ADVERTISE_TYPE.ADV_TYPE_VSDATA_EVENT)
 		{
-			mMapManagerScript.isDestroyObject(del: true);
+			mMapManagerScript.isDestroyObject(flag: true);
 			GameContext.instance.ChangeScene(GameContext.Scene.VsChoice);
 			return;
 		}
@@ -783,7 +783,7 @@ public class MapUnitTrainingScript : MonoBehaviour
 	{
 		GameContext instance = GameContext.instance;
 		GameContext.instance.isAutoRace = true;
-		mMapManagerScript.isDestroyObject(del: true);
+		mMapManagerScript.isDestroyObject(flag: true);
 		instance.ChangeScene(GameContext.Scene.VsChoice);
 	}
 
@@ -986,7 +986,7 @@ public class MapUnitTrainingScript : MonoBehaviour
 		new _NetTask.DataSyncHelper(context.mUserData).Update(packet, result);
 		task.Term();
 		lock_ = false;
-		if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.NORMAL)
+		if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 		{
 			if (mHorseData != null)
 			{
@@ -1032,7 +1032,7 @@ public class MapUnitTrainingScript : MonoBehaviour
 	{
 		if (0 <= buttonNo)
 		{
-			MainMenuCamera.LockCamera(Lock: false);
+			MainMenuCamera.LockCamera(value: false);
 			UnityEngine.Object.Destroy(dialog);
 		}
 	}
@@ -1041,10 +1041,10 @@ public class MapUnitTrainingScript : MonoBehaviour
 	{
 		if (obj.Data != null)
 		{
-			MainMenuCamera.LockCamera(Lock: true);
+			MainMenuCamera.LockCamera(value: true);
 			CommonDialog.ID iD = (CommonDialog.ID)obj.Data;
 			CommonDialog.CommonDialogDB mCommonDialogDB = GameContext.instance.mCommonDialogDB;
-			mCommonDialogDB.createDialog(iD, onClickDialog, animOn: true, -22f);
+			mCommonDialogDB.createDialog(iD, onClickDialog, showMask: true, -22f);
 		}
 	}
 

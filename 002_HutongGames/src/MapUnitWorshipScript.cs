@@ -81,7 +81,7 @@ public class MapUnitWorshipScript : MonoBehaviour {
 	{
 		if (task.End ()) {
 			_NetTask.ReceiveHelpingHandRepPacket	packet = (_NetTask.ReceiveHelpingHandRepPacket)task.GetResult();
-			if (packet.mServerResult.reply_code == _NetTask.SERVER_RESULT.SUCCESS) {
+			if (packet.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
 				ObjectParam.ObjectInfo info;
 				if ( ! GameContext.instance.mObjectParam.TryGetObjectInfo( (_NetTask.OBJECT_TYPE)packet.mObject.mObjectType, out info ) ) {
 					return;

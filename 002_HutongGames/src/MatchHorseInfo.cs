@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using _NetTask;
-using DataTable;
-using Galvitia;
 
 public class MatchHorseInfo : MonoBehaviour
 {
@@ -254,10 +252,10 @@ public class MatchHorseInfo : MonoBehaviour
 		this.abilityBars_[5].TruncateRight(DOCMParam.InvMaxAbility * (float)this.horseData_.mAgility);
 		this.setConfidence();
 		this.confidenceAnimTime_ = 1f;
-		bool flag = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.SPEED);
-		bool flag2 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.STAMINA);
-		bool flag3 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.SHARP);
-		bool flag4 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.GUTS);
+		bool flag = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SPEED);
+		bool flag2 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_STAMINA);
+		bool flag3 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SHARPNESS);
+		bool flag4 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_GUTS);
 		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 0), this.speedShoes_, flag, DOCMParam.GetPotentialval(this.horseData_, 0));
 		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 1), this.staminaShoes_, flag2, DOCMParam.GetPotentialval(this.horseData_, 0));
 		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 2), this.sharpShoes_, flag3, DOCMParam.GetPotentialval(this.horseData_, 0));
@@ -422,10 +420,10 @@ public class MatchHorseInfo : MonoBehaviour
 		this.abilityBars_[5].TruncateRight(DOCMParam.InvMaxAbility * (float)this.horseData_.mAgility);
 		this.setConfidence();
 		this.confidenceAnimTime_ = 1f;
-		bool flag = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.SPEED);
-		bool flag2 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.STAMINA);
-		bool flag3 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.SHARP);
-		bool flag4 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.GUTS);
+		bool flag = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SPEED);
+		bool flag2 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_STAMINA);
+		bool flag3 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SHARPNESS);
+		bool flag4 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_GUTS);
 		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 0), this.speedShoes_, flag, DOCMParam.GetPotentialval(this.horseData_, 0));
 		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 1), this.staminaShoes_, flag2, DOCMParam.GetPotentialval(this.horseData_, 0));
 		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 2), this.sharpShoes_, flag3, DOCMParam.GetPotentialval(this.horseData_, 0));

@@ -1,8 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using _NetTask;
-using DataTable;
-using Galvitia;
 
 public class MatchIconDownloader : MonoBehaviour
 {

@@ -319,7 +319,7 @@ public class MatchingSequence : Photon.MonoBehaviour
 		if(mTask.End()) {
 			_NetTask.FetchNetRaceParamRepPacket result = ((_NetTask.FetchNetRaceParamRepPacket)mTask.GetResult());
 
-			if(result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SUCCESS) {			
+			if(result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {			
 				mNetRaceParam = result;
 				m_mode.Set(STATE.STATE_SELECT_OR_CREATE);
 			} else {
@@ -377,7 +377,7 @@ public class MatchingSequence : Photon.MonoBehaviour
 		RoomOptions op = new RoomOptions() { maxPlayers = mMaxPlayerNum, isOpen = true, isVisible = true,
 			customRoomProperties = new ExitGames.Client.Photon.Hashtable()
 		};
-		op.customRoomProperties.Add ("RaceID", mNetRaceParam.mProgramID.ToString());
+		op.customRoomProperties.Add ("RaceID", mNetRaceParam.mPrivateRace[0].mRaceID.ToString());
 		op.customRoomProperties.Add ("HorseName", mGameCtx.mCurrHorseData.mName);
 		op.customRoomProperties.Add ("HorseLevel", DOCMParam.getHorseLevel( mGameCtx.mCurrHorseData).ToString());
 
@@ -446,7 +446,7 @@ public class MatchingSequence : Photon.MonoBehaviour
 		if(mTask.End()) {
 			_NetTask.FetchNetRaceInitDataRepPacket result = ((_NetTask.FetchNetRaceInitDataRepPacket)mTask.GetResult());
 			
-			if(result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SUCCESS) {			
+			if(result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {			
 				mNetRaceData = result;
 				m_mode.Set(STATE.STATE_HOST_SYNC_WAIT);
 			} else {
@@ -555,7 +555,7 @@ public class MatchingSequence : Photon.MonoBehaviour
 		if(mTask.End()) {
 			_NetTask.FetchNetRaceInitDataRepPacket result = ((_NetTask.FetchNetRaceInitDataRepPacket)mTask.GetResult());
 			
-			if(result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SUCCESS) {			
+			if(result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {			
 				mNetRaceData = result;
 				m_mode.Set(STATE.STATE_CLIENT_SYNC_WAIT);
 			} else {
@@ -589,12 +589,12 @@ public class MatchingSequence : Photon.MonoBehaviour
 		
 
 		DOCMParam.RaceProgram program;
-		mGameCtx.mRaceParam.TryGetRaceProgram((uint)mNetRaceParam.mProgramID, out program);
+		mGameCtx.mRaceParam.TryGetRaceProgram((uint)mNetRaceParam.mPrivateRace[0].mRaceID, out program);
 		mGameCtx.mCurrRaceProgram = program;	
 				
 		_NetTask.RaceInformation raceinfo = new _NetTask.RaceInformation();
-		raceinfo.mCategory = (int)_NetTask.RaceCategory.CATEGORY_P2P;
-		raceinfo.mRaceID = (UInt16) mNetRaceParam.mProgramID;
+		raceinfo.mCategory = (int)_NetTask.RaceCategory.RACE_CATEGORY_P2P_PRIVATE;
+		raceinfo.mRaceID = (UInt16) mNetRaceParam.mPrivateRace[0].mRaceID;
 		raceinfo.mRaceName = "ネット対戦";
 
 		mGameCtx.mCurrRaceInfomation = raceinfo;

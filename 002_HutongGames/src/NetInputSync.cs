@@ -62,15 +62,15 @@ public class NetInputSync : Photon.MonoBehaviour
         int data = 0;
 
         switch(inputType) {
-        case INPUT_TYPE.INPUT_WHIP:
+        case INPUT_TYPE.IT_WHIP:
             data |= 1;
             break;
 
-        case INPUT_TYPE.INPUT_CHASE:
+        case INPUT_TYPE.IT_CHASE:
             data |= 2;
             break;
 
-        case INPUT_TYPE.INPUT_HOLD:
+        case INPUT_TYPE.IT_HOLD:
             data |= 4;
             break;
         }
@@ -80,15 +80,15 @@ public class NetInputSync : Photon.MonoBehaviour
 
     InputInfo unpackInputData(int data) {
         InputInfo info = new InputInfo();
-        info.input = INPUT_TYPE.INPUT_NONE;
+        info.input = INPUT_TYPE.IT_NONE;
         info.frame = 0;
 
         if((data & 1) != 0) {
-            info.input = INPUT_TYPE.INPUT_WHIP;
+            info.input = INPUT_TYPE.IT_WHIP;
         } else if((data & 2) != 0) {
-            info.input = INPUT_TYPE.INPUT_CHASE;
+            info.input = INPUT_TYPE.IT_CHASE;
         } else if((data & 4) != 0) {
-            info.input = INPUT_TYPE.INPUT_HOLD;
+            info.input = INPUT_TYPE.IT_HOLD;
         }
         info.frame = data >> 3;
         return info;
@@ -99,9 +99,9 @@ public class NetInputSync : Photon.MonoBehaviour
         if(!m_is_start_update) return;
         if(m_entry_id < 0) return;
         if(photonView.isMine) {
-            INPUT_TYPE inputType = INPUT_TYPE.INPUT_NONE;
+            INPUT_TYPE inputType = INPUT_TYPE.IT_NONE;
             if(m_whip_bt_comp.isActive()) {
-                inputType = INPUT_TYPE.INPUT_WHIP;
+                inputType = INPUT_TYPE.IT_WHIP;
                 if(m_assist_button_comp && m_assist_button_comp.gameObject.activeSelf) {
                     m_assist_button_comp.resetMove();
                 }
@@ -109,12 +109,12 @@ public class NetInputSync : Photon.MonoBehaviour
                     m_race_se_mng_comp.play(RaceSEAudioManager.SE.Muchi);
                 }
             } else if (m_chase_bt_comp && m_chase_bt_comp.isActive()) {
-                inputType = INPUT_TYPE.INPUT_CHASE;
+                inputType = INPUT_TYPE.IT_CHASE;
                 if(m_before_input_type != inputType) {
                     m_race_se_mng_comp.play(RaceSEAudioManager.SE.Oi);
                 }
             } else if (m_hold_bt_comp && m_hold_bt_comp.isActive()) {
-                inputType = INPUT_TYPE.INPUT_HOLD;
+                inputType = INPUT_TYPE.IT_HOLD;
                 if(m_before_input_type != inputType) {
                     m_race_se_mng_comp.play(RaceSEAudioManager.SE.Osae);
                 }
@@ -125,7 +125,7 @@ public class NetInputSync : Photon.MonoBehaviour
 
             bool is_send = (frame - m_last_send_frame) > m_freq_frame_cnt;
             int packedData = packInputData(inputType, frame);
-            if(inputType != INPUT_TYPE.INPUT_NONE || is_send) {
+            if(inputType != INPUT_TYPE.IT_NONE || is_send) {
                 m_last_send_frame = frame;
                 photonView.RPC("sendInputData", PhotonTargets.All, packedData);
             }

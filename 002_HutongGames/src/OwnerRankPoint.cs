@@ -207,7 +207,7 @@ public class OwnerRankPoint : MonoBehaviour
 		string comment = createRewardComment( ownerGradeRewardInfo_, countReward_, countUnlock_ );
 		rewardNext( ownerGradeRewardInfo_, ref countReward_, ref countUnlock_ );
 		string text = createRewardTextButton( ownerGradeRewardInfo_, countReward_, countUnlock_ );
-		dialog.GetComponent<CampaignCommon>().setWithTextButton( (_NetTask.OBJECT_TYPE)objectData.mObjectType, (int)objectData.mNum, title, comment, text, onClickNextReward );
+		dialog.GetComponent<CampaignCommon>().setWithTextButton( (int)objectData.mObjectType, (int)objectData.mNum, title, comment, text, onClickNextReward );
 		return true;
 	}
 

@@ -454,7 +454,7 @@ public class OwnerRankResult : MonoBehaviour
 
 		buttonOK_.SetValueChangedDelegate(onClickOK);
 		AudioDB	audioDB = GameContext.instance.mAudioDB;
-		AudioSource	audio = audioDB.get(AudioDB.Category.System, (int)GameStatic.SEType.SE_OWNERRANKRESULT_OK);
+		AudioSource	audio = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		buttonOK_.soundOnClick = audio;
 
 		buttonOK_.gameObject.SetActive(false);
@@ -469,7 +469,7 @@ public class OwnerRankResult : MonoBehaviour
 
 	void setRewardButton()
 	{
-		_NetTask.ACHIEVEMENT_ID	achievementID = (_NetTask.ACHIEVEMENT_ID)(_NetTask.ACHIEVEMENT_ID.OWNER_GRADE_1 + (int)gradeInfo_.mOwnerGrade + 1);
+		_NetTask.ACHIEVEMENT_ID	achievementID = (_NetTask.ACHIEVEMENT_ID)(_NetTask.ACHIEVEMENT_ID.ACHIEVEMENT_OWNER_GRADE_01 + (int)gradeInfo_.mOwnerGrade + 1);
 
 		GameContext	gameContext = GameContext.instance;
 		int[]	flags = gameContext.mUserData.mPlayData.mAchievementFlag;
@@ -491,7 +491,7 @@ public class OwnerRankResult : MonoBehaviour
 			buttonReward_.SetValueChangedDelegate(onClickRewardButton);
 
 			AudioDB	audioDB = gameContext.mAudioDB;
-			AudioSource	audio = audioDB.get(AudioDB.Category.System, (int)GameStatic.SEType.SE_OWNERRANKRESULT_OK);
+			AudioSource	audio = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 			buttonReward_.soundOnClick = audio;
 		}
 		else
@@ -949,7 +949,7 @@ public class OwnerRankResult : MonoBehaviour
 		// もしも OwnerGradeReward フラグ立っていたら抜ける
 		int[]	flags = GameContext.instance.mUserData.mPlayData.mAchievementFlag;
 
-		bool	isGet = Scene_MainMenu.checkFlags(flags, (uint)_NetTask.ACHIEVEMENT_ID.OWNER_GRADE_1 + (uint)gradeInfo_.mOwnerGrade);
+		bool	isGet = Scene_MainMenu.checkFlags(flags, (uint)_NetTask.ACHIEVEMENT_ID.ACHIEVEMENT_OWNER_GRADE_01 + (uint)gradeInfo_.mOwnerGrade);
 
 		GameContext	gameContext = GameContext.instance;
 
@@ -963,7 +963,7 @@ public class OwnerRankResult : MonoBehaviour
 
 		_NetTask.AchievementReqPacket	req = new _NetTask.AchievementReqPacket();
 		req.mUserID			= gameContext.mUserData.mUserID;
-		req.mAchievementID	= _NetTask.ACHIEVEMENT_ID.OWNER_GRADE_1 + (int)gradeInfo_.mOwnerGrade;
+		req.mAchievementID	= _NetTask.ACHIEVEMENT_ID.ACHIEVEMENT_OWNER_GRADE_01 + (int)gradeInfo_.mOwnerGrade;
 		task_ = new _NetTask.TaskBase(req);
 		return;
 	}
@@ -971,7 +971,7 @@ public class OwnerRankResult : MonoBehaviour
 	private void PromoteNickName_Proc()
 	{
 		task_.Proc();
-		if( _NetTask.TaskBase.TASK_STAT.COMPLETE != task_.GetStat() )
+		if( _NetTask.TaskBase.TASK_STAT.STAT_DONE != task_.GetStat() )
 		{
 			return;
 		}
@@ -980,7 +980,7 @@ public class OwnerRankResult : MonoBehaviour
 		_NetTask.AchievementReqPacket	request = task_.GetRequest() as _NetTask.AchievementReqPacket;
 		_NetTask.AchievementRepPacket	result = task_.GetResult() as _NetTask.AchievementRepPacket;
 
-		if( result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SUCCESS )
+		if( result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK )
 		{
 			ObjectParam	objectParam = GameContext.instance.mObjectParam;
 			nickName_ = null;
@@ -998,8 +998,8 @@ public class OwnerRankResult : MonoBehaviour
 					continue;
 				}
 
-				if( info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.TITLE ||
-					info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.NICK_NAME_PLATE
+				if( info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NICK_NAME_UPPER ||
+					info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NICK_NAME_LOWER
 				  )
 				{
 					objInfo = info;
@@ -1271,7 +1271,7 @@ public class OwnerRankResult : MonoBehaviour
 					button.SetValueChangedDelegate(onClickDialogButton);
 
 					AudioDB	audioDB = GameContext.instance.mAudioDB;
-					AudioSource	audio = audioDB.get(AudioDB.Category.System, (int)GameStatic.SEType.SE_OWNERRANKRESULT_OK);
+					AudioSource	audio = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 					button.soundOnClick = audio;
 
 					onFinishDialog_ = onClickToEnd;
@@ -1322,7 +1322,7 @@ public class OwnerRankResult : MonoBehaviour
 					button.SetValueChangedDelegate(onClickDialogButton);
 
 					AudioDB	audioDB = GameContext.instance.mAudioDB;
-					AudioSource	audio = audioDB.get(AudioDB.Category.System, (int)GameStatic.SEType.SE_OWNERRANKRESULT_OK);
+					AudioSource	audio = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 					button.soundOnClick = audio;
 
 					onFinishDialog_ = onClickToEnd;
@@ -1428,7 +1428,7 @@ public class OwnerRankResult : MonoBehaviour
 						button.SetValueChangedDelegate(onClickDialogButton);
 
 						AudioDB	audioDB = GameContext.instance.mAudioDB;
-						AudioSource	audio = audioDB.get(AudioDB.Category.System, (int)GameStatic.SEType.SE_OWNERRANKRESULT_OK);
+						AudioSource	audio = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 						button.soundOnClick = audio;
 
 						onFinishDialog_ = onClickDispPromote;
@@ -1460,7 +1460,7 @@ public class OwnerRankResult : MonoBehaviour
 						button.SetValueChangedDelegate(onClickDialogButton);
 
 						AudioDB	audioDB = GameContext.instance.mAudioDB;
-						AudioSource	audio = audioDB.get(AudioDB.Category.System, (int)GameStatic.SEType.SE_OWNERRANKRESULT_OK);
+						AudioSource	audio = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 						button.soundOnClick = audio;
 
 						onFinishDialog_ = onClickDispPromote;

@@ -20,10 +20,10 @@ public class Potential : MonoBehaviour {
 			bool isUpSharp 	= DOCMParam.IsPotentialBoosted (mHorseData, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SHARPNESS);
 			bool isUpGut 		= DOCMParam.IsPotentialBoosted (mHorseData, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_GUTS);
 
-			HorseInfoPopup.setPotential (DOCMParam.GetPotentialDigital (mHorseData, (int)DOCMParam.POTENTIAL_TYPE.POTENTIAL_TYPE_SPEED), speedShoes_ , isUpSpeed , DOCMParam.GetPotentialval (mHorseData, (int)DOCMParam.POTENTIAL_TYPE.POTENTIAL_TYPE_SPEED));
-			HorseInfoPopup.setPotential (DOCMParam.GetPotentialDigital (mHorseData, (int)DOCMParam.POTENTIAL_TYPE.POTENTIAL_TYPE_STAMINA), staminaShoes_ , isUpStamina , DOCMParam.GetPotentialval (mHorseData, (int)DOCMParam.POTENTIAL_TYPE.POTENTIAL_TYPE_STAMINA));
-			HorseInfoPopup.setPotential (DOCMParam.GetPotentialDigital (mHorseData, (int)DOCMParam.POTENTIAL_TYPE.POTENTIAL_TYPE_SHARPNESS), sharpShoes_ , isUpSharp , DOCMParam.GetPotentialval (mHorseData, (int)DOCMParam.POTENTIAL_TYPE.POTENTIAL_TYPE_SHARPNESS));
-			HorseInfoPopup.setPotential (DOCMParam.GetPotentialDigital (mHorseData, (int)DOCMParam.POTENTIAL_TYPE.POTENTIAL_TYPE_GUTS), gutShoes_ , isUpGut , DOCMParam.GetPotentialval (mHorseData, (int)DOCMParam.POTENTIAL_TYPE.POTENTIAL_TYPE_GUTS));
+			HorseInfoPopup.setPotential (DOCMParam.GetPotentialDigital (mHorseData, 0), speedShoes_ , isUpSpeed , DOCMParam.GetPotentialval (mHorseData, 0));
+			HorseInfoPopup.setPotential (DOCMParam.GetPotentialDigital (mHorseData, 1), staminaShoes_ , isUpStamina , DOCMParam.GetPotentialval (mHorseData, 1));
+			HorseInfoPopup.setPotential (DOCMParam.GetPotentialDigital (mHorseData, 2), sharpShoes_ , isUpSharp , DOCMParam.GetPotentialval (mHorseData, 2));
+			HorseInfoPopup.setPotential (DOCMParam.GetPotentialDigital (mHorseData, 3), gutShoes_ , isUpGut , DOCMParam.GetPotentialval (mHorseData, 3));
 		}
 
 		destroy();

@@ -90,7 +90,7 @@ public class QUEST_EVENT_00 : FieldQuestBase
 					Rect rect;
 					mQuest[cnt].mIcon = IconTextureLoader.loadUmako(umako,out rect);
 					// 上側のテクスチャ調整
-					mCommonDialogDB.setTexture(mQuest[cnt].mIcon,rect,mQuest[cnt].mIcon.width,mQuest[cnt].mIcon.height);
+					mCommonDialogDB.setTexture(mQuest[cnt].mIcon,rect,mQuest[cnt].mIcon.width,mQuest[cnt].mIcon.height,null);
 				}
 			}
 		}
@@ -466,7 +466,7 @@ public class QUEST_EVENT_00 : FieldQuestBase
 		ObjectParam.OBJECT_CATEGORY category = objInfo.mObjectCategory;
 		switch (category)
 		{
-			case ObjectParam.OBJECT_CATEGORY.ITEM_HORSE_BODY:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_HORSE:
 			{
 				int itemID = (int)objType - 5000;
 				_NetTask.HorseData couponHorse;

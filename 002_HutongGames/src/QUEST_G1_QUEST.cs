@@ -216,7 +216,7 @@ public class QUEST_G1_QUEST : FieldQuestBase
 		// 進捗通信
 		_NetTask.ProceedQuestReqPacket newReq = new _NetTask.ProceedQuestReqPacket();
 		newReq.mUserID = GameContext.instance.mUserData.mUserID;
-		newReq.mProceeding = _NetTask.QUEST_PROCEEDING.START;
+		newReq.mProceeding = _NetTask.QUEST_PROCEEDING.QUEST_PROCEEDING_START;
 		newReq.mQuestData = questData;
 		task_ = new _NetTask.TaskBase(newReq);
 	}
@@ -229,9 +229,9 @@ public class QUEST_G1_QUEST : FieldQuestBase
 			_NetTask.TaskBase.TASK_STAT task_stat = task_.GetStat();
 			switch(task_stat)
 			{
-			case _NetTask.TaskBase.TASK_STAT.END:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 				result_ = task_.GetResult() as _NetTask.ProceedQuestRepPacket;
-				if (result_.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+				if (result_.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 				{
 					_NetTask.ProceedQuestReqPacket request = task_.GetRequest() as _NetTask.ProceedQuestReqPacket;
 					(new _NetTask.DataSyncHelper(GameContext.instance.mUserData)).Update(request, result_);
@@ -262,7 +262,7 @@ public class QUEST_G1_QUEST : FieldQuestBase
 		// 進捗通信
 		_NetTask.ProceedQuestReqPacket newReq = new _NetTask.ProceedQuestReqPacket();
 		newReq.mUserID = GameContext.instance.mUserData.mUserID;
-		newReq.mProceeding = _NetTask.QUEST_PROCEEDING.END;
+		newReq.mProceeding = _NetTask.QUEST_PROCEEDING.QUEST_PROCEEDING_FINISH;
 		newReq.mQuestData = questData;
 		task_ = new _NetTask.TaskBase(newReq);
 	}
@@ -275,9 +275,9 @@ public class QUEST_G1_QUEST : FieldQuestBase
 			_NetTask.TaskBase.TASK_STAT task_stat = task_.GetStat();
 			switch(task_stat)
 			{
-			case _NetTask.TaskBase.TASK_STAT.END:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 				result_ = task_.GetResult() as _NetTask.ProceedQuestRepPacket;
-				if (result_.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+				if (result_.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 				{
 					_NetTask.ProceedQuestReqPacket request = task_.GetRequest() as _NetTask.ProceedQuestReqPacket;
 					(new _NetTask.DataSyncHelper(GameContext.instance.mUserData)).Update(request, result_);

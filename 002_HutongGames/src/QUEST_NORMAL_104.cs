@@ -57,7 +57,7 @@ public class QUEST_NORMAL_104 : QUEST_NORMAL
 	{
 		ProceedQuestReqPacket req = new ProceedQuestReqPacket();
 		req.mUserID = GameContext.instance.mUserData.mUserID;
-		req.mProceeding = QUEST_PROCEEDING.GET;
+		req.mProceeding = QUEST_PROCEEDING.QUEST_PROCEEDING_FINISH;
 		req.mQuestData = QuestMng.instance.getEventQuest(questID_);
 		task_ = new TaskBase(req);
 	}
@@ -67,17 +67,17 @@ public class QUEST_NORMAL_104 : QUEST_NORMAL
 	{
 		task_.Proc();
 		TaskBase.TASK_STAT stat = task_.GetStat();
-		if(stat != TaskBase.TASK_STAT.COMPLETED)
+		if(stat != TaskBase.TASK_STAT.STAT_DONE)
 			return;
 		ProceedQuestRepPacket rep = (ProceedQuestRepPacket)task_.GetResult();
-		if(rep.mServerResult.reply_code == SERVER_RESULT.ERR_NONE)
+		if(rep.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
 		{
 			ProceedQuestReqPacket req = (ProceedQuestReqPacket)task_.GetRequest();
       DataSyncHelper her = new DataSyncHelper(GameContext.instance.mUserData);
 			her.Update(req, rep);
 			send(ActionBase.Event.ok);
 		}
-		else if(rep.mServerResult.reply_code == SERVER_RESULT.ERR_CANT_PROCEED_QUEST)
+		else if(rep.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_NG_QUEST_NOT_YET)
 		{
 			send(ActionBase.Event.not_yet);
 		}else{
@@ -105,17 +105,17 @@ public class QUEST_NORMAL_104 : QUEST_NORMAL
 	{
 		task_.Proc();
 		TaskBase.TASK_STAT stat = task_.GetStat();
-		if(stat != TaskBase.TASK_STAT.COMPLETED)
+		if(stat != TaskBase.TASK_STAT.STAT_DONE)
 			return;
 		GetMessageHeadersRepPacket rep = (GetMessageHeadersRepPacket)task_.GetResult();
-		if(rep.mServerResult.reply_code == SERVER_RESULT.ERR_NONE)
+		if(rep.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
 		{
 			GetMessageHeadersReqPacket req = (GetMessageHeadersReqPacket)task_.GetRequest();
 			DataSyncHelper her = new DataSyncHelper(GameContext.instance.mUserData);
 			her.Update(req, rep);
 			send(ActionBase.Event.ok);
 		}
-		else if(rep.mServerResult.reply_code == SERVER_RESULT.ERR_CANT_PROCEED_QUEST)
+		else if(rep.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_NG_QUEST_NOT_YET)
 		{
 			send(ActionBase.Event.not_yet);
 		}else{

@@ -100,12 +100,12 @@ public class QUEST_NORMAL_106 : QUEST_NORMAL
   {
     task_.Proc();
     TaskBase.TASK_STAT stat = task_.GetStat();
-    if (stat != TaskBase.TASK_STAT.COMPLETED)
+    if (stat != TaskBase.TASK_STAT.STAT_DONE)
       return;
     print("Done!");
     CreateHorseRepPacket rep = (CreateHorseRepPacket)task_.GetResult();
 
-    if (rep.mServerResult.reply_code == SERVER_RESULT.ERR_NONE)
+    if (rep.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
     {
       foalHorse_ = rep.mHorseData;
       CreateHorseReqPacket req = (CreateHorseReqPacket)task_.GetRequest();

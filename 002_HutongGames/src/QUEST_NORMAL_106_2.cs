@@ -307,7 +307,7 @@ public class QUEST_NORMAL_106_2 : MonoBehaviour
 			point_.SetActive(false);
 		}
 		textTable_ = new TextTable();
-		textTable_.load("quest106_2");
+		textTable_.load("quest106_2", 0);
 	}
 
 	private void Update()
@@ -336,7 +336,7 @@ public class QUEST_NORMAL_106_2 : MonoBehaviour
 			QuestMng instance = QuestMng.instance;
 			if (instance.isInvokeTutorial())
 			{
-				if (instance.getInvokedTutorial() != _NetTask.QUEST_ID.TRAINING_004)
+				if (instance.getInvokedTutorial() != _NetTask.QUEST_ID.QUEST_TUTORIAL_04)
 				{
 					mode_.Set(State.End);
 				}

@@ -87,11 +87,11 @@ public class QUEST_NO_HORSE_RELIEFE : QUEST_NORMAL
 	{
 		task_.Proc();
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-		if (stat == _NetTask.TaskBase.TASK_STAT.kDone)
+		if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			print("Done!");
 			_NetTask.CreateHorseRepPacket createHorseRepPacket = (_NetTask.CreateHorseRepPacket)task_.GetResult();
-			if (createHorseRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SUCCESS)
+			if (createHorseRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 			{
 				foalHorse_ = createHorseRepPacket.mHorseData;
 				_NetTask.CreateHorseReqPacket createHorseReqPacket = (_NetTask.CreateHorseReqPacket)task_.GetRequest();

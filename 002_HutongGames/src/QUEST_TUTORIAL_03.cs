@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using RaceReview;
 using System;
 using PlayMakerCustom;
 
@@ -271,7 +270,7 @@ public class QUEST_TUTORIAL_03 : FieldQuestBase
 		public void AchivementCheck_Enter ()
 		{
 				System.Collections.BitArray _bit = new System.Collections.BitArray (GameContext.instance.mUserData.mPlayData.mAchievementFlag);
-				_NetTask.ACHIEVEMENT_ID _id = _NetTask.ACHIEVEMENT_ID.STABLE_ARRIVE;
+				_NetTask.ACHIEVEMENT_ID _id = _NetTask.ACHIEVEMENT_ID.TUTORIAL_03_2;
 				bool _bool = _bit.Get ((int)_id);
 				if (_bool) {
 						send (ActionBase.Event.ok);

@@ -93,10 +93,10 @@ public class QUEST_TUTORIAL_05 : FieldQuestBase
 				task_.Proc ();
 				_NetTask.TaskBase.TASK_STAT stat = task_.GetStat ();
 				switch (stat) {
-				case _NetTask.TaskBase.TASK_STAT.FINISHED:
+				case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 						// 馬を生成してeventを発行する
 						_NetTask.CreateHorseRepPacket result = (_NetTask.CreateHorseRepPacket)task_.GetResult ();
-						if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SUCCESS) {
+						if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
 								foalHorse_ = result.mHorseData;
 								_NetTask.CreateHorseReqPacket request = (_NetTask.CreateHorseReqPacket)task_.GetRequest ();
 								_NetTask.DataSyncHelper helper = new _NetTask.DataSyncHelper (GameContext.instance.mUserData);
@@ -110,7 +110,7 @@ public class QUEST_TUTORIAL_05 : FieldQuestBase
 								send (ActionBase.Event.error);
 						}
 						break;
-				case _NetTask.TaskBase.TASK_STAT.ERROR:
+				case _NetTask.TaskBase.TASK_STAT.STAT_ERROR:
 						break;
 				}
 		}
@@ -229,7 +229,7 @@ public class QUEST_TUTORIAL_05 : FieldQuestBase
 						String titleText = commonDB.getText (textTableRef.get ("squest_birth001T"));
 						String bodyText = commonDB.getText (textTableRef.get ("squest_birth001"));
 						
-						m_dialog = ItemGetDialog.createInstance (bodyText, titleText, reward, ReceiveReward_OnClick, true, false, -22);
+						m_dialog = ItemGetDialog.createInstance (bodyText, titleText, reward, ReceiveReward_OnClick, true, false, -22, true, ItemGetDialog.BackType.Normal);
 				}
 		}
 	}

@@ -217,7 +217,7 @@ public class QUEST_TUTORIAL_06 : FieldQuestBase
 			return false;
 		}
 		GameObject getItemDialog;
-		if( objectInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.DRAW_ITEM )
+		if( objectInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_HORSE )
 		{
 			_NetTask.HorseData horseData;
 			if( !gameContext.mItemHorseDataParam.TryGetItemHorseData( (uint)(objectInfo.mObjectType)-5000, out horseData ) )
@@ -254,10 +254,10 @@ public class QUEST_TUTORIAL_06 : FieldQuestBase
 		_NetTask.TaskBase.TASK_STAT stat = reviewTask_.GetStat();
 		switch(stat)
 		{
-		case _NetTask.TaskBase.TASK_STAT.FINISHED:
+		case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 			_NetTask.ReceiveCampaignRewardRepPacket resultData = reviewTask_.GetResult() as _NetTask.ReceiveCampaignRewardRepPacket;
 			// 受取成功
-			if( resultData.mServerResult.reply_code == _NetTask.SERVER_RESULT.SUCCESS )
+			if( resultData.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK )
 			{
 				// ここは失敗すらしないはずだけど
 				_NetTask.ObjectData rewardItem = resultData.mReward;
@@ -285,13 +285,13 @@ public class QUEST_TUTORIAL_06 : FieldQuestBase
 			else
 			{
 				CommonDialog.CommonDialogDB commonDB = GameContext.instance.mCommonDialogDB;
-				if( resultData.mServerResult.reply_code == _NetTask.SERVER_RESULT.ALREADY_GET_REWARD )
+				if( resultData.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_ALREADY_RECEIVED )
 				{
 					// 既に受け取り済み
 					commonDB.createDialog( CommonDialog.ID.ErrorAlreadyGetSerialNo, OnClickButton, true, -22 );
 					send(ActionBase.Event.ok);
 				}
-				else if( resultData.mServerResult.reply_code == _NetTask.SERVER_RESULT.WRONG_SERIALNO )
+				else if( resultData.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_WRONG_CODE )
 				{
 					// シリアルナンバーが正しくない
 					commonDB.createDialog( CommonDialog.ID.ErrorWrongSerialNo, OnClickButton, true, -22 );

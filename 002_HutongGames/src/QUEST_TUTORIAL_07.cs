@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using XUPorterJSON;
 
 public class QUEST_TUTORIAL_07 : FieldQuestBase {
 	public GameObject m_dialogIG;
@@ -80,16 +79,16 @@ public class QUEST_TUTORIAL_07 : FieldQuestBase {
 		{
 			ObjectParam.ObjectInfo objectInfo;
 			gameContext.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)objectData.mObjectType, out objectInfo);
-			if (objectInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.HORSE) {
+			if (objectInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_HORSE) {
 				_NetTask.HorseData horseData;
 				gameContext.mItemHorseDataParam.TryGetItemHorseData((uint)objectInfo.mObjectType - (int)_NetTask.OBJECT_TYPE.HORSE, out horseData);
-				m_dialogIG = ItemGetDialog.createInstance (horseData, new ItemGetDialog.OnClickButton (ReceiveItem_OnClick), true, CommonDialog.ID.GetItem, -22f);
+				m_dialogIG = ItemGetDialog.createInstance (horseData, new ItemGetDialog.OnClickButton (ReceiveItem_OnClick), true, CommonDialog.ID.GetItem, -22f, ItemGetDialog.BackType.Normal);
 			} else {
 				uint count = objectData.mNum;
 				if (count > 0) {
 					switch (objectInfo.mObjectCategory) {
 					default:
-						m_dialogIG = ItemGetDialog.createInstance (objectData, new ItemGetDialog.OnClickButton (ReceiveItem_OnClick), true, CommonDialog.ID.GetItem, -22f);
+						m_dialogIG = ItemGetDialog.createInstance (objectData, new ItemGetDialog.OnClickButton (ReceiveItem_OnClick), true, CommonDialog.ID.GetItem, -22f, ItemGetDialog.BackType.Normal);
 						break;
 					}
 				} else {

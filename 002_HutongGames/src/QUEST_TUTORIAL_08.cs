@@ -387,9 +387,9 @@ public class QUEST_TUTORIAL_08 : FieldQuestBase
 	public void GetMessageHeader_Update()
 	{
 		task_.Proc ();
-		if (task_.GetStat() == TaskBase.TASK_STAT.FINISHED) {
+		if (task_.GetStat() == TaskBase.TASK_STAT.STAT_DONE) {
 			GetMessageHeadersRepPacket response = task_.GetResult() as GetMessageHeadersRepPacket;
-			if(response.mServerResult.reply_code == SERVER_RESULT.OK) {
+			if(response.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK) {
 				GetMessageHeadersReqPacket request = task_.GetRequest() as GetMessageHeadersReqPacket;
 				new DataSyncHelper(GameContext.instance.mUserData).Update(request, response);
 				ObjectUtil.destroyTask(ref task_);
@@ -400,7 +400,7 @@ public class QUEST_TUTORIAL_08 : FieldQuestBase
 					messageIDs_ = new ulong[headers.Length];
 					for(int idx = 0; idx < headers.Length; ++idx) {
 						messageIDs_[idx] = 0;
-						if((int)headers[idx].mMessageType >= 1 && headers[idx].mMessageType < _NetTask.MESSAGE_TYPE.MESSAGE_TYPE_MAX) {
+						if((int)headers[idx].mMessageType >= 1 && headers[idx].mMessageType < _NetTask.MESSAGE_TYPE.MESSAGE_TYPE_SYSTEM_MAX) {
 							messageIDs_[valid] = headers[idx].mMessageID;
 							++valid;
 						}
@@ -437,9 +437,9 @@ public class QUEST_TUTORIAL_08 : FieldQuestBase
 			return;
 		}
 		task_.Proc ();
-		if (task_.GetStat() == TaskBase.TASK_STAT.FINISHED) {
+		if (task_.GetStat() == TaskBase.TASK_STAT.STAT_DONE) {
 			GetMessageBodyRepPacket response = task_.GetResult() as GetMessageBodyRepPacket;
-			if(response.mServerResult.reply_code == SERVER_RESULT.OK) {
+			if(response.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK) {
 				messageBody_ = response.mMessageBody;
 				GetMessageBodyReqPacket request = task_.GetRequest() as GetMessageBodyReqPacket;
 				new DataSyncHelper(GameContext.instance.mUserData).Update(request, response);

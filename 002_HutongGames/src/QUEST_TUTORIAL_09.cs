@@ -1,5 +1,4 @@
 using UnityEngine;
-using XUPorterJSON;
 
 public class QUEST_TUTORIAL_09 : FieldQuestBase {
 	

@@ -77,19 +77,19 @@ public class QUEST_TUTORIAL_100 : MonoBehaviour {
 		switch(count) {
 		case 0:
 			CommonDialog.createInstance(true, true, false, string.Empty, textTable_.get(text), textTable_.get("btn00"), textTable_.get("btn01"), onClickDialog0,
-			                            textures_[count]);
+			                            textures_[count], null, true, -22f);
 			break;
 		case 1:
 			CommonDialog.createInstance(true, true, false, string.Empty, textTable_.get(text), textTable_.get("btn10"), textTable_.get("btn11"), onClickDialog0,
-			                            textures_[count]);
+			                            textures_[count], null, true, -22f);
 			break;
 		case 8:
 			CommonDialog.createInstance(false, true, false, string.Empty, textTable_.get(text), string.Empty, textTable_.get("btnok"), onClickDialog0,
-			                            textures_[count]);
+			                            textures_[count], null, true, -22f);
 			break;
 		default:
 			CommonDialog.createInstance(false, true, false, string.Empty, textTable_.get(text), string.Empty, textTable_.get("btnnext"), onClickDialog0,
-			                            textures_[count]);
+			                            textures_[count], null, true, -22f);
 			break;
 		}
 	}

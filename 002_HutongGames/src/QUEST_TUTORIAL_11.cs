@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using PlayMakerCustom;
-using ObjectParam;
 using _NetTask;
 
 public class QUEST_TUTORIAL_11 : FieldQuestBase {
@@ -76,9 +75,9 @@ public class QUEST_TUTORIAL_11 : FieldQuestBase {
 		task_.Proc();
 		TaskBase.TASK_STAT taskStat = task_.GetStat();
 		
-		if (taskStat == TaskBase.TASK_STAT.RECEIVED) {
+		if (taskStat == TaskBase.TASK_STAT.STAT_DONE) {
 			CreateHorseRepPacket response = (CreateHorseRepPacket)task_.GetResult();
-			if (response.mServerResult.reply_code==SERVER_RESULT.OK) {
+			if (response.mServerResult.reply_code==SERVER_RESULT.SERVER_RESULT_OK) {
 				foalHorse_ = response.mHorseData;
 				CreateHorseReqPacket request = (CreateHorseReqPacket)task_.GetRequest();
 				DataSyncHelper helper = new DataSyncHelper(GameContext.instance.mUserData);

@@ -13,7 +13,7 @@ public class QuestBase : ActionBase
 	//	<summary>
 	//	クエスト
 	//	</summary>
-	public QUEST_ID						questID_				= QUEST_ID.NONE;
+	public QUEST_ID						questID_				= QUEST_ID.QUEST_NONE;
 
 	//	<summary>
 	//	プロシート実行した
@@ -88,7 +88,7 @@ public class QuestBase : ActionBase
 	{
 		ProceedQuestReqPacket proceedQuestReq = new ProceedQuestReqPacket();
 		proceedQuestReq.mUserID = GameContext.instance.mUserData.mUserID;
-		proceedQuestReq.mProceeding = QUEST_PROCEEDING.NONE;
+		proceedQuestReq.mProceeding = QUEST_PROCEEDING.QUEST_PROCEEDING_START;
 		proceedQuestReq.mQuestData = QuestMng.instance.getEventQuest(questID_);
 
 		// 開始日時が0の場合のみ進行パケットを送る。
@@ -111,12 +111,12 @@ public class QuestBase : ActionBase
 			task_.Proc();
 
 			TaskBase.TASK_STAT stat = task_.GetStat();
-			if (stat == TaskBase.TASK_STAT.FINISHED)
+			if (stat == TaskBase.TASK_STAT.STAT_DONE)
 			{
 				ProceedQuestRepPacket packet = (ProceedQuestRepPacket)task_.GetResult();
 
 				// サーバからのレスポンスを確認する
-				if (packet.mServerResult.reply_code == SERVER_RESULT.OK)
+				if (packet.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
 				{
 					ProceedQuestReqPacket proceedQuestReq = (ProceedQuestReqPacket)task_.GetRequest();
 					DataSyncHelper dsh = new DataSyncHelper(GameContext.instance.mUserData);
@@ -125,7 +125,7 @@ public class QuestBase : ActionBase
 					// クエスト参加
 					send(Event.ok);
 				}
-				else if (packet.mServerResult.reply_code == SERVER_RESULT.ERROR_CODE_NOEVENTDATE_LOCK)
+				else if (packet.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_NG_NOT_EVENT_OPEN)
 				{
 					// 時期じゃない
 					send(Event.not_yet);
@@ -162,7 +162,7 @@ public class QuestBase : ActionBase
 	{
 		ProceedQuestReqPacket proceedQuestReq = new ProceedQuestReqPacket();
 		proceedQuestReq.mUserID = GameContext.instance.mUserData.mUserID;
-		proceedQuestReq.mProceeding = QUEST_PROCEEDING.TUTORIAL;
+		proceedQuestReq.mProceeding = QUEST_PROCEEDING.QUEST_PROCEEDING_FINISH;
 		proceedQuestReq.mQuestData = QuestMng.instance.getEventQuest(questID_);
 		task_ = new TaskBase(proceedQuestReq);
 
@@ -179,14 +179,14 @@ public class QuestBase : ActionBase
 		task_.Proc();
 
 		TaskBase.TASK_STAT stat = task_.GetStat();
-		if( stat == TaskBase.TASK_STAT.FINISHED )
+		if( stat == TaskBase.TASK_STAT.STAT_DONE )
 		{
 			ProceedQuestRepPacket packet = (ProceedQuestRepPacket)task_.GetResult();
 
 			proceedResult_ = packet;
 
 			// サーバからのレスポンスを確認する
-			if (packet.mServerResult.reply_code == SERVER_RESULT.OK)
+			if (packet.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
 			{
 				ProceedQuestReqPacket proceedQuestReq = (ProceedQuestReqPacket)task_.GetRequest();
 				DataSyncHelper dsh = new DataSyncHelper(GameContext.instance.mUserData);
@@ -196,7 +196,7 @@ public class QuestBase : ActionBase
 				send(Event.ok);
 				isProceed = true;	// プロシート実行済み
 			}
-			else if (packet.mServerResult.reply_code == SERVER_RESULT.ERROR_CODE_NOEVENTDATE_LOCK)
+			else if (packet.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_NG_NOT_EVENT_OPEN)
 			{
 				// 時期じゃない
 				send(Event.not_yet);
@@ -258,7 +258,7 @@ public class QuestBase : ActionBase
 				// 不正な報酬
 				return ;
 			}
-			if( objType.mObjectCategory == ObjectParam.OBJECT_CATEGORY.HORSE )
+			if( objType.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_HORSE )
 			{
 				// 馬
 				HorseData data;
@@ -326,7 +326,7 @@ public class QuestBase : ActionBase
 
 		ExitSequence_Update();
 
-		if( (int)questID_ <= (int)QUEST_ID.TUTORIAL_08 )
+		if( (int)questID_ <= (int)QUEST_ID.QUEST_TUTORIAL_08 )
 		{
 			// チュートリアル中であれば
 			qm.InvokeTutorial();

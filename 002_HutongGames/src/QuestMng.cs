@@ -204,7 +204,7 @@ public class QuestMng : MonoBehaviour
 			}
 
 			//クエスト種別を見て起動
-			if (questinfo.mQuestType == _NetTask.QUEST_TYPE.QUEST_TYPE_INTRODUCTION)
+			if (questinfo.mQuestType == _NetTask.QUEST_TYPE.QUEST_TYPE_TUTORIAL)
 			{
 				return res.Key;
 
@@ -224,7 +224,7 @@ public class QuestMng : MonoBehaviour
 			}
 
 			//クエスト種別を見て起動
-			if (questinfo.mQuestType == _NetTask.QUEST_TYPE.QUEST_TYPE_INTRODUCTION)
+			if (questinfo.mQuestType == _NetTask.QUEST_TYPE.QUEST_TYPE_TUTORIAL)
 			{
 				InvokeQuest(m_questID[i]);
 				returnQuestID = m_questID[i];
@@ -261,7 +261,7 @@ public class QuestMng : MonoBehaviour
 			}
 
 			//クエスト種別を見て起動
-			if (questinfo.mQuestType == _NetTask.QUEST_TYPE.QUEST_TYPE_INTRODUCTION)
+			if (questinfo.mQuestType == _NetTask.QUEST_TYPE.QUEST_TYPE_TUTORIAL)
 			{
 				return questinfo.mQuestID;
 			}
@@ -311,7 +311,7 @@ public class QuestMng : MonoBehaviour
 			}
 
 			//クエスト種別を見て起動
-			if (0 <= questinfo.mQuestType && _NetTask.QUEST_TYPE.QUEST_TYPE_INTRODUCTION > questinfo.mQuestType)
+			if (0 <= questinfo.mQuestType && _NetTask.QUEST_TYPE.QUEST_TYPE_TUTORIAL > questinfo.mQuestType)
 			{
 				invoke = true;
 			}
@@ -678,7 +678,7 @@ public class QuestMng : MonoBehaviour
 		_NetTask.QuestInfo questinfo;
 		if( TryGetQuestInfo(quest, out questinfo ))
 		{
-			questinfo.mParam[(int)_NetTask.QUEST_VALUE_ID.QUEST_VALUE_STATUS] = (uint)status;
+			questinfo.mParam[(int)_NetTask.QUEST_VALUE_ID.STATUS] = (uint)status;
 		}
 	}
 	/**
@@ -708,7 +708,7 @@ public class QuestMng : MonoBehaviour
 		_NetTask.QuestInfo questinfo;
 		if( TryGetQuestInfo(quest, out questinfo ))
 		{
-			return questinfo.mParam[(int)_NetTask.QUEST_VALUE_ID.QUEST_VALUE_REQUEST];
+			return questinfo.mParam[(int)_NetTask.QUEST_VALUE_ID.REQUEST];
 		}
 
 		//見つからないと０で返しておく
@@ -725,7 +725,7 @@ public class QuestMng : MonoBehaviour
 		_NetTask.QuestInfo questinfo;
 		if( TryGetQuestInfo(quest, out questinfo ))
 		{
-			return questinfo.mParam[(int)_NetTask.QUEST_VALUE_ID.QUEST_VALUE_STATUS];
+			return questinfo.mParam[(int)_NetTask.QUEST_VALUE_ID.STATUS];
 		}
 
 		//見つからないと０で返しておく
@@ -757,28 +757,28 @@ public class QuestMng : MonoBehaviour
 	{
 		switch( dt.mQuestID )
 		{
-			case _NetTask.QUEST_ID.QUEST_EVENT_401:	//チュートリアル参加賞
+			case _NetTask.QUEST_ID.QUEST_EVENT_01:	//チュートリアル参加賞
 				{
-					if (0 < dt.mValue[(int)_NetTask.QUEST_VALUE_ID.QUEST_VALUE_REQUEST])
+					if (0 < dt.mValue[(int)_NetTask.QUEST_VALUE_ID.REQUEST])
 					{
 						return true;
 					}
 				}
 				break;
 
-			case _NetTask.QUEST_ID.QUEST_EVENT_402:	//かけらたいへん
+			case _NetTask.QUEST_ID.QUEST_EVENT_02:	//かけらたいへん
 				break;
 
-			case _NetTask.QUEST_ID.QUEST_EVENT_403:	//ドキドキハロウィン
+			case _NetTask.QUEST_ID.QUEST_EVENT_03:	//ドキドキハロウィン
 				break;
 
-			case _NetTask.QUEST_ID.QUEST_EVENT_404:	//ドキドキハロウィン体験版
+			case _NetTask.QUEST_ID.QUEST_EVENT_04:	//ドキドキハロウィン体験版
 				break;
 
-			case _NetTask.QUEST_ID.QUEST_EVENT_405:	//今日から初心者
+			case _NetTask.QUEST_ID.QUEST_EVENT_05:	//今日から初心者
 				break;
 
-			case _NetTask.QUEST_ID.QUEST_EVENT_406:	//今日から初心者★
+			case _NetTask.QUEST_ID.QUEST_EVENT_06:	//今日から初心者★
 				break;
 		}
 
@@ -910,7 +910,7 @@ public class QuestMng : MonoBehaviour
 			if (mQuestParam.TryGetQuestInfo(m_questID[i], out questinfo))
 			{
 				//クエスト種別を見て起動
-				if (questinfo.mQuestType == _NetTask.QUEST_TYPE.QUEST_TYPE_INTRODUCTION)
+				if (questinfo.mQuestType == _NetTask.QUEST_TYPE.QUEST_TYPE_TUTORIAL)
 				{
 					//EXCELで指定したIDまでが対象
 					if (targetID >= m_questID[i])
@@ -973,7 +973,7 @@ public class QuestMng : MonoBehaviour
 		//==== ここから チュートリアル種別 ====//
 
 		//メニューを開くクエストは開始時にクリアしておく
-		questID = _NetTask.QUEST_ID.QUEST_TUTORIAL_00;
+		questID = _NetTask.QUEST_ID.QUEST_NONE;
 		if (IsQuestClear(questID) == false)
 		{
 			SetQuestClearFlag(questID);
@@ -1133,7 +1133,7 @@ public class QuestMng : MonoBehaviour
 				continue;
 			}
 
-			if (objInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.SHISETSU_CATEGORY_CONDITION_ICYCLE_HORSE)	//ルームブランケット系
+			if (objInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY)	//ルームブランケット系
 			{
 				unitCntMax++;
 				if( 2 <= fds.mLevel )	//Ｌｖ２以上
@@ -1141,15 +1141,15 @@ public class QuestMng : MonoBehaviour
 				if (3 <= fds.mLevel)	//Ｌｖ３以上
 					bokujyouku1CountMax++;
 			}
-			if (objInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.SHISETSU_CATEGORY_CONDITION_SKYPING_HORSE)	//天井ネット系
+			if (objInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_OTHER_FACILITY)	//天井ネット系
 			{
 				ijirinokataCnt++;
 			}
-			if (objInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.SHISETSU_CATEGORY_CONDITION_VIDEOICYCLE_HORSE)	//サイクルビデオ系
+			if (objInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_COMMUNICATION)	//サイクルビデオ系
 			{
 				kugurinokataCnt++;
 			}
-			if (objInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.SHISETSU_CATEGORY_DISIPLINE_TELEW)	//ウェーブ系
+			if (objInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_SELL_LAND)	//ウェーブ系
 			{
 				gassyaCnt++;
 			}
@@ -1349,7 +1349,7 @@ public class QuestMng : MonoBehaviour
 		if (IsQuestClear(questID) == false)
 		{
 			updateQuestValue(questID, raceLegType1RaceCount_);
-			updateQuestValue(questID, _NetTask.QUEST_VALUE_ID.QUEST_VALUE_PARAM_3, raceLegType2RaceCount_);
+			updateQuestValue(questID, _NetTask.QUEST_VALUE_ID.VALUE_3, raceLegType2RaceCount_);
 			uint requestRunAway = getQuestRequest(questID);
 
 			if ((requestRunAway <= raceLegType1RaceCount_) &&
@@ -1434,7 +1434,7 @@ public class QuestMng : MonoBehaviour
 		//=== フレンドクエストここから
 		foreach (_NetTask.FriendData dt in user.mFriendData)
 		{
-			if (dt.mFriendStatus == _NetTask.FRIEND_STATUS.FRIEND_STATUS_REQUEST_RECEIVED)
+			if (dt.mFriendStatus == _NetTask.FRIEND_STATUS.FRIEND_STATUS_REQUEST)
 			{
 				friendRequestCount++;
 			}
@@ -1525,7 +1525,7 @@ public class QuestMng : MonoBehaviour
 	}
 
 	//コライダー＋テキストマスク
-	public static bool maskColliderAndText(MaskID id, bool isMask)
+	public static bool maskColliderAndText(MaskID id, bool isMask = true)
 	{
 		GameObject obj = GameObject.Find(maskList[(int)id]);
 		bool sts = false;
@@ -1616,7 +1616,7 @@ public class QuestMng : MonoBehaviour
 
 
 	//メニューを落とす
-	public static bool mask_FeildMenu(bool isMask)
+	public static bool mask_FeildMenu(bool isMask = true)
 	{
 		bool sts;
 		sts = maskCollider(MaskID._MapQuest, isMask);		//クエスト

@@ -3,11 +3,7 @@ using System.Text;
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using XeSys;
-using RaceParam;
-using RaceAnimation;
 using UnityEngine.SceneManagement;
-using Deleagte;
 
 public class RaceBeforeSetting : MonoBehaviour {
 	public GameObject m_horse_prefab;
@@ -169,8 +165,8 @@ public class RaceBeforeSetting : MonoBehaviour {
 				var assetObj = AssetBundleManager.ResourcesLoad(GameStatic.TempStrBuilder.ToString(), typeof(TextAsset));
 				var textAsset = assetObj as TextAsset;
 				if(textAsset != null){
-					context.m_raceInitData = new RaceParam._NetTask.FetchRaceInitDataRepPacket();
-					context.mCurrRaceInfomation = new RaceParam._NetTask.RaceInformation();
+					context.m_raceInitData = new _NetTask.FetchRaceInitDataRepPacket();
+					context.mCurrRaceInfomation = new _NetTask.RaceInformation();
 					context.m_raceInitData.mRaceInitData = textAsset.bytes;	
 
 					uint courseID = (uint)tutorialNo;
@@ -191,7 +187,7 @@ public class RaceBeforeSetting : MonoBehaviour {
 					
 					if (context.m_curr_tutorial_id != -1 || context.mRaceReplayDataID != 0)
 					{
-						RaceParam._NetTask.HorseData horseData = new RaceParam._NetTask.HorseData();
+						_NetTask.HorseData horseData = new _NetTask.HorseData();
 						DOCMINIT_CS_RESULT.Entry.Horse rawHorse = m_plugin_import.GetRaceInitOut().entries[0].horse;
 						horseData.mUniqueID = rawHorse.uniqueID;
 						horseData.mName = rawHorse.name_s;
@@ -223,7 +219,7 @@ public class RaceBeforeSetting : MonoBehaviour {
 			go.transform.parent = this.transform;
 			m_network_state_sync_comp = go.GetComponent<NetworkStateSync>();
 			RaceInit(m_plugin_import, context.m_netRaceInitData.mRaceInitData);
-			context.m_raceInitData = new RaceParam._NetTask.FetchRaceInitDataRepPacket();
+			context.m_raceInitData = new _NetTask.FetchRaceInitDataRepPacket();
 			ObjectUtil.copy(context.m_raceInitData, context.m_netRaceInitData);
 			DOCMINIT_CS_RESULT csResult = m_plugin_import.GetRaceInitOut();
 			DOCMParam.RaceProgram rp;
@@ -402,8 +398,8 @@ public class RaceBeforeSetting : MonoBehaviour {
 		{
 			object obj = null;
 			if(context.receiveMessage(GameContext.MessageID.Param1, ref obj)){
-				if(obj is RaceParam._NetTask.CvCMatchingRepPacket){
-					cvcMatcingResult_ = obj as RaceParam._NetTask.CvCMatchingRepPacket;
+				if(obj is _NetTask.CvCMatchingRepPacket){
+					cvcMatcingResult_ = obj as _NetTask.CvCMatchingRepPacket;
 				}
 			}
 		}
@@ -421,7 +417,7 @@ public class RaceBeforeSetting : MonoBehaviour {
 		for (int i = 0;i < 16; ++i) {
 			HorseMove hm = m_horse_moves[i];
 			uint owner = hm.getOwnerID();
-			var playerType = (RaceParam._NetTask.RACEPLAYER_TYPE)context.m_raceInitData.mPlayerType[hm.getEntryID()];
+			var playerType = (_NetTask.RACEPLAYER_TYPE)context.m_raceInitData.mPlayerType[hm.getEntryID()];
 			if (hm.isMine() || hm.isFriendBool(playerType) || hm.isUserRivalBool() || hm.isUserBool()) {
 				m_icons[i] = iconObjCache.find(owner);
 			} else if (hm.isRivalBool()) {
@@ -508,7 +504,7 @@ public class RaceBeforeSetting : MonoBehaviour {
 			}
 			var hm = m_horse_moves[m_iconProcess];
 			uint owner = hm.getOwnerID();
-			var playerType = (RaceParam._NetTask.RACEPLAYER_TYPE)context.m_raceInitData.mPlayerType[hm.getEntryID()];
+			var playerType = (_NetTask.RACEPLAYER_TYPE)context.m_raceInitData.mPlayerType[hm.getEntryID()];
 			if (hm.isMine() || hm.isFriendBool(playerType)) {
 				continue;
 			}

@@ -661,7 +661,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
             uint club_id = mGameCtx.getOwnClubIDForNetRace();
             if (mGameCtx.mIsReplay)
             {
-                m_race_rader_ctrl_comp.init(RaceRaderCtrl.UNLIVE_ID, RaceRaderCtrl.UNLIVE_ID, RaceRaderCtrl.UNLIVE_ID);
+                m_race_rader_ctrl_comp.init(RaceRader.UNLIVE_ID, RaceRader.UNLIVE_ID, RaceRader.UNLIVE_ID);
                 for (int i = 0; i < MAX_PLAYER_NUM; ++i)
                 {
                     int id = m_horses[i].getID();
@@ -685,7 +685,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
             else if (mGameCtx.mIsClubMatch)
             {
                 int player_uma_num = m_plugin_import.GetRaceInitOut().entries[m_my_id].horse.unum;
-                m_race_rader_ctrl_comp.init(player_uma_num, RaceRaderCtrl.UNLIVE_ID, RaceRaderCtrl.UNLIVE_ID);
+                m_race_rader_ctrl_comp.init(player_uma_num, RaceRader.UNLIVE_ID, RaceRader.UNLIVE_ID);
                 for (int i = 0; i < MAX_PLAYER_NUM; ++i)
                 {
                     int id = m_horses[i].getID();
@@ -734,12 +734,12 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
                 }
 
                 int player_uma_num = m_plugin_import.GetRaceInitOut().entries[m_my_id].horse.unum;
-                m_race_rader_ctrl_comp.init(player_uma_num, RaceRaderCtrl.UNLIVE_ID, RaceRaderCtrl.UNLIVE_ID);
+                m_race_rader_ctrl_comp.init(player_uma_num, RaceRader.UNLIVE_ID, RaceRader.UNLIVE_ID);
             }
             else
             {
-                int threatening_player_unou = RaceRaderCtrl.UNLIVE_ID;
-                int hunter_player_unou = RaceRaderCtrl.UNLIVE_ID;
+                int threatening_player_unou = RaceRader.UNLIVE_ID;
+                int hunter_player_unou = RaceRader.UNLIVE_ID;
                 for (int i = 0; i < MAX_PLAYER_NUM; ++i)
                 {
                     int id = m_horses[i].getID();

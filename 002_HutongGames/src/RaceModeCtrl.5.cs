@@ -4,11 +4,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DOCALC_CS;
-using DOCRESULT_CS;
-using DOCMINIT_CS;
 using _NetTask;
-using Douki;
 
 public partial class RaceModeCtrl : Photon.MonoBehaviour {
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Text;
 
 using _NetTask;
-using _NetCommon;
 
 public partial class RaceModeCtrl : Photon.MonoBehaviour
 {

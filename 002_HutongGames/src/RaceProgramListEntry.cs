@@ -2,7 +2,6 @@ using UnityEngine;
 
 
 using _NetTask;
-using DerbyContents;
 
 
 public class RaceProgramListEntry : MonoBehaviour

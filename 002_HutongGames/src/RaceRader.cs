@@ -21,6 +21,7 @@ public class RaceRader : MonoBehaviour
 	const int NB_FURLONG_BAR = 15;
 	const int NB_GOAL_BAR = 1;
 	const int NG_CAP = 16;
+	public const int UNLIVE_ID = -1;	// 円を付けない
 
 	public GameObject m_rader_obj;
 	public GameObject m_mark_furlong_m;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using _NetTask;
-using DOCMParam;
+using static DOCMParam;
 
 	// 表示用コメント.
 [System.Serializable]

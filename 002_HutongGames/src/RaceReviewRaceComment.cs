@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using _NetTask;
-using DOCMParam;
+using static DOCMParam;
 
 // レース回顧：ﾚｰｽ回顧会報導入時.
 [System.Serializable]
@@ -29,7 +29,7 @@ public class DebugParam
 	public int G1UpperRankCount = 0;
 	public int RaceID = 0;
 	public string mName = "うまこ（仮）";
-	public SEX_TYPE SexType = SEX_TYPE.OSU;
+	public SEX_TYPE SexType = SEX_TYPE.SEX_TYPE_MALE;
 	public CHARACTER_TYPE Character;
 }
 
@@ -653,7 +653,7 @@ public class RaceReviewScript : PlayMakerCustom.ActionBase {
 			Object.Destroy( bar );
 			mRaceReviewMenu = null;
 				
-			float horsePower = DOCMParam.DOCMParam.GetHorsePower( mHorseData );
+			float horsePower = DOCMParam.GetHorsePower( mHorseData );
 			byte evo = mHorseData.mEvoBonusBomb;
 			reviewMenu_.setHorsePower( horsePower, mHorseData.GetImpSum(), evo );
 		}
@@ -662,12 +662,12 @@ public class RaceReviewScript : PlayMakerCustom.ActionBase {
 		public void ParamUp_Enter()
 		{
 			if( mRaceReviewMenu == null ) {
-				float horsePower = DOCMParam.DOCMParam.GetHorsePower( mHorseData );
+				float horsePower = DOCMParam.GetHorsePower( mHorseData );
 				float upValue = horsePower - (float)mRaceReviewParam.mPrevHorsePower;
 				if( mHorseData.mRaceCount < 28 && upValue >= 6 ) {	// 出走28回未満で６以上の差があったら.
 					mRaceReviewMenu = RaceReviewMenuObj.GetComponent<RaceReviewMenu>();
-					float min = DOCMParam.DOCMParam.GetHorsePower01( mRaceReviewParam.mPrevHorsePower );
-					float max = DOCMParam.DOCMParam.GetHorsePower( horsePower );
+					float min = DOCMParam.GetHorsePower01( mRaceReviewParam.mPrevHorsePower );
+					float max = DOCMParam.GetHorsePower( horsePower );
 					mRaceReviewMenu.startHorseTotalUp( min, max, (float)mRaceReviewParam.mPrevHorsePower, mHorseData, OnFinishHorseTotal );
 				} else {
 					// ないときはここで.

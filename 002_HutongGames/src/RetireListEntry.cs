@@ -88,7 +88,7 @@ public class RetireListEntry : DraggableScrollListItem
         iconButton_.SetValueChangedDelegate(OnClickIcon);
 
         AudioDB db = GameContext.instance.mAudioDB;
-        AudioSource src = db.get(AudioDB.Category.System, (int)AudioDB.System.Accept);
+        AudioSource src = db.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
         retireButton_.soundOnClick = src;
     }

@@ -545,12 +545,12 @@ public class Scene_AutoTrain : MonoBehaviour
 
 		// ＳＥをセット
 		AudioDB auDB = context_.mAudioDB;
-		var ok = auDB.get(AudioDB.Category.System, AudioDB.System.Decide);
+		var ok = auDB.get(AudioDB.Category.System, (int)AudioDB.System.kettei);
 		this.resetButton_.soundOnClick = ok;
 		this.autoTrainCPButton_.soundOnClick = ok;
 		this.tabFeed_.soundToPlay = ok;
 		this.tabHorse_.soundToPlay = ok;
-		var cancel = auDB.get(AudioDB.Category.System, AudioDB.System.Cancel);
+		var cancel = auDB.get(AudioDB.Category.System, (int)AudioDB.System.cancel);
 		this.closeButton_.soundOnClick = cancel;
 
 		// 状態変数
@@ -961,10 +961,10 @@ public class Scene_AutoTrain : MonoBehaviour
 
 			// ＳＥを再設定
 			AudioDB auDB = context_.mAudioDB;
-			var ok = auDB.get(AudioDB.Category.System, AudioDB.System.Decide);
+			var ok = auDB.get(AudioDB.Category.System, (int)AudioDB.System.kettei);
 			button.soundOnClick = ok;
 			buttonCP.soundOnClick = ok;
-			var cancel = auDB.get(AudioDB.Category.System, AudioDB.System.Close);
+			var cancel = auDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 			buttonClose.soundOnClick = cancel;
 
 			//
@@ -1310,7 +1310,7 @@ public class Scene_AutoTrain : MonoBehaviour
 		this.lock_ = false;
 
 		//
-		if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SUCCESS)
+		if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 		{
 			//
 			this.context_.m_grow_center_used = true;

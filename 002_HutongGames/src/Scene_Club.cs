@@ -82,7 +82,7 @@ public class Scene_Club : MonoBehaviour
         visitingDataDictionary_ = new Dictionary<uint, Scene_InfoFriend.FriendVisitingData>();
 		iconCaches_ = IconCaches.instance;
 
-        if(gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.NONE)
+        if(gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.CLUB_ROLL_NONE)
         {
             setState(State_Unjoined, null);
         }
@@ -213,7 +213,7 @@ public class Scene_Club : MonoBehaviour
                 break;
             case State_Unjoined:
                 {
-                    if (gameContext_.mUserData.mClubRoll != _NetTask.CLUB_ROLL.NONE)
+                    if (gameContext_.mUserData.mClubRoll != _NetTask.CLUB_ROLL.CLUB_ROLL_NONE)
                     {
                         setNeedReset();
                         setState(State_Main, prev);
@@ -236,8 +236,8 @@ public class Scene_Club : MonoBehaviour
             case State_CreateClub:
                 {
                     GameObject go=create(createClubPrefab_);
-                    ClubCreate create=go.GetComponent<ClubCreate>();
-                    create.set(this);
+                    ClubCreate clubCreate=go.GetComponent<ClubCreate>();
+                    clubCreate.set(this);
                 }
                 break;
             case State_RequestList:
@@ -326,12 +326,12 @@ public class Scene_Club : MonoBehaviour
         while (true)
         {
             task_.Proc();
-            if (task_.GetStat() == _NetTask.TaskBase.TASK_STAT.FINISHED)
+            if (task_.GetStat() == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
             {
                 _NetTask.FetchClubDataRepPacket response = task_.GetResult() as _NetTask.FetchClubDataRepPacket;
                 _NetTask.ClubData cdata = null;
 				clubIconUpdate_ = null;
-                if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+                if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
                 {
                     // データを同期する
                     _NetTask.DataSyncHelper dsh = new _NetTask.DataSyncHelper(gameContext_.mUserData);
@@ -401,10 +401,10 @@ public class Scene_Club : MonoBehaviour
         while (true)
         {
             task_.Proc();
-            if (task_.GetStat() == _NetTask.TaskBase.TASK_STAT.FINISHED)
+            if (task_.GetStat() == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
             {
                 _NetTask.SearchClubRepPacket response = task_.GetResult() as _NetTask.SearchClubRepPacket;
-                if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+                if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
                 {
                     onResultDelegate(response.mClubInfo);
                 }
@@ -439,7 +439,7 @@ public class Scene_Club : MonoBehaviour
         _NetTask.ClubManagementReqPacket request=new _NetTask.ClubManagementReqPacket();
         request.mUserID = userData.mUserID;
         request.mClubID = 0;
-        request.mReqID = _NetTask.CLUB_MNG_REQ.REQ;
+        request.mReqID = _NetTask.CLUB_MNG_REQ.CLUB_MNG_EST;
         request.mClubName = clubName;
         request.mRecruitState = recruite;
         request.mPlayAttr = policy;
@@ -448,17 +448,17 @@ public class Scene_Club : MonoBehaviour
         while (true)
         {
             task_.Proc();
-            if (task_.GetStat() == _NetTask.TaskBase.TASK_STAT.FINISHED)
+            if (task_.GetStat() == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
             {
                 int result = -1;
                 _NetTask.ClubManagementRepPacket response = task_.GetResult() as _NetTask.ClubManagementRepPacket;
-                if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+                if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
                 {
                     // データを同期する
                     new _NetTask.DataSyncHelper(userData).Update(request, response);
                     result = 1;
                 }
-                else if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.ERR_DBUP_NG)
+                else if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_BADWORD)
                 {
                     //------------------------------
                     // NGワード発見
@@ -466,7 +466,7 @@ public class Scene_Club : MonoBehaviour
                     gameContext_.mCommonDialogDB.createDialog(CommonDialog.ID.ErrorProhibitChar,
                                                               CommonDialog.onClickDefault);
                 }
-                else if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.ERR_CLUB_MOVE_PROHIBITED)
+                else if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_CLUB_MOVE_PROHIBITED)
                 {
                     /// 移籍制限期間中
                     gameContext_.mCommonDialogDB.createDialog(CommonDialog.ID.ClubErrorMoveProhibited,
@@ -531,7 +531,7 @@ public class Scene_Club : MonoBehaviour
         _NetTask.ClubManagementReqPacket request=new _NetTask.ClubManagementReqPacket();
         request.mUserID = userData.mUserID;
         request.mClubID = userData.mClubInfo.mClubID;
-        request.mReqID = _NetTask.CLUB_MNG_REQ.UPDATE;
+        request.mReqID = _NetTask.CLUB_MNG_REQ.CLUB_MNG_STATUS;
         request.mClubName = clubName;
         request.mRecruitState = recruite;
         request.mPlayAttr = policy;
@@ -548,15 +548,15 @@ public class Scene_Club : MonoBehaviour
         while (true)
         {
             task_.Proc();
-            if (task_.GetStat() == _NetTask.TaskBase.TASK_STAT.FINISHED)
+            if (task_.GetStat() == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
             {
                 _NetTask.ClubManagementRepPacket response = task_.GetResult() as _NetTask.ClubManagementRepPacket;
-                if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+                if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
                 {
                     // データを同期する
                     new _NetTask.DataSyncHelper(userData).Update(request, response);
                 }
-                else if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.ERR_DBUP_NG)
+                else if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_BADWORD)
                 {
                     //------------------------------
                     // NGワード発見
@@ -569,7 +569,7 @@ public class Scene_Club : MonoBehaviour
                 else
                 {
                     /// 移籍制限期間中
-                    if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.ERR_CLUB_MOVE_PROHIBITED)
+                    if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_CLUB_MOVE_PROHIBITED)
                     {
                         gameContext_.mCommonDialogDB.createDialog(CommonDialog.ID.ClubErrorMoveProhibited,
                                                                   CommonDialog.onClickDefault);
@@ -614,10 +614,10 @@ public class Scene_Club : MonoBehaviour
         while (true)
         {
             task_.Proc();
-            if (task_.GetStat() == _NetTask.TaskBase.TASK_STAT.FINISHED)
+            if (task_.GetStat() == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
             {
                 _NetTask.FetchJoinReqUsersRepPacket response = task_.GetResult() as _NetTask.FetchJoinReqUsersRepPacket;
-                if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+                if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
                 {
                 }
                 else

@@ -1308,7 +1308,7 @@ public class Scene_ClubRaceSelect : MonoBehaviour
         {
             task_.Proc();
 
-            if (task_.GetStat() == TaskBase.TASK_STAT.RET_OK)
+            if (task_.GetStat() == TaskBase.TASK_STAT.STAT_DONE)
             {
                 _NetTask.FetchNetRaceParamRepPacket response = task_.GetResult() as _NetTask.FetchNetRaceParamRepPacket;
                 if (response.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
@@ -1353,7 +1353,7 @@ public class Scene_ClubRaceSelect : MonoBehaviour
     }
 
     /// <summary>
-    /// Requires a reply, a club role other than OTHER or OBSERVER, a current club race and a
+    /// Requires a reply, a club role other than NONE or MEMBER_REQ, a current club race and a
     /// current CvC entry. The horse is checked against the CvC entry's race ID with both rights and
     /// sex limit, then the reply and CvC info go to the CvC match scene.
     /// </summary>
@@ -1364,7 +1364,7 @@ public class Scene_ClubRaceSelect : MonoBehaviour
             return;
         }
 
-        if (gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.ROLL_OTHER || gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.ROLL_OBSERVER)
+        if (gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.CLUB_ROLL_NONE || gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.CLUB_ROLL_MEMBER_REQ)
         {
             gameContext_.mCommonDialogDB.createDialog(CommonDialog.ID.ClubErrorNoClub, CommonDialog.onClickDefault);
             return;

@@ -241,7 +241,7 @@ public class Scene_CommonMenu : MonoBehaviour
               }
         }
         AudioDB          db    = GameContext.instance.mAudioDB;
-        AudioSource view = db.get(AudioDB.Category.System, (int)AudioDB.SystemID.viewDataBoard);
+        AudioSource view = db.get(AudioDB.Category.System, (int)AudioDB.System.kettei);
         this.buttonHorseList_.soundOnClick	  = view;
         this.buttonClub_.soundOnClick = view;
         this.buttonFriendList_.soundOnClick   = view;
@@ -252,7 +252,7 @@ public class Scene_CommonMenu : MonoBehaviour
         this.buttonHorseList_.soundOnClick = view;
         if ((GameContext.instance.mUserData.mDatamatchAvailable == (int)VSDATA_OPENFLAG.OPEN_NOW) && GameStatic.getOwnersFlag())
         {
-            AudioSource vsControlerSpeaker = db.get(AudioDB.Category.vsData, (int)AudioDB.VsDataParameter.displayMenuButton);
+            AudioSource vsControlerSpeaker = db.get(AudioDB.Category.vsData, (int)AudioDB.VsData.winOPEN);
             if (vsControlerSpeaker != null){
                 this.buttonVsDataMode_.soundOnClick	= vsControlerSpeaker;
             }
@@ -582,7 +582,7 @@ public class Scene_CommonMenu : MonoBehaviour
             uint cnt = userData.mBravoInfo.mMsgNum;
             foreach (_NetTask.MessageHeader header in userData.mMessageHeaders)
             {
-                if (header.mMessageType == _NetTask.MESSAGE_TYPE.NOTIFICATION_PROGRAM)
+                if (header.mMessageType == _NetTask.MESSAGE_TYPE.REQUEST_BE_MY_FRIEND)
                 {
                     cnt++;
                 }
@@ -607,7 +607,7 @@ public class Scene_CommonMenu : MonoBehaviour
             testTask.Proc();
 
             _NetTask.TaskBase.TASK_STAT task_status = testTask.GetStat();
-            if (task_status != _NetTask.TaskBase.TASK_STAT.COMPLETE)
+            if (task_status != _NetTask.TaskBase.TASK_STAT.STAT_DONE)
             {
                 yield return null;
                 continue;
@@ -741,8 +741,8 @@ public class Scene_CommonMenu : MonoBehaviour
         _NetTask.CLUB_ROLL clubRoll = userData.mClubRoll;
         switch (clubRoll)
         {
-            case _NetTask.CLUB_ROLL.MASTER:
-            case _NetTask.CLUB_ROLL.MEMBER:
+            case _NetTask.CLUB_ROLL.CLUB_ROLL_LEADER:
+            case _NetTask.CLUB_ROLL.CLUB_ROLL_MEMBER:
                 clubNoClub_.SetActive(false);
                 clubInRequest_.SetActive(false);
                 // リーグの結果発表がなければきれいなアイコン、
@@ -750,7 +750,7 @@ public class Scene_CommonMenu : MonoBehaviour
                 bool leagueInfoUpdated = ClubMain.isLeagueInfoUpdated(context);
                 clubLeagueResult_.SetActive(leagueInfoUpdated);
 
-                if (clubRoll == _NetTask.CLUB_ROLL.MASTER) {
+                if (clubRoll == _NetTask.CLUB_ROLL.CLUB_ROLL_LEADER) {
                     // 申請中ユーザー人数。
                     if (userData.mClubInfo.mReqUserNum <= 0) {
                         clubNumRequests_.SetActive(false);
@@ -768,7 +768,7 @@ public class Scene_CommonMenu : MonoBehaviour
                 }
             break;
 
-            case _NetTask.CLUB_ROLL.APPLY:
+            case _NetTask.CLUB_ROLL.CLUB_ROLL_MEMBER_REQ:
                 clubNoClub_.SetActive(false);
                 clubInRequest_.SetActive(true);
                 clubLeagueResult_.SetActive(false);
@@ -907,7 +907,7 @@ public class Scene_CommonMenu : MonoBehaviour
 		    for (int i = 0; i < GameStatic.instance.vsDataParam.MBlock.Count; i++) {
 
 			    _NetTask.DMatchBlock block = GameStatic.instance.vsDataParam.MBlock[i];
-			    if (block.mBlockType == (int)VSDATA_BLOCKTYPE.WEEKDAY) {
+			    if (block.mBlockType == WEEKDAY) {
 
 				    VSDATA_TODAY = WEEKDAY;
 				    flash_ = textVsDataButton1_.gameObject.GetComponent<FlashingSprite>();
@@ -926,7 +926,7 @@ public class Scene_CommonMenu : MonoBehaviour
 				    nextVsDataRaceTimeCalc_Flag = true;
 				    break;
 			    }
-                if (block.mBlockType == (int)VSDATA_BLOCKTYPE.SUNDAY) {
+                if (block.mBlockType == SUNDAY) {
 
 				    VSDATA_TODAY = SUNDAY;
                     Debug.Log("TIME=SUNDAY");
@@ -936,7 +936,7 @@ public class Scene_CommonMenu : MonoBehaviour
 
 				    break;
 			    }
-			    else if(block.mBlockType == (int)VSDATA_BLOCKTYPE.NORESULT){
+			    else if(block.mBlockType == CLOSE){
 
 				    textVsDataButton1_.Text = "結果発表中";
 				    textVsDataButton2_.gameObject.SetActive(false);

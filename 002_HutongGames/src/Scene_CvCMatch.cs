@@ -1,9 +1,7 @@
 using System.Collections;
 using System.Text;
 using UnityEngine;
-using BridaFen.Util;
 using _NetTask;
-using PlayerControllerUtils;
 using ExitGames.Client.Photon;
 
 public class Scene_CvCMatch
@@ -313,8 +311,8 @@ public class Scene_CvCMatch
 		mode_.Init(State.None);
 
 		AudioDB audDB = gameContext_.mAudioDB;
-		AudioSource decideSound			= audDB.get(AudioDB.Category.System, (int)AudioDB.System.decide);
-		buttonClose_.soundOnClick	= audDB.get(AudioDB.Category.System, (int)AudioDB.System.close_back);
+		AudioSource decideSound			= audDB.get(AudioDB.Category.System, (int)AudioDB.System.kettei);
+		buttonClose_.soundOnClick	= audDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 		buttonClose_.SetValueChangedDelegate(onClickClose);
 
 		gameContext_.m_is_club_match_rocketstart = false;
@@ -383,7 +381,7 @@ public class Scene_CvCMatch
 		
 		raceControl_.initialize();
 		
-		clubHorseSelect_.setState(ClubHorseSelect.State.NORMAL);
+		clubHorseSelect_.setState(ClubHorseSelect.State_Close);
 		
 		State next = State.Init;
 		if(transitNextState) {
@@ -631,7 +629,7 @@ public class Scene_CvCMatch
 	
 	void onResultInit(int result)
 	{
-		if(result == (int)Result.Code.SUCCESS)
+		if(result == Result_OK)
 		{
 			mode_.Set(State.FetchParam);
 		}
@@ -651,7 +649,7 @@ public class Scene_CvCMatch
 	
 	void onResultFetchParam(int result)
 	{
-		if(result != (int)Result.Code.SUCCESS)
+		if(result != Result_OK)
 		{
 			return;
 		}
@@ -730,7 +728,7 @@ public class Scene_CvCMatch
 	
 	void onResultJoinClub(int result)
 	{
-		if(result != (int)Result.Code.SUCCESS)
+		if(result != Result_OK)
 		{
 			return;
 		}
@@ -793,7 +791,7 @@ public class Scene_CvCMatch
 	
 	void onResultEntryLeague(int result)
 	{
-		if(result == (int)Result.Code.SUCCESS)
+		if(result == Result_OK)
 		{
 			mode_.Set(State.JoinLeague);
 		}
@@ -821,7 +819,7 @@ public class Scene_CvCMatch
 	
 	void onResultWaitJoin(int result)
 	{
-		if(result == (int)Result.Code.SUCCESS)
+		if(result == Result_OK)
 		{
 			mode_.Set(State.FetchRaceData);
 		}
@@ -841,7 +839,7 @@ public class Scene_CvCMatch
 
 	void onFetchRaceData(int result)
 	{
-		if(result == (int)Result.Code.SUCCESS)
+		if(result == Result_OK)
 		{
 			mode_.Set(State.SyncLeague);
 		}
@@ -861,7 +859,7 @@ public class Scene_CvCMatch
 	
 	void onResultSyncLeague(int result)
 	{
-		if(result == (int)Result.Code.SUCCESS)
+		if(result == Result_OK)
 		{
 			mode_.Set(State.End);
 		}
@@ -929,7 +927,7 @@ public class Scene_CvCMatch
 	
 	void onResultReEnterRoom(int result)
 	{
-		if(result != (int)Result.Code.SUCCESS)
+		if(result != Result_OK)
 		{
 			mode_.Set(State.Error);
 		}
@@ -959,7 +957,7 @@ public class Scene_CvCMatch
 	{
 		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.OnConnectedToPhoton);
 
-		if (mode_.Get() < (int)State.EntryLeague)
+		if (mode_.Get() < State.EntryLeague)
 		{
 			chatViewCreate (true);
 		}
@@ -979,7 +977,7 @@ public class Scene_CvCMatch
 		
 		chatViewOnDisconnected ();
 
-		if(mode_.Get() < (int)State.End)
+		if(mode_.Get() < State.End)
 		{
 			matchError_ = MatchError.ERROR_UNKNOWN;
 			mode_.Set(State.Error);
@@ -1019,7 +1017,7 @@ public class Scene_CvCMatch
 	}
 	void OnPhotonMaxCccuReached () 
 	{
-		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.OnPhotonMaxCccuReached);
+		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.OnPhotonMaxCcuReached);
 		connectionFailed_ = true;
 	}
 	void OnCustomAuthenticationFailed (string error) 

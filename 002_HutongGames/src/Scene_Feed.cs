@@ -209,7 +209,7 @@ public class Scene_Feed : MonoBehaviour {
 
         var stat = mTask.GetStat();
 
-        if (stat != _NetTask.TaskBase.TASK_STAT.STAT_SUCCESS)
+        if (stat != _NetTask.TaskBase.TASK_STAT.STAT_DONE)
         {
         }
         else
@@ -218,7 +218,7 @@ public class Scene_Feed : MonoBehaviour {
 
             // Only an OK code applies the taste, shows the updated horse and syncs the reply into
             // the user data; any other code goes to the error dialog.
-            if (reply.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+            if (reply.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
             {
                 m_taste = reply.mTaste;
                 feedMenu_.setResultHorseData(reply.mHorseData);

@@ -166,17 +166,17 @@ public class Scene_Harness : CategoryIconHolder {
 			{
 				case 0:
 					// メンコ
-					filterCategory = ObjectParam.OBJECT_CATEGORY.MASK;
+					filterCategory = ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_MASK;
 					getTypeId = ObjectUtil.getMaskId;
 					break;
 				case 1:
 					// バンデージ
-					filterCategory = ObjectParam.OBJECT_CATEGORY.BANDAGE;
+					filterCategory = ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_BANDAGE;
 					getTypeId = ObjectUtil.getBandageId;
 					break;
 				case 2:
 					// シャドーロール
-					filterCategory = ObjectParam.OBJECT_CATEGORY.SHADOW_ROLL;
+					filterCategory = ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_SHADOW;
 					getTypeId = ObjectUtil.getShadowId;
 					break;
 				default:
@@ -505,19 +505,19 @@ public class Scene_Harness : CategoryIconHolder {
 		UpdateTask updateTask;
 		switch (info.mObjectCategory)
 		{
-			case ObjectParam.OBJECT_CATEGORY.MASK:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_MASK:
 				category = 0;
 				getTypeId = ObjectUtil.getMaskId;
 				createTask = createHorseMaskReq;
 				updateTask = updateHorseMaskRep;
 				break;
-			case ObjectParam.OBJECT_CATEGORY.BANDAGE:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_BANDAGE:
 				category = 1;
 				getTypeId = ObjectUtil.getBandageId;
 				createTask = createBandageReq;
 				updateTask = updateBandageRep;
 				break;
-			case ObjectParam.OBJECT_CATEGORY.SHADOW_ROLL:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_SHADOW:
 				category = 2;
 				getTypeId = ObjectUtil.getShadowId;
 				createTask = createShadowReq;
@@ -536,7 +536,7 @@ public class Scene_Harness : CategoryIconHolder {
 		{
 			task.Proc();
 			_NetTask.TaskBase.TASK_STAT result = task.GetStat();
-			if (_NetTask.TaskBase.TASK_STAT.DONE == result)
+			if (_NetTask.TaskBase.TASK_STAT.STAT_DONE == result)
 			{
 				lock_ = updateTask(task, context.mUserData);
 				loop = false;

@@ -352,10 +352,10 @@ public class Scene_InfoUseItemForHorse : InfoListBase
 	void REQUEST_Proc()
 	{
 		task_.Proc();
-		if(task_.GetStat() == TaskBase.TASK_STAT.FINISHED)
+		if(task_.GetStat() == TaskBase.TASK_STAT.STAT_DONE)
 		{
 			UseItemForHorseRepPacket reply = (task_.GetResult() as UseItemForHorseRepPacket);
-			if (reply.mServerResult.reply_code == SERVER_RESULT.SUCCESS)
+			if (reply.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
 			{
 				switch (useItemType)
 				{
@@ -388,7 +388,7 @@ public class Scene_InfoUseItemForHorse : InfoListBase
 				mode_.Set(State.REQUEST_FAILED);
 			}
 		}
-		else if(task_.GetStat() == TaskBase.TASK_STAT.FAILED)
+		else if(task_.GetStat() == TaskBase.TASK_STAT.STAT_ERROR)
 		{
 			// ダメ
 			mode_.Set(State.REQUEST_FAILED);

@@ -239,7 +239,7 @@ public class Scene_MainMenu : MonoBehaviour {
 					is_ATVideoCheck_movebefore = false;
 					UnityEngine.Object.Destroy(obj);
 					UnityEngine.Object.Destroy(obj);
-					ret = CommonDialog.createInstance("広告", "\n\n" + "動画を取得しています。" + "\n\n" + " ", Entry_out, -26.0f, 0, 0, 400.0f, 270.0f);
+					ret = CommonDialog.createInstance("広告", "\n\n" + "動画を取得しています。" + "\n\n" + " ", Entry_out, -26.0f, 0, 0, 400.0f, 270.0f, false);
 					// Adofurikun_init only does work until its first successful lookup. This extra
 					// call on even counts matters only when the SDK object was not found earlier.
 					if (!is_PrepareSuccess && AtVideoCheck_count % 2 == 0)
@@ -254,7 +254,7 @@ public class Scene_MainMenu : MonoBehaviour {
 					is_ATVideoCheck_onoff = false;
 					is_ATVideoCheck_movebefore = false;
 					UnityEngine.Object.Destroy(obj);
-					ret = CommonDialog.createInstance("広告", "\n\n" + "動画を取得しています。" + "\n\n" + " ", Entry_out, -26.0f, 0, 0, 400.0f, 270.0f);
+					ret = CommonDialog.createInstance("広告", "\n\n" + "動画を取得しています。" + "\n\n" + " ", Entry_out, -26.0f, 0, 0, 400.0f, 270.0f, false);
 				}
 				else
 				{
@@ -266,7 +266,7 @@ public class Scene_MainMenu : MonoBehaviour {
 					GameStatic.savePrefs();
 					StartCoroutine(ATVideoSee());
 					UnityEngine.Object.Destroy(obj);
-					ret = CommonDialog.createInstance("広告", "\n\n" + "準備中です。" + "\n\n" + " ", Entry_out, -26.0f, 0, 0, 500.0f, 370.0f);
+					ret = CommonDialog.createInstance("広告", "\n\n" + "準備中です。" + "\n\n" + " ", Entry_out, -26.0f, 0, 0, 500.0f, 370.0f, false);
 					// AdfuriMoveReward closes the notice and starts playback 2.5 seconds later.
 					Invoke("AdfuriMoveReward", 2.5f);
 				}
@@ -530,7 +530,7 @@ public class Scene_MainMenu : MonoBehaviour {
 				{
 					UnityEngine.Object.Destroy(ret);
 				}
-				ret = CommonDialog.createInstance("広告", "\n\n" + "動画を取得しました。" + "\n" + "準備中です。" + "\n\n" + " ", Entry_out, -26.0f, 0, 0, 500.0f, 370.0f);
+				ret = CommonDialog.createInstance("広告", "\n\n" + "動画を取得しました。" + "\n" + "準備中です。" + "\n\n" + " ", Entry_out, -26.0f, 0, 0, 500.0f, 370.0f, false);
 				Invoke("AdfuriMoveReward", 3.5f);
 			}
 		}
@@ -675,7 +675,7 @@ public class Scene_MainMenu : MonoBehaviour {
 		{
 			task_.Proc();
 			_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-			if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+			if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 			{
 				loop = false;
 				result = (_NetTask.ReceiveAtvideoRepPacket)task_.GetResult();
@@ -715,7 +715,7 @@ public class Scene_MainMenu : MonoBehaviour {
 		{
 			task_.Proc();
 			_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-			if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+			if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 			{
 				loop = false;
 				adfuriRU.dispose();
@@ -762,11 +762,11 @@ public class Scene_MainMenu : MonoBehaviour {
 			task_.Proc();
 			_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
 			switch (stat) {
-			case _NetTask.TaskBase.TASK_STAT.RECEIVED:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 				{
 					result = (_NetTask.ReceiveAtvideoRepPacket)task_.GetResult();
 					_NetTask.UserData userData = GameContext.instance.mUserData;
-					if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_SUCCESS)
+					if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 					{
 						// The refill is written straight into the local mGamePoint before the
 						// reply is synced.
@@ -782,20 +782,20 @@ public class Scene_MainMenu : MonoBehaviour {
 					else
 					{
 						CommonDialog.CommonDialogDB dialogDB = mGameCtx.mCommonDialogDB;
-						if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_CAMPAIGNCODERESEND)
+						if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_SEND_ALREADY)
 						{
 							yield return 0;
 						}
 						else
 						{
-							if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_BADPASSWORD)
+							if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_WRONG_CODE)
 							{
 								mode_.Set(MODE.MODE_PRESENT_ERROR);
 								yield return 0;
 							}
 							else
 							{
-								if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_ALREADYCAMPAIGNREWARD)
+								if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_ALREADY_RECEIVED)
 								{
 									mode_.Set(MODE.MODE_PRESENT_ERROR);
 									yield return 0;
@@ -812,7 +812,7 @@ public class Scene_MainMenu : MonoBehaviour {
 				loop = false;
 				continue;
 			// A transport error ends the loop with nothing applied and no state change.
-			case _NetTask.TaskBase.TASK_STAT.ERROR:
+			case _NetTask.TaskBase.TASK_STAT.STAT_ERROR:
 				break;
 			default:
 				continue;
@@ -873,10 +873,10 @@ public class Scene_MainMenu : MonoBehaviour {
 			task_.Proc();
 			_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
 			switch (stat) {
-			case _NetTask.TaskBase.TASK_STAT.RECEIVED:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 				{
 					result = (_NetTask.ReceiveAtvideoRepPacket)task_.GetResult();
-					if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_SUCCESS)
+					if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 					{
 						callback(true);
 						rewardItem_ = result.mReward;
@@ -894,21 +894,21 @@ public class Scene_MainMenu : MonoBehaviour {
 						is_ATVideoCheck_absolute = false;
 						timeOut = 600;
 						CommonDialog.CommonDialogDB dialogDB = mGameCtx.mCommonDialogDB;
-						if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_CAMPAIGNCODERESEND)
+						if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_SEND_ALREADY)
 						{
 							callback(false);
 							yield return 0;
 						}
 						else
 						{
-							if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_BADPASSWORD)
+							if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_WRONG_CODE)
 							{
 								callback(false);
 								yield return 0;
 							}
 							else
 							{
-								if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_ALREADYCAMPAIGNREWARD)
+								if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_ALREADY_RECEIVED)
 								{
 									callback(false);
 									yield return 0;
@@ -925,7 +925,7 @@ public class Scene_MainMenu : MonoBehaviour {
 				}
 				loop = false;
 				continue;
-			case _NetTask.TaskBase.TASK_STAT.ERROR:
+			case _NetTask.TaskBase.TASK_STAT.STAT_ERROR:
 				result = (_NetTask.ReceiveAtvideoRepPacket)task_.GetResult();
 				mode_.Set(MODE.MODE_HEART_FETCH);
 				callback(false);
@@ -997,11 +997,11 @@ public class Scene_MainMenu : MonoBehaviour {
 		task_.Proc();
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
 
-        if ( stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+        if ( stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			_NetTask.RenewUserDataRepPacket result = task_.GetResult() as _NetTask.RenewUserDataRepPacket;
 			Debug.Log("GetUserDataRepPacket RenewUserDataRepPacket::::::::::::::::::::00");
-            if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_SUCCESS)
+            if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 			{
 
                 _NetTask.RenewUserDataReqPacket request = task_.GetRequest() as _NetTask.RenewUserDataReqPacket;
@@ -1101,11 +1101,11 @@ public class Scene_MainMenu : MonoBehaviour {
 		
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
 		
-		if( stat == _NetTask.TaskBase.TASK_STAT.RECEIVED ){
+		if( stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE ){
 			
 			RaceModeCtrl.DeleteRaceResultPacketFile();//packet消す	
 			
-            _NetTask.SERVER_RESULT result = _NetTask.SERVER_RESULT.SR_FAILED;
+            _NetTask.SERVER_RESULT result = _NetTask.SERVER_RESULT.SERVER_RESULT_NON;
 			uint eventReward = 0;
 			if( task_.GetResult().GetType() == typeof(_NetTask.SendRaceResultRepPacket) ) {
 				_NetTask.SendRaceResultRepPacket execPacket = task_.GetResult() as _NetTask.SendRaceResultRepPacket ; 
@@ -1147,7 +1147,7 @@ public class Scene_MainMenu : MonoBehaviour {
 			}
 
 
-			if( result == _NetTask.SERVER_RESULT.SR_SUCCESS ) 
+			if( result == _NetTask.SERVER_RESULT.SERVER_RESULT_OK ) 
 			{
 				if (eventReward != 0) 
 				{
@@ -1241,7 +1241,7 @@ public class Scene_MainMenu : MonoBehaviour {
 		
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
 		
-		if( stat == _NetTask.TaskBase.TASK_STAT.RECEIVED ){
+		if( stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE ){
 			CommSceneScript.DeleteHorseCommPacketFile();//packet消す
 			_NetTask.HorseCommunicationRepPacket execPacket = task_.GetResult() as _NetTask.HorseCommunicationRepPacket;
 			_NetTask.HorseCommunicationReqPacket request = task_.GetRequest() as _NetTask.HorseCommunicationReqPacket ; 
@@ -1249,7 +1249,7 @@ public class Scene_MainMenu : MonoBehaviour {
 			
 			helper.Update(request, execPacket);
 			
-			if( execPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_SUCCESS ){
+			if( execPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK ){
 				CommonDialog.CommonDialogDB dialogDB = mGameCtx.mCommonDialogDB;
 				
 				count_ = 0;
@@ -1355,7 +1355,7 @@ public class Scene_MainMenu : MonoBehaviour {
 		task_.Proc ();
 		
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat ();
-		if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED) {
+		if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE) {
 			_NetTask.GetMessageHeadersRepPacket result = task_.GetResult () as _NetTask.GetMessageHeadersRepPacket;
 			_NetTask.GetMessageHeadersReqPacket request = task_.GetRequest () as _NetTask.GetMessageHeadersReqPacket;
 			
@@ -1398,10 +1398,10 @@ public class Scene_MainMenu : MonoBehaviour {
 		task_.Proc();
 		
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-		if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+		if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			_NetTask.UpdateQuestDataRepPacket result = task_.GetResult() as _NetTask.UpdateQuestDataRepPacket;
-			if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_SUCCESS)
+			if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 			{
 				_NetTask.UpdateQuestDataReqPacket request = task_.GetRequest() as _NetTask.UpdateQuestDataReqPacket;
 				_NetTask.DataSyncHelper helper = new _NetTask.DataSyncHelper(mGameCtx.mUserData);
@@ -1537,11 +1537,11 @@ public class Scene_MainMenu : MonoBehaviour {
 		task_.Proc();
 		
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-		if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+		if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			_NetTask.GetMessageBodyRepPacket result = task_.GetResult() as _NetTask.GetMessageBodyRepPacket;
 			//パケットが正しい
-			if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_SUCCESS)
+			if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 			{
 				messageBody_ = result.mMessageBody;
 				_NetTask.GetMessageBodyReqPacket request = task_.GetRequest() as _NetTask.GetMessageBodyReqPacket;
@@ -1777,7 +1777,7 @@ public class Scene_MainMenu : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Looks for the lowest owner grade, from OWNER_GRADE_I to the current grade, whose AI_RANK_100
+	/// Looks for the lowest owner grade, from OWNER_GRADE_I to the current grade, whose ACHIEVEMENT_OWNER_GRADE_00
 	/// + grade flag is unset, and requests that achievement. MODE_ACHIEVEMENT_FETCH_Init left task_
 	/// null, so a null task_ here means no request was needed and the present check comes next.
 	/// </summary>
@@ -1788,12 +1788,12 @@ public class Scene_MainMenu : MonoBehaviour {
 		for (_NetTask.OWNER_GRADE grade = _NetTask.OWNER_GRADE.OWNER_GRADE_I;
 		     grade <= userData.mPlayData.mOwnerGrade.mOwnerGrade; grade++)
 		{
-			bool rewardRecieved = checkFlags(flags, (uint)((int)_NetTask.ACHIEVEMENT_ID.AI_RANK_100 + (int)grade));
+			bool rewardRecieved = checkFlags(flags, (uint)((int)_NetTask.ACHIEVEMENT_ID.ACHIEVEMENT_OWNER_GRADE_00 + (int)grade));
 			if (!rewardRecieved)
 			{
 				_NetTask.AchievementReqPacket packet = new _NetTask.AchievementReqPacket();
 				packet.mUserID = userData.mUserID;
-				packet.mAchievementID = (_NetTask.ACHIEVEMENT_ID)((int)_NetTask.ACHIEVEMENT_ID.AI_RANK_100 + (int)grade);
+				packet.mAchievementID = (_NetTask.ACHIEVEMENT_ID)((int)_NetTask.ACHIEVEMENT_ID.ACHIEVEMENT_OWNER_GRADE_00 + (int)grade);
 				task_ = new _NetTask.TaskBase(packet);
 				break;
 			}
@@ -1815,11 +1815,11 @@ public class Scene_MainMenu : MonoBehaviour {
 		task_.Proc();
 		
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-		if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+		if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			_NetTask.AchievementReqPacket request = task_.GetRequest() as _NetTask.AchievementReqPacket;
 			_NetTask.AchievementRepPacket result = task_.GetResult() as _NetTask.AchievementRepPacket;
-			if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_SUCCESS)
+			if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 			{
 				ObjectParam objectParam = GameContext.instance.mObjectParam;
 				_NetTask.ObjectData horseObj = null;
@@ -1836,8 +1836,8 @@ public class Scene_MainMenu : MonoBehaviour {
 						continue;
 					}
 					if (
-						info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.BADGE_HORSE ||
-						info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.BADGE_ITEM
+						info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NICK_NAME_UPPER ||
+						info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NICK_NAME_LOWER
 					)
 					{
 						objInfo = info;
@@ -1971,10 +1971,10 @@ public class Scene_MainMenu : MonoBehaviour {
 		task_.Proc();
 		switch (task_.GetStat())
 		{
-		case _NetTask.TaskBase.TASK_STAT.RECEIVED:
+		case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 		{
 			_NetTask.ReceiveCampaignRewardRepPacket result = task_.GetResult() as _NetTask.ReceiveCampaignRewardRepPacket;
-			if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_SUCCESS)
+			if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 			{
 				rewardItem_ = result.mReward;
 				rewardMsg_ = result.mMessage;
@@ -1986,14 +1986,14 @@ public class Scene_MainMenu : MonoBehaviour {
 			else
 			{
 				CommonDialog.CommonDialogDB dialogDB = mGameCtx.mCommonDialogDB;
-				if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_ALREADYCAMPAIGNREWARD)
+				if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_ALREADY_RECEIVED)
 				{
 					dialogDB.createDialog(CommonDialog.ID.ErrorAlreadyGetSerialNo, OnClickPresentError, true, -22f);
 					mode_.Set(MODE.MODE_PRESENT_ERROR);
 				}
 				else
 				{
-					if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_BADPASSWORD)
+					if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_WRONG_CODE)
 					{
 						dialogDB.createDialog(CommonDialog.ID.ErrorWrongSerialNo, OnClickPresentError, true, -22f);
 						mode_.Set(MODE.MODE_PRESENT_ERROR);
@@ -2008,7 +2008,7 @@ public class Scene_MainMenu : MonoBehaviour {
 			clearCampainURLScheme();
 		}
 			break;
-		case _NetTask.TaskBase.TASK_STAT.ERROR:
+		case _NetTask.TaskBase.TASK_STAT.STAT_ERROR:
 			mode_.Set(MODE.MODE_HEART_FETCH);
 			break;
 		}
@@ -2035,7 +2035,7 @@ public class Scene_MainMenu : MonoBehaviour {
 				return;
 			}
 			GameObject dialog;
-			if (objinfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.HORSE)
+			if (objinfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_HORSE)
 			{
 				_NetTask.HorseData itemhorse;
 				bool flag2 = mGameCtx.mItemHorseDataParam.TryGetItemHorseData(ObjectUtil.itemIDToItemHorseID((int)objinfo.mObjectType),out itemhorse);
@@ -2243,10 +2243,10 @@ public class Scene_MainMenu : MonoBehaviour {
 		{
 			task_.Proc();
 			_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-			if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+			if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 			{
 				_NetTask.AchievementRepPacket result = task_.GetResult() as _NetTask.AchievementRepPacket;
-				if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_SUCCESS)
+				if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 				{
 					_NetTask.AchievementReqPacket request = task_.GetRequest() as _NetTask.AchievementReqPacket;
 					_NetTask.DataSyncHelper helper = new _NetTask.DataSyncHelper(mGameCtx.mUserData);
@@ -2493,10 +2493,10 @@ public class Scene_MainMenu : MonoBehaviour {
 		{
 			task_.Proc();
 			_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-			if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+			if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 			{
 				_NetTask.GetEventOverAllPointRepPacket result = task_.GetResult() as _NetTask.GetEventOverAllPointRepPacket;
-				if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_SUCCESS)
+				if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 				{
 					mGameCtx.mEventOverAllPoint = result.mOverAllPoint;
 					mGameCtx.mEventOverAllID = result.mEventID;
@@ -2544,10 +2544,10 @@ public class Scene_MainMenu : MonoBehaviour {
 		{
 			task_.Proc();
 			_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-			if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+			if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 			{
 				_NetTask.GetEventOverAllInfoRepPacket result = task_.GetResult() as _NetTask.GetEventOverAllInfoRepPacket;
-				if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_SUCCESS)
+				if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 				{
 					mGameCtx.mEventOverAllRewardData = new _NetTask.EventOverAllRewardData[result.mOverAllRewardDataLen];
 					result.mOverAllRewardData.CopyTo(mGameCtx.mEventOverAllRewardData, 0);
@@ -2586,10 +2586,10 @@ public class Scene_MainMenu : MonoBehaviour {
 		{
 			task_.Proc();
 			_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-			if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+			if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 			{
 				_NetTask.GetEventOverAllRegionPointRepPacket result = task_.GetResult() as _NetTask.GetEventOverAllRegionPointRepPacket;
-				if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_SUCCESS)
+				if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 				{
 					mGameCtx.mEventOverAllRegionRewardData = new _NetTask.EventOverAllRegionRewardData[result.EventOverAllRegionRewardDataLen];
 					result.mRegionRewardData.CopyTo(mGameCtx.mEventOverAllRegionRewardData, 0);
@@ -2644,7 +2644,7 @@ public class Scene_MainMenu : MonoBehaviour {
 		task_.Proc();
 		
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-		if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+		if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			_NetTask.GetEPBonusInfoRepPacket result = task_.GetResult() as _NetTask.GetEPBonusInfoRepPacket;
 			EventBonusConfigdata = new _NetTask.EventBonusConfig[result.mEPBonusLen];
@@ -2680,7 +2680,7 @@ public class Scene_MainMenu : MonoBehaviour {
 		task_.Proc();
 		switch (task_.GetStat())
 		{
-		case _NetTask.TaskBase.TASK_STAT.RECEIVED:
+		case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 		{
 			_NetTask.GetSpecialGiftSettingRepPacket result = task_.GetResult() as _NetTask.GetSpecialGiftSettingRepPacket;
 			DOCMParam.mSetting = new _NetTask.SpecialGiftSetting[result.mSettingLen];
@@ -2697,7 +2697,7 @@ public class Scene_MainMenu : MonoBehaviour {
 			}
 		}
 			break;
-		case _NetTask.TaskBase.TASK_STAT.ERROR:
+		case _NetTask.TaskBase.TASK_STAT.STAT_ERROR:
 			Debug.Log("GetDatamatch:**false");
 			break;
 		}
@@ -2728,7 +2728,7 @@ public class Scene_MainMenu : MonoBehaviour {
 		task_.Proc();
 		
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-		if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+		if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			_NetTask.arousal_cardRepPacket result = task_.GetResult() as _NetTask.arousal_cardRepPacket;
 			arousalcardData = new _NetTask.ArousalCardData[result.mArousalCardDataLen];
@@ -2773,7 +2773,7 @@ public class Scene_MainMenu : MonoBehaviour {
 		task_.Proc();
 		
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-		if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+		if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			_NetTask.specialCardRepPacket result = task_.GetResult() as _NetTask.specialCardRepPacket;
 			specialCardData = new _NetTask.SpecialCardData[result.mSpecialCardDataLen];
@@ -2818,7 +2818,7 @@ public class Scene_MainMenu : MonoBehaviour {
 			task_.Proc();
 		
 			_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-			if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+			if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 			{
 				_NetTask.GetPendingObjectRepPacket result = task_.GetResult() as _NetTask.GetPendingObjectRepPacket;
 				
@@ -2878,7 +2878,7 @@ public class Scene_MainMenu : MonoBehaviour {
 		task_.Proc();
 		
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-		if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+		if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			_NetTask.systemFlagRepPacket result = task_.GetResult() as _NetTask.systemFlagRepPacket;
 			
@@ -2936,7 +2936,7 @@ public class Scene_MainMenu : MonoBehaviour {
 		task_.Proc();
 		
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-		if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+		if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			_NetTask.GetDatamatchSettingRepPacket result = task_.GetResult() as _NetTask.GetDatamatchSettingRepPacket;
 			List<int> myAtNum = new List<int>();
@@ -3030,7 +3030,7 @@ public class Scene_MainMenu : MonoBehaviour {
 			task_.Proc();
 			
 			_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-			if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+			if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 			{
 				_NetTask.GetDatamatchProgramRepPacket result = task_.GetResult() as _NetTask.GetDatamatchProgramRepPacket;
 				
@@ -3095,7 +3095,7 @@ public class Scene_MainMenu : MonoBehaviour {
 		task_.Proc();
 		
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-		if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+		if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			_NetTask.GetRewardFixRepPacket result = task_.GetResult() as _NetTask.GetRewardFixRepPacket;
 			
@@ -3200,7 +3200,7 @@ public class Scene_MainMenu : MonoBehaviour {
 		task_.Proc();
 		
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-		if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+		if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			_NetTask.Get_Kakuhen_InfoRepPacket result = task_.GetResult() as _NetTask.Get_Kakuhen_InfoRepPacket;
 			GameContext.instance.setKakuhenGachaInfo(result.mGatchaKakuhenInfo, result.mKakuhenOmakeInfo, result.mUserKakuhenInfo);
@@ -3488,10 +3488,10 @@ public class Scene_MainMenu : MonoBehaviour {
 		{
 			task.Proc();
 			_NetTask.TaskBase.TASK_STAT stat = task.GetStat();
-			if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+			if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 			{
 				_NetTask.FetchFriendDataRepPacket result = task.GetResult() as _NetTask.FetchFriendDataRepPacket;
-				if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_SUCCESS)
+				if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 				{
 					_NetTask.FetchFriendDataReqPacket request = task.GetRequest() as _NetTask.FetchFriendDataReqPacket;
 					_NetTask.DataSyncHelper helper = new _NetTask.DataSyncHelper(mGameCtx.mUserData);
@@ -3523,7 +3523,7 @@ public class Scene_MainMenu : MonoBehaviour {
 		{
 		task_.Proc ();
 			switch( task_.GetStat() ) {
-			case _NetTask.TaskBase.TASK_STAT.RECEIVED:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 			{
 			loop = false;
 			Debug.Log("GetDatamatch:**true");
@@ -3534,7 +3534,7 @@ public class Scene_MainMenu : MonoBehaviour {
 			Debug.Log("GetDatamatch:**true");
 			break;
 			}
-			case _NetTask.TaskBase.TASK_STAT.ERROR:
+			case _NetTask.TaskBase.TASK_STAT.STAT_ERROR:
 			Debug.Log("GetDatamatch:**false");
 			loop = false;
 			break;
@@ -3559,13 +3559,13 @@ public class Scene_MainMenu : MonoBehaviour {
 			{
 		task_.Proc ();
 			switch( task_.GetStat() ) {
-			case _NetTask.TaskBase.TASK_STAT.RECEIVED:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 			{
 				_NetTask.FetchYelledRaceResultRepPacket result = task_.GetResult() as _NetTask.FetchYelledRaceResultRepPacket;
 						loop = false;
 						break;
 					}
-			case _NetTask.TaskBase.TASK_STAT.ERROR:
+			case _NetTask.TaskBase.TASK_STAT.STAT_ERROR:
 				loop = false;
 						break;
 			}
@@ -3592,18 +3592,18 @@ public class Scene_MainMenu : MonoBehaviour {
 			{
 			task_.Proc ();
 			switch( task_.GetStat() ) {
-			case _NetTask.TaskBase.TASK_STAT.RECEIVED:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 			Debug.Log("_応援登録:::::::::::::::::::TT");
 			loop = false;
 			_NetTask.YellDatamatchHorseRepPacket result = task_.GetResult() as _NetTask.YellDatamatchHorseRepPacket;
 				_NetTask.DMatchUserYell _DMatchUserYell = new _NetTask.DMatchUserYell();
 				_NetTask.GamePoint _GamePoint = new _NetTask.GamePoint();
-						if (result.mServerResult.reply_code != _NetTask.SERVER_RESULT.SR_SUCCESS)
+						if (result.mServerResult.reply_code != _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 						{
 							Debug.Log("result.mServerResult.reply_code ::::"+result.mServerResult.reply_code);
 						}
 						break;
-					case _NetTask.TaskBase.TASK_STAT.ERROR:
+					case _NetTask.TaskBase.TASK_STAT.STAT_ERROR:
 				Debug.Log("_応援登録:::::::::::::::::::FF");
 				loop = false;
 				break;
@@ -3629,12 +3629,12 @@ public class Scene_MainMenu : MonoBehaviour {
 		{
 				task_.Proc();
 			switch( task_.GetStat() ) {
-			case _NetTask.TaskBase.TASK_STAT.RECEIVED:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 				Debug.Log("応援履歴　TT:::::::::::::::::::");
 				_NetTask.GetYellHistoryRepPacket result = task_.GetResult() as _NetTask.GetYellHistoryRepPacket;
 				loop = false;
 				break;
-			case _NetTask.TaskBase.TASK_STAT.ERROR:
+			case _NetTask.TaskBase.TASK_STAT.STAT_ERROR:
 				Debug.Log("応援履歴　FF:::::::::::::::::::");
 				loop = false;
 				break;
@@ -3689,7 +3689,7 @@ public class Scene_MainMenu : MonoBehaviour {
 		task_.Proc();
 		
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-		if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+		if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			_NetTask.UserMissionStatusRepPacket result = task_.GetResult() as _NetTask.UserMissionStatusRepPacket;
 			_NetTask.MissionInfoCore[] missionInfoCore = result.mMissionStatus;
@@ -3707,7 +3707,7 @@ public class Scene_MainMenu : MonoBehaviour {
 			{
 				mode_.Set(MODE.MODE_DAILYMISSION_FETCH);
 			}
-			if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_SUCCESS)
+			if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 			{
 				for (int i = 0; i < result.mMissionInfoCoreLen; ++i)
 				{
@@ -3797,7 +3797,7 @@ public class Scene_MainMenu : MonoBehaviour {
 		task_.Proc();
 		
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-		if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+		if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			_NetTask.UserMissionStatusRepPacket result = task_.GetResult() as _NetTask.UserMissionStatusRepPacket;
 			_NetTask.MissionInfo[] missionInfo = new _NetTask.MissionInfo[result.mMissionStatus.Length];
@@ -3806,7 +3806,7 @@ public class Scene_MainMenu : MonoBehaviour {
 				GoToEventOverAllCheck();
 				return;
 			}
-			if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_SUCCESS)
+			if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 			{
 				for (int i = 0; i < result.mMissionInfoCoreLen; i++)
 				{
@@ -3908,12 +3908,12 @@ public class Scene_MainMenu : MonoBehaviour {
 		task_.Proc();
 		
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-		if (stat == _NetTask.TaskBase.TASK_STAT.RECEIVED)
+		if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			DailyMissionParam.DeleteKye();
 			
 			_NetTask.GetMissionInfoRepPacket result = task_.GetResult() as _NetTask.GetMissionInfoRepPacket;
-			if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SR_SUCCESS)
+			if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 			{
 				_NetTask.MissionInfo[] missionInfo = result.mMissionInfos;
 				DailyMissionParam.m_MissionMax = (int)result.mMissionInfosLen;

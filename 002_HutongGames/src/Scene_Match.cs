@@ -81,7 +81,7 @@ public class Scene_Match : MonoBehaviour {
 		packet.mRaceID = match.mRaceInfo.mRaceID;
 		packet.mSpRaceID = 0u;
 		packet.mWinItem = 0;
-		packet.mCategory = _NetTask.RaceCategory.CATEGORY_GYAKUTEN;
+		packet.mCategory = _NetTask.RaceCategory.RACE_CATEGORY_GHOST_MATCH;
 		packet.mRaceDataID = match.mRaceDataID;
 		_NetTask.TaskBase task = new _NetTask.TaskBase (packet);
 		
@@ -96,7 +96,7 @@ public class Scene_Match : MonoBehaviour {
 
 		ctx.m_raceInitData = result;
 		ctx.mCurrRaceInfomation = match.mRaceInfo;
-		ctx.mCurrRaceInfomation.mCategory = (int)_NetTask.RaceCategory.CATEGORY_GYAKUTEN;
+		ctx.mCurrRaceInfomation.mCategory = (int)_NetTask.RaceCategory.RACE_CATEGORY_GHOST_MATCH;
 		DOCMParam.RaceProgram raceProgram;
 		ctx.mRaceParam.TryGetRaceProgram((uint)ctx.mCurrRaceInfomation.mRaceID, out raceProgram);
 		ctx.mCurrRaceProgram = raceProgram;

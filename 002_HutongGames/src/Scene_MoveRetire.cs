@@ -342,10 +342,10 @@ public class Scene_MoveRetire : MonoBehaviour
 		{
 			task.Proc();
 			TaskBase.TASK_STAT stat = task.GetStat();
-			if(stat == TaskBase.TASK_STAT.FINISHED)
+			if(stat == TaskBase.TASK_STAT.STAT_DONE)
 			{
 				FetchBreedingHorseRepPacket reply = (task.GetResult() as FetchBreedingHorseRepPacket);
-				if(reply.mServerResult.reply_code == SERVER_RESULT.SUCCESS)
+				if(reply.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
 				{
 					for(int i = 0; i <= 10; i++)
 					{
@@ -516,10 +516,10 @@ public class Scene_MoveRetire : MonoBehaviour
 				{
 					task.Proc();
 					TaskBase.TASK_STAT stat = task.GetStat();
-					if(stat == TaskBase.TASK_STAT.FINISHED)
+					if(stat == TaskBase.TASK_STAT.STAT_DONE)
 					{
 						SetHorseFarmIDRepPacket reply = (task.GetResult() as SetHorseFarmIDRepPacket);
-						if(reply.mServerResult.reply_code == SERVER_RESULT.SUCCESS)
+						if(reply.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
 						{
 							SetHorseFarmIDReqPacket request	= (task.GetRequest() as SetHorseFarmIDReqPacket);
 							DataSyncHelper helper = new DataSyncHelper(gameContext.mUserData);

@@ -179,7 +179,7 @@ public class Scene_OpenMatch : DOCMNetClient
 		mode_.Set(state);
 
 		switch (raceInformation_.mCategory) {
-		case (uint)_NetTask.RACE_CATEGORY.RACING_IKUSEI_ROOM:
+		case (ushort)_NetTask.RaceCategory.RACE_CATEGORY_P2P_WORLD_GROW:
 			raceCat_.Text = "育成レース";
 			break;
 		}
@@ -577,7 +577,7 @@ public class Scene_OpenMatch : DOCMNetClient
 	{
 		addIconCacheToMessage();
 		// 時間ボーナス用
-		if (raceInformation_.mCategory == (uint)_NetTask.RACE_CATEGORY.RACING_OPEN_ROOM) {
+		if (raceInformation_.mCategory == (uint)_NetTask.RaceCategory.RACE_CATEGORY_P2P_WORLD_RANK) {
 			gameContext_.mIsTimeBonus = TimeBonus.isTimeBonus();
 			gameContext_.mIsWinningStreakBonus = false;
 			if (!gameContext_.mIsTimeBonus) {
@@ -663,7 +663,7 @@ public class Scene_OpenMatch : DOCMNetClient
 	void OnConnectedToPhoton()
 	{
 		GameStatic.debugLog("connected to photon.");
-		if (mode_.Get() < (int)State.FetchRaceData) {
+		if (mode_.Get() < State.FetchRaceData) {
 			chatViewCreate(true);
 		}
 	}
@@ -682,7 +682,7 @@ public class Scene_OpenMatch : DOCMNetClient
 		}
 
 		chatViewOnDisconnected();
-		if (mode_.Get() < (int)State.End) {
+		if (mode_.Get() < State.End) {
 			matchError_ = MatchError.ERROR_UNKNOWN;
 			mode_.Set(State.Error);
 		}

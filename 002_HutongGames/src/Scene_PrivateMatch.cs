@@ -301,7 +301,7 @@ public class Scene_PrivateMatch : DOCMNetClient
 			textRaceName_.transform.localScale = new Vector3(-1f, 1f, 1f);
 			DOCMStringUtil.raceNameAutoScale(textRaceName_.Text, textRaceName_.gameObject, 13);
 			textCourseName_.Text = ClubMain.getCourseString(racePrm, true);
-			map_.GetComponent<ClubChangeTexture>().LoadEx((uint)racePrm.mCourseID, (eRT)racePrm.mTrackID);
+			map_.GetComponent<ClubChangeTexture>().LoadEx((uint)racePrm.mCourseID, racePrm.mTrackID);
 			return racePrm;
         }
 		else
@@ -806,7 +806,7 @@ public class Scene_PrivateMatch : DOCMNetClient
 		{
 			strUid = newMasterClient.customProperties[KeyUserID].ToString();
 		}
-		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.MasterClientSwitched, "uid=" + strUid);
+		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.OnMasterClientSwitched, "uid=" + strUid);
 
 		updateMembers();
 		if (!connecting_ && PhotonNetwork.isMasterClient)
@@ -884,7 +884,7 @@ public class Scene_PrivateMatch : DOCMNetClient
 	}
 	void OnPhotonMaxCccuReached()
 	{
-		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.OnPhotonMaxCccuReached);
+		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.OnPhotonMaxCcuReached);
 		connectionFailed_ = true;
 		Debug.Log("OnPhotonMaxCccuReached.");
 	}
@@ -931,7 +931,7 @@ public class Scene_PrivateMatch : DOCMNetClient
 			{
 				uint data = uint.Parse(player.customProperties[KeyHorseSexLeg].ToString());
 				int sex_data = ((byte)((data >> 4) & 15));
-				if (sex_data != (int)DOCMPowRankData.HorseSex.MARE)
+				if (sex_data != (int)DOCMParam.SEX_TYPE.SEX_TYPE_FEMALE)
 				{
 					Debug.Log("photon call: CloseConnection");
 					PhotonNetwork.CloseConnection(player);

@@ -434,7 +434,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 			return;
 		}
 
-		if((m_st_state.Get() == (int)STATE.STATE_TUTORIAL_ROOM_SELECT) && (data_.m_ticketType != _TutorialTicket.TICKET_TYPE.RACE_ANPO))
+		if((m_st_state.Get() == (int)STATE.STATE_TUTORIAL_ROOM_SELECT) && (data_.m_ticketType != _TutorialTicket.TUTORIAL_TICKET_TYPE.TYPE_READ))
 		{
 			m_currTutorialTicket = data_;
 			m_st_state.Set(STATE.STATE_TUTORIAL_RACE_INIT);

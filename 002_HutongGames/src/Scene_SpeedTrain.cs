@@ -342,15 +342,15 @@ public class Scene_SpeedTrain : MonoBehaviour {
 
 		// 靴
         if (this.speedShoes_ != null && 0 < this.speedShoes_.Length) {
-            bool speedBoosted = DOCMParam.IsPotentialBoosted(this.horse_, DOCMParam.POTENTIAL_BOOST.SPEED);
-            bool staminaBoosted = DOCMParam.IsPotentialBoosted(this.horse_, DOCMParam.POTENTIAL_BOOST.STAMINA);
-            bool agilityBoosted = DOCMParam.IsPotentialBoosted(this.horse_, DOCMParam.POTENTIAL_BOOST.SHARP);
-            bool powerBoosted = DOCMParam.IsPotentialBoosted(this.horse_, DOCMParam.POTENTIAL_BOOST.GUTS);
+            bool speedBoosted = DOCMParam.IsPotentialBoosted(this.horse_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SPEED);
+            bool staminaBoosted = DOCMParam.IsPotentialBoosted(this.horse_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_STAMINA);
+            bool agilityBoosted = DOCMParam.IsPotentialBoosted(this.horse_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SHARPNESS);
+            bool powerBoosted = DOCMParam.IsPotentialBoosted(this.horse_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_GUTS);
 
-			HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horse_, _NetTask.POTENTIAL_TYPE.SPEED), this.speedShoes_, speedBoosted, DOCMParam.GetPotentialval(this.horse_, _NetTask.POTENTIAL_TYPE.SPEED));
-			HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horse_, _NetTask.POTENTIAL_TYPE.STAMINA), this.staminaShoes_, staminaBoosted, DOCMParam.GetPotentialval(this.horse_, _NetTask.POTENTIAL_TYPE.STAMINA));
-			HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horse_, _NetTask.POTENTIAL_TYPE.SHARP), this.sharpShoes_, agilityBoosted, DOCMParam.GetPotentialval(this.horse_, _NetTask.POTENTIAL_TYPE.SHARP));
-			HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horse_, _NetTask.POTENTIAL_TYPE.GUTS), this.gutShoes_, powerBoosted, DOCMParam.GetPotentialval(this.horse_, _NetTask.POTENTIAL_TYPE.GUTS));
+			HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horse_, 0), this.speedShoes_, speedBoosted, DOCMParam.GetPotentialval(this.horse_, 0));
+			HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horse_, 1), this.staminaShoes_, staminaBoosted, DOCMParam.GetPotentialval(this.horse_, 1));
+			HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horse_, 2), this.sharpShoes_, agilityBoosted, DOCMParam.GetPotentialval(this.horse_, 2));
+			HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horse_, 3), this.gutShoes_, powerBoosted, DOCMParam.GetPotentialval(this.horse_, 3));
 		}
 	}
 	
@@ -1326,10 +1326,10 @@ public class Scene_SpeedTrain : MonoBehaviour {
 	private void Send_Proc() {
 		this.task_.Proc();
 		_NetTask.TaskBase.TASK_STAT stat = this.task_.GetStat();
-		if (stat != _NetTask.TaskBase.TASK_STAT.FINISH) {
+		if (stat != _NetTask.TaskBase.TASK_STAT.STAT_DONE) {
 		} else {
 			_NetTask.HastenGrowthRepPacket packet = this.task_.GetResult() as _NetTask.HastenGrowthRepPacket;
-			if (packet.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK) {
+			if (packet.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
 				this.result_ = packet;
 				
 				_NetTask.HastenGrowthReqPacket req = this.task_.GetRequest() as _NetTask.HastenGrowthReqPacket;

@@ -138,10 +138,10 @@ public class SeqAddTrainBoost : MonoBehaviour
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
 		switch (stat)
 		{
-			case _NetTask.TaskBase.TASK_STAT.WAITING:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 				{
 					_NetTask.TrainingBoostRepPacket rep = task_.GetResult() as _NetTask.TrainingBoostRepPacket;
-					if (rep.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+					if (rep.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 					{
 						_NetTask.TrainingBoostReqPacket req = task_.GetRequest() as _NetTask.TrainingBoostReqPacket;
 						new _NetTask.DataSyncHelper(GameContext.instance.mUserData).Update(req, rep);

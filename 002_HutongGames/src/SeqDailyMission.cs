@@ -73,7 +73,7 @@ public class SeqDailyMission : MonoBehaviour {
 		task_.Proc();
 
 		TaskBase.TASK_STAT stat = task_.GetStat();
-		if( stat != TaskBase.TASK_STAT.RESULT ){
+		if( stat != TaskBase.TASK_STAT.STAT_DONE ){
 			return;
 		}
 
@@ -140,7 +140,7 @@ public class SeqDailyMission : MonoBehaviour {
 		string detail = string.Empty;
 
 		TaskBase.TASK_STAT stat = task_.GetStat();
-		if( stat == TaskBase.TASK_STAT.RESULT ){
+		if( stat == TaskBase.TASK_STAT.STAT_DONE ){
 			var response = task_.GetResult() as AchievementRepPacket;
 			detail = response.mServerResult.reply_code.ToString();
 		}

@@ -298,13 +298,13 @@ public class SeqOwnerRankUp : CategoryIconHolderSimple
 	{
 		task_.Proc();
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-		if (stat != _NetTask.TaskBase.TASK_STAT.COMPLETE)
+		if (stat != _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			return;
 		}
 		_NetTask.AchievementReqPacket achievementReqPacket = task_.GetRequest() as _NetTask.AchievementReqPacket;
 		_NetTask.AchievementRepPacket achievementRepPacket = task_.GetResult() as _NetTask.AchievementRepPacket;
-		if (achievementRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_SUCCESS)
+		if (achievementRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 		{
 			initInventories(achievementRepPacket);
 			achievementRewards_ = achievementRepPacket.mReward;
@@ -373,7 +373,7 @@ public class SeqOwnerRankUp : CategoryIconHolderSimple
 					if (objectData != null && objectData.mObjectType != 0)
 					{
 						ObjectParam.ObjectInfo objectInfo;
-						if (mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)objectData.mObjectType, out objectInfo) && (objectInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.CONTENT_NAMEPLATE || objectInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.ACHIEVEMENT_NAMEPLATE))
+						if (mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)objectData.mObjectType, out objectInfo) && (objectInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NICK_NAME_UPPER || objectInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NICK_NAME_LOWER))
 						{
 							ItemGetDialog.createInstance(objectData, OnClickNext, true, false, -22f, ItemGetDialog.BackType.Normal);
 							return;
@@ -529,8 +529,8 @@ public class SeqOwnerRankUp : CategoryIconHolderSimple
 			mPlayData.mOwnerClassRewardFlag = 1;
 			mPlayData.mOwnerClassRewardReceived = new _NetTask.ObjectData();
 			mPlayData.mOwnerClassRewardReceived.mNum = 2u;
-			mPlayData.mOwnerClassRewardReceived.mObjectType = 15007u;
-			mPlayData.mOwnerClassRewardReceived.mObjectType = 5259u;
+			mPlayData.mOwnerClassRewardReceived.mObjectType = 15007;
+			mPlayData.mOwnerClassRewardReceived.mObjectType = 5259;
 		}
 		_NetTask.ObjectData mOwnerClassRewardReceived = mPlayData.mOwnerClassRewardReceived;
 		if (mPlayData.mOwnerClassRewardFlag == 0 || mOwnerClassRewardReceived == null || mOwnerClassRewardReceived.mObjectType == 0)
@@ -652,7 +652,7 @@ public class SeqOwnerRankUp : CategoryIconHolderSimple
 			if (objectData != null && objectData.mObjectType != 0)
 			{
 				ObjectParam.ObjectInfo objectInfo;
-				if (!mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)objectData.mObjectType, out objectInfo) || (objectInfo.mObjectCategory != ObjectParam.OBJECT_CATEGORY.CONTENT_NAMEPLATE && objectInfo.mObjectCategory != ObjectParam.OBJECT_CATEGORY.ACHIEVEMENT_NAMEPLATE))
+				if (!mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)objectData.mObjectType, out objectInfo) || (objectInfo.mObjectCategory != ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NICK_NAME_UPPER && objectInfo.mObjectCategory != ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NICK_NAME_LOWER))
 				{
 					continue;
 				}
@@ -730,12 +730,12 @@ public class SeqOwnerRankUp : CategoryIconHolderSimple
 	{
 		missiontask_.Proc();
 		_NetTask.TaskBase.TASK_STAT stat = missiontask_.GetStat();
-		if (stat != _NetTask.TaskBase.TASK_STAT.COMPLETE)
+		if (stat != _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			return;
 		}
 		_NetTask.UserMissionStatusRepPacket userMissionStatusRepPacket = missiontask_.GetResult() as _NetTask.UserMissionStatusRepPacket;
-		if (userMissionStatusRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_SUCCESS)
+		if (userMissionStatusRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 		{
 			for (int i = 0; i < userMissionStatusRepPacket.mMissionInfoCoreLen; i++)
 			{

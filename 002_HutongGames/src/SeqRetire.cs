@@ -185,10 +185,10 @@ public class SeqRetire
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
 		switch (stat)
 		{
-			case _NetTask.TaskBase.TASK_STAT.WAITING:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 				{
 					_NetTask.RetireHorseRepPacket result = task_.GetResult() as _NetTask.RetireHorseRepPacket;
-					if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+					if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 					{
 						_NetTask.RetireHorseReqPacket req = task_.GetRequest() as _NetTask.RetireHorseReqPacket;
 						var gc = GameContext.instance;
@@ -335,10 +335,10 @@ public class SeqRetire
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
 		switch (stat)
 		{
-			case _NetTask.TaskBase.TASK_STAT.WAITING:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 				{
 					_NetTask.RetireHorseRepPacket result = task_.GetResult() as _NetTask.RetireHorseRepPacket;
-					if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+					if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 					{
 						_NetTask.RetireHorseReqPacket req = task_.GetRequest() as _NetTask.RetireHorseReqPacket;
 

@@ -40,8 +40,8 @@ public class StableMenuBase : MonoBehaviour
 	protected virtual void Start()
 	{
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		nextButton_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)GameStatic.StaticAudioDBIndices.seButtonCancel);
-		returnButton_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)GameStatic.StaticAudioDBIndices.seButtonCancel);
+		nextButton_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.cancel);
+		returnButton_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.cancel);
 	}
 
 	void Update()

@@ -135,7 +135,7 @@ public class StatusHeartEffect : MonoBehaviour
 		uint count;
 		if (prev < next)
 		{
-			se = audioDB.get(AudioDB.Category.System, (int)GameStatic.StaticAudioDBIndices.seConfidence_Up);
+			se = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.reliance_up);
 			count = next - prev;
 			count >>= 1;
 			if ((prev & 1) == 1)
@@ -145,7 +145,7 @@ public class StatusHeartEffect : MonoBehaviour
 		}
 		else
 		{
-			se = audioDB.get(AudioDB.Category.System, (int)GameStatic.StaticAudioDBIndices.seConfidence_Down);
+			se = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.reliance_down);
 			count = prev - next;
 			count >>= 1;
 			if ((next & 1) == 1)

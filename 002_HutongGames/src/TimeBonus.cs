@@ -13,7 +13,7 @@ public class TimeBonus : MonoBehaviour
 	public static bool isTimeBonus()
 	{
 		var eventSchedule = GameContext.instance.mUserData.mEventSchedule;
-		if (eventSchedule.mEventID == 0 || eventSchedule.mEventType == _NetTask.DOCM_GAMEEVENT_TYPE.DOCM_GAMEEVENT_ID_CHALLENGE_EVENT || eventSchedule.mEventType == _NetTask.DOCM_GAMEEVENT_TYPE.DOCM_GAMEEVENT_GATYA_BONUS)
+		if (eventSchedule.mEventID == 0 || eventSchedule.mEventType == _NetTask.DOCM_GAMEEVENT_TYPE.DOCM_GAMEEVENT_TYPE_TIMEATACK || eventSchedule.mEventType == _NetTask.DOCM_GAMEEVENT_TYPE.DOCM_GAMEEVENT_TYPE_EXCHANGE)
 		{
 			return false;
 		}

@@ -195,7 +195,7 @@ public class TrainingResultPanel : MonoBehaviour {
         audioFade_ = null;
         effectOffset_ = EffectOffset;
         AudioDB db = GameContext.instance.mAudioDB;
-        barDownSE_ = db.get(AudioDB.Category.System, (int)AudioSystem.Id.BarDown).gameObject;
+        barDownSE_ = db.get(AudioDB.Category.System, (int)AudioDB.System.reliance_down).gameObject;
         nextIndex();
         if (NumAbilities <= index_)
         {

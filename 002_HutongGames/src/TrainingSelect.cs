@@ -80,12 +80,12 @@ public class TrainingSelect : MonoBehaviour
         BoostDataUpdater.AddOnUpdateDelegate(OnTrainBoostUpdated);
 
         AudioDB db = GameContext.instance.mAudioDB;
-        AudioSource decideAudio = db.get(AudioDB.Category.System, (int)AudioSystem.Id.Decide);
+        AudioSource decideAudio = db.get(AudioDB.Category.System, (int)AudioDB.System.kettei);
         okButton_.soundOnClick = decideAudio;
-        cancelButton_.soundOnClick = db.get(AudioDB.Category.System, (int)AudioSystem.Id.Cancel);
+        cancelButton_.soundOnClick = db.get(AudioDB.Category.System, (int)AudioDB.System.cancel);
         leftButton_.soundOnClick = decideAudio;
         rightButton_.soundOnClick = decideAudio;
-        toTrainBoostButton_.soundOnClick = db.get(AudioDB.Category.System, (int)AudioSystem.Id.Shop);
+        toTrainBoostButton_.soundOnClick = db.get(AudioDB.Category.System, (int)AudioDB.System.window_open_a);
         toTrainAssistButton_.soundOnClick = decideAudio;
     }
 

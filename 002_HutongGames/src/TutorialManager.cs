@@ -150,7 +150,7 @@ public class TutorialManager : MonoBehaviour
 
                     switch (stat)
                     {
-                        case _NetTask.TaskBase.TASK_STAT.FINISH:
+                        case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
                             {
                                 _NetTask.TutorialCommitRepPacket result = task.GetResult() as _NetTask.TutorialCommitRepPacket;
                                 Debug.Log("TutorialCommitRepPacket mServerResult: " + result.mServerResult.reply_code);
@@ -195,7 +195,7 @@ public class TutorialManager : MonoBehaviour
 
                 switch (stat)
                 {
-                    case _NetTask.TaskBase.TASK_STAT.FINISH:
+                    case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
                         {
                             _NetTask.TutorialInfoRepPacket result = task.GetResult() as _NetTask.TutorialInfoRepPacket;
                             if (result.mTutorialFlag == COMMIT)

@@ -418,12 +418,12 @@ public class Tutorial_03 : TutorialRaceBase
 
 			
 						TaskBase.TASK_STAT retStat = this.resultTask_.GetStat ();
-						if (retStat != TaskBase.TASK_STAT.SUCCESS) {
+						if (retStat != TaskBase.TASK_STAT.STAT_DONE) {
 								return;
 						}
 
 						SendRaceResultRepPacket rep = resultTask_.GetResult () as SendRaceResultRepPacket;
-						if (rep.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_SUCCESS) {
+						if (rep.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK) {
 								DataSyncHelper syncHelper = new DataSyncHelper (GameContext.instance.mUserData);
 								syncHelper.Update (GameContext.instance.m_raceResultPacket, rep);
 								GameContext.instance.m_raceResultPacket = null;

@@ -278,11 +278,11 @@ public class SeqTraining : MonoBehaviour
 		
 	
 		
-		if (stat == _NetTask.TaskBase.TASK_STAT.SUCCESS)
+		if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			_NetTask.HorseTrainingRepPacket packet = connectTask_.GetResult() as _NetTask.HorseTrainingRepPacket;
 
-			if (packet.mServerResult.reply_code == _NetTask.SERVER_RESULT.SUCCESS)
+			if (packet.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 			{
 				result_.set(horse_, packet);
 
@@ -292,7 +292,7 @@ public class SeqTraining : MonoBehaviour
 
 				mode_.Set(State.Training);
 			}
-			else if (packet.mServerResult.reply_code == _NetTask.SERVER_RESULT.AP_TIMEOUT)
+			else if (packet.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_AP_NOT_ENOUGH)
 			{
 				connectTask_.Term();
 				connectTask_ = null;

@@ -14,6 +14,10 @@ namespace UnityEngine
 	{
 		internal const int SceneDepth = 3;
 
+		// The scripts on the root objects that the player's scene builders made, by type: a reference of such a
+		// type is that object (the one the scene would have wired), not a blank copy.
+		static readonly Dictionary<Type, Component> sSceneScripts = new Dictionary<Type, Component>();
+
 		// A blank object standing for an asset (a prefab): outside the world until instantiated.
 		internal static GameObject Asset(string name)
 		{
@@ -26,6 +30,13 @@ namespace UnityEngine
 		// Fills the components of a freshly loaded scene's objects.
 		internal static void FillScene(IEnumerable<GameObject> roots)
 		{
+			foreach (GameObject root in roots) {
+				foreach (Component c in root.mComponents) {
+					if (!root.mPlaceholder && !(c is Transform)) {
+						sSceneScripts[c.GetType()] = c;
+					}
+				}
+			}
 			foreach (GameObject root in roots) {
 				foreach (GameObject go in root.transform.Subtree()) {
 					foreach (Component c in go.mComponents.ToArray()) {
@@ -82,6 +93,10 @@ namespace UnityEngine
 				return Activator.CreateInstance(type);
 			}
 			bool component = typeof(Component).IsAssignableFrom(type);
+			Component live;
+			if (component && sSceneScripts.TryGetValue(type, out live) && !live.mDestroyed) {
+				return live;
+			}
 			if (component || type == typeof(GameObject)) {
 				if (depth <= 0 || (component && type.IsAbstract)) {
 					return null;

@@ -15,7 +15,7 @@ namespace HutongGames.PlayMaker.Actions {
 
 		private GameObject m_dialog = null;
 
-		public GameStatic.TableID textTableID = GameStatic.TableID.COMMON;
+		public GameStatic.TableID textTableID = GameStatic.TableID.CommonText;
 		public FsmString m_title = string.Empty;
 		public FsmString m_message = string.Empty;
 
@@ -29,7 +29,7 @@ namespace HutongGames.PlayMaker.Actions {
 		public string m_Button0Text = "ＣＡＮＣＥＬ";
 		public string m_Button1Text = "ＯＫ";
 
-		public CommonDialog.ID        DialogID = CommonDialog.ID.NONE;
+		public CommonDialog.ID        DialogID = CommonDialog.ID.None;
 
 		private float m_offsetZ = -21f;
 		public FsmBool m_is_depth_more = false;
@@ -72,7 +72,7 @@ namespace HutongGames.PlayMaker.Actions {
 			// The icon-text flag depends only on whether an icon texture is set.
 			if(m_icon == null) isNotIconText = true;
 			
-			if (DialogID == CommonDialog.ID.NONE) {
+			if (DialogID == CommonDialog.ID.None) {
 				
 				// The button captions are also used as table keys, so they must exist in the
 				// selected table.

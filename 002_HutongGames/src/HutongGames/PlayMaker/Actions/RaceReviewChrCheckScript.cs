@@ -17,12 +17,12 @@ namespace HutongGames.PlayMaker.Actions
 				data = new _NetTask.HorseData();
 			}
 			DOCMParam.CHARACTER_TYPE toNum = (DOCMParam.CHARACTER_TYPE)data.mCharacter;
-			if(toNum == DOCMParam.CHARACTER_TYPE.SECRET){
-				toNum = DOCMParam.CHARACTER_TYPE.NORMAL;
+			if(toNum == DOCMParam.CHARACTER_TYPE.CHARACTER_TYPE_INVALID){
+				toNum = DOCMParam.CHARACTER_TYPE.CHARACTER_MILD;
 			}
 			
-			if(toNum == DOCMParam.CHARACTER_TYPE.LEGEND){
-				toNum = DOCMParam.CHARACTER_TYPE.NORMAL;
+			if(toNum == DOCMParam.CHARACTER_TYPE.CHARACTER_TYPE_INVALID){
+				toNum = DOCMParam.CHARACTER_TYPE.CHARACTER_MILD;
 			}
 			
 			

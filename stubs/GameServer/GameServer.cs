@@ -1,0 +1,304 @@
+/*
+ * Stand-in for the game server: a plain TCP server on 127.0.0.1 (port 55001, or --port). On each
+ * connection it first sends the plug ID packet, then reads each request packet as the client
+ * writes it (the 24-byte header, then the rest of the size it declares, parsed with the request
+ * class's FromBR) and answers with the paired reply packet (the request ID + 1), built and written
+ * by the project's own packet classes: a success reply code, the IDs the request carried echoed
+ * back, the server time, a new user ID for a new user (and that ID again when the user name logs
+ * in) and a new access token when the user data is fetched. A reply with a variable-length part
+ * gets the part the client reads for empty lists, made of zero bytes. No game rules. Each request
+ * ID and reply ID is logged.
+ */
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using _NetTask;
+
+public class GameServer
+{
+	private TcpListener mListener;
+	private int mPlugID = 0;
+	private uint mUserID = 1000;
+	private Dictionary<string, uint> mUsers = new Dictionary<string, uint>();
+	private Random mRandom = new Random();
+	private static Dictionary<int, Type> sPacketTypes;
+
+	public int Port { get { return ((IPEndPoint)mListener.LocalEndpoint).Port; } }
+
+	public static void Main(string[] args)
+	{
+		int port = 55001;
+		for (int i = 0; i + 1 < args.Length; i++) {
+			if (args[i] == "--port") {
+				port = int.Parse(args[i + 1]);
+			}
+		}
+		GameServer server = new GameServer(port);
+		server.Start();
+		Console.WriteLine("GameServer listening on 127.0.0.1:" + server.Port);
+		Thread.Sleep(Timeout.Infinite);
+	}
+
+	/// <summary>
+	/// Port 0 takes a free port; Port tells which.
+	/// </summary>
+	public GameServer(int port)
+	{
+		mListener = new TcpListener(IPAddress.Loopback, port);
+	}
+
+	public void Start()
+	{
+		mListener.Start();
+		new Thread(Accept) { IsBackground = true }.Start();
+	}
+
+	public void Stop()
+	{
+		mListener.Stop();
+	}
+
+	private void Accept()
+	{
+		try {
+			while (true) {
+				TcpClient client = mListener.AcceptTcpClient();
+				new Thread(() => Serve(client)) { IsBackground = true }.Start();
+			}
+		} catch (SocketException) {
+		} catch (ObjectDisposedException) {
+		}
+	}
+
+	private void Serve(TcpClient client)
+	{
+		using (client)
+		using (NetworkStream stream = client.GetStream()) {
+			try {
+				PlugIDRepPacket plugID = new PlugIDRepPacket();
+				plugID.mPlugIDRep = Interlocked.Increment(ref mPlugID);
+				Write(stream, plugID.ToArray());
+
+				byte[] header = new byte[PacketBase.DATA_SIZE];
+				while (Read(stream, header, 0, header.Length)) {
+					PacketBase req = ReadRequest(stream, header);
+					if (req == null) {
+						return;
+					}
+					PacketBase rep = BuildReply(req);
+					Write(stream, ToWire(rep));
+					Console.WriteLine("request " + (PACKET_ID)req.mPacketID + " (" + req.mPacketID + ") -> reply " + (PACKET_ID)rep.mPacketID + " (" + rep.mPacketID + ")");
+				}
+			} catch (IOException) {
+			} catch (Exception e) {
+				Console.WriteLine("GameServer: " + e);
+			}
+		}
+	}
+
+	private static bool Read(NetworkStream stream, byte[] buf, int offset, int count)
+	{
+		while (count > 0) {
+			int n = stream.Read(buf, offset, count);
+			if (n <= 0) {
+				return false;
+			}
+			offset += n;
+			count -= n;
+		}
+		return true;
+	}
+
+	private static void Write(NetworkStream stream, byte[] data)
+	{
+		stream.Write(data, 0, data.Length);
+	}
+
+	/// <summary>
+	/// Reads the rest of the request, up to the size its header declares (a request's fields are
+	/// of fixed width), and parses it with its class's FromBR.
+	/// </summary>
+	private PacketBase ReadRequest(NetworkStream stream, byte[] header)
+	{
+		int id = BitConverter.ToInt32(header, 0);
+		Type type;
+		if (!PacketTypes().TryGetValue(id, out type) || !PacketTypes().ContainsKey(id + 1)) {
+			Console.WriteLine("request " + id + ": no such request packet");
+			return null;
+		}
+		PacketBase req = (PacketBase)Activator.CreateInstance(type);
+		byte[] data = new byte[Math.Max(BitConverter.ToInt32(header, 4), header.Length)];
+		Array.Copy(header, data, header.Length);
+		if (!Read(stream, data, header.Length, data.Length - header.Length)) {
+			return null;
+		}
+		req.FromArray(data);
+		return req;
+	}
+
+	private PacketBase BuildReply(PacketBase req)
+	{
+		PacketBase rep = (PacketBase)Activator.CreateInstance(PacketTypes()[req.mPacketID + 1]);
+		rep.mPacketID = req.mPacketID + 1;
+		rep.mPlugID = req.mPlugID;
+		rep.mAccessToken = req.mAccessToken;
+		Fill(rep, req, 0);
+
+		CreateUserIDRepPacket newUser = rep as CreateUserIDRepPacket;
+		if (newUser != null) {
+			newUser.mUserID = UserID(((CreateUserIDReqPacket)req).mUserName, true);
+		}
+		GetUserIDRepPacket account = rep as GetUserIDRepPacket;
+		if (account != null) {
+			account.mUserID = UserID(((GetUserIDReqPacket)req).mUserName, false);
+		}
+		GetUserDataRepPacket login = rep as GetUserDataRepPacket;
+		if (login != null) {
+			lock (mRandom) {
+				login.mNewAccessToken = mRandom.Next(1, int.MaxValue);
+			}
+		}
+		return rep;
+	}
+
+	/// <summary>
+	/// The user ID of a user name: a new one for a new user, else the one given before (a name
+	/// never seen since the start gets a new one too).
+	/// </summary>
+	private uint UserID(string name, bool create)
+	{
+		lock (mUsers) {
+			uint id;
+			if (create || !mUsers.TryGetValue(name, out id)) {
+				id = ++mUserID;
+				mUsers[name] = id;
+			}
+			return id;
+		}
+	}
+
+	/// <summary>
+	/// Sets each result to success, each server time to now, and each field named like an ID to
+	/// the request's field of the same name and type, in the reply and in the objects it holds.
+	/// </summary>
+	private static void Fill(object obj, PacketBase req, int depth)
+	{
+		foreach (FieldInfo f in obj.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
+			object value = f.GetValue(obj);
+			if (f.DeclaringType == typeof(PacketBase)) {
+				continue;	// the header is set apart
+			} else if (f.FieldType == typeof(PacketResult)) {
+				((PacketResult)value).reply_code = SERVER_RESULT.SERVER_RESULT_OK;
+			} else if (f.Name == "mServerTime" && f.FieldType == typeof(ulong)) {
+				f.SetValue(obj, (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+			} else if (f.Name.EndsWith("ID")) {
+				FieldInfo src = req.GetType().GetField(f.Name);
+				if (src != null && src.FieldType == f.FieldType) {
+					f.SetValue(obj, src.GetValue(req));
+				}
+			} else if (depth < 2 && value != null && f.FieldType.IsClass && f.FieldType.Assembly == typeof(PacketBase).Assembly) {
+				Fill(value, req, depth + 1);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The reply's bytes as its class writes them. A reply whose client reads a variable-length part
+	/// (a SerializeHelper method reads it from mVlaOffset) gets that part after the fixed one: as
+	/// many zero bytes as that method reads for the reply's (empty) lists. The packet is at least
+	/// the DATA_SIZE its class declares (the size the client waits for), padded with zeros, and
+	/// mPacketSize covers it all.
+	/// </summary>
+	private static byte[] ToWire(PacketBase rep)
+	{
+		byte[] data = rep.ToArray();
+		int vla = VlaSize(rep);
+		FieldInfo declared = rep.GetType().GetField("DATA_SIZE", BindingFlags.Public | BindingFlags.Static);
+		rep.mPacketSize = Math.Max(data.Length + Math.Max(vla, 0), declared != null ? (int)declared.GetValue(null) : 0);
+		rep.mVlaOffset = vla >= 0 ? data.Length : 0;
+		data = rep.ToArray();
+		Array.Resize(ref data, rep.mPacketSize);
+		return data;
+	}
+
+	private static MethodInfo VlaReader(PacketBase rep, out object arg)
+	{
+		foreach (MethodInfo m in typeof(SerializeHelper).GetMethods(BindingFlags.Public | BindingFlags.Static)) {
+			ParameterInfo[] ps = m.GetParameters();
+			if (ps.Length != 2 || ps[1].ParameterType != typeof(BinaryReader)) {
+				continue;
+			}
+			if (ps[0].ParameterType == rep.GetType()) {
+				arg = rep;
+				return m;
+			}
+			foreach (FieldInfo f in rep.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
+				if (f.FieldType == ps[0].ParameterType) {
+					arg = f.GetValue(rep);
+					return m;
+				}
+			}
+		}
+		arg = null;
+		return null;
+	}
+
+	/// <summary>
+	/// Runs the client's reader of the variable-length part over zero bytes, on a fresh reply of
+	/// the same class, and counts what it reads; -1 when the reply has no such part.
+	/// </summary>
+	private static int VlaSize(PacketBase rep)
+	{
+		object arg;
+		PacketBase probe = (PacketBase)Activator.CreateInstance(rep.GetType());
+		MethodInfo reader = VlaReader(probe, out arg);
+		if (reader == null) {
+			return -1;
+		}
+		MemoryStream ms = new MemoryStream(new byte[1 << 20]);
+		reader.Invoke(null, new object[] { arg, new BinaryReader(ms) });
+		return (int)ms.Position;
+	}
+
+	/// <summary>
+	/// Packet ID to packet class, over every PacketBase subclass: the ID its constructor sets, or
+	/// else the PACKET_ID name that matches the class name.
+	/// </summary>
+	private static Dictionary<int, Type> PacketTypes()
+	{
+		lock (typeof(GameServer)) {
+			if (sPacketTypes != null) {
+				return sPacketTypes;
+			}
+			Dictionary<string, int> byName = new Dictionary<string, int>();
+			foreach (PACKET_ID id in Enum.GetValues(typeof(PACKET_ID))) {
+				byName[Key(id.ToString().Replace("PACKET_ID_", ""))] = (int)id;
+			}
+			Dictionary<int, Type> types = new Dictionary<int, Type>();
+			foreach (Type t in typeof(PacketBase).Assembly.GetTypes()) {
+				if (!t.IsSubclassOf(typeof(PacketBase)) || t.IsAbstract || t.GetConstructor(Type.EmptyTypes) == null) {
+					continue;
+				}
+				int id = ((PacketBase)Activator.CreateInstance(t)).mPacketID;
+				int named;
+				if (id == (int)PACKET_ID.PACKET_ID_BASE && byName.TryGetValue(Key(t.Name.Replace("Packet", "")), out named)) {
+					id = named;
+				}
+				if (id != (int)PACKET_ID.PACKET_ID_BASE && !types.ContainsKey(id)) {
+					types[id] = t;
+				}
+			}
+			sPacketTypes = types;
+			return types;
+		}
+	}
+
+	private static string Key(string name)
+	{
+		return name.Replace("_", "").ToLowerInvariant();
+	}
+}
