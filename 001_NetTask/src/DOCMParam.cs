@@ -14,6 +14,8 @@ public class DOCMParam
 	public const uint PRON_DATA_LEN = 20;
 	///! [CNV:Comment] ハンデ上限
 	public	const	uint	LOAD_KG_MAX	= 9;
+	// 名前ラベルを出す仲間の馬の最大数（自分の馬の後に並べる）
+	public	const	int		USER_GROSTA_MAX	= 3;
 	///! [CNV:Comment] 追い切り－短期間
     public const _NetTask.OBJECT_TYPE OBJ_TYPE_SRA_SHORT_TIME = _NetTask.OBJECT_TYPE.OBJ_TYPE_SRA_1438;
     
@@ -1189,8 +1191,23 @@ public class DOCMParam
 		COURSE_MISSING_NUMBER28     ,
 		COURSE_MISSING_NUMBER29     ,
 		COURSE_MISSING_NUMBER30     ,
+
+		COURSE_SNOW					,	// 雪コース
+		COURSE_SNOW2				,
+		COURSE_LONGCHAMP2			,
+		COURSE_OIKAWA				,
+		COURSE_TENNO				,
+		COURSE_QUEST				,
+		COURSE_NISEKO				,
 		
 		COURSE_MAX
+	};
+
+	// 名前で扱う特定レースのプログラムID。有馬記念の番号は配信データになく分からないので、
+	// どのプログラムにも当たらない 0 にしてある（0 は空きの番号）。
+	public enum FIX_PROGRAM_ID : uint
+	{
+		ARIMA_KINEN = 0,
 	};
 
 	public	enum DISTANCE_TYPE : byte

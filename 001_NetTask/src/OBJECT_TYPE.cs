@@ -158,6 +158,7 @@ namespace _NetTask {
 		RACE_LAND					= 2421,	// 売地
 		ROCKET_START				= 2422,	// ロケットスタート
 		ROCKET						= 2422,
+		REPLAY_NUM					= 2423,	// リプレイ券 (RankingView。売れないアイテムの先頭 2423 に置いた)
 		ROCKET_START_V2				= 2471,
 		TICKET_START				= 2473,	// レースチケットの先頭
 		TITLE_OWNER_RANK_00			= 2769,	// ニックネームの先頭

@@ -116,7 +116,7 @@ public class AssistButtonMainEff : MonoBehaviour {
                 my_Color.a = m_blink_eff.proc().a;
                 m_inner_comp.Color = my_Color;
 
-                if ( m_assist_button_act_comp.getAbaState() != AssistButtonAction.ABA_STATE.ABA_NONE )
+                if ( m_assist_button_act_comp.getAbaState() != AssistButtonAction.ABA_STATE.ABA_STOP )
                 {
                     m_inner_comp.Color = Color.white;
                     m_inner_comp.gameObject.SetActive(false);
@@ -125,7 +125,7 @@ public class AssistButtonMainEff : MonoBehaviour {
                 break;
 
             case ABME_STATE.ABME_APPEAR_MOVE:
-                if ( m_assist_button_act_comp.getAbaState() == AssistButtonAction.ABA_STATE.ABA_NONE )
+                if ( m_assist_button_act_comp.getAbaState() == AssistButtonAction.ABA_STATE.ABA_STOP )
                 {
                     m_abme_curr_state = ABME_STATE.ABME_APPEAR_WAIT_EFF;
                 }

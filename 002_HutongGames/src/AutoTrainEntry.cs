@@ -26,7 +26,7 @@ public class AutoTrainEntry : MonoBehaviour
 			entry_.num_ = 1;
 		}
 
-		number_.Text = DOCMStringUtil.getItemNumString(entry_.num_);
+		number_.Text = DOCMStringUtil.getItemNumString(entry_.num_, true);
 	}
 
 	public void returnOne()
@@ -39,7 +39,7 @@ public class AutoTrainEntry : MonoBehaviour
 			entry_.num_ = 1;
 		}
 
-		number_.Text = DOCMStringUtil.getItemNumString(entry_.num_);
+		number_.Text = DOCMStringUtil.getItemNumString(entry_.num_, true);
 	}
 
 	public void set(Scene_AutoTrain.Entry entry, Scene_AutoTrain parent)
@@ -53,14 +53,14 @@ public class AutoTrainEntry : MonoBehaviour
 		else if(entry_.horse_ != null) {
 			set(entry_.horse_);
 		}
-		number_.Text = DOCMStringUtil.getItemNumString(entry_.num_);
+		number_.Text = DOCMStringUtil.getItemNumString(entry_.num_, true);
 		GetComponent<UIButton>().SetValueChangedDelegate(OnClickIcon);
 	}
 
 	private void set(_NetTask.ObjectData food)
 	{
 		ObjectParam.ObjectInfo objectInfo;
-		if (GameContext.instance.mObjectParam.TryGetObjectInfo(food.mObjectType, out objectInfo)) {
+		if (GameContext.instance.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)food.mObjectType, out objectInfo)) {
 			name_.Text = objectInfo.mName;
 			horseTime_.Text = string.Empty;
 			IconTextureLoader.setIconSizeLimited(icon_, objectInfo);
@@ -120,7 +120,7 @@ public class AutoTrainEntry : MonoBehaviour
 
 			if (isOK && parent_.add(entry_)) {
 				--entry_.num_;
-				number_.Text = DOCMStringUtil.getItemNumString(entry_.num_);
+				number_.Text = DOCMStringUtil.getItemNumString(entry_.num_, true);
 			}
 		}
 	}

@@ -949,9 +949,9 @@ public class BAP_GachaEffectManager : MonoBehaviour
         m_horse = m_horses[m_openingIndex];
 
         _NetTask.KAKUHEN_DRAW_INFO draw = m_drawInfos[m_openingIndex];
-        bool isEnter = (draw == _NetTask.KAKUHEN_DRAW_INFO.ENTER);
-        bool isKakuhen = (draw == _NetTask.KAKUHEN_DRAW_INFO.KAKUHEN);
-        bool isExist = (draw == _NetTask.KAKUHEN_DRAW_INFO.EXIST);
+        bool isEnter = (draw == _NetTask.KAKUHEN_DRAW_INFO.KAKUHEN_DRAW_INFO_ENTER);
+        bool isKakuhen = (draw == _NetTask.KAKUHEN_DRAW_INFO.KAKUHEN_DRAW_INFO_KAKUHEN);
+        bool isExist = (draw == _NetTask.KAKUHEN_DRAW_INFO.KAKUHEN_DRAW_INFO_EXIT);
 
         // 飛ばすほど大きくなるよー
         if (isKakuhen || isExist)
@@ -1240,13 +1240,13 @@ public class BAP_GachaEffectManager : MonoBehaviour
             _NetTask.KAKUHEN_DRAW_INFO draw = m_drawInfos[m_openingIndex];
             Rarity rarity = (Rarity)m_horse.mItemRarity;
 
-            bool isEnter = (draw == _NetTask.KAKUHEN_DRAW_INFO.ENTER);
-            bool isKakuhen = (draw == _NetTask.KAKUHEN_DRAW_INFO.KAKUHEN);
-            bool isExist = (draw == _NetTask.KAKUHEN_DRAW_INFO.EXIST);
+            bool isEnter = (draw == _NetTask.KAKUHEN_DRAW_INFO.KAKUHEN_DRAW_INFO_ENTER);
+            bool isKakuhen = (draw == _NetTask.KAKUHEN_DRAW_INFO.KAKUHEN_DRAW_INFO_KAKUHEN);
+            bool isExist = (draw == _NetTask.KAKUHEN_DRAW_INFO.KAKUHEN_DRAW_INFO_EXIT);
 
             bool isDefinite = isEnter || isKakuhen;
             bool isContinue = isExist || isKakuhen;
-            bool isNomal = (draw == _NetTask.KAKUHEN_DRAW_INFO.NORMAL);
+            bool isNomal = (draw == _NetTask.KAKUHEN_DRAW_INFO.KAKUHEN_DRAW_INFO_NORMAL);
 
             //次の玉を見る（説明文字が消える）
             {
@@ -2037,7 +2037,7 @@ public class BAP_GachaEffectManager : MonoBehaviour
         for (int i = 0; i < m_drawInfos.Count; i++)
         {
             _NetTask.KAKUHEN_DRAW_INFO info = m_drawInfos[i];
-            if (info == _NetTask.KAKUHEN_DRAW_INFO.ENTER || info == _NetTask.KAKUHEN_DRAW_INFO.KAKUHEN)
+            if (info == _NetTask.KAKUHEN_DRAW_INFO.KAKUHEN_DRAW_INFO_ENTER || info == _NetTask.KAKUHEN_DRAW_INFO.KAKUHEN_DRAW_INFO_KAKUHEN)
             {
                 kakuhenCount += 1;
             }

@@ -202,7 +202,7 @@ public class BAP_GachaItemPopup : MonoBehaviour
 
 		ObjectUtil.setTextureToSpriteSizeLimited(imageIcon_, image, uvRect, texWidth, texHeight);
 
-		if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.FOOD)
+		if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD)
 		{
 			AddParams.AddParamInfo paramInfo;
 			if (GameContext.instance.mAddParams.TryGetAddParamInfo(info.mObjectType, out paramInfo))
@@ -307,28 +307,28 @@ public class BAP_GachaItemPopup : MonoBehaviour
 		Texture2D icon = itemIcon_;
 		switch (category)
 		{
-			case ObjectParam.OBJECT_CATEGORY.POINT: icon = pointIcon_; break;
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_POINT: icon = pointIcon_; break;
 
-			case ObjectParam.OBJECT_CATEGORY.SHOP_ITEM:
-			case ObjectParam.OBJECT_CATEGORY.TRAINING_SPEED_UP:
-			case ObjectParam.OBJECT_CATEGORY.LIVE_SPEED_UP:
-			case ObjectParam.OBJECT_CATEGORY.MISSION_SPEED_UP: icon = facilityIcon_; break;
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_OTHER_FACILITY:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DATACENTER:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_COMMUNICATION: icon = facilityIcon_; break;
 			
-			case ObjectParam.OBJECT_CATEGORY.LAND: icon = landIcon_; break;
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_SELL_LAND: icon = landIcon_; break;
 
-			case ObjectParam.OBJECT_CATEGORY.STRAW:
-			case ObjectParam.OBJECT_CATEGORY.STALL:
-			case ObjectParam.OBJECT_CATEGORY.GROOM:
-			case ObjectParam.OBJECT_CATEGORY.ECOICATION: icon = decoIcon_; break;
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_AP_EFF:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_FLOWER:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_TREE:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_OTHER: icon = decoIcon_; break;
 
-			case ObjectParam.OBJECT_CATEGORY.FOOD: icon = foodIcon_; break;
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD: icon = foodIcon_; break;
 
-			case ObjectParam.OBJECT_CATEGORY.LIVE_DETONATION_TOOL: icon = harnessIcon_; break;
-			case ObjectParam.OBJECT_CATEGORY.LIVE_MIGHTY_POWDER: icon = bandageIcon_; break;
-			case ObjectParam.OBJECT_CATEGORY.LIVE_SMOKE_POWDER: icon = shadowIcon_; break;
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_MASK: icon = harnessIcon_; break;
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_BANDAGE: icon = bandageIcon_; break;
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_SHADOW: icon = shadowIcon_; break;
 
-			case ObjectParam.OBJECT_CATEGORY.GIVE_NICKNAME:
-			case ObjectParam.OBJECT_CATEGORY.GIVE_RIVAL: icon = nicknameIcon_; break;
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NICK_NAME_UPPER:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NICK_NAME_LOWER: icon = nicknameIcon_; break;
 
 			default:
 				if (type == _NetTask.OBJECT_TYPE.CP || type == _NetTask.OBJECT_TYPE.JC)

@@ -38,8 +38,8 @@ public class BAP_GatchaGetMulti : ItemGetMultiBase
 
 		switch (type)
 		{
-		    case DOCMParam.GatchaType.Courage: title_.Text = "以下のエサを入手しました"; break;
-		    case DOCMParam.GatchaType.Teio:    title_.Text = "以下のガチャ馬を入手しました"; break;
+		    case DOCMParam.GatchaType.FOOD:    title_.Text = "以下のエサを入手しました"; break;
+		    case DOCMParam.GatchaType.SRA:     title_.Text = "以下のガチャ馬を入手しました"; break;
     		default:                           title_.Text = "以下のアイテムを入手しました"; break;
 		}
 
@@ -110,18 +110,18 @@ public class BAP_GatchaGetMulti : ItemGetMultiBase
 		Texture2D stateTex = drawInfoTex[1];
 		switch(drawInfo)
 		{
-			case _NetTask.KAKUHEN_DRAW_INFO.NEW:
+			case _NetTask.KAKUHEN_DRAW_INFO.KAKUHEN_DRAW_INFO_ENTER:
 				title = "【"+SeqGatcha.get_gachaStatus_string((byte)drawInfo)+"】";
 				stateTex = drawInfoTex[0];
 				visible=true;
 				break;
-			case _NetTask.KAKUHEN_DRAW_INFO.CONTINUE:
+			case _NetTask.KAKUHEN_DRAW_INFO.KAKUHEN_DRAW_INFO_KAKUHEN:
 				title = "【"+n+""+SeqGatcha.get_gachaStatus_string((byte)drawInfo)+"】";
 				stateTex = drawInfoTex[0];
 				visible=true;
 				
 				break;
-			case _NetTask.KAKUHEN_DRAW_INFO.RESET:
+			case _NetTask.KAKUHEN_DRAW_INFO.KAKUHEN_DRAW_INFO_EXIT:
 			title = "【"+SeqGatcha.get_gachaStatus_string((byte)drawInfo)+"】";
 				visible=true;
 				break;
@@ -187,11 +187,11 @@ public class BAP_GatchaGetMulti : ItemGetMultiBase
 			if(horseCount_ >= drawInfos_.Length) continue;
 			
 			_NetTask.KAKUHEN_DRAW_INFO drawInfo = drawInfos_[horseCount_];
-			if(drawInfo == _NetTask.KAKUHEN_DRAW_INFO.NEW){
+			if(drawInfo == _NetTask.KAKUHEN_DRAW_INFO.KAKUHEN_DRAW_INFO_ENTER){
 				continueCount = 1;
-			}else if(drawInfo == _NetTask.KAKUHEN_DRAW_INFO.CONTINUE){
+			}else if(drawInfo == _NetTask.KAKUHEN_DRAW_INFO.KAKUHEN_DRAW_INFO_KAKUHEN){
 				continueCount++;
-			}else if(drawInfo == _NetTask.KAKUHEN_DRAW_INFO.RESET){
+			}else if(drawInfo == _NetTask.KAKUHEN_DRAW_INFO.KAKUHEN_DRAW_INFO_EXIT){
 				continueCount = 0;
 			}else{
 				continueCount=0;

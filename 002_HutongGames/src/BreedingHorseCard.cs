@@ -45,7 +45,7 @@ public class BreedingHorseCard : HorseCardBase {
             back_.PlayAnim(0);
         }
 
-        if (horseData_.mSexType != DOCMParam.Sex.Male) {
+        if (horseData_.mSexType != (int)DOCMParam.SEX_TYPE.SEX_TYPE_MALE) {
             if (null == femaleLine_) {
                 femaleLine_ = GameObject.Instantiate(femaleLinePrefab_) as GameObject;
                 femaleLine_.transform.parent = back_.transform;

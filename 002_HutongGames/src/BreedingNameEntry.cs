@@ -1,4 +1,5 @@
 using UnityEngine;
+using _NetTask;
 
 public class BreedingNameEntry : MonoBehaviour {
     public const int NumComments = 20;
@@ -72,7 +73,7 @@ public class BreedingNameEntry : MonoBehaviour {
         info_.SetValueChangedDelegate(onClickInfo);
 
 		GameContext context = GameContext.instance;
-		AudioSource se = context.mAudioDB.get (AudioDB.Category.System, (uint)AudioDB.System.KeyInvalid); // SEがなかったので、仮で指定 
+		AudioSource se = context.mAudioDB.get (AudioDB.Category.System, (int)AudioDB.System.kettei_huka); // SEがなかったので、仮で指定 
 		button_.soundOnClick = se;
 		autoName_.soundOnClick = se;
 		info_.soundOnClick = se;
@@ -83,8 +84,8 @@ public class BreedingNameEntry : MonoBehaviour {
 			uint idx = random (foalHorse_) % 4;
 			string message = string.Empty;
 			Texture2D icon;
-			if (foalHorse_.mSexType == DOCMParam.Sex.Male) {
-				if (foalHorse_.mHeredityType == DOCMParam.HeredityType.Male) {
+			if (foalHorse_.mSexType == (int)DOCMParam.SEX_TYPE.SEX_TYPE_MALE) {
+				if (foalHorse_.mHeredityType == (byte)UmaData.HEREDITY_TYPE.SIRE) {
 					if (sir_ != null && !DOCMParam.isSimilarImp (foalHorse_, sir_)) {
 						message = textTable_.get (textOtherBase_.ToString ());
 						icon = umako019_;
@@ -102,7 +103,7 @@ public class BreedingNameEntry : MonoBehaviour {
 					}
 				}
 			} else {
-				if (foalHorse_.mHeredityType == DOCMParam.HeredityType.Male) {
+				if (foalHorse_.mHeredityType == (byte)UmaData.HEREDITY_TYPE.SIRE) {
 					if (sir_ != null && !DOCMParam.isSimilarImp (foalHorse_, sir_)) {
 						message = textTable_.get ((18).ToString ());
 						icon = umako019_;
@@ -279,13 +280,13 @@ public class BreedingNameEntry : MonoBehaviour {
     void Connect_Proc() {
         task_.Proc();
         _NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-        if (_NetTask.TaskBase.TASK_STAT.OK != stat) {
+        if (_NetTask.TaskBase.TASK_STAT.STAT_DONE != stat) {
             return;
         }
 
         _NetTask.NameHorseRepPacket rep = task_.GetResult() as _NetTask.NameHorseRepPacket;
         switch(rep.mServerResult.reply_code) {
-            case _NetTask.SERVER_RESULT.OK: {
+            case _NetTask.SERVER_RESULT.SERVER_RESULT_OK: {
                 // 情報 データー加工
                 _NetTask.NameHorseReqPacket req = task_.GetRequest() as _NetTask.NameHorseReqPacket;
                 GameContext context = GameContext.instance;
@@ -302,7 +303,7 @@ public class BreedingNameEntry : MonoBehaviour {
                 mode_.Set(State.Success);
                 break;
             }
-		case _NetTask.SERVER_RESULT.NG_NAME_ALREADY_USE: {
+		case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_BADWORD: {
 				CommonError.createDialog(CommonError.Error.InvalidChar,OnClickNameConnect);
             task_.Term();
             task_ = null;

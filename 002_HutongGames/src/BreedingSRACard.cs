@@ -3,11 +3,8 @@
  * non-null horse before setAffinity runs, because setAffinity reads horseData_.
  */
 using System;
-using _Database;
 using UnityEngine;
-using _History;
 using _NetTask;
-using _SecretPresent;
 
 public class BreedingSRACard : HorseCardBase {
 	protected static readonly Vector3 SRAIconPos = new Vector3(40.5f, -21f, -0.6f);

@@ -231,7 +231,7 @@ public class BreedingSelectDrink : BreedingInfoManage
 			if(obj==null||obj.mObjectType==0||obj.mNum==0) continue;
 			ObjectParam.ObjectInfo oinfo;
 			if (!objectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)obj.mObjectType, out oinfo)) continue;
-			if(oinfo.mObjectCategory != ObjectParam.OBJECT_CATEGORY.FARM_RECOVERY) continue;
+			if(oinfo.mObjectCategory != ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_BREEDING_ITEM) continue;
 
 			// 進化のお守りが持てるか
 			if(obj.mObjectType==(int)_NetTask.OBJECT_TYPE.EVOLUTION_AMULET)
@@ -333,7 +333,7 @@ public class BreedingSelectDrink : BreedingInfoManage
 			// ObjectParamの情報がなければ次へ
 			if (!objectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)obj.mObjectType, out oinfo)) continue;
 			// 飲み物じゃなければ次へ
-			if(oinfo.mObjectCategory != ObjectParam.OBJECT_CATEGORY.FARM_RECOVERY) continue;
+			if(oinfo.mObjectCategory != ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_BREEDING_ITEM) continue;
 			// 御守りであり、かつtrueの条件を満たしていない場合は処理しない
 			if(obj.mObjectType == (int)_NetTask.OBJECT_TYPE.EVOLUTION_AMULET
 				&& !EvoAmuret_flag) {

@@ -6,8 +6,6 @@ using StringBuilder = System.Text.StringBuilder;
 using System.Collections.Generic;
 using System.Collections;
 using tormerex;
-using Xft;
-using XftWeapon;
 
 public class BreedingSelectParent : BreedingInfoManage {
 	private static readonly Vector3 HidePos=new Vector3(158,-282,2);
@@ -721,7 +719,7 @@ public class BreedingSelectParent : BreedingInfoManage {
 		return specialBreed;
 	}
 	private void setComment(MessageID msgID,Color color){
-		string text=GameStatic.instance.getTable(GameStatic.TableID.CommonText)[msgID.ToString()];
+		string text=GameStatic.instance.getTable(GameStatic.TableID.CommonText).get(msgID.ToString());
 		this.comment_.Text=text;
 		this.comment_.SetColor(color);
 	}
@@ -849,11 +847,11 @@ public class BreedingSelectParent : BreedingInfoManage {
 			task.Proc();
 			yield return 0;
 			_NetTask.TaskBase.TASK_STAT stat=task.GetStat();
-			if(stat!=_NetTask.TaskBase.TASK_STAT.LOADED){
+			if(stat!=_NetTask.TaskBase.TASK_STAT.STAT_DONE){
 				continue;
 			}
 			_NetTask.BreedingBoostRepPacket result=task.GetResult() as _NetTask.BreedingBoostRepPacket;
-			if(result.mServerResult.reply_code==_NetTask.SERVER_RESULT.OK){
+			if(result.mServerResult.reply_code==_NetTask.SERVER_RESULT.SERVER_RESULT_OK){
 				//UserData
 				_NetTask.DataSyncHelper helper=new _NetTask.DataSyncHelper(gameContext.mUserData);
 				helper.Update(request,result);

@@ -31,8 +31,8 @@ public class CampaignStampOne : MonoBehaviour
 		parent_ = parent;
 		data_   = objData;
 
-		if (objData.mObjectType != _NetTask.OBJECT_TYPE.NONE) {
-			num_.Text = DOCMStringUtil.getItemNumString(objData.mNum);
+		if ((_NetTask.OBJECT_TYPE)objData.mObjectType != _NetTask.OBJECT_TYPE.NONE) {
+			num_.Text = DOCMStringUtil.getItemNumString(objData.mNum, true);
 			if (ObjectUtil.isItemHorse(objData.mObjectType)) {
 				// 馬のアイテムだった時の処理
 				var horseData = ObjectUtil.getHorseDataFromItemID(objData.mObjectType);

@@ -17,7 +17,7 @@ public class CardSet : Scene_Item {
 		GameContext.instance.mObjectParam.TryGetObjectInfo(t, out info);
 
 		GameObject obj = null;
-		if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.HORSE) {
+		if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_HORSE) {
 			horse = ObjectUtil.getHorseDataFromItemID(item.mObjectType);
 			obj = UnityEngine.Object.Instantiate(depotHorsePrefab) as GameObject;
 			card = obj.GetComponent<DepotItem>();
@@ -72,7 +72,7 @@ public class CardSet : Scene_Item {
 		GameContext.instance.mObjectParam.TryGetObjectInfo(t, out info);
 
 		GameObject obj = null;
-		if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.HORSE) {
+		if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_HORSE) {
 			horse = ObjectUtil.getHorseDataFromItemID(item.mObjectType);
 			obj = UnityEngine.Object.Instantiate(depotHorsePrefab) as GameObject;
 			obj.transform.SetParent(parent);

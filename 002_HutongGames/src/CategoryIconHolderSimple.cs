@@ -23,39 +23,39 @@ public class CategoryIconHolderSimple : MonoBehaviour
 
 		switch (category)
 		{
-		case ObjectParam.OBJECT_CATEGORY.EAT:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD:
 			tex = categoryIcons_[(int)CategoryIcon.Food];
 			break;
-		case ObjectParam.OBJECT_CATEGORY.GP:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_POINT:
 			tex = categoryIcons_[(int)CategoryIcon.Point];
 			break;
-		case ObjectParam.OBJECT_CATEGORY.TRAIN:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY:
 			tex = categoryIcons_[(int)CategoryIcon.Facility];
 			break;
-		case ObjectParam.OBJECT_CATEGORY.TRAIN_BASE:
-		case ObjectParam.OBJECT_CATEGORY.TRAINING_FACILITY_SPEED:
-		case ObjectParam.OBJECT_CATEGORY.TRAINING_FACILITY_DIST:
-		case ObjectParam.OBJECT_CATEGORY.TRAINING_FACILITY_BOTH:
-		case ObjectParam.OBJECT_CATEGORY.TRAINING_FACILITY_SPEED_BASE:
-		case ObjectParam.OBJECT_CATEGORY.TRAINING_FACILITY_DIST_BASE:
-		case ObjectParam.OBJECT_CATEGORY.TRAINING_FACILITY_BOTH2:
-		case ObjectParam.OBJECT_CATEGORY.CORRECT:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TUTORIAL:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DATACENTER:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_COMMUNICATION:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_OTHER_FACILITY:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_PARKING:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_BUS:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_RANKING_CENTER:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_GROW_CENTER:
 			tex = categoryIcons_[(int)CategoryIcon.Facility];
 			break;
-		case ObjectParam.OBJECT_CATEGORY.TRAIN_DOUBLES:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_SELL_LAND:
 			tex = categoryIcons_[(int)CategoryIcon.Land];
 			break;
-		case ObjectParam.OBJECT_CATEGORY.JUDGE:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_MASK:
 			tex = categoryIcons_[(int)CategoryIcon.Mask];
 			break;
-		case ObjectParam.OBJECT_CATEGORY.HORSESHOE:
-		case ObjectParam.OBJECT_CATEGORY.HORSESHOE2:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NICK_NAME_UPPER:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NICK_NAME_LOWER:
 			tex = categoryIcons_[(int)CategoryIcon.Plate];
 			break;
-		case ObjectParam.OBJECT_CATEGORY.PECULIAR:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_BANDAGE:
 			tex = categoryIcons_[(int)CategoryIcon.Bandage];
 			break;
-		case ObjectParam.OBJECT_CATEGORY.SHADOW:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_SHADOW:
 			tex = categoryIcons_[(int)CategoryIcon.Shadow];
 			break;
 		default:

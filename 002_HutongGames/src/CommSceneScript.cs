@@ -514,13 +514,13 @@ public class CommSceneScript : PlayMakerCustom.ActionBase
 			mTask.Proc ();
 
 			_NetTask.TaskBase.TASK_STAT stat = mTask.GetStat ();
-			if (stat == _NetTask.TaskBase.TASK_STAT.FINISHED) {
+			if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE) {
 				_NetTask.FetchCommunicationParamRepPacket rep = (_NetTask.FetchCommunicationParamRepPacket)mTask.GetResult ();
 				// SUCCESS syncs the reply into user data, NOT_ENOUGH has its own event, and any
 				// other code is kept in _replayCode for ERR_Enter to display.
 				switch (rep.mServerResult.reply_code) 
 				{
-					case SERVER_RESULT.SUCCESS: 
+					case SERVER_RESULT.SERVER_RESULT_OK: 
 					{
 						_NetTask.FetchCommunicationParamReqPacket req = (_NetTask.FetchCommunicationParamReqPacket)mTask.GetRequest ();
 						_NetTask.DataSyncHelper helper = new _NetTask.DataSyncHelper (GameContext.instance.mUserData);
@@ -529,7 +529,7 @@ public class CommSceneScript : PlayMakerCustom.ActionBase
 						send ("NETWORKACCESSFINISHED");
 						break;
 					}
-					case SERVER_RESULT.NOT_ENOUGH:
+					case SERVER_RESULT.SERVER_RESULT_NG_AP_NOT_ENOUGH:
 					{
 						send ("NOT_ENOUGH");
 						break;
@@ -794,7 +794,7 @@ public class CommSceneScript : PlayMakerCustom.ActionBase
 			mTask.Proc ();
 
 			_NetTask.TaskBase.TASK_STAT stat = mTask.GetStat ();
-			if (stat == _NetTask.TaskBase.TASK_STAT.FINISHED) {
+			if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE) {
 				// The saved request file is deleted as soon as the task finishes, whatever the
 				// reply code.
 				DeleteHorseCommPacketFile();
@@ -1072,7 +1072,7 @@ public class CommSceneScript : PlayMakerCustom.ActionBase
 		if (nXp != pXp) {
 			GameObject obj = (GameObject)Instantiate (mXpUpObj);
 			SeqXPUp seq = obj.GetComponent<SeqXPUp> ();
-			seq.start (pXp, nXp, OnXpEffectEnd);
+			seq.start (pXp, nXp, OnXpEffectEnd, null, null);
 		}
 
 		// Applies the stored request and reply to the user data.

@@ -10,6 +10,13 @@ public class CourseMap : MonoBehaviour
         STETE_RACE_SCENE
     };
 
+    // RenderMapEnable / setLocalPos の番号
+    public enum LAYER_ID
+    {
+        COURCE = 0,     // コース
+        MY_HORSE = 3,   // 自分の走るトラック
+    };
+
     private Util.Mode<CourseMap, STATE> mMode;
 
     bool m_is_start = false;
@@ -173,8 +180,8 @@ public class CourseMap : MonoBehaviour
     public void SetArrowPos(Vector3 pos)
     {
         float _mag = 20.0f;
-        if ((byte)PluginImport.instance.GetRaceInitOut().course == (byte)PluginRaceDefinitions.RaceCourse.CHUKYO ||
-            (byte)PluginImport.instance.GetRaceInitOut().course == (byte)PluginRaceDefinitions.RaceCourse.SIZE_OF_RACE_COURSE)
+        if ((byte)PluginImport.instance.GetRaceInitOut().course == (byte)DOCMParam.COURSE.COURSE_CHUKYO ||
+            (byte)PluginImport.instance.GetRaceInitOut().course == (byte)DOCMParam.COURSE.COURSE_MAX)
         {
             _mag = 10f;
         }
@@ -305,7 +312,7 @@ public class CourseMap : MonoBehaviour
         mCourseMapModel.transform.parent = this.transform;
         SetLayerRecursively(mCourseMapModel, LayerMask.NameToLayer("CourseMap"));
 
-        if (mCourseID == DOCMParam.COURSE.ENGLAND)
+        if (mCourseID == DOCMParam.COURSE.COURSE_ASCOT)
         {
             Float3 boardPos = PluginImport.instance.GetRaceInitOut().goalBoardPos;
 

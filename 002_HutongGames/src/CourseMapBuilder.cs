@@ -52,7 +52,7 @@ public class CourseMapBuilder : MonoBehaviour {
 		float	quad_length_x = 8.8f;//畳一枚分の縦
 		float	quad_length_z = 49f;//畳一枚分の横
 		float	start_x = -100;
-		float	start_z = Global.mainCamera.transform.position.z - 60f;
+		float	start_z = Camera.main.transform.position.z - 60f;
 
 		for (int i = 0; i < vertex_width; i+=2)
 		{
@@ -90,7 +90,7 @@ public class CourseMapBuilder : MonoBehaviour {
 		startPer = RaceUtil.getToLastStraightAssistPer();
 		
 		float	paramY	= 20f;
-		if (PluginImport.instance.GetRaceInitOut().course == COURSE_CODE.TOKYO_COM || PluginImport.instance.GetRaceInitOut().course == COURSE_CODE.TOKYO_IN)
+		if (PluginImport.instance.GetRaceInitOut().course == (int)DOCMParam.COURSE.COURSE_TOKYO)
 		{
 			paramY = 10f;
 		}
@@ -230,15 +230,15 @@ public class CourseMapBuilder : MonoBehaviour {
 	public	static	float	StraightRate = 0f;	//何周1直線とするか(直線の座標から/直線の割合)
 
 	public static float getDistPer( DOCMParam.LEG_TYPE leg, CourseMapBuilder.DIST_ENUM dist_enum, float straight_per, bool isAuto ) {
-		if( leg == DOCMParam.LEG_TYPE.LEG_LSTR ) {
-			leg = DOCMParam.LEG_TYPE.LEG_LAST;
+		if( leg == DOCMParam.LEG_TYPE.LEG_TYPE_LAST_SPURT ) {
+			leg = DOCMParam.LEG_TYPE.LEG_TYPE_STRETCH_RUNNER;
 		}
 
 		int courseDesignatedLength = PluginImport.instance.GetRaceInitOut().distance;
 		float gradPer = 0f;
 		if (isAuto == true)
 		{
-			gradPer = 1f/(float)OL_AssistButton.InstPos.m_max_index;
+			gradPer = 1f/7f;
 		}
 		else
 		{
@@ -293,21 +293,21 @@ public class CourseMapBuilder : MonoBehaviour {
 		float retVal2 = 0f;
 
 		DISTANCE_DETAIL_TYPE distDetailType = RaceUtil.getDistanceRangeTypeDetail(
-			courseDesignatedLength, PluginImport.instance.GetRaceInitOut().turf);
+			courseDesignatedLength, (DOCMParam.GROUND_TYPE)PluginImport.instance.GetRaceInitOut().turf);
 		switch( dist_enum ) {
 		case DIST_ENUM.BEGIN_FROM:
 			switch (distDetailType)
 			{
-			case DISTANCE_DETAIL_TYPE.VERYSHORT:
+			case DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_VERY_SHORT:
 				retVal2 = gradPer * BeginFrom_VeryShort[ (int)leg ];
 				break;
-			case DISTANCE_DETAIL_TYPE.SHORT:
+			case DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_SHORT:
 				retVal2 = gradPer * BeginFrom_Short[(int)leg];
 				break;
-			case DISTANCE_DETAIL_TYPE.MIDDLE:
+			case DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_MIDDLE:
 				retVal2 = gradPer * BeginFrom_Middle[(int)leg];
 				break;
-			case DISTANCE_DETAIL_TYPE.LONG:
+			case DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_LONG:
 				retVal2 = gradPer * BeginFrom_Long[ (int)leg ];
 				break;
 			}
@@ -315,16 +315,16 @@ public class CourseMapBuilder : MonoBehaviour {
 		case DIST_ENUM.BEGIN_TWRD:
 			switch (distDetailType)
 			{
-			case DISTANCE_DETAIL_TYPE.VERYSHORT:
+			case DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_VERY_SHORT:
 				retVal2 = gradPer * BeginTwrd_VeryShort[ (int)leg ];
 				break;
-			case DISTANCE_DETAIL_TYPE.SHORT:
+			case DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_SHORT:
 				retVal2 = gradPer * BeginTwrd_Short[ (int)leg ];
 				break;
-			case DISTANCE_DETAIL_TYPE.MIDDLE:
+			case DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_MIDDLE:
 				retVal2 = gradPer * BeginTwrd_Middle[ (int)leg ];
 				break;
-			case DISTANCE_DETAIL_TYPE.LONG:
+			case DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_LONG:
 				retVal2 = gradPer * BeginTwrd_Long[ (int)leg ];
 				break;
 			}
@@ -332,16 +332,16 @@ public class CourseMapBuilder : MonoBehaviour {
 		case DIST_ENUM.END_FROM:
 			switch (distDetailType)
 			{
-			case DISTANCE_DETAIL_TYPE.VERYSHORT:
+			case DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_VERY_SHORT:
 				retVal2 = gradPer * EndFrom_VeryShort[ (int)leg ];
 				break;
-			case DISTANCE_DETAIL_TYPE.SHORT:
+			case DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_SHORT:
 				retVal2 = gradPer * EndFrom_Short[ (int)leg ];
 				break;
-			case DISTANCE_DETAIL_TYPE.MIDDLE:
+			case DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_MIDDLE:
 				retVal2 = gradPer * EndFrom_Middle[ (int)leg ];
 				break;
-			case DISTANCE_DETAIL_TYPE.LONG:
+			case DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_LONG:
 				retVal2 = gradPer * EndFrom_Long[ (int)leg ];
 				break;
 			}
@@ -349,16 +349,16 @@ public class CourseMapBuilder : MonoBehaviour {
 		case DIST_ENUM.END_TWRD:
 			switch (distDetailType)
 			{
-			case DISTANCE_DETAIL_TYPE.VERYSHORT:
+			case DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_VERY_SHORT:
 				retVal2 = gradPer * EndTwrd_VeryShort[ (int)leg ];
 				break;
-			case DISTANCE_DETAIL_TYPE.SHORT:
+			case DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_SHORT:
 				retVal2 = gradPer * EndTwrd_Short[ (int)leg ];
 				break;
-			case DISTANCE_DETAIL_TYPE.MIDDLE:
+			case DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_MIDDLE:
 				retVal2 = gradPer * EndTwrd_Middle[ (int)leg ];
 				break;
-			case DISTANCE_DETAIL_TYPE.LONG:
+			case DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_LONG:
 				retVal2 = gradPer * EndTwrd_Long[ (int)leg ];
 				break;
 			}
@@ -407,7 +407,7 @@ public class CourseMapBuilder : MonoBehaviour {
 			col_set.off_color 		= set_col2;
 			break;
 		case BUILD_LINE_TYPE.LINE_AUTO_ACTIVE_LEG:
-			if( leg == DOCMParam.LEG_TYPE.LEG_LAST || leg == DOCMParam.LEG_TYPE.LEG_LSTR ) {
+			if( leg == DOCMParam.LEG_TYPE.LEG_TYPE_STRETCH_RUNNER || leg == DOCMParam.LEG_TYPE.LEG_TYPE_LAST_SPURT ) {
 				col_set.begin_from 		= getDistPer( leg, CourseMapBuilder.DIST_ENUM.BEGIN_FROM, straight_per, true );
 				col_set.begin_twrd 		= getDistPer( leg, CourseMapBuilder.DIST_ENUM.BEGIN_TWRD, straight_per, true );
 				col_set.end_from 		= -1f;
@@ -428,7 +428,7 @@ public class CourseMapBuilder : MonoBehaviour {
 			col_set.off_color 		= set_col3;
 			break;
 		case BUILD_LINE_TYPE.LINE_AUTO_ACTIVE_FINAL_STRAIGHT:
-			if( leg == DOCMParam.LEG_TYPE.LEG_LAST || leg == DOCMParam.LEG_TYPE.LEG_LSTR ) {
+			if( leg == DOCMParam.LEG_TYPE.LEG_TYPE_STRETCH_RUNNER || leg == DOCMParam.LEG_TYPE.LEG_TYPE_LAST_SPURT ) {
 				col_set.begin_from 		= getDistPer( leg, CourseMapBuilder.DIST_ENUM.BEGIN_FROM, straight_per, true );
 				col_set.begin_twrd 		= getDistPer( leg, CourseMapBuilder.DIST_ENUM.BEGIN_TWRD, straight_per, true );
 				col_set.end_from 		= -1f;
@@ -451,7 +451,7 @@ public class CourseMapBuilder : MonoBehaviour {
 		case BUILD_LINE_TYPE.LINE_RACEBEFORE_AUTO:
 			col_set.begin_from 		= getDistPer( leg, CourseMapBuilder.DIST_ENUM.BEGIN_FROM, straight_per, true );
 			col_set.begin_twrd 		= getDistPer( leg, CourseMapBuilder.DIST_ENUM.BEGIN_TWRD, straight_per, true );
-			if( leg == DOCMParam.LEG_TYPE.LEG_LAST || leg == DOCMParam.LEG_TYPE.LEG_LSTR ) {
+			if( leg == DOCMParam.LEG_TYPE.LEG_TYPE_STRETCH_RUNNER || leg == DOCMParam.LEG_TYPE.LEG_TYPE_LAST_SPURT ) {
 				col_set.end_from 		= -1f;
 				col_set.end_twrd 		= -1f;
 				col_set.straight_from 	= -1f;

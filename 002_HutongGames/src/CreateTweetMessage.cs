@@ -79,26 +79,26 @@ public class CreateTweetMessage
     var prev = new System.Collections.BitArray( prevRaceWinFlag );
     var next = new System.Collections.BitArray( nextRaceWinFlag );
 
-    DOCMParam.GRADE gradeTweet = DOCMParam.GRADE.G1;
+    DOCMParam.GRADE gradeTweet = DOCMParam.GRADE.RACE_GRADE_G1;
     AutoTweet.ID tweet = AutoTweet.ID.G1All;
     for( int i = 0; i < next.Count; ++i ){
       if( !prev.Get(i) && next.Get(i) ){
         if( race.TryGetRaceProgram( (uint)i, out program ) ){
           gradeTweet = program.mRaceGrade;
           switch( program.mRaceGrade ){
-            case DOCMParam.GRADE.G1:
+            case DOCMParam.GRADE.RACE_GRADE_G1:
             tweet = AutoTweet.ID.G1All;
             break;
-            case DOCMParam.GRADE.G2:
+            case DOCMParam.GRADE.RACE_GRADE_G2:
             tweet = AutoTweet.ID.G2All;
             break;
-            case DOCMParam.GRADE.G3:
+            case DOCMParam.GRADE.RACE_GRADE_G3:
             tweet = AutoTweet.ID.G3All;
             break;
-            case DOCMParam.GRADE.OP_SP:
+            case DOCMParam.GRADE.RACE_GRADE_OPEN_SP:
             tweet = AutoTweet.ID.OPSPAll;
             break;
-            case DOCMParam.GRADE.NONE:
+            case DOCMParam.GRADE.RACE_GRADE_MAX:
             return string.Empty;
           }
           break;

@@ -224,7 +224,7 @@ public class DOCMStringUtil
     case DOCMParam.LEG_TYPE.LEG_TYPE_FRONT_RUNNER:
       color = GameStatic.TextColorLegTypeFrontRunner;
       break;
-    case DOCMParam.LEG_TYPE.LEG_TYPE_STAR_DASH:
+    case DOCMParam.LEG_TYPE.LEG_TYPE_START_DASH:
       color = GameStatic.TextColorLegTypeStartDash;
       break;
     case DOCMParam.LEG_TYPE.LEG_TYPE_LAST_SPURT:
@@ -256,7 +256,7 @@ public class DOCMStringUtil
     case DOCMParam.LEG_TYPE.LEG_TYPE_FRONT_RUNNER:
       str = "逃げ";
       break;
-    case DOCMParam.LEG_TYPE.LEG_TYPE_STAR_DASH:
+    case DOCMParam.LEG_TYPE.LEG_TYPE_START_DASH:
       str = "先行";
       break;
     case DOCMParam.LEG_TYPE.LEG_TYPE_LAST_SPURT:
@@ -288,7 +288,7 @@ public class DOCMStringUtil
     case DOCMParam.LEG_TYPE.LEG_TYPE_FRONT_RUNNER:		// 逃げ
       str = "逃";
       break;
-    case DOCMParam.LEG_TYPE.LEG_TYPE_STAR_DASH:		// 先行
+    case DOCMParam.LEG_TYPE.LEG_TYPE_START_DASH:		// 先行
       str = "先";
       break;
     case DOCMParam.LEG_TYPE.LEG_TYPE_LAST_SPURT:		// 差し
@@ -313,29 +313,29 @@ public class DOCMStringUtil
   static public string getExpMarkStr(DOCMParam.EXPMARK_TYPE exp_mark_type)
   {
     // Maps the race-development rating to a single symbol. An unknown value prints ×, the same as
-    // EXPMARK_BAD, while EXPMARK_NULL gets a dash so "no rating" is shown differently from "bad".
+    // CROSS, while NOMARK gets a dash so "no rating" is shown differently from "bad".
     string str = string.Empty;
     switch (exp_mark_type)
     {
-    case DOCMParam.EXPMARK_TYPE.EXPMARK_NULL:	// なし
+    case DOCMParam.EXPMARK_TYPE.EXPMARK_TYPE_NOMARK:	// なし
       str = "‐";
       break;
-    case DOCMParam.EXPMARK_TYPE.EXPMARK_BAD:
+    case DOCMParam.EXPMARK_TYPE.EXPMARK_TYPE_CROSS:
       str = "×";
       break;
-    case DOCMParam.EXPMARK_TYPE.EXPMARK_NOT_BAD:
+    case DOCMParam.EXPMARK_TYPE.EXPMARK_TYPE_WHITETRIANGLE:
       str = "△";
       break;
-    case DOCMParam.EXPMARK_TYPE.EXPMARK_NOT_BAD_FINISH:
+    case DOCMParam.EXPMARK_TYPE.EXPMARK_TYPE_BLACKTRIANGLE:
       str = "▲";
       break;
-    case DOCMParam.EXPMARK_TYPE.EXPMARK_GOOD:
+    case DOCMParam.EXPMARK_TYPE.EXPMARK_TYPE_SINGLECIRCLE:
       str = "○";
       break;
-    case DOCMParam.EXPMARK_TYPE.EXPMARK_GOOD_FINISH:
+    case DOCMParam.EXPMARK_TYPE.EXPMARK_TYPE_DOUBLECIRCLE:
       str = "◎";
       break;
-    case DOCMParam.EXPMARK_TYPE.EXPMARK_GOOD_FINISH_BEST:
+    case DOCMParam.EXPMARK_TYPE.EXPMARK_TYPE_BLACKCIRCLE:
       str = "●";
       break;
     default:
@@ -353,7 +353,7 @@ public class DOCMStringUtil
     string str = string.Empty;
     switch (ground_type)
     {
-    case DOCMParam.GROUND_TYPE.GROUND_TYPE_GLASS:
+    case DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF:
       str = "芝";
       break;
     case DOCMParam.GROUND_TYPE.GROUND_TYPE_DIRT:
@@ -362,7 +362,7 @@ public class DOCMStringUtil
       if (courseID == 18) str = "AW";
       else str = "ダート";
       break;
-    case DOCMParam.GROUND_TYPE.GROUND_TYPE_WOOD_CHIP:
+    case DOCMParam.GROUND_TYPE.GROUND_TYPE_WOOD:
       str = "ウッドチップ";
       break;
     case DOCMParam.GROUND_TYPE.GROUND_TYPE_SLOPE:
@@ -385,14 +385,14 @@ public class DOCMStringUtil
     string str = string.Empty;
     switch (ground_type)
     {
-    case DOCMParam.GROUND_TYPE.GROUND_TYPE_GLASS:
+    case DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF:
       str = "芝";
       break;
     case DOCMParam.GROUND_TYPE.GROUND_TYPE_DIRT:
       if (courseID == 18) str = "AW";
       else str = "ダ";
       break;
-    case DOCMParam.GROUND_TYPE.GROUND_TYPE_WOOD_CHIP:
+    case DOCMParam.GROUND_TYPE.GROUND_TYPE_WOOD:
       str = "ウ";
       break;
     case DOCMParam.GROUND_TYPE.GROUND_TYPE_SLOPE:
@@ -414,13 +414,13 @@ public class DOCMStringUtil
     Color color = new Color();
     switch (ground_type)
     {
-    case DOCMParam.GROUND_TYPE.GROUND_TYPE_GLASS:
+    case DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF:
       color = GameStatic.TextColorGlass;
       break;
     case DOCMParam.GROUND_TYPE.GROUND_TYPE_DIRT:
       color = GameStatic.TextColorDirt;
       break;
-    case DOCMParam.GROUND_TYPE.GROUND_TYPE_WOOD_CHIP:
+    case DOCMParam.GROUND_TYPE.GROUND_TYPE_WOOD:
       color = Color.red;
       break;
     case DOCMParam.GROUND_TYPE.GROUND_TYPE_SLOPE:
@@ -440,7 +440,7 @@ public class DOCMStringUtil
   {
     // Only the outer-course value gives 外. Every other value gives an empty string, so callers can
     // append the result without a check.
-    return type == DOCMParam.INOUT_TYPE.INOUT_OUTER ? "外" : string.Empty;
+    return type == DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT ? "外" : string.Empty;
   }
 
 
@@ -453,13 +453,13 @@ public class DOCMStringUtil
     string str = string.Empty;
     switch (sex_type)
     {
-    case DOCMParam.SEX_TYPE.SEX_OSU:	// 牡
+    case DOCMParam.SEX_TYPE.SEX_TYPE_MALE:	// 牡
       str = "牡";
       break;
-    case DOCMParam.SEX_TYPE.SEX_MESU:		// めす
+    case DOCMParam.SEX_TYPE.SEX_TYPE_FEMALE:		// めす
       str = "牝";
       break;
-    case DOCMParam.SEX_TYPE.SEX_SEN:	// 騸 (せん)
+    case DOCMParam.SEX_TYPE.SEX_TYPE_GELD:	// 騸 (せん)
       str = "セ";
       break;
     default:
@@ -477,13 +477,13 @@ public class DOCMStringUtil
 		Color color = new Color();
 		switch (sex_type)
 		{
-		case DOCMParam.SEX_TYPE.SEX_OSU:	// 牡
+		case DOCMParam.SEX_TYPE.SEX_TYPE_MALE:	// 牡
 			color = new Color(145.0f/255.0f, 175.0f/255.0f, 255.0f/255.0f);
 			break;
-		case DOCMParam.SEX_TYPE.SEX_MESU:		// めす
+		case DOCMParam.SEX_TYPE.SEX_TYPE_FEMALE:		// めす
 			color = new Color(255.0f/255.0f,  100.0f/255.0f,  120.0f/255.0f);
 			break;
-		case DOCMParam.SEX_TYPE.SEX_SEN:	// 騸 (せん)
+		case DOCMParam.SEX_TYPE.SEX_TYPE_GELD:	// 騸 (せん)
 			color = Color.green;
 			break;
 		default:
@@ -504,32 +504,32 @@ public class DOCMStringUtil
     string str = string.Empty;
     switch (fur_type)
     {
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_KURIGE:	// 栗毛
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_KINKAKU:
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_CHESTNUT1:	// 栗毛
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_CHESTNUT2:
       str = "栗毛";
       break;
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TOCHIGURI:
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_DARKCHESTNUT:
       str = "栃栗毛";
       break;
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_KAGE:	// 鹿毛
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_CHA:
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_KAWARIKAGEGE:
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_BAY1:	// 鹿毛
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_BAY2:
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_BAY3:
       str = "鹿毛";
       break;
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_KOKUKAGE:	// 黒鹿毛
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_KOKUKAWARIKAGEGE:
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_DARKBAY1:	// 黒鹿毛
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_DARKBAY2:
       str = "黒鹿毛";
       break;
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_AOKAGE:
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_BROWN:
       str = "青鹿毛";
       break;
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_AOGE:
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_BLACK:
       str = "青毛";
       break;
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_AIFUGE:	// 芦毛
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_CHAASHIGE:
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_KAWARIASHIGE:
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_KAWARIAIFUGE:
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_GREY1:	// 芦毛
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_GREY2:
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_GREY3:
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_GREY4:
       str = "芦毛";
       break;
     default:
@@ -549,20 +549,20 @@ public class DOCMStringUtil
   {
     switch (fur_type)
     {
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_KURIGE:	// 栗毛
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_KINKAKU:
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TOCHIGURI:
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_KAGE:	// 鹿毛
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_CHA:
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_KAWARIKAGEGE:
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_KOKUKAGE:	// 黒鹿毛
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_KOKUKAWARIKAGEGE:
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_AOKAGE:
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_AOGE:
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_AIFUGE:	// 芦毛
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_CHAASHIGE:
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_KAWARIASHIGE:
-    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_KAWARIAIFUGE:
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_CHESTNUT1:	// 栗毛
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_CHESTNUT2:
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_DARKCHESTNUT:
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_BAY1:	// 鹿毛
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_BAY2:
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_BAY3:
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_DARKBAY1:	// 黒鹿毛
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_DARKBAY2:
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_BROWN:
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_BLACK:
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_GREY1:	// 芦毛
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_GREY2:
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_GREY3:
+    case DOCMParam.FURCOLOR_TYPE.FURCOLOR_TYPE_GREY4:
       return false;
     default:
       break;
@@ -587,33 +587,33 @@ public class DOCMStringUtil
   //--------------------------------------------------
   static public string getGradeTypeStrShort(DOCMParam.GRADE grade_type, bool isJpn)
   {
-    // Short grade label. isJpn switches the G1 to G3 labels to the Jpn form, and NON, G3_SPECIAL
+    // Short grade label. isJpn switches the G1 to G3 labels to the Jpn form, and MAIDEN, ALLOWANCE
     // and unknown grades give an empty string, so callers can treat empty as "no grade".
     string str = string.Empty;
     switch (grade_type)
     {
-    case DOCMParam.GRADE.GRADE_G1:
+    case DOCMParam.GRADE.RACE_GRADE_G1:
       if (isJpn == false) str = "ＧⅠ";
       else str = "JpnⅠ";
       break;
-    case DOCMParam.GRADE.GRADE_G2:
+    case DOCMParam.GRADE.RACE_GRADE_G2:
       if (isJpn == false) str = "ＧⅡ";
       else str = "JpnⅡ";
       break;
-    case DOCMParam.GRADE.GRADE_G3:
+    case DOCMParam.GRADE.RACE_GRADE_G3:
       if (isJpn == false) str = "ＧⅢ";
       else str = "JpnⅢ";
       break;
-    case DOCMParam.GRADE.GRADE_OP_SPECIAL:				// オープン特別
+    case DOCMParam.GRADE.RACE_GRADE_OPEN_SP:				// オープン特別
       str = "OP特";
       break;
-    case DOCMParam.GRADE.GRADE_OP:					// オープン
+    case DOCMParam.GRADE.RACE_GRADE_OPEN:					// オープン
       str = "OP";
       break;
-    case DOCMParam.GRADE.GRADE_NON:
-    case DOCMParam.GRADE.GRADE_G3_SPECIAL:
+    case DOCMParam.GRADE.RACE_GRADE_MAIDEN:
+    case DOCMParam.GRADE.RACE_GRADE_ALLOWANCE:
       break;
-    case DOCMParam.GRADE.GRADE_WORLDRACE:				// WORLDRACE
+    case DOCMParam.GRADE.RACE_GRADE_WORLDRACE:				// WORLDRACE
       str = "WORLDRACE";
       break;
     default:
@@ -628,33 +628,33 @@ public class DOCMStringUtil
   static public string getGradeTypeStr(DOCMParam.GRADE grade_type, bool isJpn)
   {
     // Long grade label that differs from the short form only for the open grades.
-    // getRaceResultString relies on its empty result for NON and G3_SPECIAL to choose the layout
+    // getRaceResultString relies on its empty result for MAIDEN and ALLOWANCE to choose the layout
     // without a grade.
     string str = string.Empty;
     switch (grade_type)
     {
-    case DOCMParam.GRADE.GRADE_G1:
+    case DOCMParam.GRADE.RACE_GRADE_G1:
       if (isJpn == false) str = "ＧⅠ";
       else str = "JpnⅠ";
       break;
-    case DOCMParam.GRADE.GRADE_G2:
+    case DOCMParam.GRADE.RACE_GRADE_G2:
       if (isJpn == false) str = "ＧⅡ";
       else str = "JpnⅡ";
       break;
-    case DOCMParam.GRADE.GRADE_G3:
+    case DOCMParam.GRADE.RACE_GRADE_G3:
       if (isJpn == false) str = "ＧⅢ";
       else str = "JpnⅢ";
       break;
-    case DOCMParam.GRADE.GRADE_OP_SPECIAL:				// オープン特別
+    case DOCMParam.GRADE.RACE_GRADE_OPEN_SP:				// オープン特別
       str = "OPEN特別";
       break;
-    case DOCMParam.GRADE.GRADE_OP:					// オープン
+    case DOCMParam.GRADE.RACE_GRADE_OPEN:					// オープン
       str = "OPEN";
       break;
-    case DOCMParam.GRADE.GRADE_NON:
-    case DOCMParam.GRADE.GRADE_G3_SPECIAL:
+    case DOCMParam.GRADE.RACE_GRADE_MAIDEN:
+    case DOCMParam.GRADE.RACE_GRADE_ALLOWANCE:
       break;
-    case DOCMParam.GRADE.GRADE_WORLDRACE:				// WORLDRACE
+    case DOCMParam.GRADE.RACE_GRADE_WORLDRACE:				// WORLDRACE
       str = "WORLDRACE";
       break;
     default:
@@ -672,13 +672,13 @@ public class DOCMStringUtil
     string str = string.Empty;
     switch (d_type)
     {
-    case DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_1000_1600:
+    case DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_SHORT:
       str = "短距離";
       break;
-    case DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_1700_2100:
+    case DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_MIDDLE:
       str = "中距離";
       break;
-    case DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_2200_3200:
+    case DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_LONG:
       str = "長距離";
       break;
     }
@@ -698,14 +698,11 @@ public class DOCMStringUtil
     case DOCMParam.GRCOND.GRCOND_GOOD:			// 良
       str = "良";
       break;
-    case DOCMParam.GRCOND.GRCOND_AIR_HEAVY:		// やや重
+    case DOCMParam.GRCOND.GRCOND_YIELDING:		// やや重
       str = "やや重";
       break;
     case DOCMParam.GRCOND.GRCOND_HEAVY:			// 重
       str = "重";
-      break;
-    case DOCMParam.GRCOND.GRCOND_BAD:			// 不良
-      str = "不良";
       break;
     }
     return str;
@@ -716,22 +713,19 @@ public class DOCMStringUtil
   //--------------------------------------------------
   static public Color getRgcondStrColor(DOCMParam.GRCOND cond)
   {
-    // Colour gets stronger as the going worsens. Good is white, slightly heavy yellow, heavy the
-    // RGB value (255, 140, 0), and bad red.
+    // Colour gets stronger as the going worsens. Good is white, slightly heavy yellow and heavy the
+    // RGB value (255, 140, 0).
     Color color = new Color();
     switch (cond)
     {
     case DOCMParam.GRCOND.GRCOND_GOOD:			// 良
       color = Color.white;
       break;
-    case DOCMParam.GRCOND.GRCOND_AIR_HEAVY:		// やや重
+    case DOCMParam.GRCOND.GRCOND_YIELDING:		// やや重
       color = Color.yellow;
       break;
     case DOCMParam.GRCOND.GRCOND_HEAVY:			// 重
       color = new Color(255.0f / 255.0f, 140.0f / 255.0f, 0.0f / 255.0f);
-      break;
-    case DOCMParam.GRCOND.GRCOND_BAD:			// 不良
-      color = Color.red;
       break;
     default:
       color = Color.white;
@@ -745,13 +739,13 @@ public class DOCMStringUtil
   //--------------------------------------------------
   static public string getCharacter(byte character)
   {
-    // The raw byte is compared with the integer values of UmaData.CHARACTER_TYPE. Any other byte
-    // is shown as 素直, the same as NORMAL.
+    // The raw byte is compared with the integer values of DOCMParam.CHARACTER_TYPE. Any other byte
+    // is shown as 素直, the same as CHARACTER_MILD.
     switch (character)
     {
-    case (byte)UmaData.CHARACTER_TYPE.NORMAL:	return "素直";
-    case (byte)UmaData.CHARACTER_TYPE.FORWARD:	return "荒い";
-    case (byte)UmaData.CHARACTER_TYPE.BACK:		return "臆病";
+    case (byte)DOCMParam.CHARACTER_TYPE.CHARACTER_MILD:	return "素直";
+    case (byte)DOCMParam.CHARACTER_TYPE.CHARACTER_WILD:	return "荒い";
+    case (byte)DOCMParam.CHARACTER_TYPE.CHARACTER_COWARD:		return "臆病";
     }
     return "素直";
   }
@@ -797,7 +791,7 @@ public class DOCMStringUtil
     {
       // Returns before any mode or flag check, so friend and own-player flags never apply to this
       // ID. Only the RIVAL bit is looked at.
-      return ((ptype & RACEPLAYER_TYPE.RIVAL) == RACEPLAYER_TYPE.RIVAL) ? 
+      return ((ptype & RACEPLAYER_TYPE.PLAYER_TYPE_RIVAL) == RACEPLAYER_TYPE.PLAYER_TYPE_RIVAL) ? 
                   DOCMStringUtil.PLAYER_USER_TYPE_COLOR.PUTCOLOR_SRA_RIVAL : DOCMStringUtil.PLAYER_USER_TYPE_COLOR.PUTCOLOR_SRA;
     }
 
@@ -810,7 +804,7 @@ public class DOCMStringUtil
     if (ctx.mIsReplay == true)
     {
       // リプレイならクラブに所属しているかで判定
-      if (utype == DOCMParam.USER_TYPE.USERTYPE_HOST)
+      if (utype == DOCMParam.USER_TYPE.USER_TYPE_RACE_CPU)
       {
         // Club ID 0 means no club, so the player is split into ghost or ghost CPU by the user-ID
         // threshold. For example, user 12000 becomes GHOST and user 500 becomes GHOSTCPU.
@@ -826,7 +820,7 @@ public class DOCMStringUtil
         }
         return type;
       }
-      else if (utype == DOCMParam.USER_TYPE.USERTYPE_DATA)
+      else if (utype == DOCMParam.USER_TYPE.USER_TYPE_RACE_USER)
       {
         // DGなどはクラブのみ
         type = (clubID == ownClubID) ?
@@ -841,7 +835,7 @@ public class DOCMStringUtil
       // クラブマッチならクラブを見て判定
 
       // 1: CPU判定
-      if (utype == DOCMParam.USER_TYPE.USERTYPE_HOST)
+      if (utype == DOCMParam.USER_TYPE.USER_TYPE_RACE_CPU)
       {
         // If the local player has no club, every host-type player is a ghost or ghost CPU by ID.
         // Host players outside the CPU club get the same split, and only the CPU club returns at
@@ -868,7 +862,7 @@ public class DOCMStringUtil
 
       // Checked after the HOST block. A host player left as ghost or ghost CPU falls through this
       // test and goes on to the overrides, while a DATA player returns here.
-      if (utype == DOCMParam.USER_TYPE.USERTYPE_DATA)
+      if (utype == DOCMParam.USER_TYPE.USER_TYPE_RACE_USER)
       {
         // 自分判定
         if (userID == ctx.mUserData.mUserID)
@@ -888,12 +882,12 @@ public class DOCMStringUtil
       // Normal mode. HOST players are ghost or ghost CPU by the ID threshold, and DATA players are
       // MINE if the ID is the local user's, otherwise USER. Neither returns early, so the
       // overrides below can still replace the role.
-      if (utype == DOCMParam.USER_TYPE.USERTYPE_HOST)
+      if (utype == DOCMParam.USER_TYPE.USER_TYPE_RACE_CPU)
 			{
 			  type = (userID >= DOCMStringUtil.USER_ID_USER) ?
                   DOCMStringUtil.PLAYER_USER_TYPE_COLOR.PUTCOLOR_GHOST : DOCMStringUtil.PLAYER_USER_TYPE_COLOR.PUTCOLOR_GHOSTCPU;
 			}
-			if (utype == DOCMParam.USER_TYPE.USERTYPE_DATA)
+			if (utype == DOCMParam.USER_TYPE.USER_TYPE_RACE_USER)
       {
         // 自分判定
         if (userID == ctx.mUserData.mUserID)
@@ -908,7 +902,7 @@ public class DOCMStringUtil
     }
 
     // 上書き処理
-    if ((ptype & RACEPLAYER_TYPE.FRIEND) == RACEPLAYER_TYPE.FRIEND)
+    if ((ptype & RACEPLAYER_TYPE.PLAYER_TYPE_FRIEND) == RACEPLAYER_TYPE.PLAYER_TYPE_FRIEND)
     {
       // フレンド
       type = DOCMStringUtil.PLAYER_USER_TYPE_COLOR.PUTCOLOR_FRIEND;
@@ -916,20 +910,20 @@ public class DOCMStringUtil
     // The rival override splits on the ID threshold. Below it the role becomes RIVAL, and at or
     // above it the next check makes it USER_RIVAL. Either one replaces FRIEND if both bits are
     // set.
-    if (((ptype & RACEPLAYER_TYPE.RIVAL) == RACEPLAYER_TYPE.RIVAL) && userID < DOCMStringUtil.USER_ID_USER)
+    if (((ptype & RACEPLAYER_TYPE.PLAYER_TYPE_RIVAL) == RACEPLAYER_TYPE.PLAYER_TYPE_RIVAL) && userID < DOCMStringUtil.USER_ID_USER)
     {
       // ライバル（（仮）とりあえずCPUは白色）
       type = DOCMStringUtil.PLAYER_USER_TYPE_COLOR.PUTCOLOR_RIVAL;
     }
 
     // 7: ユーザーライバル
-    if (((ptype & RACEPLAYER_TYPE.RIVAL) == RACEPLAYER_TYPE.RIVAL) && userID >= DOCMStringUtil.USER_ID_USER)
+    if (((ptype & RACEPLAYER_TYPE.PLAYER_TYPE_RIVAL) == RACEPLAYER_TYPE.PLAYER_TYPE_RIVAL) && userID >= DOCMStringUtil.USER_ID_USER)
     {
       type = DOCMStringUtil.PLAYER_USER_TYPE_COLOR.PUTCOLOR_USER_RIVAL;
     }
 
     // 自分(ワタシはP2P戦以外）
-    if (ctx.m_is_p2p == false && (ptype & RACEPLAYER_TYPE.MINE) == RACEPLAYER_TYPE.MINE)
+    if (ctx.m_is_p2p == false && (ptype & RACEPLAYER_TYPE.PLAYER_TYPE_USER) == RACEPLAYER_TYPE.PLAYER_TYPE_USER)
     {
       // Applied last, so the MINE bit beats friend and rival, but only outside p2p play. For
       // example, a p2p player with the MINE and RIVAL bits and ID 15000 ends as USER_RIVAL.
@@ -1527,7 +1521,7 @@ public class DOCMStringUtil
       DOCMParam.RaceProgram raceProgram;
       if (bit == true)
       {
-        if (rp.TryGetRaceProgram(index, out raceProgram) && raceProgram.mRaceGrade == DOCMParam.GRADE.GRADE_G1)
+        if (rp.TryGetRaceProgram(index, out raceProgram) && raceProgram.mRaceGrade == DOCMParam.GRADE.RACE_GRADE_G1)
         {
           sb.AppendLine(raceProgram.mRaceNameShort);
         }
@@ -1759,39 +1753,32 @@ public class DOCMStringUtil
     switch (category)
     {
     // 個別レース名
-    case RaceCategory.FRIEND: // フレンド
+    case RaceCategory.RACE_CATEGORY_FRIEND_MATCH: // フレンド
       raceNameShort = "フレンドレース";
       break;
-    case RaceCategory.RANDOM: // スペシャル
+    case RaceCategory.RACE_CATEGORY_CARNIVAL_MATCH: // スペシャル
       raceNameShort = "スペシャルレース";
       break;
-    case RaceCategory.PINNACLE: // ピナクル
+    case RaceCategory.RACE_CATEGORY_OWNER_CLASS_MATCH: // ピナクル
       raceNameShort = "頂上決定戦";
       break;
-    case RaceCategory.RAID:  // イベン
+    case RaceCategory.RACE_CATEGORY_HIGH_ROLLER:  // イベン
       raceNameShort = "イベント限定レース";
       break;
-    case RaceCategory.VIGINER: // 初心者
+    case RaceCategory.RACE_CATEGORY_BEGINNER_ONLY: // 初心者
       raceNameShort = "初心者レース";
       break;
-    case RaceCategory.COLLECT:  // 収集レース
+    case RaceCategory.RACE_CATEGORY_GATHERING:  // 収集レース
       raceNameShort = "収集レース";
       break;
-    case RaceCategory.CLUBMATCH:  // クラブ対戦
+    case RaceCategory.RACE_CATEGORY_P2P_LEAGUE:  // クラブ対戦
       raceNameShort = "クラブ対戦";
-      break;
-
-    // グレード表示なし
-    case RaceCategory.POPULAR: // 人気投票
-    case RaceCategory.TV_DIRECTOR: // ＴＶディレクター
-    case RaceCategory.VIGINER_N: // 初心者(ネクタン継承)
-    case RaceCategory.VIGINER_O: // 初心者(オグリキャップ継承)
       break;
 
     // グレード表示
     default:
-      // Only categories outside the two lists above show a grade. If getGradeTypeStr returns
-      // empty, for example for GRADE_NON, the layout without a grade is used as for the listed
+      // Only categories outside the list above show a grade. If getGradeTypeStr returns empty,
+      // for example for RACE_GRADE_MAIDEN, the layout without a grade is used as for the listed
       // categories.
       gradeType = getGradeTypeStr(raceProgram.mRaceGrade, raceProgram.mJpnFlag);
       break;
@@ -1823,8 +1810,8 @@ public class DOCMStringUtil
 
     // mInOutType is compared as an unsigned value, and only the outer course adds 外 before the
     // distance.
-    if (raceProgram.mInOutType == (uint)DOCMParam.INOUT_TYPE.INOUT_OUTER)
-      sb.AppendFormat("{0} {1}」", getInOutTypeStr(DOCMParam.INOUT_TYPE.INOUT_OUTER), raceProgram.mDistance);
+    if (raceProgram.mInOutType == (uint)DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT)
+      sb.AppendFormat("{0} {1}」", getInOutTypeStr(DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT), raceProgram.mDistance);
     else
       sb.AppendFormat("{0}」", raceProgram.mDistance);
     // rank counts from 0, so 0 shows 優勝 and 2 shows 3着.
@@ -1954,9 +1941,9 @@ public class DOCMStringUtil
     // as 統一戦.
     switch (difficulty)
     {
-    case RACE_DIFFICULTY_TYPE.TYPE_CHALLENGE:
+    case RACE_DIFFICULTY_TYPE.RACE_DIFFICULTY_NORMAL:
       return "交流戦";
-    case RACE_DIFFICULTY_TYPE.TYPE_SINGLE:
+    case RACE_DIFFICULTY_TYPE.RACE_DIFFICULTY_EASY:
       return "シングル戦";
     default:
       break;
@@ -2009,7 +1996,7 @@ public class DOCMStringUtil
     // Works out the remaining and total breeding counts from the horse's breed points. No
     // remaining count is treated as the deed not being used, and only a positive count gives the
     // green breedable message.
-    BreedingParam.GetBreedingMax(out nokori, out all,(int)horseData.mBreedPoint);
+    BreedingParam.GetBreedingMax(out nokori, out all,horseData.mBreedPoint);
     if (nokori <= 0)
     {
       color = Color.red;

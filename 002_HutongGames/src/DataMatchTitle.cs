@@ -1,11 +1,7 @@
 using UnityEngine;
 using System;
 using System.Linq;
-using PicoGames.MiniJSON;
-using DOC.HORSE.Param;
 using _NetTask;
-using DOC.HORSE.Master;
-using DOC.User.Data;
 
 /// <summary>
 /// Results画面：タイトル/EP,賞金表示部分

@@ -27,6 +27,9 @@ public class DepotItem : HorseCardBase
 	private const string ButtonNameSell		= "売却";
 	private const string ButtonNameSelect	= "選択";
 
+	// UIStateToggleBtn の StateNum (売却チェック)
+	public enum SellCheckResult { UNCHECKED = 0, CHECKED = 1 }
+
 	private ObjectData data_;
 	private OBJECT_CATEGORY objectCategory_;
 	public	ulong horseUniqueID_;
@@ -81,26 +84,26 @@ public class DepotItem : HorseCardBase
 		uint num      = data_.mNum;
 		switch( objectInfo.mObjectCategory )
 		{
-		case ObjectParam.OBJECT_CATEGORY.POTION:
-		case ObjectParam.OBJECT_CATEGORY.HIGH_POTION:
-		case ObjectParam.OBJECT_CATEGORY.MIRACLE_POTION:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_CURRENCY:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_RESOURCE:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_POINT:
 			break;
 
-		case ObjectParam.OBJECT_CATEGORY.TYPICAL_ITEM:
-		case ObjectParam.OBJECT_CATEGORY.CONDITION_ITEM:
-		case ObjectParam.OBJECT_CATEGORY.QUICK_CHARGE_ITEM:
-		case ObjectParam.OBJECT_CATEGORY.COOLING_CHARGE_ITEM:
-		case ObjectParam.OBJECT_CATEGORY.COACH:
-		case ObjectParam.OBJECT_CATEGORY.CLOTHES:
-		case ObjectParam.OBJECT_CATEGORY.ACCESSORY:
-		case ObjectParam.OBJECT_CATEGORY.STAMP:
-		case ObjectParam.OBJECT_CATEGORY.EGG:
-		case ObjectParam.OBJECT_CATEGORY.PIECE_TICKET_FES:
-		case ObjectParam.OBJECT_CATEGORY.PIECE_TICKET_FES_BATCH:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_BREEDING_ITEM:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_RACE_TICKET:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ICON_TICKET:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_GATCHA_TICKET:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NICK_NAME_UPPER:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NICK_NAME_LOWER:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_PIECES:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_RANKING_CENTER:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_GROW_CENTER:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_UNLOCK:
 			enableButton = true;
 			break;
 
-		case ObjectParam.OBJECT_CATEGORY.FOR_MANIA:	//マニア用
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_OTHER:	//マニア用
 			switch(objectInfo.mObjectType)
 			{
 			case OBJECT_TYPE.BT_COLLECTION_ITEM_MANIA_BUILDING_S_PARK:	//売却
@@ -120,14 +123,14 @@ public class DepotItem : HorseCardBase
 				break;
 			}
 			break;
-		case ObjectParam.OBJECT_CATEGORY.GUTS_HARNESS:
-		case ObjectParam.OBJECT_CATEGORY.SPEED_HARNESS:
-		case ObjectParam.OBJECT_CATEGORY.POWER_HARNESS:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_MASK:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_BANDAGE:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_SHADOW:
 			//持ち替えしているハーネスを数に含める
 			num += parent_.getHarnessUseNum(data_.mObjectType);
 			break;
 
-		case ObjectParam.OBJECT_CATEGORY.ADD_PARAM:
+		case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD:
 			showAdd      = true;
 			isSellButton = true;
 			break;
@@ -281,7 +284,7 @@ public class DepotItem : HorseCardBase
 		
 		IconTextureLoader.setIconSizeLimited( texMark_, info, 0 );
 
-		if( info.mObjectCategory == OBJECT_CATEGORY.ADD_PARAM )
+		if( info.mObjectCategory == OBJECT_CATEGORY.OBJ_CATEGORY_FOOD )
 		{
 			GameObject paramObject = (GameObject)GameObject.Instantiate( paramObjectPrefab_ );
 			paramObject.transform.parent        = this.transform;
@@ -322,7 +325,7 @@ public class DepotItem : HorseCardBase
 		horseData_             = null;
 		parent_ = null;
 		
-		objectCategory_        = OBJECT_CATEGORY.HORSE;
+		objectCategory_        = OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_HORSE;
 		horseData_             = horseData;
 
 		name_.Text = horseData_.mName;
@@ -347,7 +350,7 @@ public class DepotItem : HorseCardBase
 		data_        = null;
 		parent_ = parent;
 		
-		objectCategory_ = OBJECT_CATEGORY.HORSE;
+		objectCategory_ = OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_HORSE;
 		horseUniqueID_ = horseUniqueID;
 
 		name_.Text = horseData_.mName;
@@ -371,7 +374,7 @@ public class DepotItem : HorseCardBase
 	{
 		horseData_   = horseData;
 		data_        = null;
-		objectCategory_ = OBJECT_CATEGORY.HORSE;
+		objectCategory_ = OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_HORSE;
 
 		name_.Text = horseData_.mName;
 		
@@ -550,9 +553,9 @@ public class DepotItem : HorseCardBase
 		}
 		else if( data_ != null )
 		{
-			if (objectCategory_ == OBJECT_CATEGORY.GUTS_HARNESS ||
-				objectCategory_ == OBJECT_CATEGORY.SPEED_HARNESS ||
-				objectCategory_ == OBJECT_CATEGORY.POWER_HARNESS) {
+			if (objectCategory_ == OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_MASK ||
+				objectCategory_ == OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_BANDAGE ||
+				objectCategory_ == OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_SHADOW) {
 
 				parent_.showInfo( data_ );
 				return;

@@ -42,7 +42,7 @@ public class FarmChangePanel : MonoBehaviour
 		}
 
 		var ad = GameContext.instance.mAudioDB;
-		var se = ad.get( AudioDB.Category.System, AudioDB.SystemSound._0009_Select );
+		var se = ad.get( AudioDB.Category.System, (int)AudioDB.System.ok );
 
 		// ファーム.
 		if( null == farms_[0] )
@@ -91,7 +91,7 @@ public class FarmChangePanel : MonoBehaviour
 
 		buttonClose_.SetValueChangedDelegate( onClickClose );
 		var cd = GameContext.instance.mAudioDB;
-		buttonClose_.soundOnClick = cd.get( AudioDB.Category.System, AudioDB.SystemSound._0010_Decision_Back );
+		buttonClose_.soundOnClick = cd.get( AudioDB.Category.System, (int)AudioDB.System.cancel );
 	}
 
 	void onClickClose( IUIObject obj )

@@ -1,5 +1,4 @@
 using UnityEngine;
-using _3DCG;
 
 public class FarmGatchaDialog : FeedGatchaDialog
 {
@@ -29,7 +28,7 @@ public class FarmGatchaDialog : FeedGatchaDialog
 	{
 		base.Awake();
 
-		targetGatchaType_ = DOCMParam.GatchaType.CARD;
+		targetGatchaType_ = DOCMParam.GatchaType.SRA;
 		
 		// ショップのタイトルを設定.
 		var list = GameContext.instance.mUserData.mShoppingInfo;

@@ -77,7 +77,7 @@ public class FarmMedalShopDialog : Scene_Shop, IScene_Gatcha
 		menuScroll_.AddItemSnappedDelegate(MyMenuScrollSnappedDelegate);
 
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		closeButton_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)GameStatic.StaticAudioDBIndices.seButtonDecide);
+		closeButton_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
 		GameContext gameContext = GameContext.instance;
 		foreach (GameObject menuItem in menuItems_)

@@ -5,7 +5,6 @@
 //
 
 using UnityEngine;
-using _3DCG;
 
 public class FarmShopDialog : FeedShopDialog
 {
@@ -17,7 +16,7 @@ public class FarmShopDialog : FeedShopDialog
 	{
 		base.Awake();
 
-		targetItemCategory_ = ObjectParam.OBJECT_CATEGORY.FARM;
+		targetItemCategory_ = ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_BREEDING_ITEM;
 	}
 
 	//! Start

@@ -400,10 +400,10 @@ public class FriendInfoDialog : PlayDataBase
 		}
 		global::_NetTask.FRIEND_STATUS friendStatus = getFriendStatus(visitingData_);
 		bool flag = visitingData_.mSendBravoData.mSendID != 0;
-		if (friendStatus != global::_NetTask.FRIEND_STATUS.CONFIRM && flag)
+		if (friendStatus != global::_NetTask.FRIEND_STATUS.FRIEND_STATUS_CONFIRMED && flag)
 		{
 			TextTable table = GameStatic.instance.getTable(GameStatic.TableID.CommonText);
-			CommonDialog.createInstance(false, true, false, null, table.get("WarnBravo0"), OnClickAlreadyBravo);
+			CommonDialog.createInstance(false, true, false, null, table.get("WarnBravo0"), OnClickAlreadyBravo, null, null, true, -22f, true);
 			if ((bool)listEntry_ && listEntry_.FriendData.mBravoSendPoint <= 0)
 			{
 				listEntry_.FriendData.mBravoSendPoint = visitingData_.mSendBravoData.mSendID;
@@ -533,7 +533,7 @@ public class FriendInfoDialog : PlayDataBase
 			if ((bool)iconTexture)
 			{
 				ObjectUtil.setTextureToSprite(icon_, iconTexture);
-				if (friendStatus == global::_NetTask.FRIEND_STATUS.CONFIRM || friendStatus == global::_NetTask.FRIEND_STATUS.NONCONFIRM)
+				if (friendStatus == global::_NetTask.FRIEND_STATUS.FRIEND_STATUS_CONFIRMED || friendStatus == global::_NetTask.FRIEND_STATUS.FRIEND_STATUS_REQUEST)
 				{
 					IconCaches instance = IconCaches.instance;
 					instance.add(visitingData_.mFriendID, iconTexture, bytes);

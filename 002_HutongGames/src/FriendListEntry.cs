@@ -29,7 +29,7 @@ public class FriendListEntry : MonoBehaviour
 		this.buttonVisit_.SetValueChangedDelegate(this.OnClickVisit);
 
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		AudioSource audioForClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.Click);
+		AudioSource audioForClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		this.buttonVisit_.soundOnClick = audioForClick;
 		this.buttonDelete_.soundOnClick = audioForClick;	// 削除ボタンにも再生
 
@@ -86,12 +86,12 @@ public class FriendListEntry : MonoBehaviour
 		this.textName_.Text = this.data_.mUserName;
 		switch (this.data_.mFriendStatus)
 		{
-		case _NetTask.FRIEND_STATUS.NONE:	// 未申請
+		case _NetTask.FRIEND_STATUS.FRIEND_STATUS_NONE:	// 未申請
 			this.textStatus_.Text = "フレンド未申請";
 			this.textStatus_.SetColor(Color.cyan);
 			break;
 
-		case _NetTask.FRIEND_STATUS.DOING:	// 申請中
+		case _NetTask.FRIEND_STATUS.FRIEND_STATUS_REQUEST:	// 申請中
 			this.textStatus_.Text = "フレンド申請中";
 			this.textStatus_.SetColor(FriendListEntry.RequestedColor);
 
@@ -147,7 +147,7 @@ public class FriendListEntry : MonoBehaviour
 
 	public void OnClickRequest(IUIObject obj)
 	{
-		this.parent_.OnRequestBeFriend(this.data_, _NetTask.APOLLO_FRIEND_REQ_TYPE.SEARCH);
+		this.parent_.OnRequestBeFriend(this.data_, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_FROM_SEARCH_DEFAULT);
 	}
 	
 	////////////////////////////////////////////////////////////////////////////

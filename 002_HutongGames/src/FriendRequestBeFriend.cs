@@ -93,7 +93,7 @@ public class FriendRequestBeFriend : MonoBehaviour
 		mHeader.mTwitterID = mUserData.mTwitterID;
 		mHeader.mDateTime = DOCMTimeUtil.UTCToSecNow();
 		mHeader.mFlags = 0u;
-		mHeader.mMessageType = MESSAGE_TYPE.FREIND_REQ;
+		mHeader.mMessageType = MESSAGE_TYPE.REQUEST_BE_MY_FRIEND;
 		mHeader.mRequestID = 0uL;
 		return sendMessageReqPacket;
 	}
@@ -154,26 +154,26 @@ public class FriendRequestBeFriend : MonoBehaviour
 	{
 		task_.Proc();
 		TaskBase.TASK_STAT tASK_STAT = task_.GetStat();
-		if (tASK_STAT != TaskBase.TASK_STAT.FINISHED)
+		if (tASK_STAT != TaskBase.TASK_STAT.STAT_DONE)
 		{
 			return;
 		}
 		SendMessageRepPacket sendMessageRepPacket = task_.GetResult() as SendMessageRepPacket;
 		switch (sendMessageRepPacket.mServerResult.reply_code)
 		{
-		case SERVER_RESULT.SR_SUCCESS:
-			updateFriend(FRIEND_STATUS.NONCONFIRM);
+		case SERVER_RESULT.SERVER_RESULT_OK:
+			updateFriend(FRIEND_STATUS.FRIEND_STATUS_REQUEST);
 			task_.Term();
 			task_ = null;
 			mode_.Set(MODE.RESULT);
 			break;
-		case SERVER_RESULT.SR_ERROR_MAX_FRIEND:
+		case SERVER_RESULT.SERVER_RESULT_NG_FRIEND_NUM_MAX:
 			task_.Term();
 			task_ = null;
 			mode_.Set(MODE.MAXFRIEND);
 			break;
-		case SERVER_RESULT.SR_ERROR_ALREADY_FRIEND:
-			updateFriend(FRIEND_STATUS.CONFIRM);
+		case SERVER_RESULT.SERVER_RESULT_NG_FRIEND_ALREADY:
+			updateFriend(FRIEND_STATUS.FRIEND_STATUS_CONFIRMED);
 			task_.Term();
 			task_ = null;
 			mode_.Set(MODE.ALREADY);

@@ -30,6 +30,8 @@ public class GameStatic
 	public const string EmptyLine6 = "------";
 
 	public const string ClubMatchRaceName = "クラブ対戦";
+	// 初心者レースの券に期間の代わりに出す文字列
+	public const string B_RACE_NAME_ALT = "初心者レース";
 
 	// 牧場名キー接頭辞
 	public const string FarmNameKeyPrefix = "FNAME";

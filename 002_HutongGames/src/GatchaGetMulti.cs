@@ -49,10 +49,10 @@ public class GatchaGetMulti : ItemGetMultiBase {
 		// メッセージ表示
 		switch (type)
 		{
-		case DOCMParam.GatchaType.Item:
+		case DOCMParam.GatchaType.FOOD:
 			title_.Text = "以下のエサを入手しました";
 			break;
-		case DOCMParam.GatchaType.Horse:
+		case DOCMParam.GatchaType.SRA:
 			title_.Text = "以下のガチャ馬を入手しました";
 			break;
 		default:
@@ -157,14 +157,14 @@ public class GatchaGetMulti : ItemGetMultiBase {
 	// 売却ボタンを押した
 	private void onClickSellHorse(IUIObject obj) {
 		if ( onClickDelegate_ != null ) {
-			onClickDelegate_( base.gameObject, (int)ScrollItemHorse.Menu.SELL );
+			onClickDelegate_( base.gameObject, ItemGetMultiBase.ReturnCode_ToSellHose );
 		}
 	}
 
 	// メダルボタンを押した
 	private void onClickMoveToMedal(IUIObject obj) {
 		if ( onClickDelegate_ != null ) {
-			onClickDelegate_( base.gameObject, (int)ScrollItemHorse.Menu.MOVE_TO_MEDAL );
+			onClickDelegate_( base.gameObject, ItemGetMultiBase.ReturnCode_ToMedal );
 		}
 	}
 }

@@ -257,7 +257,7 @@ public class HorseButtonUI2 : MonoBehaviour {
             //カードアニメーション再生
             if (mHorseData.IsGatchaRaceHorse())
             {
-                back_.gameObject.GetComponent<UIAutoSpriteAnim>().PlayAnim((int)DOCMParam.GatchaCardAnimType.GATCHA_CARD_ANIM_BASE);
+                back_.gameObject.GetComponent<UIAutoSpriteAnim>().PlayAnim(1);
 
                 if (mHorseData.mEvoFuncFlag > 0 && mHorseData.mEvoHeredityFlag == 1 && mHorseData.mEvoBreedingLimit == 1)
                 {
@@ -687,7 +687,7 @@ public class HorseButtonUI2 : MonoBehaviour {
 		Texture2D horseCardTexture = AssetBundleManager.ResourcesLoad(textureName) as Texture2D;
 		if(horseCardTexture){
 			dialogDB.setTexture(horseCardTexture, new Rect(0, 0, 1.0f, 1.0f), 
-			                    horseCardTexture.width, horseCardTexture.height);
+			                    horseCardTexture.width, horseCardTexture.height, null);
 		}
 
 		dialogDB.createDialog(id, onClick, true, -22);
@@ -721,7 +721,7 @@ public class HorseButtonUI2 : MonoBehaviour {
 			Texture2D horseCardTexture = AssetBundleManager.ResourcesLoad("umao_004") as Texture2D;
 			if(horseCardTexture){
 				dialogDB.setTexture(horseCardTexture, new Rect(0, 0, 1.0f, 1.0f), 
-				                    horseCardTexture.width, horseCardTexture.height);
+				                    horseCardTexture.width, horseCardTexture.height, null);
 			}
 
 			dialogDB.setString(CommonDialog.ParamID.ItemNum, context.mUserData.mGrowParam.mFinishCostCP);
@@ -742,7 +742,7 @@ public class HorseButtonUI2 : MonoBehaviour {
 			UnityEngine.GameObject.Destroy (dialog);			//ダイアログをけす
 			MainMenuCamera.LockCamera(false);
 			if(buttonNo == 1){	//1のときはCPショップ
-				GameContext.instance.sendMessage(GameContext.MessageID.Param0, (int)ShopDB.CurrencySelect.CP);
+				GameContext.instance.sendMessage(GameContext.MessageID.Param0, 3);
 				GameContext.loadSceneAdditive(GameContext.Scene.Shop);
 			}
 		}

@@ -876,9 +876,9 @@ public class HorseMove : MonoBehaviour
 			
 				switch (raceProgram.mRaceGrade) {
 
-				case GRADE.G1:
-				case GRADE.G2:
-				case GRADE.G3:
+				case GRADE.RACE_GRADE_G1:
+				case GRADE.RACE_GRADE_G2:
+				case GRADE.RACE_GRADE_G3:
 					winNextMotion = MOTION_ID.MID_WIN_NORMAL_01;
 					break;
 

@@ -139,7 +139,7 @@ public class HorseTotal : MonoBehaviour
 		else{
 			
 			//	get appropriated value.
-			int	best = (int)DOCMParam.getAppropriateGrade( prevHorsePower, _NetTask.RACE_DIFFICULTY_TYPE.RACE_DIFFICULTY_TYPE_NORMAL );
+			int	best = (int)DOCMParam.getAppropriateGrade( prevHorsePower, _NetTask.RACE_DIFFICULTY_TYPE.RACE_DIFFICULTY_NORMAL );
 			if ( best > 4 )
 			{//	SSは4. それ以降はなし.
 				//	if grade is over SS, set to result.

@@ -267,7 +267,7 @@ public class ImageTest : MonoBehaviour
         var dialogDB = context.mCommonDialogDB;
         setString(dialogDB);
         dialog_ = dialogDB.createDialog(
-            CommonDialog.ID.OwnerIconCreate, OnClickDialog, true);
+            CommonDialog.ID.OwnerIconCreate, OnClickDialog, true, CommonDialog.DefaultZOffset);
         GameContext.unloadAssets();
     }
 
@@ -762,7 +762,7 @@ public class ImageTest : MonoBehaviour
             var dialogDB = GameContext.instance.mCommonDialogDB;
             setString(dialogDB);
             dialog_ = dialogDB.createDialog(
-                CommonDialog.ID.OwnerIconDelete, OnClickDeleteDialog, true);
+                CommonDialog.ID.OwnerIconDelete, OnClickDeleteDialog, true, CommonDialog.DefaultZOffset);
         }
     }
 
@@ -1108,7 +1108,7 @@ public class ImageTest : MonoBehaviour
             unlockUI();
             context.stopIndicator();
             dialog_ = dialogDB.createDialog(
-                CommonDialog.ID.OwnerIconFail, OnClickDialog, true);
+                CommonDialog.ID.OwnerIconFail, OnClickDialog, true, CommonDialog.DefaultZOffset);
             yield break;
         }
 
@@ -1136,12 +1136,12 @@ public class ImageTest : MonoBehaviour
             }
 
             dialog_ = dialogDB.createDialog(
-                CommonDialog.ID.OwnerIconSuccess, OnClickDialog, true);
+                CommonDialog.ID.OwnerIconSuccess, OnClickDialog, true, CommonDialog.DefaultZOffset);
         }
         else
         {
             dialog_ = dialogDB.createDialog(
-                CommonDialog.ID.OwnerIconFail, OnClickDialog, true);
+                CommonDialog.ID.OwnerIconFail, OnClickDialog, true, CommonDialog.DefaultZOffset);
         }
 
         unlockUI();
@@ -1193,7 +1193,7 @@ public class ImageTest : MonoBehaviour
             unlockUI();
             context.stopIndicator();
             dialog_ = dialogDB.createDialog(
-                CommonDialog.ID.OwnerIconFail, OnClickDialog, true);
+                CommonDialog.ID.OwnerIconFail, OnClickDialog, true, CommonDialog.DefaultZOffset);
             yield break;
         }
 
@@ -1218,12 +1218,12 @@ public class ImageTest : MonoBehaviour
             clippedImage_.gameObject.SetActive(false);
 
             dialog_ = dialogDB.createDialog(
-                CommonDialog.ID.OwnerIconDeleteSuccess, OnClickDialog, true);
+                CommonDialog.ID.OwnerIconDeleteSuccess, OnClickDialog, true, CommonDialog.DefaultZOffset);
         }
         else
         {
             dialog_ = dialogDB.createDialog(
-                CommonDialog.ID.OwnerIconFail, OnClickDialog, true);
+                CommonDialog.ID.OwnerIconFail, OnClickDialog, true, CommonDialog.DefaultZOffset);
         }
         
         unlockUI();

@@ -281,12 +281,12 @@ public class InAppBilling : MonoBehaviour {
 				task_.Proc();
 
 				switch( task_.GetStat() ) {
-				case TaskBase.TASK_STAT.RESULTED:
+				case TaskBase.TASK_STAT.STAT_DONE:
 					{
 						VerifyIABRepPacket reply = (VerifyIABRepPacket)task_.GetResult();
 
 						switch( reply.mServerResult.reply_code ) {
-						case SERVER_RESULT.OK:
+						case SERVER_RESULT.SERVER_RESULT_OK:
 							{
 								int numSkuDetails = getNumSkuDetails();
 								Debug.Log( "getNumSkuDetails() = " + numSkuDetails );
@@ -323,7 +323,7 @@ public class InAppBilling : MonoBehaviour {
 								//数( アイテム )
 								for (int j = 0; j < reply.mObjectData.Length; j++)
 								{
-									if (reply.mObjectData[j].mObjectType != ARTICLES.INVALID)
+									if (reply.mObjectData[j].mObjectType != (int)OBJECT_TYPE.NONE)
 									{
 										itemcnt++;
 									}
@@ -361,30 +361,30 @@ public class InAppBilling : MonoBehaviour {
 							}
 							break;
 
-						case SERVER_RESULT.ALREADY_VERIFIED:
+						case SERVER_RESULT.SERVER_RESULT_NG_IAP_DUPLICATE:
 							{
 								// この場合は何もしない
 							}
 							break;
-						case SERVER_RESULT.ERROR_INVALID_ITEM_ID:
+						case SERVER_RESULT.SERVER_RESULT_NG_IAP_VERIFY_INVALID:
 							{
 								consume( itemIDs[ i ] );
 							}
 							break;
 
 						//既にこの商品を2個以上持っているため、消費されませんでした
-						case SERVER_RESULT.USER_HOLD_MANY_CONSUMABLE:
+						case SERVER_RESULT.SERVER_RESULT_NG_IAP_IGNORED:
 							{
 							}
 							break;
 
 
-						case SERVER_RESULT.ERROR_INVALID_STAMINA:
+						case SERVER_RESULT.SERVER_RESULT_NG_EX_AP_FULL:
 							{
 							}
 							break;
 
-						case SERVER_RESULT.ERROR_INVALID_ITEM_NUM:
+						case SERVER_RESULT.SERVER_RESULT_NG_INVENTORY_FULL:
 							{
 							}
 							break;
@@ -401,7 +401,7 @@ public class InAppBilling : MonoBehaviour {
 					}
 					break;
 
-				case TaskBase.TASK_STAT.FAILED:
+				case TaskBase.TASK_STAT.STAT_ERROR:
 					{
 						VerifyIABRepPacket reply = (VerifyIABRepPacket)task_.GetResult();
 						ObjectUtil.destroyTask( ref task_ );

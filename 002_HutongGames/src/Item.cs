@@ -176,18 +176,18 @@ public class Item : MonoBehaviour
 
         switch (iteminfo.mObjectCategory)
         {
-            case ObjectParam.OBJECT_CATEGORY.BREED:
+            case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_BREEDING_ITEM:
                 // For example, a limit of 5 locks the row at level 4 but not at level 5.
                 isLock = data.mOwnerRankLimit > shopLevelBreedingItem ? true : false;
                 break;
 
-            case ObjectParam.OBJECT_CATEGORY.FEED:
+            case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD:
                 isLock = data.mOwnerRankLimit > shopLevelFeed ? true : false;
                 isParams = true;
                 break;
 
-            case ObjectParam.OBJECT_CATEGORY.RACE_FIELD:
-            case ObjectParam.OBJECT_CATEGORY.MENU:
+            case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_SELL_LAND:
+            case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_UNLOCK:
                 // In these two categories only RACE_LAND and MENU_1019 can lock; every other type
                 // stays unlocked.
                 if (data.mBuy.mObjectType == (int)OBJECT_TYPE.RACE_LAND)
@@ -202,7 +202,7 @@ public class Item : MonoBehaviour
                 break;
 
 
-            case ObjectParam.OBJECT_CATEGORY.ITEM:
+            case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM:
                 switch (iteminfo.mObjectType)
                 {
                     case OBJECT_TYPE.ITEM_TRIAN_NARROW:
@@ -277,7 +277,7 @@ public class Item : MonoBehaviour
         // details.
         priceButton_.SetValueChangedDelegate(OnClickBuy);
         GetComponent<UIButton>().SetValueChangedDelegate(this.OnClickIcon);
-        priceButton_.soundOnClick = gameContext.mAudioDB.get(AudioDB.Category.System, (int)AudioDBSystemTable.CURSOR_EXEC);
+        priceButton_.soundOnClick = gameContext.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.kettei);
     }
     
     //アイテムのデータをセットする

@@ -73,12 +73,12 @@ public class ItemGetAnimation : MonoBehaviour {
 
         switch (rarity) 
 		{
-		case (int)RARITY_TYPE.NORMAL: 
-		case (int)RARITY_TYPE.SILVER:
+		case (int)Rarity.None: 
+		case (int)Rarity.C:
 			this._audio = card_wipe_normal.GetComponent<AudioSource>();
 			this.state_ = State.RotNormal;
 			break;
-		case (int)RARITY_TYPE.GOLD:
+		case (int)Rarity.UC:
 			this._audio = card_wipe_gold.GetComponent<AudioSource>();
 			this.rareID = 0 + 2;
 			initRotRare();

@@ -1,6 +1,6 @@
 using System.Collections;
-using ObjectParam;
-using CommonDialog;
+using static ObjectParam;
+using static CommonDialog;
 using UnityEngine;
 
 public class ItemGetDialog : MonoBehaviour
@@ -125,10 +125,10 @@ public class ItemGetDialog : MonoBehaviour
     private void setSE()
     {
         AudioDB audio = GameContext.instance.mAudioDB;
-        button1_.soundOnClick = audio.get(AudioDB.Category.System, (int)AudioDB.DefaultEntry.System_OK1);
-        close_.soundOnClick = audio.get(AudioDB.Category.System, (int)AudioDB.DefaultEntry.System_Cancel);
+        button1_.soundOnClick = audio.get(AudioDB.Category.System, (int)AudioDB.System.ok);
+        close_.soundOnClick = audio.get(AudioDB.Category.System, (int)AudioDB.System.cancel);
 
-        AudioSource se = audio.get(AudioDB.Category.System, (int)AudioDB.DefaultEntry.System_Allbutton);
+        AudioSource se = audio.get(AudioDB.Category.System, (int)AudioDB.System.reward_up_02);
         StartCoroutine(playSE(se));
     }
 
@@ -212,7 +212,7 @@ public class ItemGetDialog : MonoBehaviour
 
         ObjectUtil.setTextureToSpriteSizeLimited(imageIcon_, image, uvRect, texWidth, texHeight);
 
-        if (info.mObjectCategory == OBJECT_CATEGORY.FOOD)
+        if (info.mObjectCategory == OBJECT_CATEGORY.OBJ_CATEGORY_FOOD)
         {
             AddParams.AddParamInfo ai;
             if (GameContext.instance.mAddParams.TryGetAddParamInfo(info.mObjectType, out ai))
@@ -419,62 +419,62 @@ public class ItemGetDialog : MonoBehaviour
 
         switch (category)
         {
-            case OBJECT_CATEGORY.MONEY:
+            case OBJECT_CATEGORY.OBJ_CATEGORY_POINT:
                 {
                     icon = pointIcon_;
                 }
                 break;
 
-            case OBJECT_CATEGORY.BARN:
-            case OBJECT_CATEGORY.BARN_DEVICE:
-            case OBJECT_CATEGORY.BARN_DESIGN:
-            case OBJECT_CATEGORY.DEVICE:
+            case OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY:
+            case OBJECT_CATEGORY.OBJ_CATEGORY_OTHER_FACILITY:
+            case OBJECT_CATEGORY.OBJ_CATEGORY_DATACENTER:
+            case OBJECT_CATEGORY.OBJ_CATEGORY_COMMUNICATION:
                 {
                     icon = facilityIcon_;
                 }
                 break;
 
-            case OBJECT_CATEGORY.LAND:
+            case OBJECT_CATEGORY.OBJ_CATEGORY_SELL_LAND:
                 {
                     icon = landIcon_;
                 }
                 break;
 
-            case OBJECT_CATEGORY.GRASS:
-            case OBJECT_CATEGORY.GRASSDOT:
-            case OBJECT_CATEGORY.ROAD:
-            case OBJECT_CATEGORY.ROADDOT:
+            case OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_AP_EFF:
+            case OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_FLOWER:
+            case OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_TREE:
+            case OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_OTHER:
                 {
                     icon = decoIcon_;
                 }
                 break;
 
-            case OBJECT_CATEGORY.FOOD:
+            case OBJECT_CATEGORY.OBJ_CATEGORY_FOOD:
                 {
                     icon = foodIcon_;
                 }
                 break;
 
-            case OBJECT_CATEGORY.ITEM_SADDLE:
+            case OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_MASK:
                 {
                     icon = harnessIcon_;
                 }
                 break;
 
-            case OBJECT_CATEGORY.CARE_MATERIAL:
+            case OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_BANDAGE:
                 {
                     icon = bandageIcon_;
                 }
                 break;
 
-            case OBJECT_CATEGORY.ITEM_SILKS:
+            case OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_SHADOW:
                 {
                     icon = shadowIcon_;
                 }
                 break;
 
-            case OBJECT_CATEGORY.NICKNAME:
-            case OBJECT_CATEGORY.PRESET_NICKNAME:
+            case OBJECT_CATEGORY.OBJ_CATEGORY_NICK_NAME_UPPER:
+            case OBJECT_CATEGORY.OBJ_CATEGORY_NICK_NAME_LOWER:
                 {
                     icon = nicknameIcon_;
                 }
@@ -594,7 +594,7 @@ public class ItemGetDialog : MonoBehaviour
             GameObject dialog = Instantiate(itemGetDialogPrefab_, pos, Quaternion.identity) as GameObject;
             SceneRoot.addChild(dialog);
 
-            CommonDialog.ID id = (CommonDialog.ID)((buy) ? CommonDialog.ID.GetBuyItem : CommonDialog.ID.GetItem);
+            CommonDialog.ID id = (CommonDialog.ID)((buy) ? CommonDialog.ID.PurchaceItem : CommonDialog.ID.GetItem);
             dialog.GetComponent<ItemGetDialog>().set(obj, onClickDelegate, showMask, id, type);
 
             return dialog;
@@ -621,7 +621,7 @@ public class ItemGetDialog : MonoBehaviour
             GameObject dialog = Instantiate(itemGetDialogPrefab_, pos, Quaternion.identity) as GameObject;
             SceneRoot.addChild(dialog);
 
-            CommonDialog.ID id = (CommonDialog.ID)((buy) ? CommonDialog.ID.GetBuyItem : CommonDialog.ID.GetItem);
+            CommonDialog.ID id = (CommonDialog.ID)((buy) ? CommonDialog.ID.PurchaceItem : CommonDialog.ID.GetItem);
             dialog.GetComponent<ItemGetDialog>().set(info, onClickDelegate, showMask, id, type);
 
             return dialog;
@@ -642,7 +642,7 @@ public class ItemGetDialog : MonoBehaviour
             GameObject dialog = Instantiate(itemGetDialogPrefab_, pos, Quaternion.identity) as GameObject;
             SceneRoot.addChild(dialog);
 
-            CommonDialog.ID id = (CommonDialog.ID)((buy) ? CommonDialog.ID.GetBuyItem : CommonDialog.ID.GetItem);
+            CommonDialog.ID id = (CommonDialog.ID)((buy) ? CommonDialog.ID.PurchaceItem : CommonDialog.ID.GetItem);
             dialog.GetComponent<ItemGetDialog>().set(horse, onClickDelegate, showMask, id, type);
 
             return dialog;
@@ -733,55 +733,55 @@ public class ItemGetDialog : MonoBehaviour
             CommonDialog.ID msgID = CommonDialog.ID.GetItem;
             switch (reason)
             {
-                case _NetTask.RewardReason.RACE_WIN:
+                case _NetTask.RewardReason.REWARD_FOR_WIN:
                     {
                         msgID = CommonDialog.ID.RewardForWin;
                     }
                     break;
 
-                case _NetTask.RewardReason.CONTINUATION_WIN: //連続優勝
+                case _NetTask.RewardReason.REWARD_FOR_IN3: //連続優勝
                     {
                         msgID = CommonDialog.ID.RewardForIN3;
                     }
                     break;
 
-                case _NetTask.RewardReason.TITLE:
+                case _NetTask.RewardReason.REWARD_FOR_IN5:
                     {
                         msgID = CommonDialog.ID.RewardForIN5;
                     }
                     break;
 
-                case _NetTask.RewardReason.TIME_RECORD:
+                case _NetTask.RewardReason.REWARD_FOR_TIME:
                     {
                         msgID = CommonDialog.ID.RewardForTime;
                     }
                     break;
 
-                case _NetTask.RewardReason.VICTORY_NO1:
+                case _NetTask.RewardReason.REWARD_FOR_RIVAL:
                     {
                         msgID = CommonDialog.ID.RewardForRival;
                     }
                     break;
 
-                case _NetTask.RewardReason.CONSECUTIVE_ORDER:
+                case _NetTask.RewardReason.REWARD_FOR_RANK:
                     {
                         msgID = CommonDialog.ID.RewardForRank;
                     }
                     break;
 
-                case _NetTask.RewardReason.ESTIMATE_RUNNING:
+                case _NetTask.RewardReason.REWARD_FOR_RECORD:
                     {
                         msgID = CommonDialog.ID.RewardForMyRecord;
                     }
                     break;
 
-                case _NetTask.RewardReason.NONE:
+                case _NetTask.RewardReason.REWARD_FOR_NONE:
                     {
                         msgID = CommonDialog.ID.RewardForNone;
                     }
                     break;
 
-                case _NetTask.RewardReason.EVENT:
+                case _NetTask.RewardReason.REWARD_FOR_EVENT:
                     {
                         if (vsBonusType == VSBonusType_None)
                         {
@@ -809,7 +809,7 @@ public class ItemGetDialog : MonoBehaviour
                     }
                     break;
 
-                case _NetTask.RewardReason.VS_BONUS:
+                case _NetTask.RewardReason.REWARD_FOR_VS_BONUS:
                     {
                         vsBonus = true;
                         msgID = CommonDialog.ID.VSBonus;
@@ -817,7 +817,7 @@ public class ItemGetDialog : MonoBehaviour
                     }
                     break;
 
-                case _NetTask.RewardReason.TIMEBONUS_EP:
+                case _NetTask.RewardReason.REWARD_FOR_TIME_BONUS_EP:
                     {
                         msgID = CommonDialog.ID.TimeBonusEP;
                         type = BackType.Rich;
@@ -831,19 +831,19 @@ public class ItemGetDialog : MonoBehaviour
                     }
                     break;
 
-                case _NetTask.RewardReason.TIMEBONUS_ITEM:
+                case _NetTask.RewardReason.REWARD_FOR_TIME_BONUS_OBJ:
                     {
                         db.setString(CommonDialog.ParamID.ItemNum, obj.mNum);
                         msgID = CommonDialog.ID.TimeBonusItem;
                         type = BackType.Rich;
                     }
                     break;
-                case _NetTask.RewardReason.CLUB_REWARD:
+                case _NetTask.RewardReason.REWARD_FOR_CLUB_WIN:
                     {
                         msgID = CommonDialog.ID.ClubReward;
                     }
                     break;
-                case _NetTask.RewardReason.REWARD_STAMINA_FIRST_MATCH:
+                case _NetTask.RewardReason.REWARD_FOR_FIRST_MATCH:
                     {
                         dialog.GetComponent<ItemGetDialog>().is_repletion = (gameContext.mMatchRewardRemain == 0) ? false : true;
                         dialog.GetComponent<ItemGetDialog>().repletion_string_text = "初顔合せ　" + "残" + gameContext.mMatchRewardRemain;
@@ -857,7 +857,7 @@ public class ItemGetDialog : MonoBehaviour
                         type = BackType.Rich;
                     }
                     break;
-                case _NetTask.RewardReason.REWARD_FOR_STAMINA_FIRST_MATCH_SPECIAL:
+                case _NetTask.RewardReason.REWARD_FOR_FIRST_MATCH_SPECIAL:
                     {
                         msgID = CommonDialog.ID.REWARD_FOR_FIRST_MATCH_SPECIA;
                         type = BackType.Rich;

@@ -303,7 +303,7 @@ public class ItemSP : Item
             // タマテボックスイラストを生成
             Texture2D tex = flag ? IconTextureLoader.loadCPT(menuItem.mBuy.mNum) : IconTextureLoader.loadItem("TAMATEBAKO");
             ObjectUtil.setTextureToSprite(imageIcon_, tex);
-			setIcon(ObjectParam.OBJECT_CATEGORY.ITEM);
+			setIcon(ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM);
 		}
 		// セットでない場合
 		else {
@@ -367,7 +367,7 @@ public class ItemSP : Item
 				IconTextureLoader.setIconSizeLimited(imageIcon_, data_.mBuy);
 
                 // 変更後パラメータの表示
-                if (objectParam.mObjectCategory == ObjectParam.OBJECT_CATEGORY.APPEND) {
+                if (objectParam.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD) {
                     // 変更後アイコン表示
                     GameObject obj = (GameObject)Instantiate(paramObject_);
                     obj.transform.parent = this.transform;
@@ -397,12 +397,12 @@ public class ItemSP : Item
                 // タグ表記
                 switch (objectParam.mObjectCategory) {
 					// FEED
-				case ObjectParam.OBJECT_CATEGORY.APPEND:
+				case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD:
 					category_ = Category_Feed;
                     break;
                 // ITEM
-                case ObjectParam.OBJECT_CATEGORY.ITEM:
-                case ObjectParam.OBJECT_CATEGORY.TROPHY:
+                case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM:
+                case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_BREEDING_ITEM:
                     category_ = Category_Item;
                     break;
 				// OTHERS 

@@ -100,7 +100,7 @@ public class ItemUse : MonoBehaviour
     {
         task_.Proc();
         _NetTask.TaskBase.TASK_STAT taskResult = task_.GetStat();
-        if( _NetTask.TaskBase.TASK_STAT.DONE == taskResult )
+        if( _NetTask.TaskBase.TASK_STAT.STAT_DONE == taskResult )
         {
             _NetTask.UseItemRepPacket response = task_.GetResult() as _NetTask.UseItemRepPacket;
             result_ = response.mServerResult.reply_code;

@@ -43,7 +43,7 @@ public class Lottery : MonoBehaviour, IGatchaInfo
 		}
 		public _NetTask.ObjectData getPrevPayObject()
 		{
-			if ((info_.mGatchaType & _NetTask.GatchaInfo.GatchaType.DISCOUNT) != 0 && info_.mUserDrawCount <= 1)
+			if ((info_.mGatchaType & _NetTask.GATCHA_TYPE.GATCHA_TYPE_FIRST_SALE) != 0 && info_.mUserDrawCount <= 1)
 			{
 				return info_.mPaySale;
 			}
@@ -51,7 +51,7 @@ public class Lottery : MonoBehaviour, IGatchaInfo
 		}
 		public _NetTask.ObjectData getPayObject()
 		{
-			return		getPayObject(info_);
+			return		Lottery.getPayObject(info_);
 		}
 		public void updatePayNumText()
 		{
@@ -202,7 +202,7 @@ public class Lottery : MonoBehaviour, IGatchaInfo
 	}
 	public static _NetTask.ObjectData getPayObject(_NetTask.GatchaInfo info)
 	{
-		if ((info.mGatchaType & _NetTask.GatchaInfo.GatchaType.DISCOUNT) != 0 && info.mUserDrawCount <= 0)
+		if ((info.mGatchaType & _NetTask.GATCHA_TYPE.GATCHA_TYPE_FIRST_SALE) != 0 && info.mUserDrawCount <= 0)
 		{
 			return info.mPaySale;
 		}
@@ -216,7 +216,7 @@ public class Lottery : MonoBehaviour, IGatchaInfo
 	public 	void	Start()
 	{
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		AudioSource okBuy = audioDB.get(AudioDB.Category.System, AudioDB.System.BUY_OK);
+		AudioSource okBuy = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.kettei);
 
 		GatchaSet gatchaSet0 = getGatchaSet(0);
 		if (gatchaSet0 != null)
@@ -237,7 +237,7 @@ public class Lottery : MonoBehaviour, IGatchaInfo
 	private void setBuyLimit(_NetTask.GatchaInfo info, SpriteText limitText, int buttonIndex)
 	{
 		StringBuilder stb = GameStatic.getTempStrBuilder();
-		if ((info.mGatchaType & _NetTask.GatchaInfo.GatchaType.LIMITED) == 0)
+		if ((info.mGatchaType & _NetTask.GATCHA_TYPE.GATCHA_TYPE_NUM_LIMIT_USER) == 0)
 		{
 			limitText.Text = string.Empty;
 			setButtonEnable(buttonIndex, true);
@@ -427,7 +427,7 @@ public class Lottery : MonoBehaviour, IGatchaInfo
 	{
 		GatchaSet gatchaSet = getGatchaAddSet();
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		AudioSource okBuy = audioDB.get(AudioDB.Category.System, AudioDB.System.LIST_OUT);
+		AudioSource okBuy = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		if (gatchaSet != null) 
 		{
 			listButton_.gameObject.SetActive(false);

@@ -62,7 +62,7 @@ public class LotteryList : HorseListBase
 		chanceVal_.SetValueChangedDelegate(OnChanceVal);
 
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		closeButton_.soundOnClick = audioDB.get(AudioDB.Category.System, AudioDB.System.BACK);
+		closeButton_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.cancel);
 	}
 	protected override void OnDestroy()
 	{
@@ -89,7 +89,7 @@ public class LotteryList : HorseListBase
 		categoryIconObject_ = categoryIconHolder.gameObject;
 		SpriteText	title, subTitle;
 		var type = DOCMParam.getGatchaType(info);
-		if (type == DOCMParam.GatchaType.HORSE)
+		if (type == DOCMParam.GatchaType.SRA)
 		{
 			foodBase_.SetActive(false);
 			title = sraTitle_;

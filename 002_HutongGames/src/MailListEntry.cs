@@ -56,8 +56,8 @@ public class MailListEntry : MonoBehaviour
         ObjectUtil.setTextureToSprite(icon_, texture2D);
 
         AudioDB db = GameContext.instance.mAudioDB;
-        AudioSource src = db.get(AudioDB.Category.System, (int)AudioDB.System.Accept);
-        if (msg.mMessageType == _NetTask.MESSAGE_TYPE.APOLLO_FRIEND_MSG_AP_INVITE)
+        AudioSource src = db.get(AudioDB.Category.System, (int)AudioDB.System.ok);
+        if (msg.mMessageType == _NetTask.MESSAGE_TYPE.REQUEST_BE_MY_FRIEND)
         {
             accept_.Text = "承認";
 
@@ -74,7 +74,7 @@ public class MailListEntry : MonoBehaviour
                 detail_.SetValueChangedDelegate(OnClickVisit);
             }
         }
-        else if (msg.mMessageType == _NetTask.MESSAGE_TYPE.APOLLO_FRIEND_MSG_AP_VISIT_REQ)
+        else if (msg.mMessageType == _NetTask.MESSAGE_TYPE.REQUEST_FOOTPRINT)
         {
             accept_.Text = "詳細";
             accept_.SetValueChangedDelegate(OnClickVisit);
@@ -105,7 +105,7 @@ public class MailListEntry : MonoBehaviour
         ObjectUtil.setTextureToSprite(icon_, texture2D);
 
         AudioDB db = GameContext.instance.mAudioDB;
-        AudioSource src = db.get(AudioDB.Category.System, (int)AudioDB.System.Accept);
+        AudioSource src = db.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
         accept_.Text = "詳細";
         accept_.SetValueChangedDelegate(OnClickVisit);
@@ -120,23 +120,23 @@ public class MailListEntry : MonoBehaviour
 
     public void OnClickAccept(IUIObject obj)
     {
-        parent_.OnClickReplyMessage(data_, _NetTask.MESSAGE_TYPE.APOLLO_FRIEND_MSG_AP_INVITE_OK);
+        parent_.OnClickReplyMessage(data_, _NetTask.MESSAGE_TYPE.REPLY_BE_MY_FRIEND_OK);
     }
 
     public void OnCllickDeny(IUIObject obj)
     {
-        parent_.OnClickReplyMessage(data_, _NetTask.MESSAGE_TYPE.APOLLO_FRIEND_MSG_AP_INVITE_NG);
+        parent_.OnClickReplyMessage(data_, _NetTask.MESSAGE_TYPE.REPLY_BE_MY_FRIEND_NG);
     }
 
     public void OnClickVisit(IUIObject obj)
     {
         if (null != data_)
         {
-            parent_.OnClickVisit(data_, _NetTask.APOLLO_FRIEND_REQ_TYPE.APOLLO_FRIEND_REQ_T_NONE);
+            parent_.OnClickVisit(data_, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_NONE);
         }
         else if (null != bravo_)
         {
-            parent_.OnClickVisit(bravo_, _NetTask.APOLLO_FRIEND_REQ_TYPE.APOLLO_FRIEND_REQ_T_GET_VS_DETAIL);
+            parent_.OnClickVisit(bravo_, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_FROM_BRAVO);
         }
     }
 };

@@ -5,7 +5,6 @@
 //
 
 using UnityEngine;
-using _3DCG;
 
 public class MedalShopDialog : FarmMedalShopDialog
 {

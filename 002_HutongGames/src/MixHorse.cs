@@ -451,10 +451,10 @@ public class MixHorse : CategoryIconHolderSimple
 	/// </summary>
 	private void setAudio(){
 		AudioDB mPartsType = GameContext.instance.mAudioDB;
-		AudioSource systemButton1 = mPartsType.get(AudioDB.Category.System, (int)AudioDB.SystemSE.BtnDecide);
-		AudioSource systemButton2 = mPartsType.get(AudioDB.Category.System, (int)AudioDB.SystemSE.BtnBack);
+		AudioSource systemButton1 = mPartsType.get(AudioDB.Category.System, (int)AudioDB.System.kettei);
+		AudioSource systemButton2 = mPartsType.get(AudioDB.Category.System, (int)AudioDB.System.cancel);
 		
-		barDownSE_ = mPartsType.get(AudioDB.Category.System, (int)AudioDB.SystemSE.BarExit).gameObject;
+		barDownSE_ = mPartsType.get(AudioDB.Category.System, (int)AudioDB.System.window_close_b).gameObject;
 
 		backNextButton.soundOnClick = systemButton2;
 		backButton.soundOnClick = systemButton2;
@@ -578,7 +578,7 @@ public class MixHorse : CategoryIconHolderSimple
 			objectData.mObjectType = (ushort)objectID;
 			ObjectParam.ObjectInfo objectInfo;
 			if((GameContext.instance.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)objectID,out objectInfo))  
-			   && objectInfo.mObjectCategory != ObjectParam.OBJECT_CATEGORY.ITEM_HORSE && objectID != 0){
+			   && objectInfo.mObjectCategory != ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_HORSE && objectID != 0){
 				sendObjectFather.Add(objectData);
 
 				GameObject fatherCard = (GameObject)Instantiate(cardItem);
@@ -620,7 +620,7 @@ public class MixHorse : CategoryIconHolderSimple
 			objectData.mObjectType = (ushort)objectID;
 			ObjectParam.ObjectInfo objectInfo;
 			if((GameContext.instance.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)objectID,out objectInfo))  
-			   && objectInfo.mObjectCategory != ObjectParam.OBJECT_CATEGORY.ITEM_HORSE && objectID != 0){
+			   && objectInfo.mObjectCategory != ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_HORSE && objectID != 0){
 				sendObjectMother.Add(objectData);
 
 				GameObject motherCard = (GameObject)Instantiate(cardItem);
@@ -1467,10 +1467,10 @@ public class MixHorse : CategoryIconHolderSimple
 		while(task != null) {
 			task.Proc();
 			switch(task.GetStat()) {
-			case _NetTask.TaskBase.TASK_STAT.SUSPEND:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 				var result = task.GetResult() as _NetTask.MixHorseRepPacket;
 				Debug.Log("MixHorseRepPacket mServerResult: " +result.mServerResult.reply_code);
-				if(result.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK) {
+				if(result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
 					//使用した物を所持品から消す
 					useItem(mHelperItem);//アイテム
 					useHorse(result.mHorseID);//馬
@@ -1662,7 +1662,7 @@ public class MixHorse : CategoryIconHolderSimple
 					task = null;
 				} else {
 					switch(result.mServerResult.reply_code){
-					case _NetTask.SERVER_RESULT.HORSE_NOT_EXSIT:
+					case _NetTask.SERVER_RESULT.SERVER_ERROR_DB_DATA_NOT_FOUND:
 						backNextButton.gameObject.SetActive(false);
 
 						rarityIcon.gameObject.SetActive(false);
@@ -1677,7 +1677,7 @@ public class MixHorse : CategoryIconHolderSimple
                         CommonDialog.createInstance ("競馬の殿堂", "\n\n　エラー\u300097 \n\n 殿堂馬選択画面に移動します　", 
 					                             Dialog_, -28f, 0, 0, true, 378, 600);
 						yield break;
-					case _NetTask.SERVER_RESULT.ITEM_NUM_SHORT_ERR:
+					case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_INVENTORY_NOT_ENOUGH:
 						backNextButton.gameObject.SetActive(false);
 						rarityIcon.gameObject.SetActive(false);
 						flashSuccessObj.SetActive(false);
@@ -1691,7 +1691,7 @@ public class MixHorse : CategoryIconHolderSimple
 					             Dialog_, -28f, 0, 0, true, 378, 600);
 						yield break;
 						
-					case _NetTask.SERVER_RESULT.SYSTEM_ERROR:
+					case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_EX_AP_FULL:
 						backNextButton.gameObject.SetActive(false);
 						rarityIcon.gameObject.SetActive(false);
 						flashSuccessObj.SetActive(false);

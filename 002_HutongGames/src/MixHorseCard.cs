@@ -20,7 +20,7 @@ public class MixHorseCard : MonoBehaviour
 		if(btn_ != null)
 		{
 			AudioDB audio = GameContext.instance.mAudioDB;
-			AudioSource source = audio.get(AudioDB.Category.System, (int)AudioDB.System.DECISION);
+			AudioSource source = audio.get(AudioDB.Category.System, (int)AudioDB.System.kettei);
 			btn_.soundOnClick = source;
 		}
 	}

@@ -80,7 +80,7 @@ public class MixHorseHelp : MonoBehaviour {
 	void Start () 
 	{
 		AudioDB audio = GameContext.instance.mAudioDB;
-		AudioSource source = audio.get(AudioDB.Category.System, (int)AudioDB.System.ATTENTION);
+		AudioSource source = audio.get(AudioDB.Category.System, (int)AudioDB.System.kokuchi);
 		buttonHelp_.soundOnClick = source;
 		
 		buttonHelp_.SetValueChangedDelegate(OnClickHelp);

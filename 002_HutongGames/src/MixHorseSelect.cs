@@ -73,7 +73,7 @@ public class MixHorseSelect : CategoryIconHolder
 		mGameCtx.setMainCamera( m_main_camera_obj.GetComponent <Camera>() ); 
 		help.SetActive (false);
 
-		if (GameStatic.getPrefInt (GameStatic.PrefKey.evo_help01) == 0) {
+		if (GameStatic.getPrefInt (GameStatic.PrefKey.evo_help01, 0) == 0) {
 			HelpStart ();
 			GameStatic.setPrefInt (GameStatic.PrefKey.evo_help01, 1);
 		}
@@ -82,8 +82,8 @@ public class MixHorseSelect : CategoryIconHolder
 	private IEnumerator Start()
 	{
 		AudioDB db = GameContext.instance.mAudioDB;
-		AudioSource sound_kettei02 = db.get (AudioDB.Category.System, (int)AudioDB.System.EZC_Kettei02);
-		AudioSource sound_cansel = db.get (AudioDB.Category.System, (int)AudioDB.System.EZC_Cansel);
+		AudioSource sound_kettei02 = db.get (AudioDB.Category.System, (int)AudioDB.System.kettei);
+		AudioSource sound_cansel = db.get (AudioDB.Category.System, (int)AudioDB.System.cancel);
 		buttonClose_.soundOnClick = sound_cansel;
 		buttonClose_.SetValueChangedDelegate( OnClickClose );
 		buttonHelp_.soundOnClick = sound_cansel;
@@ -240,14 +240,14 @@ public class MixHorseSelect : CategoryIconHolder
 			task.Proc ();		
 
 		    stat = task.GetStat ();
-			if (stat != _NetTask.TaskBase.TASK_STAT.RES) {
+			if (stat != _NetTask.TaskBase.TASK_STAT.STAT_DONE) {
 				yield return null;
 				continue;
 			}
 			_NetTask.GetMixHorseReceipeRepPacket res = task.GetResult () as _NetTask.GetMixHorseReceipeRepPacket;
 
 			Debug.Log ("GetMixHorseReceipeRepPacket mServerResult: " + res.mServerResult.reply_code);
-			if (res.mServerResult.reply_code == _NetTask.SERVER_RESULT.PROCESSED) {
+			if (res.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
 				MixHorseList.Clear ();
 				groupIdList.Clear ();
 				MixHorseList.AddRange (res.mReceipe);

@@ -55,7 +55,7 @@ public class MixPanelPrefab : MonoBehaviour
 		rarityString = temp2;
 
 		AudioDB db = GameContext.instance.mAudioDB;
-		AudioSource sound_kettei02 = db.get (AudioDB.Category.System, (int)AudioDB.System.EZC_Kettei02);
+		AudioSource sound_kettei02 = db.get (AudioDB.Category.System, (int)AudioDB.System.kettei);
 		button.soundOnClick = sound_kettei02;
 	}
 	public void OnClick( IUIObject obj )
@@ -72,8 +72,8 @@ public class MixPanelPrefab : MonoBehaviour
 		if (frameNo0.Count == 0 || frameNo1.Count == 0) {
 			frameNo0.AddRange (horse.mFrame [0].mObjectType);
 			frameNo1.AddRange (horse.mFrame [1].mObjectType);
-			needNum0 = horse.mFrame [0].mNeedNum;
-			needNum1 = horse.mFrame [1].mNeedNum;
+			needNum0 = (int)horse.mFrame [0].mNeedNum;
+			needNum1 = (int)horse.mFrame [1].mNeedNum;
 		}
 		return checkItemNum ();
 	}
@@ -85,8 +85,8 @@ public class MixPanelPrefab : MonoBehaviour
 		if (frameNo0.Count == 0 || frameNo1.Count == 0) {
 			frameNo0.AddRange (horse.mFrame [0].mObjectType);
 			frameNo1.AddRange (horse.mFrame [1].mObjectType);
-			needNum0 = horse.mFrame [0].mNeedNum;
-			needNum1 = horse.mFrame [1].mNeedNum;
+			needNum0 = (int)horse.mFrame [0].mNeedNum;
+			needNum1 = (int)horse.mFrame [1].mNeedNum;
 		}
 
 		orijinHorse.set (HorseData.mOriginalHorse, HorseData.mOriginalHorse.mUniqueID);

@@ -24,6 +24,9 @@ public class NetworkStateSync : Photon.MonoBehaviour
 	// プレイヤー(PhotonPlayer.ID)ごとの到達状態
 	Dictionary<int, NETWORK_STATE> m_player_states = new Dictionary<int, NETWORK_STATE>();
 
+	bool m_is_race_start = false;		// レース中か
+	byte m_master_client_switch_count = 0;	// レース中にマスタークライアントが替わった回数
+
 	void Awake() {
 		// マッチング画面からレース画面まで持ち越す
 		DontDestroyOnLoad(gameObject);
@@ -67,6 +70,25 @@ public class NetworkStateSync : Photon.MonoBehaviour
 	[PunRPC]
 	void sendState(int state, PhotonMessageInfo info) {
 		m_player_states[info.sender.ID] = (NETWORK_STATE)state;
+	}
+
+	// レースが始まったら、マスタークライアントの交代を数える（結果に載せて送る）
+	public void SetRaceStart(bool is_start) {
+		m_is_race_start = is_start;
+	}
+
+	public bool GetMasterClientSwitchFlag() {
+		return 0 < m_master_client_switch_count;
+	}
+
+	public byte GetMasterClientSwitchCount() {
+		return m_master_client_switch_count;
+	}
+
+	void OnMasterClientSwitched(PhotonPlayer newMasterClient) {
+		if (m_is_race_start && m_master_client_switch_count < byte.MaxValue) {
+			m_master_client_switch_count++;
+		}
 	}
 
 	void OnPhotonPlayerDisconnected(PhotonPlayer player) {

@@ -1,16 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Gallop;
-using DOCMParam;
 using _NetTask;
-using Gallop.Live;
 using System;
-using LibraryModule;
-using EmbedUmaAsset;
-using Gallop.SandBox;
-using GallopUI;
-using Gallop.SandBox.Aovs;
 
 public class Ouen : MonoBehaviour
 {
@@ -344,7 +336,7 @@ public class Ouen : MonoBehaviour
         }
         // 音の再生
         var audioDB = GameContext.instance.mAudioDB;
-        var system  = audioDB.get(AudioDB.Category.System, (int)SYSTEM_SE.SELECT);
+        var system  = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.kettei);
         if (button_Bank != null)
         {
             button_Bank.soundOnClick = system;
@@ -468,7 +460,7 @@ public class Ouen : MonoBehaviour
             {
                 return;
             }
-            RaceProgram s;
+            DOCMParam.RaceProgram s;
             _NetTask.DMatchProgram dprogram = races.Find((_NetTask.DMatchProgram x) => x.mDMatchProgramID == mYell_[i].mDMatchProgramID);
             mGameCtx.mRaceParam.TryGetRaceProgram(dprogram.mRaceID, out s);
 
@@ -478,7 +470,7 @@ public class Ouen : MonoBehaviour
             GameObject prefab;
 
             // 芝・ダート用のプレハブを使い分ける
-            if (num == (int)RaceTicketItem.Type.TYPE_DIRT)
+            if (num == (int)ticket.Type.TYPE_DIRT)
             {
                 prefab = GameObject.Instantiate(dirt_scrollPrefab) as GameObject;
             }
@@ -500,11 +492,11 @@ public class Ouen : MonoBehaviour
         int num = 0;
         if (g_type == DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF)
         {
-            num = (int)RaceTicketItem.Type.TYPE_TURF;
+            num = (int)ticket.Type.TYPE_TURF;
         }
         else
         {
-            num = (int)RaceTicketItem.Type.TYPE_DIRT;
+            num = (int)ticket.Type.TYPE_DIRT;
         }
         return num;
     }

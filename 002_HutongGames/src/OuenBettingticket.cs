@@ -236,7 +236,7 @@ public class OuenBettingticket : MonoBehaviour
 		}
 
 		AudioDB mAudio = GameContext.instance.mAudioDB;
-		AudioSource soundDecide = mAudio.get(AudioDB.Category.System, eSE.SEApplication);
+		AudioSource soundDecide = mAudio.get(AudioDB.Category.System, (int)AudioDB.System.kettei);
 
 		if (W01_01 != null) { W01_01.soundOnClick = soundDecide; }
 		if (W01_02 != null) { W01_02.soundOnClick = soundDecide; }

@@ -220,10 +220,10 @@ public class OuenHorseInfoPopup : MonoBehaviour
 			task_.Proc();
 
 			_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-			if(stat == _NetTask.TaskBase.TASK_STAT.TASK_DONE) {
+			if(stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE) {
 				// 完了
 				_NetTask.HorseMemoRepPacket packet = task_.GetResult() as _NetTask.HorseMemoRepPacket;
-				if (packet.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+				if (packet.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 				{	// 正常終了
 					GameContext context_gc = GameContext.instance;
 
@@ -583,10 +583,10 @@ public class OuenHorseInfoPopup : MonoBehaviour
 			setRaceRights(horseData_.mSpRaceCount);
 
 			// ポテンシャル表示
-			bool speedBoost = DOCMParam.IsPotentialBoosted(horseData_, DOCMParam.POTENTIAL_BOOST.SPEED);
-			bool staminaBoost = DOCMParam.IsPotentialBoosted(horseData_, DOCMParam.POTENTIAL_BOOST.STAMINA);
-			bool sharpBoost = DOCMParam.IsPotentialBoosted(horseData_, DOCMParam.POTENTIAL_BOOST.SHARP);
-			bool gutBoost = DOCMParam.IsPotentialBoosted(horseData_, DOCMParam.POTENTIAL_BOOST.GUTS);
+			bool speedBoost = DOCMParam.IsPotentialBoosted(horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SPEED);
+			bool staminaBoost = DOCMParam.IsPotentialBoosted(horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_STAMINA);
+			bool sharpBoost = DOCMParam.IsPotentialBoosted(horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SHARPNESS);
+			bool gutBoost = DOCMParam.IsPotentialBoosted(horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_GUTS);
 			setPotential(DOCMParam.GetPotentialDigital(horseData_, 0), speedShoes_, speedBoost, DOCMParam.GetPotentialval(horseData_, 0));
 			setPotential(DOCMParam.GetPotentialDigital(horseData_, 1), staminaShoes_, staminaBoost, DOCMParam.GetPotentialval(horseData_, 1));
 			setPotential(DOCMParam.GetPotentialDigital(horseData_, 2), sharpShoes_, sharpBoost, DOCMParam.GetPotentialval(horseData_, 2));

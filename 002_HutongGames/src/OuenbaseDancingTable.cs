@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
-using Galtavel;
-using Mst;
 using _NetTask;
 
 public class OuenbaseDancingTable : MonoBehaviour

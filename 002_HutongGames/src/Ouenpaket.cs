@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
-using Galtavel;
-using Mst;
 using _NetTask;
 
 public class Ouenpaket : MonoBehaviour
@@ -41,7 +39,7 @@ public class Ouenpaket : MonoBehaviour
             TaskBase.TASK_STAT stat = this.task_.GetStat();
             switch (stat)
             {
-                case TaskBase.TASK_STAT.GUI_RECV:
+                case TaskBase.TASK_STAT.STAT_DONE:
                     loop = false;
                     GetDatamatchYellRepPacket result = this.task_.GetResult() as GetDatamatchYellRepPacket;
                     GameStatic.instance.vsDataParam.mDMatchYellSetting.mYellLen = (ushort)result.mYellLen;
@@ -51,7 +49,7 @@ public class Ouenpaket : MonoBehaviour
 
                     break;
 
-                case TaskBase.TASK_STAT.GUI_FAILED:
+                case TaskBase.TASK_STAT.STAT_ERROR:
                     loop = false;
                     break;
             }
@@ -82,7 +80,7 @@ public class Ouenpaket : MonoBehaviour
             TaskBase.TASK_STAT stat = task_.GetStat();
             switch (stat)
             {
-                case TaskBase.TASK_STAT.GUI_RECV:
+                case TaskBase.TASK_STAT.STAT_DONE:
                     {
                         loop = false;
                         YellDatamatchHorseRepPacket result = task_.GetResult() as YellDatamatchHorseRepPacket;
@@ -97,13 +95,13 @@ public class Ouenpaket : MonoBehaviour
                             YellDatamatchHorseCoroutine(true);
                             yield return 0;
                         }
-                        else if (result.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_ANOTHER_ERR_1)
+                        else if (result.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_YELL_OUT_OF_TIME)
                         {
                             YellDatamatchHorseCoroutine(false);
                         }
                         break;
                     }
-                    case TaskBase.TASK_STAT.GUI_FAILED:
+                    case TaskBase.TASK_STAT.STAT_ERROR:
                     loop = false;
                     break;
                     }
@@ -128,7 +126,7 @@ public class Ouenpaket : MonoBehaviour
             TaskBase.TASK_STAT stat = task_.GetStat();
             switch (stat)
             {
-                case TaskBase.TASK_STAT.GUI_RECV:
+                case TaskBase.TASK_STAT.STAT_DONE:
                     {
                         FetchYelledRaceResultRepPacket result = task_.GetResult() as FetchYelledRaceResultRepPacket;
                         GameStatic.instance.vsDataParam.MRewardMedalNum = (int)result.mRewardMedalNum;
@@ -141,7 +139,7 @@ public class Ouenpaket : MonoBehaviour
                         break;
                     }
 
-                case TaskBase.TASK_STAT.GUI_FAILED:
+                case TaskBase.TASK_STAT.STAT_ERROR:
                     loop = false;
                     FetchYelledRaceResultCoroutine(false);
                     break;
@@ -168,7 +166,7 @@ public class Ouenpaket : MonoBehaviour
             TaskBase.TASK_STAT stat = task_.GetStat();
             switch (stat)
             {
-                case TaskBase.TASK_STAT.GUI_RECV:
+                case TaskBase.TASK_STAT.STAT_DONE:
 
                     GameStatic.instance.vsDataParam.result_GetYellHistoryRepPacket = task_.GetResult() as GetYellHistoryRepPacket;
 
@@ -177,7 +175,7 @@ public class Ouenpaket : MonoBehaviour
                     loop = false;
                     break;
 
-                case TaskBase.TASK_STAT.GUI_FAILED:
+                case TaskBase.TASK_STAT.STAT_ERROR:
                     loop = false;
                     yield return 0;
                     GetYellHistoryCoroutine(false);
@@ -251,7 +249,7 @@ public class Ouenpaket : MonoBehaviour
         while (true)
         {
             task_.Proc();
-            if (this.task_.GetStat() == _NetTask.TaskBase.TASK_STAT.GUI_RECV)
+            if (this.task_.GetStat() == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
             {
                 FetchReplayVsDataRepPacket packet = (FetchReplayVsDataRepPacket)this.task_.GetResult();
 
@@ -261,26 +259,19 @@ public class Ouenpaket : MonoBehaviour
                 {
                     case _NetTask.SERVER_RESULT.SERVER_RESULT_OK:
                         break;
-                    case _NetTask.SERVER_RESULT.REPLAY_DATA_ERROR:
+                    case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_RACEDATA_NOT_FOUND:
                         {
                             recvData = true;
 
                             GameContext gameCtx = GameContext.instance;
                             break;
                         }
-                    case _NetTask.SERVER_RESULT.REPLAY_STOPPED:
+                    case _NetTask.SERVER_RESULT.SERVER_RESULT_DATAMATCH_NOT_AVAILABLE:
                         {
                             string title = "お知らせ";
                             string content = "只今リプレイ機能を停止しております。\nご迷惑をお掛けしております";
 
-                            CommonDialog.createInstance(
-                                isDivTimerButton: false,
-                                isSingleButton: true,
-                                isClosable: false,
-                                title: title,
-                                content: content,
-                                onClickButton: OnClickReplay,
-                                posYOffset: -29);
+                            CommonDialog.createInstance(false, true, false, title, content, OnClickReplay, null, null, true, -29, true);
                             packet = null;
 
                             ObjectUtil.destroyTask(ref task_);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Mst;
 using _NetTask;
 public class Ouenticket : MonoBehaviour
 {
@@ -381,7 +380,7 @@ public class Ouenticket : MonoBehaviour
             extrasize = 9;
         }
         this._text_raceName.Text = builder.ToString();
-        DOCMStringUtil.raceNameAutoScaleEx(this._text_raceName.Text, this._text_raceName.gameObject, 27 + extrasize);
+        DOCMStringUtil.raceNameAutoScaleEx(this._text_raceName.Text, this._text_raceName.gameObject, 27 + extrasize, 1f);
 
 
 
@@ -392,8 +391,8 @@ public class Ouenticket : MonoBehaviour
         builder.Append(" ");
         builder.Append(DOCMStringUtil.getGroundTypeStr(locprg.mGroundType, (int)locprg.mCourseID));
 
-        if (locprg.mInOutType == (uint)DOCMParam.INOUT_TYPE.IN)
-            builder.AppendFormat("{0} ", DOCMStringUtil.getInOutTypeStr(DOCMParam.INOUT_TYPE.IN));
+        if (locprg.mInOutType == (uint)DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT)
+            builder.AppendFormat("{0} ", DOCMStringUtil.getInOutTypeStr(DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT));
         builder.Append(' ');
         builder.Append(locprg.mDistance);
         builder.Append(' ');
@@ -420,40 +419,40 @@ public class Ouenticket : MonoBehaviour
     {
         switch (course)
         {
-            case DOCMParam.COURSE.SAPPORO:
+            case DOCMParam.COURSE.COURSE_SAPPORO:
                 courseBG.SetState(0);
                 break;
-            case DOCMParam.COURSE.HAKODATE:
+            case DOCMParam.COURSE.COURSE_HAKODATE:
                 courseBG.SetState(1);
                 break;
-            case DOCMParam.COURSE.NIIGATA:
+            case DOCMParam.COURSE.COURSE_NIGATA:
                 courseBG.SetState(4);
                 break;
-            case DOCMParam.COURSE.FUKUSHIMA:
+            case DOCMParam.COURSE.COURSE_FUKUSHIMA:
                 courseBG.SetState(2);
                 break;
-            case DOCMParam.COURSE.NAKAYAMA:
+            case DOCMParam.COURSE.COURSE_NAKAYAMA:
                 courseBG.SetState(3);
                 break;
-            case DOCMParam.COURSE.CHUKYO:
+            case DOCMParam.COURSE.COURSE_CHUKYO:
                 courseBG.SetState(5);
                 break;
-            case DOCMParam.COURSE.KOKURA:
+            case DOCMParam.COURSE.COURSE_KOKURA:
                 courseBG.SetState(9);
                 break;
-            case DOCMParam.COURSE.KYOTO:
+            case DOCMParam.COURSE.COURSE_KYOTO:
                 courseBG.SetState(8);
                 break;
-            case DOCMParam.COURSE.HANSHIN:
+            case DOCMParam.COURSE.COURSE_HANSHIN:
                 courseBG.SetState(7);
                 break;
-            case DOCMParam.COURSE.TOKYO://東京
+            case DOCMParam.COURSE.COURSE_TOKYO://東京
                 courseBG.SetToggleState("11");
                 break;
-            case DOCMParam.COURSE.NAGOYA:
+            case DOCMParam.COURSE.COURSE_KAWASAKI:
                 courseBG.SetToggleState("12");
                 break;
-            case DOCMParam.COURSE.KYUUMA_KOUEN:
+            case DOCMParam.COURSE.COURSE_MORIOKA:
                 courseBG.SetState(6);
                 break;
     }
@@ -461,23 +460,8 @@ public class Ouenticket : MonoBehaviour
     void OnClickbutton_select_btndetail(IUIObject obj)
     {
 
-        CommonDialog.createInstance(
-           title: "応援詳細",
-           content: "応援一覧",
-           onClickButton: check_dialog,
-           posYOffset: -28f,
-           posYContOffset: 0,
-           posYStlOffset: -10f,
-           width: 500f,
-           height: 600f,
-           isClosable: false,
-           isSingleButton: true,
-           _memo: string.Empty,
-           _textleft: ouenbakenyelltype,
-           _textCenter: ouenbakenoz,
-           _textRight: ouenbakencount,
-           length_rate: 1.0f
-           );
+        CommonDialog.createInstance("応援詳細", "応援一覧", check_dialog, -28f, 0f, -10f, 500f, 600f,
+           true, false, false, string.Empty, ouenbakenyelltype, ouenbakenoz, ouenbakencount, 1.0f);
     }
 
     void OnClickbutton_Ouen(IUIObject obj)
@@ -515,19 +499,8 @@ public class Ouenticket : MonoBehaviour
 
     void Replay()
     {
-        CommonDialog.createInstance(
-               title: "応援",
-               content: "\n\n応援に成功した場合\nリプレイ視聴後に \nプレゼントボックスに\nアイテムが送られます。 \n ",
-               onClickButton: replay_dialog,
-               posYOffset: -28,
-               posYContOffset: 0.0f,
-               posYStlOffset: 0.0f,
-               isClosable: true,
-               dispTimer: 378,
-               width: 600
-
-
-               );
+        CommonDialog.createInstance("応援", "\n\n応援に成功した場合\nリプレイ視聴後に \nプレゼントボックスに\nアイテムが送られます。 \n ",
+               replay_dialog, -28, 0.0f, 0.0f, true, 378, 600);
     }
     void replay_dialog(GameObject dialog, int buttonNo)
     {

@@ -171,7 +171,7 @@ public class OwnersCupResultAnimation : MonoBehaviour
             semiFinalWinFukidashi.SetActive(false);
             semiFinalLoseFukidashi.SetActive(false);
 
-            audioSource = GameContext.instance.mAudioDB.get(AudioDB.Category.vsData, (int)AudioDB.EVsData.OwnersCupResultPreWin);
+            audioSource = GameContext.instance.mAudioDB.get(AudioDB.Category.vsData, (int)AudioDB.VsData.win001);
             if (audioSource != null) audioSource.Play();
         }
 
@@ -230,7 +230,7 @@ public class OwnersCupResultAnimation : MonoBehaviour
         animator.SetBool("SemiFinalReplay", true);
         semiFinalObjects.SetActive(true);
 
-        audioSource = GameContext.instance.mAudioDB.get(AudioDB.Category.vsData, (int)AudioDB.EVsData.OwnersCupResultSemifinalResult);
+        audioSource = GameContext.instance.mAudioDB.get(AudioDB.Category.vsData, (int)AudioDB.VsData.winABC);
         if (audioSource != null) audioSource.Play();
     }
 
@@ -256,7 +256,7 @@ public class OwnersCupResultAnimation : MonoBehaviour
         animator.SetTrigger("FinalAnim");
         finalObjects.SetActive(true);
 
-        audioSource = GameContext.instance.mAudioDB.get(AudioDB.Category.vsData, (int)AudioDB.EVsData.OwnersCupResultFinalResult);
+        audioSource = GameContext.instance.mAudioDB.get(AudioDB.Category.vsData, (int)AudioDB.VsData.winOPEN);
         if (audioSource != null) audioSource.Play();
     }
 

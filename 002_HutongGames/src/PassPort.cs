@@ -28,9 +28,9 @@ public class PassPort : MonoBehaviour
     private bool passport_is_update;
     private int count1;
     private int datatype4;
-    private static DateTime nextReloadTime_ = TORMEREXTimeUtil.UTCNow();
-    DateTime now = TORMEREXTimeUtil.getLocalNow();
-    ulong now_uni = TORMEREXTimeUtil.FromDateTime(TORMEREXTimeUtil.getLocalNow());
+    private static DateTime nextReloadTime_ = DOCMTimeUtil.UTCNow();
+    DateTime now = DOCMTimeUtil.getLocalNow();
+    ulong now_uni = DOCMTimeUtil.FromDateTime(DOCMTimeUtil.getLocalNow());
     private static int status = NONE;
 
     Dictionary<uint, _NetTask.PassportSchedule> ScheduleList_OYA = new Dictionary<uint, _NetTask.PassportSchedule>();
@@ -64,13 +64,13 @@ public class PassPort : MonoBehaviour
 
     void Update()
     {
-        now = TORMEREXTimeUtil.getLocalNow();
-        now_uni = TORMEREXTimeUtil.FromDateTime(now);
+        now = DOCMTimeUtil.getLocalNow();
+        now_uni = DOCMTimeUtil.FromDateTime(now);
         if (GameStatic.instance.passportStatic.SakusakuOpningTime > now_uni)
         {
-            DateTime dt2 = TORMEREXTimeUtil.FromUnixTime(GameStatic.instance.passportStatic.SakusakuOpningTime);
+            DateTime dt2 = DOCMTimeUtil.FromUnixTime(GameStatic.instance.passportStatic.SakusakuOpningTime);
             TimeSpan ts = dt2 - now;
-            textSakusaku_.Text = "サクサク\n開放中\n" + TORMEREXStringUtil.getRaceTimestring_data_passport(ts, "残り");
+            textSakusaku_.Text = "サクサク\n開放中\n" + DOCMStringUtil.getRaceTimestring_data_passport(ts, "残り");
         }
         else
         {
@@ -213,8 +213,8 @@ public class PassPort : MonoBehaviour
         for (int i = 0; i < mGameCtx.mUserData.mPassportInfo.Length; i++)
         {
             if (mGameCtx.mUserData.mPassportSchedule.Length <= i) continue;
-            if (mGameCtx.mUserData.mPassportSchedule[i].mDateTwrd <= System.Convert.ToUInt64(TORMEREXTimeUtil.FromDateTime(TORMEREXTimeUtil.getLocalNow())) ||
-              System.Convert.ToUInt64(TORMEREXTimeUtil.FromDateTime(TORMEREXTimeUtil.getLocalNow())) <= mGameCtx.mUserData.mPassportSchedule[i].mDateFrom) continue;
+            if (mGameCtx.mUserData.mPassportSchedule[i].mDateTwrd <= System.Convert.ToUInt64(DOCMTimeUtil.FromDateTime(DOCMTimeUtil.getLocalNow())) ||
+              System.Convert.ToUInt64(DOCMTimeUtil.FromDateTime(DOCMTimeUtil.getLocalNow())) <= mGameCtx.mUserData.mPassportSchedule[i].mDateFrom) continue;
 
             PassportInfoCheck[mGameCtx.mUserData.mPassportSchedule[i].mPassportID] = mGameCtx.mUserData.mPassportSchedule[i].mPassportID;
 
@@ -245,8 +245,8 @@ public class PassPort : MonoBehaviour
                 if (GameStatic.instance.passportStatic.UserPassportInfoList.ContainsKey(mGameCtx.mUserData.mPassportInfo[j].mPassportID))
                 {
 
-                    now = TORMEREXTimeUtil.getLocalNow();
-                    now_uni = TORMEREXTimeUtil.FromDateTime(now);
+                    now = DOCMTimeUtil.getLocalNow();
+                    now_uni = DOCMTimeUtil.FromDateTime(now);
                     if (GameStatic.instance.passportStatic.UserPassportInfoList[mGameCtx.mUserData.mPassportInfo[j].mPassportID].mDateTwrd > now_uni)
                     {//時間切れ以外なら必要
 

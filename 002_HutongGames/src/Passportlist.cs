@@ -29,11 +29,11 @@ public class Passportlist : MonoBehaviour
 	/// <summary>
 	/// 現在の時間を取得
 	/// </summary>
-	private DateTime now = TORMEREXTimeUtil.getLocalNow();
+	private DateTime now = DOCMTimeUtil.getLocalNow();
 	/// <summary>
 	/// 現在の時間をulong型に変換
 	/// </summary>
-	private ulong now_uni = TORMEREXTimeUtil.FromDateTime(TORMEREXTimeUtil.getLocalNow());
+	private ulong now_uni = DOCMTimeUtil.FromDateTime(DOCMTimeUtil.getLocalNow());
 
 	/// <summary>
 	/// パスポートで取得できるアイテム詳細
@@ -182,7 +182,7 @@ public class Passportlist : MonoBehaviour
 	void Start()
 	{
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		AudioSource soundOnClick = audioDB.get(AudioDB.Category.System, (long)AudioDB.System.Click);
+		AudioSource soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.kettei);
 
 		buttonPassportExample.soundOnClick = soundOnClick;
 		buttonPassporDaysleft.soundOnClick = soundOnClick;
@@ -199,8 +199,8 @@ public class Passportlist : MonoBehaviour
 
 	public void setPassport( int datatype,uint mPassportID)
 	{		
-		now = TORMEREXTimeUtil.getLocalNow();
-		now_uni = TORMEREXTimeUtil.FromDateTime(now);
+		now = DOCMTimeUtil.getLocalNow();
+		now_uni = DOCMTimeUtil.FromDateTime(now);
 
 		id = Convert.ToInt32 (mPassportID);
 
@@ -283,8 +283,8 @@ public class Passportlist : MonoBehaviour
 	//	Onの表示タイプ取りに行く
 	// ************************************************************
 	private void DisplayOnOFF(){
-		now = TORMEREXTimeUtil.getLocalNow ();
-		now_uni = TORMEREXTimeUtil.FromDateTime (now);
+		now = DOCMTimeUtil.getLocalNow ();
+		now_uni = DOCMTimeUtil.FromDateTime (now);
 
 		bool[] passport_gameobject_activechecck = Enumerable.Repeat(false, 6).ToArray();
 
@@ -310,22 +310,22 @@ public class Passportlist : MonoBehaviour
 			passport_gameobject_activechecck [5] = true;
 
 			//場合次回の値段を変更するとき			
-			if (TORMEREXTimeUtil.FromUnixTime((System.UInt64)Convert.ToUInt32 (mNextPurchaseDate)) < now) {
+			if (DOCMTimeUtil.FromUnixTime((System.UInt64)Convert.ToUInt32 (mNextPurchaseDate)) < now) {
 				passport_gameobject_activechecck[3] = true;
 				passport_gameobject_activechecck[4] = true;
 				passport_gameobject_activechecck[5] = false;
 			}
 
-			TimeSpan passport_day = TORMEREXTimeUtil.FromUnixTime((System.UInt64)Convert.ToUInt32 (mDateTwrd))-now;
-			TimeSpan passport_count = TORMEREXTimeUtil.FromUnixTime((System.UInt64)Convert.ToUInt32 (mNextPurchaseDate))-now;
+			TimeSpan passport_day = DOCMTimeUtil.FromUnixTime((System.UInt64)Convert.ToUInt32 (mDateTwrd))-now;
+			TimeSpan passport_count = DOCMTimeUtil.FromUnixTime((System.UInt64)Convert.ToUInt32 (mNextPurchaseDate))-now;
 
 			if (mMaxReceiveCount > mLastReceivedDay && mPassportType == MPASSPORTTYPE_count) {
 				passportRemainingtext.Text = "後 " + (mMaxReceiveCount - mLastReceivedDay) + " 回";
 			
 			} else if (mPassportType == MPASSPORTTYPE_data && mDateTwrd > now_uni) {
-				passportRemainingtext.Text = TORMEREXStringUtil.getRaceTimestring_data_passport_count (passport_day,"後 ");
+				passportRemainingtext.Text = DOCMStringUtil.getRaceTimestring_data_passport_count (passport_day,"後 ");
 			} else if (mNextPurchaseDate > now_uni) {
-				passportRemainingtext.Text = TORMEREXStringUtil.getRaceTimestring_data_passport (passport_count,"まで後");
+				passportRemainingtext.Text = DOCMStringUtil.getRaceTimestring_data_passport (passport_count,"まで後");
 			} else if (mySchedule == null) {
 				
 				passport_gameobject_activechecck[2] = false;
@@ -606,21 +606,21 @@ public class Passportlist : MonoBehaviour
 
 		}
 		if (CPTOLL_CP < mPayObjmNum || CPTOLL_CP == 0) {
-			PurchaseFinishedCoroutine_list (_NetTask.SERVER_RESULT.SV_RESULT_LACK);
+			PurchaseFinishedCoroutine_list (_NetTask.SERVER_RESULT.SERVER_RESULT_NG_CP_NOT_ENOUGH);
 			return;
 		}
 
 
 		string s =  cptoll +  "を" + mPayObjmNum + "CP利用して\n『" + mPassportName + "』を購入します。\n\n よろしいでしょうか。 ";
-		CommonDialog.createInstance(isDim:true,isCloseWithAndroidtBackKey:true,isPushedCloseButtonDestroy:false,
-		                                      dialogTitle:"受付",
-		                                      text:s,
-		                                      OnClickYesOrOkButton:PurchaseIntention,
-		                                      okButtonBgTexture:null,
-		                                      yesButtonText:null,
-		                                      isVisibleNoButton:true,
-		                                      axisY:-28f,
-		                                      isNostarmp:true);
+		CommonDialog.createInstance(activeButton0:true,activeButton1:true,activeClose:false,
+		                                      title:"受付",
+		                                      msg:s,
+		                                      btDelegate:PurchaseIntention,
+		                                      iconTexture:null,
+		                                      iconText:null,
+		                                      showMask:true,
+		                                      z:-28f,
+		                                      centering:true);
 
 
 		text.Text =  ((mPayObjmObjectType == CPTOLL) ? (CPTOLLSTRING + mySchedule.mPayObj.mNum + string.Empty) : (mySchedule.mPayObj.mNum + string.Empty));
@@ -644,79 +644,79 @@ public class Passportlist : MonoBehaviour
 
 
 	public void PurchaseFinishedCoroutine_list (_NetTask.SERVER_RESULT sever_result) {
-		if (sever_result == _NetTask.SERVER_RESULT.SV_RESULT_OK) {
+		if (sever_result == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
 			buttonPassportCp_obj.SetActive (false);
 			buttonPassportRemaining_obj.SetActive (true);
 			datatype = 4;
 			DisplayOnOFF ();
-			CommonDialog.createInstance(dialogTitle: "受付",
-			                            text: "\n\n購入して頂きありがとうございます。本日分プレゼントボックスにお送りいたしました。\n ",
-			                            OnClickFinishedDialog:OnClickSimpleDialogEnd,
-			                            axisY: -26f,
+			CommonDialog.createInstance(title: "受付",
+			                            msg: "\n\n購入して頂きありがとうございます。本日分プレゼントボックスにお送りいたしました。\n ",
+			                            btDelegate:OnClickSimpleDialogEnd,
+			                            z: -26f, x: 0f, y: CommonDialog.DefaultPosY,
 			                            width: 500f,
-			                            height: 378f,isDim:true);
+			                            height: 378f,is_button:true);
 
 			passportPurchase = GameObject.Find ("CommonMenu/ScreenPlacementTop/PassPort");
 			if (passportPurchase != null) {
 				passportPurchase.GetComponent<PassPort> ().OnPassportReset ();
 			}
 
-		} else if (sever_result == _NetTask.SERVER_RESULT.SV_RESULT_PASSPORT_PURCHASE_NOT_PERIOD) {
+		} else if (sever_result == _NetTask.SERVER_RESULT.SERVER_RESULT_NOT_SELLING) {
 			buttonPassportCp_obj.SetActive (true);
 			buttonPassportRemaining_obj.SetActive (false);
-			CommonDialog.createInstance(dialogTitle: "受付",
-			                            text: "\n\n販売期間外です。\n ",
-			                            OnClickFinishedDialog:OnClickSimpleDialogEnd,
-			                            axisY: -26f,
+			CommonDialog.createInstance(title: "受付",
+			                            msg: "\n\n販売期間外です。\n ",
+			                            btDelegate:OnClickSimpleDialogEnd,
+			                            z: -26f, x: 0f, y: CommonDialog.DefaultPosY,
 			                            width: 500f,
-			                            height: 378f,isDim:true);
-		} else if (sever_result == _NetTask.SERVER_RESULT.SV_RESULT_PASSPORT_PURCHASE_INTERVAL) {
+			                            height: 378f,is_button:true);
+		} else if (sever_result == _NetTask.SERVER_RESULT.SERVER_RESULT_DUE_TO_PURCHASE_INTERVAL) {
 			buttonPassportCp_obj.SetActive (true);
 			buttonPassportRemaining_obj.SetActive (false);
-			CommonDialog.createInstance(dialogTitle: "受付",
-			                            text: "\n\n購入インターバル期間です。期間が終了するまでお待ちください。\n ",
-			                            OnClickFinishedDialog:OnClickSimpleDialogEnd,
-			                            axisY: -26f,
+			CommonDialog.createInstance(title: "受付",
+			                            msg: "\n\n購入インターバル期間です。期間が終了するまでお待ちください。\n ",
+			                            btDelegate:OnClickSimpleDialogEnd,
+			                            z: -26f, x: 0f, y: CommonDialog.DefaultPosY,
 			                            width: 500f,
-			                            height: 378f,isDim:true);
-		} else if (sever_result == _NetTask.SERVER_RESULT.SV_RESULT_PASSPORT_PURCHASE_ACTIVE_EXIST) {
+			                            height: 378f,is_button:true);
+		} else if (sever_result == _NetTask.SERVER_RESULT.SERVER_RESULT_PASSPORT_DUPLICATE) {
 			buttonPassportCp_obj.SetActive (true);
 			buttonPassportRemaining_obj.SetActive (false);
-			CommonDialog.createInstance(dialogTitle: "受付",
-			                            text: "\n\n有効なパスポートが残っています。\n ",
-			                            OnClickFinishedDialog:OnClickSimpleDialogEnd,
-			                            axisY: -26f,
+			CommonDialog.createInstance(title: "受付",
+			                            msg: "\n\n有効なパスポートが残っています。\n ",
+			                            btDelegate:OnClickSimpleDialogEnd,
+			                            z: -26f, x: 0f, y: CommonDialog.DefaultPosY,
 			                            width: 500f,
-			                            height: 378f,isDim:true);
-		} else if (sever_result == _NetTask.SERVER_RESULT.SV_RESULT_PASSPORT_NOT_AVAILABLE) {
+			                            height: 378f,is_button:true);
+		} else if (sever_result == _NetTask.SERVER_RESULT.SERVER_RESULT_REPURCHASE_DISABLED) {
 			buttonPassportCp_obj.SetActive (true);
 			buttonPassportRemaining_obj.SetActive (false);
-			CommonDialog.createInstance(dialogTitle: "受付",
-			                            text: "\n\n再購入できません。\n ",
-			                            OnClickFinishedDialog:OnClickSimpleDialogEnd,
-			                            axisY: -26f,
+			CommonDialog.createInstance(title: "受付",
+			                            msg: "\n\n再購入できません。\n ",
+			                            btDelegate:OnClickSimpleDialogEnd,
+			                            z: -26f, x: 0f, y: CommonDialog.DefaultPosY,
 			                            width: 500f,
-			                            height: 378f,isDim:true);
+			                            height: 378f,is_button:true);
 		
-		} else if (sever_result == _NetTask.SERVER_RESULT.SV_RESULT_LACK) {
+		} else if (sever_result == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_CP_NOT_ENOUGH) {
 			buttonPassportCp_obj.SetActive (true);
 			buttonPassportRemaining_obj.SetActive (false);
-			CommonDialog.createInstance(dialogTitle: "受付",
-			                            text: "\n\n購入の為のアイテムが足りません。\n ",
-			                            OnClickFinishedDialog:OnClickSimpleDialogEnd,
-			                            axisY: -26f,
+			CommonDialog.createInstance(title: "受付",
+			                            msg: "\n\n購入の為のアイテムが足りません。\n ",
+			                            btDelegate:OnClickSimpleDialogEnd,
+			                            z: -26f, x: 0f, y: CommonDialog.DefaultPosY,
 			                            width: 500f,
-			                            height: 378f,isDim:true);
+			                            height: 378f,is_button:true);
 
 		} else {
 			buttonPassportCp_obj.SetActive (true);
 			buttonPassportRemaining_obj.SetActive (false);
-			CommonDialog.createInstance(dialogTitle: "受付",
-			                            text: "\n\n購入に失敗しました\n再度購入してください。\n ",
-			                            OnClickFinishedDialog:OnClickSimpleDialogEnd,
-			                            axisY: -26f,
+			CommonDialog.createInstance(title: "受付",
+			                            msg: "\n\n購入に失敗しました\n再度購入してください。\n ",
+			                            btDelegate:OnClickSimpleDialogEnd,
+			                            z: -26f, x: 0f, y: CommonDialog.DefaultPosY,
 			                            width: 500f,
-			                            height: 378f,isDim:true);
+			                            height: 378f,is_button:true);
 		}
 		is_passportPurchase = true;
 	}

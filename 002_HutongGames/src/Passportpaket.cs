@@ -39,7 +39,7 @@ public class Passportpaket : MonoBehaviour
 			
 			switch(task_.GetStat())
 			{
-			case _NetTask.TaskBase.TASK_STAT.RSP_PARSE_NEXT:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 				_NetTask.GetUserGamePointRepPacket result_ = task_ .GetResult() as _NetTask.GetUserGamePointRepPacket;
 				
 				mGameCtx.mUserData.mGamePoint = result_.mGamePoint;
@@ -54,7 +54,7 @@ public class Passportpaket : MonoBehaviour
 				loop = false;
 				break;
 				
-			case _NetTask.TaskBase.TASK_STAT.TRANSPORT_ERROR:
+			case _NetTask.TaskBase.TASK_STAT.STAT_ERROR:
 				// ESP ERROR.
 				loop = false;
 				break;
@@ -85,7 +85,7 @@ public class Passportpaket : MonoBehaviour
 			
 			switch(task_.GetStat())
 			{
-			case _NetTask.TaskBase.TASK_STAT.RSP_PARSE_NEXT:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 				Action_bool = true;
 				loop = false;
 				
@@ -102,7 +102,7 @@ public class Passportpaket : MonoBehaviour
 				}
 				break;
 				
-			case _NetTask.TaskBase.TASK_STAT.TRANSPORT_ERROR:
+			case _NetTask.TaskBase.TASK_STAT.STAT_ERROR:
 				// ESP ERROR.
 				Action_bool = false;
 				loop = false;
@@ -133,13 +133,13 @@ public class Passportpaket : MonoBehaviour
 			
 			switch(task_.GetStat())
 			{
-			case _NetTask.TaskBase.TASK_STAT.RSP_PARSE_NEXT:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 				loop = false;
 
 				_NetTask.PurchasePassportRepPacket result_ = task_ .GetResult() as _NetTask.PurchasePassportRepPacket;
 				switch(result_.mServerResult.reply_code)
 				{
-				case _NetTask.SERVER_RESULT.SV_RESULT_OK:
+				case _NetTask.SERVER_RESULT.SERVER_RESULT_OK:
 					_NetTask.UserPassportInfo[] ccc = new _NetTask.UserPassportInfo[mGameCtx.mUserData.mUserPassportInfo.Length + 1];
 
 					ccc[mGameCtx.mUserData.mUserPassportInfo.Length] = result_.mUserPassportInfo;
@@ -160,7 +160,7 @@ public class Passportpaket : MonoBehaviour
 				PurchaseFinishedCoroutine(result_.mServerResult.reply_code);
 				break;
 				
-			case _NetTask.TaskBase.TASK_STAT.TRANSPORT_ERROR:
+			case _NetTask.TaskBase.TASK_STAT.STAT_ERROR:
 				// ESP ERROR.
 				loop = false;
 				break;

@@ -277,13 +277,13 @@ public class Pendingprefab : MonoBehaviour {
 
 				switch(testTask.GetStat())
 				{
-					case _NetTask.TaskBase.TASK_STAT.TASK_STAT_COMPLETED:
+					case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 					
 					_NetTask.ReceivePendingObjectRepPacket response = testTask.GetResult() as _NetTask.ReceivePendingObjectRepPacket;
 
 					UnityEngine.Debug.Log("ReceivePendingObjectRepPacket mServerResult: "+response.mServerResult.reply_code);
 
-					if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.TRAINING_SUCCESS)
+					if (response.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 					{
 						//アイテム受け取り
 						if(data.mObjectType == 15){
@@ -293,7 +293,7 @@ public class Pendingprefab : MonoBehaviour {
 							getItem(data.mObjectType , (int)response.mAddedCount);
 						}
 
-						GameContext.instance.mUserData.mGamePoint = (uint)response.mGamePoint;
+						GameContext.instance.mUserData.mGamePoint = response.mGamePoint;
 
 						UnityEngine.Debug.Log("set()");
 						set();

@@ -55,7 +55,7 @@ public class PresentBoxEntry : MonoBehaviour
 		// ボタン音をセット
 		AudioDB db = GameContext.instance.mAudioDB;
 		button_.soundOnClick = db.get(
-			AudioDB.Category.System, AudioDB.System.BUTTON_YES);
+			AudioDB.Category.System, (int)AudioDB.System.ok);
 	}
 
 	public bool isReceived()

@@ -32,7 +32,7 @@ public class PullDownMenu : MonoBehaviour
         button_ = gameObject.GetComponent<UIButton>();
 
         AudioDB db = GameContext.instance.mAudioDB;
-        AudioSource src = db.get(AudioDB.Category.System, (int)AudioDB.System.Accept);
+        AudioSource src = db.get(AudioDB.Category.System, (int)AudioDB.System.kettei);
 
         numMenus_ = numMenus;
 

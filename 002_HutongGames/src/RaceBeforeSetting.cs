@@ -386,7 +386,7 @@ public class RaceBeforeSetting : MonoBehaviour {
 		courseSetting();
 		skySetting();
 
-		if (context.mCurrRaceProgram.mRaceGrade == DOCMParam.GRADE.GRADE_G1)
+		if (context.mCurrRaceProgram.mRaceGrade == DOCMParam.GRADE.RACE_GRADE_G1)
 		{
 			starterCreate();
 			g1GoalCreate();
@@ -602,7 +602,7 @@ public class RaceBeforeSetting : MonoBehaviour {
 		HorseTextureChange2 horseTextureChange2 = horseMove.mHorseTextureChange2;
 		int gradeIndex = 0;
 		switch(context.mCurrRaceProgram.mRaceGrade){
-			case DOCMParam.GRADE.GRADE_G1: 
+			case DOCMParam.GRADE.RACE_GRADE_G1: 
 				gradeIndex = 5;
 				if(context.mCurrRaceProgram.mRaceID == 10){
 					gradeIndex = 0;
@@ -614,8 +614,8 @@ public class RaceBeforeSetting : MonoBehaviour {
 					gradeIndex = 4;
 				}
 				break; 
-			case DOCMParam.GRADE.GRADE_G2: gradeIndex = 3; break; 
-			case DOCMParam.GRADE.GRADE_G3: gradeIndex = 2; break; 
+			case DOCMParam.GRADE.RACE_GRADE_G2: gradeIndex = 3; break; 
+			case DOCMParam.GRADE.RACE_GRADE_G3: gradeIndex = 2; break; 
 		}
 		horseTextureChange2.m_raceGradeIndex = gradeIndex;
 		horseTextureChange2.m_skinIndex = m_plugin_import.GetRaceInitOut().entries[i].horse.furColor;
@@ -692,13 +692,13 @@ public class RaceBeforeSetting : MonoBehaviour {
 					}	
 			}else{
 				switch (weather){
-					case DOCMParam.WEATHER.WEATHER_SUNNY:
+					case DOCMParam.WEATHER.WEATHER_FINE:
 						id = 0; 
 						break;
 					case DOCMParam.WEATHER.WEATHER_RAINY:
 						id = 8;
 						break;
-					case DOCMParam.WEATHER.WEATHER_SUNCLOUD:
+					case DOCMParam.WEATHER.WEATHER_LIGHTRAINY:
 						id = 3;
 						break;
 					case DOCMParam.WEATHER.WEATHER_CLOUDY:
@@ -730,9 +730,9 @@ public class RaceBeforeSetting : MonoBehaviour {
 		if (m_course_obj == null) { return; }
 		int grade = 0;
 		switch (context.mCurrRaceProgram.mRaceGrade) {
-			case DOCMParam.GRADE.GRADE_G1: grade = 2; break;
-			case DOCMParam.GRADE.GRADE_G2:
-			case DOCMParam.GRADE.GRADE_G3:
+			case DOCMParam.GRADE.RACE_GRADE_G1: grade = 2; break;
+			case DOCMParam.GRADE.RACE_GRADE_G2:
+			case DOCMParam.GRADE.RACE_GRADE_G3:
 				grade = 1; break;
 		}
 		m_course_obj.GetComponent<ChangeAudience>().callStart(grade);
@@ -754,7 +754,7 @@ public class RaceBeforeSetting : MonoBehaviour {
 			Vector3 goalBoardPos = new Vector3(goalBoardPosCS.x, goalBoardPosCS.y, -goalBoardPosCS.z);
 			var trackid = context.mCurrRaceProgram.mTrackID;
 			GameObject hideGoal;
-			if ((int)DOCMParam.TRACK.TRACK_LONGCHAMP2 != trackid) {
+			if ((int)DOCMParam.TRACK_ID.TRACK_ID_LONGCHAMP_TURF_2400 != trackid) {
 				GameObject goal = m_course_obj.transform.Find("crs_longchamp").Find("goal").gameObject;
 				goal.transform.position = goalBoardPos;
 

@@ -301,7 +301,7 @@ public class RaceClubInfo : MonoBehaviour
 
 				DOCMParam.USER_TYPE ut = (DOCMParam.USER_TYPE)(byte)pluginImport_.GetRaceInitOut().entries[idx].horse.userType;
 
-				if (ut == DOCMParam.USER_TYPE.SIMULATION)
+				if (ut == DOCMParam.USER_TYPE.USER_TYPE_RACE_USERSIMULATED)
 				{
 					DOCMINIT_CS_RESULT.Entry entry = pluginImport_.GetRaceInitOut().entries[idx];
 					_NetTask.RaceUserData raceUserData = ctx.m_netRaceInitData.mRaceUserData[idx];

@@ -64,7 +64,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
 		switch((_NetTask.RaceCategory)mGameCtx.mCurrRaceInfomation.mCategory)
 		{
-		case _NetTask.RaceCategory.GradeRace4:
+		case _NetTask.RaceCategory.RACE_CATEGORY_HORSE_PROMOTE:
 			// グレード昇格レース
 			{
 				title_txt.Text = "昇格条件";
@@ -81,10 +81,10 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			}
 			break;
 
-		case _NetTask.RaceCategory.Normal2:
-		case _NetTask.RaceCategory.Normal3:
-		case _NetTask.RaceCategory.Normal4:
-		case _NetTask.RaceCategory.Normal6:
+		case _NetTask.RaceCategory.RACE_CATEGORY_G3:
+		case _NetTask.RaceCategory.RACE_CATEGORY_OPEN_SP:
+		case _NetTask.RaceCategory.RACE_CATEGORY_OPEN:
+		case _NetTask.RaceCategory.RACE_CATEGORY_ALLOWANCE:
 		{
 			// ライバル馬出現レース
 			bool isRival = false;
@@ -93,7 +93,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			for(int i = 0 ; i < 16 ; i++){
 				_NetTask.RACEPLAYER_TYPE type_ = (_NetTask.RACEPLAYER_TYPE)mGameCtx.m_raceInitData.mPlayerType[i];
 				
-				if((type_ & _NetTask.RACEPLAYER_TYPE.Rival) == _NetTask.RACEPLAYER_TYPE.Rival){
+				if((type_ & _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_RIVAL) == _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_RIVAL){
 					isRival = true;
 					
 					name_rival = m_plugin_import.GetRaceInitOut().entries[i].horse.name_s;
@@ -233,7 +233,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	}
 
 	public void onFinishRaceMatchInfo(){
-		if(mGameCtx.mCurrRaceProgram.mRaceGrade == DOCMParam.GRADE.GRADE0){
+		if(mGameCtx.mCurrRaceProgram.mRaceGrade == DOCMParam.GRADE.RACE_GRADE_ALLOWANCE){
 			//新馬は演出なしだから飛ばす
 			//一旦飛ばすのやめる
 			m_rs_state.Set(RACE_STATE.RS_STARTER);
@@ -341,7 +341,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
 		//芝/ダート
 		GameObject condBase4 = GameObject.Find("RaceMainGUI/window_under_gui_prefab/horse_info_text_2_prefab");
-		condBase4.GetComponent<SpriteText>().Text = DOCMStringUtil.getGroundTypeStr((DOCMParam.GROUND_TYPE)mGameCtx.mCurrHorseData.mGroundType);
+		condBase4.GetComponent<SpriteText>().Text = DOCMStringUtil.getGroundTypeStr((DOCMParam.GROUND_TYPE)mGameCtx.mCurrHorseData.mGroundType, 0);
 		condBase4.GetComponent<SpriteText>().Color = DOCMStringUtil.getGroundTypeStrColor((DOCMParam.GROUND_TYPE)mGameCtx.mCurrHorseData.mGroundType);
 		
 		//牡牝
@@ -351,7 +351,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		
 		//毛色,戦歴,獲得賞金
 		GameObject condBase6 = GameObject.Find("RaceMainGUI/window_under_gui_prefab/horse_info_text_3_prefab");
-		condBase6.GetComponent<SpriteText>().Text = DOCMStringUtil.getFurColorTypeStr((DOCMParam.FURCOLOR_TYPE)mGameCtx.mCurrHorseData.mFurColor) + " "+ mGameCtx.mCurrHorseData.mRaceCount+"戦"+mGameCtx.mCurrHorseData.mWinCount+"勝 "+DOCMStringUtil.getEarningStr(mGameCtx.mCurrHorseData.mEarnings);
+		condBase6.GetComponent<SpriteText>().Text = DOCMStringUtil.getFurColorTypeStr((DOCMParam.FURCOLOR_TYPE)mGameCtx.mCurrHorseData.mFurColor) + " "+ mGameCtx.mCurrHorseData.mRaceCount+"戦"+mGameCtx.mCurrHorseData.mWinCount+"勝 "+DOCMStringUtil.getEarningStr(mGameCtx.mCurrHorseData.mEarnings, true, DOCMStringUtil.EARNING_KERNING_TYPE.EARNING_KERNING_TYPE_NONE);
 		
 		
 		//馬の名前
@@ -368,8 +368,8 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		sb_.Append(" ");
 		sb_.Append(DOCMStringUtil.getGroundTypeStr(rp.mGroundType, (int)rp.mCourseID));
 		//脚質は省く
-		if(rp.mInOutType == (uint)DOCMParam.INOUT_TYPE.OUT){
-			sb_.Append(DOCMStringUtil.getInOutTypeStr(DOCMParam.INOUT_TYPE.OUT));
+		if(rp.mInOutType == (uint)DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT){
+			sb_.Append(DOCMStringUtil.getInOutTypeStr(DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT));
 		}
 		sb_.AppendFormat(" {0}m ", rp.mDistance);
 		mGameCtx.getRaceNameString(sb_);
@@ -378,7 +378,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
 		condBase8.GetComponent<SpriteText>().Text  = txt;
 
-		DOCMStringUtil.raceNameAutoScale(txt,condBase8);
+		DOCMStringUtil.raceNameAutoScale(txt,condBase8,33);
 		
 		
 		m_result_number_base_obj = m_gui_obj.transform.Find("window_under_gui_prefab/result_number_base_prefab").gameObject;
@@ -429,7 +429,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		DOCMParam.LEG_TYPE leg_type = (DOCMParam.LEG_TYPE)mGameCtx.mCurrHorseData.mLegType;
 		uint track_id = mGameCtx.mCurrRaceProgram.mTrackID;
 	
-		if (mGameCtx.m_curr_tutorial_id == 2) { leg_type = DOCMParam.LEG_TYPE.CENTER; }
+		if (mGameCtx.m_curr_tutorial_id == 2) { leg_type = DOCMParam.LEG_TYPE.LEG_TYPE_LAST_SPURT; }
 
 		m_course_map_comp.Init(course_id, leg_type, track_id);
 
@@ -474,8 +474,8 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	{
 		bool ret = false;
 		if((m_before_course_map_tex_state == COURSE_MAP_TEX.TEX1_ON) &&
-		   (m_plugin_import.GetRaceInitOut().entries[m_my_id].horse.legType == (uint)DOCMParam.LEG_TYPE.OUTSTICK) ||
-		 (m_plugin_import.GetRaceInitOut().entries[m_my_id].horse.legType == (uint)DOCMParam.LEG_TYPE.DIVERGENCE)){
+		   (m_plugin_import.GetRaceInitOut().entries[m_my_id].horse.legType == (uint)DOCMParam.LEG_TYPE.LEG_TYPE_STRETCH_RUNNER) ||
+		 (m_plugin_import.GetRaceInitOut().entries[m_my_id].horse.legType == (uint)DOCMParam.LEG_TYPE.LEG_TYPE_LAST_SPURT)){
 			ret = true;
 		}
 		return ret;
@@ -485,8 +485,8 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	bool isMotAssistResetTexOn()
 	{
 		bool ret = false;
-		if((m_plugin_import.GetRaceInitOut().entries[m_my_id].horse.legType == (uint)DOCMParam.LEG_TYPE.OUTSTICK) ||
-			(m_plugin_import.GetRaceInitOut().entries[m_my_id].horse.legType == (uint)DOCMParam.LEG_TYPE.DIVERGENCE)){
+		if((m_plugin_import.GetRaceInitOut().entries[m_my_id].horse.legType == (uint)DOCMParam.LEG_TYPE.LEG_TYPE_STRETCH_RUNNER) ||
+			(m_plugin_import.GetRaceInitOut().entries[m_my_id].horse.legType == (uint)DOCMParam.LEG_TYPE.LEG_TYPE_LAST_SPURT)){
 			ret = true;
 		}
 		return ret;
@@ -541,7 +541,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		
 		if(m_before_course_map_tex_state != m_course_map_tex_state)
 		{
-			if(!is_assist_mode && mGameCtx.mCurrHorseData.mLegType == (uint)DOCMParam.LEG_TYPE.FIRSTCOMER)
+			if(!is_assist_mode && mGameCtx.mCurrHorseData.mLegType == (uint)DOCMParam.LEG_TYPE.LEG_TYPE_FRONT_RUNNER)
 			{
 				m_course_map_tex_state = COURSE_MAP_TEX.ALL_OFF;
 			}
@@ -638,20 +638,17 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		
 		switch(mGameCtx.mCurrRaceProgram.mRaceGrade)
 		{
-		case DOCMParam.GRADE.GRADE0:
+		case DOCMParam.GRADE.RACE_GRADE_ALLOWANCE:
 			id = RaceAisacAudioManager.ID.CheersL;
 			break;
 			
-		case DOCMParam.GRADE.GRADE_G3:
-		case DOCMParam.GRADE.GRADE_G2:
+		case DOCMParam.GRADE.RACE_GRADE_G3:
+		case DOCMParam.GRADE.RACE_GRADE_G2:
 			id = RaceAisacAudioManager.ID.CheersM;
 			break;
 			
-		case DOCMParam.GRADE.GRADE_G1:
-		case DOCMParam.GRADE.GRADE_JG2:
-		case DOCMParam.GRADE.GRADE_JG1:
-		case DOCMParam.GRADE.GRADE_NG1:
-		case DOCMParam.GRADE.GRADE_NG2:
+		case DOCMParam.GRADE.RACE_GRADE_G1:
+		case DOCMParam.GRADE.RACE_GRADE_WORLDRACE:
 			id = RaceAisacAudioManager.ID.CheersS;
 			break;
 			
@@ -674,7 +671,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		if(id != RaceAisacAudioManager.ID.Num)
 		{
 			if(isStart){
-				mRaceBeforeSetting.RaceAisacManager.play(id);
+				mRaceBeforeSetting.RaceAisacManager.play(id, 1.0f);
 				mRaceBeforeSetting.RaceAisacManager.startFadeIn(id);
 			}else{
 				mRaceBeforeSetting.RaceAisacManager.startFadeOut(id);

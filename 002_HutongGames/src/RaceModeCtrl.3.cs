@@ -75,7 +75,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 						Debug.Log("test:::::::::::::test");
 						mGameCtx.m_raceResultPacket = CreatePacket<_NetTask.SendRaceResultReqPacket>();
 						mGameCtx.m_raceResultPacket.mRaceResult.mHorseID = 0;
-						mGameCtx.m_raceResultPacket.mRaceResult.mRaceCategory = (byte)_NetTask.RaceCategory.TUTORIAL;
+						mGameCtx.m_raceResultPacket.mRaceResult.mRaceCategory = (byte)_NetTask.RaceCategory.RACE_CATEGORY_TUTORIAL;
 
 					}
 					else {
@@ -477,8 +477,8 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		m_target_obj = GameObject.Find( "targetGUI" );
 		
 		//POG・CommonStakesチェック
-		if( mGameCtx.mCurrRaceInfomation.mCategory == (byte)_NetTask.RaceCategory.CommonStakes_CLUBUPRACE ||
-			mGameCtx.mCurrRaceInfomation.mCategory == (byte)_NetTask.RaceCategory.CommonStakes_RANKMATCH ){
+		if( mGameCtx.mCurrRaceInfomation.mCategory == (byte)_NetTask.RaceCategory.RACE_CATEGORY_P2P_WORLD_GROW ||
+			mGameCtx.mCurrRaceInfomation.mCategory == (byte)_NetTask.RaceCategory.RACE_CATEGORY_P2P_WORLD_RANK ){
 			ObjectUtil.destroyGameObject( ref m_target_obj );
 		}
 		else {
@@ -520,7 +520,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				//P2Pクラブマッチの場合はフォトリプレイを有効化
 				_NetTask.RaceCategory category = (_NetTask.RaceCategory)mGameCtx.mCurrRaceInfomation.mCategory;
 				switch( category ) {
-				case _NetTask.RaceCategory.CLUBMATCH :
+				case _NetTask.RaceCategory.RACE_CATEGORY_P2P_LEAGUE :
 					isClubMatch = true;
 					photoReplayEnable = true;
 					m_input_mng_comp.setPhotoPlayEnable( true );
@@ -564,8 +564,8 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 					// 1～16着の間で全てのクラブ所属馬をリストアップ
 					for(int i=0;i<_entries.Length;i++)
 					{
-						if((DOCMParam.USER_TYPE)_entries[i].horse.userType == DOCMParam.USER_TYPE.THIS_RACE ||
-						(DOCMParam.USER_TYPE)_entries[i].horse.userType == DOCMParam.USER_TYPE.GROSTA)
+						if((DOCMParam.USER_TYPE)_entries[i].horse.userType == DOCMParam.USER_TYPE.USER_TYPE_RACE_USERNOOWNERCARD ||
+						(DOCMParam.USER_TYPE)_entries[i].horse.userType == DOCMParam.USER_TYPE.USER_TYPE_RACE_USER)
 						{
 							if( mGameCtx.m_raceInitData.mRaceUserData[i].mClubID != 0 )
 							{
@@ -585,8 +585,8 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				int num = 1;
 				for(int i=0;i<_entries.Length;i++)
 				{
-					if((DOCMParam.USER_TYPE)_entries[i].horse.userType == DOCMParam.USER_TYPE.THIS_RACE ||
-					(DOCMParam.USER_TYPE)_entries[i].horse.userType == DOCMParam.USER_TYPE.GROSTA)
+					if((DOCMParam.USER_TYPE)_entries[i].horse.userType == DOCMParam.USER_TYPE.USER_TYPE_RACE_USERNOOWNERCARD ||
+					(DOCMParam.USER_TYPE)_entries[i].horse.userType == DOCMParam.USER_TYPE.USER_TYPE_RACE_USER)
 					{
 						if( mGameCtx.m_raceInitData.mRaceUserData[i].mClubID != 0 )
 						{
@@ -613,7 +613,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				}
 
 				DOCMParam.USER_TYPE _usertype = (DOCMParam.USER_TYPE)_entries[i].horse.userType;
-				if (_usertype == DOCMParam.USER_TYPE.GROSTA)
+				if (_usertype == DOCMParam.USER_TYPE.USER_TYPE_RACE_USER)
 				{// 友達の馬なら
 					if (mGameCtx.m_raceInitData.mRaceUserData[i].mClubID == 2100)
 					{
@@ -621,7 +621,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 						++num;
 					}
 				}
-				else if (_usertype == DOCMParam.USER_TYPE.THIS_RACE)
+				else if (_usertype == DOCMParam.USER_TYPE.USER_TYPE_RACE_USERNOOWNERCARD)
 				{// フォロワーの馬なら
 					param.m_id_list[num] = i;
 					++num;
@@ -649,7 +649,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
 				DOCMParam.USER_TYPE _usertype = (DOCMParam.USER_TYPE)_entries[i].horse.userType;
 				_NetTask.RACEPLAYER_TYPE _raceusertype = (_NetTask.RACEPLAYER_TYPE)mGameCtx.m_raceInitData.mPlayerType[i];
-				if (_usertype == DOCMParam.USER_TYPE.THIS_RACE || (_raceusertype & _NetTask.RACEPLAYER_TYPE.FOLLOW) == _NetTask.RACEPLAYER_TYPE.FOLLOW || (_raceusertype & _NetTask.RACEPLAYER_TYPE.CLUB) == _NetTask.RACEPLAYER_TYPE.CLUB)
+				if (_usertype == DOCMParam.USER_TYPE.USER_TYPE_RACE_USERNOOWNERCARD || (_raceusertype & _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_FRIEND) == _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_FRIEND || (_raceusertype & _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_MATCH) == _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_MATCH)
 				{// 友達の馬なら
 					param.m_id_list[num] = i;
 					++num;
@@ -679,12 +679,12 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
 
 				// リプレイなら除外
-				if ((DOCMParam.USER_TYPE)_entries[i].horse.userType != DOCMParam.USER_TYPE.GROSTA)
+				if ((DOCMParam.USER_TYPE)_entries[i].horse.userType != DOCMParam.USER_TYPE.USER_TYPE_RACE_USER)
 				{
 					continue;
 				}
 				_NetTask.RACEPLAYER_TYPE _raceusertype = (_NetTask.RACEPLAYER_TYPE)mGameCtx.m_raceInitData.mPlayerType[i];
-				if ((_raceusertype & _NetTask.RACEPLAYER_TYPE.CLUB) == _NetTask.RACEPLAYER_TYPE.CLUB)
+				if ((_raceusertype & _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_MATCH) == _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_MATCH)
 				{// 敵クラブなら除外
 					continue;
 				}
@@ -717,7 +717,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				}
 
 				_NetTask.RACEPLAYER_TYPE _raceusertype = (_NetTask.RACEPLAYER_TYPE)mGameCtx.m_raceInitData.mPlayerType[i];
-				if ((_raceusertype & _NetTask.RACEPLAYER_TYPE.CLUB) == _NetTask.RACEPLAYER_TYPE.CLUB)
+				if ((_raceusertype & _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_MATCH) == _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_MATCH)
 				{// クラブの馬ならば、ラベル表示してもOK
 					param.m_id_list[num] = i;
 					++num;
@@ -784,7 +784,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		m_rain_comp = m_race_scene_camera_comp.m_race_camera_comp.transform.Find("rain").gameObject.GetComponent<ParticleSystem>();
 		//天候
 		DOCMParam.WEATHER weather_type = (DOCMParam.WEATHER)m_plugin_import.GetRaceInitOut().weather;
-		if (weather_type != DOCMParam.WEATHER.RAIN)
+		if (weather_type != DOCMParam.WEATHER.WEATHER_RAINY)
 		{// 晴れなら雨を非表示に
 			m_rain_comp.gameObject.SetActive(false);
 		}
@@ -879,24 +879,24 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		RaceBGMAudioManager.BGM bgmType = RaceBGMAudioManager.BGM.Num;
 
 		switch( mGameCtx.mCurrRaceProgram.mRaceGrade ){
-		case DOCMParam.GRADE.G1: bgmType = RaceBGMAudioManager.BGM.BabashiraG1;break;
-		case DOCMParam.GRADE.OP: case DOCMParam.GRADE.A: bgmType = RaceBGMAudioManager.BGM.BabashiraHeavy;break;
-		case DOCMParam.GRADE.L: case DOCMParam.GRADE.G3: bgmType = RaceBGMAudioManager.BGM.BabashiraOpen;break;
-		case DOCMParam.GRADE.SP: case DOCMParam.GRADE.N: bgmType = RaceBGMAudioManager.BGM.BabashiraKusa;break;
-		case DOCMParam.GRADE.JUVENILE: break;
+		case DOCMParam.GRADE.RACE_GRADE_G1: bgmType = RaceBGMAudioManager.BGM.BabashiraG1;break;
+		case DOCMParam.GRADE.RACE_GRADE_OPEN: case DOCMParam.GRADE.RACE_GRADE_G2: bgmType = RaceBGMAudioManager.BGM.BabashiraHeavy;break;
+		case DOCMParam.GRADE.RACE_GRADE_WORLDRACE: case DOCMParam.GRADE.RACE_GRADE_G3: bgmType = RaceBGMAudioManager.BGM.BabashiraOpen;break;
+		case DOCMParam.GRADE.RACE_GRADE_OPEN_SP: case DOCMParam.GRADE.RACE_GRADE_MAIDEN: bgmType = RaceBGMAudioManager.BGM.BabashiraKusa;break;
+		case DOCMParam.GRADE.RACE_GRADE_ALLOWANCE: break;
 		}
 		_NetTask.RaceCategory category = (_NetTask.RaceCategory)mGameCtx.mCurrRaceInfomation.mCategory;
 		switch( category ) {
-			case _NetTask.RaceCategory.GREENDIA :
-			case _NetTask.RaceCategory.RED :
-			case _NetTask.RaceCategory.YELLOW :
-			case _NetTask.RaceCategory.DRAGONFALCON :
+			case _NetTask.RaceCategory.RACE_CATEGORY_EVENT_01 :
+			case _NetTask.RaceCategory.RACE_CATEGORY_EVENT_02 :
+			case _NetTask.RaceCategory.RACE_CATEGORY_EVENT_03 :
+			case _NetTask.RaceCategory.RACE_CATEGORY_EVENT_04 :
 				bgmType = RaceBGMAudioManager.BGM.BabashiraEvent;
 				break;
-			case _NetTask.RaceCategory.CLUBUP :
-			case _NetTask.RaceCategory.CLUBMATCH :
-			case _NetTask.RaceCategory.PROMOTION :
-			case _NetTask.RaceCategory.WORLDRANK :
+			case _NetTask.RaceCategory.RACE_CATEGORY_P2P_WORLD_GROW :
+			case _NetTask.RaceCategory.RACE_CATEGORY_P2P_LEAGUE :
+			case _NetTask.RaceCategory.RACE_CATEGORY_OWNER_PROMOTE :
+			case _NetTask.RaceCategory.RACE_CATEGORY_P2P_WORLD_RANK :
 				bgmType = RaceBGMAudioManager.BGM.Paddock;
 				break;
 			default :
@@ -919,23 +919,23 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	{
 		RaceBGMAudioManager.BGM bgm = RaceBGMAudioManager.BGM.KantoIppan;
 		switch( mGameCtx.mCurrRaceProgram.mRaceGrade ){
-		case DOCMParam.GRADE.G1: bgm = RaceBGMAudioManager.BGM.KantoG1;break;
-		case DOCMParam.GRADE.OP: case DOCMParam.GRADE.A: bgm = RaceBGMAudioManager.BGM.KantoHeavy;break;
-		case DOCMParam.GRADE.L: bgm = RaceBGMAudioManager.BGM.KantoSP;break;
-		case DOCMParam.GRADE.G3: case DOCMParam.GRADE.SP: case DOCMParam.GRADE.N: case DOCMParam.GRADE.JUVENILE: bgm = RaceBGMAudioManager.BGM.KantoIppan;break;
+		case DOCMParam.GRADE.RACE_GRADE_G1: bgm = RaceBGMAudioManager.BGM.KantoG1;break;
+		case DOCMParam.GRADE.RACE_GRADE_OPEN: case DOCMParam.GRADE.RACE_GRADE_G2: bgm = RaceBGMAudioManager.BGM.KantoHeavy;break;
+		case DOCMParam.GRADE.RACE_GRADE_WORLDRACE: bgm = RaceBGMAudioManager.BGM.KantoSP;break;
+		case DOCMParam.GRADE.RACE_GRADE_G3: case DOCMParam.GRADE.RACE_GRADE_OPEN_SP: case DOCMParam.GRADE.RACE_GRADE_MAIDEN: case DOCMParam.GRADE.RACE_GRADE_ALLOWANCE: bgm = RaceBGMAudioManager.BGM.KantoIppan;break;
 		}
 		_NetTask.RaceCategory category = (_NetTask.RaceCategory)mGameCtx.mCurrRaceInfomation.mCategory;
 		switch( category ) {
-			case _NetTask.RaceCategory.GREENDIA :
-			case _NetTask.RaceCategory.RED :
-			case _NetTask.RaceCategory.YELLOW :
-			case _NetTask.RaceCategory.DRAGONFALCON :
+			case _NetTask.RaceCategory.RACE_CATEGORY_EVENT_01 :
+			case _NetTask.RaceCategory.RACE_CATEGORY_EVENT_02 :
+			case _NetTask.RaceCategory.RACE_CATEGORY_EVENT_03 :
+			case _NetTask.RaceCategory.RACE_CATEGORY_EVENT_04 :
 				bgm = RaceBGMAudioManager.BGM.EventFanf01;
 				break;
-			case _NetTask.RaceCategory.CLUBUP :
-			case _NetTask.RaceCategory.CLUBMATCH :
-			case _NetTask.RaceCategory.PROMOTION :
-			case _NetTask.RaceCategory.WORLDRANK :
+			case _NetTask.RaceCategory.RACE_CATEGORY_P2P_WORLD_GROW :
+			case _NetTask.RaceCategory.RACE_CATEGORY_P2P_LEAGUE :
+			case _NetTask.RaceCategory.RACE_CATEGORY_OWNER_PROMOTE :
+			case _NetTask.RaceCategory.RACE_CATEGORY_P2P_WORLD_RANK :
 				bgm = RaceBGMAudioManager.BGM.KansaiG1;
 				break;
 			default :
@@ -949,18 +949,18 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		RaceBGMAudioManager.BGM bgm = RaceBGMAudioManager.BGM.Lose;
 		if( RaceUtil.isWinnerAction( (int)rank ) ){
 			switch( mGameCtx.mCurrRaceProgram.mRaceGrade ){
-			case DOCMParam.GRADE.G1: bgm = RaceBGMAudioManager.BGM.WinG1;break;
-			case DOCMParam.GRADE.OP: case DOCMParam.GRADE.A: bgm = RaceBGMAudioManager.BGM.WinHeavy;break;
-			case DOCMParam.GRADE.L: bgm = RaceBGMAudioManager.BGM.WinSP;break;
-			case DOCMParam.GRADE.G3: case DOCMParam.GRADE.SP: case DOCMParam.GRADE.N: bgm = RaceBGMAudioManager.BGM.WinIppan;break;
-			case DOCMParam.GRADE.JUVENILE: break;
+			case DOCMParam.GRADE.RACE_GRADE_G1: bgm = RaceBGMAudioManager.BGM.WinG1;break;
+			case DOCMParam.GRADE.RACE_GRADE_OPEN: case DOCMParam.GRADE.RACE_GRADE_G2: bgm = RaceBGMAudioManager.BGM.WinHeavy;break;
+			case DOCMParam.GRADE.RACE_GRADE_WORLDRACE: bgm = RaceBGMAudioManager.BGM.WinSP;break;
+			case DOCMParam.GRADE.RACE_GRADE_G3: case DOCMParam.GRADE.RACE_GRADE_OPEN_SP: case DOCMParam.GRADE.RACE_GRADE_MAIDEN: bgm = RaceBGMAudioManager.BGM.WinIppan;break;
+			case DOCMParam.GRADE.RACE_GRADE_ALLOWANCE: break;
 			}
 			_NetTask.RaceCategory category = (_NetTask.RaceCategory)mGameCtx.mCurrRaceInfomation.mCategory;
 			switch( category ) {
-				case _NetTask.RaceCategory.GREENDIA :
-				case _NetTask.RaceCategory.RED :
-				case _NetTask.RaceCategory.YELLOW :
-				case _NetTask.RaceCategory.DRAGONFALCON :
+				case _NetTask.RaceCategory.RACE_CATEGORY_EVENT_01 :
+				case _NetTask.RaceCategory.RACE_CATEGORY_EVENT_02 :
+				case _NetTask.RaceCategory.RACE_CATEGORY_EVENT_03 :
+				case _NetTask.RaceCategory.RACE_CATEGORY_EVENT_04 :
 					bgm = RaceBGMAudioManager.BGM.WinEvent;
 					break;
 				default :
@@ -1006,7 +1006,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				send_str += "race_category:" + mGameCtx.mCurrRaceInfomation.mCategory;
 				_NetTask.RaceCategory category = (_NetTask.RaceCategory)mGameCtx.mCurrRaceInfomation.mCategory;
 				switch( category ) {
-					case _NetTask.RaceCategory.CLUBMATCH :
+					case _NetTask.RaceCategory.RACE_CATEGORY_P2P_LEAGUE :
 						send_str += ",room_name:" + PhotonNetwork.room.name;
 						break;
 					default :

@@ -247,7 +247,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
         if (MaxWaitTime <= m_timer || isScreenTouch())
         {
-            if (mGameCtx.mCurrRaceProgram.mRaceGrade == DOCMParam.GRADE.Q3)
+            if (mGameCtx.mCurrRaceProgram.mRaceGrade == DOCMParam.GRADE.RACE_GRADE_G1)
             {
                 m_rs_state.Set(RACE_STATE.RS_STARTER);
             }
@@ -351,7 +351,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
         switch (mGameCtx.mCurrRaceProgram.mRaceGrade)
         {
-            case DOCMParam.GRADE.G1:
+            case DOCMParam.GRADE.RACE_GRADE_G1:
                 if (!mGameCtx.mCurrRaceProgram.mJpnFlag)
                 {
                     m_program_band_comp.m_type = ShoukakusenMixer.Type.G1;
@@ -361,7 +361,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
                     m_program_band_comp.m_type = ShoukakusenMixer.Type.Jpn1;
                 }
                 break;
-            case DOCMParam.GRADE.G2:
+            case DOCMParam.GRADE.RACE_GRADE_G2:
                 if (!mGameCtx.mCurrRaceProgram.mJpnFlag)
                 {
                     m_program_band_comp.m_type = ShoukakusenMixer.Type.G2;
@@ -371,7 +371,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
                     m_program_band_comp.m_type = ShoukakusenMixer.Type.Jpn2;
                 }
                 break;
-            case DOCMParam.GRADE.G3:
+            case DOCMParam.GRADE.RACE_GRADE_G3:
                 if (!mGameCtx.mCurrRaceProgram.mJpnFlag)
                 {
                     m_program_band_comp.m_type = ShoukakusenMixer.Type.G3;
@@ -381,18 +381,18 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
                     m_program_band_comp.m_type = ShoukakusenMixer.Type.Jpn3;
                 }
                 break;
-            case DOCMParam.GRADE.JvG1:
+            case DOCMParam.GRADE.RACE_GRADE_OPEN_SP:
                 m_program_band_comp.m_type = ShoukakusenMixer.Type.open;
                 break;
-            case DOCMParam.GRADE.OP:
+            case DOCMParam.GRADE.RACE_GRADE_OPEN:
                 m_program_band_comp.m_type = ShoukakusenMixer.Type.open;
                 break;
-            case DOCMParam.GRADE.LO1:
+            case DOCMParam.GRADE.RACE_GRADE_MAIDEN:
                 break;
-            case DOCMParam.GRADE.LO2:
+            case DOCMParam.GRADE.RACE_GRADE_ALLOWANCE:
                 break;
-            case DOCMParam.GRADE.Q3:
-                m_program_band_comp.m_type = ShoukakusenMixer.Type.jouhou;
+            case DOCMParam.GRADE.RACE_GRADE_TUTORIAL:
+                m_program_band_comp.m_type = ShoukakusenMixer.Type.open;
                 break;
             default:
                 break;
@@ -400,23 +400,23 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
         switch ((_NetTask.RaceCategory)mGameCtx.mCurrRaceInfomation.mCategory)
         {
-            case _NetTask.RaceCategory.CATEGORY_P2P:
+            case _NetTask.RaceCategory.RACE_CATEGORY_P2P_PRIVATE:
                 m_program_band_comp.m_type = ShoukakusenMixer.Type.FriendChallenge;
                 break;
-            case _NetTask.RaceCategory.CATEGORY_OWNERS_CUP:
-            case _NetTask.RaceCategory.OC_OWNERS_CUP_V2:
+            case _NetTask.RaceCategory.RACE_CATEGORY_OWNER_CLASS_MATCH:
+            case _NetTask.RaceCategory.RACE_CATEGORY_AUTO_OWNER_CLASS_MATCH:
                 m_program_band_comp.m_type = ShoukakusenMixer.Type.CarnivalRace;
                 break;
-            case _NetTask.RaceCategory.CATEGORY_S_RACE:
+            case _NetTask.RaceCategory.RACE_CATEGORY_HORSE_PROMOTE:
                 m_program_band_comp.m_shoukakusenFlag = true;
                 break;
-            case _NetTask.RaceCategory.CATEGORY_SPECIAL:
+            case _NetTask.RaceCategory.RACE_CATEGORY_GATHERING:
                 m_program_band_comp.m_type = ShoukakusenMixer.Type.Teikisen;
                 break;
-            case _NetTask.RaceCategory.C_OWNERS_CUP:
+            case _NetTask.RaceCategory.RACE_CATEGORY_CARNIVAL_MATCH:
                 m_program_band_comp.m_type = ShoukakusenMixer.Type.CarnivalRace;
                 break;
-            case _NetTask.RaceCategory.CATEGORY_CLUB_MATCH:
+            case _NetTask.RaceCategory.RACE_CATEGORY_P2P_LEAGUE:
                 m_program_band_comp.m_type = ShoukakusenMixer.Type.ClubMatch;
                 break;
         }
@@ -438,7 +438,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
         if (m_timer < 1.0f) { return; } // 画面表示後の白いやつチラつく対策
 
         float time = 0f;
-        if (mGameCtx.mCurrRaceProgram.mRaceGrade == DOCMParam.GRADE.G1)
+        if (mGameCtx.mCurrRaceProgram.mRaceGrade == DOCMParam.GRADE.RACE_GRADE_G1)
         {
             time = 16.5f;
         }
@@ -554,11 +554,11 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
             {
                 m_target_obj.SetActive(true);
             }
-            else if (category == _NetTask.RaceCategory.DCONTENTS)
+            else if (category == _NetTask.RaceCategory.RACE_CATEGORY_GHOST_MATCH)
             {
                 createDataMatchTitle(DataMatchTitle.Type.Start);
             }
-            else if (category == _NetTask.RaceCategory.CATEGORY_OWNERS_CUP)
+            else if (category == _NetTask.RaceCategory.RACE_CATEGORY_OWNER_CLASS_MATCH)
             {
                 createDataMatchTitle(DataMatchTitle.Type.OwnerClassPromote);
             }

@@ -29,7 +29,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 		}
 		if( m_is_p2p ) {
 			var cat = (RaceCategory)mGameCtx.mCurrRaceInfomation.mCategory;
-			if( RaceCategory.ClubMatch != cat ) {
+			if( RaceCategory.RACE_CATEGORY_P2P_LEAGUE != cat ) {
 				if( m_network_state_sync_comp == null ) {
 					m_rs_state.Set(RACE_STATE.RS_PRE_RETRY);
 				}
@@ -55,7 +55,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 
 		if(m_is_tutorial
 		|| (mGameCtx.mRaceReplayDataID != 0) 
-		|| (mGameCtx.mCurrRaceInfomation.mRetryObject.mObjectType == OBJECT_TYPE.NONE) 
+		|| ((OBJECT_TYPE)mGameCtx.mCurrRaceInfomation.mRetryObject.mObjectType == OBJECT_TYPE.NONE) 
 		){
 			m_rs_state.Set(RACE_STATE.RS_PRE_WINRUN);
 			return;
@@ -117,7 +117,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 	void RS_OWNERPROMOTE_RETRY_Init() {
 		CommonDialog.CommonDialogDB cdb = mGameCtx.mCommonDialogDB;
 		var raceinfo = mGameCtx.mCurrRaceInfomation;
-		if (raceinfo.mRetryObject.mObjectType == OBJECT_TYPE.AP || raceinfo.mRetryObject.mObjectType == OBJECT_TYPE.EXAP || raceinfo.mRetryObject.mObjectType == OBJECT_TYPE.CP) {
+		if ((OBJECT_TYPE)raceinfo.mRetryObject.mObjectType == OBJECT_TYPE.AP || (OBJECT_TYPE)raceinfo.mRetryObject.mObjectType == OBJECT_TYPE.EXAP || (OBJECT_TYPE)raceinfo.mRetryObject.mObjectType == OBJECT_TYPE.CP) {
 		} else {
 			m_rs_state.Set(RACE_STATE.RS_PRE_WINRUN);
 		}
@@ -133,7 +133,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 		cdb.setString(CommonDialog.ParamID.RaceShortName, useRetryNum);
 		var titleStr = GameStatic.getTempStrBuilder();
 		var gamePow = mGameCtx.mUserData.mGamePoint;
-		if (raceinfo.mRetryObject.mObjectType == OBJECT_TYPE.AP || raceinfo.mRetryObject.mObjectType == OBJECT_TYPE.EXAP) {
+		if ((OBJECT_TYPE)raceinfo.mRetryObject.mObjectType == OBJECT_TYPE.AP || (OBJECT_TYPE)raceinfo.mRetryObject.mObjectType == OBJECT_TYPE.EXAP) {
 			titleStr.AppendFormat("AT {0}", raceinfo.mRetryObject.mNum);
 			cdb.setString(CommonDialog.ParamID.HorseName, titleStr.ToString());
 			//
@@ -173,7 +173,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 			CommonDialog.CommonDialogDB cdb = mGameCtx.mCommonDialogDB;
 			var raceinfo = mGameCtx.mCurrRaceInfomation;
 			var gamePow = mGameCtx.mUserData.mGamePoint;
-			if (raceinfo.mRetryObject.mObjectType == OBJECT_TYPE.AP || raceinfo.mRetryObject.mObjectType == OBJECT_TYPE.EXAP) {
+			if ((OBJECT_TYPE)raceinfo.mRetryObject.mObjectType == OBJECT_TYPE.AP || (OBJECT_TYPE)raceinfo.mRetryObject.mObjectType == OBJECT_TYPE.EXAP) {
 				if (gamePow.mAP + gamePow.mExAP < raceinfo.mRetryObject.mNum) {
 					cdb.setString(CommonDialog.ParamID.OwnerName, "AT");
 					m_common_dialog_obj = cdb.createDialog(CommonDialog.ID.OwnerGradePromoteRetryFail, onClickOwnerGradePromoteRetryFail, true, -22.0f);
@@ -218,7 +218,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 			}
 		}
 		if (mGameCtx.m_is_race_quick_start || (mGameCtx.mIsReplay && !mGameCtx.mIsGhostMatch)) {
-			if( mGameCtx.mCurrRaceInfomation.mCategory == (int)RaceCategory.AwsRace ){
+			if( mGameCtx.mCurrRaceInfomation.mCategory == (int)RaceCategory.RACE_CATEGORY_FRIEND_MATCH ){
 				m_rs_state.Set(RACE_STATE.RS_VS_RESULT);
 			}else{
 				m_rs_state.Set(RACE_STATE.RS_WINNING_RUN);
@@ -240,7 +240,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 				var horseVal = m_plugin_import.GetRaceHorse(i);
 				var horseResult = m_plugin_import.GetRaceHorseResult(i);
 				var isCPU = "f";
-				if((mGameCtx.m_raceInitData.mPlayerType[i] & (int)PlayerType.PLAYER_FLAG_CPU)==(int)PlayerType.PLAYER_FLAG_CPU){
+				if((mGameCtx.m_raceInitData.mPlayerType[i] & (int)_NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_USER)==0){
 					isCPU = "t";
 				}
 				var goalNum = -1;
@@ -269,14 +269,14 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 		mTask.Proc();
 
 		var stat = mTask.GetStat();
-		if (stat != TaskBase.TASK_STAT.FINISH) {
+		if (stat != TaskBase.TASK_STAT.STAT_DONE) {
 			// 応答受信を継続する
 		} else if (mTask.GetResult().GetType() == typeof(SendRaceResultRepPacket)) {
 			var rep = mTask.GetResult() as SendRaceResultRepPacket;
 			Debug.Log(" mMatchRewardRemain :::::::::::::::::::::::::::::::::" + rep.mMatchRewardRemain);
 			var res_code = rep.mServerResult.reply_code;
 
-			if( res_code != SERVER_RESULT.SR_Success ) {
+			if( res_code != SERVER_RESULT.SERVER_RESULT_OK ) {
 				DebugLog.Log("SendRaceResultError_reply_code:_"+rep.mServerResult.reply_code, true);
 				GotoDialoDisplay(DIALOG_MODE.RACE_DATA_IS_INVALID);
 			} else {
@@ -285,7 +285,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 					mGameCtx.mMatchRewardRemain = rep.mMatchRewardRemain;
 				}
 
-				if( mGameCtx.mCurrRaceInfomation.mCategory == (int)RaceCategory.AwsRace ){
+				if( mGameCtx.mCurrRaceInfomation.mCategory == (int)RaceCategory.RACE_CATEGORY_FRIEND_MATCH ){
 					m_rs_state.Set(RACE_STATE.RS_VS_RESULT);
 				}else if (m_is_p2p) {
 					if(photoReplayEnable) {
@@ -307,7 +307,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 			var rep = mTask.GetResult() as _NetTask.CvcRaceDataRepPacket;
 			switch (rep.mServerResult.reply_code)
 			{
-				case SERVER_RESULT.SR_Success:
+				case SERVER_RESULT.SERVER_RESULT_OK:
 					//共通情報取得成功の場合はリザルト二段階目を利用
 					var info = mTask.GetRequest() as CvcRaceDataReqPacket;
 					UserData userData = mGameCtx.mUserData;
@@ -318,7 +318,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 					//全リザルト返答待ちへ
 					m_rs_state.Set(RACE_STATE.RS_CVC_RACE_RESULT_WAIT);
 					break;
-				case SERVER_RESULT.SR_NetworkLimited:
+				case SERVER_RESULT.SERVER_ERROR_SERVER_TOOBUSY:
 					GotoDialoDisplay(DIALOG_MODE.RACE_RESULT_REQUEST_TIMEOUT);
 					break;
 			}

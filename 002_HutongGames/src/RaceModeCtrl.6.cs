@@ -17,7 +17,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		//--------------------------
 		// レース結果に関する注意
 		case DIALOG_MODE.RACE_RESULT_CAUTION:
-			if(category == RaceCategory.RANKING)
+			if(category == RaceCategory.RACE_CATEGORY_P2P_WORLD_RANK)
 			{
 				gameTable.createDialog(
 					CommonDialog.ID.RaceResultAndReplayCaution,
@@ -144,7 +144,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				bool	warmUp	= false;
 				
 				DOCMParam.USER_TYPE u_type = (DOCMParam.USER_TYPE)(byte)(entry.horse.userType);
-				if(u_type == DOCMParam.USER_TYPE.USER_WARMING)
+				if(u_type == DOCMParam.USER_TYPE.USER_TYPE_RACE_USER)
 				{
 					warmUp = true;
 					isWarmUpMode = true;
@@ -174,7 +174,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				}
 				
 				RACEPLAYER_TYPE pType = (RACEPLAYER_TYPE)(byte)(mGameCtx.m_raceInitData.mPlayerType[entry_num]);
-				if((pType & RACEPLAYER_TYPE.USER_WARM_UP) == RACEPLAYER_TYPE.USER_WARM_UP)
+				if((pType & RACEPLAYER_TYPE.PLAYER_TYPE_RIVAL) == RACEPLAYER_TYPE.PLAYER_TYPE_RIVAL)
 				{
 					ai = true;
 					isWarmUpMode = true;//買い目表示しない
@@ -206,7 +206,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		{
 			RACEPLAYER_TYPE	pType		= (RACEPLAYER_TYPE)(byte)(mGameCtx.m_raceInitData.mPlayerType[entry_num]);
 			
-			if((pType & RACEPLAYER_TYPE.USER_RIVAL) == RACEPLAYER_TYPE.USER_RIVAL)
+			if((pType & RACEPLAYER_TYPE.PLAYER_TYPE_RIVAL) == RACEPLAYER_TYPE.PLAYER_TYPE_RIVAL)
 			{
 				if(m_plugin_import.GetRaceHorseResult(m_my_id).result < m_plugin_import.GetRaceHorseResult(entry_num).result)
 				{
@@ -233,7 +233,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		RaceCategory category = (RaceCategory)mGameCtx.mCurrRaceInfomation.mCategory;
 		switch(category)
 		{
-		case RaceCategory.PUZZLE:
+		case RaceCategory.RACE_CATEGORY_HORSE_PROMOTE:
 		{
 			if(mGameCtx.m_raceInitData.mTargetRank >= m_plugin_import.GetRaceHorseResult(m_my_id).result)
 			{
@@ -242,8 +242,8 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		}
 		break;
 		
-		case RaceCategory.VS:
-		case RaceCategory.RIVAL:
+		case RaceCategory.RACE_CATEGORY_FRIEND_MATCH:
+		case RaceCategory.RACE_CATEGORY_CARNIVAL_MATCH:
 		{
 			int target_entry_num = m_plugin_import.getUserId2HorseId(mGameCtx.m_raceInitData.mTargetUserID);
 			if(m_plugin_import.GetRaceHorseResult(target_entry_num).result >= m_plugin_import.GetRaceHorseResult(m_my_id).result)
@@ -255,7 +255,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		
 		default:
 		{
-			if(category != RaceCategory.RANKING)
+			if(category != RaceCategory.RACE_CATEGORY_P2P_WORLD_RANK)
 			{
 				if(mGameCtx.m_raceInitData.mTargetTime >= m_plugin_import.GetRaceHorseResult(m_my_id).time)
 				{
@@ -445,13 +445,14 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		RaceCategory category = (RaceCategory)mGameCtx.mCurrRaceInfomation.mCategory;
 		switch(category)
 		{
-		case RaceCategory.PUZZLE:
+		case RaceCategory.RACE_CATEGORY_HORSE_PROMOTE:
 			if(isRaceTargetClear())
 			{
 				m_rewardlist0_comment_comp.Text = new StringBuilder()
 														.Append(
 															DOCMStringUtil.getGradeTypeStr(
-																(DOCMParam.GRADE)(mGameCtx.mCurrRaceProgram.mRaceGrade - 1)
+																(DOCMParam.GRADE)(mGameCtx.mCurrRaceProgram.mRaceGrade - 1),
+																mGameCtx.mCurrRaceProgram.mJpnFlag
 															)
 														)
 														.Append("にグレード昇格!!")
@@ -459,7 +460,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			}
 			else
 			{
-				if(category != RaceCategory.RANKING)
+				if(category != RaceCategory.RACE_CATEGORY_P2P_WORLD_RANK)
 				{
 					if(mGameCtx.m_raceInitData.mTargetTime >= horse_data.time)
 					{
@@ -469,10 +470,10 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			}
 			break;
 		
-		case RaceCategory.VS:
-		case RaceCategory.INVEST:
-		case RaceCategory.RIVAL:
-		case RaceCategory.CLUB_LEAGUE:
+		case RaceCategory.RACE_CATEGORY_FRIEND_MATCH:
+		case RaceCategory.RACE_CATEGORY_HIGH_ROLLER:
+		case RaceCategory.RACE_CATEGORY_CARNIVAL_MATCH:
+		case RaceCategory.RACE_CATEGORY_P2P_LEAGUE:
 			//NOP
 			break;
 		
@@ -541,7 +542,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		m_rewardlist1_prize_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.EARNING].transform.Find("Get_prize/text_getprize").GetComponent<SpriteText>() as SpriteText;
 		m_rewardlist1_horse_earn_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.EARNING].transform.Find("horse_total/text_horse").GetComponent<SpriteText>() as SpriteText;
 		m_rewardlist1_owner_earn_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.EARNING].transform.Find("owner_total/text_horse").GetComponent<SpriteText>() as SpriteText;
-		m_rewardlist1_prize_comp.Text = DOCMStringUtil.getEarningStr(m_race_result_rep.mRaceReward.mMoney,true);
+		m_rewardlist1_prize_comp.Text = DOCMStringUtil.getEarningStr(m_race_result_rep.mRaceReward.mMoney,true,DOCMStringUtil.EARNING_KERNING_TYPE.EARNING_KERNING_TYPE_NONE);
 		m_rewardlist1_horse_earn_comp.Text = string.Empty;
 		m_rewardlist1_horse_earn_comp.Color = Color.white;
 		m_rewardlist1_owner_earn_comp.Text = string.Empty;
@@ -560,7 +561,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		(
 			m_prev_xp,
 			mGameCtx.mUserData.mGamePoint.mEXP,
-			onFinishXPEffect
+			onFinishXPEffect, null, null
 		);
 
 		m_seq_gp_up_obj = Instantiate(m_seq_gp_up_prefab) as GameObject;
@@ -580,7 +581,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		uint horse_earn = mGameCtx.mCurrHorseData.mEarnings;
 		int max_num = 30;
 		horse_earn = (uint)((float)horse_earn * (m_niCounter / (float)max_num));
-		m_rewardlist1_horse_earn_comp.Text = DOCMStringUtil.getEarningStr(horse_earn,true);
+		m_rewardlist1_horse_earn_comp.Text = DOCMStringUtil.getEarningStr(horse_earn,true,DOCMStringUtil.EARNING_KERNING_TYPE.EARNING_KERNING_TYPE_NONE);
 		if(((m_niCounter += 1) >= max_num) || isScreenTouch())
 		{
 			m_winning_act.Set(WINNING_ACT.WA_EARNING_CALC2);
@@ -591,7 +592,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	{
 		m_rewardlist1_horse_earn_comp.Color = m_rewardlist1_prize_comp.Color;
 		uint horse_earn = mGameCtx.mCurrHorseData.mEarnings;
-		m_rewardlist1_horse_earn_comp.Text = DOCMStringUtil.getEarningStr(horse_earn,true);
+		m_rewardlist1_horse_earn_comp.Text = DOCMStringUtil.getEarningStr(horse_earn,true,DOCMStringUtil.EARNING_KERNING_TYPE.EARNING_KERNING_TYPE_NONE);
 	}
 	#endregion EARNING_CALC1
 	
@@ -610,7 +611,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		uint owner_earn = mGameCtx.mUserData.mPlayData.mRaceEarnings;
 		int max_num = 30;
 		owner_earn = (uint)((float)owner_earn * (m_niCounter / (float)max_num));
-		m_rewardlist1_owner_earn_comp.Text = DOCMStringUtil.getEarningStr(owner_earn,false);
+		m_rewardlist1_owner_earn_comp.Text = DOCMStringUtil.getEarningStr(owner_earn,false,DOCMStringUtil.EARNING_KERNING_TYPE.EARNING_KERNING_TYPE_NONE);
 		if(((m_niCounter += 1) >= max_num) || isScreenTouch())
 		{
 			m_winning_act.Set(WINNING_ACT.WA_EARNING_WAIT);
@@ -621,7 +622,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	{
 		m_rewardlist1_owner_earn_comp.Color = m_rewardlist1_prize_comp.Color;
 		uint owner_earn = mGameCtx.mUserData.mPlayData.mRaceEarnings;
-		m_rewardlist1_owner_earn_comp.Text = DOCMStringUtil.getEarningStr(owner_earn,false);
+		m_rewardlist1_owner_earn_comp.Text = DOCMStringUtil.getEarningStr(owner_earn,false,DOCMStringUtil.EARNING_KERNING_TYPE.EARNING_KERNING_TYPE_NONE);
 	}
 	#endregion EARNING_CALC2
 	#region EARNING_WAIT
@@ -641,7 +642,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		}
 		if(!m_finish_xp_effect)
 		{
-			if(m_seq_xp_up_obj.GetComponent<SeqXPUp>().getState() >= SeqXPUp.State.Max)
+			if(m_seq_xp_up_obj.GetComponent<SeqXPUp>().getState() >= SeqXPUp.State.Error)
 			{
 				m_winning_act.Set(WINNING_ACT.WA_EARNING_WAIT2);
 			}
@@ -927,7 +928,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		//--------------------------
 		// VS用のアイテム形式補正
 		int vsType = 0;
-		if(mGameCtx.mCurrRaceInfomation.mCategory == (int)RaceCategory.VS)
+		if(mGameCtx.mCurrRaceInfomation.mCategory == (int)RaceCategory.RACE_CATEGORY_FRIEND_MATCH)
 		{
 			DOCMCALC_CS_RESULT.Horse horse_data = m_plugin_import.GetRaceHorseResult(m_my_id);
 			if(horse_data.result <= 0)
@@ -1001,7 +1002,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	#region WA_FRIEND_INFO
 	public void friendCreatePromote_OnClick(GameObject dialog,int button_no)
 	{
-		if(button_no == (int)CommonDialog.ButtonType.OK)
+		if(button_no == (int)CommonDialog.Return.OK)
 		{
 			m_winning_act.Set(WINNING_ACT.WA_FRIEND_REQ);
 		}

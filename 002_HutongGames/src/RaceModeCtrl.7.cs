@@ -7,7 +7,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	{
 		_NetTask.UserData mUserData = GameContext.instance.mUserData;
 		_NetTask.SendMessageReqPacket sendMessageReqPacket = new _NetTask.SendMessageReqPacket();
-		sendMessageReqPacket.mFriendReqType = _NetTask.APOLLO_FRIEND_REQ_TYPE.APOLLO_FRIEND_NORMAL;
+		sendMessageReqPacket.mFriendReqType = _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_FROM_RACE;
 		_NetTask.MessageBody mMessageBody = sendMessageReqPacket.mMessageBody;
 		_NetTask.MessageHeader mHeader = mMessageBody.mHeader;
 		mHeader.mSubject = FriendRequestBeFriend.MsgBeFriend;
@@ -19,7 +19,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		mHeader.mTwitterID = mUserData.mTwitterID;
 		mHeader.mDateTime = DOCMTimeUtil.UTCToSecNow();
 		mHeader.mFlags = 0u;
-		mHeader.mMessageType = _NetTask.MESSAGE_TYPE.MESSAGE_FRIEND;
+		mHeader.mMessageType = _NetTask.MESSAGE_TYPE.REQUEST_BE_MY_FRIEND;
 		mHeader.mRequestID = 0uL;
 		return sendMessageReqPacket;
 	}
@@ -61,34 +61,34 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		}
 		this.mResultTask.Proc();
 		_NetTask.TaskBase.TASK_STAT stat = this.mResultTask.GetStat();
-		if (stat != _NetTask.TaskBase.TASK_STAT.COMPLETED)
+		if (stat != _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			return;
 		}
 		_NetTask.SendMessageRepPacket sendMessageRepPacket = this.mResultTask.GetResult() as _NetTask.SendMessageRepPacket;
-		if (sendMessageRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_SUCCEED)
+		if (sendMessageRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 		{
 			int friendReqHorseId = this.getFriendReqHorseId();
 			if (friendReqHorseId < 0 || 16 <= friendReqHorseId)
 			{
 				this.m_rs_state.Set(RaceModeCtrl.RACE_STATE.RS_RACE_RESULT);
 			}
-			this.updateFriend(this.m_plugin_import.GetRaceHorseResult(friendReqHorseId).ownerID, this.mGameCtx.m_raceInitData.mRaceUserData[friendReqHorseId].mUserName, _NetTask.FRIEND_STATUS.FRIEND_REQ);
+			this.updateFriend(this.m_plugin_import.GetRaceHorseResult(friendReqHorseId).ownerID, this.mGameCtx.m_raceInitData.mRaceUserData[friendReqHorseId].mUserName, _NetTask.FRIEND_STATUS.FRIEND_STATUS_REQUEST);
 			this.m_winning_act.Set(RaceModeCtrl.WINNING_ACT.WA_FRIEND_END);
 		}
-		else if (sendMessageRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_ERROR_MAX_FRIEND_OTHER)
+		else if (sendMessageRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_FRIEND_NUM_MAX)
 		{
 			CommonDialog.CommonDialogDB mCommonDialogDB = GameContext.instance.mCommonDialogDB;
 			mCommonDialogDB.createDialog(CommonDialog.ID.ConfirmFullFriendOther, this.OnMaxFriends, true, -22f);
 		}
-		else if (sendMessageRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_ERROR_ALREADY_FRIEND)
+		else if (sendMessageRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_FRIEND_ALREADY)
 		{
 			int friendReqHorseId2 = this.getFriendReqHorseId();
 			if (friendReqHorseId2 < 0 || 16 <= friendReqHorseId2)
 			{
 				this.m_rs_state.Set(RaceModeCtrl.RACE_STATE.RS_RACE_RESULT);
 			}
-			this.updateFriend(this.m_plugin_import.GetRaceHorseResult(friendReqHorseId2).ownerID, this.mGameCtx.m_raceInitData.mRaceUserData[friendReqHorseId2].mUserName, _NetTask.FRIEND_STATUS.FRIEND_REQ);
+			this.updateFriend(this.m_plugin_import.GetRaceHorseResult(friendReqHorseId2).ownerID, this.mGameCtx.m_raceInitData.mRaceUserData[friendReqHorseId2].mUserName, _NetTask.FRIEND_STATUS.FRIEND_STATUS_REQUEST);
 			CommonDialog.createInstance(false, true, false, null, "すでにフレンドになっているか、\nフレンド申請中です。", this.OnMaxFriends, null, null, true, -22f, true);
 		}
 		else
@@ -282,8 +282,8 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			_NetTask.LogReqPacket logReqPacket = new _NetTask.LogReqPacket();
 			logReqPacket.mLog.mMacAddress = LogObject.GetMacAddress();
 			logReqPacket.mLog.mUserID = this.mGameCtx.mUserData.mUserID;
-			logReqPacket.mLog.mLogID = _NetTask.PLAYLOG_ID.LOG_ID_RACE_RESULT_ERROR;
-			logReqPacket.mLog.mOperation = _NetTask.LOG_OPERATION.LOG_OPE_DIRECT_INSERT;
+			logReqPacket.mLog.mLogID = _NetTask.PLAYLOG_ID.APOLLO_ERROR_COUNT;
+			logReqPacket.mLog.mOperation = _NetTask.LOG_OPERATION.LOG_OPERATION_SET;
 			logReqPacket.mLog.mValueNum = 5u;
 			logReqPacket.mLog.mValue[0] = (long)((ulong)this.mGameCtx.m_raceInitData.mUniqueRaceNumber);
 			logReqPacket.mLog.mValue[1] = (long)horseID;
@@ -378,7 +378,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		for (int j = 0; j < 16; j++)
 		{
 			DOCMParam.USER_TYPE uSER_TYPE = (DOCMParam.USER_TYPE)((byte)this.m_plugin_import.GetRaceInitOut().entries[j].horse.userType);
-			if (uSER_TYPE == DOCMParam.USER_TYPE.UT_TIMER)
+			if (uSER_TYPE == DOCMParam.USER_TYPE.USER_TYPE_RACE_USER)
 			{
 				DOCMCALC_CS_RESULT.Horse raceHorseResult4 = this.m_plugin_import.GetRaceHorseResult(j);
 				userWhipData[j].mHorseID = raceHorseResult4.horseID;
@@ -729,7 +729,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		}
 		switch (this.m_isSendCvcRaceResultReply)
 		{
-		case _NetTask.SERVER_RESULT.SERVER_SUCCEED:
+		case _NetTask.SERVER_RESULT.SERVER_RESULT_OK:
 			if (this.photoReplayEnable)
 			{
 				this.m_rs_state.Set(RaceModeCtrl.RACE_STATE.RS_PRE_PHOTO_REPLAY);
@@ -743,10 +743,10 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				this.m_rs_state.Set(RaceModeCtrl.RACE_STATE.RS_WINNING_RUN);
 			}
 			break;
-		case _NetTask.SERVER_RESULT.SERVER_PARTICIPANTS_MISMATCH:
+		case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_CVC_RESULT_DENIED:
 			break;
-		case _NetTask.SERVER_RESULT.SERVER_ERROR_CVC_RACE_RESULT_OLD:
-			this.DeleteRaceResultPacketFile();
+		case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_CVC_RACEDATA_TIMEOUT:
+			RaceModeCtrl.DeleteRaceResultPacketFile();
 			this.GotoDialoDisplay(RaceModeCtrl.DIALOG_MODE.RACE_RESULT_IS_OLD);
 			break;
 		}
@@ -765,10 +765,10 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			this.mTask.Proc();
 			switch (this.mTask.GetStat())
 			{
-			case _NetTask.TaskBase.TASK_STAT.COMPLETED:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 			{
 				_NetTask.CvcRaceResultRepPacket cvcRaceResultRepPacket = this.mTask.GetResult() as _NetTask.CvcRaceResultRepPacket;
-				if (cvcRaceResultRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_SUCCEED)
+				if (cvcRaceResultRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 				{
 					this.m_cvc_result_rep = cvcRaceResultRepPacket;
 				}

@@ -630,10 +630,10 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				sb.Append(" ");
 				sb.Append(rp.mCourseName);
 				sb.Append(" ");
-				sb.Append(DOCMStringUtil.getGroundTypeStr( (DOCMParam.GRBA)rp.mGroundType,(int)rp.mCourseID));
-				if (rp.mInOutType == (uint)DOCMParam.INOUT_TYPE.INNER)
+				sb.Append(DOCMStringUtil.getGroundTypeStr( (DOCMParam.GROUND_TYPE)rp.mGroundType,(int)rp.mCourseID));
+				if (rp.mInOutType == (uint)DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT)
 				{
-					sb.Append(DOCMStringUtil.getInOutTypeStr(DOCMParam.INOUT_TYPE.INNER));
+					sb.Append(DOCMStringUtil.getInOutTypeStr(DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT));
 				}
 				// The race line is a space, course name, space, ground type, an inner-course
 				// marker if any, then for example " 1600m ", followed by the race name, and is
@@ -714,7 +714,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			// otherwise it is destroyed and its reference cleared.
 			obj = raceProgramListEntry.friendIcon_.gameObject;
 			_NetTask.RACEPLAYER_TYPE playerType = (_NetTask.RACEPLAYER_TYPE)mGameCtx.m_raceInitData.mPlayerType[horseID];
-			if ( ( playerType & _NetTask.RACEPLAYER_TYPE.RETYPE_OWNER_FAV ) == _NetTask.RACEPLAYER_TYPE.RETYPE_OWNER_FAV )
+			if ( ( playerType & _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_FRIEND ) == _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_FRIEND )
 			{
 					m_dp_ibcomp.setIcon(i, ref obj);
 			}
@@ -760,10 +760,10 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		sb.Append(" ");
 		sb.Append(raceProgram.mCourseName);
 		sb.Append(" ");
-		sb.Append(DOCMStringUtil.getGroundTypeStr((DOCMParam.GRBA)raceProgram.mGroundType,(int)raceProgram.mCourseID));
-		if (raceProgram.mInOutType == (uint)DOCMParam.INOUT_TYPE.INNER)
+		sb.Append(DOCMStringUtil.getGroundTypeStr((DOCMParam.GROUND_TYPE)raceProgram.mGroundType,(int)raceProgram.mCourseID));
+		if (raceProgram.mInOutType == (uint)DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT)
 		{
-			sb.Append(DOCMStringUtil.getInOutTypeStr(DOCMParam.INOUT_TYPE.INNER));
+			sb.Append(DOCMStringUtil.getInOutTypeStr(DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT));
 		}
 		sb.AppendFormat(" {0}m", raceProgram.mDistance);
 		DOCMStringUtil.raceNameAutoScale(sb.ToString(),xxstar_obj,30);
@@ -874,7 +874,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
 			obj = raceProgramListEntry.friendIcon_.gameObject;
 			_NetTask.RACEPLAYER_TYPE playerType = (_NetTask.RACEPLAYER_TYPE)mGameCtx.m_raceInitData.mPlayerType[id];
-			if ( (playerType & _NetTask.RACEPLAYER_TYPE.RETYPE_OWNER_FAV ) == _NetTask.RACEPLAYER_TYPE.RETYPE_OWNER_FAV)
+			if ( (playerType & _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_FRIEND ) == _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_FRIEND)
 			{
 				m_rp_ibcomp.setIcon(rank, ref obj);
 			}

@@ -320,7 +320,7 @@ public class RaceProgramListEntry : MonoBehaviour
         // 賞金
         if (rewardMoney > 0)
         {
-            prize_.Text = DOCMStringUtil.getEarningStr(rewardMoney, true);
+            prize_.Text = DOCMStringUtil.getEarningStr(rewardMoney, true, DOCMStringUtil.EARNING_KERNING_TYPE.EARNING_KERNING_TYPE_NONE);
             prize_.Color = typeColor;
         }
         else

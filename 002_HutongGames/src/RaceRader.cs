@@ -194,7 +194,7 @@ public class RaceRader : MonoBehaviour
 		if( false == m_plugin_import.m_is_call_proc_first ) return;
 	
 
-		PluginImport.RaceProcOut.Horse goal_horse = m_plugin_import.getRnkHorse(0);	
+		PluginImport.RaceProcOut.Horse goal_horse = m_plugin_import.getRnkHorse(0, true);	
 
 		bool goal_check_flg = (goal_horse.goal_flg == 0 ? false :  true);
 
@@ -245,7 +245,7 @@ public class RaceRader : MonoBehaviour
 
 		
 		for( int h = 0; h < m_plugin_import.mHorseNum; h++ ){
-			PluginImport.RaceProcOut.Horse horse = m_plugin_import.getUnumHorse( h );
+			PluginImport.RaceProcOut.Horse horse = m_plugin_import.getUnumHorse( h, true );
 
 
 			if( goal_check_flg ){ //さいごゴール時の処理

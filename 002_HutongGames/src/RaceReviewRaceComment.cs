@@ -228,13 +228,13 @@ public class RaceReviewScript : PlayMakerCustom.ActionBase {
 				mTask.Proc();
 				TaskBase.TASK_STAT state = mTask.GetStat();
 		
-				if( state == TaskBase.TASK_STAT.FINISHED )
+				if( state == TaskBase.TASK_STAT.STAT_DONE )
 				{
 					var response = (FetchRaceReviewParamRepPacket ) mTask.GetResult();
 					
 					mRaceReviewParam = response.mReviewParam;
 					// OK要チェック.
-					if( response.mServerResult.reply_code == SERVER_RESULT.OK ) {
+					if( response.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK ) {
 						// 信頼度表示.
 						reviewMenu_.setPrevHorsePower( mRaceReviewParam.mPrevHorsePower, mHorseData.GetImpSum(),  mHorseData.mEvoBonusBomb );
 						// ボタン設定.
@@ -445,13 +445,13 @@ public class RaceReviewScript : PlayMakerCustom.ActionBase {
 				TaskBase.TASK_STAT state = mTask.GetStat();
 		
 				//ネットワーク通信完了.
-				if( state == TaskBase.TASK_STAT.FINISHED )
+				if( state == TaskBase.TASK_STAT.STAT_DONE )
 				{
 					mReviewRequest = (RaceReviewReqPacket)mTask.GetRequest();
 					mReviewResult = (RaceReviewRepPacket)mTask.GetResult();
 				
 					// OK要チェック.
-					if( mReviewResult.mServerResult.reply_code == SERVER_RESULT.OK ) {
+					if( mReviewResult.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK ) {
 						// 助言モードで.
 						if( mIsAdviceMode ) {
 							RaceReviewReqPacket	request = (RaceReviewReqPacket)mTask.GetRequest();
@@ -748,12 +748,12 @@ public class RaceReviewScript : PlayMakerCustom.ActionBase {
 				TaskBase.TASK_STAT state = mTask.GetStat();
 			
 				//ネットワーク通信完了.
-				if( state == TaskBase.TASK_STAT.FINISHED )
+				if( state == TaskBase.TASK_STAT.STAT_DONE )
 				{
 					var response = (RetireHorseRepPacket )mTask.GetResult();
 				
 					// OK要チェック.
-					if( response.mServerResult.reply_code == SERVER_RESULT.OK ) {
+					if( response.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK ) {
 						// これまで受け取った補正値を蓄積する.
 						RetireHorseReqPacket	request = (RetireHorseReqPacket)mTask.GetRequest();
 						new	DataSyncHelper(GameContext.instance.mUserData).Update( request, response );

@@ -4,6 +4,14 @@ using System.Text;
 
 public class RaceUtil
 {
+		// レースの難易度（レース選択のモード一覧の並び）
+		public enum Mode
+		{
+				Easy,
+				Normal,
+				Hard,
+		}
+
 		public static void convergeVector (Vector3 tgt, ref Vector3 now, ref Vector3 ad, float s, float i)
 		{
 				Vector3 scl1 = tgt - now;
@@ -234,35 +242,35 @@ public class RaceUtil
 
 		public static DISTANCE_DETAIL_TYPE getDistanceRangeTypeDetail (int dis, DOCMParam.GROUND_TYPE ground)
 		{
-				DISTANCE_DETAIL_TYPE toReturn = DISTANCE_DETAIL_TYPE.DISTANCE_END;
+				DISTANCE_DETAIL_TYPE toReturn = DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_SHORT;
 		
 				switch (getDistanceRangeType(dis, ground)) {
-				case DOCMParam.DISTANCE_TYPE.SHT:
+				case DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_SHORT:
 						switch (ground) {
-						case DOCMParam.GROUND_TYPE.TURF:
+						case DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF:
 								if (dis < 1400) {
-										toReturn = DISTANCE_DETAIL_TYPE.SHT_SHT;
+										toReturn = DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_VERY_SHORT;
 								} else {
-										toReturn = DISTANCE_DETAIL_TYPE.SHT_MTH;
+										toReturn = DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_SHORT;
 								}
 								break;
 							
-						case DOCMParam.GROUND_TYPE.DART:
+						case DOCMParam.GROUND_TYPE.GROUND_TYPE_DIRT:
 								if (dis < 1300) {
-										toReturn = DISTANCE_DETAIL_TYPE.SHT_SHT;
+										toReturn = DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_VERY_SHORT;
 								} else {
-										toReturn = DISTANCE_DETAIL_TYPE.SHT_MTH;
+										toReturn = DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_SHORT;
 								}
 								break;
 						}
 					
 						break;
-				case DOCMParam.DISTANCE_TYPE.MIL:
-						toReturn = DISTANCE_DETAIL_TYPE.MIL;
+				case DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_MIDDLE:
+						toReturn = DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_MIDDLE;
 						break;
 						
-				case DOCMParam.DISTANCE_TYPE.LNG:
-						toReturn = DISTANCE_DETAIL_TYPE.LNG;
+				case DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_LONG:
+						toReturn = DISTANCE_DETAIL_TYPE.DISTANCE_DETAIL_TYPE_LONG;
 						break;
 				}
 		
@@ -271,27 +279,27 @@ public class RaceUtil
 		
 		public static DOCMParam.DISTANCE_TYPE getDistanceRangeType (int dis, DOCMParam.GROUND_TYPE ground)
 		{
-				DOCMParam.DISTANCE_TYPE type = DOCMParam.DISTANCE_TYPE.SHT;
+				DOCMParam.DISTANCE_TYPE type = DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_SHORT;
 			
 				switch (ground) {
-				case DOCMParam.GROUND_TYPE.TURF:
+				case DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF:
 						if (dis < 1700) {
-								type = DOCMParam.DISTANCE_TYPE.SHT;
+								type = DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_SHORT;
 						} else if (dis < 2500) {
-								type = DOCMParam.DISTANCE_TYPE.MIL;
+								type = DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_MIDDLE;
 						} else {
-								type = DOCMParam.DISTANCE_TYPE.LNG;
+								type = DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_LONG;
 						}	
 					
 						break;
 					
-				case DOCMParam.GROUND_TYPE.DART:
+				case DOCMParam.GROUND_TYPE.GROUND_TYPE_DIRT:
 						if (dis < 1600) {
-								type = DOCMParam.DISTANCE_TYPE.SHT;
+								type = DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_SHORT;
 						} else if (dis < 2100) {
-								type = DOCMParam.DISTANCE_TYPE.MIL;
+								type = DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_MIDDLE;
 						} else {
-								type = DOCMParam.DISTANCE_TYPE.LNG;
+								type = DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_LONG;
 						}
 						break;
 				}
@@ -398,21 +406,21 @@ public class RaceUtil
 		
 		public static DOCMParam.CORUSE_REGIONAL getCourseRegional (DOCMParam.COURSE course_id)
 		{
-				DOCMParam.CORUSE_REGIONAL rg = DOCMParam.CORUSE_REGIONAL.TIHOKU;
+				DOCMParam.CORUSE_REGIONAL rg = DOCMParam.CORUSE_REGIONAL.CR_NONE;
 			
 				switch (course_id) {
-				case DOCMParam.COURSE.TOKYO:
-				case DOCMParam.COURSE.NAKAYAMA:
-						rg = DOCMParam.CORUSE_REGIONAL.KANTO;
+				case DOCMParam.COURSE.COURSE_TOKYO:
+				case DOCMParam.COURSE.COURSE_NAKAYAMA:
+						rg = DOCMParam.CORUSE_REGIONAL.CR_KANTO;
 						break;
 					
-				case DOCMParam.COURSE.NIIGATA:
-						rg = DOCMParam.CORUSE_REGIONAL.TIIKI;
+				case DOCMParam.COURSE.COURSE_NIGATA:
+						rg = DOCMParam.CORUSE_REGIONAL.CR_CYUKYO;
 						break;
 						
-				case DOCMParam.COURSE.KYOTO:
-				case DOCMParam.COURSE.HANSIN:
-						rg = DOCMParam.CORUSE_REGIONAL.SEIHOKU;
+				case DOCMParam.COURSE.COURSE_KYOTO:
+				case DOCMParam.COURSE.COURSE_HANSHIN:
+						rg = DOCMParam.CORUSE_REGIONAL.CR_KANSAI;
 						break;
 				}
 		
@@ -424,11 +432,11 @@ public class RaceUtil
 				int ret = 0;
 			
 				switch (type) {
-				case DOCMParam.ROUND_TYPE.L:
+				case DOCMParam.ROUND_TYPE.ROUND_TYPE_LEFT:
 						ret = -1;
 						break;
 						
-				case DOCMParam.ROUND_TYPE.R:
+				case DOCMParam.ROUND_TYPE.ROUND_TYPE_RIGHT:
 						ret = 1;
 						break;
 						
@@ -442,7 +450,7 @@ public class RaceUtil
 		{
 				int toReturn = -1;
 				_NetTask.ACHIEVEMENT_ID[] fList = new _NetTask.ACHIEVEMENT_ID[] {
-						_NetTask.ACHIEVEMENT_ID.TUTORIAL_RACE_COMPLETE
+						_NetTask.ACHIEVEMENT_ID.TUTORIAL_00_2
 			
 				};
 				for (int i = 0; i < 1; i++) {
@@ -509,22 +517,22 @@ public class RaceUtil
 				bool flag = false;
 			
 				switch (leg) {
-				case DOCMParam.LEG_TYPE.FRONT_RUNNER:
-						if (dist == DOCMParam.DISTANCE_TYPE.SHT) {
+				case DOCMParam.LEG_TYPE.LEG_TYPE_FRONT_RUNNER:
+						if (dist == DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_SHORT) {
 								flag = true;
 						}
 						break;
 						
-				case DOCMParam.LEG_TYPE.PACESETTER:
-				case DOCMParam.LEG_TYPE.STALKER:
-				case DOCMParam.LEG_TYPE.FIRST_LATE:
-						if (dist == DOCMParam.DISTANCE_TYPE.MIL) {
+				case DOCMParam.LEG_TYPE.LEG_TYPE_START_DASH:
+				case DOCMParam.LEG_TYPE.LEG_TYPE_LAST_SPURT:
+				case DOCMParam.LEG_TYPE.LEG_TYPE_ALMIGHTY:
+						if (dist == DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_MIDDLE) {
 								flag = true;
 						}
 						break;
 						
-				case DOCMParam.LEG_TYPE.ERLEST:
-						if (dist == DOCMParam.DISTANCE_TYPE.LNG) {
+				case DOCMParam.LEG_TYPE.LEG_TYPE_STRETCH_RUNNER:
+						if (dist == DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_LONG) {
 								flag = true;
 						}
 						break;
@@ -538,44 +546,44 @@ public class RaceUtil
 				int ret = 0;
 			
 				switch (courseID) {
-				case (uint)DOCMParam.COURSE.TOKYO:
+				case (uint)DOCMParam.COURSE.COURSE_TOKYO:
 						ret = 0;
 						break;
-				case (uint)DOCMParam.COURSE.NAKAYAMA:
+				case (uint)DOCMParam.COURSE.COURSE_NAKAYAMA:
 						if (programid != (uint)DOCMParam.FIX_PROGRAM_ID.ARIMA_KINEN) {
 								ret = (int)_AssetsDef.eTableId.ID_STR_COURSE_NAKAYAMA;
 						} else {
 								ret = (int)_AssetsDef.eTableId.ID_STR_COURSE_ARIMA;
 						}
 						break;
-				case (uint)DOCMParam.COURSE.NIIGATA:
+				case (uint)DOCMParam.COURSE.COURSE_NIGATA:
 						ret = (int)_AssetsDef.eTableId.ID_STR_COURSE_NIIGATA;
 						break;
-				case (uint)DOCMParam.COURSE.KYOTO:
+				case (uint)DOCMParam.COURSE.COURSE_KYOTO:
 						ret = (int)_AssetsDef.eTableId.ID_STR_COURSE_KYOTO;
 						break;
-				case (uint)DOCMParam.COURSE.HANSIN:
+				case (uint)DOCMParam.COURSE.COURSE_HANSHIN:
 						ret = (int)_AssetsDef.eTableId.ID_STR_COURSE_HANSIN;
 						break;
-				case (uint)DOCMParam.COURSE.OIKAWA:
+				case (uint)DOCMParam.COURSE.COURSE_OIKAWA:
 						ret = (int)_AssetsDef.eTableId.ID_STR_COURSE_OIKAWA;
 						break;
-				case (uint)DOCMParam.COURSE.TENNO:
+				case (uint)DOCMParam.COURSE.COURSE_TENNO:
 						ret = (int)_AssetsDef.eTableId.ID_STR_COURSE_TENNO;
 						break;
-				case (uint)DOCMParam.COURSE.SAPPORO:
+				case (uint)DOCMParam.COURSE.COURSE_SAPPORO:
 						ret = (int)_AssetsDef.eTableId.ID_STR_COURSE_SAPPORO;
 						break;
-				case (uint)DOCMParam.COURSE.FUKUSHIMA:
+				case (uint)DOCMParam.COURSE.COURSE_FUKUSHIMA:
 						ret = (int)_AssetsDef.eTableId.ID_STR_COURSE_FUKUSHIMA;
 						break;
-				case (uint)DOCMParam.COURSE.KOKURA:
+				case (uint)DOCMParam.COURSE.COURSE_KOKURA:
 						ret = (int)_AssetsDef.eTableId.ID_STR_COURSE_KOKURA;
 						break;
-				case (uint)DOCMParam.COURSE.QUEST:
+				case (uint)DOCMParam.COURSE.COURSE_QUEST:
 						ret = (int)_AssetsDef.eTableId.ID_STR_COURSE_QUEST;
 						break;
-				case (uint)DOCMParam.COURSE.NISEKO:
+				case (uint)DOCMParam.COURSE.COURSE_NISEKO:
 						ret = (int)_AssetsDef.eTableId.ID_STR_COURSE_NISEKO;
 						break;
 				default:
@@ -590,19 +598,19 @@ public class RaceUtil
 		public static bool isSpecialRace (_NetTask.RaceCategory cate)
 		{
 				switch (cate) {
-				case _NetTask.RaceCategory.EXERCISE:
+				case _NetTask.RaceCategory.RACE_CATEGORY_FRIEND_MATCH:
 						return true;
 							
-				case _NetTask.RaceCategory.INVITATION:
+				case _NetTask.RaceCategory.RACE_CATEGORY_CARNIVAL_MATCH:
 						return true;
 							
-				case _NetTask.RaceCategory.EXERCISE2:
+				case _NetTask.RaceCategory.RACE_CATEGORY_OWNER_CLASS_MATCH:
 						return true;
 							
-				case _NetTask.RaceCategory.EXERCISE3:
+				case _NetTask.RaceCategory.RACE_CATEGORY_HIGH_ROLLER:
 						return true;
 							
-				case _NetTask.RaceCategory.CORONA_MATCH:
+				case _NetTask.RaceCategory.RACE_CATEGORY_GATHERING:
 						return true;
 				}
 				return false;
@@ -626,8 +634,8 @@ public class RaceUtil
 				DOCMParam.GRADE grade = race_prog.mRaceGrade;
 				bool flag = false;
 		
-				if (PluginImport.instance.GetRaceInitOut ().course == (uint)DOCMParam.COURSE.TOKYO) {
-						if (grade == DOCMParam.GRADE.G1) {
+				if (PluginImport.instance.GetRaceInitOut ().course == (uint)DOCMParam.COURSE.COURSE_TOKYO) {
+						if (grade == DOCMParam.GRADE.RACE_GRADE_G1) {
 								flag = true;
 						}
 				}
@@ -638,7 +646,7 @@ public class RaceUtil
 		public static float getToLastStraightDist ()
 		{
 				float dis = PluginImport.instance.GetRaceInitOut ().fstraight_dis + 200.0f;
-				bool isTokyo = PluginImport.instance.GetRaceInitOut ().course == (uint)DOCMParam.COURSE.TOKYO;
+				bool isTokyo = PluginImport.instance.GetRaceInitOut ().course == (uint)DOCMParam.COURSE.COURSE_TOKYO;
 				bool isZelkova = isTokyoZelkova ();
 		
 				if (isZelkova) {

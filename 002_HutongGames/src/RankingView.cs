@@ -133,7 +133,7 @@ public class RankingView : MonoBehaviour {
         }
         var result = ((_NetTask.FetchReplayDataRepPacket)task.GetResult());
         task.Term();
-        if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.RESULT_SUCCESS)
+        if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
         {
             // リプレイデータの保存...
             // 成功
@@ -155,7 +155,7 @@ public class RankingView : MonoBehaviour {
             bool isReplayEnable = (result.mDecObject != null
                 && result.mDecObject.mObjectType != 0)
                 && (0 != result.mDecObject.mNum);
-            CommonDialog.ID id = isReplayEnable ? CommonDialog.ID.REPLAY_DOLLAR_PAYMENT : CommonDialog.ID.REPLAY_DOLLAR_NON_PAYMENT;
+            CommonDialog.ID id = isReplayEnable ? CommonDialog.ID.RaceReplayUseTicket : CommonDialog.ID.RaceReplayUserAT;
             db.createDialog(id, OnFetchReplaySuccess, true, -22.0f);
         }
         else
@@ -177,7 +177,7 @@ public class RankingView : MonoBehaviour {
         {
             task_.Proc();
 
-            if (task_.GetStat() == _NetTask.TaskBase.TASK_STAT.FINISHED)
+            if (task_.GetStat() == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
             {
                 var result = ((_NetTask.FetchReplayVsDataRepPacket)task_.GetResult());
 
@@ -185,14 +185,14 @@ public class RankingView : MonoBehaviour {
 
                 switch (result.mServerResult.reply_code)
                 {
-                    case _NetTask.SERVER_RESULT.RESULT_SUCCESS:
+                    case _NetTask.SERVER_RESULT.SERVER_RESULT_OK:
 
                         break;
-                    case _NetTask.SERVER_RESULT.RESULT_ERROR_NOT_ENOUGH_ENERGY:
+                    case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_AP_NOT_ENOUGH:
                         showed = true;
                         GameContext ctx = GameContext.instance;
                         break;
-                    case _NetTask.SERVER_RESULT.RESULT_ERROR_RACE_REPLAY_IS_NOT_ENABLED:
+                    case _NetTask.SERVER_RESULT.SERVER_RESULT_DATAMATCH_NOT_AVAILABLE:
                         string titleROSUG = "お知らせ";
                         string messageROSUG = "只今リプレイ機能を停止しております。" + "\n" + "ご迷惑をお掛けしております";
                         CommonDialog.createInstance(
@@ -341,7 +341,7 @@ public class RankingView : MonoBehaviour {
                 uint rep_num = 0;
                 foreach (_NetTask.ObjectData o in ctx.mUserData.mInventories)
                 {
-                    if (o.mObjectType == (uint)IC.REPLAY_NUM)
+                    if (o.mObjectType == (uint)_NetTask.OBJECT_TYPE.REPLAY_NUM)
                     {
                         rep_num = o.mNum;
                         break;
@@ -383,7 +383,7 @@ public class RankingView : MonoBehaviour {
             dialog.transform.parent = this.transform;
             dialog.transform.localPosition = Scene_InfoFriend.FriendInfoDialogPos;
             FriendInfoDialog script = dialog.GetComponent<FriendInfoDialog>();
-            script.set(userID, _NetTask.APOLLO_FRIEND_REQ_TYPE.NONE, FriendInfoDialog.FromType.None, null);
+            script.set(userID, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_NONE, FriendInfoDialog.FromType.None, null);
         }
         else
         {
@@ -526,11 +526,11 @@ public class RankingView : MonoBehaviour {
         while (true)
         {
             task_.Proc();
-            if (task_.GetStat() == _NetTask.TaskBase.TASK_STAT.FINISHED)
+            if (task_.GetStat() == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
             {
                 var result = task_.GetResult() as _NetTask.FetchClubDataRepPacket;
                 _NetTask.ClubData clubData = null;
-                if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.RESULT_SUCCESS)
+                if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
                 {
                     new _NetTask.DataSyncHelper(gameContext_.mUserData).Update(request, result);
                     clubData = result.mClubData;
@@ -612,11 +612,11 @@ public class RankingView : MonoBehaviour {
         {
             task_.Proc();
 
-            if (task_.GetStat() == _NetTask.TaskBase.TASK_STAT.FINISHED)
+            if (task_.GetStat() == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
             {
                 var result = ((_NetTask.FetchReplayDataRepPacket)task_.GetResult());
 
-                if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.RESULT_SUCCESS)
+                if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
                 {
                     // 成功
                 }

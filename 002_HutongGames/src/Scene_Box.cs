@@ -61,10 +61,10 @@ public class Scene_Box : CategoryIconHolder
 				AudioDB db = GameContext.instance.mAudioDB;
 
 				closeButton_.soundOnClick = db.get(
-						AudioDB.Category.System, AudioDB.System.Return
+						AudioDB.Category.System, (int)AudioDB.System.cancel
 						);
 				AudioSource okSound = db.get(
-						AudioDB.Category.System, AudioDB.System.Ok
+						AudioDB.Category.System, (int)AudioDB.System.ok
 						);
 				reloadButton_.soundOnClick = okSound;
 				allGetButton_.soundOnClick = okSound;
@@ -222,10 +222,10 @@ public class Scene_Box : CategoryIconHolder
 						task_.Proc();
 
 						TaskBase.TASK_STAT stat = task_.GetStat();
-						if (stat == TaskBase.TASK_STAT.COMPLETED)
+						if (stat == TaskBase.TASK_STAT.STAT_DONE)
 						{
 								result = task_.GetResult() as FetchPresentBoxRepPacket;
-								if (result.mServerResult.reply_code == SERVER_RESULT.SUCCESS)
+								if (result.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
 								{
 										FetchPresentBoxReqPacket request =
 												task_.GetRequest() as FetchPresentBoxReqPacket;
@@ -385,7 +385,7 @@ public class Scene_Box : CategoryIconHolder
 
 				AudioSource sound = GameContext.instance.mAudioDB.get(
 						AudioDB.Category.System,
-						AudioDB.System.Caution
+						(int)AudioDB.System.kokuchi
 						);
 				ObjectUtil.PlayOneShot(sound);
 
@@ -517,11 +517,11 @@ public class Scene_Box : CategoryIconHolder
 				// サウンドの設定
 				left.soundOnClick = db.get(
 										AudioDB.Category.System,
-										AudioDB.System.Cancel
+										(int)AudioDB.System.cancel
 				);
 				right.soundOnClick = db.get(
 										AudioDB.Category.System,
-										AudioDB.System.Ok
+										(int)AudioDB.System.ok
 				);
 		}
 
@@ -551,7 +551,7 @@ public class Scene_Box : CategoryIconHolder
 										{
 												if (null == item ||
 												    0 == item.mUniqueID ||
-												    HorseData.RetireState.RACING != item.mRetired)
+												    0 != item.mRetired)
 												{
 														continue;
 												}
@@ -732,10 +732,10 @@ public class Scene_Box : CategoryIconHolder
 						task_.Proc();
 
 						TaskBase.TASK_STAT stat = task_.GetStat();
-						if (stat == TaskBase.TASK_STAT.COMPLETED)
+						if (stat == TaskBase.TASK_STAT.STAT_DONE)
 						{
 								result = task_.GetResult() as ReceivePresentRepPacket;
-								if (result.mServerResult.reply_code == SERVER_RESULT.SUCCESS)
+								if (result.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
 								{
 										ReceivePresentReqPacket request =
 												task_.GetRequest() as ReceivePresentReqPacket;
@@ -775,7 +775,7 @@ public class Scene_Box : CategoryIconHolder
 				ReceivePresentReqPacket packet = new ReceivePresentReqPacket();
 				packet.mUserID = context.mUserData.mUserID;
 				packet.mBoxID = entry.presentBox_.mBoxID;
-				packet.mDeleteRequest = (uint)ReceivePresentReqPacket.DELETE_REQUEST.REQUEST;
+				packet.mDeleteRequest = 1;
 
 				task_ = new TaskBase(packet);
 				ReceivePresentRepPacket result = null;
@@ -785,10 +785,10 @@ public class Scene_Box : CategoryIconHolder
 						task_.Proc();
 
 						TaskBase.TASK_STAT stat = task_.GetStat();
-						if (stat == TaskBase.TASK_STAT.COMPLETED)
+						if (stat == TaskBase.TASK_STAT.STAT_DONE)
 						{
 								result = task_.GetResult() as ReceivePresentRepPacket;
-								if (result.mServerResult.reply_code == SERVER_RESULT.SUCCESS)
+								if (result.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
 								{
 										ReceivePresentReqPacket request =
 												task_.GetRequest() as ReceivePresentReqPacket;
@@ -851,7 +851,7 @@ public class Scene_Box : CategoryIconHolder
 				testTask.Proc();
 
 				TaskBase.TASK_STAT stat = testTask.GetStat();
-				if (stat == TaskBase.TASK_STAT.COMPLETED)
+				if (stat == TaskBase.TASK_STAT.STAT_DONE)
 				{
 					SellHorseRepPacket result = testTask.GetResult() as SellHorseRepPacket;
 

@@ -130,7 +130,7 @@ public class Scene_Choice : MonoBehaviour {
 				testTask.Proc();
 
 				TaskBase.TASK_STAT stat		= testTask.GetStat();
-				if(stat != TaskBase.TASK_STAT.DONE) {
+				if(stat != TaskBase.TASK_STAT.STAT_DONE) {
 					yield return null;
 					continue;
 				}
@@ -182,7 +182,7 @@ public class Scene_Choice : MonoBehaviour {
 				Task.Proc();
 				
 				TaskBase.TASK_STAT stat		= Task.GetStat();
-				if(stat != TaskBase.TASK_STAT.DONE) {
+				if(stat != TaskBase.TASK_STAT.STAT_DONE) {
 					yield return null;
 					continue;
 				}
@@ -348,7 +348,7 @@ public class Scene_Choice : MonoBehaviour {
 			Debug.Log("(testTask.GetStat()=" + testTask.GetStat().ToString());
 			
 			TaskBase.TASK_STAT stat		= testTask.GetStat();
-			if(stat != TaskBase.TASK_STAT.DONE) {
+			if(stat != TaskBase.TASK_STAT.STAT_DONE) {
 				yield return null;
 				continue;
 			}
@@ -443,7 +443,7 @@ public class Scene_Choice : MonoBehaviour {
 			testTask.Proc();
 			
 			TaskBase.TASK_STAT stat		= testTask.GetStat();
-			if(stat != TaskBase.TASK_STAT.DONE) {
+			if(stat != TaskBase.TASK_STAT.STAT_DONE) {
 				yield return null;
 				continue;
 			}

@@ -627,7 +627,7 @@ public class Scene_DataMatch : MonoBehaviour {
                 return;
             }
 
-            if (objInfo.mObjectCategory != (ObjectParam.OBJECT_CATEGORY)_NetTask.OBJECT_CATEGORY.TICKET_RACE) {
+            if (objInfo.mObjectCategory != ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_RACE_TICKET) {
                 return;
             }
 
@@ -722,7 +722,7 @@ public class Scene_DataMatch : MonoBehaviour {
                 continue;
             }
 
-            if (objInfo.mObjectCategory == (ObjectParam.OBJECT_CATEGORY)_NetTask.OBJECT_CATEGORY.TICKET_RACE) {
+            if (objInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_RACE_TICKET) {
                 int idx = objData.mObjectType - RaceTicketTypeBase;
                 raceTicketCount_[idx] += objData.mNum;
             }
@@ -760,9 +760,9 @@ public class Scene_DataMatch : MonoBehaviour {
         task_.Proc();
 
         switch (task_.GetStat()) {
-        case _NetTask.TaskBase.TASK_STAT.SUCCESS: {
+        case _NetTask.TaskBase.TASK_STAT.STAT_DONE: {
             _NetTask.FetchVsUsersRepPacket packet = task_.GetResult() as _NetTask.FetchVsUsersRepPacket;
-            if (packet.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK) {
+            if (packet.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
                 // data clear
                 for (int i = 0; i < panels_.Length; ++i) {
                     matchInfos_[i].Clear();
@@ -789,7 +789,7 @@ public class Scene_DataMatch : MonoBehaviour {
             mode_.Set(State.Select);
         }
         break;
-        case _NetTask.TaskBase.TASK_STAT.TIMEOUT:
+        case _NetTask.TaskBase.TASK_STAT.STAT_ERROR:
             mode_.Set(State.Select);
             break;
         }
@@ -828,9 +828,9 @@ public class Scene_DataMatch : MonoBehaviour {
         task_.Proc();
 
         switch (task_.GetStat()) {
-            case _NetTask.TaskBase.TASK_STAT.SUCCESS: {
+            case _NetTask.TaskBase.TASK_STAT.STAT_DONE: {
                 _NetTask.FetchRaceInitDataRepPacket packet = task_.GetResult() as _NetTask.FetchRaceInitDataRepPacket;
-                if (packet.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK) {
+                if (packet.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
                     gameContext_.m_block_reload_server_time = true;
                     _NetTask.FetchRaceInitDataReqPacket req = task_.GetRequest() as _NetTask.FetchRaceInitDataReqPacket;
                     new _NetTask.DataSyncHelper(gameContext_.mUserData).Update(req, packet);
@@ -843,7 +843,7 @@ public class Scene_DataMatch : MonoBehaviour {
                     gameContext_.sendMessage(GameContext.MessageID.VisitingData, icon);
 
                     mode_.Set(State.Term);
-                } else if (packet.mServerResult.reply_code == _NetTask.SERVER_RESULT.MATCHING_NONE) {
+                } else if (packet.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_RACEDATA_NOT_FOUND) {
                     mode_.Set(State.FetchVSUsers);
                 } else {
                     // マッチングできませんでした
@@ -852,7 +852,7 @@ public class Scene_DataMatch : MonoBehaviour {
                 ObjectUtil.destroyTask(ref task_);
             }
             break;
-        case _NetTask.TaskBase.TASK_STAT.TIMEOUT:
+        case _NetTask.TaskBase.TASK_STAT.STAT_ERROR:
             ObjectUtil.destroyTask(ref task_);
             mode_.Set(State.Select);
             break;
@@ -869,7 +869,7 @@ public class Scene_DataMatch : MonoBehaviour {
     }
 
     public void Term_Proc() {
-        if (!LevelLoader.exist() || LevelLoader.getState >= LevelLoader.WipeState.OFF_WAIT) {
+        if (!LevelLoader.exist() || LevelLoader.getState >= LevelLoader.State.WaitWipeOut) {
             gameContext_.ChangeScene(GameContext.Scene.RaceMain);
             gameContext_.mIsTimeBonus = false;
             gameContext_.mIsWinningStreakBonus = WinningStreak.isVSBonus();

@@ -15,7 +15,7 @@ public class Scene_DummyRaceSelect : MonoBehaviour
     private GameContext mGameCtx;
     private byte[] mRaceInitData;
     private ushort mRaceID;
-    private NetTask.RaceCategory mRaceCategory = NetTask.RaceCategory.CATEGORY_RACE_END;
+    private NetTask.RaceCategory mRaceCategory = NetTask.RaceCategory.RACE_CATEGROY_MAX;
     private PluginImport m_plugin_import = null;
     private NetTask.RaceInformation[] mRaceInformation;
     private NetTask.CategoryInformation[] mCategoryInfomation;
@@ -196,7 +196,7 @@ public class Scene_DummyRaceSelect : MonoBehaviour
     {
         mTask.Proc();
         NetTask.TaskBase.TASK_STAT stat = mTask.GetStat();
-        if (stat == NetTask.TaskBase.TASK_STAT.REPLIED)
+        if (stat == NetTask.TaskBase.TASK_STAT.STAT_DONE)
         {
             NetTask.FetchRaceInitDataRepPacket repPacket = (NetTask.FetchRaceInitDataRepPacket)mTask.GetResult();
             mGameCtx.m_raceInitData = repPacket;
@@ -347,7 +347,7 @@ public class Scene_DummyRaceSelect : MonoBehaviour
     {
         mTask.Proc();
         NetTask.TaskBase.TASK_STAT stat = mTask.GetStat();
-        if (stat == NetTask.TaskBase.TASK_STAT.REPLIED)
+        if (stat == NetTask.TaskBase.TASK_STAT.STAT_DONE)
         {
             NetTask.FetchRaceProgramsRepPacket repPacket = (NetTask.FetchRaceProgramsRepPacket)mTask.GetResult();
             // 受信結果によって処理を分岐

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using BridaFen.Anjou;
-using BridaFen.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using _NetTask;
@@ -126,7 +124,7 @@ public class Scene_Farm : MonoBehaviour
 		var inventories = gameContext.mUserData.mInventories;
 		foreach(var obj in inventories)
 		{
-			if((uint)ObjectData.Type.FARM_COUNT_UP == obj.mObjectType)
+			if((uint)OBJECT_TYPE.EXTRA_FARM == obj.mObjectType)
 				numExtraFarms_ = Mathf.Min(10, (int)obj.mNum);
 		}
 
@@ -156,8 +154,8 @@ public class Scene_Farm : MonoBehaviour
 			buttonReturnToTraining_.SetValueChangedDelegate(OnClickMenuButton);
 			buttonChangeFarm_.SetValueChangedDelegate(OnClickMenuButton);
 			AudioDB audioDB = GameContext.instance.mAudioDB;
-			AudioSource asTopMenu = audioDB.get( AudioDB.Category.System, (int)AudioDB.System.SE_VIEW_OPEN );
-			AudioSource asMenu = audioDB.get( AudioDB.Category.System, (int)AudioDB.System.SE_TAP_MENU );
+			AudioSource asTopMenu = audioDB.get( AudioDB.Category.System, (int)AudioDB.System.window_open_a );
+			AudioSource asMenu = audioDB.get( AudioDB.Category.System, (int)AudioDB.System.ok );
 			buttonBleeding_.soundOnClick = asMenu;
 			buttonStalking_.soundOnClick = asMenu;
 			buttonRetireList_.soundOnClick = asMenu;
@@ -200,7 +198,7 @@ public class Scene_Farm : MonoBehaviour
 				bool bQuest = false;
 				for(uint i = 0; i < gameContext.mUserData.mQuestDataLen; i++)
 				{
-					if(gameContext.mUserData.mQuestData[i].mQuestID == QUEST_ID.TRAINING)
+					if(gameContext.mUserData.mQuestData[i].mQuestID == QUEST_ID.QUEST_NORMAL_106)
 					{
 						qMng.UpdateQuestData(gameContext.mUserData.mQuestData);
 						QUEST_ID id = gameContext.mUserData.mQuestData[i].mQuestID;
@@ -307,9 +305,9 @@ public class Scene_Farm : MonoBehaviour
 			
 			switch(task_.GetStat())
 			{
-			case TaskBase.TASK_STAT.TASK_STAT_DONE:
+			case TaskBase.TASK_STAT.STAT_DONE:
 				FetchBreedingHorseRepPacket ret = task_.GetResult() as FetchBreedingHorseRepPacket;
-				if (ret.mServerResult.reply_code == SERVER_RESULT.SUCCESS)
+				if (ret.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
 				{
 					breedHorses_.clear();
 					breedHorses_.reserve((int) ret.mHorseDataLen);
@@ -349,7 +347,7 @@ public class Scene_Farm : MonoBehaviour
 		{
 			if (fac == null)
 				continue;
-			if (fac.mType != (uint)FacilityData.Type.CASTLE_STOCK)
+			if (fac.mType != (uint)OBJECT_TYPE.BUILD_EXTRA_FAC)
 				continue;
 
 			++stalls_;
@@ -432,9 +430,9 @@ public class Scene_Farm : MonoBehaviour
 			if (resMax <= 0)
 				continue;
 
-			if (user.mSexType == (byte)HorseData.SexType.MALE)
+			if (user.mSexType == (byte)DOCMParam.SEX_TYPE.SEX_TYPE_MALE)
 				male = true;
-			if (user.mSexType == (byte)HorseData.SexType.FEMALE)
+			if (user.mSexType == (byte)DOCMParam.SEX_TYPE.SEX_TYPE_FEMALE)
 				female = true;
 		}
 		return male && female;
@@ -463,9 +461,9 @@ public class Scene_Farm : MonoBehaviour
 				
 				switch(task.GetStat())
 				{
-				case TaskBase.TASK_STAT.TASK_STAT_DONE:
+				case TaskBase.TASK_STAT.STAT_DONE:
 					FetchBreedingHorseRepPacket ret = task.GetResult() as FetchBreedingHorseRepPacket;
-					if (ret.mServerResult.reply_code == SERVER_RESULT.SUCCESS && checkHorses(ref male, ref female, ret.mHorseData))
+					if (ret.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK && checkHorses(ref male, ref female, ret.mHorseData))
 					{
 						ret = null;
 						ObjectUtil.destroyTask(ref task);
@@ -490,11 +488,11 @@ public class Scene_Farm : MonoBehaviour
         if (!male || !female)
 		{
 			ObjectData isObject = new ObjectData();
-			isObject.mObjectType = (uint)ObjectData.Type.USER_HORSE_OWNED;
+			isObject.mObjectType = (ushort)OBJECT_TYPE.HORSE;
 			isObject.mNum = 0;
 			
 			QuestData qData = new QuestData();
-			qData.mQuestID = QUEST_ID.NO_HORSE;
+			qData.mQuestID = QUEST_ID.QUEST_NO_HORSE_RELIEFE;
 			qData.mObject[0] = isObject;
 			for(int i=0; i<qData.mValue.Length; i++)
 			{
@@ -541,7 +539,7 @@ public class Scene_Farm : MonoBehaviour
 		for (int i = 0; i < itemHorses_.Size; ++i)
 		{
 			HorseData horse = itemHorses_[i];
-			if (horse.mSexType == (byte)HorseData.SexType.MALE)
+			if (horse.mSexType == (byte)DOCMParam.SEX_TYPE.SEX_TYPE_MALE)
 				getMale = true;
 			else
 				getFemale = true;

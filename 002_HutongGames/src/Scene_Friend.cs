@@ -193,13 +193,13 @@ public class Scene_Friend : MonoBehaviour {
 		sentBeFriend_ = false;
 		TextTable tt = GameStatic.instance.getTable	(GameStatic.TableID.CommonText);
 		if (friend_ != null) {
-			if (friend_.mFriendStatus == FRIEND_STATUS.APOLLO_FRIEND_NONE) {
+			if (friend_.mFriendStatus == FRIEND_STATUS.FRIEND_STATUS_NONE) {
 				this.friendStatus_.Text	= tt.get("FriendRequest");
 
 				this.buttonFriend_.SetValueChangedDelegate(this.OnClickFriend);
 				this.buttonFriend_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System,3);
 			}
-			else if (friend_.mFriendStatus == FRIEND_STATUS.APOLLO_FRIEND_WAIT_REQ) {
+			else if (friend_.mFriendStatus == FRIEND_STATUS.FRIEND_STATUS_REQUEST) {
 				sentBeFriend_ = true;
 				this.friendStatus_.Text	= tt.get("InFriendRequest");
 				buttonFriend_.gameObject.SetActive(false);
@@ -311,13 +311,13 @@ public class Scene_Friend : MonoBehaviour {
 		
 		TaskBase.TASK_STAT stat = task_.GetStat();
 
-		if (stat != TaskBase.TASK_STAT.DONE) {
+		if (stat != TaskBase.TASK_STAT.STAT_DONE) {
 			return;
 		}
 		
 		FetchVisitingDataRepPacket rep = (task_.GetResult()) as FetchVisitingDataRepPacket;
 		
-		if(rep.mServerResult.reply_code == SERVER_RESULT.SERVER_SUCCESS){
+		if(rep.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK){
 			//おでかけ野菜の情報
 			visitingData_ = rep.mVisitingData;
 			init();
@@ -398,7 +398,7 @@ public class Scene_Friend : MonoBehaviour {
 				                   		 visitingData_.mTwitterID,
 				                   		 visitingData_.mEXP,
 				                   		 friendNum,
-				                   		 APOLLO_FRIEND_REQ_TYPE.APOLLO_FRIEND_COMMENT,
+				                   		 APOLLO_FRIEND_REQ_TYPE.AFRT_FROM_VISIT,
 										 visitingData_.mSendBravoData.mSendID,
 				                   		(ulong)((ownerUser == null) ? (0L) : (long)ownerUser.mLastPlay),
 				               			 new FriendRequestBeFriend.OnFinish(OnFinishBeFriend));

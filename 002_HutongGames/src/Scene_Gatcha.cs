@@ -83,11 +83,11 @@ public class Scene_Gatcha : CategoryIconHolder, IScene_Gatcha
 	/// requirement, tutorial-only, and the two kakuhen display kinds. Because each is one bit, a
 	/// draw can carry several at once.
 	/// </summary>
-	private const int LotteryTypeLimitDrawCount = 64;
-	private const int LotteryTypePayOwnerRank = 128;
-	private const int LotteryTypeNotTutorial = 256;
-	private const int LotteryTypeKakuhenDispFeed = 4096;
-	private const int LotteryTypeKakuhenDispHorse = 8192;
+	private const _NetTask.GATCHA_TYPE LotteryTypeLimitDrawCount = (_NetTask.GATCHA_TYPE)64;
+	private const _NetTask.GATCHA_TYPE LotteryTypePayOwnerRank = (_NetTask.GATCHA_TYPE)128;
+	private const _NetTask.GATCHA_TYPE LotteryTypeNotTutorial = (_NetTask.GATCHA_TYPE)256;
+	private const _NetTask.GATCHA_TYPE LotteryTypeKakuhenDispFeed = (_NetTask.GATCHA_TYPE)4096;
+	private const _NetTask.GATCHA_TYPE LotteryTypeKakuhenDispHorse = (_NetTask.GATCHA_TYPE)8192;
 	/// <summary>
 	/// Threshold compared with mTimeTwrd in the draw-limit filter. A draw that has reached its user
 	/// limit is hidden only when this value is at or below its mTimeTwrd, so a used-up draw with a
@@ -268,7 +268,7 @@ public class Scene_Gatcha : CategoryIconHolder, IScene_Gatcha
 		callFromTrainBoost_ = false;
 
 		_NetTask.QUEST_ID quest_id = QuestMng.instance.getInvokedTutorial();
-		inTutorial_ = quest_id == _NetTask.QUEST_ID.GATCHA;
+		inTutorial_ = quest_id == _NetTask.QUEST_ID.QUEST_TUTORIAL_08;
 
 		loaded_=false;
 
@@ -384,10 +384,10 @@ public class Scene_Gatcha : CategoryIconHolder, IScene_Gatcha
 				default:
 					break;
 
-				case _NetTask.TaskBase.TASK_STAT.E_TASK_STAT_FINISH:
+				case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 				{
 					_NetTask.FetchShopDataRepPacket packet=task.GetResult() as _NetTask.FetchShopDataRepPacket;
-					if(packet.mServerResult.reply_code==_NetTask.SERVER_RESULT.SERVER_RESULT_SUCESS)
+					if(packet.mServerResult.reply_code==_NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 					{
 						_NetTask.FetchShopDataReqPacket request=task.GetRequest() as _NetTask.FetchShopDataReqPacket;
 						_NetTask.DataSyncHelper helper=new _NetTask.DataSyncHelper (GameContext.instance.mUserData);
@@ -415,10 +415,10 @@ public class Scene_Gatcha : CategoryIconHolder, IScene_Gatcha
 				default:
 					break;
 
-				case _NetTask.TaskBase.TASK_STAT.E_TASK_STAT_FINISH:
+				case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 				{
 					_NetTask.Get_Kakuhen_InfoRepPacket packet=task_.GetResult() as _NetTask.Get_Kakuhen_InfoRepPacket;
-					if(packet.mServerResult.reply_code==_NetTask.SERVER_RESULT.SERVER_RESULT_SUCESS)
+					if(packet.mServerResult.reply_code==_NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 					{
 						GameContext.instance.setKakuhenGachaInfo(packet.mGatchaKakuhenInfo,packet.mKakuhenOmakeInfo,packet.mUserKakuhenInfo);
 
@@ -550,34 +550,34 @@ public class Scene_Gatcha : CategoryIconHolder, IScene_Gatcha
 		{
 			if(!string.IsNullOrEmpty(info.mBannerURL))
 			{
-				switch(TORMEREXParam.getGatchaType(info))
+				switch(DOCMParam.getGatchaType(info))
 				{
-				case TORMEREXParam.GatchaType.FOOD:
+				case DOCMParam.GatchaType.FOOD:
 					// 1st　最初のバナー
 					if(string.IsNullOrEmpty(foodBannerURL_))
 						foodBannerURL_=info.mBannerURL;
 					break;
-				case TORMEREXParam.GatchaType.SRA:
+				case DOCMParam.GatchaType.SRA:
 					// 1st　最初のバナー
 					if(string.IsNullOrEmpty(sraBannerURL_))
 						sraBannerURL_=info.mBannerURL;
 					break;
-				case TORMEREXParam.GatchaType.PICKUP:
+				case DOCMParam.GatchaType.SPECIAL:
 					// 1st　最初のバナー
 					if(string.IsNullOrEmpty(specialBannerURL_))
 						specialBannerURL_=info.mBannerURL;
 					break;
-				case TORMEREXParam.GatchaType.OTHER:
+				case DOCMParam.GatchaType.OTHER:
 					// 1st　最初のバナー
 					if(string.IsNullOrEmpty(otherBannerURL_))
 						otherBannerURL_=info.mBannerURL;
 					break;
-				case TORMEREXParam.GatchaType.LEAGUE:
+				case DOCMParam.GatchaType.LEAGUE:
 					// 1st　最初のバナー
 					if(string.IsNullOrEmpty(leagueBannerURL_))
 						leagueBannerURL_=info.mBannerURL;
 					break;
-				case TORMEREXParam.GatchaType.FADOLL:
+				case DOCMParam.GatchaType.NOAH:
 					// 1st　最初のバナー
 					if(string.IsNullOrEmpty(noahBannerURL_))
 						noahBannerURL_=info.mBannerURL;
@@ -643,7 +643,7 @@ public class Scene_Gatcha : CategoryIconHolder, IScene_Gatcha
 		uint level; 
 		float gaugeValue;
 		// The owner level from EXP is needed for the rank-gated draws below.
-		TORMEREXStringUtil.getOwnerRankExpString(userData.mGamePoint.mEXP, out level, out gaugeValue);
+		DOCMStringUtil.getOwnerRankExpString(userData.mGamePoint.mEXP, out level, out gaugeValue);
 
 		UIScrollList scroll=null;
 		CustomSlider slider = null;
@@ -671,10 +671,10 @@ public class Scene_Gatcha : CategoryIconHolder, IScene_Gatcha
 
 			count=0;
 			GameObject prefab=null;
-			TORMEREXParam.GatchaType gatchaType = TORMEREXParam.getGatchaType(info);
+			DOCMParam.GatchaType gatchaType = DOCMParam.getGatchaType(info);
 			// Food and other draws use the feed prefab and are kept when any object menu has the
 			// same category.
-			if(gatchaType == TORMEREXParam.GatchaType.FOOD || gatchaType == TORMEREXParam.GatchaType.OTHER)
+			if(gatchaType == DOCMParam.GatchaType.FOOD || gatchaType == DOCMParam.GatchaType.OTHER)
 			{
 				prefab=lotteryFeedPrefab_;
 				
@@ -687,7 +687,7 @@ public class Scene_Gatcha : CategoryIconHolder, IScene_Gatcha
 					}
 				}
 			}
-			else if(gatchaType == TORMEREXParam.GatchaType.PICKUP || (tutrialEnd && gatchaType == TORMEREXParam.GatchaType.LEAGUE))
+			else if(gatchaType == DOCMParam.GatchaType.SPECIAL || (tutrialEnd && gatchaType == DOCMParam.GatchaType.LEAGUE))
 			{
 				prefab=lotteryFeedPrefab_;
 				
@@ -789,26 +789,26 @@ public class Scene_Gatcha : CategoryIconHolder, IScene_Gatcha
 			// ステップアップガチャの生成
 			if(0<pair.info0_.mStepupID)
 			{
-				switch(TORMEREXParam.getGatchaType(pair.info0_))
+				switch(DOCMParam.getGatchaType(pair.info0_))
 				{
-				case TORMEREXParam.GatchaType.FOOD:
+				case DOCMParam.GatchaType.FOOD:
 					scroll = panelScrolls_[(int)MenuIndex.Food];
 					break;
 					
-				case TORMEREXParam.GatchaType.SRA:
+				case DOCMParam.GatchaType.SRA:
 					scroll = panelScrolls_[(int)MenuIndex.Horse];
 					break;
 					
-				case TORMEREXParam.GatchaType.PICKUP:
+				case DOCMParam.GatchaType.SPECIAL:
 					scroll = panelScrolls_[(int)MenuIndex.Special];
 					break;
 					
-				case TORMEREXParam.GatchaType.LEAGUE:
+				case DOCMParam.GatchaType.LEAGUE:
 					scroll = panelScrolls_[(int)MenuIndex.League];
 					break;
 
 				//NOAH 
-				case TORMEREXParam.GatchaType.FADOLL:
+				case DOCMParam.GatchaType.NOAH:
 					scroll = panelScrolls_[(int)MenuIndex.Noah];
 					break;
 
@@ -850,24 +850,24 @@ public class Scene_Gatcha : CategoryIconHolder, IScene_Gatcha
 				
 				switch(pair.type_)
 				{
-				case TORMEREXParam.GatchaType.FOOD:
+				case DOCMParam.GatchaType.FOOD:
 					scroll = panelScrolls_[(int)MenuIndex.Food];
 					break;
 					
-				case TORMEREXParam.GatchaType.SRA:
+				case DOCMParam.GatchaType.SRA:
 					scroll = panelScrolls_[(int)MenuIndex.Horse];
 					break;
 					
-				case TORMEREXParam.GatchaType.PICKUP:
+				case DOCMParam.GatchaType.SPECIAL:
 					scroll = panelScrolls_[(int)MenuIndex.Special];
 					break;
 					
-				case TORMEREXParam.GatchaType.LEAGUE:
+				case DOCMParam.GatchaType.LEAGUE:
 					scroll = panelScrolls_[(int)MenuIndex.League];
 					break;
 
 				//NOAH
-				case TORMEREXParam.GatchaType.FADOLL:
+				case DOCMParam.GatchaType.NOAH:
 					scroll = panelScrolls_[(int)MenuIndex.Noah];
 					break;
 
@@ -1325,7 +1325,7 @@ public class Scene_Gatcha : CategoryIconHolder, IScene_Gatcha
 				bgm_=null;
 			}
 			MainMenuCamera.Visible3D(true);
-			GameContext.instance.sendMessage(GameContext.MessageID.Param0,(int)Scene_Help.DEST_CATEGORY_TYPEDEF.CP_POINT);
+			GameContext.instance.sendMessage(GameContext.MessageID.Param0,(int)Scene_Shop.Panel.CP);
 			GameContext.loadSceneAdditive(GameContext.Scene.Shop);
 			GameObject.Destroy(gameObject);
 		}

@@ -529,7 +529,7 @@ public class Scene_Harness : CategoryIconHolder {
 
 
 		ushort newId = entry.type_ == getTypeId(currentHorse_) ? (ushort)0 : entry.type_;
-		ushort prevId = getTypeId(currentHorse_);
+		ushort prevId = (ushort)getTypeId(currentHorse_);
 		_NetTask.TaskBase task = createTask(context.mUserData.mUserID, currentHorse_.mUniqueID, newId);
 		bool loop = true;
 		while (loop)

@@ -183,7 +183,7 @@ public class Scene_InfoFriend : MonoBehaviour
 		int num = 0;
 		foreach (_NetTask.MessageHeader current in mUserData.mMessageHeaders)
 		{
-			if (current.mMessageType == _NetTask.MESSAGE_TYPE.FRIEND_REQ)
+			if (current.mMessageType == _NetTask.MESSAGE_TYPE.REQUEST_BE_MY_FRIEND)
 			{
 				num++;
 			}
@@ -491,7 +491,7 @@ public class Scene_InfoFriend : MonoBehaviour
 		Scene_InfoFriend.Panel panel = (Scene_InfoFriend.Panel)uIPanelTab.panel.index;
 		if (panel == Scene_InfoFriend.Panel.Race)
 		{
-			QuestMng.instance.SetQuestClearFlag(_NetTask.QUEST_ID.GOTO_FRIEND_STATUS_TAB);
+			QuestMng.instance.SetQuestClearFlag(_NetTask.QUEST_ID.QUEST_NONE);
 		}
 		this.startLoad(panel);
 	}
@@ -512,7 +512,7 @@ public class Scene_InfoFriend : MonoBehaviour
 
 	public void OnClickVisit(_NetTask.LastRaceResultOne result)
 	{
-		this.showFriendInfoDialog(result.mUserID, FriendInfoDialog.FromType.None, _NetTask.APOLLO_FRIEND_REQ_TYPE.USER_SEARCH);
+		this.showFriendInfoDialog(result.mUserID, FriendInfoDialog.FromType.None, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_FROM_LAST_RACE);
 	}
 
 	public void OnClickVisit(FriendListEntry listEntry, _NetTask.APOLLO_FRIEND_REQ_TYPE type)
@@ -526,7 +526,7 @@ public class Scene_InfoFriend : MonoBehaviour
 
 	public void OnClickVisit(_NetTask.MessageHeader data, _NetTask.APOLLO_FRIEND_REQ_TYPE type)
 	{
-		FriendInfoDialog.FromType fromType = (data.mMessageType != _NetTask.MESSAGE_TYPE.FRIEND_REQ) ? FriendInfoDialog.FromType.None : FriendInfoDialog.FromType.Request;
+		FriendInfoDialog.FromType fromType = (data.mMessageType != _NetTask.MESSAGE_TYPE.REQUEST_BE_MY_FRIEND) ? FriendInfoDialog.FromType.None : FriendInfoDialog.FromType.FromRequest;
 		this.showFriendInfoDialog(data.mFrom, fromType, type);
 	}
 
@@ -588,7 +588,7 @@ public class Scene_InfoFriend : MonoBehaviour
 
 	public void OnClickReplyMessage(_NetTask.MessageHeader message, _NetTask.MESSAGE_TYPE type)
 	{
-		if (type == _NetTask.MESSAGE_TYPE.FRIEND_CONFIRM && !this.checkNumFriends())
+		if (type == _NetTask.MESSAGE_TYPE.REPLY_BE_MY_FRIEND_OK && !this.checkNumFriends())
 		{
 			return;
 		}
@@ -637,7 +637,7 @@ public class Scene_InfoFriend : MonoBehaviour
 				{
 					gameObject = (UnityEngine.Object.Instantiate(this.friendEntryPrefab_) as GameObject);
 					FriendListEntry component3 = gameObject.GetComponent<FriendListEntry>();
-					component3.setFriendData(friendData, _NetTask.APOLLO_FRIEND_REQ_TYPE.LAST_PLAY, this);
+					component3.setFriendData(friendData, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_NONE, this);
 					Texture2D texture = IconCaches.instance.find(friendData.mUserID);
 					component3.setIconTexture(texture);
 					uIScrollList.InsertItem(gameObject.GetComponent<UIListItemContainer>(), i);
@@ -649,7 +649,7 @@ public class Scene_InfoFriend : MonoBehaviour
 			{
 				gameObject = (UnityEngine.Object.Instantiate(this.friendEntryPrefab_) as GameObject);
 				FriendListEntry component4 = gameObject.GetComponent<FriendListEntry>();
-				component4.setFriendData(friendData, _NetTask.APOLLO_FRIEND_REQ_TYPE.LAST_PLAY, this);
+				component4.setFriendData(friendData, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_NONE, this);
 				Texture2D texture2 = IconCaches.instance.find(friendData.mUserID);
 				component4.setIconTexture(texture2);
 				uIScrollList.AddItem(gameObject);
@@ -675,7 +675,7 @@ public class Scene_InfoFriend : MonoBehaviour
 			}
 		}
 		this.resetFriendRequestFlag();
-		if (type == _NetTask.MESSAGE_TYPE.FRIEND_CONFIRM)
+		if (type == _NetTask.MESSAGE_TYPE.REPLY_BE_MY_FRIEND_OK)
 		{
 			this.updateFriendEntry();
 			this.resetWarnMessage(Scene_InfoFriend.Panel.List);
@@ -695,7 +695,7 @@ public class Scene_InfoFriend : MonoBehaviour
 	{
 		if (null == this.seq_ && this.checkLoadFinishFlag(Scene_InfoFriend.Panel.List))
 		{
-			this.seq_ = this.createBeFriendRequest(raceResult.mUserID, raceResult.mUserName, raceResult.mTwitterID, 0u, _NetTask.APOLLO_FRIEND_REQ_TYPE.USER_SEARCH, 0u, 0uL, new FriendRequestBeFriend.OnFinish(this.OnFinishRequestBeFriend));
+			this.seq_ = this.createBeFriendRequest(raceResult.mUserID, raceResult.mUserName, raceResult.mTwitterID, 0u, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_FROM_LAST_RACE, 0u, 0uL, new FriendRequestBeFriend.OnFinish(this.OnFinishRequestBeFriend));
 			this.targetRaceResult_ = raceResult;
 		}
 	}
@@ -759,7 +759,7 @@ public class Scene_InfoFriend : MonoBehaviour
 		GameObject obj = null;
 		for (int i = 0; (long)i < (long)((ulong)num); i++)
 		{
-			if (headers[i].mMessageType == _NetTask.MESSAGE_TYPE.FRIEND_REQ)
+			if (headers[i].mMessageType == _NetTask.MESSAGE_TYPE.REQUEST_BE_MY_FRIEND)
 			{
 				obj = (UnityEngine.Object.Instantiate(this.requestEntryPrefab_) as GameObject);
 				obj.GetComponent<MailListEntry>().set(headers[i], this);
@@ -770,7 +770,7 @@ public class Scene_InfoFriend : MonoBehaviour
 		}
 		foreach (_NetTask.MessageHeader current in headers)
 		{
-			if (current.mMessageType == _NetTask.MESSAGE_TYPE.FRIEND_REQ)
+			if (current.mMessageType == _NetTask.MESSAGE_TYPE.REQUEST_BE_MY_FRIEND)
 			{
 				current.mFlags = 1u;
 			}
@@ -859,7 +859,7 @@ public class Scene_InfoFriend : MonoBehaviour
 			_NetTask.FriendData friendData3 = array[i];
 			GameObject obj = UnityEngine.Object.Instantiate(this.friendEntryPrefab_) as GameObject;
 			FriendListEntry etnry = obj.GetComponent<FriendListEntry>();
-			etnry.setFriendData(friendData3, _NetTask.APOLLO_FRIEND_REQ_TYPE.LAST_PLAY, this);
+			etnry.setFriendData(friendData3, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_NONE, this);
 			icon = iconCaches.find(friendData3.mUserID);
 			etnry.setIconTexture(icon);
 			scroll.AddItem(obj);
@@ -882,7 +882,7 @@ public class Scene_InfoFriend : MonoBehaviour
 				this.seq_ = new GameObject("SeqSearch");
 				this.seq_.transform.parent = base.transform;
 				SeqSearchFriend seqSearchFriend = this.seq_.AddComponent<SeqSearchFriend>();
-				seqSearchFriend.set(text, _NetTask.SEARCH_USER_TYPE.EXACT, new SeqSearchFriend.OnFinish(this.OnFinishSearchFriend));
+				seqSearchFriend.set(text, _NetTask.SEARCH_USER_TYPE.SEARCH_USER_TYPE_NAME, new SeqSearchFriend.OnFinish(this.OnFinishSearchFriend));
 			}
 			else
 			{
@@ -898,7 +898,7 @@ public class Scene_InfoFriend : MonoBehaviour
 			this.seq_ = new GameObject("SeqSearch");
 			this.seq_.transform.parent = base.transform;
 			SeqSearchFriend seqSearchFriend = this.seq_.AddComponent<SeqSearchFriend>();
-			seqSearchFriend.set(string.Empty, _NetTask.SEARCH_USER_TYPE.RECOMMEND, new SeqSearchFriend.OnFinish(this.OnFinishSearchFriend));
+			seqSearchFriend.set(string.Empty, _NetTask.SEARCH_USER_TYPE.SEARCH_USER_TYPE_RECOMMEND, new SeqSearchFriend.OnFinish(this.OnFinishSearchFriend));
 		}
 	}
 
@@ -1007,7 +1007,7 @@ public class Scene_InfoFriend : MonoBehaviour
 			else
 			{
 				this.warnMessage_.SetActive(true);
-				this.warnMessage_.GetComponent<CommonWarning>().set(CommonWarning.KeyID.FriendList);
+				this.warnMessage_.GetComponent<CommonWarning>().set(CommonWarning.KeyID.FriendList, null, CommonWarning.ButtonType.None, 0, false);
 			}
 			break;
 		case Scene_InfoFriend.Panel.Message:
@@ -1018,7 +1018,7 @@ public class Scene_InfoFriend : MonoBehaviour
 			else
 			{
 				this.warnMessage_.SetActive(true);
-				this.warnMessage_.GetComponent<CommonWarning>().set(CommonWarning.KeyID.WarnMail);
+				this.warnMessage_.GetComponent<CommonWarning>().set(CommonWarning.KeyID.WarnMail, null, CommonWarning.ButtonType.None, 0, false);
 			}
 			break;
 		case Scene_InfoFriend.Panel.Race:
@@ -1029,7 +1029,7 @@ public class Scene_InfoFriend : MonoBehaviour
 			else
 			{
 				this.warnMessage_.SetActive(true);
-				this.warnMessage_.GetComponent<CommonWarning>().set(CommonWarning.KeyID.WarnRace);
+				this.warnMessage_.GetComponent<CommonWarning>().set(CommonWarning.KeyID.WarnRace, null, CommonWarning.ButtonType.None, 0, false);
 			}
 			break;
 		case Scene_InfoFriend.Panel.Search:
@@ -1040,7 +1040,7 @@ public class Scene_InfoFriend : MonoBehaviour
 			else
 			{
 				this.warnMessage_.SetActive(true);
-				this.warnMessage_.GetComponent<CommonWarning>().set(CommonWarning.KeyID.WarnSearch);
+				this.warnMessage_.GetComponent<CommonWarning>().set(CommonWarning.KeyID.WarnSearch, null, CommonWarning.ButtonType.None, 0, false);
 			}
 			break;
 		case Scene_InfoFriend.Panel.Sign:
@@ -1051,7 +1051,7 @@ public class Scene_InfoFriend : MonoBehaviour
 			else
 			{
 				this.warnMessage_.SetActive(true);
-				this.warnMessage_.GetComponent<CommonWarning>().set(CommonWarning.KeyID.FriendSign);
+				this.warnMessage_.GetComponent<CommonWarning>().set(CommonWarning.KeyID.FriendSign, null, CommonWarning.ButtonType.None, 0, false);
 			}
 			break;
 		default:

@@ -178,7 +178,7 @@ public class Scene_InfoUseItemForHorse : InfoListBase
 		stallMax_ = 0;
 		foreach(FacilityData facility in gameContext.mUserData.mFacilities)
 		{
-			if(facility != null && facility.mType == FacilityData.Type.BREEDING)
+			if(facility != null && facility.mType == (ushort)OBJECT_TYPE.BUILD_EXTRA_FAC)
 			{
 				++stallMax_;
 			}
@@ -496,7 +496,7 @@ public class Scene_InfoUseItemForHorse : InfoListBase
 			warnMessage_.SetActive(true);
 		}
 		CommonWarning warning	= warnMessage_.GetComponent<CommonWarning>();
-		warning.set(id, onClickWarnButton, CommonWarning.ButtonType.Farm);
+		warning.set(id, onClickWarnButton, CommonWarning.ButtonType.Farm, 0, false);
 	}
 
 	private void onClickWarnButton(bool shop)

@@ -177,54 +177,54 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 		switch (category)
 		{
 			// Food
-			case ObjectParam.OBJECT_CATEGORY.ORGANICS:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD:
 				return 0;
 			
 			// Gatcha horse
-			case ObjectParam.OBJECT_CATEGORY.SSR_RARE_UNIT:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_HORSE:
 				return 1;
 
 			// Buildings and fences
-			case ObjectParam.OBJECT_CATEGORY.FACILITY_HIPPODROME_MENKO:
-			case ObjectParam.OBJECT_CATEGORY.FACILITY_HIPPODROME_WAIT:
-			case ObjectParam.OBJECT_CATEGORY.FENCE:
-			case ObjectParam.OBJECT_CATEGORY.ENTRANCE:
-			case ObjectParam.OBJECT_CATEGORY.MISSION_DEED:
-			case ObjectParam.OBJECT_CATEGORY.BUILDING_TRAINING:
-			case ObjectParam.OBJECT_CATEGORY.BUILDING_FOOD:
-			case ObjectParam.OBJECT_CATEGORY.BUILDING_SLEEP:
-			case ObjectParam.OBJECT_CATEGORY.BUILDING_GRAZING:
-			case ObjectParam.OBJECT_CATEGORY.BUILDING_RESULT:
-			case ObjectParam.OBJECT_CATEGORY.BUILDING_RIDING:
-			case ObjectParam.OBJECT_CATEGORY.BUILDING_INCUBATOR:
-			case ObjectParam.OBJECT_CATEGORY.BUILDING_LEISURE:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_AP_EFF:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_FLOWER:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_TREE:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_OTHER:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_SELL_LAND:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_GROW_CENTER:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_OTHER_FACILITY:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_PARKING:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_RANKING_CENTER:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_BUS:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DATACENTER:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_COMMUNICATION:
 				return 3;
 
 			// Items
-			case ObjectParam.OBJECT_CATEGORY.ITEM_NORMAL:
-			case ObjectParam.OBJECT_CATEGORY.ITEM_BOX:
-			case ObjectParam.OBJECT_CATEGORY.ITEM_TICKET:
-			case ObjectParam.OBJECT_CATEGORY.ITEM_EXCHANGE:
-			case ObjectParam.OBJECT_CATEGORY.ITEM_EVENT:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_BREEDING_ITEM:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_RACE_TICKET:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_GATCHA_TICKET:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ICON_TICKET:
 				return 4;
 
 			// Harnesses
-			case ObjectParam.OBJECT_CATEGORY.ITEM_MASK:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_MASK:
 				return 5;
 
-			case ObjectParam.OBJECT_CATEGORY.ITEM_BANDAGE:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_BANDAGE:
 				return 6;
 
-			case ObjectParam.OBJECT_CATEGORY.ITEM_SHADOW:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_SHADOW:
 				return 7;
 
 			// Titles
-			case ObjectParam.OBJECT_CATEGORY.ITEM_TITLE:
-			case ObjectParam.OBJECT_CATEGORY.ITEM_NICKNAME:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NICK_NAME_UPPER:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NICK_NAME_LOWER:
 				return 8;
 
 			// Pieces
-			case ObjectParam.OBJECT_CATEGORY.ITEM_STONE:
+			case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_PIECES:
 				return 9;
 		}
 
@@ -270,7 +270,7 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 					{
 						continue;
 					}
-					var tid = funcGetHarnessTypeId(horseData);
+					var tid = (ushort)funcGetHarnessTypeId(horseData);
 					if(0x0 == tid)
 					{
 						continue;
@@ -318,7 +318,7 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 			}
 
 			// ft_tileは画面非表示としているから、処理をスキップさせる
-			if (oi.mObjectCategory == ObjectParam.OBJECT_CATEGORY.FACILITY_HIPPODROME_TILE)
+			if (oi.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_UNLOCK)
 			{
 				continue;
 			}
@@ -340,9 +340,9 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 
 			int panelIndex = this.getPanelIndex(oi.mObjectCategory);
 
-			if ((oi.mObjectCategory == ObjectParam.OBJECT_CATEGORY.ITEM_MASK) ||
-				(oi.mObjectCategory == ObjectParam.OBJECT_CATEGORY.ITEM_BANDAGE) ||
-				(oi.mObjectCategory == ObjectParam.OBJECT_CATEGORY.ITEM_SHADOW))
+			if ((oi.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_MASK) ||
+				(oi.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_BANDAGE) ||
+				(oi.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_SHADOW))
 			{
 				if (harnessTypeToUseNum_.ContainsKey(objectData.mObjectType))
 				{
@@ -1071,7 +1071,7 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 				continue;
 			}
 			
-			if (objectInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.MISSION_DEED)
+			if (objectInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_SELL_LAND)
 			{
 				this.numDeedLand_++;
 				continue;
@@ -1232,9 +1232,9 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 	void SellItemInterface.onClickSellButton(DepotItem item)
 	{
 		// ハーネスは0個でも一覧に並ぶので、0個なら売却しない
-		if (item.Caregory == ObjectParam.OBJECT_CATEGORY.ITEM_MASK
-			|| item.Caregory == ObjectParam.OBJECT_CATEGORY.ITEM_BANDAGE
-			|| item.Caregory == ObjectParam.OBJECT_CATEGORY.ITEM_SHADOW)
+		if (item.Caregory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_MASK
+			|| item.Caregory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_BANDAGE
+			|| item.Caregory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_SHADOW)
 		{
 			if (0 >= item.Data.mNum)
 			{
@@ -1460,7 +1460,7 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 		{
 			task.Proc();
 			stat = task.GetStat();
-			if (stat == _NetTask.TaskBase.TASK_STAT.WAIT_END)
+			if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 			{
 				var reqPacket =
 					task.GetResult() as _NetTask.GetLoterieIDRepPacket;
@@ -1541,14 +1541,14 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 				// facility creation?
 				switch (oi.mObjectCategory)
 				{
-					case ObjectParam.OBJECT_CATEGORY.BUILDING_TRAINING:    // トレーニング施設
-					case ObjectParam.OBJECT_CATEGORY.BUILDING_FOOD:        // 食事施設
-					case ObjectParam.OBJECT_CATEGORY.BUILDING_SLEEP:       // 睡眠施設
-					case ObjectParam.OBJECT_CATEGORY.BUILDING_GRAZING:     // 放牧施設
-					case ObjectParam.OBJECT_CATEGORY.BUILDING_RESULT:      // リザルト施設
-					case ObjectParam.OBJECT_CATEGORY.BUILDING_RIDING:      // 騎乗施設
-					case ObjectParam.OBJECT_CATEGORY.BUILDING_INCUBATOR:   // ガチャ施設
-					case ObjectParam.OBJECT_CATEGORY.BUILDING_LEISURE:     // レクリエーション施設
+					case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY:    // トレーニング施設
+					case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_GROW_CENTER:        // 食事施設
+					case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_OTHER_FACILITY:       // 睡眠施設
+					case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_PARKING:     // 放牧施設
+					case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_RANKING_CENTER:      // リザルト施設
+					case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_BUS:      // 騎乗施設
+					case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DATACENTER:   // ガチャ施設
+					case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_COMMUNICATION:     // レクリエーション施設
 						GameObject obj2 = GameObject.Instantiate(mapUnitBuildPrefab_) as GameObject;
 						MapUnitBuildScript component = obj2.GetComponent<MapUnitBuildScript>();
 						component.createFacility((_NetTask.OBJECT_TYPE)obj.mObjectType);
@@ -1556,9 +1556,9 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 						break;
 
 					// メンコ・バンデージ・シャドロはシーン飛ばないように
-					case ObjectParam.OBJECT_CATEGORY.ITEM_MASK:
-					case ObjectParam.OBJECT_CATEGORY.ITEM_BANDAGE:
-					case ObjectParam.OBJECT_CATEGORY.ITEM_SHADOW:
+					case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_MASK:
+					case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_BANDAGE:
+					case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_SHADOW:
 						break;
 
 					default: // item use

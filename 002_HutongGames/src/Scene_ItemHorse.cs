@@ -49,9 +49,9 @@ public class Scene_ItemHorse : CategoryIconHolder, MenuUserItemInterface, SellIt
 
 	void SellItemInterface.onClickSellButton(DepotItem item)
 	{
-		if (item.Caregory == ObjectParam.OBJECT_CATEGORY.SUPPORT_ITEM || 
-			item.Caregory == ObjectParam.OBJECT_CATEGORY.ITEM_CHEST || 
-			item.Caregory == ObjectParam.OBJECT_CATEGORY.INHERITANCE_ITEM)
+		if (item.Caregory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_MASK || 
+			item.Caregory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_BANDAGE || 
+			item.Caregory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_SHADOW)
 		{
 			if (item.Data.mNum <= 0)
 			{
@@ -128,7 +128,7 @@ public class Scene_ItemHorse : CategoryIconHolder, MenuUserItemInterface, SellIt
 		}
 	}
 	
-	void SellItemInterface.onFinishSellHorses(DepotItem[] items)
+	void SellItemInterface.onFinishSellHorses(DepotItem[] items, int resultCode)
 	{
 		ObjectUtil.destroyGameObject(ref seqSell_);
 		sellBulkDialog_.reset(false);
@@ -318,10 +318,10 @@ public class Scene_ItemHorse : CategoryIconHolder, MenuUserItemInterface, SellIt
 			AudioDB db = GameContext.instance.mAudioDB;
 
 			AudioSource source;
-			source = db.get(AudioDB.Category.System, (int)AudioDB.System.Submenu_Decide);
+			source = db.get(AudioDB.Category.System, (int)AudioDB.System.kettei);
 			buttonBulkSell_.soundOnClick = source;
 
-			source = db.get(AudioDB.Category.System, (int)AudioDB.System.SalesPopup_Close);
+			source = db.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 			closeButton_.soundOnClick = source;
 		}
 
@@ -336,7 +336,7 @@ public class Scene_ItemHorse : CategoryIconHolder, MenuUserItemInterface, SellIt
 
 	private void initFilterPanelTabs()
 	{
-		AudioSource source = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.Submenu_Decide);
+		AudioSource source = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.kettei);
 		for (int i = 0; i < filterTabs_.Length; i++)
 		{
 			// The tab index is stored in Data so onClickFilterPanelTab can read it back. Tab 0

@@ -93,7 +93,7 @@ public class Scene_MoveRetire : MonoBehaviour
 		numExtraFarms_ = 0;
 		foreach(ObjectData data in gameContext.mUserData.mInventories)
 		{
-			if(data.mObjectType == OBJECT_TYPE.EXTRA_FARM)
+			if(data.mObjectType == (ushort)OBJECT_TYPE.EXTRA_FARM)
 			{
 				numExtraFarms_	= Mathf.Min(10, (int)data.mNum);
 			}
@@ -691,7 +691,7 @@ public class Scene_MoveRetire : MonoBehaviour
 
 		}
 		RetireInfoPopup retireInfoPopup	= retireHorseInfo_.GetComponent<RetireInfoPopup>();
-		retireInfoPopup.set(horse, null, null, closeInfo);
+		retireInfoPopup.set(horse, null, null, closeInfo, false);
 		retireInfoPopup.onChangeDelegate_	= onChangeActive;
 
 	}

@@ -304,7 +304,7 @@ public class Scene_RaceBefore : MonoBehaviour
     {
 		if (mGameCtx.m_is_p2p)
 		{
-			if ((m_state.Get() <= (int)STATE.STATE_CONSUME_AT) && !PhotonNetwork.connected)
+			if ((m_state.Get() <= STATE.STATE_CONSUME_AT) && !PhotonNetwork.connected)
 			{
 				PhotonNetwork.SendOutgoingCommands();
 				Binding.ShowSystemDialog("CAUTION", "対戦ネットワークが切断しました。\nトップ画面に戻ります");
@@ -538,9 +538,9 @@ public class Scene_RaceBefore : MonoBehaviour
 		builder.Append(" ");
 		builder.Append(DOCMStringUtil.getGroundTypeStr(race_program.mGroundType, (int)race_program.mCourseID));
 
-		if (race_program.mInOutType == (uint)DOCMParam.INOUT_TYPE.OUT)
+		if (race_program.mInOutType == (uint)DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT)
 		{
-			builder.AppendFormat("{0}", DOCMStringUtil.getInOutTypeStr(DOCMParam.INOUT_TYPE.OUT));
+			builder.AppendFormat("{0}", DOCMStringUtil.getInOutTypeStr(DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT));
 		}
 
 		builder.Append(" ");
@@ -556,7 +556,7 @@ public class Scene_RaceBefore : MonoBehaviour
         // レコード情報
 		if (mGameCtx.mCurrRaceInfomation.mCategory == 12) {
 			_NetTask.EventSchedule eventData = mGameCtx.mUserData.mEventSchedule;
-			if (eventData.mEventID != 0 && eventData.mEventType == _NetTask.DOCM_GAMEEVENT_TYPE.MYRECORD) // マイコースレースかチェック
+			if (eventData.mEventID != 0 && eventData.mEventType == _NetTask.DOCM_GAMEEVENT_TYPE.DOCM_GAMEEVENT_TYPE_TIMEATACK) // マイコースレースかチェック
 			{
 				text_ownerRecord.Text = "イベントマイレコード";
 				text_ownerRecord.gameObject.transform.localScale = new Vector3(0.64f,1f,1f);	// フォントをちょっと小さくし过ぎな感じがあったのを調整
@@ -709,7 +709,7 @@ public class Scene_RaceBefore : MonoBehaviour
         bool is_ability = false;
 
 		// 前走とつけた適性の地面が違ったら、脚質適性も評価を-1
-		if (race_program.mGroundType == mGameCtx.mCurrHorseData.mGroundType)
+		if ((byte)race_program.mGroundType == mGameCtx.mCurrHorseData.mGroundType)
 		{
 			is_ability = true;
 		}
@@ -723,22 +723,22 @@ public class Scene_RaceBefore : MonoBehaviour
 		{
 			switch(leg_type)
 			{
-				case DOCMParam.LEG_TYPE.NIGE:		tbl_name = "racecom_good_nige"; break;
-				case DOCMParam.LEG_TYPE.SENKO:	tbl_name = "racecom_good_senko"; break;
-				case DOCMParam.LEG_TYPE.SASHI:	tbl_name = "racecom_good_sashi"; break;
-				case DOCMParam.LEG_TYPE.OIKOMI:	tbl_name = "racecom_good_oiko"; break;
-				case DOCMParam.LEG_TYPE.JIZAI:	tbl_name = "racecom_good_jizai_jizai001"; break;
+				case DOCMParam.LEG_TYPE.LEG_TYPE_FRONT_RUNNER:		tbl_name = "racecom_good_nige"; break;
+				case DOCMParam.LEG_TYPE.LEG_TYPE_START_DASH:	tbl_name = "racecom_good_senko"; break;
+				case DOCMParam.LEG_TYPE.LEG_TYPE_LAST_SPURT:	tbl_name = "racecom_good_sashi"; break;
+				case DOCMParam.LEG_TYPE.LEG_TYPE_STRETCH_RUNNER:	tbl_name = "racecom_good_oiko"; break;
+				case DOCMParam.LEG_TYPE.LEG_TYPE_ALMIGHTY:	tbl_name = "racecom_good_jizai_jizai001"; break;
 				default:
 					break;
 			}
 			
-			if (leg_type != DOCMParam.LEG_TYPE.JIZAI)
+			if (leg_type != DOCMParam.LEG_TYPE.LEG_TYPE_ALMIGHTY)
 			{
 				switch(distance_type)
 				{
-					case DOCMParam.DISTANCE_TYPE.KIRO_TAN: tbl_name += "_tan"; break;	// 短距離
-					case DOCMParam.DISTANCE_TYPE.KIRO_MILE: tbl_name += "_chu"; break;		// 中距離
-					case DOCMParam.DISTANCE_TYPE.KIRO_CHO: tbl_name += "_cho"; break;		// 長距離
+					case DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_SHORT: tbl_name += "_tan"; break;	// 短距離
+					case DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_MIDDLE: tbl_name += "_chu"; break;		// 中距離
+					case DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_LONG: tbl_name += "_cho"; break;		// 長距離
 				}
 							
 				if (is_ability)
@@ -945,7 +945,7 @@ public class Scene_RaceBefore : MonoBehaviour
 		}
 
 		_NetTask.RaceCategory category = (_NetTask.RaceCategory)GameContext.instance.mCurrRaceInfomation.mCategory;
-		if (category == _NetTask.RaceCategory.FRIENDS)
+		if (category == _NetTask.RaceCategory.RACE_CATEGORY_FRIEND_MATCH)
 		{
 			mTime = Time.time;
 
@@ -1190,11 +1190,11 @@ public class Scene_RaceBefore : MonoBehaviour
 		{
 			task_.Proc();
 
-			if (task_.GetStat() == _NetTask.TaskBase.TASK_STAT.DONE)
+			if (task_.GetStat() == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 			{
 				_NetTask.ConsumeAPRepPacket result = task_.GetResult() as _NetTask.ConsumeAPRepPacket;
 
-				if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+				if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 				{
 					_NetTask.ConsumeAPReqPacket request = task_.GetRequest() as _NetTask.ConsumeAPReqPacket;
 
@@ -1222,7 +1222,7 @@ public class Scene_RaceBefore : MonoBehaviour
 
 					m_state.Set(STATE.STATE_TERM_WAIT);
 				}
-				else if(result.mServerResult.reply_code == _NetTask.SERVER_RESULT.NO_LOGIN_SESSION)
+				else if(result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_ERROR_ACCESS_TOKEN_INVALID)
 				{
 					mGameCtx.mUIManager.UnlockInput();
 					ObjectUtil.destroyTask(ref task_);

@@ -144,7 +144,7 @@ public class Scene_RaceReview : MonoBehaviour
 			_NetTask.TaskBase.TASK_STAT	stat = mTask.GetStat();
 			switch (stat)
 			{
-			case _NetTask.TaskBase.TASK_STAT.TASK_SUCCEED:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 				m_fsm.Fsm.Event("NETWORKACCESSFINISHED");
 				break;
 			}			
@@ -217,7 +217,7 @@ public class Scene_RaceReview : MonoBehaviour
 		_NetTask.TaskBase.TASK_STAT	stat = mTask.GetStat();
 		switch (stat)
 		{
-		case _NetTask.TaskBase.TASK_STAT.TASK_SUCCEED:
+		case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 			mMode.Set( STATE.STATE_REVIEW );
 			break;
 		}

@@ -74,7 +74,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 	public Texture2D snappedTexture3_;
 
 	public const string HorseGrowRaceText = "戦績に反映されます";
-	private _NetTask.RaceCategory mRaceCategory = _NetTask.RaceCategory.RACE_CATEGORY_INITIAL;
+	private _NetTask.RaceCategory mRaceCategory = _NetTask.RaceCategory.RACE_CATEGORY_ALLOWANCE;
 	private _NetTask.RaceInformation[] mRaceInformation;
 	private _NetTask.CategoryInformation[] mCategoryInfomation;
 	public const string TextCleared = "【CLEAR】";
@@ -199,7 +199,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 
 		m_common_dialog_obj = null;
 
-		bool f_3 = QuestMng.instance.IsQuestOrder(_NetTask.QUEST_ID.ENTRY_START3);
+		bool f_3 = QuestMng.instance.IsQuestOrder(_NetTask.QUEST_ID.QUEST_TUTORIAL_03);
 		if (f_3)
 		{
 			m_is_quest_3 = true;
@@ -256,12 +256,12 @@ public partial class Scene_RaceSelect : MonoBehaviour
 		m_infor_horse_obj.SetActive(false);
 		
 		
-		int race_control = PlayerPrefs.GetInt("RaceControl", (int)_NetTask.RaceControl.RACE_CONTROL_SINGLE);
+		int race_control = PlayerPrefs.GetInt("RaceControl", GameContext.RaceControl.AUTO);
 		mGameCtx.m_race_control = race_control;
 		if (!DOCMParam.isVeteranOk(GameContext.instance.mUserData))
 		{
-			PlayerPrefs.SetInt("RaceControl", (int)_NetTask.RaceControl.RACE_CONTROL_SINGLE);
-			mGameCtx.m_race_control = (int)_NetTask.RaceControl.RACE_CONTROL_SINGLE;
+			PlayerPrefs.SetInt("RaceControl", GameContext.RaceControl.AUTO);
+			mGameCtx.m_race_control = GameContext.RaceControl.AUTO;
 		}
 		
 		if (m_is_tutorial_room)
@@ -306,12 +306,12 @@ public partial class Scene_RaceSelect : MonoBehaviour
 
 	public uint getRaceTicketCount(ushort type)
 	{
-		return raceTicketCount_[type - (int)ObjectParam.OBJECT_TYPE.TICKET_START];
+		return raceTicketCount_[type - (int)_NetTask.OBJECT_TYPE.TICKET_START];
 	}
 
 	public void OnClickRaceSelect(_NetTask.RaceInformation data_)
 	{
-		if (data_.mNeedObject.mObjectType == (int)ObjectParam.OBJECT_TYPE.AP)
+		if (data_.mNeedObject.mObjectType == (int)_NetTask.OBJECT_TYPE.AP)
 		{
 			if (data_.mNeedObject.mNum > mGameCtx.mUserData.mGamePoint.mAP + mGameCtx.mUserData.mGamePoint.mExAP)
 			{
@@ -327,7 +327,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 				return;
 			}
 
-			if (objectInfo.mObjectCategory != ObjectParam.OBJECT_CATEGORY.TICKET_RACE)
+			if (objectInfo.mObjectCategory != ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_RACE_TICKET)
 			{
 				return;
 			}
@@ -388,7 +388,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 		if (buttonNo == 1)
 		{
 			m_race_bgm_mng_obj.GetComponent<RaceBGMAudioManager>().startFadeOut(RaceBGMAudioManager.BGM.RaceProgram);
-			GameContext.instance.sendMessage(GameContext.MessageID.Param0, (int)_NetTask.ShopTabType.PRESENT_ITEM_ACTION_POINT);
+			GameContext.instance.sendMessage(GameContext.MessageID.Param0, 0);
 			GameContext.loadSceneAdditive(GameContext.Scene.Shop);
 		}
 	}
@@ -434,7 +434,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 			return;
 		}
 
-		if((m_st_state.Get() == (int)STATE.STATE_TUTORIAL_ROOM_SELECT) && (data_.m_ticketType != _TutorialTicket.TUTORIAL_TICKET_TYPE.TYPE_READ))
+		if((m_st_state.Get() == STATE.STATE_TUTORIAL_ROOM_SELECT) && (data_.m_ticketType != _TutorialTicket.TUTORIAL_TICKET_TYPE.TYPE_READ))
 		{
 			m_currTutorialTicket = data_;
 			m_st_state.Set(STATE.STATE_TUTORIAL_RACE_INIT);
@@ -481,19 +481,19 @@ public partial class Scene_RaceSelect : MonoBehaviour
 			}
 			break;
 
-		case _NetTask.RaceCategory.RACE_CATEGORY_SP_OWNER_CLASS: // SPレース
+		case _NetTask.RaceCategory.RACE_CATEGORY_OWNER_CLASS_MATCH: // SPレース
 			m_common_dialog_obj = CommonDialog.createInstance(CommonDialog.ID.DetailOwnerClass0, OnClickDetailSpecialSecond, true, DialogZBias);
 			break;
 
-		case _NetTask.RaceCategory.RACE_CATEGORY_EVENT: // ハイローラーレース
+		case _NetTask.RaceCategory.RACE_CATEGORY_HIGH_ROLLER: // ハイローラーレース
 			WebView.openWebView(GameContext.createEventWebURL(), false, false, OnCloseRaceProgram, null);
 			break;
 
-		case _NetTask.RaceCategory.RACE_CATEGORY_EVENT_BEGINNER: // タイムアタック
+		case _NetTask.RaceCategory.RACE_CATEGORY_EVENT_01: // タイムアタック
 			WebView.openWebView(GameContext.createEventWebURL(), false, false, OnCloseRaceProgram, null);
 			break;
 
-		case _NetTask.RaceCategory.RACE_CATEGORY_BEGINNER: // 初心者
+		case _NetTask.RaceCategory.RACE_CATEGORY_BEGINNER_ONLY: // 初心者
 			m_common_dialog_obj = CommonDialog.createInstance(CommonDialog.ID.BeginnerOnly0, OnClickBeginnerOnly, true, DialogZBias);
 			break;
 			
@@ -599,7 +599,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 	 */
 	void OnClickClose(IUIObject obj)
 	{
-		if(m_st_state.Get() == (int)STATE.STATE_SELECT || m_st_state.Get() == (int)STATE.STATE_NETWORK_ERROR || m_st_state.Get() == (int)STATE.STATE_TUTORIAL_ROOM_SELECT)
+		if(m_st_state.Get() == STATE.STATE_SELECT || m_st_state.Get() == STATE.STATE_NETWORK_ERROR || m_st_state.Get() == STATE.STATE_TUTORIAL_ROOM_SELECT)
 		{
 			bool isOldMode = mGameCtx.isAutoRace;
 			mGameCtx.isAutoRace = false;
@@ -622,7 +622,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 
 	private void onClickMatchRace(IUIObject obj)
 	{
-		if (m_st_state.Get() == (int)STATE.STATE_SELECT || m_st_state.Get() == (int)STATE.STATE_NETWORK_ERROR || m_st_state.Get() == (int)STATE.STATE_TUTORIAL_ROOM_SELECT)
+		if (m_st_state.Get() == STATE.STATE_SELECT || m_st_state.Get() == STATE.STATE_NETWORK_ERROR || m_st_state.Get() == STATE.STATE_TUTORIAL_ROOM_SELECT)
 		{
 			if (m_race_bgm_mng_obj != null)
 			{
@@ -740,7 +740,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 	{
 		closeButton_.SetValueChangedDelegate(OnClickClose);
 		AudioDB audioDB = mGameCtx.mAudioDB;
-		closeButton_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.BackButton);
+		closeButton_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.cancel);
 
 		setChangeUI();
 
@@ -755,7 +755,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 			foreach (_NetTask.RaceInformation data in mRaceInformation)
 			{
 
-				if (data.mCategory == (int)_NetTask.RaceCategory.RACE_CATEGORY_PROMOTE)
+				if (data.mCategory == (int)_NetTask.RaceCategory.RACE_CATEGORY_HORSE_PROMOTE)
 				{
 					DOCMParam.RaceProgram prog;
 					mGameCtx.mRaceParam.TryGetRaceProgram(data.mRaceID, out prog);
@@ -775,30 +775,30 @@ public partial class Scene_RaceSelect : MonoBehaviour
 			}
 
 			// グレードレースメニュー
-			addToList(menuList, useG1TextureList, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.GRADE_G1, false), false);
+			addToList(menuList, useG1TextureList, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.RACE_GRADE_G1, false), false);
 			if (m_promote_grade == (uint)PROMOTE_GRADE.PG_G1)
 			{
-				addToList(menuList, useG1TextureList, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.GRADE_G1, false) + " 昇格戦", false);
+				addToList(menuList, useG1TextureList, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.RACE_GRADE_G1, false) + " 昇格戦", false);
 			}
-			addToList(menuList, useG1TextureList, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.GRADE_G2, false), false);
+			addToList(menuList, useG1TextureList, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.RACE_GRADE_G2, false), false);
 			if (m_promote_grade == (uint)PROMOTE_GRADE.PG_G2)
 			{
-				addToList(menuList, useG1TextureList, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.GRADE_G2, false) + " 昇格戦", false);
+				addToList(menuList, useG1TextureList, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.RACE_GRADE_G2, false) + " 昇格戦", false);
 			}
-			addToList(menuList, useG1TextureList, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.GRADE_G3, false), false);
+			addToList(menuList, useG1TextureList, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.RACE_GRADE_G3, false), false);
 			if (m_promote_grade == (uint)PROMOTE_GRADE.PG_G3)
 			{
-				addToList(menuList, useG1TextureList, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.GRADE_G3, false) + " 昇格戦", false);
+				addToList(menuList, useG1TextureList, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.RACE_GRADE_G3, false) + " 昇格戦", false);
 			}
-			addToList(menuList, useG1TextureList, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.GRADE_OPSP, false), false);
+			addToList(menuList, useG1TextureList, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.RACE_GRADE_OPEN_SP, false), false);
 			if (m_promote_grade == (uint)PROMOTE_GRADE.PG_OPSP)
 			{
-				addToList(menuList, useG1TextureList, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.GRADE_OPSP, false) + " 昇格戦", false);
+				addToList(menuList, useG1TextureList, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.RACE_GRADE_OPEN_SP, false) + " 昇格戦", false);
 			}
-			addToList(menuList, useG1TextureList, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.GRADE_OP, false), false);
+			addToList(menuList, useG1TextureList, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.RACE_GRADE_OPEN, false), false);
 			if (m_promote_grade == (uint)PROMOTE_GRADE.PG_OP)
 			{
-				addToList(menuList, useG1TextureList, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.GRADE_OP, false) + " 昇格戦", false);
+				addToList(menuList, useG1TextureList, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.RACE_GRADE_OPEN, false) + " 昇格戦", false);
 			}
 
 			menuList.Add("平場戦");
@@ -835,7 +835,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 			bool hr_enable = false;
 			foreach (_NetTask.RaceInformation data in mRaceInformation)
 			{
-				if (data.mRaceID != 0 && (_NetTask.RaceCategory)data.mCategory == _NetTask.RaceCategory.RACE_CATEGORY_EVENT)
+				if (data.mRaceID != 0 && (_NetTask.RaceCategory)data.mCategory == _NetTask.RaceCategory.RACE_CATEGORY_HIGH_ROLLER)
 				{
 					hr_enable = true;
 					break;
@@ -843,7 +843,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 			}
 			m_high_roller_index = menuList.Count;
 			bool isEventEnable = false;
-			if (cur.mEventType == _NetTask.DOCM_GAMEEVENT_TYPE.DOCM_GAMEEVENT_TYPE_TIMEATTACK)
+			if (cur.mEventType == _NetTask.DOCM_GAMEEVENT_TYPE.DOCM_GAMEEVENT_TYPE_TIMEATACK)
 			{
 				DateTime date_from = DOCMTimeUtil.fromUTC(cur.mEventStart);
 				DateTime date_twrd = DOCMTimeUtil.fromUTC(cur.mEventEnd);
@@ -915,7 +915,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 			m_infor_horse_obj.GetComponent<inforHorse>().set(mGameCtx.mCurrHorseData, new Vector3(-185.0f, -23f, -1.0f), new Vector3(1.3f, 1.1f, 1f));
 			m_textManual.SetActive(false);
 
-			AudioSource cateDecideAudio = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.CategorySelect);
+			AudioSource cateDecideAudio = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.kettei);
 			buttonRaceProgram_.SetValueChangedDelegate(OnClickRaceProgram);
 			buttonRaceProgram_.soundOnClick = cateDecideAudio;
 
@@ -1017,21 +1017,21 @@ public partial class Scene_RaceSelect : MonoBehaviour
 				int offset = (m_promote_grade != 0) ? 1 : 0;
 				switch (mes_param0)
 				{
-				case _NetTask.ADVERTISE_TYPE.ADVERTISE_FRIENDMATCH:
-				case _NetTask.ADVERTISE_TYPE.ADVERTISE_CARNIVALMATCH:
+				case _NetTask.ADVERTISE_TYPE.ADV_TYPE_BANNER_FRIEND_RACE:
+				case _NetTask.ADVERTISE_TYPE.ADV_TYPE_BANNER_EXTRA_RACE:
 					initialPanel = 10 + offset;
 					break;
-				case _NetTask.ADVERTISE_TYPE.ADVERTISE_SPECIALRACE:
-				case _NetTask.ADVERTISE_TYPE.ADVERTISE_HIGHROLLER:
+				case _NetTask.ADVERTISE_TYPE.ADV_TYPE_BANNER_SPECIAL_RACE:
+				case _NetTask.ADVERTISE_TYPE.ADV_TYPE_BANNER_EVENT_TIME_ATACK_RACE:
 					initialPanel = 9 + offset;
 					break;
-				case _NetTask.ADVERTISE_TYPE.ADVERTISE_GRADERACE:
+				case _NetTask.ADVERTISE_TYPE.ADV_TYPE_BANNER_OWNER_GRADE_RACE:
 					initialPanel = 8 + offset;
 					break;
-				case _NetTask.ADVERTISE_TYPE.ADVERTISE_ALL:
+				case _NetTask.ADVERTISE_TYPE.ADV_TYPE_RACE:
 					initialPanel = 0;
 					break;
-				case _NetTask.ADVERTISE_TYPE.ADVERTISE_EVENT:
+				case _NetTask.ADVERTISE_TYPE.ADV_TYPE_BANNER_EVENT_RACE:
 
 					UnityEngine.Debug.Log("offset ::                " + offset);
 					initialPanel = 12 + offset;
@@ -1188,9 +1188,9 @@ public partial class Scene_RaceSelect : MonoBehaviour
 		{
 			case _NetTask.RaceCategory.RACE_CATEGORY_FRIEND_MATCH:
 			case _NetTask.RaceCategory.RACE_CATEGORY_CARNIVAL_MATCH:
-			case _NetTask.RaceCategory.RACE_CATEGORY_SP_OWNER_CLASS:
-			case _NetTask.RaceCategory.RACE_CATEGORY_EVENT:
-			case _NetTask.RaceCategory.RACE_CATEGORY_BEGINNER:
+			case _NetTask.RaceCategory.RACE_CATEGORY_OWNER_CLASS_MATCH:
+			case _NetTask.RaceCategory.RACE_CATEGORY_HIGH_ROLLER:
+			case _NetTask.RaceCategory.RACE_CATEGORY_BEGINNER_ONLY:
 			case _NetTask.RaceCategory.RACE_CATEGORY_GATHERING:
 				type_idx = (g_type == DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF) ? 2 : 3;
 				break;
@@ -1233,6 +1233,24 @@ public partial class Scene_RaceSelect : MonoBehaviour
 
 
 		return ret0 - ret1;
+	}
+
+	// 推奨の距離（脚質に合う距離区分の真ん中あたり）と馬場（馬の得意な馬場）
+	public static void getRecommendType(out int distance, out DOCMParam.GROUND_TYPE recommendGround, DOCMParam.LEG_TYPE leg, DOCMParam.GROUND_TYPE ground)
+	{
+		DOCMParam.DISTANCE_TYPE type = DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_MIDDLE;
+		if (RaceUtil.isLegJustdist(leg, DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_SHORT))
+		{
+			type = DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_SHORT;
+		}
+		else if (RaceUtil.isLegJustdist(leg, DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_LONG))
+		{
+			type = DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_LONG;
+		}
+		int[] turf = { 1400, 2000, 3000 };
+		int[] dirt = { 1200, 1800, 2500 };
+		distance = (ground == DOCMParam.GROUND_TYPE.GROUND_TYPE_DIRT) ? dirt[(int)type] : turf[(int)type];
+		recommendGround = ground;
 	}
 
 	private DOCMStringUtil.RACE_DIFFICULTY getRecommendRaceDifficulty(_NetTask.HorseData horse)
@@ -1628,10 +1646,10 @@ public partial class Scene_RaceSelect : MonoBehaviour
 				case _NetTask.RaceCategory.RACE_CATEGORY_G1:
 				case _NetTask.RaceCategory.RACE_CATEGORY_G2:
 				case _NetTask.RaceCategory.RACE_CATEGORY_G3:
-				case _NetTask.RaceCategory.RACE_CATEGORY_OPEN_S:
+				case _NetTask.RaceCategory.RACE_CATEGORY_OPEN_SP:
 				case _NetTask.RaceCategory.RACE_CATEGORY_OPEN:
 				case _NetTask.RaceCategory.RACE_CATEGORY_MAIDEN:
-				case _NetTask.RaceCategory.RACE_CATEGORY_INITIAL:
+				case _NetTask.RaceCategory.RACE_CATEGORY_ALLOWANCE:
 					// 昇格戦の分だけ後ろにずらす
 					if ((m_promote_grade != 0) && (m_promote_grade <= data.mCategory))
 					{
@@ -1641,21 +1659,21 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					m_menuLists[gIndex, data.mCategory + 1].Add(data);
 					break;
 
-				case _NetTask.RaceCategory.RACE_CATEGORY_EVENT: // 開催中アプリイベント
+				case _NetTask.RaceCategory.RACE_CATEGORY_HIGH_ROLLER: // 開催中アプリイベント
 					m_menuLists[0, m_high_roller_index].Add(data);					
 					break;
 
-				case _NetTask.RaceCategory.RACE_CATEGORY_PROMOTE:
+				case _NetTask.RaceCategory.RACE_CATEGORY_HORSE_PROMOTE:
 					// 昇格戦
 					m_menuLists[gIndex, m_promote_grade + 1].Add(data);
 					break;
 
-				case _NetTask.RaceCategory.RACE_CATEGORY_SP_OWNER_CLASS:
+				case _NetTask.RaceCategory.RACE_CATEGORY_OWNER_CLASS_MATCH:
 					// 格付けレース
 					m_menuLists[0, 0].Add(data);
 					break;
 
-				case _NetTask.RaceCategory.RACE_CATEGORY_BEGINNER: // 初心者
+				case _NetTask.RaceCategory.RACE_CATEGORY_BEGINNER_ONLY: // 初心者
 					m_menuLists[0, 11 + promote_index].Add(data);
 					break;
 
@@ -1701,7 +1719,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 		_NetTask.HorseData currHorse = gameContext.mCurrHorseData;
 		for (int i = 0; i < raceInfo.mRaceRegID.Length; i++)
 		{
-			if (raceInfo.mRaceRegID[i] != (uint)_NetTask.RaceRegulation.RACE_REGULATION_BREEDING)
+			if (raceInfo.mRaceRegID[i] != (uint)_NetTask.RaceRegulation.RACE_REG_HORSE_BREEDING_ITEM_ID)
 			{
 				continue;
 			}
@@ -1750,7 +1768,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 		_NetTask.HorseData currHorse = gameContext.mCurrHorseData;
 		switch (regulationID)
 		{
-			case _NetTask.RaceRegulation.RACE_REGULATION_EARNING_UPPER:		// 賞金 n円以上
+			case _NetTask.RaceRegulation.RACE_REG_MONEY_UPPER:		// 賞金 n円以上
 				commonDialog.setString
 					(
 						CommonDialog.ParamID.OwnerName,
@@ -1766,7 +1784,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					lockText = Scene_RaceSelect.TextCleared + lockText;
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_EARNING_LOWER:		// 賞金 n円以下
+			case _NetTask.RaceRegulation.RACE_REG_MONEY_LOWER:		// 賞金 n円以下
 				commonDialog.setString
 					(
 						CommonDialog.ParamID.OwnerName,
@@ -1782,7 +1800,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					lockText = Scene_RaceSelect.TextCleared + lockText;
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_PARENT:	// 指定親馬 (指定した馬の条件)
+			case _NetTask.RaceRegulation.RACE_REG_PARENT_ID_EQUAL:	// 指定親馬 (指定した馬の条件)
 				
 				_NetTask.HorseData itemHorse;
 				if (gameContext.mItemHorseDataParam.TryGetItemHorseData(regulationVal, out itemHorse))
@@ -1801,7 +1819,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_RUN_EQUAL:		// 走行回数 n回
+			case _NetTask.RaceRegulation.RACE_REG_RUN_COUNT_EQUAL:		// 走行回数 n回
 				commonDialog.setString(CommonDialog.ParamID.OwnerName, regulationVal);
 				lockText = commonDialog.getText(description.get("reg_run_eq"));
 				if (currHorse.mRaceCount != regulationVal)
@@ -1813,7 +1831,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					lockText = Scene_RaceSelect.TextCleared + lockText;
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_RUN_UPPER:		// 走行回数 n回以上
+			case _NetTask.RaceRegulation.RACE_REG_RUN_COUNT_UPPER:		// 走行回数 n回以上
 				commonDialog.setString(CommonDialog.ParamID.OwnerName, regulationVal);
 				lockText = commonDialog.getText(description.get("reg_run_up"));
 				if (currHorse.mRaceCount < regulationVal)
@@ -1825,7 +1843,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					lockText = Scene_RaceSelect.TextCleared + lockText;
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_RUN_LOWER:		// 走行回数 n回以下
+			case _NetTask.RaceRegulation.RACE_REG_RUN_COUNT_LOWER:		// 走行回数 n回以下
 				commonDialog.setString(CommonDialog.ParamID.OwnerName, regulationVal);
 				lockText = commonDialog.getText(description.get("reg_run_low"));
 				if (regulationVal < currHorse.mRaceCount)
@@ -1837,7 +1855,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					lockText = Scene_RaceSelect.TextCleared + lockText;
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_WIN_EQUAL:		// 1着回数 指定回数
+			case _NetTask.RaceRegulation.RACE_REG_WIN_COUNT_EQUAL:		// 1着回数 指定回数
 				commonDialog.setString(CommonDialog.ParamID.OwnerName, regulationVal);
 				lockText = commonDialog.getText(description.get("reg_win_eq"));
 				if (currHorse.mWinCount != regulationVal)
@@ -1849,7 +1867,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					lockText = Scene_RaceSelect.TextCleared + lockText;
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_WIN_UPPER:		// 1着回数 指定回数以上
+			case _NetTask.RaceRegulation.RACE_REG_WIN_COUNT_UPPER:		// 1着回数 指定回数以上
 				commonDialog.setString(CommonDialog.ParamID.OwnerName, regulationVal);
 				lockText = commonDialog.getText(description.get("reg_win_up"));
 				if (currHorse.mWinCount < regulationVal)
@@ -1861,7 +1879,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					lockText = Scene_RaceSelect.TextCleared + lockText;
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_WIN_LOWER:		// 1着回数 指定回数以下
+			case _NetTask.RaceRegulation.RACE_REG_WIN_COUNT_LOWER:		// 1着回数 指定回数以下
 				commonDialog.setString(CommonDialog.ParamID.OwnerName, regulationVal);
 				lockText = commonDialog.getText(description.get("reg_win_low"));
 				if (regulationVal < currHorse.mWinCount)
@@ -1873,7 +1891,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					lockText = Scene_RaceSelect.TextCleared + lockText;
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_LEG:			// 脚質
+			case _NetTask.RaceRegulation.RACE_REG_LEG_TYPE_EQUAL:			// 脚質
 				commonDialog.setString(CommonDialog.ParamID.OwnerName, DOCMStringUtil.getLegTypeStr((DOCMParam.LEG_TYPE)(byte)regulationVal));
 				lockText = commonDialog.getText(description.get("reg_leg"));
 				if (currHorse.mLegType != regulationVal)
@@ -1885,7 +1903,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					lockText = Scene_RaceSelect.TextCleared + lockText;
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_WIN_GRADE:		// グレードにおける1着履歴
+			case _NetTask.RaceRegulation.RACE_REG_WIN_GRADE:		// グレードにおける1着履歴
 				commonDialog.setString(CommonDialog.ParamID.OwnerName, DOCMStringUtil.getGradeTypeStr((DOCMParam.GRADE)(byte)regulationVal, false));
 				lockText = commonDialog.getText(description.get("reg_win_grade"));
 				if (0 == currHorse.mG1WinFlag[0] && 0 == currHorse.mG1WinFlag[1])
@@ -1897,7 +1915,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					lockText = Scene_RaceSelect.TextCleared + lockText;
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_WINID_G1:		// G1レースの指定ID1着履歴
+			case _NetTask.RaceRegulation.RACE_REG_WIN_RACEID:		// G1レースの指定ID1着履歴
 				DOCMParam.RaceProgram raceProgramOfRegulation;
 				if (gameContext.mRaceParam.TryGetRaceProgram(regulationVal, out raceProgramOfRegulation))
 				{
@@ -1913,7 +1931,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					}
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_WINID_SPECIAL:	// SPレースの指定ID1着履歴
+			case _NetTask.RaceRegulation.RACE_REG_WIN_SPRACEID:	// SPレースの指定ID1着履歴
 				DOCMParam.RaceProgram raceProgramOfSP;
 				if (gameContext.mRaceParam.TryGetRaceProgram(regulationVal, out raceProgramOfSP))
 				{
@@ -1929,7 +1947,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					}
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_WINID_CATEGORY:	// カテゴリの指定ID1着履歴
+			case _NetTask.RaceRegulation.RACE_REG_WIN_CATEGORY:	// カテゴリの指定ID1着履歴
 				DOCMParam.RaceProgram raceProgramOfCategory;
 				if (gameContext.mRaceParam.TryGetRaceProgram(regulationVal, out raceProgramOfCategory))
 				{
@@ -1945,7 +1963,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					}
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_SEX:			// 性別
+			case _NetTask.RaceRegulation.RACE_REG_SEX_TYPE:			// 性別
 				commonDialog.setString(CommonDialog.ParamID.OwnerName, DOCMStringUtil.getSexTypeStr((DOCMParam.SEX_TYPE)(byte)regulationVal));
 				lockText = commonDialog.getText(description.get("reg_sex"));
 				if (currHorse.mSexType != regulationVal)
@@ -1957,7 +1975,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					lockText = Scene_RaceSelect.TextCleared + lockText;
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_COLOR_EQUAL:	// 毛色
+			case _NetTask.RaceRegulation.RACE_REG_FURCOLOR:	// 毛色
 				commonDialog.setString(CommonDialog.ParamID.OwnerName, DOCMStringUtil.getFurColorStr((DOCMParam.FURCOLOR_TYPE)(byte)regulationVal));
 				lockText = commonDialog.getText(description.get("reg_fur_eq"));
 				if (currHorse.mFurColor != regulationVal)
@@ -1969,7 +1987,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					lockText = Scene_RaceSelect.TextCleared + lockText;
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_COLOR_UPPER:	// 毛色
+			case _NetTask.RaceRegulation.RACE_REG_FURCOLOR_UPPER:	// 毛色
                 lockText = commonDialog.getText(description.get("reg_fur_up"));
                 if (currHorse.mFurColor < regulationVal)
 				{
@@ -1980,7 +1998,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					lockText = Scene_RaceSelect.TextCleared + lockText;
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_GROUND:		// 芝ダート
+			case _NetTask.RaceRegulation.RACE_REG_TURF_DIRT:		// 芝ダート
 				commonDialog.setString(CommonDialog.ParamID.OwnerName, DOCMStringUtil.getGroundTypeStr((DOCMParam.GROUND_TYPE)(byte)regulationVal, 0));
 				lockText = commonDialog.getText(description.get("reg_ground"));
 				if (currHorse.mGroundType != regulationVal)
@@ -1992,7 +2010,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					lockText = Scene_RaceSelect.TextCleared + lockText;
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_HORSE_LEVEL_UPPER:
+			case _NetTask.RaceRegulation.RACE_REG_HORSELEVEL_UPPER:
 				commonDialog.setString(CommonDialog.ParamID.OwnerName, regulationVal);
 				lockText = commonDialog.getText(description.get("reg_horselevel_upper"));
 				int myHorseLevel3 = DOCMParam.getHorseLevel(currHorse);
@@ -2005,7 +2023,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					lockText = Scene_RaceSelect.TextCleared + lockText;
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_HORSE_LEVEL_EQUAL:
+			case _NetTask.RaceRegulation.RACE_REG_HORSELEVEL_EQUAL:
 				commonDialog.setString(CommonDialog.ParamID.OwnerName, regulationVal);
 				lockText = commonDialog.getText(description.get("reg_horselevel_equal"));
 				int myHorseLevel1 = DOCMParam.getHorseLevel(currHorse);
@@ -2018,7 +2036,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					lockText = Scene_RaceSelect.TextCleared + lockText;
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_HORSE_LEVEL_LOWER:
+			case _NetTask.RaceRegulation.RACE_REG_HORSELEVEL_LOWER:
 				commonDialog.setString(CommonDialog.ParamID.OwnerName, regulationVal);
 				lockText = commonDialog.getText(description.get("reg_horselevel_lower"));
 				int myHorseLevel2 = DOCMParam.getHorseLevel(currHorse);
@@ -2032,7 +2050,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 				}
 				break;
            
-			case _NetTask.RaceRegulation.RACE_REGULATION_GATCHA_ID:		// 指定ガチャ
+			case _NetTask.RaceRegulation.RACE_REG_GATCHA_ID:		// 指定ガチャ
 
 				lockText = string.Empty;
 				foreach (_NetTask.GatchaInfo gatchaInfo in gameContext.mUserData.mGatchaInfo)
@@ -2062,7 +2080,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					lockText = Scene_RaceSelect.TextCleared + lockText;
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_JOCKEYLEVEL_EQUAL:
+			case _NetTask.RaceRegulation.RACE_REG_OWNER_GRADE_EQUAL:
 				uint ownerGrade = (uint)gameContext.mUserData.mPlayData.mOwnerGrade.mOwnerGrade;
 				int ownerClassIndex = DOCMParam.getOwnerClass((_NetTask.OWNER_GRADE)(int)regulationVal);
 				commonDialog.setString(CommonDialog.ParamID.OwnerName, GameStatic.RankName[ownerClassIndex]);
@@ -2077,7 +2095,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 				}
 				break;
 
-			case _NetTask.RaceRegulation.RACE_REGULATION_JOCKEYLEVEL_UPPER:
+			case _NetTask.RaceRegulation.RACE_REG_OWNER_GRADE_UPPER:
 				uint ownerGrade3 = (uint)gameContext.mUserData.mPlayData.mOwnerGrade.mOwnerGrade;
 				int ownerClassIndex3 = DOCMParam.getOwnerClass((_NetTask.OWNER_GRADE)(int)regulationVal);
 				commonDialog.setString(CommonDialog.ParamID.OwnerName, GameStatic.RankName[ownerClassIndex3]);
@@ -2091,7 +2109,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					lockText = Scene_RaceSelect.TextCleared + lockText;
 				}
 				break;
-			case _NetTask.RaceRegulation.RACE_REGULATION_JOCKEYLEVEL_LOWER:
+			case _NetTask.RaceRegulation.RACE_REG_OWNER_GRADE_LOWER:
 				uint ownerGrade2 = (uint)gameContext.mUserData.mPlayData.mOwnerGrade.mOwnerGrade;
 				int ownerClassIndex2 = DOCMParam.getOwnerClass((_NetTask.OWNER_GRADE)(int)regulationVal);
 				commonDialog.setString(CommonDialog.ParamID.OwnerName, GameStatic.RankName[ownerClassIndex2]);
@@ -2106,7 +2124,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 				}
 				break;
 
-			case _NetTask.RaceRegulation.RACE_REGULATION_NO_GATCHAHORSE:
+			case _NetTask.RaceRegulation.RACE_REG_HORSE_ITEM_ID_ANY:
 					lockText = Scene_RaceSelect.TextCleared + lockText;
 
 				if(currHorse.IsGatchaRaceHorse())
@@ -2120,7 +2138,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 				}
 
 				break;
-            case _NetTask.RaceRegulation.RACE_REGULATION_ARAHITO:
+            case _NetTask.RaceRegulation.RACE_REG_HORSE_AROUSAL_TYPE01:
                 lockText = "覚醒能力を持った競争馬専用";
                 if (currHorse.mEvoFuncFlag > 0u)
                 {
@@ -2134,7 +2152,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
                 }
                 break;
 
-            case _NetTask.RaceRegulation.RACE_REGULATION_ARAHITO_EXCEPT_ANC:
+            case _NetTask.RaceRegulation.RACE_REG_ADAROUSAL:
                 lockText = "殿堂現役馬を除く覚醒能力を持った競争馬専用";
                 if (currHorse.mEvoFuncFlag > 0u && currHorse.mEvoHeredityFlag==0)
                 {
@@ -2180,12 +2198,12 @@ public partial class Scene_RaceSelect : MonoBehaviour
 		bool raceGrow = false;
 
 		// 昇格格付戦 自己格付け
-		_NetTask.RaceCategory ms_bnner_cate = _NetTask.RaceCategory.RACE_CATEGORY_EVENT_BEGINNER;
+		_NetTask.RaceCategory ms_bnner_cate = _NetTask.RaceCategory.RACE_CATEGORY_EVENT_01;
 
 		if (cate == 0)
 		{
 			banner = (GameObject)Instantiate(m_bannerSPRaceRankLimitPrefab);
-			ms_bnner_cate = _NetTask.RaceCategory.RACE_CATEGORY_SP_OWNER_CLASS;
+			ms_bnner_cate = _NetTask.RaceCategory.RACE_CATEGORY_OWNER_CLASS_MATCH;
 		}
 		else
 		{
@@ -2193,7 +2211,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 			switch (cate_idx)
 			{
 				case 1:
-					ms_bnner_cate = (m_promote_grade == 0) ? _NetTask.RaceCategory.RACE_CATEGORY_G1 : _NetTask.RaceCategory.RACE_CATEGORY_EVENT_BEGINNER;
+					ms_bnner_cate = (m_promote_grade == 0) ? _NetTask.RaceCategory.RACE_CATEGORY_G1 : _NetTask.RaceCategory.RACE_CATEGORY_EVENT_01;
 					break;
 
 				case 8:
@@ -2219,7 +2237,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					if (!vsDataMatchInduction_.gameObject.activeSelf)
 					{
 						_NetTask.EventSchedule cur = mGameCtx.mUserData.mEventSchedule;
-						if (cur.mEventType == _NetTask.DOCM_GAMEEVENT_TYPE.DOCM_GAMEEVENT_TYPE_TIMEATTACK)
+						if (cur.mEventType == _NetTask.DOCM_GAMEEVENT_TYPE.DOCM_GAMEEVENT_TYPE_TIMEATACK)
 						{
 							DateTime date_from = DOCMTimeUtil.fromUTC(cur.mEventStart);
 							DateTime date_twrd = DOCMTimeUtil.fromUTC(cur.mEventEnd);
@@ -2227,19 +2245,19 @@ public partial class Scene_RaceSelect : MonoBehaviour
 							if (date_from <= local && local <= date_twrd)
 							{
 								banner = (GameObject)Instantiate(m_bannerSPRaceTimePrefab);
-								ms_bnner_cate = _NetTask.RaceCategory.RACE_CATEGORY_EVENT_BEGINNER;
+								ms_bnner_cate = _NetTask.RaceCategory.RACE_CATEGORY_EVENT_01;
 								break;
 							}
 						}
 
 						banner = (GameObject)Instantiate(m_bannerSPRaceSpecialPrefab);
-						ms_bnner_cate = _NetTask.RaceCategory.RACE_CATEGORY_EVENT;
+						ms_bnner_cate = _NetTask.RaceCategory.RACE_CATEGORY_HIGH_ROLLER;
 					}
 					break;
 
 				case 11: // 初心者
 					banner = (GameObject)Instantiate(m_bannerSPBeginnerPrefab);
-					ms_bnner_cate = _NetTask.RaceCategory.RACE_CATEGORY_BEGINNER;
+					ms_bnner_cate = _NetTask.RaceCategory.RACE_CATEGORY_BEGINNER_ONLY;
 					break;
 
 				case 12: // 収集レース
@@ -2365,7 +2383,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					sb.Append(Scene_RaceSelect.TextCleared);
 					sb.Append(description.get("reg_promotion"));
 				}
-				commonDialog.setString(CommonDialog.ParamID.OwnerName, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.GRADE_G1, false));
+				commonDialog.setString(CommonDialog.ParamID.OwnerName, DOCMStringUtil.getGradeTypeStr(DOCMParam.GRADE.RACE_GRADE_G1, false));
 				sb.AppendLine();
 
 				if (0 == currHorse.mG1WinFlag[0] && 0 == currHorse.mG1WinFlag[1])
@@ -2398,19 +2416,19 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					}
 					bool regulationLocked = checkRegulation(mGameCtx, out lockReason, raceProgram, (_NetTask.RaceRegulation)data.mRaceRegID[i], data.mRegVal[i]);
 
-                    if (Convert.ToInt64(_NetTask.RaceRegulation.RACE_REGULATION_SEIRIN) == (Int64)data.mRaceRegID[i])
+                    if (Convert.ToInt64(_NetTask.RaceRegulation.RACE_REG_HORSE_PED) == (Int64)data.mRaceRegID[i])
                     {
                         aroucd_flag = data.mRegVal[i];
                     }
-					if (Convert.ToInt64(_NetTask.RaceRegulation.RACE_REGULATION_BEGINNER_BORDERLINE) == (Int64)data.mRaceRegID[i])
+					if (Convert.ToInt64(_NetTask.RaceRegulation.RACE_REG_BEGINNER_ONLY) == (Int64)data.mRaceRegID[i])
 					{
 						only_beginner_borderline = data.mRegVal[i];
 					}
-					if (Convert.ToInt64(_NetTask.RaceRegulation.RACE_REGULATION_SOLODEV) == (Int64)data.mRaceRegID[i])
+					if (Convert.ToInt64(_NetTask.RaceRegulation.RACE_REG_AUTORACE) == (Int64)data.mRaceRegID[i])
 					{
 						soloRaceFlag = data.mRegVal[i];
 					}                    
-					if (Convert.ToInt64(_NetTask.RaceRegulation.RACE_REGULATION_AROUCD_START) == (Int64)data.mRaceRegID[i])
+					if (Convert.ToInt64(_NetTask.RaceRegulation.RACE_REG_HORSE_EVO) == (Int64)data.mRaceRegID[i])
 					{
 						evoAppearanceFlag = data.mRegVal[i];
 					}
@@ -2453,7 +2471,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 			tick.setRegulationAllCleared(!is_locked);
 
 			// ロック中の場合は開放条件の表示文言を書き換える
-			if ((data.mLocked & 1) != 0)
+			if (((int)data.mLocked & 1) != 0)
 			{
 				is_locked = true;
 				num_regulations = 0;
@@ -2472,7 +2490,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 						lockReason = commonDialog.getText(description.get("race_lock_gthree001"));
 						break;
 
-					case _NetTask.RaceCategory.RACE_CATEGORY_OPEN_S:
+					case _NetTask.RaceCategory.RACE_CATEGORY_OPEN_SP:
 						lockReason = commonDialog.getText(description.get("race_lock_optoku001"));
 						break;
 
@@ -2484,7 +2502,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 						lockReason = commonDialog.getText(description.get("race_lock_mishouri001"));
 						break;
 
-					case _NetTask.RaceCategory.RACE_CATEGORY_INITIAL:
+					case _NetTask.RaceCategory.RACE_CATEGORY_ALLOWANCE:
 						break;
 
 					default:
@@ -2493,7 +2511,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 				}
 			}
 
-			if (currCategory == _NetTask.RaceCategory.RACE_CATEGORY_INITIAL && 0 < mGameCtx.mCurrHorseData.mRaceCount)
+			if (currCategory == _NetTask.RaceCategory.RACE_CATEGORY_ALLOWANCE && 0 < mGameCtx.mCurrHorseData.mRaceCount)
 			{
 				is_locked = true;
 				num_regulations = 0;
@@ -2502,7 +2520,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 			}
 
             // 時限到達
-            if ((data.mLocked & 4) != 0)
+            if (((int)data.mLocked & 4) != 0)
             {
                 is_locked = true;
                 tick.setRegulationLock(false);
@@ -2512,8 +2530,8 @@ public partial class Scene_RaceSelect : MonoBehaviour
                 {
                     case _NetTask.RaceCategory.RACE_CATEGORY_FRIEND_MATCH:
                     case _NetTask.RaceCategory.RACE_CATEGORY_CARNIVAL_MATCH:
-                    case _NetTask.RaceCategory.RACE_CATEGORY_SP_OWNER_CLASS:
-                    case _NetTask.RaceCategory.RACE_CATEGORY_BEGINNER:
+                    case _NetTask.RaceCategory.RACE_CATEGORY_OWNER_CLASS_MATCH:
+                    case _NetTask.RaceCategory.RACE_CATEGORY_BEGINNER_ONLY:
                     case _NetTask.RaceCategory.RACE_CATEGORY_GATHERING:
                         break;
 
@@ -2523,7 +2541,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
                 }
             }
 
-			if (currCategory == _NetTask.RaceCategory.RACE_CATEGORY_BEGINNER)
+			if (currCategory == _NetTask.RaceCategory.RACE_CATEGORY_BEGINNER_ONLY)
             {
 				tick.setisLocked_arousal(false);
 				if (mGameCtx.mUserData.mGamePoint.mEXP > only_beginner_borderline)
@@ -2660,9 +2678,9 @@ public partial class Scene_RaceSelect : MonoBehaviour
 				continue;
 			}
 
-			if (objectInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.TICKET_RACE)
+			if (objectInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_RACE_TICKET)
 			{
-				int index = obj.mObjectType - (int)ObjectParam.OBJECT_TYPE.TICKET_START;
+				int index = obj.mObjectType - (int)_NetTask.OBJECT_TYPE.TICKET_START;
 				raceTicketCount_[index] += obj.mNum;
 			}
 		}
@@ -2816,7 +2834,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 		mTask.Proc();
 		_NetTask.TaskBase.TASK_STAT state = mTask.GetStat();
 
-		if (state != _NetTask.TaskBase.TASK_STAT.DONE)
+		if (state != _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			return;
 		}
@@ -2824,7 +2842,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 		_NetTask.FetchRaceInitDataRepPacket repPacket = mTask.GetResult() as _NetTask.FetchRaceInitDataRepPacket;
 		mGameCtx.m_raceInitData = repPacket;
 
-		if (repPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SRVRES_OK)
+		if (repPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 		{
 			mRaceInitData = repPacket.mRaceInitData;
 			m_st_state.Set(STATE.STATE_RACE_INIT);
@@ -3021,13 +3039,13 @@ public partial class Scene_RaceSelect : MonoBehaviour
 		mTask.Proc();
 		_NetTask.TaskBase.TASK_STAT state = mTask.GetStat();
 
-		if (state != _NetTask.TaskBase.TASK_STAT.DONE)
+		if (state != _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			return;
 		}
 
 		_NetTask.FetchRaceProgramsRepPacket packet = mTask.GetResult() as _NetTask.FetchRaceProgramsRepPacket;
-		if (packet.mServerResult.reply_code == _NetTask.SERVER_RESULT.SRVRES_OK)
+		if (packet.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 		{
 			mRaceInformation = packet.mRacePrograms;
 			mCategoryInfomation = packet.mCategoryInfo;
@@ -3329,7 +3347,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 			return;
 		}
 
-		CommonDialog.ID id = (mode == (int)RaceUtil.Mode.Normal) ? CommonDialog.ID.UnlockRaceModeNormal : CommonDialog.ID.UnlockRaceModeHard;
+		CommonDialog.ID id = (mode == (int)RaceUtil.Mode.Normal) ? CommonDialog.ID.LockRaceModeNormal : CommonDialog.ID.LockRaceModeHard;
 		CommonDialog.CommonDialogDB commonDialog = mGameCtx.mCommonDialogDB;
 		m_common_dialog_obj = commonDialog.createDialog(id, onClickDialog, true, DialogZBias);
 	}

@@ -474,7 +474,7 @@ public partial class Scene_RaseSelectVsData : MonoBehaviour
                 continue;
             }
 
-            if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.TICKET)
+            if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_RACE_TICKET)
             {
                 int id = o.mObjectType - 2428;
                 raceTicketCount_[id] += o.mNum;
@@ -2223,8 +2223,8 @@ public partial class Scene_RaseSelectVsData : MonoBehaviour
         raceParam.TryGetRaceProgram(v0.mRaceID, out v0_raceInfo);
         raceParam.TryGetRaceProgram(v1.mRaceID, out v1_raceInfo);
 
-        int v0_distAbs = System.Math.Abs(recommendDistance - v0_raceInfo.mDistance);
-        int v1_distAbs = System.Math.Abs(recommendDistance - v1_raceInfo.mDistance);
+        int v0_distAbs = System.Math.Abs(recommendDistance - (int)v0_raceInfo.mDistance);
+        int v1_distAbs = System.Math.Abs(recommendDistance - (int)v1_raceInfo.mDistance);
 
         int v0_groundDiff = v0_raceInfo.mGroundType == recommendGround ? 0 : 10000;
         int v1_groundDiff = v1_raceInfo.mGroundType == recommendGround ? 0 : 10000;
@@ -2249,7 +2249,7 @@ public partial class Scene_RaseSelectVsData : MonoBehaviour
         HorseData horseData = mGameCtx.mCurrHorseData;
         int recommendDistance;
         DOCMParam.GROUND_TYPE recommendGround;
-        getRecommendType(out recommendDistance, out recommendGround, (DOCMParam.LEG_TYPE)horseData.mLegType, (DOCMParam.GROUND_TYPE)horseData.mGroundType);
+        Scene_RaceSelect.getRecommendType(out recommendDistance, out recommendGround, (DOCMParam.LEG_TYPE)horseData.mLegType, (DOCMParam.GROUND_TYPE)horseData.mGroundType);
         int mode = getCurrentMode(category);
 
         DOCMParam race = mGameCtx.mRaceParam;
@@ -2266,7 +2266,7 @@ public partial class Scene_RaseSelectVsData : MonoBehaviour
                 continue;
             }
 
-            if (raceProgram.mSexLimit && horseData.mSexType == (int)DOCMParam.SEX_TYPE.MARE)
+            if (raceProgram.mSexLimit && horseData.mSexType == (int)DOCMParam.SEX_TYPE.SEX_TYPE_FEMALE)
             {
                 continue;
             }
@@ -2296,7 +2296,7 @@ public partial class Scene_RaseSelectVsData : MonoBehaviour
     {
         int ticketIndex = 0;
 
-        if (g_type == DOCMParam.GROUND_TYPE.SHIBAFL)
+        if (g_type == DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF)
         {
             ticketIndex = 0;
         }
@@ -2357,13 +2357,13 @@ public partial class Scene_RaseSelectVsData : MonoBehaviour
 
         _NetTask.TaskBase.TASK_STAT stat = mTask.GetStat();
 
-        if (stat != TaskBase.TASK_STAT.COMPLETE)
+        if (stat != TaskBase.TASK_STAT.STAT_DONE)
         {
             return;
         }
 
         FetchRaceProgramsRepPacket recv = (mTask.GetResult() as FetchRaceProgramsRepPacket);
-        if (recv.mServerResult.reply_code == SERVER_RESULT.SRE_OK)
+        if (recv.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
         {
             mRaceInformation = recv.mRacePrograms;
             mRaceEventData = recv.mRaceEvent;
@@ -2396,7 +2396,7 @@ public partial class Scene_RaseSelectVsData : MonoBehaviour
             count__ += Time.deltaTime;
             testTask.Proc();
             TaskBase.TASK_STAT stat = testTask.GetStat();
-            if (stat != TaskBase.TASK_STAT.COMPLETE)
+            if (stat != TaskBase.TASK_STAT.STAT_DONE)
             {
                 continue;
             }
@@ -2988,10 +2988,10 @@ public partial class Scene_RaseSelectVsData : MonoBehaviour
         {
             task_.Proc();
             TaskBase.TASK_STAT stat = task_.GetStat();
-            if (stat == TaskBase.TASK_STAT.COMPLETE)
+            if (stat == TaskBase.TASK_STAT.STAT_DONE)
             {
                 result = (EntryDatamatchRepPacket)task_.GetResult();
-                if (result.mServerResult.reply_code == SERVER_RESULT.SRE_OK)
+                if (result.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
                 {
                     DMatchEntry entry = new DMatchEntry();
                     entry.mDMatchProgramID = data_.mDMatchProgramID;
@@ -3081,7 +3081,7 @@ public partial class Scene_RaseSelectVsData : MonoBehaviour
                 }
                 loop = false;
             }
-            else if (stat == TaskBase.TASK_STAT.ERROR)
+            else if (stat == TaskBase.TASK_STAT.STAT_ERROR)
             {
                 loop = false;
             }

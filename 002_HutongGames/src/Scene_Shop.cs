@@ -97,13 +97,13 @@ public class Scene_Shop : CategoryIconHolder
             task.Proc();
 
             TaskBase.TASK_STAT stat = task.GetStat();
-            if (TaskBase.TASK_STAT.DONE != stat)
+            if (TaskBase.TASK_STAT.STAT_DONE != stat)
             {
                 continue;
             }
 
             FetchShopDataRepPacket packet = task.GetResult() as FetchShopDataRepPacket;
-            if (packet.mServerResult.reply_code == SERVER_RESULT.OK)
+            if (packet.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
             {
                 FetchShopDataReqPacket request = task.GetRequest() as FetchShopDataReqPacket;
                 new DataSyncHelper(GameContext.instance.mUserData).Update(request, packet);
@@ -121,10 +121,10 @@ public class Scene_Shop : CategoryIconHolder
             kakuhenTask.Proc();
 
             TaskBase.TASK_STAT kakuhenStat = kakuhenTask.GetStat();
-            if (TaskBase.TASK_STAT.DONE == kakuhenStat)
+            if (TaskBase.TASK_STAT.STAT_DONE == kakuhenStat)
             {
                 Get_Kakuhen_InfoRepPacket kakuhenPacket = kakuhenTask.GetResult() as Get_Kakuhen_InfoRepPacket;
-                if (kakuhenPacket.mServerResult.reply_code == SERVER_RESULT.OK)
+                if (kakuhenPacket.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
                 {
                     GameContext.instance.setKakuhenGachaInfo(kakuhenPacket.mGatchaKakuhenInfo, kakuhenPacket.mKakuhenOmakeInfo, kakuhenPacket.mUserKakuhenInfo);
                     kakuhenTask.Term();
@@ -293,7 +293,7 @@ public class Scene_Shop : CategoryIconHolder
         bool flag = QuestMng.instance.isTutorailEnd();
         int maxRetireHorses = GameContext.instance.getMaxRetireHorses();
         bool flag2 = (maxRetireHorses >= 0xc7);
-        OWNER_RANK mOwnerRank = mUserData.mPlayData.mOwnerGrade.mOwnerGrade;
+        OWNER_GRADE mOwnerRank = mUserData.mPlayData.mOwnerGrade.mOwnerGrade;
         int num3 = 0;
         foreach (ShoppingMenu menu in mShoppingMenu)
         {
@@ -343,7 +343,7 @@ public class Scene_Shop : CategoryIconHolder
                 }
                 else
                 {
-                    if (mOwnerRank < ((OWNER_RANK)((sbyte)menu2.mOwnerRankLimit)))
+                    if (mOwnerRank < ((OWNER_GRADE)((sbyte)menu2.mOwnerRankLimit)))
                     {
                         continue;
                     }
@@ -363,7 +363,7 @@ public class Scene_Shop : CategoryIconHolder
             }
             if (menu2.mBuy.mObjectType == 0x3fb)
             {
-                if (mOwnerRank < ((OWNER_RANK)((sbyte)menu2.mOwnerRankLimit)))
+                if (mOwnerRank < ((OWNER_GRADE)((sbyte)menu2.mOwnerRankLimit)))
                 {
                     continue;
                 }
@@ -1017,7 +1017,7 @@ public class Scene_Shop : CategoryIconHolder
             yield return 0;
             task.Proc();
             TaskBase.TASK_STAT stat = task.GetStat();
-            if (TaskBase.TASK_STAT.DONE != stat)
+            if (TaskBase.TASK_STAT.STAT_DONE != stat)
             {
                 continue;
             }
@@ -1025,7 +1025,7 @@ public class Scene_Shop : CategoryIconHolder
             CheckPurchaseLimitRepPacket packet = task.GetResult() as CheckPurchaseLimitRepPacket;
             switch (packet.mServerResult.reply_code)
             {
-                case SERVER_RESULT.OK:
+                case SERVER_RESULT.SERVER_RESULT_OK:
                     if (data != null)
                     {
                         if (isSP)
@@ -1058,17 +1058,17 @@ public class Scene_Shop : CategoryIconHolder
                     }
                     break;
 
-                case SERVER_RESULT.CURRENT_USER_RESTRICTED_REFUSED_HANDLER:
+                case SERVER_RESULT.SERVER_RESULT_NG_PURCHASE_AGE_LIMIT:
                     CommonDialog.createInstance(false, true, false, packet.mTitle, packet.mMessage, new CommonDialog.OnClickButton(this.OnFinishPurchaseAgeLimit), null, string.Empty, true, -22f, false);
                     break;
 
-                case SERVER_RESULT.CURRENT_USER_RESTRICTED_NOT_SETUP_HANDLER:
+                case SERVER_RESULT.SERVER_RESULT_NG_BIRTH_NOT_REGISTERED:
                     this.currentYear_ = packet.mCurrentYYYYMM / 100;
                     this.currentMonth_ = packet.mCurrentYYYYMM % 100;
                     CommonDialog.createInstance(false, true, false, packet.mTitle, packet.mMessage, new CommonDialog.OnClickButton(this.OnFinishAgeLimitDescription), null, string.Empty, true, -22f, false);
                     break;
 
-                case SERVER_RESULT.COMMERCIAL_TRANSACTION_REDISTED_HANDLER:
+                case SERVER_RESULT.SERVER_RESULT_BIRTH_REGISTERED:
                     CommonDialog.createInstance(false, true, false, packet.mTitle, packet.mMessage, new CommonDialog.OnClickButton(this.OnFinishBirthYearMonthRedisted), null, string.Empty, true, -22f, true);
                     break;
             }
@@ -1396,7 +1396,7 @@ public class Scene_Shop : CategoryIconHolder
                     default:
                         {
                             ObjectParam.ObjectInfo info;
-                            if (mObjectParam.TryGetObjectInfo((OBJECT_TYPE)((int)data.mType), out info) && (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.DeedLand))
+                            if (mObjectParam.TryGetObjectInfo((OBJECT_TYPE)((int)data.mType), out info) && (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_SELL_LAND))
                             {
                                 this.numDeedLand_++;
                             }
@@ -1530,7 +1530,7 @@ public class Scene_Shop : CategoryIconHolder
         {
             return CommonWarning.KeyID.WarnDisableIAP;
         }
-        return (InAppBilling.isSupported() ? CommonWarning.KeyID.WarnInvalidIAP : CommonWarning.KeyID.WarnInvalidAPPS);
+        return (InAppBilling.isSupported() ? CommonWarning.KeyID.WarnInProcessIAP : CommonWarning.KeyID.WarnDisableIAP);
     }
 
     public static TaskBase createShopUpdateTask()
@@ -1545,7 +1545,7 @@ public class Scene_Shop : CategoryIconHolder
             task = new TaskBase(new FetchShopDataReqPacket
             {
                 mUserID = GameContext.instance.mUserData.mUserID,
-                mRuntimePlatform = UnityEngine.Application.platform
+                mRuntimePlatform = (UNITY_RUNTIME_PLATFORM)UnityEngine.Application.platform
             });
         }
         return task;
@@ -1709,6 +1709,38 @@ public class Scene_Shop : CategoryIconHolder
         TurfSingle = 1,
         WoodDouble = 7,
         WoodSingle = 3
+    }
+
+    // CategoryTitleTable / CategorySubtitleTable の並び
+    public enum CategoryId
+    {
+        Special = 0,
+        Food,
+        Facility,
+        Item,
+        Ticket,
+        Medal
+    }
+
+    // 開くパネル (GameContext.MessageID.Param0。BannerScroll と同じ番号)
+    public enum Panel
+    {
+        Food = 0,
+        Facility,
+        GiftBox,
+        CP,
+        Medal
+    }
+
+    // CategoryGatchaTitleTable の並び
+    public enum CategoryGatcha
+    {
+        Horse = 0,
+        Food,
+        Special,
+        Other,
+        League,
+        Noah
     }
 
     // Fields

@@ -455,9 +455,9 @@ public class Scene_SpeedTrain : MonoBehaviour {
 					this.upIcons_[i].length_ = 28;
 					// カンストを超える場合、カンスト状態の表示になる
 					if (after <= 0) {
-                        this.upIcons_[i].setState(TrainingIcon.State.Max);
+                        this.upIcons_[i].setState(2);
 					} else {
-                        this.upIcons_[i].setState(TrainingIcon.State.Up);
+                        this.upIcons_[i].setState(0);
 					}
 					this.upIcons_[i].reset();
 					this.createAbilityUpEffect(i);
@@ -508,7 +508,7 @@ public class Scene_SpeedTrain : MonoBehaviour {
 					// カンストを超える場合、カンスト状態の表示になる
                     if (0 < add && 127 <= DOCMParam.getHorseAbility(i, this.horse_))
                     {
-                        this.upFoodIcons_[i].setState(TrainingIcon.State.Max);
+                        this.upFoodIcons_[i].setState(2);
 						this.createAbilityUpEffect(i);
 					}
                     else
@@ -516,13 +516,13 @@ public class Scene_SpeedTrain : MonoBehaviour {
 						if (0 < add)
                         {
 							this.upFoodIcons_[i].length_ = 28 * getUpIconMoveLength(add);
-                            this.upFoodIcons_[i].setState(TrainingIcon.State.Up);
+                            this.upFoodIcons_[i].setState(0);
 							this.createAbilityUpEffect(i);
 						}
                         else if (add < 0)
                         {
 							this.upFoodIcons_[i].length_ = 28;
-                            this.upFoodIcons_[i].setState(TrainingIcon.State.Down);
+                            this.upFoodIcons_[i].setState(1);
 						}
                         else
                         {
@@ -852,7 +852,7 @@ public class Scene_SpeedTrain : MonoBehaviour {
 				}
                 var dialogDB = this.context_.mCommonDialogDB;
                 dialogDB.setString(CommonDialog.ParamID.ItemName, info.mName);
-                this.dialog_ = dialogDB.createDialog(CommonDialog.ID.WarnSpeedTickets, this.onClickCheckTickets, true);
+                this.dialog_ = dialogDB.createDialog(CommonDialog.ID.WarnSpeedTickets, this.onClickCheckTickets, true, -22f);
 				this.dialog_.transform.FindChild("Button0").GetComponent<UIButton>().soundOnClick = context_.mAudioDB.get(AudioDB.Category.System, 3);
 			}
             else
@@ -1033,7 +1033,7 @@ public class Scene_SpeedTrain : MonoBehaviour {
         {
 			if (data == null || data.mObjectType == 0 || data.mNum == 0) continue;
             if (!objParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE) data.mObjectType, out info)) continue;
-            if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.SPTTAINING_FOOD) {
+            if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD) {
 				numFoods++;
 			}
 		}
@@ -1079,7 +1079,7 @@ public class Scene_SpeedTrain : MonoBehaviour {
 		    if (data == null || data.mObjectType == 0 || data.mNum == 0) continue;
             ObjectParam.ObjectInfo info;
             if (!objParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)data.mObjectType, out info)) continue;
-            if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.SPTTAINING_FOOD)
+            if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD)
             {
 				GameObject obj = Object.Instantiate(this.speedTrainEntryPrefab_) as GameObject;
                 this.foods_[this.numFoods_] = obj.GetComponent<SpeedTrainEntry>();
@@ -1163,9 +1163,9 @@ public class Scene_SpeedTrain : MonoBehaviour {
             Texture2D texture = AssetBundleManager.ResourcesLoad("umao_012") as Texture2D;
             if (texture)
             {
-                dialogDB.setTexture(texture, new UnityEngine.Rect(0, 0, 1f, 1f), texture.width, texture.height);
+                dialogDB.setTexture(texture, new UnityEngine.Rect(0, 0, 1f, 1f), texture.width, texture.height, null);
             }
-            this.dialog_ = dialogDB.createDialog(CommonDialog.ID.WarnGrowLimitCount, this.onClickCheck, true);
+            this.dialog_ = dialogDB.createDialog(CommonDialog.ID.WarnGrowLimitCount, this.onClickCheck, true, -22f);
 		}
 	}
 	
@@ -1227,7 +1227,7 @@ public class Scene_SpeedTrain : MonoBehaviour {
         {
 			this.hasSelectedFoodZero_ = false;
 			var dialogDB = this.context_.mCommonDialogDB;
-            this.dialog_ = dialogDB.createDialog(CommonDialog.ID.SelectedFoodZero, this.onClickDialog, true);
+            this.dialog_ = dialogDB.createDialog(CommonDialog.ID.SelectedFoodZero, this.onClickDialog, true, -22f);
 		}
 		
 		if (this.selectedFood_ != null)
@@ -1415,7 +1415,7 @@ public class Scene_SpeedTrain : MonoBehaviour {
                 {
                     var dialogDB = this.context_.mCommonDialogDB;
                     dialogDB.setParam(this.prevHorse_);
-                    this.dialog_ = dialogDB.createDialog(CommonDialog.ID.LegType, this.onClickLegTypeChange, true);
+                    this.dialog_ = dialogDB.createDialog(CommonDialog.ID.LegType, this.onClickLegTypeChange, true, -22f);
 					this.mode_.Set(State.ResultDialog);
 				}
 			}
@@ -1452,7 +1452,7 @@ public class Scene_SpeedTrain : MonoBehaviour {
     /// </summary>
     private static GameObject createSmallDialog(string msg)
     {
-        GameObject dialog = CommonDialog.createInstance(null, msg);
+        GameObject dialog = CommonDialog.createInstance(null, msg, -22f);
 
         dialog.GetComponent<CommonDialog>().collisionMask_.GetComponent<Renderer>().enabled = false;
         Vector3 pos = dialog.transform.localPosition;
@@ -1599,10 +1599,10 @@ public class Scene_SpeedTrain : MonoBehaviour {
 		UIManager.instance.LockInput();
 		this.count_ = 0.0f;
         System.Text.StringBuilder msg = GameStatic.getTempStrBuilder();
-		if (result_.mRaceHorseData.mRaceGrade == (byte) _NetTask.RACE_GRADE.OP) {
+		if (result_.mRaceHorseData.mRaceGrade == (byte) DOCMParam.GRADE.RACE_GRADE_OPEN) {
             msg.AppendFormat("平場戦に\n出走可能になりました！");
 		} else {
-			string gradeStr = DOCMStringUtil.getGradeTypeStr((DOCMParam.GRADE) result_.mRaceHorseData.mRaceGrade);
+			string gradeStr = DOCMStringUtil.getGradeTypeStr((DOCMParam.GRADE) result_.mRaceHorseData.mRaceGrade, false);
 			msg.AppendFormat("{0}に\n出走可能になりました！", gradeStr);
 		}
 		

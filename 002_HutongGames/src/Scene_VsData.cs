@@ -278,7 +278,7 @@ public class Scene_VsData : MonoBehaviour {
     for ( ;; ) {
       task_.Proc();
       
-      if ( task_.GetStat() == _NetTask.TaskBase.TASK_STAT.SUCCESS ) {
+      if ( task_.GetStat() == _NetTask.TaskBase.TASK_STAT.STAT_DONE ) {
         _NetTask.FetchReplayVsDataRepPacket repPacket = task_.GetResult() as _NetTask.FetchReplayVsDataRepPacket;
         
         // リプレイ情報が取得できた場合は遷移してしまうので
@@ -288,18 +288,18 @@ public class Scene_VsData : MonoBehaviour {
 
         switch (repPacket.mServerResult.reply_code)
         {
-            case _NetTask.SERVER_RESULT.SERVER_SUCCESS:
+            case _NetTask.SERVER_RESULT.SERVER_RESULT_OK:
                 // リプレイへの遷移準備
                 GameStatic.instance.vsDataParam.replay_scene = GameContext.Scene.VsData;
                 break;
 
-            case _NetTask.SERVER_RESULT.SERVER_FETCHREPLAYDATA_ENTRYNODATA:
+            case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_REPLAY_DATA_WHILE_CREATING:
                 firstraced_flag = true;
 
                 GameContext commonDialogDB = GameContext.instance;
                 commonDialogDB.mCommonDialogDB.createDialog(CommonDialog.ID.ReplayWhileCreating, onClickReplayWhileCreating);
                 break;
-            case _NetTask.SERVER_RESULT.SERVER_REPLAY_STOP:
+            case _NetTask.SERVER_RESULT.SERVER_RESULT_DATAMATCH_NOT_AVAILABLE:
                 string title = "お知らせ";
                 string comment1 = "只今リプレイ機能を停止しております。\nご迷惑をお掛けしております";
                 CommonDialog.createInstance(false, true, false, title, comment1,
@@ -458,7 +458,7 @@ public class Scene_VsData : MonoBehaviour {
     while( null != testTask ) {
       testTask.Proc();
       _NetTask.TaskBase.TASK_STAT stat = testTask.GetStat();
-      if ( stat != _NetTask.TaskBase.TASK_STAT.SUCCESS ) {
+      if ( stat != _NetTask.TaskBase.TASK_STAT.STAT_DONE ) {
         yield return null;
         continue;
       }

@@ -437,7 +437,7 @@ public class Scene_VsDataHorseEntry : MonoBehaviour
 			true,
 			false,
 			title, msg,
-			OnClickEntryHorse);
+			OnClickEntryHorse, null, null, true, -22f, true);
 		return dialog;
 	}
 
@@ -467,7 +467,7 @@ public class Scene_VsDataHorseEntry : MonoBehaviour
 			true,
 			false,
 			title, msg,
-			OnClickNotHorse);
+			OnClickNotHorse, null, null, true, -22f, true);
 		return dialog;
 	}
 
@@ -479,7 +479,7 @@ public class Scene_VsDataHorseEntry : MonoBehaviour
 			true,
 			false,
 			title, msg,
-			OnClickChangeScene);
+			OnClickChangeScene, null, null, true, -22f, true);
 		return dialog;
 	}
 
@@ -563,12 +563,12 @@ public class Scene_VsDataHorseEntry : MonoBehaviour
 		while (testTask!=null){
 			testTask.Proc ();
 			switch (testTask.GetStat ()) {
-			case TaskBase.TASK_STAT.STAT_FINISH:
+			case TaskBase.TASK_STAT.STAT_DONE:
 				RegistDatamatchDeckRepPacket response = testTask.GetResult () as RegistDatamatchDeckRepPacket;
 				// On success, the server-assigned ID, group and day complete the local deck, which
 				// is stored in MDeck under its ID before the completion dialog appears.
 				// Dictionary.Add throws if that ID is already a key.
-				if (response.mServerResult.reply_code == SERVER_RESULT.RESULT_OK) {
+				if (response.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK) {
 					Debug.Log("GetDatamatchPointRepPacket mServerResult: " + response.mServerResult.reply_code);
 					myDeck.mDMatchDeckID = response.mDMatchDeckID;
 					myDeck.mGroup = response.mGroup;
@@ -585,12 +585,12 @@ public class Scene_VsDataHorseEntry : MonoBehaviour
 					testTask = null;
 					DialogChangeScene("登録","登録完了しました。\n\nレースエントリーに進みます。");
 
-				} else if (response.mServerResult.reply_code == SERVER_RESULT.RESULT_DMATCH_DMATCH_INSUFFICIENT_POWER ) {
+				} else if (response.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_TOO_LOW_HORSEPOW ) {
 					Debug.Log ("総合力足りない");
 					DialogNotHorse ("警告", "馬総合力が足りない馬がいます。\n確認して再度エントリーしてください。");
 					testTask.Term ();
 					testTask = null;
-				}else if (response.mServerResult.reply_code == SERVER_RESULT.RESULT_INVALID_DECK_NAME) {
+				}else if (response.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_NG_BADWORD) {
 					Debug.Log ("不正デッキ名");
 					DialogNotHorse ("不正デッキ名", "デッキ名を変更して\n再度エントリーしてください。");
 					testTask.Term ();

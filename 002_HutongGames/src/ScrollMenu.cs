@@ -15,7 +15,7 @@ public class ScrollMenu : MonoBehaviour {
 		
 		AudioDB mAudioDB = GameContext.instance.mAudioDB;		
 		
-		btnMenu_.soundOnClick	= mAudioDB.get(AudioDB.Category.System, (UInt16)AudioDB.System.DECIDE);
+		btnMenu_.soundOnClick	= mAudioDB.get(AudioDB.Category.System, (UInt16)AudioDB.System.kettei);
 	}
 
 	public void toggleMenu()
@@ -26,9 +26,9 @@ public class ScrollMenu : MonoBehaviour {
 		AudioDB mAudioDB = GameContext.instance.mAudioDB;		
 		
 		if( panelMenu_.State == UIBistateInteractivePanel.STATE.HIDDEN ) {
-			btnMenu_.soundOnClick   =  mAudioDB.get( AudioDB.Category.System, (UInt16)AudioDB.System.DECIDE );
+			btnMenu_.soundOnClick   =  mAudioDB.get( AudioDB.Category.System, (UInt16)AudioDB.System.kettei );
 		}else{
-			btnMenu_.soundOnClick   =  mAudioDB.get( AudioDB.Category.System, (UInt16)AudioDB.System.BUTTON );
+			btnMenu_.soundOnClick   =  mAudioDB.get( AudioDB.Category.System, (UInt16)AudioDB.System.ok );
 		}
 	}
 	

@@ -75,7 +75,7 @@ public class SellDialog : MonoBehaviour
 		onFinishDelegate_ = onFinishDelegate;
 
 		ObjectParam.ObjectInfo info;
-		if (!GameContext.instance.mObjectParam.TryGetObjectInfo(item.mObjectType, out info))
+		if (!GameContext.instance.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)item.mObjectType, out info))
 		{
 			return;
 		}

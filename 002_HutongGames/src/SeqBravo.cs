@@ -123,7 +123,7 @@ public class SeqBravo : MonoBehaviour
 	
 	private void OnClickOK(IUIObject obj) {
 		if (task_ == null) {
-			if (mode_.Get() == 3) {
+			if (mode_.Get() == State.Result) {
 				close();
 			} else {
 				bravoComment_ = textField_.Text;
@@ -208,14 +208,14 @@ public class SeqBravo : MonoBehaviour
 		
 		//応答待ち
 		TaskBase.TASK_STAT stat = this.task_.GetStat();
-		if (stat != TaskBase.TASK_STAT.DONE) {
+		if (stat != TaskBase.TASK_STAT.STAT_DONE) {
 			return;
 		}
 		
 		SendBravoRepPacket rep = this.task_.GetResult() as SendBravoRepPacket;
 		State	nextState = next;
 		switch (rep.mServerResult.reply_code) {
-			case SERVER_RESULT.SERVER_SUCCESS:
+			case SERVER_RESULT.SERVER_RESULT_OK:
 				sent_ = true;
 				
 				uint prevGP = GameContext.instance.mUserData.mGamePoint.mGP;
@@ -232,7 +232,7 @@ public class SeqBravo : MonoBehaviour
 					ok_.Text = "OK";
 				}
 				//チュートリアル用フラグ
-				QuestMng.instance.SetQuestClearFlag(QUEST_ID.FRIEND_DOT_SEND);
+				QuestMng.instance.SetQuestClearFlag(QUEST_ID.QUEST_NORMAL_105);
 				} else {
 					textField_.gameObject.SetActive(false);
 					ok_.Text = "OK";
@@ -246,15 +246,15 @@ public class SeqBravo : MonoBehaviour
 				createResultMsg(prevGP, nextGP);
 				
 				break;
-			case SERVER_RESULT.FRIEND_DOT_PRESENT_LIMIT:
+			case SERVER_RESULT.SERVER_RESULT_NG_BRAVO_NUM_MAX:
 				TextTable	tt1 = GameStatic.instance.getTable(GameStatic.TableID.CommonText);
 				CommonDialog.createInstance(false, true, false, null, tt1.get("WarnBravo0"), OnClickResult, null, null, true, -22f, true);
 				break;
-			case SERVER_RESULT.FRIEND_DOT_PRESENT_PERIOD_LIMIT:
+			case SERVER_RESULT.SERVER_RESULT_NG_SEND_ALREADY:
 				TextTable	tt2 = GameStatic.instance.getTable(GameStatic.TableID.CommonText);
 				CommonDialog.createInstance(false, true, false, null, tt2.get("WarnBravo1"), OnClickError, null, null, true, -22f, true);
 				break;
-			case SERVER_RESULT.SERVER_INVALID_ARGUMENT:
+			case SERVER_RESULT.SERVER_RESULT_NG_BADWORD:
 				CommonError.createDialog(CommonError.Error.InvalidChar, this.OnClickCheck);
 				nextState = warn;
 				break;

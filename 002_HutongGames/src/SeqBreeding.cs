@@ -557,12 +557,12 @@ public class SeqBreeding : MonoBehaviour
 	{
 		task_.Proc();
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-		if( stat == _NetTask.TaskBase.TASK_STAT.SUCC )
+		if( stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE )
 		{
 			_NetTask.CreateHorseRepPacket rep = task_.GetResult() as _NetTask.CreateHorseRepPacket;
 			
 			State nextState = State.PairScene;
-			if( rep.mServerResult.reply_code == _NetTask.SERVER_RESULT.SRES_OK )
+			if( rep.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK )
 			{
 				foalHorse_ = rep.mHorseData;
 				_NetTask.CreateHorseReqPacket req = task_.GetRequest() as _NetTask.CreateHorseReqPacket;
@@ -580,12 +580,12 @@ public class SeqBreeding : MonoBehaviour
 				Debug.Log ("evoMixture=" + evoMixture.ToString());
 				mEvoBonusSelected = new byte[2];
 			}
-			else if( rep.mServerResult.reply_code == _NetTask.SERVER_RESULT.SRES_ERR_BREED_SPECIAL )
+			else if( rep.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_BREEDCOUNT_LIMIT )
 			{
 				nextState = State.Error;
 				errorMsg_ = "\n特殊生産回数を越えているため\n生産が失敗しました。";
 			}
-			else if( rep.mServerResult.reply_code == _NetTask.SERVER_RESULT.SRES_ERR_INTENSIVE_STABLE )
+			else if( rep.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_STABLE_NUM_NOT_ENOUGH )
 			{
 				nextState = State.Error;
 				errorMsg_ = "\n厩舎が一杯のため\n失敗しました。\n最低1頭分の空きが必要となります。";

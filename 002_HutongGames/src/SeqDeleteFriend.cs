@@ -67,10 +67,10 @@ public class SeqDeleteFriend : MonoBehaviour
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
 		switch (stat)
 		{
-			case _NetTask.TaskBase.TASK_STAT.WAITING:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 				{
 					_NetTask.DeleteFriendRepPacket result = task_.GetResult() as _NetTask.DeleteFriendRepPacket;
-					if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+					if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 					{
 						var commonDialog = GameContext.instance.mCommonDialogDB;
 						commonDialog.setString(CommonDialog.ParamID.OwnerName, target_.mUserName);

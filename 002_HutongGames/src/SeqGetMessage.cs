@@ -45,10 +45,10 @@ public class SeqGetMessage : MonoBehaviour
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
 		switch (stat)
 		{
-			case _NetTask.TaskBase.TASK_STAT.WAITING:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 				{
 					_NetTask.GetMessageHeadersRepPacket result = task_.GetResult() as _NetTask.GetMessageHeadersRepPacket;
-					if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+					if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 					{
 						_NetTask.GetMessageHeadersReqPacket req = task_.GetRequest() as _NetTask.GetMessageHeadersReqPacket;
 						new _NetTask.DataSyncHelper(GameContext.instance.mUserData).Update(req, result);

@@ -112,7 +112,7 @@ public class SeqProfile : MonoBehaviour
 			task_.Proc();
 
 			TaskBase.TASK_STAT stat = task_.GetStat();
-			if(stat == TaskBase.TASK_STAT.ERROR) {
+			if(stat == TaskBase.TASK_STAT.STAT_DONE) {
 				UpdateUserConfigRepPacket reply = task_.GetResult() as UpdateUserConfigRepPacket;
 				switch(reply.mServerResult.reply_code) {
 				case SERVER_RESULT.SERVER_RESULT_OK:
@@ -134,7 +134,7 @@ public class SeqProfile : MonoBehaviour
 					}
 					break;
 
-				case SERVER_RESULT.SERVER_JOB_ERROR_INVALID_CHAR:
+				case SERVER_RESULT.SERVER_RESULT_NG_BADWORD:
 					CommonError.createDialog(CommonError.Error.InvalidChar, OnClickCheck);
 					break;
 				}

@@ -39,13 +39,13 @@ public class SeqReply : MonoBehaviour
 
 		switch(type_)
 		{
-			case _NetTask.MESSAGE_TYPE.FRIEND_REQUEST:
+			case _NetTask.MESSAGE_TYPE.REPLY_BE_MY_FRIEND_OK:
 				commonDialog.setString(CommonDialog.ParamID.OwnerName, target_.mFromUserName);
 				commonDialog.createDialog(
 					CommonDialog.ID.ConfirmAcceptBeFriend,
 					OnClickDialog, true, -22f);
 				break;
-			case _NetTask.MESSAGE_TYPE.FRIEND_REJECT:
+			case _NetTask.MESSAGE_TYPE.REPLY_BE_MY_FRIEND_NG:
 				commonDialog.setString(CommonDialog.ParamID.OwnerName, target_.mFromUserName);
 				commonDialog.createDialog(
 					CommonDialog.ID.ConfirmRefuseBeFriend,
@@ -84,13 +84,13 @@ public class SeqReply : MonoBehaviour
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
 		switch (stat)
 		{
-			case _NetTask.TaskBase.TASK_STAT.WAITING:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 				{
 					_NetTask.ReplyToRequestRepPacket result = task_.GetResult() as _NetTask.ReplyToRequestRepPacket;
-					if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+					if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 					{
 						var commonDialog = GameContext.instance.mCommonDialogDB;
-						if (type_ == _NetTask.MESSAGE_TYPE.FRIEND_REQUEST)
+						if (type_ == _NetTask.MESSAGE_TYPE.REPLY_BE_MY_FRIEND_OK)
 						{
 							commonDialog.createDialog(
 								CommonDialog.ID.AcceptBeFriend,
@@ -114,7 +114,7 @@ public class SeqReply : MonoBehaviour
 						task_.Term();
 						task_ = null;
 					}
-					else if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.ALREADYREQUEST_ERR)
+					else if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_FRIEND_ALREADY)
 					{
 						CommonDialog.createInstance(false, true, false, null, FriendRequestBeFriend.MsgAlreadyFriend,
 							OnClickResultDialog, null, null, true, -22f, true);
@@ -123,7 +123,7 @@ public class SeqReply : MonoBehaviour
 						task_.Term();
 						task_ = null;
 					}
-					else if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.OVER_FRIEND_ERR)
+					else if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_FRIEND_NUM_MAX)
 					{
 						var commonDialog = GameContext.instance.mCommonDialogDB;
 						commonDialog.createDialog(

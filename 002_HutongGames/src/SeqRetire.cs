@@ -229,7 +229,7 @@ public class SeqRetire
 
 		GameObject obj = Object.Instantiate(retireInfoBasePrefab_) as GameObject;
 		SceneRoot.addChild(obj);
-		obj.GetComponent<RetireInfoBase>().set(target_, null, RetireResult_Click);
+		obj.GetComponent<RetireInfoBase>().set(target_, null, RetireResult_Click, false, false);
 		obj.transform.localPosition = new Vector3(0.0f, 0.0f, -20.0f); // æ‘œ“™‚ÉŸ‚¸‚ç‚·
 	}
 

@@ -80,7 +80,7 @@ public class SeqSearchFriend : MonoBehaviour
 	void close(_NetTask.FriendData[] friend)
 	{
 		if (onFinishDelegate_ != null) {
-			_NetTask.APOLLO_FRIEND_REQ_TYPE type = type_ == _NetTask.SEARCH_USER_TYPE.POINT ? _NetTask.APOLLO_FRIEND_REQ_TYPE.BADGEPOINT_SEARCH : _NetTask.APOLLO_FRIEND_REQ_TYPE.NICKNAME_SEARCH;
+			_NetTask.APOLLO_FRIEND_REQ_TYPE type = type_ == _NetTask.SEARCH_USER_TYPE.SEARCH_USER_TYPE_RECOMMEND ? _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_FROM_SEARCH_RECOMMEND : _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_FROM_SEARCH_DEFAULT;
 			onFinishDelegate_(friend, type);
 		}
 	}
@@ -94,7 +94,7 @@ public class SeqSearchFriend : MonoBehaviour
 		var packet = new _NetTask.SearchUserReqPacket();
 		packet.mUserID = GameContext.instance.mUserData.mUserID;
 		packet.mUserName = name_;
-		packet.mSearchUserType = _NetTask.SEARCH_USER_TYPE.POINT;
+		packet.mSearchUserType = _NetTask.SEARCH_USER_TYPE.SEARCH_USER_TYPE_RECOMMEND;
 		packet.mSearchUserType = type_;
 
 		task_ = new _NetTask.TaskBase(packet);
@@ -106,10 +106,10 @@ public class SeqSearchFriend : MonoBehaviour
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
 		switch (stat)
 		{
-			case _NetTask.TaskBase.TASK_STAT.WAITING:
+			case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
 				{
 					_NetTask.SearchUserRepPacket result = task_.GetResult() as _NetTask.SearchUserRepPacket;
-					if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+					if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 					{
 						close(result.mFriendData);
 					}

@@ -114,7 +114,7 @@ public class SeqSell : MonoBehaviour
 
 				++sellNum_;
 
-				if (horse.HorseData.mRetired == (byte)_NetTask.HORSE_RETIRED_TYPE.BREEDING) {
+				if (horse.HorseData.mRetired == (byte)1) {
 					check = true;
 				}
 			}
@@ -154,7 +154,7 @@ public class SeqSell : MonoBehaviour
 			sellNum_ = num0;
 
 			ObjectParam.ObjectInfo info;
-			if (GameContext.instance.mObjectParam.TryGetObjectInfo(item_.Data.mObjectType, out info))
+			if (GameContext.instance.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)item_.Data.mObjectType, out info))
 			{
 				sellDP_ = sellNum_ * info.mSellDP;
 
@@ -235,12 +235,12 @@ public class SeqSell : MonoBehaviour
 		task_.Proc();
 
 		_NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
-		if (stat == _NetTask.TaskBase.TASK_STAT.END)
+		if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			var reply = task_.GetResult() as _NetTask.SellItemRepPacket;
 			_NetTask.SERVER_RESULT result = reply.mServerResult.reply_code;
 
-			if (result == _NetTask.SERVER_RESULT.SUCCESS)
+			if (result == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 			{
 				// データ更新.
 				_NetTask.SellItemReqPacket request = task_.GetRequest() as _NetTask.SellItemReqPacket;

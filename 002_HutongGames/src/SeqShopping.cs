@@ -268,7 +268,7 @@ public class SeqShopping : MonoBehaviour
 		connectTask_.Proc();
 		TaskBase.TASK_STAT stat = connectTask_.GetStat();
 
-		if (stat != TaskBase.TASK_STAT.DONE)
+		if (stat != TaskBase.TASK_STAT.STAT_DONE)
 		{
 			return;
 		}
@@ -276,7 +276,7 @@ public class SeqShopping : MonoBehaviour
 		ShoppingBuyRepPacket repPacket = connectTask_.GetResult() as ShoppingBuyRepPacket;
 		result_ = repPacket.mServerResult.reply_code;
 
-		if (result_ == SERVER_RESULT.SUCCESS)
+		if (result_ == SERVER_RESULT.SERVER_RESULT_OK)
 		{
 			mode_.Set(State.Result);
 		}
@@ -395,27 +395,27 @@ public class SeqShopping : MonoBehaviour
 
 		switch (result_)
 		{
-		case SERVER_RESULT.INVALID_MON_DP:
+		case SERVER_RESULT.SERVER_RESULT_NG_DP_NOT_ENOUGH:
 			shoppingMenu_ = null;
 			dialog_ = db.createDialog(CommonDialog.ID.NotEnoughDP, Error_OnClick);
 			break;
 
-		case SERVER_RESULT.NOT_ENOUGH_AMOUNT_CP:
+		case SERVER_RESULT.SERVER_RESULT_NG_CP_NOT_ENOUGH:
 			shoppingMenu_ = null;
 			dialog_ = db.createDialog(CommonDialog.ID.NotEnoughCP, Error_OnClick);
 			break;
 
-		case SERVER_RESULT.FULL_NUM_ITEM:
+		case SERVER_RESULT.SERVER_RESULT_NG_INVENTORY_FULL:
 			shoppingMenu_ = null;
 			dialog_ = db.createDialog(CommonDialog.ID.FullInventry, Error_OnClick);
 			break;
 
-		case SERVER_RESULT.FULL_NUM_EX_AP:
+		case SERVER_RESULT.SERVER_RESULT_NG_EX_AP_FULL:
 			shoppingMenu_ = null;
 			dialog_ = db.createDialog(CommonDialog.ID.FullAT, Error_OnClick);
 			break;
 
-		case SERVER_RESULT.NOT_ENOUGH_AMOUNT_ITEM:
+		case SERVER_RESULT.SERVER_RESULT_NG_INVENTORY_NOT_ENOUGH:
 			ObjectParam.ObjectInfo objectInfo;
 			if (GameContext.instance.mObjectParam.TryGetObjectInfo((OBJECT_TYPE)shoppingMenu_.mPay.mObjectType, out objectInfo))
 			{
@@ -426,7 +426,7 @@ public class SeqShopping : MonoBehaviour
 			shoppingMenu_ = null;
 			break;
 
-		case SERVER_RESULT.ITEMSHOP_ERROR_SOLD_OUT:
+		case SERVER_RESULT.SERVER_RESULT_NG_TOTAL_SOLD_OUT:
 			{
 				ShoppingBuyReqPacket reqPacket = connectTask_.GetRequest() as ShoppingBuyReqPacket;
 				ShoppingBuyRepPacket repPacket = connectTask_.GetResult() as ShoppingBuyRepPacket;
@@ -456,7 +456,7 @@ public class SeqShopping : MonoBehaviour
 				break;
 			}
 
-		case SERVER_RESULT.ITEMSHOP_ERROR_ALREADY_BOUGHT:
+		case SERVER_RESULT.SERVER_RESULT_NG_USER_SOLD_OUT:
 			{
 				ShoppingBuyReqPacket reqPacket = connectTask_.GetRequest() as ShoppingBuyReqPacket;
 				ShoppingBuyRepPacket repPacket = connectTask_.GetResult() as ShoppingBuyRepPacket;

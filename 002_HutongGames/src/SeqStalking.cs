@@ -782,11 +782,11 @@ public class SeqStalking : BreedingInfoManage
 		_SceneNetTask.TaskBase.TASK_STAT stat = this.task_.GetStat();
 		switch(stat)
 		{
-		case _SceneNetTask.TaskBase.TASK_STAT.FAILD:
+		case _SceneNetTask.TaskBase.TASK_STAT.STAT_DONE:
 		{
 			State next = State.Effect;
 			var reply = this.task_.GetResult() as _SceneNetTask.BreedingBoostRepPacket;
-			if(reply.mServerResult.reply_code == _SceneNetTask.SERVER_RESULT.SUCCESS)
+			if(reply.mServerResult.reply_code == _SceneNetTask.SERVER_RESULT.SERVER_RESULT_OK)
 			{
 				this.result_ = reply.mBreedHorse;
 				this.result_.mBreedPoint = (1600 < this.result_.mBreedPoint) ? (ushort)1600 : this.result_.mBreedPoint;
@@ -804,7 +804,7 @@ public class SeqStalking : BreedingInfoManage
 					.Update(request, reply);
 
 				// クエ通達
-				QuestMng.instance.SetQuestClearFlag(_SceneNetTask.QUEST_ID.TRAINING_BREED);
+				QuestMng.instance.SetQuestClearFlag(_SceneNetTask.QUEST_ID.QUEST_TUTORIAL_18);
 				
 				this.evoCheck(reply.mBreedHorse);
 

@@ -72,13 +72,13 @@ public class SeqVisitData
         _NetTask.TaskBase.TASK_STAT stat = task_.GetStat();
         switch (stat)
         {
-            case _NetTask.TaskBase.TASK_STAT.WAITING:
+            case _NetTask.TaskBase.TASK_STAT.STAT_DONE:
                 {
 					bool success = false;
 
                     // ˆË—v‚³‚ê‚½’Êß
                     _NetTask.FetchVisitingDataRepPacket result = task_.GetResult() as _NetTask.FetchVisitingDataRepPacket;
-                    if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.OK)
+                    if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
                     {
 						success = true;
 						this.visitingData_ = result.mVisitingData;

@@ -59,7 +59,7 @@ public class ShopGatchaItem : HorseCardBase
 		}
 		// Present items show bonus, rarity and reliance text. Other categories remove the bonus
 		// panel and move the icon to x = 0.
-		if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.F_PRESENT)
+		if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD)
 		{
 			AddParams.AddParamInfo info2;
 			if (instance.mAddParams.TryGetAddParamInfo((global::_NetTask.OBJECT_TYPE)obj.mObjectType, out info2))

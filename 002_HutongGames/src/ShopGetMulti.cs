@@ -72,7 +72,7 @@ public class ShopGetMulti : ItemGetMultiBase
 
 		for (;itemCount_ < items_.Length; itemCount_++)
 		{
-			if (items_[itemCount_].mObjectType == (int) ObjectParam.OBJECT_TYPE_EX.NONE)
+			if (items_[itemCount_].mObjectType == (int) OBJECT_TYPE.NONE)
 			{
 				continue;
 			}

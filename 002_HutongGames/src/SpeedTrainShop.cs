@@ -20,6 +20,10 @@ public class SpeedTrainShop : Scene_Shop , IScene_Gatcha {
 	protected static int[] CategoryTitleSpeedTable = new int[] {0, 1, 3, 5};
 	protected static int[] CategorySpeedSubtitleTable = new int[] {0, 3, 2, 5};
 	protected static int[] CategoryIndexTable = new int[] {0, 1, 2, 4};
+
+	private const int PANEL_INDEX_0 = 0;	// スペシャル
+	private const int PANEL_INDEX_1 = 1;	// 餌
+	private const int COLUMN_ITEMS = 3;	// ItemColumn 一列のアイテム数
 	
 	protected ObjectUtil.OnFinishDelegate onFinishDelegate_ = null;
 
@@ -82,9 +86,9 @@ public class SpeedTrainShop : Scene_Shop , IScene_Gatcha {
 		shopLevelLand_ = OwnerRankExpTable.GetShopLevelLand(GameContext.instance.mUserData);
 
 		GameContext context = GameContext.instance;
-		// Only the presence of one FEED-category menu matters, so the loop stops at the first.
+		// Only the presence of one feed-category (3) menu matters, so the loop stops at the first.
 		foreach (_NetTask.ShoppingMenu shoppingMenu in context.mUserData.mShoppingMenu) {
-			if (shoppingMenu.mCategory == (byte)_NetTask.SHOPPING_MENU_CATEGORY.FEED) {
+			if (shoppingMenu.mCategory == 3) {
 				//////////////////////////////////////////////////
 				// 餌はある
 				existFood_ = true;
@@ -323,7 +327,7 @@ public class SpeedTrainShop : Scene_Shop , IScene_Gatcha {
 	/// Allocates one list per panel scroll and copies ShoppingInfo comments into
 	/// CategorySubtitleTable until the table is full. Menus are skipped if they have no object
 	/// info, if they have a user limit of zero or less together with an mTimeTwrd of 4102412400 or
-	/// more, or if MakePayments.convert rejects them. SPEED menus go to panel 0 and category 5 goes
+	/// more, or if MakePayments.convert rejects them. Speed-training menus (category 2) go to panel 0 and category 5 goes
 	/// to EXTRA. Other menus are placed by object info: category 16 goes to PANEL_INDEX_1, FEED
 	/// goes to SPECIAL, and anything else is dropped.
 	/// </summary>
@@ -370,7 +374,7 @@ public class SpeedTrainShop : Scene_Shop , IScene_Gatcha {
 			if (!makePayments.convert(ref menu, omakeMap_)) continue;
 
 			switch (shoppingMenu.mCategory) {
-			case (byte)_NetTask.SHOPPING_MENU_CATEGORY.SPEED:	// スピードトレーニングアイテム
+			case 2:	// スピードトレーニングアイテム
 				{
 					//////////////////////////////////////////////////
 					// スペシャルカテゴリー
@@ -485,12 +489,12 @@ public class SpeedTrainShop : Scene_Shop , IScene_Gatcha {
 	}
 
 	/// <summary>
-	/// MAKIKAE and category 5 map to panel 1, and every other category maps to panel 0; init
+	/// Categories 3 (feed) and 5 map to panel 1, and every other category maps to panel 0; init
 	/// instead files category 5 under EXTRA.
 	/// </summary>
 	protected override int getCategoryIndex(byte category) {
 		switch (category) {
-		case (byte)(_NetTask.SHOPPING_MENU_CATEGORY.MAKIKAE):
+		case 3:
 		case 5:
 			return PANEL_INDEX_1;
 

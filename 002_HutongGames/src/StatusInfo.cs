@@ -206,8 +206,8 @@ public class StatusInfo : MonoBehaviour {
 			return;
 		}
 
-		if ((_NetTask.CLUB_ROLL_ADMINISTRATOR != userData.mClubRoll) &&
-			(_NetTask.CLUB_ROLL_MANAGER != userData.mClubRoll)) {
+		if ((_NetTask.CLUB_ROLL.CLUB_ROLL_LEADER != userData.mClubRoll) &&
+			(_NetTask.CLUB_ROLL.CLUB_ROLL_MEMBER != userData.mClubRoll)) {
 			textClubMatchDate_.Text = ClubMatchDateEmpty;
 			return;
 		}

@@ -382,19 +382,19 @@ public class StatusStringSetter
 	{
 		switch (horse_.mGroundType)
 		{
-		case _Horse.MGroundTypeTrf:
+		case (byte)DOCMParam.GROUND_TYPE.GROUND_TYPE_WOOD:
 			break;
 			
-		case _Horse.MGroundTypeDrt:
+		case (byte)DOCMParam.GROUND_TYPE.GROUND_TYPE_DIRT:
 			str.SetColor(GameStatic.TextColorDirt);
 			break;
 
-		case _Horse.MGroundTypeGla:
+		case (byte)DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF:
 			str.SetColor(GameStatic.TextColorGlass);
 			break;
 		}
 
-		str.Text = DOCMStringUtil.getGroundTypeStr((DOCMParam.GROUND_TYPE)horse_.mGroundType);
+		str.Text = DOCMStringUtil.getGroundTypeStr((DOCMParam.GROUND_TYPE)horse_.mGroundType, 0);
 	}
 
 	void setLegType(SpriteText str)
@@ -594,19 +594,19 @@ public class StatusStringSetter
 	{
 		switch (horse_.mGroundType)
 		{
-		case _Horse.MGroundTypeTrf:
+		case (byte)DOCMParam.GROUND_TYPE.GROUND_TYPE_WOOD:
 			break;
 			
-		case _Horse.MGroundTypeDrt:
+		case (byte)DOCMParam.GROUND_TYPE.GROUND_TYPE_DIRT:
 			str.SetColor(GameStatic.TextColorDirt);
 			break;
 
-		case _Horse.MGroundTypeGla:
+		case (byte)DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF:
 			str.SetColor(GameStatic.TextColorGlass);
 			break;
 		}
 
-		str.Text = DOCMStringUtil.getGroundTypeShortStr((DOCMParam.GROUND_TYPE)horse_.mGroundType);
+		str.Text = DOCMStringUtil.getGroundTypeShortStr((DOCMParam.GROUND_TYPE)horse_.mGroundType, 0);
 	}
 
 	void setCharacter(SpriteText str)

@@ -291,7 +291,7 @@ public class TicketDataMatch : MonoBehaviour
 				return;
 			}
 
-			if (ObjectParam.OBJECT_CATEGORY.RACE_TICKET != objectInfo.mObjectCategory)
+			if (ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_RACE_TICKET != objectInfo.mObjectCategory)
 			{
 				selectButton_.Text = string.Empty;
 				numRaceTicket_.Text = string.Empty;
@@ -391,7 +391,7 @@ public class TicketDataMatch : MonoBehaviour
 	void setRaceName(_NetTask.RaceInformation raceInformation, DOCMParam.RaceProgram raceProgram)
 	{
 		StringBuilder	strBuilder = GameStatic.getTempStrBuilder();
-		if (raceProgram.mRaceGrade <= DOCMParam.RACE_GRADE.GRADE_3)
+		if (raceProgram.mRaceGrade <= DOCMParam.GRADE.RACE_GRADE_G3)
 		{
 			strBuilder.Append(DOCMStringUtil.getGradeTypeStrShort(raceProgram.mRaceGrade, raceProgram.mJpnFlag));
 			strBuilder.Append(" ");
@@ -415,20 +415,20 @@ public class TicketDataMatch : MonoBehaviour
 		strBuilder.Length = 0;
 		strBuilder.Append(raceProgram.mCourseName);
 		strBuilder.Append(" ");
-		if (DOCMParam.GROUND_TYPE.DIRT == raceProgram.mGroundType)
+		if (DOCMParam.GROUND_TYPE.GROUND_TYPE_DIRT == raceProgram.mGroundType)
 		{
 			baseDirt_.SetActive(false);
-			strBuilder.Append(DOCMStringUtil.getGroundTypeStr(DOCMParam.GROUND_TYPE.DIRT, 0));
+			strBuilder.Append(DOCMStringUtil.getGroundTypeStr(DOCMParam.GROUND_TYPE.GROUND_TYPE_DIRT, 0));
 		}
 		else
 		{			
 			baseTurf_.SetActive(false);
-			strBuilder.Append(DOCMStringUtil.getGroundTypeStr(DOCMParam.GROUND_TYPE.TURF, (int)raceProgram.mCourseID));
+			strBuilder.Append(DOCMStringUtil.getGroundTypeStr(DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF, (int)raceProgram.mCourseID));
 		}
 		//内外チェック
 		if (1 == raceProgram.mInOutType)
 		{
-			strBuilder.AppendFormat("{0} ", DOCMStringUtil.getInOutTypeStr(DOCMParam.INOUT_TYPE.OUTER));
+			strBuilder.AppendFormat("{0} ", DOCMStringUtil.getInOutTypeStr(DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT));
 		}
 		strBuilder.Append(" 賞金 ");
 		strBuilder.Append(strmoney);

@@ -17,7 +17,7 @@ public class WinningStreak : MonoBehaviour
 	public static bool isVSBonus()
 	{
 		_NetTask.EventSchedule eventSchedule = GameContext.instance.mUserData.mEventSchedule;
-		bool result = ((0 != eventSchedule.mEventID) && (_NetTask.DOCM_GAMEEVENT_TYPE.VS_BONUS == eventSchedule.mEventType));
+		bool result = ((0 != eventSchedule.mEventID) && (_NetTask.DOCM_GAMEEVENT_TYPE.DOCM_GAMEEVENT_TYPE_WIN == eventSchedule.mEventType));
 		if (result)
 		{
 			System.DateTime timeFrom = DOCMTimeUtil.fromUTC(eventSchedule.mPlayStart);

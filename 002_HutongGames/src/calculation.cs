@@ -80,7 +80,7 @@ public class calculation : MonoBehaviour {
 
 		// サウンドセット
 		AudioDB mAudioDB = GameContext.instance.mAudioDB;
-		AudioSource audiod =  mAudioDB.get( AudioDB.Category.System,(int)AudioDB.Item.SysSE_OneClick );
+		AudioSource audiod =  mAudioDB.get( AudioDB.Category.System,(int)AudioDB.System.ok );
 		if(c9 != null) { c9.soundOnClick = audiod; }
 		if(c8 != null) { c8.soundOnClick = audiod; }
 		if(c7 != null) { c7.soundOnClick = audiod; }

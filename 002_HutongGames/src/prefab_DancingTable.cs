@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.Events;
 
 
@@ -177,7 +176,7 @@ public class prefab_DancingTable : MonoBehaviour{
 		if(button_horceData2 != null) { button_horceData2.SetValueChangedDelegate(OnClickbutton_horceData); }
 		// サウンドセット
 		AudioDB mAudioDB = GameContext.instance.mAudioDB;
-		AudioSource audiod =  mAudioDB.get( AudioDB.Category.System,(int)AudioDB.Item.SysSE_OneClick );
+		AudioSource audiod =  mAudioDB.get( AudioDB.Category.System,(int)AudioDB.System.ok );
 		if(button_horceData != null) { button_horceData.soundOnClick = audiod; }
 		if(button_horceData2 != null) { button_horceData2.soundOnClick = audiod; }
 	}

@@ -18,7 +18,7 @@ public class raceButton : MonoBehaviour {
 	public GameObject m_button_action_eff_obj = null;
 	 private ButtonActionEff m_button_action_eff_comp;
 
-	public INPUT_TYPE m_input_type = INPUT_TYPE.INPUT_FIRST;
+	public INPUT_TYPE m_input_type = INPUT_TYPE.IT_WHIP;
 
 	private bool m_is_dummy_se = false;
 	private RaceSEAudioManager m_race_se_mng_comp;
@@ -117,14 +117,14 @@ public class raceButton : MonoBehaviour {
 
 		if(m_is_dummy_se && m_race_se_mng_comp) {
 			switch(m_input_type) {
-			  case INPUT_TYPE.INPUT_FIRST:
+			  case INPUT_TYPE.IT_WHIP:
 				m_race_se_mng_comp.play (RaceSEAudioManager.SE.Muchi);
 				break;
-			 case INPUT_TYPE.INPUT_LAST:
+			 case INPUT_TYPE.IT_CHASE:
 				 m_race_se_mng_comp.play (RaceSEAudioManager.SE.Oi);
 
 				break;
-			 case INPUT_TYPE.INPUT_HAND:
+			 case INPUT_TYPE.IT_HOLD:
 				 m_race_se_mng_comp.play (RaceSEAudioManager.SE.Osae);
  				break;
 			}

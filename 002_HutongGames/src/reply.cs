@@ -71,7 +71,7 @@ public class reply : MonoBehaviour {
 		{	
 			task_.Proc();
 
-			if(task_.GetStat() == _NetTask.TaskBase.TASK_STAT.OK)
+			if(task_.GetStat() == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 			{
 				{
 					_NetTask.FetchReplayVsDataRepPacket result =
@@ -81,15 +81,15 @@ public class reply : MonoBehaviour {
 					
 					switch( result.mServerResult.reply_code )
 					{
-					case _NetTask.SERVER_RESULT.OK:
+					case _NetTask.SERVER_RESULT.SERVER_RESULT_OK:
 						break;
-					case _NetTask.SERVER_RESULT.DONT_REPLAY:
+					case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_RACEDATA_NOT_FOUND:
 					{
 						isSkipped = true;
 						GameContext gameCtx = GameContext.instance;
 					}
 						break;
-					case _NetTask.SERVER_RESULT.REPLAY_CLOSE:
+					case _NetTask.SERVER_RESULT.SERVER_RESULT_DATAMATCH_NOT_AVAILABLE:
 					{
 						string dTitle = "お知らせ";
 						string dMessage = "只今リプレイ機能を停止しております。\nご迷惑をお掛けしております";

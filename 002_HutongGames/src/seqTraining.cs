@@ -640,7 +640,7 @@ public class SeqTraining : MonoBehaviour
 			// 施設育成クエスト.
 			if(facility_.mFacilityData.mType == (uint)_NetTask.OBJECT_TYPE.OBJECT_TYPE_TRAINING0)
 			{
-				QuestMng.instance.SetQuestClearFlag(_NetTask.QUEST_ID.QUEST_ID_FACILITY);
+				QuestMng.instance.SetQuestClearFlag(_NetTask.QUEST_ID.QUEST_NORMAL_101);
 			}
 		}
 

@@ -59,6 +59,13 @@ public class ticket : MonoBehaviour
 
 	public SimpleSprite raceTicketIcon_;
 
+	// 券の種類(芝・ダート).
+	public enum Type
+	{
+		TYPE_TURF = 0,
+		TYPE_DIRT,
+	}
+
 	// 開催状態の列挙型.
 	enum Status
 	{
@@ -125,7 +132,7 @@ public class ticket : MonoBehaviour
 	{
 		count_ = 0.0f;
 
-		if( data_.mDateFrom == 0 || ( data_.mLocked & ( ushort )_NetTask.RaceFlag.LIMIT ) != 0 ) {
+		if( data_.mDateFrom == 0 || ( data_.mLocked & _NetTask.LockReason.LOCK_REASON_NOT_IMPLEMENTED ) != 0 ) {
 			// 開始時刻が無い、もしくは解放条件で閉じている場合はなにも表示しない
 			status_ = Status.None;
 			timeTitle_.Text = string.Empty;
@@ -222,7 +229,7 @@ public class ticket : MonoBehaviour
 
 			switch( (_NetTask.RaceCategory)data_.mCategory )
 			{
-			case _NetTask.RaceCategory.FRIEND:
+			case _NetTask.RaceCategory.RACE_CATEGORY_FRIEND_MATCH:
 				if( DOCMParam.isFriendRaceOK( context.mUserData )==false ){
 					timeTitle_.Text = string.Empty;
 					time_.Text = string.Empty;
@@ -232,7 +239,7 @@ public class ticket : MonoBehaviour
 				}
 				break;
 
-			case _NetTask.RaceCategory.BIGINNER:
+			case _NetTask.RaceCategory.RACE_CATEGORY_BEGINNER_ONLY:
 				{
 					timeTitle_.Text = string.Empty;
 					time_.Text = string.Empty;
@@ -240,7 +247,7 @@ public class ticket : MonoBehaviour
 				}
 				break;
 
-			case _NetTask.RaceCategory.CARNIVAL:
+			case _NetTask.RaceCategory.RACE_CATEGORY_CARNIVAL_MATCH:
 				if( DOCMParam.isCarnivalRaceOK( context.mUserData )==false ){
 					timeTitle_.Text = string.Empty;
 					time_.Text = string.Empty;
@@ -250,7 +257,7 @@ public class ticket : MonoBehaviour
 				}
 				break;
 
-			case _NetTask.RaceCategory.OWNER:
+			case _NetTask.RaceCategory.RACE_CATEGORY_OWNER_CLASS_MATCH:
 				if( context.isAutoRace || GameStatic.getvsDataFlag()==false )
 				{
 					timeTitle_.Text = string.Empty;
@@ -271,7 +278,7 @@ public class ticket : MonoBehaviour
 				}
 				break;
 
-			case _NetTask.RaceCategory.NOLIMIT:
+			case _NetTask.RaceCategory.RACE_CATEGORY_HIGH_ROLLER:
 				// サクサクレースのみの専用レース
 				switch (GameStatic.epAutoraceOnly) {
 				case EP_ALLRACE:
@@ -307,7 +314,7 @@ public class ticket : MonoBehaviour
 			lockReason_.Text = string.Format("{0}{1}", TimeLimitHead, DOCMStringUtil.getRaceTimePeriod(this.timeFrom_, this.timeTo_));
 		}
 		else {
-			if (data_.mCategory != (short)_NetTask.RaceCategory.SPE) {
+			if (data_.mCategory != (short)_NetTask.RaceCategory.RACE_CATEGORY_OWNER_CLASS_MATCH) {
 				if (2 < numRegulations_) {
 					lockReason_.Text = textTable.get("reg_detail") + "\n";
 					lockReason_.Text += string.Format("{0}{1}", TimeLimitHead, DOCMStringUtil.getRaceTimePeriod(this.timeFrom_, this.timeTo_));
@@ -431,7 +438,7 @@ public class ticket : MonoBehaviour
 				numRaceTicket_.Text = string.Empty;
 				return;
 			}
-			if( obj.mObjectCategory != ObjectParam.OBJECT_CATEGORY.RACE_TICKET ) {
+			if( obj.mObjectCategory != ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_RACE_TICKET ) {
 				m_select_bt.Text = string.Empty;
 				numRaceTicket_.Text = string.Empty;
 				return;
@@ -448,13 +455,13 @@ public class ticket : MonoBehaviour
 			numRaceTicket_.Text = strBuilder.ToString();
 		}
 
-		if( ( info.mWinFlag & ( uint )_NetTask.WinFlag.TROPHY_HV ) <= 0 ||
-			info.mCategory == (short)_NetTask.RaceCategory.SPE ) { // トロフィ(馬)削除
+		if( ( info.mWinFlag & _NetTask.RacePlayFlag.RACE_PLAY_FLAG_HORSE_RUN_FLAG ) <= 0 ||
+			info.mCategory == (short)_NetTask.RaceCategory.RACE_CATEGORY_OWNER_CLASS_MATCH ) { // トロフィ(馬)削除
 			trophy_.transform.parent = null;
 			ObjectUtil.destroyGameObject( ref trophy_ );
 		}
-		if( ( info.mWinFlag & ( uint )_NetTask.WinFlag.TROPHY_HV_1ST ) <= 0 ||
-			info.mCategory == (short)_NetTask.RaceCategory.SPE ) { // トロフィ(一着馬)削除
+		if( ( info.mWinFlag & _NetTask.RacePlayFlag.RACE_PLAY_FLAG_HORSE_WIN_FLAG ) <= 0 ||
+			info.mCategory == (short)_NetTask.RaceCategory.RACE_CATEGORY_OWNER_CLASS_MATCH ) { // トロフィ(一着馬)削除
 			trophy_horse_.transform.parent = null;
 			ObjectUtil.destroyGameObject( ref trophy_horse_ );
 		}
@@ -495,7 +502,7 @@ public class ticket : MonoBehaviour
 				numRaceTicket_.Text = string.Empty;
 				return;
 			}
-			if( obj.mObjectCategory != ObjectParam.OBJECT_CATEGORY.RACE_TICKET ) {
+			if( obj.mObjectCategory != ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_RACE_TICKET ) {
 
 				m_select_bt.Text = string.Empty;
 				numRaceTicket_.Text = string.Empty;
@@ -512,13 +519,13 @@ public class ticket : MonoBehaviour
 			numRaceTicket_.Text = strBuilder.ToString();
 		}
 
-		if( ( info.mWinFlag & ( uint )_NetTask.WinFlag.TROPHY_HV ) <= 0 ||
-			info.mCategory == (short)_NetTask.RaceCategory.SPE ) { // トロフィ(馬)削除
+		if( ( info.mWinFlag & _NetTask.RacePlayFlag.RACE_PLAY_FLAG_HORSE_RUN_FLAG ) <= 0 ||
+			info.mCategory == (short)_NetTask.RaceCategory.RACE_CATEGORY_OWNER_CLASS_MATCH ) { // トロフィ(馬)削除
 			trophy_.transform.parent = null;
 			ObjectUtil.destroyGameObject( ref trophy_ );
 		}
-		if( ( info.mWinFlag & ( uint )_NetTask.WinFlag.TROPHY_HV_1ST ) <= 0 ||
-			info.mCategory == (short)_NetTask.RaceCategory.SPE ) { // トロフィ(一着馬)削除
+		if( ( info.mWinFlag & _NetTask.RacePlayFlag.RACE_PLAY_FLAG_HORSE_WIN_FLAG ) <= 0 ||
+			info.mCategory == (short)_NetTask.RaceCategory.RACE_CATEGORY_OWNER_CLASS_MATCH ) { // トロフィ(一着馬)削除
 			trophy_horse_.transform.parent = null;
 			ObjectUtil.destroyGameObject( ref trophy_horse_ );
 		}
@@ -661,51 +668,51 @@ public class ticket : MonoBehaviour
 	{
 		switch( course )
 		{
-		case DOCMParam.COURSE.SENGOKU_ROCK:
+		case DOCMParam.COURSE.COURSE_SAPPORO:
 			courseBG.SetState( 0 );
 			break;
 
-		case DOCMParam.COURSE.SENDAI:
+		case DOCMParam.COURSE.COURSE_HAKODATE:
 			courseBG.SetState( 1 );
 			break;
 
-		case DOCMParam.COURSE.KOKURA:
+		case DOCMParam.COURSE.COURSE_NIGATA:
 			courseBG.SetState( 4 );
 			break;
 
-		case DOCMParam.COURSE.MITU:
+		case DOCMParam.COURSE.COURSE_FUKUSHIMA:
 			courseBG.SetState( 2 );
 			break;
 
-		case DOCMParam.COURSE.NAGAOKA:
+		case DOCMParam.COURSE.COURSE_NAKAYAMA:
 			courseBG.SetState( 3 );
 			break;
 
-		case DOCMParam.COURSE.MIRISHEL:
+		case DOCMParam.COURSE.COURSE_CHUKYO:
 			courseBG.SetState( 5 );
 			break;
 
-		case DOCMParam.COURSE.KYOTO:
+		case DOCMParam.COURSE.COURSE_KOKURA:
 			courseBG.SetState( 9 );
 			break;
 
-		case DOCMParam.COURSE.OHU:
+		case DOCMParam.COURSE.COURSE_KYOTO:
 			courseBG.SetState( 8 );
 			break;
 
-		case DOCMParam.COURSE.AOMORI1:
+		case DOCMParam.COURSE.COURSE_HANSHIN:
 			courseBG.SetState( 7 );
 			break;
 
-		case DOCMParam.COURSE.HEIJYO:
+		case DOCMParam.COURSE.COURSE_TOKYO:
 			courseBG.SetToggleState( "11" );
 			break;
 
-		case DOCMParam.COURSE.HAKODATE:
+		case DOCMParam.COURSE.COURSE_KAWASAKI:
 			courseBG.SetToggleState( "12" );
 			break;
 
-		case DOCMParam.COURSE.MORIOKA:
+		case DOCMParam.COURSE.COURSE_MORIOKA:
 			courseBG.SetState( 6 );
 			break;
 
@@ -751,8 +758,8 @@ public class ticket : MonoBehaviour
 		builder.Append( locprg.mCourseName );
 		builder.Append( " " );
 		builder.Append( DOCMStringUtil.getGroundTypeStr( locprg.mGroundType, (int)locprg.mCourseID ) );
-		if( locprg.mInOutType == (uint)DOCMParam.INOUT_TYPE.OUTSIDE ) {
-			builder.AppendFormat( "{0} ", DOCMStringUtil.getInOutTypeStr( DOCMParam.INOUT_TYPE.OUTSIDE ) );
+		if( locprg.mInOutType == (uint)DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT ) {
+			builder.AppendFormat( "{0} ", DOCMStringUtil.getInOutTypeStr( DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT ) );
 		}
 		builder.Append( " 賞金 " );
 		builder.Append( earningStr );

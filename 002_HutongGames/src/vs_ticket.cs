@@ -422,40 +422,40 @@ public class vs_ticket : MonoBehaviour
     {
         switch (course)
         {
-            case DOCMParam.COURSE.TOKYO_6F:
+            case DOCMParam.COURSE.COURSE_SAPPORO:
                 courseBG.SetState(0);
                 break;
-            case DOCMParam.COURSE.TOKYO_7F:
+            case DOCMParam.COURSE.COURSE_HAKODATE:
                 courseBG.SetState(1);
                 break;
-            case DOCMParam.COURSE.TOKYO_8F:
+            case DOCMParam.COURSE.COURSE_NIGATA:
                 courseBG.SetState(4);
                 break;
-            case DOCMParam.COURSE.TOKYO_9F:
+            case DOCMParam.COURSE.COURSE_FUKUSHIMA:
                 courseBG.SetState(2);
                 break;
-            case DOCMParam.COURSE.TOKYO_10F:
+            case DOCMParam.COURSE.COURSE_NAKAYAMA:
                 courseBG.SetState(3);
                 break;
-            case DOCMParam.COURSE.TOKYO_12F:
+            case DOCMParam.COURSE.COURSE_CHUKYO:
                 courseBG.SetState(5);
                 break;
-            case DOCMParam.COURSE.TOKYO_14F1:
+            case DOCMParam.COURSE.COURSE_KOKURA:
                 courseBG.SetState(9);
                 break;
-            case DOCMParam.COURSE.TOKYO_14F2:
+            case DOCMParam.COURSE.COURSE_KYOTO:
                 courseBG.SetState(8);
                 break;
-            case DOCMParam.COURSE.TOKYO_16F:
+            case DOCMParam.COURSE.COURSE_HANSHIN:
                 courseBG.SetState(7);
                 break;
-            case DOCMParam.COURSE.TOKYO_17F2:
+            case DOCMParam.COURSE.COURSE_TOKYO:
                 courseBG.SetToggleState("11");
                 break;
-            case DOCMParam.COURSE.TOKYO_17F3:
+            case DOCMParam.COURSE.COURSE_KAWASAKI:
                 courseBG.SetToggleState("12");
                 break;
-            case DOCMParam.COURSE.TOKYO_27F:
+            case DOCMParam.COURSE.COURSE_MORIOKA:
                 courseBG.SetState(6);
                 break;
             default:
@@ -488,7 +488,7 @@ public class vs_ticket : MonoBehaviour
         tempStrBuilder.Append(DOCMStringUtil.getGroundTypeStr(locprg.mGroundType, (int)locprg.mCourseID));
         if (locprg.mInOutType == 1U)
         {
-            tempStrBuilder.AppendFormat("{0} ", DOCMStringUtil.getInOutTypeStr(DOCMParam.INOUT_TYPE.OUT));
+            tempStrBuilder.AppendFormat("{0} ", DOCMStringUtil.getInOutTypeStr(DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT));
         }
         tempStrBuilder.Append(' ');
         tempStrBuilder.Append(locprg.mDistance);
@@ -845,19 +845,19 @@ public class vs_ticket : MonoBehaviour
         for (; ; )
         {
             this.task_.Proc();
-            if (this.task_.GetStat() == _NetTask.TaskBase.TASK_STAT.DONE)
+            if (this.task_.GetStat() == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
             {
                 _NetTask.FetchReplayVsDataRepPacket fetchReplayDataRepPacket = (_NetTask.FetchReplayVsDataRepPacket)this.task_.GetResult();
                 bool noReplay = false;
                 switch (fetchReplayDataRepPacket.mServerResult.reply_code)
                 {
-                    case _NetTask.SERVER_RESULT.OK:
+                    case _NetTask.SERVER_RESULT.SERVER_RESULT_OK:
                         GameStatic.instance.vsDataParam.replay_scene = GameContext.Scene.VsSelect;
                         break;
-                    case _NetTask.SERVER_RESULT.NO_REPLAY_DATA:
+                    case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_RACEDATA_NOT_FOUND:
                         noReplay = true;
                         break;
-                    case _NetTask.SERVER_RESULT.NOT_REPLAY:
+                    case _NetTask.SERVER_RESULT.SERVER_RESULT_DATAMATCH_NOT_AVAILABLE:
                         {
                             string title = "お知らせ";
                             string msg = "只今リプレイ機能を停止しております。\nご迷惑をお掛けしております";
@@ -924,12 +924,12 @@ public class vs_ticket : MonoBehaviour
         {
             this.task_.Proc();
             _NetTask.TaskBase.TASK_STAT stat = this.task_.GetStat();
-            if (stat == _NetTask.TaskBase.TASK_STAT.DONE)
+            if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
             {
                 _NetTask.EntrystatusRepPacket result = (_NetTask.EntrystatusRepPacket)this.task_.GetResult();
                 loop = false;
             }
-            else if (stat == _NetTask.TaskBase.TASK_STAT.FAILED)
+            else if (stat == _NetTask.TaskBase.TASK_STAT.STAT_ERROR)
             {
                 loop = false;
                 yield return 0;
@@ -959,7 +959,7 @@ public class vs_ticket : MonoBehaviour
             count__ += Time.deltaTime;
             testTask.Proc();
             _NetTask.TaskBase.TASK_STAT stat = testTask.GetStat();
-            if (stat == _NetTask.TaskBase.TASK_STAT.DONE)
+            if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
             {
                 _NetTask.EntrystatusRepPacket entrystatusRepPacket = testTask.GetResult() as _NetTask.EntrystatusRepPacket;
                 _NetTask.DMatchProgramStatus[] programStatus = entrystatusRepPacket.mProgramStatus;

@@ -23,6 +23,11 @@ namespace UnityEngine
 			set { mGameObject.tag = value; }
 		}
 
+		/// The Camera on the same object (older scripts read it as a property).
+		public Camera camera {
+			get { return GetComponent<Camera>(); }
+		}
+
 		public Component GetComponent(Type type)
 		{
 			return mGameObject.GetComponent(type);

@@ -77,6 +77,15 @@ namespace UnityEngine
 			}
 		}
 
+		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
+		{
+			for (int j = 0; j < blockHeight; j++) {
+				for (int i = 0; i < blockWidth; i++) {
+					SetPixel(x + i, y + j, colors[j * blockWidth + i]);
+				}
+			}
+		}
+
 		public Color32[] GetPixels32()
 		{
 			return (Color32[])mPixels.Clone();

@@ -45,6 +45,12 @@ public class UIStateToggleBtn : AutoSpriteControlBase
 		PlayAnim(s);
 	}
 
+	// The flag asks for the state without its transition; the stand-in plays no transitions.
+	public void SetToggleState(int s, bool noTransition)
+	{
+		SetToggleState(s);
+	}
+
 	public void SetToggleState(string stateName)
 	{
 		for (int i = 0; i < states.Length; i++) {

@@ -1,0 +1,200 @@
+/*
+ * Plays Unity's part: the game's player on an Android device. It fills the engine's scene table,
+ * loads the first scene (the one holding BootLoad) and runs frames in real time, 30 a second.
+ * Scenes can't be read from files, so each scene of GameContext.LevelName is built as a root object
+ * named as in GameContext.SceneRootName holding the scene's Scene_* script; the engine gives every
+ * reference that the scene would fill a blank placeholder. The boot scene also holds the object
+ * "GameContext" with its sound table (one blank pack per category), and Scene_Boot's server address
+ * is the --server setting (default 127.0.0.1). Missing OBB files and assets load blank.
+ * When what is on screen changes it is printed: the active objects' texts and controls, by path.
+ * Commands, one a line on stdin:
+ *   tap <object path>   presses the control (button, toggle, text field) at that path
+ *   type <text>         types the text into the open on-screen keyboard and closes it
+ *   answer <n>          answers the open system dialog with its button n (0 is the first)
+ *   wait <seconds>      waits before taking the next command
+ *   quit
+ */
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Program
+{
+	public const string FirstScene = "BootLoad";
+	const float FrameTime = 1f / 30f;
+	const int PrintEvery = 10;
+
+	// Scenes whose script is not named after the scene or its root object.
+	static readonly Dictionary<string, string> sSceneClasses = new Dictionary<string, string> {
+		{ "TrainingBoost", "Scene_InfoTrain2" },
+		{ "VsChoice", "Scene_Choice" },
+		{ "VsSelect", "Scene_RaseSelectVsData" },
+		{ "VsHorseEntry", "Scene_VsDataHorseEntry" },
+	};
+
+	public static void Main(string[] args)
+	{
+		string server = "127.0.0.1";
+		for (int i = 0; i + 1 < args.Length; i++) {
+			if (args[i] == "--server") {
+				server = args[i + 1];
+			}
+		}
+		Console.OutputEncoding = Encoding.UTF8;
+		ConcurrentQueue<string> commands = new ConcurrentQueue<string>();
+		Thread reader = new Thread(() => {
+			string line;
+			while ((line = Console.ReadLine()) != null) {
+				commands.Enqueue(line.Trim());
+			}
+		});
+		reader.IsBackground = true;
+		reader.Start();
+
+		Start(server);
+		Stopwatch clock = Stopwatch.StartNew();
+		double waitUntil = 0;
+		string shown = null;
+		for (int frame = 0; !Application.sQuitRequested; frame++) {
+			string command;
+			while (clock.Elapsed.TotalSeconds >= waitUntil && commands.TryDequeue(out command)) {
+				if (command.StartsWith("wait ")) {
+					waitUntil = clock.Elapsed.TotalSeconds + double.Parse(command.Substring(5));
+				} else if (command == "quit") {
+					Engine.Quit();
+					return;
+				} else if (command.Length > 0) {
+					Console.WriteLine("> " + command + ": " + Run(command));
+				}
+			}
+			Engine.Step(FrameTime);
+			if (frame % PrintEvery == 0) {
+				string screen = Screen();
+				if (screen != shown) {
+					Console.Write("--- screen (" + string.Join(", ", SceneManager.sLoaded) + ") ---\n" + screen);
+					shown = screen;
+				}
+			}
+			int sleep = (int)((frame + 1) * FrameTime * 1000 - clock.ElapsedMilliseconds);
+			if (sleep > 0) {
+				Thread.Sleep(sleep);
+			}
+		}
+		Engine.Quit();
+	}
+
+	/// Fills the scene table and loads the first scene.
+	public static void Start(string server)
+	{
+		Application.sPlatform = RuntimePlatform.Android;
+		SceneManager.Register(FirstScene, () => new GameObject(FirstScene).AddComponent<BootLoad>());
+		for (int i = 0; i < GameContext.LevelName.Length; i++) {
+			string root = GameContext.SceneRootName[i].Substring(1);
+			Type script = SceneClass(GameContext.LevelName[i], root);
+			bool boot = i == (int)GameContext.Scene.Boot;
+			SceneManager.Register(GameContext.LevelName[i], () => {
+				if (boot && !GameContext.Exists()) {
+					GameObject context = new GameObject("GameContext");
+					AudioDB audioDB = context.AddComponent<AudioDB>();
+					audioDB.packPrefabs_ = new GameObject[(int)AudioDB.Category.Num];
+					for (int c = 0; c < audioDB.packPrefabs_.Length; c++) {
+						audioDB.packPrefabs_[c] = Placeholder.Asset(((AudioDB.Category)c).ToString());
+					}
+					context.AddComponent<GameContext>().mAudioDB = audioDB;
+				}
+				GameObject go = new GameObject(root);
+				if (script == null) {
+					return;
+				}
+				Component scene = go.AddComponent(script);
+				if (scene is Scene_Boot) {
+					((Scene_Boot)scene).m_ServerAddr = server;
+				}
+			});
+		}
+		SceneManager.LoadNow(FirstScene, LoadSceneMode.Single);
+	}
+
+	static Type SceneClass(string level, string root)
+	{
+		string name;
+		if (!sSceneClasses.TryGetValue(level, out name)) {
+			name = typeof(GameContext).Assembly.GetType("Scene_" + level) != null ? "Scene_" + level : "Scene_" + root;
+		}
+		return typeof(GameContext).Assembly.GetType(name);
+	}
+
+	public static string Run(string command)
+	{
+		int space = command.IndexOf(' ');
+		string verb = space < 0 ? command : command.Substring(0, space);
+		string arg = space < 0 ? "" : command.Substring(space + 1);
+		switch (verb) {
+		case "tap":
+			GameObject go = GameObject.Find(arg);
+			AutoSpriteControlBase control = go != null ? go.GetComponent<AutoSpriteControlBase>() : null;
+			if (control == null) {
+				return "no control there";
+			}
+			return control.Tap() ? "tapped" : "it takes no tap now";
+		case "type":
+			TouchScreenKeyboard keyboard = TouchScreenKeyboard.sCurrent;
+			if (keyboard == null || keyboard.mDone) {
+				return "no keyboard is open";
+			}
+			keyboard.text = arg;
+			keyboard.mDone = true;
+			return "typed";
+		case "answer":
+			GameObject receiver = GameObject.Find("/" + NativeMsgReceiver.TARGET_OBJECT_NAME);
+			if (receiver == null) {
+				return "no system dialog is open";
+			}
+			receiver.SendMessage("OnClick", arg);
+			return "answered";
+		}
+		return "commands: tap <object path>, type <text>, answer <n>, wait <seconds>, quit";
+	}
+
+	/// The active objects' texts and controls, one a line.
+	public static string Screen()
+	{
+		StringBuilder sb = new StringBuilder();
+		HashSet<SpriteText> labels = new HashSet<SpriteText>();
+		foreach (GameObject go in Engine.sObjects) {
+			foreach (AutoSpriteControlBase control in go.GetComponents<AutoSpriteControlBase>()) {
+				labels.Add(control.spriteText);
+			}
+		}
+		foreach (GameObject go in Engine.sObjects.ToArray()) {
+			if (!go.activeInHierarchy) {
+				continue;
+			}
+			foreach (SpriteText text in go.GetComponents<SpriteText>()) {
+				if (text.enabled && text.Text.Length > 0 && !labels.Contains(text)) {
+					sb.Append(PathOf(go.transform)).Append(": \"").Append(text.Text.Replace("\n", "\\n")).Append("\"\n");
+				}
+			}
+			foreach (AutoSpriteControlBase control in go.GetComponents<AutoSpriteControlBase>()) {
+				if (control.enabled) {
+					sb.Append('[').Append(control.GetType().Name).Append("] ").Append(PathOf(go.transform));
+					if (!string.IsNullOrEmpty(control.Text)) {
+						sb.Append(" \"").Append(control.Text.Replace("\n", "\\n")).Append('"');
+					}
+					sb.Append(control.controlIsEnabled ? "\n" : " (disabled)\n");
+				}
+			}
+		}
+		return sb.ToString();
+	}
+
+	static string PathOf(Transform t)
+	{
+		return (t.parent != null ? PathOf(t.parent) : "") + "/" + t.name;
+	}
+}
