@@ -1,6 +1,7 @@
 // Stands in for the Unity engine: UnityEngine.Resources, the assets built into the player.
-// No asset files are here: Load gives a blank placeholder of the asked type (a GameObject when no type is
-// asked), the same object for the same path and type, and never null.
+// The only asset files are the text and data files of the player's Resources folder (sFolder): a TextAsset is
+// read from <path>.bytes or <path>.txt there. Else Load gives a blank placeholder of the asked type (a
+// GameObject when no type is asked), the same object for the same path and type, and never null.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -10,6 +11,7 @@ namespace UnityEngine
 	public static class Resources
 	{
 		static readonly Dictionary<string, Object> sLoaded = new Dictionary<string, Object>();
+		internal static string sFolder;
 
 		public static Object Load(string path)
 		{
@@ -28,6 +30,8 @@ namespace UnityEngine
 				asset = Placeholder.Asset(name);
 			} else if (typeof(Component).IsAssignableFrom(systemTypeInstance)) {
 				asset = Placeholder.Asset(name).GetComponent(systemTypeInstance);
+			} else if (systemTypeInstance == typeof(TextAsset) && (asset = ReadFile(path)) != null) {
+				asset.name = name;
 			} else {
 				asset = Blank(systemTypeInstance);
 				asset.name = name;
@@ -41,6 +45,17 @@ namespace UnityEngine
 			AsyncOperation op = new AsyncOperation();
 			op.Done();
 			return op;
+		}
+
+		static TextAsset ReadFile(string path)
+		{
+			foreach (string ext in new string[] { ".bytes", ".txt" }) {
+				string file = sFolder != null ? System.IO.Path.Combine(sFolder, path + ext) : null;
+				if (file != null && System.IO.File.Exists(file)) {
+					return new TextAsset(System.IO.File.ReadAllBytes(file));
+				}
+			}
+			return null;
 		}
 
 		// A new object of the type as an asset file would give it: the parameterless constructor when there is one.

@@ -5,7 +5,8 @@
  * named as in GameContext.SceneRootName holding the scene's Scene_* script; the engine gives every
  * reference that the scene would fill a blank placeholder. The boot scene also holds the object
  * "GameContext" with its sound table (one blank pack per category), and Scene_Boot's server address
- * is the --server setting (default 127.0.0.1). Missing OBB files and assets load blank.
+ * is the --server setting (default 127.0.0.1). The game's data files are read from 002_HutongGames/Resources,
+ * copied beside the program; missing OBB files and other assets load blank.
  * When what is on screen changes it is printed: the active objects' texts and controls, by path.
  * Commands, one a line on stdin:
  *   tap <object path>   presses the control (button, toggle, text field) at that path
@@ -92,6 +93,7 @@ public static class Program
 	public static void Start(string server)
 	{
 		Application.sPlatform = RuntimePlatform.Android;
+		Resources.sFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
 		SceneManager.Register(FirstScene, () => new GameObject(FirstScene).AddComponent<BootLoad>());
 		for (int i = 0; i < GameContext.LevelName.Length; i++) {
 			string root = GameContext.SceneRootName[i].Substring(1);
@@ -141,7 +143,13 @@ public static class Program
 			if (control == null) {
 				return "no control there";
 			}
-			return control.Tap() ? "tapped" : "it takes no tap now";
+			try {
+				return control.Tap() ? "tapped" : "it takes no tap now";
+			} catch (Exception e) {
+				// as in Unity, an exception in an input handler is logged and the game goes on
+				UnityEngine.Debug.LogException(e);
+				return "tapped, and the handler threw";
+			}
 		case "type":
 			TouchScreenKeyboard keyboard = TouchScreenKeyboard.sCurrent;
 			if (keyboard == null || keyboard.mDone) {

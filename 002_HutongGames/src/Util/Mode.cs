@@ -4,7 +4,8 @@
  * a method the owner lacks is skipped. Init enters a state at once. Set asks for a state: the
  * next Proc leaves the current one and enters it, so a state set from a button or from inside a
  * handler starts on the following Proc, and the last Set before it wins. Setting the state the
- * machine is in changes nothing; after Term it enters that state again.
+ * machine is in changes nothing; after Term it enters that state again. A state whose Init sets
+ * another runs no Proc: the next Proc goes on to the state set.
  */
 using System;
 using System.Collections.Generic;
@@ -66,7 +67,8 @@ namespace Util
 					Init(next_);
 				}
 			}
-			if (entered_) {
+			// A state whose Init already set the next one is left without running its Proc.
+			if (entered_ && !change_) {
 				call("_Proc");
 			}
 		}
