@@ -41,6 +41,28 @@ public class SharedTests
 		Assert.Equal(new[] { "A_Init", "A_Term", "B_Init" }, owner.log);
 	}
 
+	class Chain
+	{
+		public List<string> log = new List<string>();
+		public Util.Mode<Chain, St> mode;
+		void A_Init() { log.Add("A_Init"); mode.Set(St.B); }
+		void A_Proc() { log.Add("A_Proc"); }
+		void B_Init() { log.Add("B_Init"); }
+	}
+
+	// Scene_MainMenu's MODE_RETRY_RACEPACKET_Init moves on when there is nothing to resend: its Proc
+	// would run a task that was never made.
+	[Fact]
+	public void ModeRunsNoProcOfAStateWhoseInitMovedOn()
+	{
+		Chain owner = new Chain();
+		owner.mode = new Util.Mode<Chain, St>(owner);
+		owner.mode.Set(St.A);
+		owner.mode.Proc();
+		owner.mode.Proc();
+		Assert.Equal(new[] { "A_Init", "B_Init" }, owner.log);
+	}
+
 	[Fact]
 	public void ModeReentersTheSameStateOnlyAfterTerm()
 	{
