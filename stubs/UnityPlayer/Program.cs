@@ -36,6 +36,7 @@ public static class Program
 		{ "VsChoice", "Scene_Choice" },
 		{ "VsSelect", "Scene_RaseSelectVsData" },
 		{ "VsHorseEntry", "Scene_VsDataHorseEntry" },
+		{ "RaceMain", "Scene_RaceBefore" },
 	};
 
 	public static void Main(string[] args)
@@ -119,6 +120,8 @@ public static class Program
 				}
 			});
 		}
+		// The race itself: the scene that Scene_RaceBefore loads by its file name.
+		SceneManager.Register("Scene_RaceMain", () => new GameObject("RaceModeCtrl").AddComponent<RaceModeCtrl>());
 		SceneManager.LoadNow(FirstScene, LoadSceneMode.Single);
 	}
 
