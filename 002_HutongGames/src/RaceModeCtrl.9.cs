@@ -3,26 +3,63 @@
  * (m_winning_act), the result board, the final result list, a retry and the end of the race.
  * The winning run's steps end in RS_RACE_RESULT; RS_RACE_RESULT fills the result board from the
  * race engine and the server's reply (m_race_result_rep), RS_FINAL_RESULTLIST shows it until the
- * screen is touched, and RS_TERM leaves the race for the main menu. A replay has no winning run.
+ * screen is touched, and RS_TERM leaves the race for the main menu. A replay's winning run has no
+ * record, earnings or rewards and ends the race at a touch.
  */
 using UnityEngine;
 
 public partial class RaceModeCtrl : Photon.MonoBehaviour
 {
+	// ウイニングラン：記録表示はタッチで賞金へ、以降は各WINNING_ACTが進める
 	public void RS_WINNING_RUN_Proc()
 	{
+		m_timer += Time.deltaTime;
+		if ((WINNING_ACT)m_winning_act.Get() == WINNING_ACT.WA_RECORD && 1f < m_timer && isScreenTouch()) {
+			m_winning_act.Set(WINNING_ACT.WA_EARNING_CALC1);
+		}
 		m_winning_act.Proc();
+		winningRunUpdate();
 	}
 
 	public void RS_WINNING_RUN_Term()
 	{
 		m_winning_act.Term();
+		ObjectUtil.destroyGameObject(ref m_rank_obj);
 	}
 
-	// リプレイ：当選馬の処理はせず終了
+	// リプレイ：記録・賞金なしのウイニングラン、タッチで終了
 	public void RS_REPLAY_WINNING_RUN_Init()
 	{
-		m_rs_state.Set(RACE_STATE.RS_TERM);
+		m_winning_act = new Util.Mode<RaceModeCtrl, WINNING_ACT>(this);
+		m_winning_act.Init(WINNING_ACT.WA_RECORD_REPLAY);
+		setWinningRun();
+	}
+
+	public void RS_REPLAY_WINNING_RUN_Proc()
+	{
+		m_timer += Time.deltaTime;
+		winningRunUpdate();
+		if (1f < m_timer && isScreenTouch()) {
+			m_rs_state.Set(RACE_STATE.RS_TERM);
+		}
+	}
+
+	public void RS_REPLAY_WINNING_RUN_Term()
+	{
+		m_winning_act.Term();
+		ObjectUtil.destroyGameObject(ref m_rank_obj);
+	}
+
+	// 自分の馬の勝ち走り（setWinningRunで始めたときだけ）
+	private void winningRunUpdate()
+	{
+		if (m_scene != RaceSceneCamera.SCENE.SCENE_WINNINGRUN) {
+			return;
+		}
+		int victory = RaceUtil.isWinnerAction((int)m_plugin_import.GetRaceHorseResult(m_my_id).result) ? 1 : 0;
+		m_horses[m_my_index].updateTransWinRun(m_cnt, victory);
+		m_cnt += 2;
+		rotateRankObj();
 	}
 
 	// レース結果：結果一覧を作る（チュートリアルでは一覧なし）
