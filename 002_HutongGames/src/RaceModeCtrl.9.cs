@@ -1,8 +1,9 @@
 /*
  * The states of RaceModeCtrl after the goal that the other parts move to: the winning run's steps
  * (m_winning_act), the result board, the final result list, a retry and the end of the race.
- * The winning run's steps end in RS_RACE_RESULT; RS_RACE_RESULT fills the result board from the
- * race engine and the server's reply (m_race_result_rep), RS_FINAL_RESULTLIST shows it until the
+ * The winning run's steps end in RS_RACE_RESULT; RS_RACE_RESULT waits for the server's reply to the
+ * result (m_race_result_rep: sent before the winning run, or by setWinningRun after a quick start)
+ * and fills the result board from it and the race engine, RS_FINAL_RESULTLIST shows it until the
  * screen is touched, and RS_TERM leaves the race for the main menu. A replay's winning run has no
  * record, earnings or rewards and ends the race at a touch.
  */
@@ -13,6 +14,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	// ウイニングラン：記録表示はタッチで賞金へ、以降は各WINNING_ACTが進める
 	public void RS_WINNING_RUN_Proc()
 	{
+		resultTaskProc();
 		m_timer += Time.deltaTime;
 		if ((WINNING_ACT)m_winning_act.Get() == WINNING_ACT.WA_RECORD && 1f < m_timer && isScreenTouch()) {
 			m_winning_act.Set(WINNING_ACT.WA_EARNING_CALC1);
@@ -62,13 +64,41 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		rotateRankObj();
 	}
 
-	// レース結果：結果一覧を作る（チュートリアルでは一覧なし）
-	public void RS_RACE_RESULT_Init()
+	// 結果送信（setWinningRunが送ったとき）の返信を受ける
+	private void resultTaskProc()
 	{
-		if (m_result_program_obj != null) {
-			m_result_program_obj.SetActive(true);
-			resultListGUIInit();
+		if (mTask == null || m_race_result_rep != null) {
+			return;
 		}
+		mTask.Proc();
+		if (mTask.GetStat() != _NetTask.TaskBase.TASK_STAT.STAT_DONE) {
+			return;
+		}
+		_NetTask.SendRaceResultRepPacket rep = mTask.GetResult() as _NetTask.SendRaceResultRepPacket;
+		if (rep == null) {
+			return;
+		}
+		if (rep.mServerResult.reply_code != _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
+			GotoDialoDisplay(DIALOG_MODE.RACE_DATA_IS_INVALID);
+			return;
+		}
+		m_race_result_rep = rep;
+		DeleteRaceResultPacketFile();
+	}
+
+	// レース結果：結果の返信を待って結果一覧を作る（チュートリアルでは一覧なし、オートレースは各行が待つ）
+	public void RS_RACE_RESULT_Proc()
+	{
+		resultTaskProc();
+		if (m_result_program_obj == null) {
+			m_rs_state.Set(RACE_STATE.RS_FINAL_RESULTLIST);
+			return;
+		}
+		if (m_race_result_rep == null && !mGameCtx.isAutoRace) {
+			return;
+		}
+		m_result_program_obj.SetActive(true);
+		resultListGUIInit();
 		m_rs_state.Set(RACE_STATE.RS_FINAL_RESULTLIST);
 	}
 
