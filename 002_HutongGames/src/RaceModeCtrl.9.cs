@@ -1,0 +1,133 @@
+/*
+ * The states of RaceModeCtrl after the goal that the other parts move to: the winning run's steps
+ * (m_winning_act), the result board, the final result list, a retry and the end of the race.
+ * The winning run's steps end in RS_RACE_RESULT; RS_RACE_RESULT waits for the server's reply to the
+ * result (m_race_result_rep: sent before the winning run, or by setWinningRun after a quick start)
+ * and fills the result board from it and the race engine, RS_FINAL_RESULTLIST shows it until the
+ * screen is touched, and RS_TERM leaves the race for the main menu. A replay's winning run has no
+ * record, earnings or rewards and ends the race at a touch.
+ */
+using UnityEngine;
+
+public partial class RaceModeCtrl : Photon.MonoBehaviour
+{
+	// ウイニングラン：記録表示はタッチで賞金へ、以降は各WINNING_ACTが進める
+	public void RS_WINNING_RUN_Proc()
+	{
+		resultTaskProc();
+		m_timer += Time.deltaTime;
+		if ((WINNING_ACT)m_winning_act.Get() == WINNING_ACT.WA_RECORD && 1f < m_timer && isScreenTouch()) {
+			m_winning_act.Set(WINNING_ACT.WA_EARNING_CALC1);
+		}
+		m_winning_act.Proc();
+		winningRunUpdate();
+	}
+
+	public void RS_WINNING_RUN_Term()
+	{
+		m_winning_act.Term();
+		ObjectUtil.destroyGameObject(ref m_rank_obj);
+	}
+
+	// リプレイ：記録・賞金なしのウイニングラン、タッチで終了
+	public void RS_REPLAY_WINNING_RUN_Init()
+	{
+		m_winning_act = new Util.Mode<RaceModeCtrl, WINNING_ACT>(this);
+		m_winning_act.Init(WINNING_ACT.WA_RECORD_REPLAY);
+		setWinningRun();
+	}
+
+	public void RS_REPLAY_WINNING_RUN_Proc()
+	{
+		m_timer += Time.deltaTime;
+		winningRunUpdate();
+		if (1f < m_timer && isScreenTouch()) {
+			m_rs_state.Set(RACE_STATE.RS_TERM);
+		}
+	}
+
+	public void RS_REPLAY_WINNING_RUN_Term()
+	{
+		m_winning_act.Term();
+		ObjectUtil.destroyGameObject(ref m_rank_obj);
+	}
+
+	// 自分の馬の勝ち走り（setWinningRunで始めたときだけ）
+	private void winningRunUpdate()
+	{
+		if (m_scene != RaceSceneCamera.SCENE.SCENE_WINNINGRUN) {
+			return;
+		}
+		int victory = RaceUtil.isWinnerAction((int)m_plugin_import.GetRaceHorseResult(m_my_id).result) ? 1 : 0;
+		m_horses[m_my_index].updateTransWinRun(m_cnt, victory);
+		m_cnt += 2;
+		rotateRankObj();
+	}
+
+	// 結果送信（setWinningRunが送ったとき）の返信を受ける
+	private void resultTaskProc()
+	{
+		if (mTask == null || m_race_result_rep != null) {
+			return;
+		}
+		mTask.Proc();
+		if (mTask.GetStat() != _NetTask.TaskBase.TASK_STAT.STAT_DONE) {
+			return;
+		}
+		_NetTask.SendRaceResultRepPacket rep = mTask.GetResult() as _NetTask.SendRaceResultRepPacket;
+		if (rep == null) {
+			return;
+		}
+		if (rep.mServerResult.reply_code != _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
+			GotoDialoDisplay(DIALOG_MODE.RACE_DATA_IS_INVALID);
+			return;
+		}
+		m_race_result_rep = rep;
+		DeleteRaceResultPacketFile();
+	}
+
+	// レース結果：結果の返信を待って結果一覧を作る（チュートリアルでは一覧なし、オートレースは各行が待つ）
+	public void RS_RACE_RESULT_Proc()
+	{
+		resultTaskProc();
+		if (m_result_program_obj == null) {
+			m_rs_state.Set(RACE_STATE.RS_FINAL_RESULTLIST);
+			return;
+		}
+		if (m_race_result_rep == null && !mGameCtx.isAutoRace) {
+			return;
+		}
+		m_result_program_obj.SetActive(true);
+		resultListGUIInit();
+		m_rs_state.Set(RACE_STATE.RS_FINAL_RESULTLIST);
+	}
+
+	// 最終結果一覧：画面タッチで終了
+	public void RS_FINAL_RESULTLIST_Init()
+	{
+		m_timer = 0.0f;
+	}
+
+	public void RS_FINAL_RESULTLIST_Proc()
+	{
+		m_timer = Mathf.Min(m_timer + Time.deltaTime, MaxWaitTime);
+		if (m_timer < 0.5f) { return; }
+		if (isScreenTouch()) {
+			m_rs_state.Set(RACE_STATE.RS_TERM);
+		}
+	}
+
+	// リトライ：レース情報を残したまま出走画面からやり直す
+	public void RS_RETRY_Init()
+	{
+		mGameCtx.m_is_in_race_retry = true;
+		mGameCtx.ChangeScene(GameContext.Scene.RaceMain);
+	}
+
+	// 終了：メインメニューへ
+	public void RS_TERM_Init()
+	{
+		mGameCtx.resetRaceRetry();
+		mGameCtx.ChangeScene(GameContext.Scene.Main);
+	}
+}
