@@ -1,0 +1,82 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// Horse care: the stable and horse info, training boost, auto and speed training, retiring, feeding,
+// from the main menu of a new account, against the server stand-in.
+[Collection("Engine")]
+public class CareTests
+{
+	static _NetTask.HorseData GiveHorse(ulong id, string name)
+	{
+		_NetTask.UserData user = GameContext.instance.mUserData;
+		_NetTask.HorseData horse = new _NetTask.HorseData();
+		horse.mUniqueID = id;
+		horse.mName = name;
+		_NetTask.HorseData[] horses = new _NetTask.HorseData[user.mHorseData.Length + 1];
+		user.mHorseData.CopyTo(horses, 0);
+		horses[user.mHorseData.Length] = horse;
+		user.mHorseData = horses;
+		return horse;
+	}
+
+	[Fact]
+	public void HorseListButtonOpensTheHorseInfo()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null));
+			Assert.True(GameRun.Find<Scene_CommonMenu>().buttonHorseList_.Tap());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_InfoHorse>() != null));
+			Assert.True(GameRun.Loaded(GameContext.Scene.InfoHorse));
+		}
+	}
+
+	[Fact]
+	public void TrainUpButtonOpensTheTrainingBoost()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null));
+			Assert.True(GameRun.Find<Scene_CommonMenu>().buttonTrainUp_.Tap());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_InfoTrain2>() != null));
+			Assert.True(GameRun.Loaded(GameContext.Scene.TrainingBoost));
+		}
+	}
+
+	// Auto training and speed training grow the current horse: with none chosen they go back to the main menu.
+	[Theory]
+	[InlineData(GameContext.Scene.AutoTrain)]
+	[InlineData(GameContext.Scene.SpeedTrain)]
+	public void TrainingWithoutACurrentHorseGoesBackToTheMainMenu(GameContext.Scene training)
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Assert.Null(GameContext.instance.mCurrHorseData);
+			GameContext.instance.ChangeScene(training);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(training)));
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Main) && !GameRun.Loaded(training)));
+			Assert.Equal(GameContext.Scene.Main, GameContext.instance.mCurrentScene);
+		}
+	}
+
+	// A training boost whose time is up makes the game fetch the boosts again and tell the screens.
+	[Fact]
+	public void AnEndedTrainingBoostIsFetchedAgain()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			_NetTask.TrainingBoostData boost = new _NetTask.TrainingBoostData();
+			boost.mHorseUniqueID = 77;
+			boost.mHorseItemID = 1;
+			boost.mLimitTime = 1;
+			GameContext.instance.mUserData.mTrainingBoostData = new _NetTask.TrainingBoostData[] { boost };
+			new GameObject("BoostDataUpdater").AddComponent<BoostDataUpdater>();
+			bool updated = false;
+			BoostDataUpdater.AddOnUpdateDelegate(() => updated = true);
+			Assert.True(GameRun.RunUntil(() => updated));
+			Assert.DoesNotContain(boost, GameContext.instance.mUserData.mTrainingBoostData);
+			Assert.Equal(DateTime.MaxValue, BoostDataUpdater.getUpdateTime());
+		}
+	}
+}
