@@ -79,4 +79,49 @@ public class CareTests
 			Assert.Equal(DateTime.MaxValue, BoostDataUpdater.getUpdateTime());
 		}
 	}
+
+	// Releasing a retired horse: the confirm dialog, the request to the server, the caller told of the
+	// horse, then the done dialog ends the sequence.
+	[Fact]
+	public void ReleasingARetiredHorseAsksTheServerAndTellsItsCaller()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			_NetTask.HorseData horse = GiveHorse(77, "Umao");
+			horse.mRetired = 1;
+			bool? result = null;
+			_NetTask.HorseData removed = null;
+			SeqRetire seq = new SeqRetire(SeqRetire.ProcMode.Remove, horse, success => result = success, null, null);
+			seq.onRemoveTarget_ = target => removed = target;
+			Assert.True(GameRun.RunUntil(() => { seq.proc(); return GameRun.Find<CommonDialog>() != null; }));
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => { seq.proc(); return removed != null && GameRun.Find<CommonDialog>() != null; }));
+			Assert.Same(horse, removed);
+			Assert.Null(result);
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => { seq.proc(); return result != null; }));
+			Assert.True(result.Value);
+		}
+	}
+
+	// Retiring the only active horse asks once more, and saying no ends the sequence unretired.
+	[Fact]
+	public void RetiringTheLastActiveHorseAsksOnceMore()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			_NetTask.HorseData horse = GiveHorse(77, "Umao");
+			bool? result = null;
+			SeqRetire seq = new SeqRetire(SeqRetire.ProcMode.Retire, horse, success => result = success, null, null);
+			Assert.True(GameRun.RunUntil(() => { seq.proc(); return GameRun.Find<CommonDialog>() != null; }));
+			CommonDialog confirm = GameRun.Find<CommonDialog>();
+			confirm.OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => { seq.proc(); CommonDialog d = GameRun.Find<CommonDialog>(); return d != null && d != confirm; }));
+			Assert.Contains("Umaoは最後の現役馬です", GameRun.Find<CommonDialog>().text_.Text);
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => { seq.proc(); return result != null; }));
+			Assert.False(result.Value);
+			Assert.Equal(0, horse.mRetired);
+		}
+	}
 }
