@@ -79,7 +79,7 @@ namespace UnityEngine
 			return condition();
 		}
 
-		// Destroys every object, kept ones too, and drops what waits (a test's fresh start).
+		// Destroys every object, kept ones too, and drops what waits and the loaded assets (a test's fresh start).
 		internal static void Reset()
 		{
 			foreach (GameObject go in sObjects.ToArray()) {
@@ -90,6 +90,7 @@ namespace UnityEngine
 			sCoroutines.Clear();
 			sInvokes.Clear();
 			sDestroys.Clear();
+			Resources.sLoaded.Clear();
 		}
 
 		// The player's quit: OnApplicationQuit to every script.

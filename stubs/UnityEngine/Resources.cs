@@ -10,7 +10,7 @@ namespace UnityEngine
 {
 	public static class Resources
 	{
-		static readonly Dictionary<string, Object> sLoaded = new Dictionary<string, Object>();
+		internal static readonly Dictionary<string, Object> sLoaded = new Dictionary<string, Object>();
 		internal static string sFolder;
 
 		public static Object Load(string path)
