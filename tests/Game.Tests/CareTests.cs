@@ -124,4 +124,51 @@ public class CareTests
 			Assert.Equal(0, horse.mRetired);
 		}
 	}
+
+	// As the game makes its effects: an instance of a prefab that holds the sequence.
+	static T FromPrefab<T>(string name) where T : Component
+	{
+		return ((GameObject)UnityEngine.Object.Instantiate(Resources.Load(name))).GetComponent<T>();
+	}
+
+	// The gain effect that a sequence put under itself after its first children.
+	static TrainXPUp Gain(Component seq, int children)
+	{
+		return seq.transform.childCount > children ? seq.transform.GetChild(children).GetComponent<TrainXPUp>() : null;
+	}
+
+	// XP after training within one owner rank: the gain is shown for a while, then the sequence ends
+	// with no level-up.
+	[Fact]
+	public void AnXPGainIsShownThenTheSequenceEnds()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			SeqXPUp seq = FromPrefab<SeqXPUp>("SeqXPUp");
+			GameObject finished = null;
+			int children = seq.transform.childCount;
+			seq.start(10, 20, obj => finished = obj, null, null);
+			Assert.True(GameRun.RunUntil(() => Gain(seq, children) != null));
+			Assert.Equal("+10", Gain(seq, children).text_.Text);
+			Assert.True(GameRun.RunUntil(() => finished != null));
+			Assert.Equal(SeqXPUp.State.XP, seq.getState());
+		}
+	}
+
+	// DP after training: the gain is shown for a while, then the sequence ends.
+	[Fact]
+	public void ADPGainIsShownThenTheSequenceEnds()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			SeqDPUp seq = FromPrefab<SeqDPUp>("SeqDPUp");
+			GameObject finished = null;
+			int children = seq.transform.childCount;
+			seq.start(10, 15, obj => finished = obj);
+			Assert.True(GameRun.RunUntil(() => Gain(seq, children) != null));
+			Assert.Equal("+5", Gain(seq, children).text_.Text);
+			Assert.Null(finished);
+			Assert.True(GameRun.RunUntil(() => finished != null));
+		}
+	}
 }
