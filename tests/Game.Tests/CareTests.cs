@@ -80,6 +80,19 @@ public class CareTests
 		}
 	}
 
+	// A training boost with no horse chosen in the list ends at once, unboosted.
+	[Fact]
+	public void ABoostWithNoHorseChosenEndsUnboosted()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			SeqAddTrainBoost seq = FromPrefab<SeqAddTrainBoost>("SeqAddTrainBoost");
+			bool? result = null;
+			seq.set(new GameObject("scroll").AddComponent<UIScrollList>(), success => result = success);
+			Assert.False(result.Value);
+		}
+	}
+
 	// Releasing a retired horse: the confirm dialog, the request to the server, the caller told of the
 	// horse, then the done dialog ends the sequence.
 	[Fact]
