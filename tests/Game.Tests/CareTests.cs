@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -77,6 +78,34 @@ public class CareTests
 			Assert.True(GameRun.RunUntil(() => updated));
 			Assert.DoesNotContain(boost, GameContext.instance.mUserData.mTrainingBoostData);
 			Assert.Equal(DateTime.MaxValue, BoostDataUpdater.getUpdateTime());
+		}
+	}
+
+	// The training boost screen lists the owner's item horses by their kind's name.
+	[Fact]
+	public void TheBoostScreenListsTheItemHorses()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			GameContext context = GameContext.instance;
+			MemoryStream table = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(table);
+			w.Write(1);
+			_NetTask.HorseData kind = new _NetTask.HorseData();
+			kind.mName = "Umao";
+			kind.mTrainingEffPoint = 5;
+			w.Write(kind.ToArray());
+			context.mItemHorseDataParam.ItemHorseDataInit(table.ToArray());
+			_NetTask.ItemHorseData horse = new _NetTask.ItemHorseData();
+			horse.mUniqueID = 77;
+			horse.mItemHorseID = 1;
+			context.mUserData.mItemHorse = new _NetTask.ItemHorseData[] { horse };
+			context.ChangeScene(GameContext.Scene.TrainingBoost);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<InfoTrainItemHorse>() != null));
+			Engine.Step(1f / 30f);
+			InfoTrainItemHorse entry = GameRun.Find<InfoTrainItemHorse>();
+			Assert.Equal("Umao", entry.name_.Text);
+			Assert.Same(horse, entry.entry_.itemHorse_);
 		}
 	}
 
