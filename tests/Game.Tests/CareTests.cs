@@ -33,6 +33,22 @@ public class CareTests
 		}
 	}
 
+	// The horse info counts the active horses only (the menu's own scene is left out: its movers are
+	// scene data).
+	[Fact]
+	public void TheHorseInfoCountsTheActiveHorses()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			GiveHorse(77, "Umao");
+			GiveHorse(78, "Umako").mRetired = 1;
+			GameContext.instance.ChangeScene(GameContext.Scene.InfoHorse);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_InfoHorse>() != null && GameRun.Find<Scene_InfoHorse>().horseNumText_.Text != ""));
+			Assert.Equal("1/0", GameRun.Find<Scene_InfoHorse>().horseNumText_.Text);
+			Assert.Equal("現役馬", GameRun.Find<Scene_InfoHorse>().labelNumText_.Text);
+		}
+	}
+
 	[Fact]
 	public void TrainUpButtonOpensTheTrainingBoost()
 	{
