@@ -125,6 +125,36 @@ public class CareTests
 		}
 	}
 
+	// Using an item on a horse that the owner holds none of is refused with its dialog (the dialog table
+	// here has no such row, so the game shows the row's name), and OK closes it.
+	[Fact]
+	public void UsingAnItemTheOwnerLacksIsRefused()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			GameContext context = GameContext.instance;
+			MemoryStream objects = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(objects);
+			foreach (_NetTask.OBJECT_TYPE type in new[] { _NetTask.OBJECT_TYPE.OBJ_USE_ITEM_SP_RACECOUNT_01, _NetTask.OBJECT_TYPE.OBJ_USE_ITEM_SP_RACECOUNT_02 }) {
+				w.Write((uint)type);
+				w.Write((uint)ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NONE);
+				w.Write("Ticket" + (uint)type); w.Write("text"); w.Write("icon");
+				w.Write(0); w.Write(0); w.Write(0); w.Write(0);
+			}
+			context.mObjectParam.ObjectInfoInit(objects.ToArray());
+			_NetTask.HorseData horse = GiveHorse(77, "Umao");
+			context.ChangeScene(GameContext.Scene.InfoUseItemForHorse);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_InfoUseItemForHorse>() != null && GameRun.Find<Scene_InfoUseItemForHorse>().textItem1Name.Text != ""));
+			Scene_InfoUseItemForHorse scene = GameRun.Find<Scene_InfoUseItemForHorse>();
+			scene.SelectItem(0, horse, _NetTask.OBJECT_TYPE.OBJ_USE_ITEM_SP_RACECOUNT_01);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+			Assert.Contains("NotSPRaceCountRecover", GameRun.Find<CommonDialog>().text_.Text);
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Engine.Step(1f / 30f);
+			Assert.Null(GameRun.Find<CommonDialog>());
+		}
+	}
+
 	// A training boost with no horse chosen in the list ends at once, unboosted.
 	[Fact]
 	public void ABoostWithNoHorseChosenEndsUnboosted()
