@@ -3,8 +3,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Horse care: the stable and horse info, training boost, auto and speed training, retiring, feeding,
-// from the main menu of a new account, against the server stand-in.
+// Horse care: horse info, training boost, auto and speed training, items for a horse, retiring, and
+// the XP and DP gains after training, from the main menu of a new account, against the server stand-in.
 [Collection("Engine")]
 public class CareTests
 {
@@ -21,6 +21,7 @@ public class CareTests
 		return horse;
 	}
 
+	// The menu's horse list button opens the horse info over the menu.
 	[Fact]
 	public void HorseListButtonOpensTheHorseInfo()
 	{
@@ -49,6 +50,7 @@ public class CareTests
 		}
 	}
 
+	// The menu's train-up button opens the training boost over the menu.
 	[Fact]
 	public void TrainUpButtonOpensTheTrainingBoost()
 	{
