@@ -1,0 +1,264 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// Horse care: horse info, training boost, auto and speed training, items for a horse, retiring, and
+// the XP and DP gains after training, from the main menu of a new account, against the server stand-in.
+[Collection("Engine")]
+public class CareTests
+{
+	static _NetTask.HorseData GiveHorse(ulong id, string name)
+	{
+		_NetTask.UserData user = GameContext.instance.mUserData;
+		_NetTask.HorseData horse = new _NetTask.HorseData();
+		horse.mUniqueID = id;
+		horse.mName = name;
+		_NetTask.HorseData[] horses = new _NetTask.HorseData[user.mHorseData.Length + 1];
+		user.mHorseData.CopyTo(horses, 0);
+		horses[user.mHorseData.Length] = horse;
+		user.mHorseData = horses;
+		return horse;
+	}
+
+	// The menu's horse list button opens the horse info over the menu.
+	[Fact]
+	public void HorseListButtonOpensTheHorseInfo()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null));
+			Assert.True(GameRun.Find<Scene_CommonMenu>().buttonHorseList_.Tap());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_InfoHorse>() != null));
+			Assert.True(GameRun.Loaded(GameContext.Scene.InfoHorse));
+		}
+	}
+
+	// The horse info counts the active horses only (the menu's own scene is left out: its movers are
+	// scene data).
+	[Fact]
+	public void TheHorseInfoCountsTheActiveHorses()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			GiveHorse(77, "Umao");
+			GiveHorse(78, "Umako").mRetired = 1;
+			GameContext.instance.ChangeScene(GameContext.Scene.InfoHorse);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_InfoHorse>() != null && GameRun.Find<Scene_InfoHorse>().horseNumText_.Text != ""));
+			Assert.Equal("1/0", GameRun.Find<Scene_InfoHorse>().horseNumText_.Text);
+			Assert.Equal("現役馬", GameRun.Find<Scene_InfoHorse>().labelNumText_.Text);
+		}
+	}
+
+	// The menu's train-up button opens the training boost over the menu.
+	[Fact]
+	public void TrainUpButtonOpensTheTrainingBoost()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null));
+			Assert.True(GameRun.Find<Scene_CommonMenu>().buttonTrainUp_.Tap());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_InfoTrain2>() != null));
+			Assert.True(GameRun.Loaded(GameContext.Scene.TrainingBoost));
+		}
+	}
+
+	// Auto training and speed training grow the current horse: with none chosen they go back to the main menu.
+	[Theory]
+	[InlineData(GameContext.Scene.AutoTrain)]
+	[InlineData(GameContext.Scene.SpeedTrain)]
+	public void TrainingWithoutACurrentHorseGoesBackToTheMainMenu(GameContext.Scene training)
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Assert.Null(GameContext.instance.mCurrHorseData);
+			GameContext.instance.ChangeScene(training);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(training)));
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Main) && !GameRun.Loaded(training)));
+			Assert.Equal(GameContext.Scene.Main, GameContext.instance.mCurrentScene);
+		}
+	}
+
+	// A training boost whose time is up makes the game fetch the boosts again and tell the screens.
+	[Fact]
+	public void AnEndedTrainingBoostIsFetchedAgain()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			_NetTask.TrainingBoostData boost = new _NetTask.TrainingBoostData();
+			boost.mHorseUniqueID = 77;
+			boost.mHorseItemID = 1;
+			boost.mLimitTime = 1;
+			GameContext.instance.mUserData.mTrainingBoostData = new _NetTask.TrainingBoostData[] { boost };
+			new GameObject("BoostDataUpdater").AddComponent<BoostDataUpdater>();
+			bool updated = false;
+			BoostDataUpdater.AddOnUpdateDelegate(() => updated = true);
+			Assert.True(GameRun.RunUntil(() => updated));
+			Assert.DoesNotContain(boost, GameContext.instance.mUserData.mTrainingBoostData);
+			Assert.Equal(DateTime.MaxValue, BoostDataUpdater.getUpdateTime());
+		}
+	}
+
+	// The training boost screen lists the owner's item horses by their kind's name.
+	[Fact]
+	public void TheBoostScreenListsTheItemHorses()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			GameContext context = GameContext.instance;
+			MemoryStream table = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(table);
+			w.Write(1);
+			_NetTask.HorseData kind = new _NetTask.HorseData();
+			kind.mName = "Umao";
+			kind.mTrainingEffPoint = 5;
+			w.Write(kind.ToArray());
+			context.mItemHorseDataParam.ItemHorseDataInit(table.ToArray());
+			_NetTask.ItemHorseData horse = new _NetTask.ItemHorseData();
+			horse.mUniqueID = 77;
+			horse.mItemHorseID = 1;
+			context.mUserData.mItemHorse = new _NetTask.ItemHorseData[] { horse };
+			context.ChangeScene(GameContext.Scene.TrainingBoost);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<InfoTrainItemHorse>() != null));
+			Engine.Step(1f / 30f);
+			InfoTrainItemHorse entry = GameRun.Find<InfoTrainItemHorse>();
+			Assert.Equal("Umao", entry.name_.Text);
+			Assert.Same(horse, entry.entry_.itemHorse_);
+		}
+	}
+
+	// Using an item on a horse that the owner holds none of is refused with its dialog (the dialog table
+	// here has no such row, so the game shows the row's name), and OK closes it.
+	[Fact]
+	public void UsingAnItemTheOwnerLacksIsRefused()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			GameContext context = GameContext.instance;
+			MemoryStream objects = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(objects);
+			foreach (_NetTask.OBJECT_TYPE type in new[] { _NetTask.OBJECT_TYPE.OBJ_USE_ITEM_SP_RACECOUNT_01, _NetTask.OBJECT_TYPE.OBJ_USE_ITEM_SP_RACECOUNT_02 }) {
+				w.Write((uint)type);
+				w.Write((uint)ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NONE);
+				w.Write("Ticket" + (uint)type); w.Write("text"); w.Write("icon");
+				w.Write(0); w.Write(0); w.Write(0); w.Write(0);
+			}
+			context.mObjectParam.ObjectInfoInit(objects.ToArray());
+			_NetTask.HorseData horse = GiveHorse(77, "Umao");
+			context.ChangeScene(GameContext.Scene.InfoUseItemForHorse);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_InfoUseItemForHorse>() != null && GameRun.Find<Scene_InfoUseItemForHorse>().textItem1Name.Text != ""));
+			Scene_InfoUseItemForHorse scene = GameRun.Find<Scene_InfoUseItemForHorse>();
+			scene.SelectItem(0, horse, _NetTask.OBJECT_TYPE.OBJ_USE_ITEM_SP_RACECOUNT_01);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+			Assert.Contains("NotSPRaceCountRecover", GameRun.Find<CommonDialog>().text_.Text);
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Engine.Step(1f / 30f);
+			Assert.Null(GameRun.Find<CommonDialog>());
+		}
+	}
+
+	// A training boost with no horse chosen in the list ends at once, unboosted.
+	[Fact]
+	public void ABoostWithNoHorseChosenEndsUnboosted()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			SeqAddTrainBoost seq = FromPrefab<SeqAddTrainBoost>("SeqAddTrainBoost");
+			bool? result = null;
+			seq.set(new GameObject("scroll").AddComponent<UIScrollList>(), success => result = success);
+			Assert.False(result.Value);
+		}
+	}
+
+	// Releasing a retired horse: the confirm dialog, the request to the server, the caller told of the
+	// horse, then the done dialog ends the sequence.
+	[Fact]
+	public void ReleasingARetiredHorseAsksTheServerAndTellsItsCaller()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			_NetTask.HorseData horse = GiveHorse(77, "Umao");
+			horse.mRetired = 1;
+			bool? result = null;
+			_NetTask.HorseData removed = null;
+			SeqRetire seq = new SeqRetire(SeqRetire.ProcMode.Remove, horse, success => result = success, null, null);
+			seq.onRemoveTarget_ = target => removed = target;
+			Assert.True(GameRun.RunUntil(() => { seq.proc(); return GameRun.Find<CommonDialog>() != null; }));
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => { seq.proc(); return removed != null && GameRun.Find<CommonDialog>() != null; }));
+			Assert.Same(horse, removed);
+			Assert.Null(result);
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => { seq.proc(); return result != null; }));
+			Assert.True(result.Value);
+		}
+	}
+
+	// Retiring the only active horse asks once more, and saying no ends the sequence unretired.
+	[Fact]
+	public void RetiringTheLastActiveHorseAsksOnceMore()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			_NetTask.HorseData horse = GiveHorse(77, "Umao");
+			bool? result = null;
+			SeqRetire seq = new SeqRetire(SeqRetire.ProcMode.Retire, horse, success => result = success, null, null);
+			Assert.True(GameRun.RunUntil(() => { seq.proc(); return GameRun.Find<CommonDialog>() != null; }));
+			CommonDialog confirm = GameRun.Find<CommonDialog>();
+			confirm.OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => { seq.proc(); CommonDialog d = GameRun.Find<CommonDialog>(); return d != null && d != confirm; }));
+			Assert.Contains("Umaoは最後の現役馬です", GameRun.Find<CommonDialog>().text_.Text);
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => { seq.proc(); return result != null; }));
+			Assert.False(result.Value);
+			Assert.Equal(0, horse.mRetired);
+		}
+	}
+
+	// As the game makes its effects: an instance of a prefab that holds the sequence.
+	static T FromPrefab<T>(string name) where T : Component
+	{
+		return ((GameObject)UnityEngine.Object.Instantiate(Resources.Load(name))).GetComponent<T>();
+	}
+
+	// The gain effect that a sequence put under itself after its first children.
+	static TrainXPUp Gain(Component seq, int children)
+	{
+		return seq.transform.childCount > children ? seq.transform.GetChild(children).GetComponent<TrainXPUp>() : null;
+	}
+
+	// XP after training within one owner rank: the gain is shown for a while, then the sequence ends
+	// with no level-up.
+	[Fact]
+	public void AnXPGainIsShownThenTheSequenceEnds()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			SeqXPUp seq = FromPrefab<SeqXPUp>("SeqXPUp");
+			GameObject finished = null;
+			int children = seq.transform.childCount;
+			seq.start(10, 20, obj => finished = obj, null, null);
+			Assert.True(GameRun.RunUntil(() => Gain(seq, children) != null));
+			Assert.Equal("+10", Gain(seq, children).text_.Text);
+			Assert.True(GameRun.RunUntil(() => finished != null));
+			Assert.Equal(SeqXPUp.State.XP, seq.getState());
+		}
+	}
+
+	// DP after training: the gain is shown for a while, then the sequence ends.
+	[Fact]
+	public void ADPGainIsShownThenTheSequenceEnds()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			SeqDPUp seq = FromPrefab<SeqDPUp>("SeqDPUp");
+			GameObject finished = null;
+			int children = seq.transform.childCount;
+			seq.start(10, 15, obj => finished = obj);
+			Assert.True(GameRun.RunUntil(() => Gain(seq, children) != null));
+			Assert.Equal("+5", Gain(seq, children).text_.Text);
+			Assert.Null(finished);
+			Assert.True(GameRun.RunUntil(() => finished != null));
+		}
+	}
+}
