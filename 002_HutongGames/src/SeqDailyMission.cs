@@ -141,7 +141,7 @@ public class SeqDailyMission : MonoBehaviour {
 
 		TaskBase.TASK_STAT stat = task_.GetStat();
 		if( stat == TaskBase.TASK_STAT.STAT_DONE ){
-			var response = task_.GetResult() as AchievementRepPacket;
+			var response = task_.GetResult() as ReceiveMissionRewardRepPacket;
 			detail = response.mServerResult.reply_code.ToString();
 		}
 

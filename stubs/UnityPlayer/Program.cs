@@ -36,6 +36,7 @@ public static class Program
 		{ "VsChoice", "Scene_Choice" },
 		{ "VsSelect", "Scene_RaseSelectVsData" },
 		{ "VsHorseEntry", "Scene_VsDataHorseEntry" },
+		{ "Achievement", "AchieveCommon" },
 	};
 
 	public static void Main(string[] args)
@@ -165,8 +166,12 @@ public static class Program
 			}
 			receiver.SendMessage("OnClick", arg);
 			return "answered";
+		case "scene":
+			// what a facility on the main menu's map does when it is pressed (the map is not drawn)
+			GameContext.instance.ChangeScene((GameContext.Scene)Enum.Parse(typeof(GameContext.Scene), arg));
+			return "changing scene";
 		}
-		return "commands: tap <object path>, type <text>, answer <n>, wait <seconds>, quit";
+		return "commands: tap <object path>, type <text>, answer <n>, scene <GameContext.Scene>, wait <seconds>, quit";
 	}
 
 	/// The active objects' texts and controls, one a line.

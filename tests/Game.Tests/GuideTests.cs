@@ -1,0 +1,73 @@
+using UnityEngine;
+using Xunit;
+
+// The guide's screens from the main menu: the data center, the achievements with the daily missions,
+// the mini game; and the owner rank's rule.
+[Collection("Engine")]
+public class GuideTests
+{
+	static T Open<T>(GameContext.Scene scene) where T : MonoBehaviour
+	{
+		GameContext.instance.ChangeScene(scene);
+		Assert.True(GameRun.RunUntil(() => GameRun.Loaded(scene) && GameRun.Find<T>() != null), scene.ToString());
+		Engine.Step(1f / 30f);
+		return GameRun.Find<T>();
+	}
+
+	[Fact]
+	public void DataCenterShowsTheOwnersRecordAndClosesToTheMainMenu()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_DataCenter center = Open<Scene_DataCenter>(GameContext.Scene.DataCenter);
+			DataCenterMain main = center.dataCenterMain_.GetComponent<DataCenterMain>();
+			Assert.Same(center, main.parent_);
+			Assert.Equal(GameContext.instance.mUserData.mUserName, main.textName_.Text);
+			Assert.Equal("/" + GameContext.instance.getMaxFriends(), main.textFriendMax_.Text);
+			center.changeScene(Scene_DataCenter.Scene.Race);
+			Assert.False(center.dataCenterMain_.activeSelf);
+			center.endDataCenter();
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Main)));
+		}
+	}
+
+	[Fact]
+	public void AchievementsSwitchToTheDailyMissions()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			AchieveCommon achieve = Open<AchieveCommon>(GameContext.Scene.Achievement);
+			Assert.True(GameRun.RunUntil(() => !LevelLoader.exist()));
+			Engine.Step(1f / 30f);
+			Assert.True(achieve.m_ButtonDailyMission.Tap());
+			Assert.True(achieve.m_ObjDailyMissionScene.activeSelf);
+			Assert.False(achieve.m_ObjAchieveScene.activeSelf);
+			Assert.Equal("ミッション", achieve.m_SceneTitle.GetComponent<SpriteText>().Text);
+			Assert.False(achieve.m_ButtonDailyMission.controlIsEnabled);
+			Assert.True(achieve.closeButton_.Tap());
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Main)));
+		}
+	}
+
+	[Fact]
+	public void MiniGameRunsInGameAndItsCloseButtonReturnsToTheMainMenu()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_MiniGame game = Open<Scene_MiniGame>(GameContext.Scene.MiniGame);
+			Assert.Equal(CountMania.Mode.InGame, game.countMania_.mode_);
+			Assert.True(game.buttonClose_.gameObject.activeSelf);
+			Assert.True(game.buttonClose_.Tap());
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Main)));
+		}
+	}
+
+	[Fact]
+	public void OwnerRankUpShowsTheGoneSceneOnlyWhenTheRankPassesSix()
+	{
+		Assert.Equal(SeqOwnerRankUp.SeqMode.UpGone, SeqOwnerRankUp.getMode(6, 7));
+		Assert.Equal(SeqOwnerRankUp.SeqMode.UpFirst, SeqOwnerRankUp.getMode(2, 3));
+		Assert.Equal(SeqOwnerRankUp.SeqMode.None, SeqOwnerRankUp.getMode(8, 9));
+		Assert.Equal(SeqOwnerRankUp.SeqMode.None, SeqOwnerRankUp.getMode(4, 4));
+	}
+}
