@@ -56,7 +56,7 @@ public class TutorialManager : MonoBehaviour
         id = setId;
         key = PrefsKey[(int)id];
 
-        WebView.openWebView(createTutorialIndex(setId), false, false, null, null);
+        WebView.openWebView(createTutorialIndex(setId), false, false, closeDelegate, null);
     }
 
     private static string createTutorialIndex(TutorialID id)

@@ -129,7 +129,8 @@ namespace UnityEngine
 				}
 			}
 			if (mPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) {
-				return Placeholder.Blank(this, type);
+				// the UI's objects and dialogs carry box colliders, which the code reads as Collider
+				return Placeholder.Blank(this, type == typeof(Collider) ? typeof(BoxCollider) : type);
 			}
 			return null;
 		}

@@ -63,6 +63,21 @@ public class GuideTests
 	}
 
 	[Fact]
+	public void TutorialHelpAsksAfterItsPageAndKeepsTheChoice()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Assert.False(TutorialManager.checkTutorialID(TutorialManager.TutorialID.VSDATA_RASESELECT));
+			TutorialManager.startTutorialWIS(TutorialManager.TutorialID.VSDATA_RASESELECT);
+			CommonDialog dialog = GameRun.Find<CommonDialog>();
+			Assert.Equal("遊び方説明", dialog.title_.Text);
+			dialog.OnClickButton1();	// the OK button as the dialog's prefab wires it
+			Assert.True(GameRun.RunUntil(() => dialog == null));
+			Assert.True(TutorialManager.checkPrefsVal(TutorialManager.TutorialID.VSDATA_RASESELECT));
+		}
+	}
+
+	[Fact]
 	public void OwnerRankUpShowsTheGoneSceneOnlyWhenTheRankPassesSix()
 	{
 		Assert.Equal(SeqOwnerRankUp.SeqMode.UpGone, SeqOwnerRankUp.getMode(6, 7));
