@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 // The guide's screens from the main menu: the data center, the achievements with the daily missions,
-// the mini game; and the owner rank's rule.
+// the mini game, the tutorial help, the time and VS bonuses; and the owner rank's rule.
 [Collection("Engine")]
 public class GuideTests
 {
@@ -74,6 +74,38 @@ public class GuideTests
 			dialog.OnClickButton1();	// the OK button as the dialog's prefab wires it
 			Assert.True(GameRun.RunUntil(() => dialog == null));
 			Assert.True(TutorialManager.checkPrefsVal(TutorialManager.TutorialID.VSDATA_RASESELECT));
+		}
+	}
+
+	[Fact]
+	public void VsBonusShowsTheStreakUntilItsTimeEnds()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			GameStatic.setWinCount(3, GameStatic.PrefKey.VSWinCount);
+			GameStatic.setWinTime(DOCMTimeUtil.UTCToSecNow() + 1, GameStatic.PrefKey.VSWinTime);
+			GameObject go = new GameObject("vsBonus");
+			MainVSBonus bonus = go.AddComponent<MainVSBonus>();
+			bonus.text_ = new GameObject("text").AddComponent<SpriteText>();
+			Engine.Step(1f / 30f);
+			Assert.Equal("3連勝中！", bonus.text_.Text);
+			Assert.True(GameRun.RunUntil(() => go == null));
+			Assert.Equal(0, GameStatic.getWinCount(GameStatic.PrefKey.VSWinCount));
+		}
+	}
+
+	[Fact]
+	public void TimeBonusOutsideItsEventDropsTheStreak()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			GameStatic.setWinCount(2, GameStatic.PrefKey.WinCount);
+			TimeBonus bonus = new GameObject("timeBonus").AddComponent<TimeBonus>();
+			bonus.initialize();
+			Assert.False(TimeBonus.isTimeBonus());
+			Assert.Equal(0, GameStatic.getWinCount(GameStatic.PrefKey.WinCount));
+			Assert.False(bonus.gameObject.activeSelf);
+			Assert.Equal(string.Empty, bonus.getRatioString());
 		}
 	}
 
