@@ -78,6 +78,32 @@ public class GuideTests
 	}
 
 	[Fact]
+	public void DailyMissionRewardIsReceivedFromTheServerAndItsDialogFinishes()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			// the reward dialog's prefab: a mask button holding CampaignCommon and its OK button
+			GameObject prefab = new GameObject("dialog");
+			prefab.AddComponent<UIButton>();
+			CampaignCommon common = prefab.AddComponent<CampaignCommon>();
+			common.button_ = new GameObject("button_").AddComponent<UIButton>();
+			common.button_.transform.parent = prefab.transform;
+			SeqDailyMission seq = new GameObject("seq").AddComponent<SeqDailyMission>();
+			seq.dialogPrefab_ = prefab;
+			DailyMissionParam.OneMissionInfo info = new DailyMissionParam.OneMissionInfo();
+			info.mMissionCore.mMissionID = 7;
+			info.mReward.mObjectType = 1;
+			bool? finished = null;
+			seq.set(info, success => finished = success);
+			Assert.True(GameRun.RunUntil(() => seq.GetComponentInChildren<CampaignCommon>() != null));
+			CampaignCommon dialog = seq.GetComponentInChildren<CampaignCommon>();
+			Engine.Step(1f / 30f);
+			Assert.True(dialog.button_.Tap());
+			Assert.True(finished);
+		}
+	}
+
+	[Fact]
 	public void VsBonusShowsTheStreakUntilItsTimeEnds()
 	{
 		using (GameRun run = new GameRun()) {
