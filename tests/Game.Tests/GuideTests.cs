@@ -136,6 +136,25 @@ public class GuideTests
 	}
 
 	[Fact]
+	public void OwnerRankRewardsAreFetchedFromTheServerAndTheSequenceFinishes()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			GameObject go = new GameObject("seqOwnerRankUp");
+			go.SetActive(false);
+			SeqOwnerRankUp seq = go.AddComponent<SeqOwnerRankUp>();
+			seq.owner_rank_up_ = new GameObject("owner_rank_up");
+			seq.owner_rank_up_.AddComponent<AudioSource>();
+			seq.owner_rank_down_ = new GameObject("owner_rank_down");
+			seq.owner_rank_down_.AddComponent<AudioSource>();
+			go.SetActive(true);
+			bool finished = false;
+			seq.start(SeqOwnerRankUp.SeqMode.GetReward, 1, 2, rewards => finished = true);
+			Assert.True(GameRun.RunUntil(() => finished));
+		}
+	}
+
+	[Fact]
 	public void OwnerRankUpShowsTheGoneSceneOnlyWhenTheRankPassesSix()
 	{
 		Assert.Equal(SeqOwnerRankUp.SeqMode.UpGone, SeqOwnerRankUp.getMode(6, 7));
