@@ -71,6 +71,8 @@ public class GameServer
 			}
 		} catch (SocketException) {
 		} catch (ObjectDisposedException) {
+		} catch (InvalidOperationException) {
+			// stopped before the loop asked again
 		}
 	}
 
