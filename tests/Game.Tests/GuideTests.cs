@@ -136,6 +136,28 @@ public class GuideTests
 	}
 
 	[Fact]
+	public void QuestStartIsProceededOnTheServerAndItsFsmGoesOn()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			GameContext.instance.mUserData.mQuestData = new _NetTask.QuestData[] { new _NetTask.QuestData { mQuestID = _NetTask.QUEST_ID.QUEST_TUTORIAL_01 } };
+			// a quest's prefab: its QuestBase and a PlayMaker FSM whose states reach it through ActionProxy
+			GameObject go = new GameObject("quest");
+			go.SetActive(false);
+			go.AddComponent<QuestBase>().questID_ = _NetTask.QUEST_ID.QUEST_TUTORIAL_01;
+			PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
+			fsm.Fsm.States = new HutongGames.PlayMaker.FsmState[] {
+				new HutongGames.PlayMaker.FsmState("StartProceedQuest",
+					new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.ActionProxy { componentName_ = "QuestBase" } },
+					new HutongGames.PlayMaker.FsmTransition[] { new HutongGames.PlayMaker.FsmTransition("ok", "Joined") }),
+				new HutongGames.PlayMaker.FsmState("Joined", new HutongGames.PlayMaker.FsmStateAction[0], new HutongGames.PlayMaker.FsmTransition[0]) };
+			fsm.Fsm.StartState = "StartProceedQuest";
+			go.SetActive(true);
+			Assert.True(GameRun.RunUntil(() => fsm.ActiveStateName == "Joined"));
+		}
+	}
+
+	[Fact]
 	public void OwnerRankRewardsAreFetchedFromTheServerAndTheSequenceFinishes()
 	{
 		using (GameRun run = new GameRun()) {
