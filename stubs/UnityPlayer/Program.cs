@@ -37,6 +37,7 @@ public static class Program
 		{ "VsSelect", "Scene_RaseSelectVsData" },
 		{ "VsHorseEntry", "Scene_VsDataHorseEntry" },
 		{ "RaceMain", "Scene_RaceBefore" },
+		{ "Achievement", "AchieveCommon" },
 	};
 
 	public static void Main(string[] args)
@@ -168,8 +169,12 @@ public static class Program
 			}
 			receiver.SendMessage("OnClick", arg);
 			return "answered";
+		case "scene":
+			// what a facility on the main menu's map does when it is pressed (the map is not drawn)
+			GameContext.instance.ChangeScene((GameContext.Scene)Enum.Parse(typeof(GameContext.Scene), arg));
+			return "changing scene";
 		}
-		return "commands: tap <object path>, type <text>, answer <n>, wait <seconds>, quit";
+		return "commands: tap <object path>, type <text>, answer <n>, scene <GameContext.Scene>, wait <seconds>, quit";
 	}
 
 	/// The active objects' texts and controls, one a line.
