@@ -38,6 +38,12 @@ public static class Program
 		{ "VsHorseEntry", "Scene_VsDataHorseEntry" },
 	};
 
+	// Objects of a scene, besides its root, that the game's scripts find by name or tag: level, object, script.
+	static readonly object[,] sSceneObjects = {
+		{ "Main", "Main Camera", typeof(Camera) },
+		{ "Main", "MapManagerPrefab", typeof(MapManagerScript) },
+	};
+
 	public static void Main(string[] args)
 	{
 		string server = "127.0.0.1";
@@ -99,6 +105,7 @@ public static class Program
 			string root = GameContext.SceneRootName[i].Substring(1);
 			Type script = SceneClass(GameContext.LevelName[i], root);
 			bool boot = i == (int)GameContext.Scene.Boot;
+			string level = GameContext.LevelName[i];
 			SceneManager.Register(GameContext.LevelName[i], () => {
 				if (boot && !GameContext.Exists()) {
 					GameObject context = new GameObject("GameContext");
@@ -108,6 +115,14 @@ public static class Program
 						audioDB.packPrefabs_[c] = Placeholder.Asset(((AudioDB.Category)c).ToString());
 					}
 					context.AddComponent<GameContext>().mAudioDB = audioDB;
+				}
+				for (int o = 0; o < sSceneObjects.GetLength(0); o++) {
+					if ((string)sSceneObjects[o, 0] == level) {
+						Component c = new GameObject((string)sSceneObjects[o, 1]).AddComponent((Type)sSceneObjects[o, 2]);
+						if (c is Camera) {
+							c.gameObject.tag = "MainCamera";
+						}
+					}
 				}
 				GameObject go = new GameObject(root);
 				if (script == null) {

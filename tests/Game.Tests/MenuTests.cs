@@ -1,0 +1,38 @@
+using UnityEngine;
+using Xunit;
+
+// The main menu: the map with its facilities, the common menu over it and the scenes its buttons open.
+[Collection("Engine")]
+public class MenuTests
+{
+	static Scene_CommonMenu ToCommonMenu(GameRun run)
+	{
+		run.ToMainMenu();
+		Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.CommonMenu) && Scene_CommonMenu.find() != null), "common menu");
+		Engine.Step(1f / 30f);
+		return Scene_CommonMenu.find();
+	}
+
+	[Fact]
+	public void MainMenuPlacesTheMapUnderTheCommonMenu()
+	{
+		using (GameRun run = new GameRun()) {
+			ToCommonMenu(run);
+			MapManagerScript map = MapManagerScript.getInstance();
+			Assert.NotNull(map);
+			Assert.NotNull(GameObject.Find("/UnitGroup"));
+			Assert.Equal(GameContext.Scene.Main, GameContext.instance.mCurrentScene);
+		}
+	}
+
+	[Fact]
+	public void ShopButtonOpensTheShopOverTheMenu()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_CommonMenu menu = ToCommonMenu(run);
+			Assert.True(menu.buttonShop_.Tap());
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Shop)), "shop");
+			Assert.True(GameRun.Loaded(GameContext.Scene.Main));
+		}
+	}
+}
