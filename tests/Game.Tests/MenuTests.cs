@@ -35,4 +35,14 @@ public class MenuTests
 			Assert.True(GameRun.Loaded(GameContext.Scene.Main));
 		}
 	}
+
+	[Fact]
+	public void HorseListButtonOpensTheHorseInfo()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_CommonMenu menu = ToCommonMenu(run);
+			Assert.True(menu.buttonHorseList_.Tap());
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.InfoHorse)), "horse info");
+		}
+	}
 }
