@@ -3,7 +3,8 @@
  * loads the first scene (the one holding BootLoad) and runs frames in real time, 30 a second.
  * Scenes can't be read from files, so each scene of GameContext.LevelName is built as a root object
  * named as in GameContext.SceneRootName holding the scene's Scene_* script; the engine gives every
- * reference that the scene would fill a blank placeholder. The boot scene also holds the object
+ * reference that the scene would fill a blank placeholder; the few scene objects that scripts find by path or
+ * tag (the main camera, the map manager, the quest menu) are made beside it. The boot scene also holds the object
  * "GameContext" with its sound table (one blank pack per category), and Scene_Boot's server address
  * is the --server setting (default 127.0.0.1). The game's data files are read from 002_HutongGames/Resources,
  * copied beside the program; missing OBB files and other assets load blank.
@@ -38,10 +39,11 @@ public static class Program
 		{ "VsHorseEntry", "Scene_VsDataHorseEntry" },
 	};
 
-	// Objects of a scene, besides its root, that the game's scripts find by name or tag: level, object, script.
+	// Objects of a scene, besides its root, that the game's scripts find by path or tag: level, path, script.
 	static readonly object[,] sSceneObjects = {
 		{ "Main", "Main Camera", typeof(Camera) },
 		{ "Main", "MapManagerPrefab", typeof(MapManagerScript) },
+		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
 	};
 
 	public static void Main(string[] args)
@@ -116,15 +118,24 @@ public static class Program
 					}
 					context.AddComponent<GameContext>().mAudioDB = audioDB;
 				}
+				GameObject go = new GameObject(root);
 				for (int o = 0; o < sSceneObjects.GetLength(0); o++) {
 					if ((string)sSceneObjects[o, 0] == level) {
-						Component c = new GameObject((string)sSceneObjects[o, 1]).AddComponent((Type)sSceneObjects[o, 2]);
+						Transform parent = null;
+						foreach (string name in ((string)sSceneObjects[o, 1]).Split('/')) {
+							Transform t = parent == null ? (name == root ? go.transform : null) : parent.Find(name);
+							if (t == null) {
+								t = new GameObject(name).transform;
+								t.parent = parent;
+							}
+							parent = t;
+						}
+						Component c = parent.gameObject.AddComponent((Type)sSceneObjects[o, 2]);
 						if (c is Camera) {
 							c.gameObject.tag = "MainCamera";
 						}
 					}
 				}
-				GameObject go = new GameObject(root);
 				if (script == null) {
 					return;
 				}

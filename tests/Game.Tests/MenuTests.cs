@@ -45,4 +45,17 @@ public class MenuTests
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.InfoHorse)), "horse info");
 		}
 	}
+
+	[Fact]
+	public void QuestMenuButtonFoldsTheQuestPanelUp()
+	{
+		using (GameRun run = new GameRun()) {
+			ToCommonMenu(run);
+			MainMenuQuestMenu quest = GameRun.Find<MainMenuQuestMenu>();
+			Assert.NotNull(quest);
+			Assert.Equal(-76f, quest.panel_.transform.localPosition.y);
+			Assert.True(quest.button_.Tap());
+			Assert.True(GameRun.RunUntil(() => quest.panel_.transform.localPosition.y == 263f, 2), "folded");
+		}
+	}
 }
