@@ -58,4 +58,16 @@ public class MenuTests
 			Assert.True(GameRun.RunUntil(() => quest.panel_.transform.localPosition.y == 263f, 2), "folded");
 		}
 	}
+
+	// The data-match button shows only while the server says the data match is open (or showing results).
+	[Fact]
+	public void DataMatchButtonStaysHiddenWhileTheDataMatchIsShut()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_CommonMenu menu = ToCommonMenu(run);
+			Assert.True(QuestMng.instance.isTrainingTutorailEnd());
+			Assert.Equal(0, (int)GameContext.instance.mUserData.mDatamatchAvailable);
+			Assert.False(menu.buttonVsDataMode_.gameObject.activeSelf);
+		}
+	}
 }
