@@ -153,6 +153,7 @@ public class BootLoad : MonoBehaviour
 		adjustCamera();
 		AssetBundleManager assetBundleManager = AssetBundleManager.instance();
 		assetBundleManager.initialize();
+		InAppBilling.initialize();
 
 		message_.gameObject.SetActive(false);
 		textProgress_.gameObject.SetActive(false);

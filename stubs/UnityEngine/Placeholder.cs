@@ -81,16 +81,24 @@ namespace UnityEngine
 			}
 		}
 
+		// Unity keeps an array or list of a type it doesn't serialize (a plain class without [Serializable]) as the
+		// field's initializer left it.
+		static bool Serializable(Type element)
+		{
+			return element.IsPrimitive || element.IsEnum || element == typeof(string) || typeof(Object).IsAssignableFrom(element)
+				|| element.Assembly == typeof(Object).Assembly || element.IsSerializable;
+		}
+
 		static object Make(Type type, string name, GameObject owner, int depth)
 		{
 			if (type == typeof(string)) {
 				return "";
 			}
 			if (type.IsArray) {
-				return Array.CreateInstance(type.GetElementType(), 0);
+				return Serializable(type.GetElementType()) ? Array.CreateInstance(type.GetElementType(), 0) : null;
 			}
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
-				return Activator.CreateInstance(type);
+				return Serializable(type.GetGenericArguments()[0]) ? Activator.CreateInstance(type) : null;
 			}
 			bool component = typeof(Component).IsAssignableFrom(type);
 			Component live;
