@@ -108,4 +108,28 @@ public class ShopTests
 			Assert.Equal(5, menu.mUserLimitNum);
 		}
 	}
+
+	// Carrots (CP) are bought with real money: the purchase limit is asked of the server, then the billing,
+	// which answers unpaid (no inventory), so nothing is bought and no carrot is added.
+	[Fact]
+	public void BuyingCarrotsAsksTheLimitAndTheUnpaidBillingBuysNothing()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_Shop shop = ToShop(run);
+			Assert.True(GameRun.RunUntil(() => shop.NumSRAHorses == 150), "shop data fetched");
+			UserData user = GameContext.instance.mUserData;
+			ShoppingMenu menu = GpForDp(user);
+			menu.mCategory = 0;
+			menu.mBuy.mObjectType = (ushort)OBJECT_TYPE.CP;
+			menu.mBuy.mNum = 100;
+			uint carrots = user.mGamePoint.mCP;
+			shop.OnClickBuy(menu);
+			Assert.True(UIManager.instance.blockInput);
+			Assert.True(GameRun.RunUntil(() => !UIManager.instance.blockInput), "limit checked");
+			Assert.False(InAppBilling.isSupported());
+			GameRun.RunUntil(() => false, 0.5);
+			Assert.Equal(carrots, user.mGamePoint.mCP);
+			Assert.Null(GameRun.Find<CommonDialog>());
+		}
+	}
 }
