@@ -70,7 +70,16 @@ namespace UnityEngine
 					continue;
 				}
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.IsInitOnly || !Object.IsSerialized(f) || f.GetValue(target) != null) {
+					if (f.IsInitOnly || !Object.IsSerialized(f)) {
+						continue;
+					}
+					object old = f.GetValue(target);
+					if (old != null) {
+						// a serializable class that the initializer made holds what the scene gives its fields
+						Type ot = old.GetType();
+						if (ot.IsClass && ot.IsSerializable && !(old is Object) && ot.Assembly != typeof(object).Assembly && !(old is Delegate) && !(old is Array) && depth > 0) {
+							Fill(old, owner, depth - 1);
+						}
 						continue;
 					}
 					object v = Make(f.FieldType, f.Name, owner, depth);

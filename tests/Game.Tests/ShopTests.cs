@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using _NetTask;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -22,24 +23,43 @@ public class ShopTests
 		return objects;
 	}
 
-	// The main menu, with what the blank scenes lack and the shop needs: the common menu's movers and the
-	// shop's category panels (the scenes would hold them).
+	// A scene of the area as the player builds it, with what the blank scene lacks and the scene would hold:
+	// its arrays of objects (menu items, panels and their lists), six blank scene objects each, and named objects.
+	static void SceneWithArrays<T>(GameContext.Scene scene, params string[] objects) where T : Component
+	{
+		SceneManager.Register(GameContext.LevelName[(int)scene], () => {
+			GameObject root = new GameObject(GameContext.SceneRootName[(int)scene].Substring(1));
+			foreach (string name in objects) {
+				new GameObject(name);
+			}
+			T script = root.AddComponent<T>();
+			foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public)) {
+				Type element = f.FieldType.GetElementType();
+				if (f.FieldType.IsArray && (element == typeof(GameObject) || typeof(Component).IsAssignableFrom(element))) {
+					GameObject[] blank = SceneObjects(root, f.Name, 6);
+					Array array = Array.CreateInstance(element, 6);
+					for (int i = 0; i < 6; i++) {
+						if (f.Name == "menuItems_") {
+							blank[i].GetComponent<UIListItemContainer>();	// a menu item is a list item
+						}
+						array.SetValue(element == typeof(GameObject) ? (object)blank[i] : blank[i].GetComponent(element), i);
+					}
+					f.SetValue(script, array);
+				}
+			}
+		});
+	}
+
+	// The main menu, with the common menu's movers that the blank scene lacks.
 	static void ToMainMenu(GameRun run)
 	{
 		run.ToMainMenu();
 		Assert.True(GameRun.RunUntil(() => Scene_CommonMenu.find() != null && GameObject.Find("/buttonShop_") != null), "common menu");
 		Scene_CommonMenu menu = Scene_CommonMenu.find();
 		menu.mover_ = SceneObjects(menu.gameObject, "mover", 5);
-		SceneManager.Register(GameContext.LevelName[(int)GameContext.Scene.Shop], () => {
-			GameObject root = new GameObject(GameContext.SceneRootName[(int)GameContext.Scene.Shop].Substring(1));
-			Scene_Shop shop = root.AddComponent<Scene_Shop>();
-			shop.panels_ = SceneObjects(root, "panel", 6);
-			shop.menuItems_ = SceneObjects(root, "menuItem", 6);
-			shop.panelScrolls_ = new UIScrollList[6];
-			for (int i = 0; i < 6; i++) {
-				shop.panelScrolls_[i] = shop.panels_[i].GetComponent<UIScrollList>();
-			}
-		});
+		SceneWithArrays<Scene_Shop>(GameContext.Scene.Shop);
+		SceneWithArrays<Scene_Gatcha>(GameContext.Scene.Gatcha, "banner_gacha_noah");
+		SceneWithArrays<Scene_Item>(GameContext.Scene.Item);
 	}
 
 	static Scene_Shop ToShop(GameRun run)
@@ -130,6 +150,50 @@ public class ShopTests
 			GameRun.RunUntil(() => false, 0.5);
 			Assert.Equal(carrots, user.mGamePoint.mCP);
 			Assert.Null(GameRun.Find<CommonDialog>());
+		}
+	}
+
+	// A draw of a gacha that costs ten DP: the scene shows it as a lottery, its buy button opens the
+	// sequence, the confirmation sends DrawGatcha and the reply counts the user's draw.
+	[Fact]
+	public void GachaDrawSendsDrawGatchaAndCountsTheDraw()
+	{
+		using (GameRun run = new GameRun()) {
+			ToMainMenu(run);
+			UserData user = GameContext.instance.mUserData;
+			GatchaInfo info = new GatchaInfo();
+			info.mCategory = 3;
+			info.mBulkNum = 1;
+			info.mPay.mObjectType = (ushort)OBJECT_TYPE.DP;
+			info.mPay.mNum = 10;
+			user.mGatchaInfo = new GatchaInfo[] { info };
+			GatchaObjMenu prize = new GatchaObjMenu();
+			prize.mCategory = 3;
+			user.mGatchaObjMenu = new GatchaObjMenu[] { prize };
+			user.mGamePoint.mDP = 100;
+			GameContext.instance.mShopUpdateTime = DOCMTimeUtil.getLocalNow();	// the shop data just came
+			Assert.True(GameObject.Find("/buttonGatcha_").GetComponent<UIButton>().Tap());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Lottery>() != null), "lottery shown");
+			Lottery lottery = GameRun.Find<Lottery>();
+			((IScene_Gatcha)GameRun.Find<Scene_Gatcha>()).OnClickGatchaButton(lottery);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm dialog");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => info.mUserDrawCount == 1), "draw counted");
+		}
+	}
+
+	[Theory]
+	[InlineData(GameContext.Scene.Gatcha)]
+	[InlineData(GameContext.Scene.Item)]
+	[InlineData(GameContext.Scene.Box)]
+	public void Probe(GameContext.Scene scene)
+	{
+		using (GameRun run = new GameRun()) {
+			ToMainMenu(run);
+			System.Console.WriteLine("PROBE " + scene);
+			GameContext.loadSceneAdditive(scene);
+			GameRun.RunUntil(() => false, 3);
+			System.Console.WriteLine("PROBE END " + scene);
 		}
 	}
 }
