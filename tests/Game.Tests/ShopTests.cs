@@ -182,18 +182,29 @@ public class ShopTests
 		}
 	}
 
-	[Theory]
-	[InlineData(GameContext.Scene.Gatcha)]
-	[InlineData(GameContext.Scene.Item)]
-	[InlineData(GameContext.Scene.Box)]
-	public void Probe(GameContext.Scene scene)
+	// The shop's button to the item horses closes the shop and opens the item scene on its horse list.
+	[Fact]
+	public void ItemHorsesOpenFromTheShop()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_Shop shop = ToShop(run);
+			Assert.True(GameRun.RunUntil(() => shop.NumSRAHorses == 150), "shop data fetched");
+			Assert.True(shop.buttonMoveToItemHorse_.Tap());
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Item) && GameRun.Find<Scene_Item>() != null), "item scene");
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_Shop>() == null), "shop closed");
+		}
+	}
+
+	// The present box fetches its list and takes the server's count of presents.
+	[Fact]
+	public void BoxFetchesThePresents()
 	{
 		using (GameRun run = new GameRun()) {
 			ToMainMenu(run);
-			System.Console.WriteLine("PROBE " + scene);
-			GameContext.loadSceneAdditive(scene);
-			GameRun.RunUntil(() => false, 3);
-			System.Console.WriteLine("PROBE END " + scene);
+			GameContext.instance.mUserData.mPresentBoxNum = 3;
+			GameContext.instance.ChangeScene(GameContext.Scene.Box);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Box)), "box");
+			Assert.True(GameRun.RunUntil(() => GameContext.instance.mUserData.mPresentBoxNum == 0), "presents fetched");
 		}
 	}
 }
