@@ -153,32 +153,51 @@ public class ShopTests
 		}
 	}
 
-	// A draw of a gacha that costs ten DP: the scene shows it as a lottery, its buy button opens the
-	// sequence, the confirmation sends DrawGatcha and the reply counts the user's draw.
+	// The gacha scene from the main menu with one gacha of ten DP, shown as a lottery; gives its info.
+	static GatchaInfo ToGacha(GameRun run)
+	{
+		ToMainMenu(run);
+		UserData user = GameContext.instance.mUserData;
+		GatchaInfo info = new GatchaInfo();
+		info.mCategory = 3;
+		info.mBulkNum = 1;
+		info.mPay.mObjectType = (ushort)OBJECT_TYPE.DP;
+		info.mPay.mNum = 10;
+		user.mGatchaInfo = new GatchaInfo[] { info };
+		GatchaObjMenu prize = new GatchaObjMenu();
+		prize.mCategory = 3;
+		user.mGatchaObjMenu = new GatchaObjMenu[] { prize };
+		user.mGamePoint.mDP = 100;
+		GameContext.instance.mShopUpdateTime = DOCMTimeUtil.getLocalNow();	// the shop data just came
+		Assert.True(GameObject.Find("/buttonGatcha_").GetComponent<UIButton>().Tap());
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Lottery>() != null), "lottery shown");
+		return info;
+	}
+
+	// A draw: the lottery's buy opens the sequence, the confirmation sends DrawGatcha and the reply
+	// counts the user's draw.
 	[Fact]
 	public void GachaDrawSendsDrawGatchaAndCountsTheDraw()
 	{
 		using (GameRun run = new GameRun()) {
-			ToMainMenu(run);
-			UserData user = GameContext.instance.mUserData;
-			GatchaInfo info = new GatchaInfo();
-			info.mCategory = 3;
-			info.mBulkNum = 1;
-			info.mPay.mObjectType = (ushort)OBJECT_TYPE.DP;
-			info.mPay.mNum = 10;
-			user.mGatchaInfo = new GatchaInfo[] { info };
-			GatchaObjMenu prize = new GatchaObjMenu();
-			prize.mCategory = 3;
-			user.mGatchaObjMenu = new GatchaObjMenu[] { prize };
-			user.mGamePoint.mDP = 100;
-			GameContext.instance.mShopUpdateTime = DOCMTimeUtil.getLocalNow();	// the shop data just came
-			Assert.True(GameObject.Find("/buttonGatcha_").GetComponent<UIButton>().Tap());
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<Lottery>() != null), "lottery shown");
-			Lottery lottery = GameRun.Find<Lottery>();
-			((IScene_Gatcha)GameRun.Find<Scene_Gatcha>()).OnClickGatchaButton(lottery);
+			GatchaInfo info = ToGacha(run);
+			((IScene_Gatcha)GameRun.Find<Scene_Gatcha>()).OnClickGatchaButton(GameRun.Find<Lottery>());
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm dialog");
 			GameRun.Find<CommonDialog>().OnClickButton1();
 			Assert.True(GameRun.RunUntil(() => info.mUserDrawCount == 1), "draw counted");
+		}
+	}
+
+	// The lottery's list button shows its prize list, and closing it ends the sequence without a draw.
+	[Fact]
+	public void LotteryListShowsThePrizes()
+	{
+		using (GameRun run = new GameRun()) {
+			GatchaInfo info = ToGacha(run);
+			((IScene_Gatcha)GameRun.Find<Scene_Gatcha>()).OnClickGatchaListButton(GameRun.Find<Lottery>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<LotteryList>() != null), "prize list");
+			Assert.Null(GameRun.Find<CommonDialog>());
+			Assert.Equal(0u, info.mUserDrawCount);
 		}
 	}
 
