@@ -5,8 +5,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The shop area: buying with in-game currency, real money (billing answers unpaid), gacha, items, passports,
-// lotteries, each from the main menu against the server stand-in.
+// The shop area: buying with in-game currency, real money (billing answers unpaid), gacha and its lotteries,
+// item horses and the present box, each from the main menu against the server stand-in.
 [Collection("Engine")]
 public class ShopTests
 {
