@@ -74,7 +74,16 @@ namespace UnityEngine
 					continue;
 				}
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.IsInitOnly || !Object.IsSerialized(f) || f.GetValue(target) != null) {
+					if (f.IsInitOnly || !Object.IsSerialized(f)) {
+						continue;
+					}
+					object old = f.GetValue(target);
+					if (old != null) {
+						// a serializable class that the initializer made holds what the scene gives its fields
+						Type ot = old.GetType();
+						if (ot.IsClass && ot.IsSerializable && !(old is Object) && ot.Assembly != typeof(object).Assembly && !(old is Delegate) && !(old is Array) && depth > 0) {
+							Fill(old, owner, depth - 1);
+						}
 						continue;
 					}
 					object v = Make(f.FieldType, f.Name, owner, depth);
@@ -85,16 +94,24 @@ namespace UnityEngine
 			}
 		}
 
+		// Unity keeps an array or list of a type it doesn't serialize (a plain class without [Serializable]) as the
+		// field's initializer left it.
+		static bool Serializable(Type element)
+		{
+			return element.IsPrimitive || element.IsEnum || element == typeof(string) || typeof(Object).IsAssignableFrom(element)
+				|| element.Assembly == typeof(Object).Assembly || element.IsSerializable;
+		}
+
 		static object Make(Type type, string name, GameObject owner, int depth)
 		{
 			if (type == typeof(string)) {
 				return "";
 			}
 			if (type.IsArray) {
-				return Array.CreateInstance(type.GetElementType(), 0);
+				return Serializable(type.GetElementType()) ? Array.CreateInstance(type.GetElementType(), 0) : null;
 			}
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
-				return Activator.CreateInstance(type);
+				return Serializable(type.GetGenericArguments()[0]) ? Activator.CreateInstance(type) : null;
 			}
 			bool component = typeof(Component).IsAssignableFrom(type);
 			Component live;
