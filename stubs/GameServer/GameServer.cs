@@ -71,6 +71,7 @@ public class GameServer
 			}
 		} catch (SocketException) {
 		} catch (ObjectDisposedException) {
+		} catch (InvalidOperationException) {	// stopped before this thread first listened
 		}
 	}
 

@@ -36,6 +36,15 @@ public static class Program
 		{ "VsChoice", "Scene_Choice" },
 		{ "VsSelect", "Scene_RaseSelectVsData" },
 		{ "VsHorseEntry", "Scene_VsDataHorseEntry" },
+		{ "MixHorseSelect", "MixHorseSelect" },
+		{ "MixHorse", "MixHorse" },
+		{ "Ouen", "Ouen" },
+	};
+
+	// Scenes that the game loads by their own name (Scene_Farm's sequences): scene, root object, script.
+	static readonly string[][] sSubScenes = {
+		new string[] { "Scene_Breed", "Breed", "SeqBreeding" },
+		new string[] { "Scene_Stalk", "Stalk", "SeqStalking" },
 	};
 
 	public static void Main(string[] args)
@@ -118,6 +127,10 @@ public static class Program
 					((Scene_Boot)scene).m_ServerAddr = server;
 				}
 			});
+		}
+		foreach (string[] sub in sSubScenes) {
+			string[] s = sub;
+			SceneManager.Register(s[0], () => new GameObject(s[1]).AddComponent(typeof(GameContext).Assembly.GetType(s[2])));
 		}
 		SceneManager.LoadNow(FirstScene, LoadSceneMode.Single);
 	}
