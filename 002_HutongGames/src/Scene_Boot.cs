@@ -269,6 +269,7 @@ public class Scene_Boot : MonoBehaviour
 		}
 		loader.destroy();
 		Destroy(loader);
+		IconCaches.initialize();
 		GameContext.instance.ChangeScene(GameContext.Scene.Main);
 	}
 

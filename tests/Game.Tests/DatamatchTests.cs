@@ -49,4 +49,18 @@ public class DatamatchTests
 			Assert.Equal(_NetTask.SERVER_RESULT.SERVER_RESULT_OK, GameStatic.instance.vsDataParam.result_GetYellHistoryRepPacket.mServerResult.reply_code);
 		}
 	}
+
+	// A day's tab of the VS data asks the server for that day's results; the reply marks the tab chosen.
+	[Fact]
+	public void VsDataFetchesTheChosenDaysResults()
+	{
+		using (GameRun run = new GameRun()) {
+			To(run, GameContext.Scene.VsData);
+			Scene_VsData vsData = GameRun.Find<Scene_VsData>();
+			bool tapped = false;
+			Assert.True(GameRun.RunUntil(() => tapped || (tapped = !LevelLoader.exist() && vsData.buttonMonday_.Tap())), "tap");
+			Assert.True(GameRun.RunUntil(() => !vsData.buttonMonday_.controlIsEnabled), "monday chosen");
+			Assert.True(vsData.buttonTuesday_.controlIsEnabled);
+		}
+	}
 }
