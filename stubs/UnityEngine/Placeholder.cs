@@ -51,6 +51,10 @@ namespace UnityEngine
 		// The blank component that a placeholder object gives for GetComponent.
 		internal static Component Blank(GameObject go, Type type)
 		{
+			// Unity holds no bare Collider, only one of a shape: a blank box stands for it.
+			if (type == typeof(Collider)) {
+				type = typeof(BoxCollider);
+			}
 			Engine.sDefer++;
 			Component c;
 			try {

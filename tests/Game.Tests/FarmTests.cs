@@ -70,4 +70,30 @@ public class FarmTests
 			Assert.Null(GameRun.Find<SeqBreeding>());
 		}
 	}
+
+	// A foal still named "-" gets the name entry on the farm; its name goes to the server and the reply closes it.
+	[Fact]
+	public void FoalIsNamedOnTheFarm()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			_NetTask.HorseData foal = new _NetTask.HorseData();
+			foal.mUniqueID = 77;
+			foal.mName = "-";
+			GameContext.instance.mUserData.mHorseData = new _NetTask.HorseData[] { foal };
+			GameContext.instance.ChangeScene(GameContext.Scene.Farm);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<BreedingNameEntry>() != null), "name entry");
+			BreedingNameEntry entry = GameRun.Find<BreedingNameEntry>();
+			// an empty name is refused with the game's dialog and sends nothing
+			entry.setName("");
+			TapWhenReady(entry.button_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "empty name dialog");
+			GameRun.RunUntil(() => false, 0.3);
+			Assert.NotNull(entry);
+			Object.Destroy(GameRun.Find<CommonDialog>().gameObject);
+			entry.setName("ミライ");
+			TapWhenReady(entry.button_);
+			Assert.True(GameRun.RunUntil(() => entry == null), "named");
+		}
+	}
 }
