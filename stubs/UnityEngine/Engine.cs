@@ -90,6 +90,7 @@ namespace UnityEngine
 			sCoroutines.Clear();
 			sInvokes.Clear();
 			sDestroys.Clear();
+			Resources.Reset();
 		}
 
 		// The player's quit: OnApplicationQuit to every script.

@@ -40,6 +40,12 @@ namespace UnityEngine
 			return asset;
 		}
 
+		// Forgets the loaded assets (Engine.Reset: a new start reads the files again).
+		internal static void Reset()
+		{
+			sLoaded.Clear();
+		}
+
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			AsyncOperation op = new AsyncOperation();
