@@ -39,6 +39,9 @@ public static class Program
 		{ "VsHorseEntry", "Scene_VsDataHorseEntry" },
 		{ "RaceMain", "Scene_RaceBefore" },
 		{ "Achievement", "AchieveCommon" },
+		{ "MixHorseSelect", "MixHorseSelect" },
+		{ "MixHorse", "MixHorse" },
+		{ "Ouen", "Ouen" },
 	};
 
 	// Objects of a scene, besides its root, that the game's scripts find by path or tag: level, path, script.
@@ -46,6 +49,14 @@ public static class Program
 		{ "Main", "Main Camera", typeof(Camera) },
 		{ "Main", "MapManagerPrefab", typeof(MapManagerScript) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
+	};
+
+	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
+	// scene, root object, script.
+	static readonly string[][] sSubScenes = {
+		new string[] { "Scene_Breed", "Breed", "SeqBreeding" },
+		new string[] { "Scene_Stalk", "Stalk", "SeqStalking" },
+		new string[] { "Scene_RaceMain", "RaceModeCtrl", "RaceModeCtrl" },
 	};
 
 	public static void Main(string[] args)
@@ -147,8 +158,10 @@ public static class Program
 				}
 			});
 		}
-		// The race itself: the scene that Scene_RaceBefore loads by its file name.
-		SceneManager.Register("Scene_RaceMain", () => new GameObject("RaceModeCtrl").AddComponent<RaceModeCtrl>());
+		foreach (string[] sub in sSubScenes) {
+			string[] s = sub;
+			SceneManager.Register(s[0], () => new GameObject(s[1]).AddComponent(typeof(GameContext).Assembly.GetType(s[2])));
+		}
 		SceneManager.LoadNow(FirstScene, LoadSceneMode.Single);
 	}
 
