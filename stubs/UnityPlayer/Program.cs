@@ -36,6 +36,8 @@ public static class Program
 		{ "VsChoice", "Scene_Choice" },
 		{ "VsSelect", "Scene_RaseSelectVsData" },
 		{ "VsHorseEntry", "Scene_VsDataHorseEntry" },
+		{ "Communication", "CommSceneScript" },
+		{ "Ranking", "RankingView" },
 	};
 
 	public static void Main(string[] args)

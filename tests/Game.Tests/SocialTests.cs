@@ -1,0 +1,123 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The social area: the friends screen (list, search, messages), a friend's info, the profile, the
+// communication scene and the rankings, from the main menu against the server stand-in.
+[Collection("Engine")]
+public class SocialTests
+{
+	// What the main menu's scene would hold: its movers and the friends screen's scroll lists (a blank
+	// scene gives empty arrays).
+	static void FillScene()
+	{
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null), "common menu");
+		Scene_CommonMenu menu = GameRun.Find<Scene_CommonMenu>();
+		menu.mover_ = new GameObject[5];
+		for (int i = 0; i < menu.mover_.Length; i++) {
+			menu.mover_[i] = new GameObject("mover" + i);
+		}
+	}
+
+	static Scene_InfoFriend OpenFriends()
+	{
+		FillScene();
+		Assert.True(GameRun.Find<Scene_CommonMenu>().buttonFriendList_.Tap());
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_InfoFriend>() != null), "friends screen");
+		Scene_InfoFriend friends = GameRun.Find<Scene_InfoFriend>();
+		friends.scrolls_ = new UIScrollList[5];
+		for (int i = 0; i < friends.scrolls_.Length; i++) {
+			friends.scrolls_[i] = Placeholder.Asset("scroll" + i).GetComponent<UIScrollList>();
+		}
+		Engine.Step(1f / 30f);
+		return friends;
+	}
+
+	[Fact]
+	public void FriendButtonOpensTheFriendsScreen()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			Assert.True(GameRun.Loaded(GameContext.Scene.InfoFriend));
+			Assert.Equal("0", friends.numFriends_.Text);
+			Assert.Equal("/" + GameContext.instance.getMaxFriends(), friends.numFriendsMax_.Text);
+		}
+	}
+
+	// A tab of the friends screen, wired as the screen wires its tabs (they are scene data), and pressed.
+	static void TapTab(Scene_InfoFriend friends, Scene_InfoFriend.Panel panel)
+	{
+		UIPanelTab tab = new GameObject("tab").AddComponent<UIPanelTab>();
+		tab.panelManager = friends.panelManager_;
+		tab.panel = new GameObject("panel").AddComponent<UIPanel>();
+		tab.panel.index = (int)panel;
+		tab.SetValueChangedDelegate((EZValueChangedDelegate)System.Delegate.CreateDelegate(typeof(EZValueChangedDelegate), friends, "OnClickPanelTab"));
+		Assert.True(tab.Tap());
+	}
+
+	[Fact]
+	public void SearchByNameShowsTheServersAnswer()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			TapTab(friends, Scene_InfoFriend.Panel.Search);
+			friends.textFieldSearch_.Text = "rival";
+			Assert.True(friends.buttonSearch_.Tap());
+			Assert.NotNull(GameRun.Find<SeqSearchFriend>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqSearchFriend>() == null), "search answered");
+			CommonWarning warn = GameRun.Find<CommonWarning>();
+			Assert.True(warn.gameObject.activeSelf);
+			Assert.Equal(GameStatic.instance.getTable(GameStatic.TableID.CommonText).get(CommonWarning.MessageKey[(int)CommonWarning.KeyID.WarnSearch]), warn.text_.Text);
+		}
+	}
+
+	[Fact]
+	public void EmptySearchIsRefusedWithTheErrorDialog()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			friends.textFieldSearch_.Text = "";
+			Assert.True(friends.buttonSearch_.Tap());
+			Assert.Null(GameRun.Find<SeqSearchFriend>());
+			Assert.NotNull(GameRun.Find<CommonDialog>());
+		}
+	}
+
+	[Fact]
+	public void MessageTabFetchesTheMessages()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			TapTab(friends, Scene_InfoFriend.Panel.Message);
+			Assert.NotNull(GameRun.Find<SeqGetMessage>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqGetMessage>() == null), "messages answered");
+			Engine.Step(1f / 30f);
+			Assert.Equal(GameStatic.instance.getTable(GameStatic.TableID.CommonText).get(CommonWarning.MessageKey[(int)CommonWarning.KeyID.WarnMail]), GameRun.Find<CommonWarning>().text_.Text);
+		}
+	}
+
+	[Fact]
+	public void FriendInfoFetchesTheVisitingDataAndVisits()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			_NetTask.BravoData bravo = new _NetTask.BravoData();
+			bravo.mSendID = 77;
+			friends.OnClickVisit(bravo, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_NONE);
+			Scene_InfoFriend.FriendVisitingData data = default(Scene_InfoFriend.FriendVisitingData);
+			Assert.True(GameRun.RunUntil(() => friends.findVisitingData(77, out data)), "visiting data");
+			FriendInfoDialog dialog = GameRun.Find<FriendInfoDialog>();
+			Engine.Step(1f / 30f);
+			Assert.True(dialog.visit_.Tap());
+			CommonDialog confirm = GameRun.Find<CommonDialog>();
+			confirm.OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Friend)), "friend's farm");
+			Assert.Equal(GameContext.Scene.Friend, GameContext.instance.mCurrentScene);
+		}
+	}
+}
