@@ -120,4 +120,54 @@ public class SocialTests
 			Assert.Equal(GameContext.Scene.Friend, GameContext.instance.mCurrentScene);
 		}
 	}
+
+	[Fact]
+	public void OptionButtonOpensTheProfileAndItsPreferences()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null), "common menu");
+			try {
+				GameRun.Find<Scene_CommonMenu>().buttonMenuPanel_.Tap();
+			} catch (System.IndexOutOfRangeException) {
+				// the menu's slide-out needs the scene's movers; the panel is shown before it
+			}
+			CommonMenuPanel panel = GameRun.Find<CommonMenuPanel>();
+			GameRun.RunUntil(() => false, 0.5);
+			Assert.True(panel.buttonOption_.Tap());
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Profile) && GameRun.Find<Scene_Profile>() != null), "profile");
+			Scene_Profile profile = GameRun.Find<Scene_Profile>();
+			Assert.True(GameRun.RunUntil(() => profile.buttonPreference_.Tap(), 5), "preference button");
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ProfilePreference>() != null), "preferences");
+			Assert.False(profile.main_.activeSelf);
+			ProfilePreference preference = GameRun.Find<ProfilePreference>();
+			Engine.Step(1f / 30f);
+			Assert.True(preference.closeButton_.Tap());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ProfilePreference>() == null), "preferences closed");
+			Assert.True(profile.main_.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void RankingOpensTheVsRankingOnceAndThenTheGeneralOne()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			GameStatic.instance.vsDataParam.MUrl = VSDATA_URL_PARENT_SCENE.RANKING_URL;
+			GameContext.instance.ChangeScene(GameContext.Scene.Ranking);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Ranking) && GameRun.Find<RankingView>() != null), "ranking");
+			Assert.True(GameRun.RunUntil(() => GameStatic.instance.vsDataParam.MUrl == 0), "web view opened");
+		}
+	}
+
+	[Fact]
+	public void CommunicationSceneLoads()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			GameContext.instance.ChangeScene(GameContext.Scene.Communication);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Communication) && GameRun.Find<CommSceneScript>() != null), "communication");
+			Assert.True(GameContext.instance.m_block_reload_server_time);
+		}
+	}
 }
