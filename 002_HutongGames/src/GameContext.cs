@@ -328,6 +328,7 @@ public class GameContext : MonoBehaviour
 		loadTable("RaceProgramData", false, mRaceParam.RaceProgramInit);
 		loadTable("RelianceValueData", false, mRelianceVal.RelianceValueInit);
 		loadTable("CommonDialogData", false, mCommonDialogDB.load);
+		IconCaches.initialize();
 
 		if (mAudioDB == null) {
 			mAudioDB = GetComponent<AudioDB>();

@@ -170,4 +170,48 @@ public class SocialTests
 			Assert.True(GameContext.instance.m_block_reload_server_time);
 		}
 	}
+
+	static _NetTask.FriendData Rival(_NetTask.FRIEND_STATUS status)
+	{
+		_NetTask.FriendData rival = new _NetTask.FriendData();
+		rival.mUserID = 88;
+		rival.mUserName = "rival";
+		rival.mFriendStatus = status;
+		return rival;
+	}
+
+	[Fact]
+	public void RequestToBeFriendsIsSentAndKept()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			GameRun.RunUntil(() => false, 0.3);
+			friends.OnRequestBeFriend(Rival(_NetTask.FRIEND_STATUS.FRIEND_STATUS_NONE), _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_FROM_SEARCH_DEFAULT);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => System.Array.Exists(GameContext.instance.mUserData.mFriendData, f => f != null && f.mUserID == 88)), "request sent");
+			_NetTask.FriendData kept = System.Array.Find(GameContext.instance.mUserData.mFriendData, f => f != null && f.mUserID == 88);
+			Assert.Equal(_NetTask.FRIEND_STATUS.FRIEND_STATUS_REQUEST, kept.mFriendStatus);
+			Assert.Equal("rival", kept.mUserName);
+		}
+	}
+
+	[Fact]
+	public void DeletingAFriendAsksTheServerAndEmptiesTheList()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			_NetTask.FriendData rival = Rival(_NetTask.FRIEND_STATUS.FRIEND_STATUS_CONFIRMED);
+			new _NetTask.DataSyncHelper(GameContext.instance.mUserData).UpdateFriendData(rival);
+			Scene_InfoFriend friends = OpenFriends();
+			GameRun.RunUntil(() => false, 0.3);
+			Assert.Equal("1", friends.numFriends_.Text);
+			friends.OnClickDelete(rival);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => friends.numFriends_.Text == "0"), "deleted");
+			Assert.Equal(0, GameContext.instance.getNumFriends());
+		}
+	}
 }
