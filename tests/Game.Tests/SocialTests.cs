@@ -214,4 +214,29 @@ public class SocialTests
 			Assert.Equal(0, GameContext.instance.getNumFriends());
 		}
 	}
+
+	[Fact]
+	public void BravoWithACommentIsSentAndTheCommentKept()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			_NetTask.BravoData bravo = new _NetTask.BravoData();
+			bravo.mSendID = 77;
+			friends.OnClickVisit(bravo, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_NONE);
+			Scene_InfoFriend.FriendVisitingData data = default(Scene_InfoFriend.FriendVisitingData);
+			Assert.True(GameRun.RunUntil(() => friends.findVisitingData(77, out data)), "visiting data");
+			FriendInfoDialog dialog = GameRun.Find<FriendInfoDialog>();
+			Engine.Step(1f / 30f);
+			Assert.True(dialog.sendBravo_.Tap());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqBravo>() != null), "bravo");
+			SeqBravo seq = GameRun.Find<SeqBravo>();
+			GameRun.RunUntil(() => false, 0.5);
+			seq.textField_.Text = "nice run";
+			Assert.True(seq.ok_.Tap());
+			string key = GameStatic.getPrefKey(GameStatic.PrefKey.LastComment);
+			Assert.True(GameRun.RunUntil(() => PlayerPrefs.GetString(key, "") != ""), "bravo sent");
+			Assert.Equal("nice run", System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(PlayerPrefs.GetString(key, ""))));
+		}
+	}
 }
