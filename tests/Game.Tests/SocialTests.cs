@@ -239,4 +239,31 @@ public class SocialTests
 			Assert.Equal("nice run", System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(PlayerPrefs.GetString(key, ""))));
 		}
 	}
+
+	[Fact]
+	public void AcceptingAFriendRequestMakesAFriend()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			TapTab(friends, Scene_InfoFriend.Panel.Message);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqGetMessage>() == null), "messages answered");
+			GameRun.RunUntil(() => false, 0.3);
+			_NetTask.MessageHeader request = new _NetTask.MessageHeader();
+			request.mMessageID = 5;
+			request.mFrom = 99;
+			request.mFromUserName = "rider";
+			request.mMessageType = _NetTask.MESSAGE_TYPE.REQUEST_BE_MY_FRIEND;
+			_NetTask.UserData user = GameContext.instance.mUserData;
+			user.mMessageHeaders = new _NetTask.MessageHeader[] { request };
+			user.mMessageHeadersLen = 1;
+			friends.OnClickReplyMessage(request, _NetTask.MESSAGE_TYPE.REPLY_BE_MY_FRIEND_OK);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameContext.instance.getNumFriends() == 1), "accepted");
+			_NetTask.FriendData friend = System.Array.Find(user.mFriendData, f => f != null && f.mUserID == 99);
+			Assert.Equal(_NetTask.FRIEND_STATUS.FRIEND_STATUS_CONFIRMED, friend.mFriendStatus);
+			Assert.Equal("rider", friend.mUserName);
+		}
+	}
 }
