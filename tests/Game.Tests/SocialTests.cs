@@ -266,4 +266,24 @@ public class SocialTests
 			Assert.Equal("rider", friend.mUserName);
 		}
 	}
+
+	[Fact]
+	public void TweetThatIsNotPostedEndsInTheErrorDialogAndAFailedResult()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			// as the race's winning act opens it
+			GameObject obj = Object.Instantiate(Placeholder.Asset("twitterDialog"));
+			SeqTwitter seq = obj.GetComponent<SeqTwitter>();
+			bool? result = null;
+			seq.set("won the race", success => result = success);
+			Engine.Step(1f / 30f);
+			Assert.True(seq.ok_.Tap());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "error dialog");
+			Assert.Null(result);
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => result != null), "result");
+			Assert.False(result.Value);
+		}
+	}
 }
