@@ -286,4 +286,26 @@ public class SocialTests
 			Assert.False(result.Value);
 		}
 	}
+
+	[Fact]
+	public void RequestWithAFullFriendListIsRefused()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			_NetTask.DataSyncHelper sync = new _NetTask.DataSyncHelper(GameContext.instance.mUserData);
+			for (uint id = 1000; GameContext.instance.getNumFriends() < GameContext.instance.getMaxFriends(); id++) {
+				_NetTask.FriendData friend = Rival(_NetTask.FRIEND_STATUS.FRIEND_STATUS_CONFIRMED);
+				friend.mUserID = id;
+				sync.UpdateFriendData(friend);
+			}
+			Scene_InfoFriend friends = OpenFriends();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<FriendListEntry>() != null), "list");
+			GameRun.RunUntil(() => false, 0.3);
+			friends.OnRequestBeFriend(Rival(_NetTask.FRIEND_STATUS.FRIEND_STATUS_NONE), _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_FROM_SEARCH_DEFAULT);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "warning");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<FriendRequestBeFriend>() == null), "closed");
+			Assert.False(System.Array.Exists(GameContext.instance.mUserData.mFriendData, f => f != null && f.mUserID == 88));
+		}
+	}
 }
