@@ -194,6 +194,8 @@ public class SocialTests
 			_NetTask.FriendData kept = System.Array.Find(GameContext.instance.mUserData.mFriendData, f => f != null && f.mUserID == 88);
 			Assert.Equal(_NetTask.FRIEND_STATUS.FRIEND_STATUS_REQUEST, kept.mFriendStatus);
 			Assert.Equal("rival", kept.mUserName);
+			// the friend's icon is fetched in the background: let it end before the run stops
+			GameRun.RunUntil(() => !IconCacheUpdater.exist(), 3);
 		}
 	}
 
@@ -222,10 +224,10 @@ public class SocialTests
 			run.ToMainMenu();
 			Scene_InfoFriend friends = OpenFriends();
 			_NetTask.BravoData bravo = new _NetTask.BravoData();
-			bravo.mSendID = 77;
+			bravo.mSendID = 78;
 			friends.OnClickVisit(bravo, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_NONE);
 			Scene_InfoFriend.FriendVisitingData data = default(Scene_InfoFriend.FriendVisitingData);
-			Assert.True(GameRun.RunUntil(() => friends.findVisitingData(77, out data)), "visiting data");
+			Assert.True(GameRun.RunUntil(() => friends.findVisitingData(78, out data)), "visiting data");
 			FriendInfoDialog dialog = GameRun.Find<FriendInfoDialog>();
 			Engine.Step(1f / 30f);
 			Assert.True(dialog.sendBravo_.Tap());
@@ -264,6 +266,8 @@ public class SocialTests
 			_NetTask.FriendData friend = System.Array.Find(user.mFriendData, f => f != null && f.mUserID == 99);
 			Assert.Equal(_NetTask.FRIEND_STATUS.FRIEND_STATUS_CONFIRMED, friend.mFriendStatus);
 			Assert.Equal("rider", friend.mUserName);
+			// the friend's icon is fetched in the background: let it end before the run stops
+			GameRun.RunUntil(() => !IconCacheUpdater.exist(), 3);
 		}
 	}
 
