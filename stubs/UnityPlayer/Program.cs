@@ -42,6 +42,8 @@ public static class Program
 		{ "MixHorseSelect", "MixHorseSelect" },
 		{ "MixHorse", "MixHorse" },
 		{ "Ouen", "Ouen" },
+		{ "Communication", "CommSceneScript" },
+		{ "Ranking", "RankingView" },
 	};
 
 	// Objects of a scene, besides its root, that the game's scripts find by path or tag: level, path, script.

@@ -1,0 +1,315 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The social area: the friends screen (list, search, messages), a friend's info, the profile, the
+// communication scene and the rankings, from the main menu against the server stand-in.
+[Collection("Engine")]
+public class SocialTests
+{
+	// What the main menu's scene would hold: its movers and the friends screen's scroll lists (a blank
+	// scene gives empty arrays).
+	static void FillScene()
+	{
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null), "common menu");
+		Scene_CommonMenu menu = GameRun.Find<Scene_CommonMenu>();
+		menu.mover_ = new GameObject[5];
+		for (int i = 0; i < menu.mover_.Length; i++) {
+			menu.mover_[i] = new GameObject("mover" + i);
+		}
+	}
+
+	static Scene_InfoFriend OpenFriends()
+	{
+		FillScene();
+		Assert.True(GameRun.Find<Scene_CommonMenu>().buttonFriendList_.Tap());
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_InfoFriend>() != null), "friends screen");
+		Scene_InfoFriend friends = GameRun.Find<Scene_InfoFriend>();
+		friends.scrolls_ = new UIScrollList[5];
+		for (int i = 0; i < friends.scrolls_.Length; i++) {
+			friends.scrolls_[i] = Placeholder.Asset("scroll" + i).GetComponent<UIScrollList>();
+		}
+		Engine.Step(1f / 30f);
+		return friends;
+	}
+
+	[Fact]
+	public void FriendButtonOpensTheFriendsScreen()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			Assert.True(GameRun.Loaded(GameContext.Scene.InfoFriend));
+			Assert.Equal("0", friends.numFriends_.Text);
+			Assert.Equal("/" + GameContext.instance.getMaxFriends(), friends.numFriendsMax_.Text);
+		}
+	}
+
+	// A tab of the friends screen, wired as the screen wires its tabs (they are scene data), and pressed.
+	static void TapTab(Scene_InfoFriend friends, Scene_InfoFriend.Panel panel)
+	{
+		UIPanelTab tab = new GameObject("tab").AddComponent<UIPanelTab>();
+		tab.panelManager = friends.panelManager_;
+		tab.panel = new GameObject("panel").AddComponent<UIPanel>();
+		tab.panel.index = (int)panel;
+		tab.SetValueChangedDelegate((EZValueChangedDelegate)System.Delegate.CreateDelegate(typeof(EZValueChangedDelegate), friends, "OnClickPanelTab"));
+		Assert.True(tab.Tap());
+	}
+
+	[Fact]
+	public void SearchByNameShowsTheServersAnswer()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			TapTab(friends, Scene_InfoFriend.Panel.Search);
+			friends.textFieldSearch_.Text = "rival";
+			Assert.True(friends.buttonSearch_.Tap());
+			Assert.NotNull(GameRun.Find<SeqSearchFriend>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqSearchFriend>() == null), "search answered");
+			CommonWarning warn = GameRun.Find<CommonWarning>();
+			Assert.True(warn.gameObject.activeSelf);
+			Assert.Equal(GameStatic.instance.getTable(GameStatic.TableID.CommonText).get(CommonWarning.MessageKey[(int)CommonWarning.KeyID.WarnSearch]), warn.text_.Text);
+		}
+	}
+
+	[Fact]
+	public void EmptySearchIsRefusedWithTheErrorDialog()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			friends.textFieldSearch_.Text = "";
+			Assert.True(friends.buttonSearch_.Tap());
+			Assert.Null(GameRun.Find<SeqSearchFriend>());
+			Assert.NotNull(GameRun.Find<CommonDialog>());
+		}
+	}
+
+	[Fact]
+	public void MessageTabFetchesTheMessages()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			TapTab(friends, Scene_InfoFriend.Panel.Message);
+			Assert.NotNull(GameRun.Find<SeqGetMessage>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqGetMessage>() == null), "messages answered");
+			Engine.Step(1f / 30f);
+			Assert.Equal(GameStatic.instance.getTable(GameStatic.TableID.CommonText).get(CommonWarning.MessageKey[(int)CommonWarning.KeyID.WarnMail]), GameRun.Find<CommonWarning>().text_.Text);
+		}
+	}
+
+	[Fact]
+	public void FriendInfoFetchesTheVisitingDataAndVisits()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			_NetTask.BravoData bravo = new _NetTask.BravoData();
+			bravo.mSendID = 77;
+			friends.OnClickVisit(bravo, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_NONE);
+			Scene_InfoFriend.FriendVisitingData data = default(Scene_InfoFriend.FriendVisitingData);
+			Assert.True(GameRun.RunUntil(() => friends.findVisitingData(77, out data)), "visiting data");
+			FriendInfoDialog dialog = GameRun.Find<FriendInfoDialog>();
+			Engine.Step(1f / 30f);
+			Assert.True(dialog.visit_.Tap());
+			CommonDialog confirm = GameRun.Find<CommonDialog>();
+			confirm.OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Friend)), "friend's farm");
+			Assert.Equal(GameContext.Scene.Friend, GameContext.instance.mCurrentScene);
+		}
+	}
+
+	[Fact]
+	public void OptionButtonOpensTheProfileAndItsPreferences()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null), "common menu");
+			try {
+				GameRun.Find<Scene_CommonMenu>().buttonMenuPanel_.Tap();
+			} catch (System.IndexOutOfRangeException) {
+				// the menu's slide-out needs the scene's movers; the panel is shown before it
+			}
+			CommonMenuPanel panel = GameRun.Find<CommonMenuPanel>();
+			GameRun.RunUntil(() => false, 0.5);
+			Assert.True(panel.buttonOption_.Tap());
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Profile) && GameRun.Find<Scene_Profile>() != null), "profile");
+			Scene_Profile profile = GameRun.Find<Scene_Profile>();
+			Assert.True(GameRun.RunUntil(() => profile.buttonPreference_.Tap(), 5), "preference button");
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ProfilePreference>() != null), "preferences");
+			Assert.False(profile.main_.activeSelf);
+			ProfilePreference preference = GameRun.Find<ProfilePreference>();
+			Engine.Step(1f / 30f);
+			Assert.True(preference.closeButton_.Tap());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ProfilePreference>() == null), "preferences closed");
+			Assert.True(profile.main_.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void RankingOpensTheVsRankingOnceAndThenTheGeneralOne()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			GameStatic.instance.vsDataParam.MUrl = VSDATA_URL_PARENT_SCENE.RANKING_URL;
+			GameContext.instance.ChangeScene(GameContext.Scene.Ranking);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Ranking) && GameRun.Find<RankingView>() != null), "ranking");
+			Assert.True(GameRun.RunUntil(() => GameStatic.instance.vsDataParam.MUrl == 0), "web view opened");
+		}
+	}
+
+	[Fact]
+	public void CommunicationSceneLoads()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			GameContext.instance.ChangeScene(GameContext.Scene.Communication);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Communication) && GameRun.Find<CommSceneScript>() != null), "communication");
+			Assert.True(GameContext.instance.m_block_reload_server_time);
+		}
+	}
+
+	static _NetTask.FriendData Rival(_NetTask.FRIEND_STATUS status)
+	{
+		_NetTask.FriendData rival = new _NetTask.FriendData();
+		rival.mUserID = 88;
+		rival.mUserName = "rival";
+		rival.mFriendStatus = status;
+		return rival;
+	}
+
+	[Fact]
+	public void RequestToBeFriendsIsSentAndKept()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			GameRun.RunUntil(() => false, 0.3);
+			friends.OnRequestBeFriend(Rival(_NetTask.FRIEND_STATUS.FRIEND_STATUS_NONE), _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_FROM_SEARCH_DEFAULT);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => System.Array.Exists(GameContext.instance.mUserData.mFriendData, f => f != null && f.mUserID == 88)), "request sent");
+			_NetTask.FriendData kept = System.Array.Find(GameContext.instance.mUserData.mFriendData, f => f != null && f.mUserID == 88);
+			Assert.Equal(_NetTask.FRIEND_STATUS.FRIEND_STATUS_REQUEST, kept.mFriendStatus);
+			Assert.Equal("rival", kept.mUserName);
+			// the friend's icon is fetched in the background: let it end before the run stops
+			GameRun.RunUntil(() => !IconCacheUpdater.exist(), 3);
+		}
+	}
+
+	[Fact]
+	public void DeletingAFriendAsksTheServerAndEmptiesTheList()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			_NetTask.FriendData rival = Rival(_NetTask.FRIEND_STATUS.FRIEND_STATUS_CONFIRMED);
+			new _NetTask.DataSyncHelper(GameContext.instance.mUserData).UpdateFriendData(rival);
+			Scene_InfoFriend friends = OpenFriends();
+			GameRun.RunUntil(() => false, 0.3);
+			Assert.Equal("1", friends.numFriends_.Text);
+			friends.OnClickDelete(rival);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => friends.numFriends_.Text == "0"), "deleted");
+			Assert.Equal(0, GameContext.instance.getNumFriends());
+		}
+	}
+
+	[Fact]
+	public void BravoWithACommentIsSentAndTheCommentKept()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			_NetTask.BravoData bravo = new _NetTask.BravoData();
+			bravo.mSendID = 78;
+			friends.OnClickVisit(bravo, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_NONE);
+			Scene_InfoFriend.FriendVisitingData data = default(Scene_InfoFriend.FriendVisitingData);
+			Assert.True(GameRun.RunUntil(() => friends.findVisitingData(78, out data)), "visiting data");
+			FriendInfoDialog dialog = GameRun.Find<FriendInfoDialog>();
+			Engine.Step(1f / 30f);
+			Assert.True(dialog.sendBravo_.Tap());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqBravo>() != null), "bravo");
+			SeqBravo seq = GameRun.Find<SeqBravo>();
+			GameRun.RunUntil(() => false, 0.5);
+			seq.textField_.Text = "nice run";
+			Assert.True(seq.ok_.Tap());
+			string key = GameStatic.getPrefKey(GameStatic.PrefKey.LastComment);
+			Assert.True(GameRun.RunUntil(() => PlayerPrefs.GetString(key, "") != ""), "bravo sent");
+			Assert.Equal("nice run", System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(PlayerPrefs.GetString(key, ""))));
+		}
+	}
+
+	[Fact]
+	public void AcceptingAFriendRequestMakesAFriend()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			TapTab(friends, Scene_InfoFriend.Panel.Message);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqGetMessage>() == null), "messages answered");
+			GameRun.RunUntil(() => false, 0.3);
+			_NetTask.MessageHeader request = new _NetTask.MessageHeader();
+			request.mMessageID = 5;
+			request.mFrom = 99;
+			request.mFromUserName = "rider";
+			request.mMessageType = _NetTask.MESSAGE_TYPE.REQUEST_BE_MY_FRIEND;
+			_NetTask.UserData user = GameContext.instance.mUserData;
+			user.mMessageHeaders = new _NetTask.MessageHeader[] { request };
+			user.mMessageHeadersLen = 1;
+			friends.OnClickReplyMessage(request, _NetTask.MESSAGE_TYPE.REPLY_BE_MY_FRIEND_OK);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameContext.instance.getNumFriends() == 1), "accepted");
+			_NetTask.FriendData friend = System.Array.Find(user.mFriendData, f => f != null && f.mUserID == 99);
+			Assert.Equal(_NetTask.FRIEND_STATUS.FRIEND_STATUS_CONFIRMED, friend.mFriendStatus);
+			Assert.Equal("rider", friend.mUserName);
+			// the friend's icon is fetched in the background: let it end before the run stops
+			GameRun.RunUntil(() => !IconCacheUpdater.exist(), 3);
+		}
+	}
+
+	[Fact]
+	public void TweetThatIsNotPostedEndsInTheErrorDialogAndAFailedResult()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			// as the race's winning act opens it
+			GameObject obj = Object.Instantiate(Placeholder.Asset("twitterDialog"));
+			SeqTwitter seq = obj.GetComponent<SeqTwitter>();
+			bool? result = null;
+			seq.set("won the race", success => result = success);
+			Engine.Step(1f / 30f);
+			Assert.True(seq.ok_.Tap());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "error dialog");
+			Assert.Null(result);
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => result != null), "result");
+			Assert.False(result.Value);
+		}
+	}
+
+	[Fact]
+	public void RequestWithAFullFriendListIsRefused()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			_NetTask.DataSyncHelper sync = new _NetTask.DataSyncHelper(GameContext.instance.mUserData);
+			for (uint id = 1000; GameContext.instance.getNumFriends() < GameContext.instance.getMaxFriends(); id++) {
+				_NetTask.FriendData friend = Rival(_NetTask.FRIEND_STATUS.FRIEND_STATUS_CONFIRMED);
+				friend.mUserID = id;
+				sync.UpdateFriendData(friend);
+			}
+			Scene_InfoFriend friends = OpenFriends();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<FriendListEntry>() != null), "list");
+			GameRun.RunUntil(() => false, 0.3);
+			friends.OnRequestBeFriend(Rival(_NetTask.FRIEND_STATUS.FRIEND_STATUS_NONE), _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_FROM_SEARCH_DEFAULT);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "warning");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<FriendRequestBeFriend>() == null), "closed");
+			Assert.False(System.Array.Exists(GameContext.instance.mUserData.mFriendData, f => f != null && f.mUserID == 88));
+		}
+	}
+}
