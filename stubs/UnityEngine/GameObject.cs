@@ -129,7 +129,8 @@ namespace UnityEngine
 				}
 			}
 			if (mPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) {
-				return Placeholder.Blank(this, type);
+				// Unity has no bare Collider on an object: a placeholder's is a box, as on the GUI's prefabs
+				return Placeholder.Blank(this, type == typeof(Collider) ? typeof(BoxCollider) : type);
 			}
 			return null;
 		}

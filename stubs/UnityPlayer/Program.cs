@@ -5,8 +5,9 @@
  * named as in GameContext.SceneRootName holding the scene's Scene_* script; the engine gives every
  * reference that the scene would fill a blank placeholder. The boot scene also holds the object
  * "GameContext" with its sound table (one blank pack per category), and Scene_Boot's server address
- * is the --server setting (default 127.0.0.1). The game's data files are read from 002_HutongGames/Resources,
- * copied beside the program; missing OBB files and other assets load blank.
+ * is the --server setting (default 127.0.0.1); the common menu holds its movable parts (mover_). The game's data files are read from 002_HutongGames/Resources,
+ * copied beside the program; missing OBB files and other assets load blank, but the prefab
+ * NetworkStateSyncPrefab holds its PhotonView and NetworkStateSync.
  * When what is on screen changes it is printed: the active objects' texts and controls, by path.
  * Commands, one a line on stdin:
  *   tap <object path>   presses the control (button, toggle, text field) at that path
@@ -117,8 +118,21 @@ public static class Program
 				if (scene is Scene_Boot) {
 					((Scene_Boot)scene).m_ServerAddr = server;
 				}
+				if (scene is Scene_CommonMenu) {
+					// the menu's movable parts, one object per Mover as the scene holds them
+					string[] movers = Enum.GetNames(typeof(Scene_CommonMenu).GetNestedType("Mover", System.Reflection.BindingFlags.NonPublic));
+					((Scene_CommonMenu)scene).mover_ = new GameObject[movers.Length];
+					for (int m = 0; m < movers.Length; m++) {
+						((Scene_CommonMenu)scene).mover_[m] = new GameObject(movers[m]);
+						((Scene_CommonMenu)scene).mover_[m].transform.SetParent(go.transform, false);
+					}
+				}
 			});
 		}
+		// the network race's prefab, as built: a PhotonView and the NetworkStateSync (a placeholder attaches each once asked)
+		GameObject sync = (GameObject)Resources.Load(DOCMNetClient.NetworkStateSyncObjectName);
+		sync.GetComponent<PhotonView>();
+		sync.GetComponent<NetworkStateSync>();
 		SceneManager.LoadNow(FirstScene, LoadSceneMode.Single);
 	}
 

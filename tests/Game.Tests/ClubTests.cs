@@ -1,0 +1,107 @@
+using UnityEngine;
+using Object = UnityEngine.Object;
+using Xunit;
+
+// The club: from the main menu's club button to the club scene, creating and finding a club.
+[Collection("Engine")]
+public class ClubTests
+{
+	static Scene_Club ToClub(GameRun run)
+	{
+		run.ToMainMenu();
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null));
+		Assert.True(GameRun.Find<Scene_CommonMenu>().buttonClub_.Tap());
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<ClubUnjoined>() != null), "unjoined screen");
+		Engine.Step(1f / 30f);
+		return GameRun.Find<Scene_Club>();
+	}
+
+	// The game's dialog of that id (its text as the dialog table gives it).
+	static CommonDialog Dialog(CommonDialog.ID id)
+	{
+		CommonDialog shown = null;
+		GameRun.RunUntil(() => {
+			foreach (CommonDialog d in Object.FindObjectsOfType(typeof(CommonDialog))) {
+				if (d.text_.Text == GameContext.instance.mCommonDialogDB.getText(id)) {
+					shown = d;
+				}
+			}
+			return shown != null;
+		});
+
+		Assert.NotNull(shown);
+		return shown;
+	}
+
+	static FindClub ToFindClub(GameRun run)
+	{
+		ToClub(run);
+		Assert.True(GameRun.Find<ClubUnjoined>().buttonFind_.Tap());
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<FindClub>() != null));
+		GameRun.RunUntil(() => false, 0.5);
+		return GameRun.Find<FindClub>();
+	}
+
+	[Fact]
+	public void ClubButtonOpensTheClubSceneForAnOwnerWithoutClub()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_Club club = ToClub(run);
+			Assert.True(GameRun.Loaded(GameContext.Scene.Club));
+			Assert.Null(club.getClubData());
+		}
+	}
+
+	[Fact]
+	public void ClubWithoutNameIsRefused()
+	{
+		using (GameRun run = new GameRun()) {
+			ToClub(run);
+			Assert.True(GameRun.Find<ClubUnjoined>().buttonCreate_.Tap());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ClubCreate>() != null));
+			Engine.Step(1f / 30f);
+			Assert.True(GameRun.Find<ClubCreate>().buttonOK_.Tap());
+			Dialog(CommonDialog.ID.ClubErrorNoClubName);
+		}
+	}
+
+	[Fact]
+	public void CreatedClubOpensTheClubsMainScreen()
+	{
+		using (GameRun run = new GameRun()) {
+			ToClub(run);
+			Assert.True(GameRun.Find<ClubUnjoined>().buttonCreate_.Tap());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ClubCreate>() != null));
+			Engine.Step(1f / 30f);
+			ClubCreate create = GameRun.Find<ClubCreate>();
+			create.textFieldClubName_.Text = "myclub";
+			Assert.True(create.buttonOK_.Tap());
+			// the dialog prefab's right button calls OnClickButton1
+			Dialog(CommonDialog.ID.ClubCreateConfirm).OnClickButton1();
+			Dialog(CommonDialog.ID.ClubCreateSuccess).OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ClubMain>() != null), "the club's main screen");
+		}
+	}
+
+	[Fact]
+	public void FindClubWithoutFilterIsRefused()
+	{
+		using (GameRun run = new GameRun()) {
+			Assert.True(ToFindClub(run).buttonFind_.Tap());
+			Dialog(CommonDialog.ID.ClubErrorFindFilter);
+		}
+	}
+
+	[Fact]
+	public void FindClubByNameShowsTheServersAnswer()
+	{
+		using (GameRun run = new GameRun()) {
+			FindClub find = ToFindClub(run);
+			find.textFieldName_.Text = "myclub";
+			Assert.True(find.buttonFind_.Tap());
+			Assert.False(find.message_.gameObject.activeSelf);
+			// the server stand-in knows no club: the game says none was found
+			Assert.True(GameRun.RunUntil(() => find.message_.gameObject.activeSelf));
+		}
+	}
+}
