@@ -70,7 +70,19 @@ namespace UnityEngine
 					continue;
 				}
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.IsInitOnly || !Object.IsSerialized(f) || f.GetValue(target) != null) {
+					if (f.IsInitOnly || !Object.IsSerialized(f)) {
+						continue;
+					}
+					Array sized = f.GetValue(target) as Array;
+					if (sized != null) {
+						// an array that the player sized as the scene holds it: its empty slots filled
+						for (int i = 0; i < sized.Length; i++) {
+							if (sized.GetValue(i) == null) {
+								sized.SetValue(Make(f.FieldType.GetElementType(), f.Name, owner, depth), i);
+							}
+						}
+					}
+					if (f.GetValue(target) != null) {
 						continue;
 					}
 					object v = Make(f.FieldType, f.Name, owner, depth);

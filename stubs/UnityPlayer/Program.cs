@@ -5,7 +5,7 @@
  * named as in GameContext.SceneRootName holding the scene's Scene_* script; the engine gives every
  * reference that the scene would fill a blank placeholder. The boot scene also holds the object
  * "GameContext" with its sound table (one blank pack per category), and Scene_Boot's server address
- * is the --server setting (default 127.0.0.1); the common menu holds its movable parts (mover_). The game's data files are read from 002_HutongGames/Resources,
+ * is the --server setting (default 127.0.0.1); the common menu holds its movable parts (mover_), the match race select its three match panels. The game's data files are read from 002_HutongGames/Resources,
  * copied beside the program; missing OBB files and other assets load blank, but the prefab
  * NetworkStateSyncPrefab holds its PhotonView and NetworkStateSync.
  * When what is on screen changes it is printed: the active objects' texts and controls, by path.
@@ -37,6 +37,7 @@ public static class Program
 		{ "VsChoice", "Scene_Choice" },
 		{ "VsSelect", "Scene_RaseSelectVsData" },
 		{ "VsHorseEntry", "Scene_VsDataHorseEntry" },
+		{ "MatchRaceSelect", "Scene_ClubRaceSelect" },
 	};
 
 	public static void Main(string[] args)
@@ -117,6 +118,10 @@ public static class Program
 				Component scene = go.AddComponent(script);
 				if (scene is Scene_Boot) {
 					((Scene_Boot)scene).m_ServerAddr = server;
+				}
+				if (scene is Scene_ClubRaceSelect) {
+					// the panels of the club's, the open and the private matches
+					((Scene_ClubRaceSelect)scene).matches_ = new Scene_ClubRaceSelect.Match[3];
 				}
 				if (scene is Scene_CommonMenu) {
 					// the menu's movable parts, one object per Mover as the scene holds them
