@@ -35,6 +35,9 @@ namespace UnityEngine
 			} else {
 				asset = Blank(systemTypeInstance);
 				asset.name = name;
+				if (systemTypeInstance == typeof(TextAsset)) {
+					return asset;	// a data file not there is looked for again next time
+				}
 			}
 			sLoaded[key] = asset;
 			return asset;

@@ -38,7 +38,9 @@ public class ClubTests
 		ToClub(run);
 		Assert.True(GameRun.Find<ClubUnjoined>().buttonFind_.Tap());
 		Assert.True(GameRun.RunUntil(() => GameRun.Find<FindClub>() != null));
+		// its first search (the recommended clubs) answered
 		GameRun.RunUntil(() => false, 0.5);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_Club>().isTaskEmpty()));
 		return GameRun.Find<FindClub>();
 	}
 
@@ -101,7 +103,7 @@ public class ClubTests
 			Assert.True(find.buttonFind_.Tap());
 			Assert.False(find.message_.gameObject.activeSelf);
 			// the server stand-in knows no club: the game says none was found
-			Assert.True(GameRun.RunUntil(() => find.message_.gameObject.activeSelf));
+			Assert.True(GameRun.RunUntil(() => find.message_.gameObject.activeSelf && GameRun.Find<Scene_Club>().isTaskEmpty()));
 		}
 	}
 }
