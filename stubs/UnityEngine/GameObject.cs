@@ -129,8 +129,7 @@ namespace UnityEngine
 				}
 			}
 			if (mPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) {
-				// Unity has no bare Collider on an object: a placeholder's is a box, as on the GUI's prefabs
-				return Placeholder.Blank(this, type == typeof(Collider) ? typeof(BoxCollider) : type);
+				return Placeholder.Blank(this, type);
 			}
 			return null;
 		}

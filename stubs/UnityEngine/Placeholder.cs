@@ -78,6 +78,15 @@ namespace UnityEngine
 						continue;
 					}
 					object old = f.GetValue(target);
+					Array sized = old as Array;
+					if (sized != null) {
+						// an array that the player sized as the scene holds it: its empty slots filled
+						for (int i = 0; i < sized.Length; i++) {
+							if (sized.GetValue(i) == null) {
+								sized.SetValue(Make(f.FieldType.GetElementType(), f.Name, owner, depth), i);
+							}
+						}
+					}
 					if (old != null) {
 						// a serializable class that the initializer made holds what the scene gives its fields
 						Type ot = old.GetType();

@@ -6,8 +6,9 @@
  * reference that the scene would fill a blank placeholder; the few scene objects that scripts find by path or
  * tag (the main camera, the map manager, the quest menu) are made beside it. The boot scene also holds the object
  * "GameContext" with its sound table (one blank pack per category), and Scene_Boot's server address
- * is the --server setting (default 127.0.0.1). The game's data files are read from 002_HutongGames/Resources,
- * copied beside the program; missing OBB files and other assets load blank.
+ * is the --server setting (default 127.0.0.1); the common menu holds its movable parts (mover_), the match race select its three match panels. The game's data files are read from 002_HutongGames/Resources,
+ * copied beside the program; missing OBB files and other assets load blank, but the prefab
+ * NetworkStateSyncPrefab holds its PhotonView and NetworkStateSync.
  * When what is on screen changes it is printed: the active objects' texts and controls, by path.
  * Commands, one a line on stdin:
  *   tap <object path>   presses the control (button, toggle, text field) at that path
@@ -44,6 +45,7 @@ public static class Program
 		{ "Ouen", "Ouen" },
 		{ "Communication", "CommSceneScript" },
 		{ "Ranking", "RankingView" },
+		{ "MatchRaceSelect", "Scene_ClubRaceSelect" },
 	};
 
 	// Objects of a scene, besides its root, that the game's scripts find by path or tag: level, path, script.
@@ -157,6 +159,19 @@ public static class Program
 				Component scene = go.AddComponent(script);
 				if (scene is Scene_Boot) {
 					((Scene_Boot)scene).m_ServerAddr = server;
+				}
+				if (scene is Scene_ClubRaceSelect) {
+					// the panels of the club's, the open and the private matches
+					((Scene_ClubRaceSelect)scene).matches_ = new Scene_ClubRaceSelect.Match[3];
+				}
+				if (scene is Scene_CommonMenu) {
+					// the menu's movable parts, one object per Mover as the scene holds them
+					string[] movers = Enum.GetNames(typeof(Scene_CommonMenu).GetNestedType("Mover", System.Reflection.BindingFlags.NonPublic));
+					((Scene_CommonMenu)scene).mover_ = new GameObject[movers.Length];
+					for (int m = 0; m < movers.Length; m++) {
+						((Scene_CommonMenu)scene).mover_[m] = new GameObject(movers[m]);
+						((Scene_CommonMenu)scene).mover_[m].transform.SetParent(go.transform, false);
+					}
 				}
 			});
 		}
