@@ -28,7 +28,7 @@ public class CareTests
 		using (GameRun run = new GameRun()) {
 			run.ToMainMenu();
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null));
-			Assert.True(GameRun.Find<Scene_CommonMenu>().buttonHorseList_.Tap());
+			GameRun.Tap(GameRun.Find<Scene_CommonMenu>().buttonHorseList_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_InfoHorse>() != null));
 			Assert.True(GameRun.Loaded(GameContext.Scene.InfoHorse));
 		}
@@ -57,7 +57,7 @@ public class CareTests
 		using (GameRun run = new GameRun()) {
 			run.ToMainMenu();
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null));
-			Assert.True(GameRun.Find<Scene_CommonMenu>().buttonTrainUp_.Tap());
+			GameRun.Tap(GameRun.Find<Scene_CommonMenu>().buttonTrainUp_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_InfoTrain2>() != null));
 			Assert.True(GameRun.Loaded(GameContext.Scene.TrainingBoost));
 		}

@@ -10,7 +10,7 @@ public class ClubTests
 	{
 		run.ToMainMenu();
 		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null));
-		Assert.True(GameRun.Find<Scene_CommonMenu>().buttonClub_.Tap());
+		GameRun.Tap(GameRun.Find<Scene_CommonMenu>().buttonClub_);
 		Assert.True(GameRun.RunUntil(() => GameRun.Find<ClubUnjoined>() != null), "unjoined screen");
 		Engine.Step(1f / 30f);
 		return GameRun.Find<Scene_Club>();
@@ -36,7 +36,7 @@ public class ClubTests
 	static FindClub ToFindClub(GameRun run)
 	{
 		ToClub(run);
-		Assert.True(GameRun.Find<ClubUnjoined>().buttonFind_.Tap());
+		GameRun.Tap(GameRun.Find<ClubUnjoined>().buttonFind_);
 		Assert.True(GameRun.RunUntil(() => GameRun.Find<FindClub>() != null));
 		// its first search (the recommended clubs) answered
 		GameRun.RunUntil(() => false, 0.5);
@@ -59,10 +59,10 @@ public class ClubTests
 	{
 		using (GameRun run = new GameRun()) {
 			ToClub(run);
-			Assert.True(GameRun.Find<ClubUnjoined>().buttonCreate_.Tap());
+			GameRun.Tap(GameRun.Find<ClubUnjoined>().buttonCreate_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<ClubCreate>() != null));
 			Engine.Step(1f / 30f);
-			Assert.True(GameRun.Find<ClubCreate>().buttonOK_.Tap());
+			GameRun.Tap(GameRun.Find<ClubCreate>().buttonOK_);
 			Dialog(CommonDialog.ID.ClubErrorNoClubName);
 		}
 	}
@@ -72,12 +72,12 @@ public class ClubTests
 	{
 		using (GameRun run = new GameRun()) {
 			ToClub(run);
-			Assert.True(GameRun.Find<ClubUnjoined>().buttonCreate_.Tap());
+			GameRun.Tap(GameRun.Find<ClubUnjoined>().buttonCreate_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<ClubCreate>() != null));
 			Engine.Step(1f / 30f);
 			ClubCreate create = GameRun.Find<ClubCreate>();
 			create.textFieldClubName_.Text = "myclub";
-			Assert.True(create.buttonOK_.Tap());
+			GameRun.Tap(create.buttonOK_);
 			// the dialog prefab's right button calls OnClickButton1
 			Dialog(CommonDialog.ID.ClubCreateConfirm).OnClickButton1();
 			Dialog(CommonDialog.ID.ClubCreateSuccess).OnClickButton1();
@@ -89,7 +89,7 @@ public class ClubTests
 	public void FindClubWithoutFilterIsRefused()
 	{
 		using (GameRun run = new GameRun()) {
-			Assert.True(ToFindClub(run).buttonFind_.Tap());
+			GameRun.Tap(ToFindClub(run).buttonFind_);
 			Dialog(CommonDialog.ID.ClubErrorFindFilter);
 		}
 	}
@@ -100,7 +100,7 @@ public class ClubTests
 		using (GameRun run = new GameRun()) {
 			FindClub find = ToFindClub(run);
 			find.textFieldName_.Text = "myclub";
-			Assert.True(find.buttonFind_.Tap());
+			GameRun.Tap(find.buttonFind_);
 			Assert.False(find.message_.gameObject.activeSelf);
 			// the server stand-in knows no club: the game says none was found
 			Assert.True(GameRun.RunUntil(() => find.message_.gameObject.activeSelf && GameRun.Find<Scene_Club>().isTaskEmpty()));

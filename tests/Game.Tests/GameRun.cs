@@ -41,6 +41,18 @@ public sealed class GameRun : IDisposable
 		return condition();
 	}
 
+	// Presses the control once it takes a tap: a task's indicator locks the input while it waits.
+	public static void Tap(AutoSpriteControlBase control)
+	{
+		Stopwatch watch = Stopwatch.StartNew();
+		bool tapped;
+		while (!(tapped = control.Tap()) && watch.Elapsed.TotalSeconds < 5) {
+			Engine.Step(1f / 30f);
+			Thread.Sleep(5);
+		}
+		Assert.True(tapped, control.name);
+	}
+
 	public static T Find<T>() where T : UnityEngine.Object
 	{
 		return (T)UnityEngine.Object.FindObjectOfType(typeof(T));

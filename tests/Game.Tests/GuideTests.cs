@@ -39,12 +39,12 @@ public class GuideTests
 			AchieveCommon achieve = Open<AchieveCommon>(GameContext.Scene.Achievement);
 			Assert.True(GameRun.RunUntil(() => !LevelLoader.exist()));
 			Engine.Step(1f / 30f);
-			Assert.True(achieve.m_ButtonDailyMission.Tap());
+			GameRun.Tap(achieve.m_ButtonDailyMission);
 			Assert.True(achieve.m_ObjDailyMissionScene.activeSelf);
 			Assert.False(achieve.m_ObjAchieveScene.activeSelf);
 			Assert.Equal("ミッション", achieve.m_SceneTitle.GetComponent<SpriteText>().Text);
 			Assert.False(achieve.m_ButtonDailyMission.controlIsEnabled);
-			Assert.True(achieve.closeButton_.Tap());
+			GameRun.Tap(achieve.closeButton_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Main)));
 		}
 	}
@@ -57,7 +57,7 @@ public class GuideTests
 			Scene_MiniGame game = Open<Scene_MiniGame>(GameContext.Scene.MiniGame);
 			Assert.Equal(CountMania.Mode.InGame, game.countMania_.mode_);
 			Assert.True(game.buttonClose_.gameObject.activeSelf);
-			Assert.True(game.buttonClose_.Tap());
+			GameRun.Tap(game.buttonClose_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Main)));
 		}
 	}
@@ -98,7 +98,7 @@ public class GuideTests
 			Assert.True(GameRun.RunUntil(() => seq.GetComponentInChildren<CampaignCommon>() != null));
 			CampaignCommon dialog = seq.GetComponentInChildren<CampaignCommon>();
 			Engine.Step(1f / 30f);
-			Assert.True(dialog.button_.Tap());
+			GameRun.Tap(dialog.button_);
 			Assert.True(finished);
 		}
 	}

@@ -30,7 +30,7 @@ public class MenuTests
 	{
 		using (GameRun run = new GameRun()) {
 			Scene_CommonMenu menu = ToCommonMenu(run);
-			Assert.True(menu.buttonShop_.Tap());
+			GameRun.Tap(menu.buttonShop_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Shop)), "shop");
 			Assert.True(GameRun.Loaded(GameContext.Scene.Main));
 		}
@@ -41,7 +41,7 @@ public class MenuTests
 	{
 		using (GameRun run = new GameRun()) {
 			Scene_CommonMenu menu = ToCommonMenu(run);
-			Assert.True(menu.buttonHorseList_.Tap());
+			GameRun.Tap(menu.buttonHorseList_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.InfoHorse)), "horse info");
 		}
 	}
@@ -54,7 +54,7 @@ public class MenuTests
 			MainMenuQuestMenu quest = GameRun.Find<MainMenuQuestMenu>();
 			Assert.NotNull(quest);
 			Assert.Equal(-76f, quest.panel_.transform.localPosition.y);
-			Assert.True(quest.button_.Tap());
+			GameRun.Tap(quest.button_);
 			Assert.True(GameRun.RunUntil(() => quest.panel_.transform.localPosition.y == 263f, 2), "folded");
 		}
 	}

@@ -65,7 +65,7 @@ public class ShopTests
 	static Scene_Shop ToShop(GameRun run)
 	{
 		ToMainMenu(run);
-		Assert.True(GameObject.Find("/buttonShop_").GetComponent<UIButton>().Tap());
+		GameRun.Tap(GameObject.Find("/buttonShop_").GetComponent<UIButton>());
 		Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Shop)), "shop");
 		return GameRun.Find<Scene_Shop>();
 	}
@@ -169,7 +169,7 @@ public class ShopTests
 		user.mGatchaObjMenu = new GatchaObjMenu[] { prize };
 		user.mGamePoint.mDP = 100;
 		GameContext.instance.mShopUpdateTime = DOCMTimeUtil.getLocalNow();	// the shop data just came
-		Assert.True(GameObject.Find("/buttonGatcha_").GetComponent<UIButton>().Tap());
+		GameRun.Tap(GameObject.Find("/buttonGatcha_").GetComponent<UIButton>());
 		Assert.True(GameRun.RunUntil(() => GameRun.Find<Lottery>() != null), "lottery shown");
 		return info;
 	}
@@ -208,7 +208,7 @@ public class ShopTests
 		using (GameRun run = new GameRun()) {
 			Scene_Shop shop = ToShop(run);
 			Assert.True(GameRun.RunUntil(() => shop.NumSRAHorses == 150), "shop data fetched");
-			Assert.True(shop.buttonMoveToItemHorse_.Tap());
+			GameRun.Tap(shop.buttonMoveToItemHorse_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Item) && GameRun.Find<Scene_Item>() != null), "item scene");
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_Shop>() == null), "shop closed");
 		}

@@ -22,7 +22,7 @@ public class SocialTests
 	static Scene_InfoFriend OpenFriends()
 	{
 		FillScene();
-		Assert.True(GameRun.Find<Scene_CommonMenu>().buttonFriendList_.Tap());
+		GameRun.Tap(GameRun.Find<Scene_CommonMenu>().buttonFriendList_);
 		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_InfoFriend>() != null), "friends screen");
 		Scene_InfoFriend friends = GameRun.Find<Scene_InfoFriend>();
 		friends.scrolls_ = new UIScrollList[5];
@@ -53,7 +53,7 @@ public class SocialTests
 		tab.panel = new GameObject("panel").AddComponent<UIPanel>();
 		tab.panel.index = (int)panel;
 		tab.SetValueChangedDelegate((EZValueChangedDelegate)System.Delegate.CreateDelegate(typeof(EZValueChangedDelegate), friends, "OnClickPanelTab"));
-		Assert.True(tab.Tap());
+		GameRun.Tap(tab);
 	}
 
 	[Fact]
@@ -64,7 +64,7 @@ public class SocialTests
 			Scene_InfoFriend friends = OpenFriends();
 			TapTab(friends, Scene_InfoFriend.Panel.Search);
 			friends.textFieldSearch_.Text = "rival";
-			Assert.True(friends.buttonSearch_.Tap());
+			GameRun.Tap(friends.buttonSearch_);
 			Assert.NotNull(GameRun.Find<SeqSearchFriend>());
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqSearchFriend>() == null), "search answered");
 			CommonWarning warn = GameRun.Find<CommonWarning>();
@@ -80,7 +80,7 @@ public class SocialTests
 			run.ToMainMenu();
 			Scene_InfoFriend friends = OpenFriends();
 			friends.textFieldSearch_.Text = "";
-			Assert.True(friends.buttonSearch_.Tap());
+			GameRun.Tap(friends.buttonSearch_);
 			Assert.Null(GameRun.Find<SeqSearchFriend>());
 			Assert.NotNull(GameRun.Find<CommonDialog>());
 		}
@@ -113,7 +113,7 @@ public class SocialTests
 			Assert.True(GameRun.RunUntil(() => friends.findVisitingData(77, out data)), "visiting data");
 			FriendInfoDialog dialog = GameRun.Find<FriendInfoDialog>();
 			Engine.Step(1f / 30f);
-			Assert.True(dialog.visit_.Tap());
+			GameRun.Tap(dialog.visit_);
 			CommonDialog confirm = GameRun.Find<CommonDialog>();
 			confirm.OnClickButton1();
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Friend)), "friend's farm");
@@ -134,7 +134,7 @@ public class SocialTests
 			}
 			CommonMenuPanel panel = GameRun.Find<CommonMenuPanel>();
 			GameRun.RunUntil(() => false, 0.5);
-			Assert.True(panel.buttonOption_.Tap());
+			GameRun.Tap(panel.buttonOption_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Profile) && GameRun.Find<Scene_Profile>() != null), "profile");
 			Scene_Profile profile = GameRun.Find<Scene_Profile>();
 			Assert.True(GameRun.RunUntil(() => profile.buttonPreference_.Tap(), 5), "preference button");
@@ -142,7 +142,7 @@ public class SocialTests
 			Assert.False(profile.main_.activeSelf);
 			ProfilePreference preference = GameRun.Find<ProfilePreference>();
 			Engine.Step(1f / 30f);
-			Assert.True(preference.closeButton_.Tap());
+			GameRun.Tap(preference.closeButton_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<ProfilePreference>() == null), "preferences closed");
 			Assert.True(profile.main_.activeSelf);
 		}
@@ -230,12 +230,12 @@ public class SocialTests
 			Assert.True(GameRun.RunUntil(() => friends.findVisitingData(78, out data)), "visiting data");
 			FriendInfoDialog dialog = GameRun.Find<FriendInfoDialog>();
 			Engine.Step(1f / 30f);
-			Assert.True(dialog.sendBravo_.Tap());
+			GameRun.Tap(dialog.sendBravo_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqBravo>() != null), "bravo");
 			SeqBravo seq = GameRun.Find<SeqBravo>();
 			GameRun.RunUntil(() => false, 0.5);
 			seq.textField_.Text = "nice run";
-			Assert.True(seq.ok_.Tap());
+			GameRun.Tap(seq.ok_);
 			string key = GameStatic.getPrefKey(GameStatic.PrefKey.LastComment);
 			Assert.True(GameRun.RunUntil(() => PlayerPrefs.GetString(key, "") != ""), "bravo sent");
 			Assert.Equal("nice run", System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(PlayerPrefs.GetString(key, ""))));
@@ -282,7 +282,7 @@ public class SocialTests
 			bool? result = null;
 			seq.set("won the race", success => result = success);
 			Engine.Step(1f / 30f);
-			Assert.True(seq.ok_.Tap());
+			GameRun.Tap(seq.ok_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "error dialog");
 			Assert.Null(result);
 			GameRun.Find<CommonDialog>().OnClickButton1();
