@@ -6,8 +6,10 @@
  * by the project's own packet classes: a success reply code, the IDs the request carried echoed
  * back, the server time, a new user ID for a new user (and that ID again when the user name logs
  * in) and a new access token when the user data is fetched. A reply with a variable-length part
- * gets the part the client reads for empty lists, made of zero bytes. No game rules. Each request
- * ID and reply ID is logged.
+ * gets the part the client reads for its lists: the lists that the reply holds, each element as its
+ * class writes it, and zero bytes for the client's reads of empty ones. No game rules. Each request
+ * ID and reply ID is logged. Answer, when set, sees each reply before it goes: it may change what the
+ * reply holds (a test's lists or error code) or keep it back (a server that doesn't answer).
  */
 using System;
 using System.Collections.Generic;
@@ -26,6 +28,11 @@ public class GameServer
 	private Dictionary<string, uint> mUsers = new Dictionary<string, uint>();
 	private Random mRandom = new Random();
 	private static Dictionary<int, Type> sPacketTypes;
+
+	/// <summary>
+	/// Called with each request and the reply built for it; false sends no reply.
+	/// </summary>
+	public Func<PacketBase, PacketBase, bool> Answer;
 
 	public int Port { get { return ((IPEndPoint)mListener.LocalEndpoint).Port; } }
 
@@ -92,6 +99,11 @@ public class GameServer
 						return;
 					}
 					PacketBase rep = BuildReply(req);
+					Func<PacketBase, PacketBase, bool> answer = Answer;
+					if (answer != null && !answer(req, rep)) {
+						Console.WriteLine("request " + (PACKET_ID)req.mPacketID + " (" + req.mPacketID + ") kept without a reply");
+						continue;
+					}
 					Write(stream, ToWire(rep));
 					Console.WriteLine("request " + (PACKET_ID)req.mPacketID + " (" + req.mPacketID + ") -> reply " + (PACKET_ID)rep.mPacketID + " (" + rep.mPacketID + ")");
 				}
@@ -210,21 +222,89 @@ public class GameServer
 
 	/// <summary>
 	/// The reply's bytes as its class writes them. A reply whose client reads a variable-length part
-	/// (a SerializeHelper method reads it from mVlaOffset) gets that part after the fixed one: as
-	/// many zero bytes as that method reads for the reply's (empty) lists. The packet is at least
-	/// the DATA_SIZE its class declares (the size the client waits for), padded with zeros, and
-	/// mPacketSize covers it all.
+	/// (a SerializeHelper method reads it from mVlaOffset) gets that part after the fixed one: the
+	/// elements of its lists in the order that method reads them, and for an empty list as many zero
+	/// bytes as that method reads for it. The packet is at least the DATA_SIZE its class declares (the
+	/// size the client waits for), padded with zeros, and mPacketSize covers it all.
 	/// </summary>
 	private static byte[] ToWire(PacketBase rep)
 	{
 		byte[] data = rep.ToArray();
-		int vla = VlaSize(rep);
+		byte[] vla = Vla(rep);
 		FieldInfo declared = rep.GetType().GetField("DATA_SIZE", BindingFlags.Public | BindingFlags.Static);
-		rep.mPacketSize = Math.Max(data.Length + Math.Max(vla, 0), declared != null ? (int)declared.GetValue(null) : 0);
-		rep.mVlaOffset = vla >= 0 ? data.Length : 0;
+		rep.mPacketSize = Math.Max(data.Length + (vla != null ? vla.Length : 0), declared != null ? (int)declared.GetValue(null) : 0);
+		rep.mVlaOffset = vla != null ? data.Length : 0;
 		data = rep.ToArray();
+		int fixedSize = data.Length;
 		Array.Resize(ref data, rep.mPacketSize);
+		if (vla != null) {
+			Array.Copy(vla, 0, data, fixedSize, vla.Length);
+		}
 		return data;
+	}
+
+	/// <summary>
+	/// The variable-length part: zero bytes, as many as the reader reads, when the reply's lists are
+	/// empty; else the lists written out in the order that the reader stores them (found in its code),
+	/// with one blank element where it reads a stand-in for an empty list; null when the reply has no
+	/// such part.
+	/// </summary>
+	private static byte[] Vla(PacketBase rep)
+	{
+		object target;
+		MethodInfo reader = VlaReader(rep, out target);
+		if (reader == null) {
+			return null;
+		}
+		List<FieldInfo> lists = new List<FieldInfo>();
+		byte[] il = reader.GetMethodBody().GetILAsByteArray();
+		for (int i = 0; i + 4 < il.Length; i++) {
+			try {
+				FieldInfo f = il[i] == 0x7D ? reader.Module.ResolveField(BitConverter.ToInt32(il, i + 1)) : null;	// stfld
+				if (f != null && f.FieldType.IsArray && f.DeclaringType == target.GetType() && !lists.Contains(f)) {
+					lists.Add(f);
+				}
+			} catch (ArgumentException) {
+			}
+		}
+		if (lists.TrueForAll(f => Count(target, f) == 0)) {
+			MemoryStream zeros = new MemoryStream(new byte[1 << 20]);
+			object probe;
+			VlaReader((PacketBase)Activator.CreateInstance(rep.GetType()), out probe);
+			reader.Invoke(null, new object[] { probe, new BinaryReader(zeros) });
+			return new byte[zeros.Position];
+		}
+		MemoryStream ms = new MemoryStream();
+		foreach (FieldInfo f in lists) {
+			Array list = (Array)f.GetValue(target);
+			Type element = f.FieldType.GetElementType();
+			for (int e = 0; e < Math.Max(Count(target, f), PacketBase.IsGenuinServer() ? 1 : 0); e++) {
+				object o = e < Count(target, f) ? list.GetValue(e) : Activator.CreateInstance(element);
+				if (o == null) {
+					continue;	// an element type without a blank
+				}
+				byte[] bytes = o.GetType().IsPrimitive ? (byte[])typeof(BitConverter).GetMethod("GetBytes", new Type[] { o.GetType() }).Invoke(null, new object[] { o }) : (byte[])o.GetType().GetMethod("ToArray", Type.EmptyTypes).Invoke(o, null);
+				ms.Write(bytes, 0, bytes.Length);
+			}
+		}
+		return ms.ToArray();
+	}
+
+	/// <summary>
+	/// The length of a list as the client reads it: its ...Len field, else the elements that the array holds.
+	/// </summary>
+	private static int Count(object target, FieldInfo list)
+	{
+		FieldInfo len = target.GetType().GetField(list.Name + "Len");
+		Array array = (Array)list.GetValue(target);
+		if (len != null) {
+			return Convert.ToInt32(len.GetValue(target));
+		}
+		int n = 0;
+		while (array != null && n < array.Length && array.GetValue(n) != null) {
+			n++;
+		}
+		return n;
 	}
 
 	private static MethodInfo VlaReader(PacketBase rep, out object arg)
@@ -247,23 +327,6 @@ public class GameServer
 		}
 		arg = null;
 		return null;
-	}
-
-	/// <summary>
-	/// Runs the client's reader of the variable-length part over zero bytes, on a fresh reply of
-	/// the same class, and counts what it reads; -1 when the reply has no such part.
-	/// </summary>
-	private static int VlaSize(PacketBase rep)
-	{
-		object arg;
-		PacketBase probe = (PacketBase)Activator.CreateInstance(rep.GetType());
-		MethodInfo reader = VlaReader(probe, out arg);
-		if (reader == null) {
-			return -1;
-		}
-		MemoryStream ms = new MemoryStream(new byte[1 << 20]);
-		reader.Invoke(null, new object[] { arg, new BinaryReader(ms) });
-		return (int)ms.Position;
 	}
 
 	/// <summary>

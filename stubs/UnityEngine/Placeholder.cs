@@ -2,7 +2,8 @@
 // Scenes and prefabs can't be read here, so each serialized reference (public or [SerializeField]) of a
 // Component or GameObject type that a loaded scene's component leaves null gets a blank placeholder object,
 // and a placeholder object answers GetComponent with a blank component of the asked type. As Unity's
-// loading does, null serialized arrays and lists become empty, strings "", serializable classes new.
+// loading does, null serialized arrays and lists become empty (or as long as the player says the scene holds
+// them), strings "", serializable classes new.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,6 +18,10 @@ namespace UnityEngine
 		// The scripts on the root objects that the player's scene builders made, by type: a reference of such a
 		// type is that object (the one the scene would have wired), not a blank copy.
 		static readonly Dictionary<Type, Component> sSceneScripts = new Dictionary<Type, Component>();
+
+		// The lengths of the serialized arrays that scenes and prefabs hold, by "Class.field" (the player fills it
+		// as the scenes hold them); any other serialized array is empty.
+		internal static readonly Dictionary<string, int> sArrayLengths = new Dictionary<string, int>();
 
 		// A blank object standing for an asset (a prefab): outside the world until instantiated.
 		internal static GameObject Asset(string name)
@@ -78,6 +83,11 @@ namespace UnityEngine
 						continue;
 					}
 					object old = f.GetValue(target);
+					int length;
+					if (f.FieldType.IsArray && (old == null || ((Array)old).Length == 0) && sArrayLengths.TryGetValue(t.Name + "." + f.Name, out length)) {
+						old = Array.CreateInstance(f.FieldType.GetElementType(), length);
+						f.SetValue(target, old);
+					}
 					Array sized = old as Array;
 					if (sized != null) {
 						// an array that the player sized as the scene holds it: its empty slots filled

@@ -8,7 +8,8 @@
  * "GameContext" with its sound table (one blank pack per category), and Scene_Boot's server address
  * is the --server setting (default 127.0.0.1); the common menu holds its movable parts (mover_), the match race select its three match panels. The game's data files are read from 002_HutongGames/Resources,
  * copied beside the program; missing OBB files and other assets load blank, but the prefab
- * NetworkStateSyncPrefab holds its PhotonView and NetworkStateSync.
+ * NetworkStateSyncPrefab holds its PhotonView and NetworkStateSync. The serialized arrays that a job
+ * needs filled are as long as sSceneArrays says, with a blank placeholder in each slot.
  * When what is on screen changes it is printed: the active objects' texts and controls, by path.
  * Commands, one a line on stdin:
  *   tap <object path>   presses the control (button, toggle, text field) at that path
@@ -53,6 +54,11 @@ public static class Program
 		{ "Main", "Main Camera", typeof(Camera) },
 		{ "Main", "MapManagerPrefab", typeof(MapManagerScript) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
+	};
+
+	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
+	// length. Each slot gets a blank placeholder.
+	static readonly object[,] sSceneArrays = {
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
@@ -119,6 +125,10 @@ public static class Program
 	{
 		Application.sPlatform = RuntimePlatform.Android;
 		Resources.sFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
+		for (int a = 0; a < sSceneArrays.GetLength(0); a++) {
+			object length = sSceneArrays[a, 2];
+			Placeholder.sArrayLengths[(string)sSceneArrays[a, 0] + "." + (string)sSceneArrays[a, 1]] = length is Type ? Enum.GetNames((Type)length).Length : (int)length;
+		}
 		SceneManager.Register(FirstScene, () => new GameObject(FirstScene).AddComponent<BootLoad>());
 		for (int i = 0; i < GameContext.LevelName.Length; i++) {
 			string root = GameContext.SceneRootName[i].Substring(1);

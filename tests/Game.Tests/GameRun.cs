@@ -16,6 +16,9 @@ public sealed class GameRun : IDisposable
 	readonly RuntimePlatform oldPlatform_;
 	readonly GameServer server_;
 
+	// The server stand-in of this run: a test sets its Answer to give a reply lists or an error code, or none.
+	public GameServer Server { get { return server_; } }
+
 	public GameRun()
 	{
 		Engine.Reset();
