@@ -111,6 +111,10 @@ namespace UnityEngine
 
 		public Component AddComponent(Type componentType)
 		{
+			if (mPlaceholder) {
+				// a placeholder stands for an object of the scene: what is added to it is as blank as what it holds
+				return Placeholder.Blank(this, componentType);
+			}
 			Component c = Attach(componentType);
 			Engine.Refresh(this);
 			return c;

@@ -59,6 +59,9 @@ public static class Program
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
 	// length. Each slot gets a blank placeholder.
 	static readonly object[,] sSceneArrays = {
+		{ "CategoryIconHolder", "categoryIcons_", typeof(CategoryIconHolder.CategoryIcon) },
+		{ "Scene_Harness", "menuItems_", 3 },	// mask, bandage, shadow roll: its category tables
+		{ "Scene_Harness", "panelScrolls_", 3 },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):

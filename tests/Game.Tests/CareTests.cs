@@ -21,6 +21,43 @@ public class CareTests
 		return horse;
 	}
 
+	// The user data that the server gives at the start holds these horses and items.
+	static void GiveAtStart(GameRun run, _NetTask.HorseData[] horses, _NetTask.ObjectData[] items)
+	{
+		run.Server.Answer = (req, rep) => {
+			_NetTask.GetUserDataRepPacket data = rep as _NetTask.GetUserDataRepPacket;
+			if (data != null) {
+				data.mUserData.mHorseDataLen = (uint)horses.Length;
+				data.mUserData.mHorseData = horses;
+				data.mUserData.mInventoriesLen = (uint)items.Length;
+				data.mUserData.mInventories = items;
+			}
+			return true;
+		};
+	}
+
+	static _NetTask.HorseData Horse(ulong id, string name)
+	{
+		_NetTask.HorseData horse = new _NetTask.HorseData();
+		horse.mUniqueID = id;
+		horse.mName = name;
+		return horse;
+	}
+
+	// The object table as the game reads it: these object types, each of its category.
+	static void Objects(params object[] typeAndCategory)
+	{
+		MemoryStream objects = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(objects);
+		for (int i = 0; i < typeAndCategory.Length; i += 2) {
+			w.Write(Convert.ToUInt32(typeAndCategory[i]));
+			w.Write((uint)(ObjectParam.OBJECT_CATEGORY)typeAndCategory[i + 1]);
+			w.Write("Object" + Convert.ToUInt32(typeAndCategory[i])); w.Write("text"); w.Write("icon");
+			w.Write(0); w.Write(0); w.Write(0); w.Write(0);
+		}
+		GameContext.instance.mObjectParam.ObjectInfoInit(objects.ToArray());
+	}
+
 	// The menu's horse list button opens the horse info over the menu.
 	[Fact]
 	public void HorseListButtonOpensTheHorseInfo()
@@ -259,6 +296,31 @@ public class CareTests
 			Assert.Equal("+5", Gain(seq, children).text_.Text);
 			Assert.Null(finished);
 			Assert.True(GameRun.RunUntil(() => finished != null));
+		}
+	}
+
+	// Harness: the horse's menu opens the harness over the menu, its list holds the owner's mask, and
+	// putting it on asks the server and puts the mask on the horse.
+	[Fact]
+	public void PuttingAMaskOnTheHorseAsksTheServer()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.ObjectData mask = new _NetTask.ObjectData();
+			mask.mObjectType = 4001;
+			mask.mNum = 1;
+			GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { mask });
+			run.ToMainMenu();
+			Objects(4001, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_MASK);
+			_NetTask.HorseData horse = GameContext.instance.mUserData.mHorseData[0];
+			GameContext.instance.CurrentHorse = horse;
+			GameContext.loadSceneAdditive(GameContext.Scene.Harness);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<HarnessItem>() != null));
+			HarnessItem item = GameRun.Find<HarnessItem>();
+			Assert.Equal("Object4001", item.name_.Text);
+			Assert.Equal("1/1", item.number_.Text);
+			GameRun.Tap(item.button_);
+			Assert.True(GameRun.RunUntil(() => horse.mHorseMaskID == 4001));
+			Assert.True(GameRun.RunUntil(() => item.number_.Text == "0/1"));
 		}
 	}
 }
