@@ -323,4 +323,44 @@ public class CareTests
 			Assert.True(GameRun.RunUntil(() => item.number_.Text == "0/1"));
 		}
 	}
+
+	// Moving retired horses: each farm's horses come from the server; a horse dropped into the other
+	// farm is sent to the server when the scene closes, and the farm shows again.
+	[Fact]
+	public void ARetiredHorseMovedToTheOtherFarmIsSentOnClose()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.ObjectData farm = new _NetTask.ObjectData();
+			farm.mObjectType = (ushort)_NetTask.OBJECT_TYPE.EXTRA_FARM;
+			farm.mNum = 1;
+			GiveAtStart(run, new _NetTask.HorseData[0], new[] { farm });
+			_NetTask.HorseData retired = Horse(77, "Umao");
+			retired.mRetired = 1;
+			ulong[] moved = null;
+			Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				_NetTask.FetchBreedingHorseRepPacket horses = rep as _NetTask.FetchBreedingHorseRepPacket;
+				if (horses != null && ((_NetTask.FetchBreedingHorseReqPacket)req).mFarmID == 0) {
+					horses.mHorseNum[0] = 1;
+					horses.mHorseDataLen = 1;
+					horses.mHorseData = new[] { retired };
+				}
+				if (req is _NetTask.SetHorseFarmIDReqPacket) {
+					moved = ((_NetTask.SetHorseFarmIDReqPacket)req).mHorseID_1;
+				}
+				return start(req, rep);
+			};
+			run.ToMainMenu();
+			GameContext.instance.ChangeScene(GameContext.Scene.MoveRetire);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<InfoMoveRetireHorse>() != null));
+			Scene_MoveRetire scene = GameRun.Find<Scene_MoveRetire>();
+			Assert.Equal(1, scene.scroll0_.Count);
+			Assert.Equal("Umao", GameRun.Find<InfoMoveRetireHorse>().name_.Text);
+			scene.dropTo(0, 0, 0);
+			Assert.Equal(1, scene.scroll1_.Count);
+			GameRun.Tap(scene.closeButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Farm)));
+			Assert.Equal(77UL, moved[0]);
+		}
+	}
 }
