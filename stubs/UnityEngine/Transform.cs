@@ -100,6 +100,14 @@ namespace UnityEngine
 						break;
 					}
 				}
+				if (found == null && t.gameObject.mPlaceholder && t.gameObject.mDepth > 0) {
+					// a placeholder stands for an object of a scene or prefab: it holds the child that is looked for
+					GameObject go = new GameObject(part, t.gameObject.mScene);
+					go.mPlaceholder = true;
+					go.mDepth = t.gameObject.mDepth - 1;
+					go.transform.SetParent(t, false);
+					found = go.transform;
+				}
 				if (found == null) {
 					return null;
 				}

@@ -60,6 +60,7 @@ public static class Program
 	// length. Each slot gets a blank placeholder.
 	static readonly object[,] sSceneArrays = {
 		{ "CategoryIconHolder", "categoryIcons_", typeof(CategoryIconHolder.CategoryIcon) },
+		{ "HorseButtonUI2", "abilityBars_", 6 },	// start, corner, box, compe, tenac, agility
 		{ "PullDownMenu", "menuButtons_", 11 },	// the farm and its ten extra farms (Scene_MoveRetire.numHorses_)
 		{ "Scene_Harness", "menuItems_", 3 },	// mask, bandage, shadow roll: its category tables
 		{ "Scene_Harness", "panelScrolls_", 3 },

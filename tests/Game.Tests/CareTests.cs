@@ -363,4 +363,26 @@ public class CareTests
 			Assert.Equal(77UL, moved[0]);
 		}
 	}
+
+	// The horse lists: the owner's active horses from the server are the menu's horse cards and the
+	// horse info's entries; a retired horse is in neither.
+	[Fact]
+	public void TheHorseListsShowTheActiveHorsesFromTheServer()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.HorseData retired = Horse(78, "Umako");
+			retired.mRetired = 1;
+			GiveAtStart(run, new[] { Horse(77, "Umao"), retired }, new _NetTask.ObjectData[0]);
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<HorseButtonUI2>() != null));
+			Engine.Step(1f / 30f);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(HorseButtonUI2)));
+			Assert.Equal(77UL, GameRun.Find<HorseButtonUI2>().mHorseData.mUniqueID);
+			GameRun.Tap(GameRun.Find<Scene_CommonMenu>().buttonHorseList_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<HorseListEntry>() != null && GameRun.Find<HorseListEntry>().Data != null));
+			Engine.Step(1f / 30f);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(HorseListEntry)));
+			Assert.Equal(77UL, GameRun.Find<HorseListEntry>().Data.mUniqueID);
+		}
+	}
 }
