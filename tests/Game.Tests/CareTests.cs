@@ -22,7 +22,7 @@ public class CareTests
 	}
 
 	// The user data that the server gives at the start holds these horses and items.
-	static void GiveAtStart(GameRun run, _NetTask.HorseData[] horses, _NetTask.ObjectData[] items)
+	static void GiveAtStart(GameRun run, _NetTask.HorseData[] horses, _NetTask.ObjectData[] items, params _NetTask.GrowHorseData[] growing)
 	{
 		run.Server.Answer = (req, rep) => {
 			_NetTask.GetUserDataRepPacket data = rep as _NetTask.GetUserDataRepPacket;
@@ -31,9 +31,27 @@ public class CareTests
 				data.mUserData.mHorseData = horses;
 				data.mUserData.mInventoriesLen = (uint)items.Length;
 				data.mUserData.mInventories = items;
+				data.mUserData.mGrowHorseDataLen = (uint)growing.Length;
+				data.mUserData.mGrowHorseData = growing;
 			}
 			return true;
 		};
+	}
+
+	// A horse in auto training (grown by then or not), its card on the menu pressed.
+	static HorseButtonUI2 PressGrowingHorse(GameRun run, bool grown, Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> answer)
+	{
+		_NetTask.GrowHorseData growing = new _NetTask.GrowHorseData();
+		growing.mUniqueID = 77;
+		growing.mCompleteDate = DOCMTimeUtil.UTCToSec(DateTime.UtcNow) + (grown ? 0UL : 3600UL) - 60;
+		GiveAtStart(run, new[] { Horse(77, "Umao") }, new _NetTask.ObjectData[0], growing);
+		Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+		run.Server.Answer = (req, rep) => start(req, rep) && answer(req, rep);
+		run.ToMainMenu();
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<HorseButtonUI2>() != null));
+		HorseButtonUI2 card = GameRun.Find<HorseButtonUI2>();
+		GameRun.Tap(card.transform.Find("Button").GetComponent<UIButton>());
+		return card;
 	}
 
 	static _NetTask.HorseData Horse(ulong id, string name)
@@ -383,6 +401,53 @@ public class CareTests
 			Engine.Step(1f / 30f);
 			Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(HorseListEntry)));
 			Assert.Equal(77UL, GameRun.Find<HorseListEntry>().Data.mUniqueID);
+		}
+	}
+
+	// Auto training complete: a grown horse's card asks to take it back; yes completes the growth on
+	// the server and shows the finished dialog; the horse is no longer growing.
+	[Fact]
+	public void AGrownHorseIsTakenBackFromAutoTraining()
+	{
+		using (GameRun run = new GameRun()) {
+			bool asked = false;
+			PressGrowingHorse(run, true, (req, rep) => {
+				if (rep is _NetTask.HorseGrowCompleteRepPacket) {
+					asked = ((_NetTask.HorseGrowCompleteReqPacket)req).mHorseID == 77 && ((_NetTask.HorseGrowCompleteReqPacket)req).mFinishNow == 0;
+					((_NetTask.HorseGrowCompleteRepPacket)rep).mGrowHorseData.mUniqueID = 77;
+				}
+				return true;
+			});
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+			CommonDialog confirm = GameRun.Find<CommonDialog>();
+			confirm.OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => asked && GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>() != confirm));
+			Assert.DoesNotContain(GameContext.instance.mUserData.mGrowHorseData, g => g != null && g.mUniqueID == 77);
+		}
+	}
+
+	// Auto training cancel: a growing horse's card shows the training dialog; its cancel button asks once
+	// more, and yes cancels the growth on the server.
+	[Fact]
+	public void AGrowingHorsesAutoTrainingIsCancelled()
+	{
+		using (GameRun run = new GameRun()) {
+			bool asked = false;
+			HorseButtonUI2 card = PressGrowingHorse(run, false, (req, rep) => {
+				if (rep is _NetTask.HorseGrowCancelRepPacket) {
+					asked = ((_NetTask.HorseGrowCancelReqPacket)req).mHorseID == 77;
+					((_NetTask.HorseGrowCancelRepPacket)rep).mGrowHorseData.mUniqueID = 77;
+				}
+				return true;
+			});
+			Transform dialog = Scene_CommonMenu.findInstance().transform.Find("autoTrainDialogPrefab_(Clone)");
+			Assert.NotNull(dialog);
+			GameRun.Tap(dialog.Find("Button").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+			CommonDialog confirm = GameRun.Find<CommonDialog>();
+			confirm.OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => asked && GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>() != confirm));
+			Assert.DoesNotContain(GameContext.instance.mUserData.mGrowHorseData, g => g != null && g.mUniqueID == 77);
 		}
 	}
 }
