@@ -204,6 +204,9 @@ namespace UnityEngine
 		{
 			List<T> list = new List<T>();
 			Collect(list, includeInactive);
+			if (list.Count == 0 && mPlaceholder && Placeholder.Children(this, typeof(T))) {
+				Collect(list, includeInactive);
+			}
 			return list.ToArray();
 		}
 

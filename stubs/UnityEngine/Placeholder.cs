@@ -73,6 +73,25 @@ namespace UnityEngine
 			return c;
 		}
 
+		// The children of a placeholder that a script of it finds by their type, as many as the player says the
+		// prefab holds ("Script.Type"): each a blank child with a blank component of the type.
+		internal static bool Children(GameObject go, Type type)
+		{
+			int length = 0;
+			foreach (Component c in go.mComponents.ToArray()) {
+				if (sArrayLengths.TryGetValue(c.GetType().Name + "." + type.Name, out length)) {
+					break;
+				}
+			}
+			for (int i = 0; i < length; i++) {
+				Transform child = go.transform.BlankChild(type.Name + i);
+				if (child != null) {
+					child.gameObject.GetComponent(type);
+				}
+			}
+			return length > 0;
+		}
+
 		static void Fill(object target, GameObject owner, int depth)
 		{
 			for (Type t = target.GetType(); t != null && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType) {

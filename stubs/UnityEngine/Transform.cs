@@ -72,7 +72,22 @@ namespace UnityEngine
 
 		public Transform GetChild(int index)
 		{
+			while (index >= mChildren.Count && BlankChild("child") != null) {
+			}
 			return mChildren[index];
+		}
+
+		// A placeholder stands for an object of a scene or prefab: it holds the child that the code looks for.
+		internal Transform BlankChild(string name)
+		{
+			if (!gameObject.mPlaceholder || gameObject.mDepth <= 0) {
+				return null;
+			}
+			GameObject go = new GameObject(name, gameObject.mScene);
+			go.mPlaceholder = true;
+			go.mDepth = gameObject.mDepth - 1;
+			go.transform.SetParent(this, false);
+			return go.transform;
 		}
 
 		public int GetSiblingIndex()
@@ -100,13 +115,8 @@ namespace UnityEngine
 						break;
 					}
 				}
-				if (found == null && t.gameObject.mPlaceholder && t.gameObject.mDepth > 0) {
-					// a placeholder stands for an object of a scene or prefab: it holds the child that is looked for
-					GameObject go = new GameObject(part, t.gameObject.mScene);
-					go.mPlaceholder = true;
-					go.mDepth = t.gameObject.mDepth - 1;
-					go.transform.SetParent(t, false);
-					found = go.transform;
+				if (found == null) {
+					found = t.BlankChild(part);
 				}
 				if (found == null) {
 					return null;

@@ -57,11 +57,14 @@ public static class Program
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
-	// length. Each slot gets a blank placeholder.
+	// length. Each slot gets a blank placeholder. A row whose field is a type name gives a prefab's script that
+	// many children with a component of that type (what GetComponentsInChildren finds).
 	static readonly object[,] sSceneArrays = {
+		{ "InformationAbilityBar", "UIAutoSprite", 7 },	// six ability bars after a first that is no bar (its set)
 		{ "CategoryIconHolder", "categoryIcons_", typeof(CategoryIconHolder.CategoryIcon) },
 		{ "HorseButtonUI2", "abilityBars_", 6 },	// start, corner, box, compe, tenac, agility
 		{ "PullDownMenu", "menuButtons_", 11 },	// the farm and its ten extra farms (Scene_MoveRetire.numHorses_)
+		{ "Scene_AutoTrain", "heart_", 16 },	// a heart a level of GrowParam.mLevelTbl
 		{ "Scene_Harness", "menuItems_", 3 },	// mask, bandage, shadow roll: its category tables
 		{ "Scene_Harness", "panelScrolls_", 3 },
 	};

@@ -400,7 +400,7 @@ public class CareTests
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<HorseListEntry>() != null && GameRun.Find<HorseListEntry>().Data != null));
 			Engine.Step(1f / 30f);
 			Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(HorseListEntry)));
-			Assert.Equal(77UL, GameRun.Find<HorseListEntry>().Data.mUniqueID);
+			Assert.Equal("Umao", GameRun.Find<HorseListEntry>().name_.Text);
 		}
 	}
 
@@ -448,6 +448,47 @@ public class CareTests
 			confirm.OnClickButton1();
 			Assert.True(GameRun.RunUntil(() => asked && GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>() != confirm));
 			Assert.DoesNotContain(GameContext.instance.mUserData.mGrowHorseData, g => g != null && g.mUniqueID == 77);
+		}
+	}
+
+	// Auto training start: the grow center's training dialog starts the horse's growth on the server; the
+	// horse is growing, and OK goes back to the main menu.
+	[Fact]
+	public void AutoTrainingStartsTheHorsesGrowthOnTheServer()
+	{
+		using (GameRun run = new GameRun()) {
+			GiveAtStart(run, new[] { Horse(77, "Umao") }, new _NetTask.ObjectData[0]);
+			Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				_NetTask.GetUserDataRepPacket data = rep as _NetTask.GetUserDataRepPacket;
+				if (data != null) {
+					// eight levels reached with nothing given: the grow center's training opens
+					uint[] levels = data.mUserData.mGrowParam.mLevelTbl;
+					for (int i = 0; i < levels.Length; i++) {
+						levels[i] = i < 8 ? 0u : 100u * (uint)i;
+					}
+				}
+				_NetTask.HorseGrowRepPacket grow = rep as _NetTask.HorseGrowRepPacket;
+				if (grow != null && ((_NetTask.HorseGrowReqPacket)req).mHorseID == 77 && ((_NetTask.HorseGrowReqPacket)req).mFinishNow == 0) {
+					grow.mGrowHorseData.mUniqueID = 77;
+				}
+				return start(req, rep);
+			};
+			run.ToMainMenu();
+			GameContext context = GameContext.instance;
+			context.m_grow_center_used = true;
+			context.CurrentHorse = context.mUserData.mHorseData[0];
+			context.ChangeScene(GameContext.Scene.AutoTrain);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_AutoTrain>() != null));
+			Scene_AutoTrain scene = GameRun.Find<Scene_AutoTrain>();
+			// the button opens the dialog once the lists are made
+			Assert.True(GameRun.RunUntil(() => { scene.autoTrainCPButton_.Tap(); return scene.transform.Find("autoTrainDialogPrefab_(Clone)") != null; }));
+			Transform dialog = scene.transform.Find("autoTrainDialogPrefab_(Clone)");
+			GameRun.Tap(dialog.Find("Button").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+			Assert.Contains(context.mUserData.mGrowHorseData, g => g != null && g.mUniqueID == 77);
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => !GameRun.Loaded(GameContext.Scene.AutoTrain) && GameRun.Loaded(GameContext.Scene.Main)));
 		}
 	}
 }
