@@ -1,7 +1,7 @@
 // Stands in for the Unity engine: what a scene or an asset file would hold. Not a Unity type; internal.
 // Scenes and prefabs can't be read here, so each serialized reference (public or [SerializeField]) of a
 // Component or GameObject type that a loaded scene's component leaves null gets a blank placeholder object (of
-// a texture type a blank texture), and a placeholder object answers GetComponent with a blank component of the
+// a texture or material type a blank one), and a placeholder object answers GetComponent with a blank component of the
 // asked type and Find with a blank child of that name. As Unity's
 // loading does, null serialized arrays and lists become empty (or as long as the player says the scene holds
 // them), strings "", serializable classes new.
@@ -152,11 +152,11 @@ namespace UnityEngine
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
 				return Serializable(type.GetGenericArguments()[0]) ? Activator.CreateInstance(type) : null;
 			}
-			if (typeof(Texture).IsAssignableFrom(type) && depth > 0) {
-				// a texture that the scene or prefab names: blank, as an asset file would give it
-				Object texture = Resources.Blank(type);
-				texture.name = name;
-				return texture;
+			if ((typeof(Texture).IsAssignableFrom(type) || type == typeof(Material)) && depth > 0) {
+				// a texture or material that the scene or prefab names: blank, as an asset file would give it
+				Object asset = Resources.Blank(type);
+				asset.name = name;
+				return asset;
 			}
 			bool component = typeof(Component).IsAssignableFrom(type);
 			Component live;

@@ -67,6 +67,15 @@ public static class Program
 		{ "Scene_AutoTrain", "heart_", 16 },	// a heart a level of GrowParam.mLevelTbl
 		{ "Scene_Harness", "menuItems_", 3 },	// mask, bandage, shadow roll: its category tables
 		{ "Scene_Harness", "panelScrolls_", 3 },
+		{ "Scene_SpeedTrain", "facilityButtons_", 9 },	// a button a training facility (its slot constants)
+		{ "Scene_SpeedTrain", "upFoodIcons_", 6 },	// an icon an ability, as the result panel's bars
+		{ "Scene_SpeedTrain", "upIcons_", 6 },
+		{ "TrainingLegType", "texType_", 5 },	// Leg's five types
+		{ "TrainingLegType", "texTypeW_", 5 },
+		{ "TrainingResultPanel", "abilityBars_", 6 },	// its NumAbilities
+		{ "TrainingResultPanel", "blueSubBars_", 6 },
+		{ "TrainingResultPanel", "effectBars_", 6 },
+		{ "TrainingResultPanel", "subBars_", 6 },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):

@@ -24,9 +24,16 @@ public class CareTests
 	// The user data that the server gives at the start holds these horses and items.
 	static void GiveAtStart(GameRun run, _NetTask.HorseData[] horses, _NetTask.ObjectData[] items, params _NetTask.GrowHorseData[] growing)
 	{
+		GiveAtStart(run, horses, items, new _NetTask.FacilityData[0], growing);
+	}
+
+	static void GiveAtStart(GameRun run, _NetTask.HorseData[] horses, _NetTask.ObjectData[] items, _NetTask.FacilityData[] facilities, params _NetTask.GrowHorseData[] growing)
+	{
 		run.Server.Answer = (req, rep) => {
 			_NetTask.GetUserDataRepPacket data = rep as _NetTask.GetUserDataRepPacket;
 			if (data != null) {
+				data.mUserData.mFacilitiesLen = (uint)facilities.Length;
+				data.mUserData.mFacilities = facilities;
 				data.mUserData.mHorseDataLen = (uint)horses.Length;
 				data.mUserData.mHorseData = horses;
 				data.mUserData.mInventoriesLen = (uint)items.Length;
@@ -52,6 +59,14 @@ public class CareTests
 		HorseButtonUI2 card = GameRun.Find<HorseButtonUI2>();
 		GameRun.Tap(card.transform.Find("Button").GetComponent<UIButton>());
 		return card;
+	}
+
+	static _NetTask.ObjectData Item(object type, uint num)
+	{
+		_NetTask.ObjectData item = new _NetTask.ObjectData();
+		item.mObjectType = (ushort)Convert.ToUInt32(type);
+		item.mNum = num;
+		return item;
 	}
 
 	static _NetTask.HorseData Horse(ulong id, string name)
@@ -489,6 +504,56 @@ public class CareTests
 			Assert.Contains(context.mUserData.mGrowHorseData, g => g != null && g.mUniqueID == 77);
 			GameRun.Find<CommonDialog>().OnClickButton0();
 			Assert.True(GameRun.RunUntil(() => !GameRun.Loaded(GameContext.Scene.AutoTrain) && GameRun.Loaded(GameContext.Scene.Main)));
+		}
+	}
+
+	// Speed training: a facility and a food chosen, a ticket spent: the server hastens the horse's growth,
+	// and the ticket and the food are used up from the owner's items.
+	[Fact]
+	public void SpeedTrainingHastensTheGrowthOnTheServer()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.FacilityData turf = new _NetTask.FacilityData();
+			turf.mFacID = 5;
+			turf.mType = (ushort)_NetTask.OBJECT_TYPE.UPDOWN_TURF;
+			GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { Item(_NetTask.OBJECT_TYPE.SPTRAINING_TICKET, 2), Item(2001, 3) }, new[] { turf });
+			_NetTask.HastenGrowthReqPacket sent = null;
+			Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				if (req is _NetTask.HastenGrowthReqPacket) {
+					sent = (_NetTask.HastenGrowthReqPacket)req;
+				}
+				return start(req, rep);
+			};
+			run.ToMainMenu();
+			Objects(2001, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD);
+			GameContext context = GameContext.instance;
+			// the food's reliance table (the data file RelianceValueData): its row, a value a horse
+			MemoryStream reliance = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(reliance);
+			w.Write(1);
+			for (int i = 0; i < 16; i++) {
+				w.Write(2);
+			}
+			((ObjectParam.RelianceVal)typeof(GameContext).GetField("mRelianceVal", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(context)).RelianceValueInit(reliance.ToArray());
+			context.CurrentHorse = context.mUserData.mHorseData[0];
+			context.ChangeScene(GameContext.Scene.SpeedTrain);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_SpeedTrain>() != null && GameRun.Find<Scene_SpeedTrain>().foodScrollList_.Count == 1));
+			Scene_SpeedTrain scene = GameRun.Find<Scene_SpeedTrain>();
+			GameRun.Tap(scene.facilityButtons_[0]);
+			GameRun.Tap(scene.nextButton_);
+			// the food list shows once the facility is chosen
+			SpeedTrainEntry food = scene.foodScrollList_.GetItem(0).gameObject.GetComponent<SpeedTrainEntry>();
+			Assert.Equal("Object2001", food.name_.Text);
+			food.gameObject.SetActive(true);
+			GameRun.Tap(food.GetComponentInChildren<UIButton>());
+			// next, once the food list is in place, asks to spend a ticket
+			Assert.True(GameRun.RunUntil(() => { scene.nextButton_.Tap(); return GameObject.Find("speedTrainDialog_(Clone)") != null; }));
+			GameRun.Tap(GameObject.Find("speedTrainDialog_(Clone)").transform.Find("ButtonCP").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => sent != null && Array.Find(context.mUserData.mInventories, i => i.mObjectType == 2001).mNum == 2));
+			Assert.Equal(5u, sent.mFacilityID);
+			Assert.Equal(77UL, sent.mHorseID);
+			Assert.Equal(1u, Array.Find(context.mUserData.mInventories, i => i.mObjectType == (ushort)_NetTask.OBJECT_TYPE.SPTRAINING_TICKET).mNum);
 		}
 	}
 }
