@@ -54,6 +54,9 @@ public static class Program
 		{ "Main", "Main Camera", typeof(Camera) },
 		{ "Main", "MapManagerPrefab", typeof(MapManagerScript) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
+		{ "Stable", "Main Camera", typeof(Camera) },
+		{ "Stable", "Feeding/horse_facial/horse_high_Prefab", typeof(HiHorseTexAcce) },
+		{ "Stable", "Feeding/horse_facial", typeof(FeedSceneScript) },
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
@@ -62,6 +65,7 @@ public static class Program
 	static readonly object[,] sSceneArrays = {
 		{ "InformationAbilityBar", "UIAutoSprite", 7 },	// six ability bars after a first that is no bar (its set)
 		{ "CategoryIconHolder", "categoryIcons_", typeof(CategoryIconHolder.CategoryIcon) },
+		{ "FeedHorseAbility", "progressAbility_", 6 },	// start, corner, box, compe, tenac, agility
 		{ "HorseButtonUI2", "abilityBars_", 6 },	// start, corner, box, compe, tenac, agility
 		{ "PullDownMenu", "menuButtons_", 11 },	// the farm and its ten extra farms (Scene_MoveRetire.numHorses_)
 		{ "Scene_AutoTrain", "heart_", 16 },	// a heart a level of GrowParam.mLevelTbl
@@ -70,6 +74,7 @@ public static class Program
 		{ "Scene_SpeedTrain", "facilityButtons_", 9 },	// a button a training facility (its slot constants)
 		{ "Scene_SpeedTrain", "upFoodIcons_", 6 },	// an icon an ability, as the result panel's bars
 		{ "Scene_SpeedTrain", "upIcons_", 6 },
+		{ "StableMenuBase", "legTypes_", 5 },	// TrainingLegType.Leg's five types
 		{ "TrainingLegType", "texType_", 5 },	// Leg's five types
 		{ "TrainingLegType", "texTypeW_", 5 },
 		{ "TrainingResultPanel", "abilityBars_", 6 },	// its NumAbilities
@@ -163,13 +168,17 @@ public static class Program
 					context.AddComponent<GameContext>().mAudioDB = audioDB;
 				}
 				GameObject go = new GameObject(root);
+				List<Transform> roots = new List<Transform> { go.transform };
 				for (int o = 0; o < sSceneObjects.GetLength(0); o++) {
 					if ((string)sSceneObjects[o, 0] == level) {
 						Transform parent = null;
 						foreach (string name in ((string)sSceneObjects[o, 1]).Split('/')) {
-							Transform t = parent == null ? (name == root ? go.transform : null) : parent.Find(name);
+							Transform t = parent == null ? roots.Find(r => r.name == name) : parent.Find(name);
 							if (t == null) {
 								t = new GameObject(name).transform;
+								if (parent == null) {
+									roots.Add(t);
+								}
 								t.parent = parent;
 							}
 							parent = t;

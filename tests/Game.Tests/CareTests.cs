@@ -556,4 +556,66 @@ public class CareTests
 			Assert.Equal(1u, Array.Find(context.mUserData.mInventories, i => i.mObjectType == (ushort)_NetTask.OBJECT_TYPE.SPTRAINING_TICKET).mNum);
 		}
 	}
+
+	// A state of the feeding scene's FSM that reaches FeedSceneScript through ActionProxy, with its
+	// transitions: event, state, event, state...
+	static HutongGames.PlayMaker.FsmState FeedState(string name, params string[] transitions)
+	{
+		HutongGames.PlayMaker.FsmTransition[] to = new HutongGames.PlayMaker.FsmTransition[transitions.Length / 2];
+		for (int i = 0; i < to.Length; i++) {
+			to[i] = new HutongGames.PlayMaker.FsmTransition(transitions[i * 2], transitions[i * 2 + 1]);
+		}
+		return new HutongGames.PlayMaker.FsmState(name,
+			new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.ActionProxy { componentName_ = "FeedSceneScript" } }, to);
+	}
+
+	// Feeding: the stable's feeding scene fetches the horse's state, the menu's chosen food is sent to
+	// the server, the reply's horse and the used food go into the user data, and the scene ends at the
+	// main menu.
+	[Fact]
+	public void FeedingAHorseSendsTheFoodToTheServer()
+	{
+		using (GameRun run = new GameRun()) {
+			GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { Item(2001, 3) });
+			_NetTask.FeedReqPacket sent = null;
+			Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				if (req is _NetTask.FeedReqPacket) {
+					sent = (_NetTask.FeedReqPacket)req;
+					_NetTask.FeedRepPacket fed = (_NetTask.FeedRepPacket)rep;
+					fed.mFeedID = sent.mFeedID;
+					fed.mHorseData = Horse(77, "Umao");
+					fed.mHorseData.mFeedCount = 1;
+				}
+				return start(req, rep);
+			};
+			run.ToMainMenu();
+			Objects(2001, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD);
+			GameContext context = GameContext.instance;
+			context.CurrentHorse = context.mUserData.mHorseData[0];
+			context.ChangeScene(GameContext.Scene.Stable);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<FeedSceneScript>() != null));
+			FeedSceneScript feed = GameRun.Find<FeedSceneScript>();
+			// the scene's FSM, as far as the script's states go (a food the horse rejects: no effect)
+			PlayMakerFSM fsm = feed.gameObject.AddComponent<PlayMakerFSM>();
+			fsm.Fsm.States = new HutongGames.PlayMaker.FsmState[] {
+				FeedState("GetHorseParam", "NETWORKACCESSFINISHED", "Init"),
+				FeedState("Init", "INTRO_0", "Select", "INTRO_1", "Select", "INTRO_2", "Select"),
+				FeedState("Select", "ok", "SendHorseParam"),
+				FeedState("SendHorseParam", "NETWORKACCESSFINISHED", "SelectReaction"),
+				FeedState("SelectReaction", "TASTE_0", "Comment_Taste"),
+				FeedState("Comment_Taste", "TASTE_0", "End"),
+				FeedState("End") };
+			fsm.Fsm.StartState = "GetHorseParam";
+			feed.m_fsm = fsm;
+			Assert.True(GameRun.RunUntil(() => fsm.ActiveStateName == "Select" && feed.feedMenu_.onSelectDelegate_ != null));
+			// the menu gives the food that was fed
+			feed.feedMenu_.onSelectDelegate_(Array.Find(context.mUserData.mInventories, i => i.mObjectType == 2001));
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Main) && !GameRun.Loaded(GameContext.Scene.Stable)));
+			Assert.Equal(77UL, sent.mHorseID);
+			Assert.Equal(2001, sent.mFeedID);
+			Assert.Equal(1, context.mUserData.mHorseData[0].mFeedCount);
+			Assert.Equal(2u, Array.Find(context.mUserData.mInventories, i => i.mObjectType == 2001).mNum);
+		}
+	}
 }
