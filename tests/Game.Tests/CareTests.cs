@@ -507,46 +507,54 @@ public class CareTests
 		}
 	}
 
+	// Speed training up to its food chosen: the owner's horse, a turf facility and a food, and these tickets.
+	static Scene_SpeedTrain ChooseSpeedTraining(GameRun run, uint tickets, Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> answer)
+	{
+		_NetTask.FacilityData turf = new _NetTask.FacilityData();
+		turf.mFacID = 5;
+		turf.mType = (ushort)_NetTask.OBJECT_TYPE.UPDOWN_TURF;
+		GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { Item(_NetTask.OBJECT_TYPE.SPTRAINING_TICKET, tickets), Item(2001, 3) }, new[] { turf });
+		Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+		run.Server.Answer = (req, rep) => start(req, rep) && answer(req, rep);
+		run.ToMainMenu();
+		Objects(2001, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD, _NetTask.OBJECT_TYPE.SPTRAINING_TICKET, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NONE);
+		GameContext context = GameContext.instance;
+		// the food's reliance table (the data file RelianceValueData): its row, a value a horse
+		MemoryStream reliance = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(reliance);
+		w.Write(1);
+		for (int i = 0; i < 16; i++) {
+			w.Write(2);
+		}
+		((ObjectParam.RelianceVal)typeof(GameContext).GetField("mRelianceVal", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(context)).RelianceValueInit(reliance.ToArray());
+		context.CurrentHorse = context.mUserData.mHorseData[0];
+		context.ChangeScene(GameContext.Scene.SpeedTrain);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_SpeedTrain>() != null && GameRun.Find<Scene_SpeedTrain>().foodScrollList_.Count == 1));
+		Scene_SpeedTrain scene = GameRun.Find<Scene_SpeedTrain>();
+		GameRun.Tap(scene.facilityButtons_[0]);
+		GameRun.Tap(scene.nextButton_);
+		// the food list shows once the facility is chosen
+		SpeedTrainEntry food = scene.foodScrollList_.GetItem(0).gameObject.GetComponent<SpeedTrainEntry>();
+		Assert.Equal("Object2001", food.name_.Text);
+		food.gameObject.SetActive(true);
+		GameRun.Tap(food.GetComponentInChildren<UIButton>());
+		return scene;
+	}
+
 	// Speed training: a facility and a food chosen, a ticket spent: the server hastens the horse's growth,
 	// and the ticket and the food are used up from the owner's items.
 	[Fact]
 	public void SpeedTrainingHastensTheGrowthOnTheServer()
 	{
 		using (GameRun run = new GameRun()) {
-			_NetTask.FacilityData turf = new _NetTask.FacilityData();
-			turf.mFacID = 5;
-			turf.mType = (ushort)_NetTask.OBJECT_TYPE.UPDOWN_TURF;
-			GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { Item(_NetTask.OBJECT_TYPE.SPTRAINING_TICKET, 2), Item(2001, 3) }, new[] { turf });
 			_NetTask.HastenGrowthReqPacket sent = null;
-			Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
-			run.Server.Answer = (req, rep) => {
+			Scene_SpeedTrain scene = ChooseSpeedTraining(run, 2, (req, rep) => {
 				if (req is _NetTask.HastenGrowthReqPacket) {
 					sent = (_NetTask.HastenGrowthReqPacket)req;
 				}
-				return start(req, rep);
-			};
-			run.ToMainMenu();
-			Objects(2001, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD);
+				return true;
+			});
 			GameContext context = GameContext.instance;
-			// the food's reliance table (the data file RelianceValueData): its row, a value a horse
-			MemoryStream reliance = new MemoryStream();
-			BinaryWriter w = new BinaryWriter(reliance);
-			w.Write(1);
-			for (int i = 0; i < 16; i++) {
-				w.Write(2);
-			}
-			((ObjectParam.RelianceVal)typeof(GameContext).GetField("mRelianceVal", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(context)).RelianceValueInit(reliance.ToArray());
-			context.CurrentHorse = context.mUserData.mHorseData[0];
-			context.ChangeScene(GameContext.Scene.SpeedTrain);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_SpeedTrain>() != null && GameRun.Find<Scene_SpeedTrain>().foodScrollList_.Count == 1));
-			Scene_SpeedTrain scene = GameRun.Find<Scene_SpeedTrain>();
-			GameRun.Tap(scene.facilityButtons_[0]);
-			GameRun.Tap(scene.nextButton_);
-			// the food list shows once the facility is chosen
-			SpeedTrainEntry food = scene.foodScrollList_.GetItem(0).gameObject.GetComponent<SpeedTrainEntry>();
-			Assert.Equal("Object2001", food.name_.Text);
-			food.gameObject.SetActive(true);
-			GameRun.Tap(food.GetComponentInChildren<UIButton>());
 			// next, once the food list is in place, asks to spend a ticket
 			Assert.True(GameRun.RunUntil(() => { scene.nextButton_.Tap(); return GameObject.Find("speedTrainDialog_(Clone)") != null; }));
 			GameRun.Tap(GameObject.Find("speedTrainDialog_(Clone)").transform.Find("ButtonCP").GetComponent<UIButton>());
@@ -554,6 +562,23 @@ public class CareTests
 			Assert.Equal(5u, sent.mFacilityID);
 			Assert.Equal(77UL, sent.mHorseID);
 			Assert.Equal(1u, Array.Find(context.mUserData.mInventories, i => i.mObjectType == (ushort)_NetTask.OBJECT_TYPE.SPTRAINING_TICKET).mNum);
+		}
+	}
+
+	// Speed training with no ticket left: next warns with the ticket's name instead, and nothing is sent.
+	[Fact]
+	public void SpeedTrainingWithoutATicketIsRefused()
+	{
+		using (GameRun run = new GameRun()) {
+			bool sent = false;
+			Scene_SpeedTrain scene = ChooseSpeedTraining(run, 0, (req, rep) => {
+				sent |= req is _NetTask.HastenGrowthReqPacket;
+				return true;
+			});
+			Assert.True(GameRun.RunUntil(() => { scene.nextButton_.Tap(); return GameRun.Find<CommonDialog>() != null; }));
+			Assert.Contains("WarnSpeedTickets", GameRun.Find<CommonDialog>().text_.Text);
+			Assert.Null(GameObject.Find("speedTrainDialog_(Clone)"));
+			Assert.False(sent);
 		}
 	}
 
