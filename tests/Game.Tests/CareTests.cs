@@ -205,15 +205,8 @@ public class CareTests
 		using (GameRun run = new GameRun()) {
 			run.ToMainMenu();
 			GameContext context = GameContext.instance;
-			MemoryStream objects = new MemoryStream();
-			BinaryWriter w = new BinaryWriter(objects);
-			foreach (_NetTask.OBJECT_TYPE type in new[] { _NetTask.OBJECT_TYPE.OBJ_USE_ITEM_SP_RACECOUNT_01, _NetTask.OBJECT_TYPE.OBJ_USE_ITEM_SP_RACECOUNT_02 }) {
-				w.Write((uint)type);
-				w.Write((uint)ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NONE);
-				w.Write("Ticket" + (uint)type); w.Write("text"); w.Write("icon");
-				w.Write(0); w.Write(0); w.Write(0); w.Write(0);
-			}
-			context.mObjectParam.ObjectInfoInit(objects.ToArray());
+			Objects(_NetTask.OBJECT_TYPE.OBJ_USE_ITEM_SP_RACECOUNT_01, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NONE,
+				_NetTask.OBJECT_TYPE.OBJ_USE_ITEM_SP_RACECOUNT_02, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NONE);
 			_NetTask.HorseData horse = GiveHorse(77, "Umao");
 			context.ChangeScene(GameContext.Scene.InfoUseItemForHorse);
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_InfoUseItemForHorse>() != null && GameRun.Find<Scene_InfoUseItemForHorse>().textItem1Name.Text != ""));
@@ -332,28 +325,56 @@ public class CareTests
 		}
 	}
 
+	// The harness over the menu for the owner's horse, its list holding the owner's one mask.
+	static HarnessItem OpenHarness(GameRun run, Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> answer)
+	{
+		GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { Item(4001, 1) });
+		Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+		run.Server.Answer = (req, rep) => start(req, rep) && answer(req, rep);
+		run.ToMainMenu();
+		Objects(4001, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_MASK);
+		GameContext.instance.CurrentHorse = GameContext.instance.mUserData.mHorseData[0];
+		GameContext.loadSceneAdditive(GameContext.Scene.Harness);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<HarnessItem>() != null));
+		HarnessItem item = GameRun.Find<HarnessItem>();
+		Assert.Equal("Object4001", item.name_.Text);
+		Assert.Equal("1/1", item.number_.Text);
+		return item;
+	}
+
 	// Harness: the horse's menu opens the harness over the menu, its list holds the owner's mask, and
 	// putting it on asks the server and puts the mask on the horse.
 	[Fact]
 	public void PuttingAMaskOnTheHorseAsksTheServer()
 	{
 		using (GameRun run = new GameRun()) {
-			_NetTask.ObjectData mask = new _NetTask.ObjectData();
-			mask.mObjectType = 4001;
-			mask.mNum = 1;
-			GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { mask });
-			run.ToMainMenu();
-			Objects(4001, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_MASK);
-			_NetTask.HorseData horse = GameContext.instance.mUserData.mHorseData[0];
-			GameContext.instance.CurrentHorse = horse;
-			GameContext.loadSceneAdditive(GameContext.Scene.Harness);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<HarnessItem>() != null));
-			HarnessItem item = GameRun.Find<HarnessItem>();
-			Assert.Equal("Object4001", item.name_.Text);
-			Assert.Equal("1/1", item.number_.Text);
+			HarnessItem item = OpenHarness(run, (req, rep) => true);
 			GameRun.Tap(item.button_);
-			Assert.True(GameRun.RunUntil(() => horse.mHorseMaskID == 4001));
+			Assert.True(GameRun.RunUntil(() => GameContext.instance.mUserData.mHorseData[0].mHorseMaskID == 4001));
 			Assert.True(GameRun.RunUntil(() => item.number_.Text == "0/1"));
+		}
+	}
+
+	// A mask that the server refuses stays off the horse and in the list as it was.
+	[Fact]
+	public void AMaskTheServerRefusesStaysOff()
+	{
+		using (GameRun run = new GameRun()) {
+			bool asked = false;
+			HarnessItem item = OpenHarness(run, (req, rep) => {
+				if (rep is _NetTask.SetHorseMaskRepPacket) {
+					asked = true;
+					((_NetTask.SetHorseMaskRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_USER_ID_NOT_FOUND;
+				}
+				return true;
+			});
+			GameRun.Tap(item.button_);
+			Assert.True(GameRun.RunUntil(() => asked));
+			Engine.Step(1f / 30f);
+			Engine.Step(1f / 30f);
+			Assert.Equal(0u, GameContext.instance.mUserData.mHorseData[0].mHorseMaskID);
+			Assert.Equal("1/1", item.number_.Text);
+			Assert.Equal(1u, GameContext.instance.mUserData.mInventories[0].mNum);
 		}
 	}
 
@@ -363,10 +384,7 @@ public class CareTests
 	public void ARetiredHorseMovedToTheOtherFarmIsSentOnClose()
 	{
 		using (GameRun run = new GameRun()) {
-			_NetTask.ObjectData farm = new _NetTask.ObjectData();
-			farm.mObjectType = (ushort)_NetTask.OBJECT_TYPE.EXTRA_FARM;
-			farm.mNum = 1;
-			GiveAtStart(run, new _NetTask.HorseData[0], new[] { farm });
+			GiveAtStart(run, new _NetTask.HorseData[0], new[] { Item(_NetTask.OBJECT_TYPE.EXTRA_FARM, 1) });
 			_NetTask.HorseData retired = Horse(77, "Umao");
 			retired.mRetired = 1;
 			ulong[] moved = null;
@@ -394,6 +412,42 @@ public class CareTests
 			GameRun.Tap(scene.closeButton_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Farm)));
 			Assert.Equal(77UL, moved[0]);
+		}
+	}
+
+	// An extra farm holds fifty horses: with one more the close is refused with the farm's error dialog,
+	// and nothing is sent.
+	[Fact]
+	public void AFarmOverItsStallsIsRefusedOnClose()
+	{
+		using (GameRun run = new GameRun()) {
+			GiveAtStart(run, new _NetTask.HorseData[0], new[] { Item(_NetTask.OBJECT_TYPE.EXTRA_FARM, 1) });
+			bool sent = false;
+			Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				_NetTask.FetchBreedingHorseRepPacket horses = rep as _NetTask.FetchBreedingHorseRepPacket;
+				if (horses != null && ((_NetTask.FetchBreedingHorseReqPacket)req).mFarmID == 1) {
+					horses.mHorseData = new _NetTask.HorseData[51];
+					for (int i = 0; i < horses.mHorseData.Length; i++) {
+						horses.mHorseData[i] = Horse(100 + (ulong)i, "Umao" + i);
+						horses.mHorseData[i].mRetired = 1;
+						horses.mHorseData[i].mFarmID = 1;
+					}
+					horses.mHorseNum[1] = 51;
+					horses.mHorseDataLen = 51;
+				}
+				sent |= req is _NetTask.SetHorseFarmIDReqPacket;
+				return start(req, rep);
+			};
+			run.ToMainMenu();
+			GameContext.instance.ChangeScene(GameContext.Scene.MoveRetire);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_MoveRetire>() != null && GameRun.Find<Scene_MoveRetire>().scroll1_.Count == 51));
+			Scene_MoveRetire scene = GameRun.Find<Scene_MoveRetire>();
+			GameRun.Tap(scene.closeButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+			Assert.Contains("ErrorMaxHorsesInFarm", GameRun.Find<CommonDialog>().text_.Text);
+			Assert.True(GameRun.Loaded(GameContext.Scene.MoveRetire));
+			Assert.False(sent);
 		}
 	}
 
