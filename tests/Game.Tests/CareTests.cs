@@ -648,6 +648,39 @@ public class CareTests
 			new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.ActionProxy { componentName_ = "FeedSceneScript" } }, to);
 	}
 
+	// The stable's feeding scene for the owner's horse, with three of a food, driven by the scene's FSM as
+	// far as the script's states go (a food the horse rejects: no effect); a server error goes to ERR and
+	// its OK back to the food choice.
+	static FeedSceneScript OpenFeeding(GameRun run, Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> answer)
+	{
+		GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { Item(2001, 3) });
+		Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+		run.Server.Answer = (req, rep) => start(req, rep) && answer(req, rep);
+		run.ToMainMenu();
+		Objects(2001, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD);
+		GameContext context = GameContext.instance;
+		context.CurrentHorse = context.mUserData.mHorseData[0];
+		context.ChangeScene(GameContext.Scene.Stable);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<FeedSceneScript>() != null));
+		FeedSceneScript feed = GameRun.Find<FeedSceneScript>();
+		PlayMakerFSM fsm = feed.gameObject.AddComponent<PlayMakerFSM>();
+		fsm.Fsm.States = new HutongGames.PlayMaker.FsmState[] {
+			FeedState("GetHorseParam", "NETWORKACCESSFINISHED", "Init"),
+			FeedState("Init", "INTRO_0", "Select", "INTRO_1", "Select", "INTRO_2", "Select"),
+			FeedState("Select", "ok", "SendHorseParam"),
+			FeedState("SendHorseParam", "NETWORKACCESSFINISHED", "SelectReaction", "NETWORKACCESSERR", "ERR"),
+			FeedState("ERR", "TAP_OK", "Select"),
+			FeedState("SelectReaction", "TASTE_0", "Comment_Taste"),
+			FeedState("Comment_Taste", "TASTE_0", "End"),
+			FeedState("End") };
+		fsm.Fsm.StartState = "GetHorseParam";
+		feed.m_fsm = fsm;
+		Assert.True(GameRun.RunUntil(() => fsm.ActiveStateName == "Select" && feed.feedMenu_.onSelectDelegate_ != null));
+		// the menu gives the food that was fed
+		feed.feedMenu_.onSelectDelegate_(Array.Find(context.mUserData.mInventories, i => i.mObjectType == 2001));
+		return feed;
+	}
+
 	// Feeding: the stable's feeding scene fetches the horse's state, the menu's chosen food is sent to
 	// the server, the reply's horse and the used food go into the user data, and the scene ends at the
 	// main menu.
@@ -655,10 +688,8 @@ public class CareTests
 	public void FeedingAHorseSendsTheFoodToTheServer()
 	{
 		using (GameRun run = new GameRun()) {
-			GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { Item(2001, 3) });
 			_NetTask.FeedReqPacket sent = null;
-			Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
-			run.Server.Answer = (req, rep) => {
+			OpenFeeding(run, (req, rep) => {
 				if (req is _NetTask.FeedReqPacket) {
 					sent = (_NetTask.FeedReqPacket)req;
 					_NetTask.FeedRepPacket fed = (_NetTask.FeedRepPacket)rep;
@@ -666,35 +697,35 @@ public class CareTests
 					fed.mHorseData = Horse(77, "Umao");
 					fed.mHorseData.mFeedCount = 1;
 				}
-				return start(req, rep);
-			};
-			run.ToMainMenu();
-			Objects(2001, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD);
+				return true;
+			});
 			GameContext context = GameContext.instance;
-			context.CurrentHorse = context.mUserData.mHorseData[0];
-			context.ChangeScene(GameContext.Scene.Stable);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<FeedSceneScript>() != null));
-			FeedSceneScript feed = GameRun.Find<FeedSceneScript>();
-			// the scene's FSM, as far as the script's states go (a food the horse rejects: no effect)
-			PlayMakerFSM fsm = feed.gameObject.AddComponent<PlayMakerFSM>();
-			fsm.Fsm.States = new HutongGames.PlayMaker.FsmState[] {
-				FeedState("GetHorseParam", "NETWORKACCESSFINISHED", "Init"),
-				FeedState("Init", "INTRO_0", "Select", "INTRO_1", "Select", "INTRO_2", "Select"),
-				FeedState("Select", "ok", "SendHorseParam"),
-				FeedState("SendHorseParam", "NETWORKACCESSFINISHED", "SelectReaction"),
-				FeedState("SelectReaction", "TASTE_0", "Comment_Taste"),
-				FeedState("Comment_Taste", "TASTE_0", "End"),
-				FeedState("End") };
-			fsm.Fsm.StartState = "GetHorseParam";
-			feed.m_fsm = fsm;
-			Assert.True(GameRun.RunUntil(() => fsm.ActiveStateName == "Select" && feed.feedMenu_.onSelectDelegate_ != null));
-			// the menu gives the food that was fed
-			feed.feedMenu_.onSelectDelegate_(Array.Find(context.mUserData.mInventories, i => i.mObjectType == 2001));
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Main) && !GameRun.Loaded(GameContext.Scene.Stable)));
 			Assert.Equal(77UL, sent.mHorseID);
 			Assert.Equal(2001, sent.mFeedID);
 			Assert.Equal(1, context.mUserData.mHorseData[0].mFeedCount);
 			Assert.Equal(2u, Array.Find(context.mUserData.mInventories, i => i.mObjectType == 2001).mNum);
+		}
+	}
+
+	// Feeding that the server refuses shows the server error panel; its OK goes back to the food choice,
+	// and the food is not used.
+	[Fact]
+	public void FeedingTheServerRefusesShowsTheErrorPanel()
+	{
+		using (GameRun run = new GameRun()) {
+			FeedSceneScript feed = OpenFeeding(run, (req, rep) => {
+				if (rep is _NetTask.FeedRepPacket) {
+					((_NetTask.FeedRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_USER_ID_NOT_FOUND;
+				}
+				return true;
+			});
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+			Assert.Contains("サーバーエラー", GameRun.Find<CommonDialog>().title_.Text);
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => feed.m_fsm.ActiveStateName == "Select" && GameRun.Find<CommonDialog>() == null));
+			Assert.Equal(3u, Array.Find(GameContext.instance.mUserData.mInventories, i => i.mObjectType == 2001).mNum);
+			Assert.True(GameRun.Loaded(GameContext.Scene.Stable));
 		}
 	}
 }
