@@ -370,9 +370,7 @@ public class CareTests
 			});
 			GameRun.Tap(item.button_);
 			Assert.True(GameRun.RunUntil(() => asked));
-			Engine.Step(1f / 30f);
-			Engine.Step(1f / 30f);
-			Assert.Equal(0u, GameContext.instance.mUserData.mHorseData[0].mHorseMaskID);
+			Assert.False(GameRun.RunUntil(() => GameContext.instance.mUserData.mHorseData[0].mHorseMaskID != 0, 1));
 			Assert.Equal("1/1", item.number_.Text);
 			Assert.Equal(1u, GameContext.instance.mUserData.mInventories[0].mNum);
 		}
@@ -517,6 +515,29 @@ public class CareTests
 			confirm.OnClickButton1();
 			Assert.True(GameRun.RunUntil(() => asked && GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>() != confirm));
 			Assert.DoesNotContain(GameContext.instance.mUserData.mGrowHorseData, g => g != null && g.mUniqueID == 77);
+		}
+	}
+
+	// A cancel that the server refuses leaves the horse growing, with no done dialog.
+	[Fact]
+	public void ACancelTheServerRefusesLeavesTheHorseGrowing()
+	{
+		using (GameRun run = new GameRun()) {
+			bool asked = false;
+			PressGrowingHorse(run, false, (req, rep) => {
+				if (rep is _NetTask.HorseGrowCancelRepPacket) {
+					asked = true;
+					((_NetTask.HorseGrowCancelRepPacket)rep).mGrowHorseData.mUniqueID = 77;
+					((_NetTask.HorseGrowCancelRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_USER_ID_NOT_FOUND;
+				}
+				return true;
+			});
+			GameRun.Tap(Scene_CommonMenu.findInstance().transform.Find("autoTrainDialogPrefab_(Clone)/Button").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => asked));
+			Assert.False(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null, 1));
+			Assert.Contains(GameContext.instance.mUserData.mGrowHorseData, g => g != null && g.mUniqueID == 77);
 		}
 	}
 
