@@ -65,6 +65,10 @@ namespace UnityEngine
 			try {
 				c = go.Attach(type);
 				Fill(c, go, go.mDepth);
+				if (c is MeshCollider) {
+					// a prefab's mesh collider holds its mesh
+					((MeshCollider)c).sharedMesh = new Mesh { name = "" };
+				}
 			} finally {
 				Engine.sDefer--;
 			}

@@ -51,7 +51,8 @@ public static class Program
 
 	// Objects of a scene, besides its root, that the game's scripts find by path or tag: level, path, script.
 	static readonly object[,] sSceneObjects = {
-		{ "Main", "Main Camera", typeof(Camera) },
+		{ "Main", "MainMenu/MainCameraPrefab", typeof(Camera) },
+		{ "Main", "MainMenu/MainCameraPrefab", typeof(MainMenuCamera) },
 		{ "Main", "MapManagerPrefab", typeof(MapManagerScript) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
 	};
@@ -59,6 +60,9 @@ public static class Program
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
 	// length. Each slot gets a blank placeholder.
 	static readonly object[,] sSceneArrays = {
+		{ "MapManagerScript", "trainPrefabs_", _NetTask.OBJECT_TYPE.TRAIN_NUM - _NetTask.OBJECT_TYPE.TRAIN_CORN - 1 },
+		{ "UnitCursorManagerScript", "CursorGreen", 16 },
+		{ "UnitCursorManagerScript", "CursorRed", 16 },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
@@ -142,6 +146,10 @@ public static class Program
 					audioDB.packPrefabs_ = new GameObject[(int)AudioDB.Category.Num];
 					for (int c = 0; c < audioDB.packPrefabs_.Length; c++) {
 						audioDB.packPrefabs_[c] = Placeholder.Asset(((AudioDB.Category)c).ToString());
+						// the pack's sounds: a child a sound, named as the category's enum names them
+						foreach (string sound in Enum.GetNames(typeof(AudioDB).GetNestedType(((AudioDB.Category)c).ToString(), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.IgnoreCase))) {
+							Placeholder.Asset(sound).transform.SetParent(audioDB.packPrefabs_[c].transform, false);
+						}
 					}
 					context.AddComponent<GameContext>().mAudioDB = audioDB;
 				}

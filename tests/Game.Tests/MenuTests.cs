@@ -1,5 +1,8 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
+using _NetTask;
 
 // The main menu: the map with its facilities, the common menu over it and the scenes its buttons open.
 [Collection("Engine")]
@@ -11,6 +14,95 @@ public class MenuTests
 		Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.CommonMenu) && Scene_CommonMenu.find() != null), "common menu");
 		Engine.Step(1f / 30f);
 		return Scene_CommonMenu.find();
+	}
+
+	// The owner's facilities as GetUserData gives them (with DP to spend), and the object table's rows of their
+	// types and of their next grade; then answers the other requests with the given answer, if any.
+	static void GiveFacilities(GameRun run, Func<PacketBase, PacketBase, bool> answer, params FacilityData[] facilities)
+	{
+		MapManagerScript.destroyFacilitys();
+		Assert.True(GameRun.RunUntil(() => GameContext.Exists()), "context");
+		MemoryStream objects = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(objects);
+		foreach (FacilityData f in facilities) {
+			for (int grade = 0; grade < 2; grade++) {
+				w.Write((uint)f.mType + (uint)grade);
+				w.Write((uint)ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY);
+				w.Write("Facility" + f.mType); w.Write("text"); w.Write("icon");
+				w.Write(0); w.Write(0); w.Write(0); w.Write(0);
+			}
+		}
+		GameContext.instance.mObjectParam.ObjectInfoInit(objects.ToArray());
+		run.Server.Answer = (req, rep) => {
+			GetUserDataRepPacket user = rep as GetUserDataRepPacket;
+			if (user != null) {
+				user.mUserData.mFacilitiesLen = (uint)facilities.Length;
+				user.mUserData.mFacilities = facilities;
+				user.mUserData.mGamePoint.mDP = 100000;
+				return true;
+			}
+			return answer == null || answer(req, rep);
+		};
+	}
+
+	static FacilityData Facility(uint id, OBJECT_TYPE type, int x, int y)
+	{
+		return new FacilityData { mFacID = id, mType = (ushort)type, mLevel = 1, mPosX = (sbyte)x, mPosY = (sbyte)y };
+	}
+
+	// The map builds the owner's facilities from the user data, a ring around the map's centre at a time.
+	[Fact]
+	public void MapBuildsTheOwnersFacilities()
+	{
+		using (GameRun run = new GameRun()) {
+			GiveFacilities(run, null, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 0), Facility(2, OBJECT_TYPE.TRAIN_DIRT_S, -30, 20));
+			ToCommonMenu(run);
+			MapManagerScript map = MapManagerScript.getInstance();
+			Assert.True(GameRun.RunUntil(() => map.getUnitObject(2) != null, 5), "far facility " + map.getCenterIndex().x + "," + map.getCenterIndex().y);
+			GameObject far = map.getUnitObject(2);
+			Assert.Equal("/UnitGroup", "/" + far.transform.parent.name);
+			Assert.Equal(-30, far.GetComponent<FacilityUI>().mFacilityData.mPosX);
+			Assert.NotNull(map.getUnitObject(1));
+		}
+	}
+
+	static FacilityUI ToFacility(GameRun run, uint id)
+	{
+		ToCommonMenu(run);
+		MapManagerScript map = MapManagerScript.getInstance();
+		Assert.True(GameRun.RunUntil(() => map.getUnitObject((int)id) != null, 5), "facility");
+		Engine.Step(1f / 30f);
+		return map.getUnitObject((int)id).GetComponent<FacilityUI>();
+	}
+
+	// The facility's grade-up: its panel's right button, the confirm dialog's OK, the grade-up panel's OK (its
+	// button calls the map's isOKButton); the construction request names the facility and the server's answer
+	// is the owner's facility now.
+	[Fact]
+	public void GradeUpSendsTheConstructionAndTakesTheAnswer()
+	{
+		using (GameRun run = new GameRun()) {
+			FacilityConstructionReqPacket sent = null;
+			GiveFacilities(run, (req, rep) => {
+				if (req is FacilityConstructionReqPacket) {
+					sent = (FacilityConstructionReqPacket)req;
+					((FacilityConstructionRepPacket)rep).mFacilityData = Facility(sent.mLevelUpFacID, OBJECT_TYPE.TRAIN_POOL, sent.mPosX, sent.mPosY);
+					((FacilityConstructionRepPacket)rep).mFacilityData.mLevel = 2;
+				}
+				return true;
+			}, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 0));
+			FacilityUI facility = ToFacility(run, 1);
+			facility.setTapAction(FacilityUI.UNIT_ACTION_TYPE.UAT_GRADEUP, FacilityUI.UNIT_ACTION_TYPE.BUTTON_R);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null, 2), "confirm");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MapUnitGradeUpScript>() != null, 2), "grade-up");
+			Engine.Step(1f / 30f);
+			Engine.Step(1f / 30f);
+			MapManagerScript.getInstance().isOKButton();
+			Assert.True(GameRun.RunUntil(() => sent != null && GameContext.instance.mUserData.mFacilities[0].mLevel == 2, 5), "sent");
+			Assert.Equal(1u, sent.mLevelUpFacID);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MapUnitGradeUpScript>() == null, 5), "ends");
+		}
 	}
 
 	[Fact]
