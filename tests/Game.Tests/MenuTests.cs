@@ -105,6 +105,46 @@ public class MenuTests
 		}
 	}
 
+	// A grade-up that the owner's DP doesn't cover is refused (its dialog's row is not in this dialog table, so
+	// none shows) and nothing is sent; one that the server refuses shows the server's error and the facility
+	// keeps its grade.
+	[Fact]
+	public void GradeUpIsRefusedWithoutDPAndUndoneOnAServerError()
+	{
+		using (GameRun run = new GameRun()) {
+			int sent = 0;
+			GiveFacilities(run, (req, rep) => {
+				if (req is FacilityConstructionReqPacket) {
+					sent++;
+					((FacilityConstructionRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_RESULT_NG_DP_NOT_ENOUGH;
+				}
+				return true;
+			}, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 0));
+			FacilityUI facility = ToFacility(run, 1);
+			GameContext.instance.mUserData.mGamePoint.mDP = 0;
+			facility.setTapAction(FacilityUI.UNIT_ACTION_TYPE.UAT_GRADEUP, FacilityUI.UNIT_ACTION_TYPE.BUTTON_R);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null, 2), "confirm");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => facility.mIsWaitMode, 2), "back to waiting");
+			Assert.Equal(0, sent);
+			Assert.Null(GameRun.Find<MapUnitGradeUpScript>());
+
+			GameContext.instance.mUserData.mGamePoint.mDP = 100000;
+			facility.setTapAction(FacilityUI.UNIT_ACTION_TYPE.UAT_GRADEUP, FacilityUI.UNIT_ACTION_TYPE.BUTTON_R);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null, 2), "confirm again");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MapUnitGradeUpScript>() != null, 2), "grade-up");
+			Engine.Step(1f / 30f);
+			Engine.Step(1f / 30f);
+			MapManagerScript.getInstance().isOKButton();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().title_.Text.Contains("サーバーエラー"), 5), "server error");
+			Assert.Equal(1, sent);
+			Assert.True(GameRun.RunUntil(() => facility.mFacilityData.mLevel == 1, 1), "grade kept");
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MapUnitGradeUpScript>() == null, 2), "ends");
+		}
+	}
+
 	[Fact]
 	public void MainMenuPlacesTheMapUnderTheCommonMenu()
 	{
