@@ -190,6 +190,12 @@ public static class Program
 						((Scene_CommonMenu)scene).mover_[m] = new GameObject(movers[m]);
 						((Scene_CommonMenu)scene).mover_[m].transform.SetParent(go.transform, false);
 					}
+					// the prefab of the facilities' mover holds its script, and its decide button calls it
+					GameObject replace = Placeholder.Asset("mapUnitReplacePrefab_");
+					MapUnitReplaceScript mover = (MapUnitReplaceScript)Placeholder.Blank(replace, typeof(MapUnitReplaceScript));
+					mover.ok_.scriptWithMethodToInvoke = mover;
+					mover.ok_.methodToInvoke = "isOKButton";
+					((Scene_CommonMenu)scene).mapUnitReplacePrefab_ = replace;
 				}
 			});
 		}

@@ -145,6 +145,45 @@ public class MenuTests
 		}
 	}
 
+	// The menu panel's move button starts the facilities' mover; a touch on the map picks the facility there
+	// (the stand-in's camera, not placed as the scene places it, sees every touch at cell 1,0: the facility at
+	// 0,1 covers it), a second sets it down, the decide button sends the move and the server's answer is the
+	// owner's facility now.
+	[Fact]
+	public void MoveSendsTheFacilityAndTakesTheAnswer()
+	{
+		using (GameRun run = new GameRun()) {
+			MoveFacilityReqPacket sent = null;
+			GiveFacilities(run, (req, rep) => {
+				if (req is MoveFacilityReqPacket) {
+					sent = (MoveFacilityReqPacket)req;
+					((MoveFacilityRepPacket)rep).mFacility = Facility(sent.mFacID, OBJECT_TYPE.TRAIN_POOL, 5, 6);
+				}
+				return true;
+			}, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 1), Facility(2, OBJECT_TYPE.TRAIN_DIRT_S, 20, 20));
+			FacilityUI facility = ToFacility(run, 1);
+			Scene_CommonMenu menu = Scene_CommonMenu.find();
+			GameRun.Tap(menu.buttonMenuPanel_);
+			CommonMenuPanel panel = null;
+			Assert.True(GameRun.RunUntil(() => (panel = GameRun.Find<CommonMenuPanel>()) != null && panel.transform.localScale == Vector3.one, 2), "panel");
+			GameRun.Tap(panel.buttonMove_);
+			MapUnitReplaceScript mover = null;
+			Assert.True(GameRun.RunUntil(() => (mover = GameRun.Find<MapUnitReplaceScript>()) != null, 2), "mover");
+			Engine.Step(1f / 30f);
+			UIStateToggleBtn map = MapManagerScript.getInstance().MapCollision.GetComponent<UIStateToggleBtn>();
+			GameRun.Tap(map);
+			Assert.True(GameRun.RunUntil(() => MainMenuCamera.instance_.mode_ == MainMenuCamera.CameraMode.FacilityMove, 1), "picked");
+			Assert.Equal(1, mover.mCollisionHitIndex);
+			GameRun.Tap(map);
+			Assert.True(GameRun.RunUntil(() => MainMenuCamera.instance_.mode_ == MainMenuCamera.CameraMode.Main && !MainMenuMover.exist(), 2), "set down");
+			GameRun.Tap(mover.ok_);
+			Assert.True(GameRun.RunUntil(() => sent != null && GameContext.instance.mUserData.mFacilities[0].mPosX == 5, 5), "sent");
+			Assert.Equal(1, (int)sent.mFacID);
+			Assert.Equal(1, (int)sent.mPosY);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MapUnitReplaceScript>() == null, 3), "ends");
+		}
+	}
+
 	[Fact]
 	public void MainMenuPlacesTheMapUnderTheCommonMenu()
 	{
