@@ -184,6 +184,50 @@ public class MenuTests
 		}
 	}
 
+	static CommonMenuPanel OpenMenuPanel(Scene_CommonMenu menu)
+	{
+		GameRun.Tap(menu.buttonMenuPanel_);
+		CommonMenuPanel panel = null;
+		Assert.True(GameRun.RunUntil(() => (panel = GameRun.Find<CommonMenuPanel>()) != null && panel.transform.localScale == Vector3.one, 2), "panel");
+		return panel;
+	}
+
+	// The menu button opens the menu panel; its depot button opens the item list over the menu and folds the panel.
+	[Fact]
+	public void MenuPanelsDepotButtonOpensTheItems()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_CommonMenu menu = ToCommonMenu(run);
+			CommonMenuPanel panel = OpenMenuPanel(menu);
+			GameRun.Tap(panel.buttonDepo_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Item), 3), "items");
+			Assert.False(panel.gameObject.activeSelf);
+			Assert.True(GameRun.Loaded(GameContext.Scene.Main));
+		}
+	}
+
+	// The ranking opens only for an owner who built the memorial (the ranking centre); without it the panel warns.
+	[Fact]
+	public void RankingNeedsTheMemorial()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_CommonMenu menu = ToCommonMenu(run);
+			CommonMenuPanel panel = OpenMenuPanel(menu);
+			GameRun.Tap(panel.buttonRanking_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null, 2), "warning");
+			Assert.Contains("WarnDisableRanking", GameRun.Find<CommonDialog>().text_.Text);
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.Equal(GameContext.Scene.Main, GameContext.instance.mCurrentScene);
+		}
+		using (GameRun run = new GameRun()) {
+			GiveFacilities(run, null, Facility(1, OBJECT_TYPE.OBJECT_RANKING_CENTER, 0, 0));
+			Scene_CommonMenu menu = ToCommonMenu(run);
+			CommonMenuPanel panel = OpenMenuPanel(menu);
+			GameRun.Tap(panel.buttonRanking_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Ranking), 3), "ranking");
+		}
+	}
+
 	[Fact]
 	public void MainMenuPlacesTheMapUnderTheCommonMenu()
 	{
