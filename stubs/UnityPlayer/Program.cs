@@ -54,6 +54,7 @@ public static class Program
 		{ "Main", "MainMenu/MainCameraPrefab", typeof(Camera) },
 		{ "Main", "MainMenu/MainCameraPrefab", typeof(MainMenuCamera) },
 		{ "Main", "MapManagerPrefab", typeof(MapManagerScript) },
+		{ "Main", "MainMenu/MoveFacilityUIPrefab", typeof(UnitActionPanelScript) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
 	};
 

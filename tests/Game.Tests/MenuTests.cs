@@ -66,6 +66,48 @@ public class MenuTests
 		}
 	}
 
+	// Building from the shop: a facility bought there is placed on the map, and the placing panel's OK (its button
+	// calls the build script's isOKButton) sends the construction; the facility that the server answers with
+	// stands on the map and in the owner's data.
+	[Fact]
+	public void BuildingABoughtFacilitySendsTheConstruction()
+	{
+		using (GameRun run = new GameRun()) {
+			FacilityConstructionReqPacket sent = null;
+			GiveFacilities(run, (req, rep) => {
+				if (req is FacilityConstructionReqPacket) {
+					sent = (FacilityConstructionReqPacket)req;
+					((FacilityConstructionRepPacket)rep).mFacilityData = Facility(9, OBJECT_TYPE.TRAIN_POOL, sent.mPosX, sent.mPosY);
+				}
+				return true;
+			}, Facility(1, OBJECT_TYPE.TRAIN_POOL, 20, 20));
+			Scene_CommonMenu menu = ToCommonMenu(run);
+			GameRun.Tap(menu.buttonShop_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_Shop>() != null), "shop");
+			Engine.Step(1f / 30f);
+			ShoppingMenu pool = new ShoppingMenu();
+			pool.mShoppingMenuID = 104;
+			pool.mCategory = 1;
+			pool.mBuy.mObjectType = (ushort)OBJECT_TYPE.TRAIN_POOL;
+			pool.mBuy.mNum = 1;
+			pool.mPay.mObjectType = (ushort)OBJECT_TYPE.DP;
+			pool.mPay.mNum = 300;
+			GameContext.instance.mUserData.mShoppingMenu = new ShoppingMenu[] { pool };
+			GameRun.Find<Scene_Shop>().OnClickBuy(pool);
+			MapUnitBuildScript build = null;
+			Assert.True(GameRun.RunUntil(() => (build = GameRun.Find<MapUnitBuildScript>()) != null, 2), "placing");
+			Engine.Step(1f / 30f);
+			Engine.Step(1f / 30f);
+			build.isOKButton();
+			MapManagerScript map = MapManagerScript.getInstance();
+			Assert.True(GameRun.RunUntil(() => map.getUnitObject(9) != null, 5), "built");
+			Assert.Equal(104u, sent.mShoppingMenuID);
+			Assert.Equal(0u, sent.mLevelUpFacID);
+			Assert.Equal(2, GameContext.instance.mUserData.mFacilities.Length);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MapUnitBuildScript>() == null, 3), "ends");
+		}
+	}
+
 	static FacilityUI ToFacility(GameRun run, uint id)
 	{
 		ToCommonMenu(run);
