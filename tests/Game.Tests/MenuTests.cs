@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 using _NetTask;
@@ -267,6 +271,53 @@ public class MenuTests
 			CommonMenuPanel panel = OpenMenuPanel(menu);
 			GameRun.Tap(panel.buttonRanking_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Ranking), 3), "ranking");
+		}
+	}
+
+	// The banners: the scroll reads the event server's list (a listener on this machine stands for the event
+	// server, whose address the build holds), shows the first by its order, and its button opens the banner's
+	// page: a shop banner the shop.
+	[Fact]
+	public void BannerFromTheEventServerOpensItsPage()
+	{
+		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		int port = ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		using (HttpListener events = new HttpListener())
+		using (GameRun run = new GameRun()) {
+			events.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			events.Start();
+			new Thread(() => {
+				try {
+					while (true) {
+						HttpListenerContext c = events.GetContext();
+						byte[] body = Encoding.ASCII.GetBytes("type=20 id=3 ord=2\ntype=10 id=4 ord=1\n");
+						c.Response.StatusCode = c.Request.Url.AbsolutePath.EndsWith("doc_banner_fetch.php") ? 200 : 404;
+						c.Response.OutputStream.Write(body, 0, c.Response.StatusCode == 200 ? body.Length : 0);
+						c.Response.Close();
+					}
+				} catch (Exception) {
+				}
+			}) { IsBackground = true }.Start();
+			// the server records each achievement asked for (the new owner's rank and grade), so the menu goes on
+			int[] achieved = new int[34];
+			run.Server.Answer = (req, rep) => {
+				if (req is AchievementReqPacket) {
+					int id = (int)((AchievementReqPacket)req).mAchievementID;
+					achieved[id / 32] |= 1 << (id % 32);
+					achieved.CopyTo(((AchievementRepPacket)rep).mAchievementFlag, 0);
+				}
+				return true;
+			};
+			Assert.True(GameRun.RunUntil(() => GameContext.Exists()), "context");
+			GameContext.instance.mEventServerURL = "http://127.0.0.1:" + port + "/";
+			ToCommonMenu(run);
+			BannerScroll banner = null;
+			Assert.True(GameRun.RunUntil(() => (banner = GameRun.Find<BannerScroll>()) != null && banner.GetIsBannerLoadComp(), 5), "banners");
+			Assert.True(banner.left_.activeSelf);
+			GameRun.Tap(banner.bannerButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Shop), 3), "shop");
 		}
 	}
 
