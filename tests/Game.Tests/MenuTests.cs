@@ -321,6 +321,36 @@ public class MenuTests
 		}
 	}
 
+	// The system messages: the main menu fetches the body of each message that the user data lists and shows it
+	// on a sheet; its OK closes it and the message is read (its header cleared).
+	[Fact]
+	public void SystemMessageShowsOnASheetAndIsRead()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				if (rep is GetUserDataRepPacket) {
+					UserData user = ((GetUserDataRepPacket)rep).mUserData;
+					user.mMessageHeadersLen = 1;
+					user.mMessageHeaders = new MessageHeader[] { new MessageHeader { mMessageID = 42, mMessageType = MESSAGE_TYPE.MESSAGE_TYPE_SYSTEM_DEFAULT, mSubject = "Notice" } };
+				} else if (rep is GetMessageBodyRepPacket && ((GetMessageBodyReqPacket)req).mMessageID == 42) {
+					MessageBody body = ((GetMessageBodyRepPacket)rep).mMessageBody;
+					body.mHeader.mMessageID = 42;
+					body.mHeader.mSubject = "Notice";
+					body.mBody = "<TEXT>The stable opens</TEXT>";
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			CampaignCommon sheet = null;
+			Assert.True(GameRun.RunUntil(() => (sheet = GameRun.Find<CampaignCommon>()) != null && sheet.title_.Text == "Notice"), "sheet");
+			Assert.Equal("The stable opens", sheet.comment_.Text);
+			Engine.Step(1f / 30f);
+			GameRun.Tap(sheet.button_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CampaignCommon>() == null, 2), "closed");
+			Assert.True(GameRun.RunUntil(() => GameContext.instance.mUserData.mMessageHeaders[0].mMessageID == 0, 2), "read");
+		}
+	}
+
 	[Fact]
 	public void MainMenuPlacesTheMapUnderTheCommonMenu()
 	{
