@@ -151,6 +151,25 @@ public class MenuTests
 		}
 	}
 
+	// The facility's details: its panel's left button opens the facility popup with the facility's name, grade
+	// and text; the popup's close ends it and the facility waits for taps again.
+	[Fact]
+	public void FacilityPopupShowsTheFacilityAndCloses()
+	{
+		using (GameRun run = new GameRun()) {
+			GiveFacilities(run, null, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 0));
+			FacilityUI facility = ToFacility(run, 1);
+			MainMenuFacilityPopup popup = MapManagerScript.getInstance().mMainFacilityPopupPrefab.GetComponent<MainMenuFacilityPopup>();
+			Assert.False(popup.gameObject.activeSelf);
+			facility.setTapAction(FacilityUI.UNIT_ACTION_TYPE.UAT_GRADEUP, FacilityUI.UNIT_ACTION_TYPE.BUTTON_L);
+			Assert.True(GameRun.RunUntil(() => popup.gameObject.activeSelf && popup.name_.Text == "Facility81", 2), "popup");
+			Assert.EndsWith("1", popup.level_.Text);
+			Assert.Equal("text", popup.comment_.Text);
+			GameRun.Tap(popup.close_);
+			Assert.True(GameRun.RunUntil(() => !popup.gameObject.activeSelf && GameRun.Find<MapUnitKWSKScript>() == null && facility.mIsWaitMode, 2), "closed");
+		}
+	}
+
 	// A grade-up that the owner's DP doesn't cover is refused (its dialog's row is not in this dialog table, so
 	// none shows) and nothing is sent; one that the server refuses shows the server's error and the facility
 	// keeps its grade.
