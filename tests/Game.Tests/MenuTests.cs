@@ -370,6 +370,30 @@ public class MenuTests
 		}
 	}
 
+	// The login bonus: a daily login whose reward waits opens the stamp sheet, which stamps the day, gives the
+	// reward and takes it as received; its OK closes the sheet and the menu goes on.
+	[Fact]
+	public void LoginBonusIsStampedAndReceived()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				if (rep is GetUserDataRepPacket) {
+					DailyLoginData login = ((GetUserDataRepPacket)rep).mUserData.mDailyLoginData[0];
+					login.mReceiveReward = 1;
+					login.mContinuousNum = 2;
+					login.mTitle = "Login bonus";
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			CampaignStamp stamp = null;
+			Assert.True(GameRun.RunUntil(() => (stamp = GameRun.Find<CampaignStamp>()) != null && stamp.title_.Text == "Login bonus"), "stamp sheet");
+			Assert.True(GameRun.RunUntil(() => GameContext.instance.mUserData.mDailyLoginData[0].mReceiveReward == 0 && stamp.button_.gameObject.activeSelf, 5), "received");
+			GameRun.Tap(stamp.button_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CampaignStamp>() == null, 2), "closed");
+		}
+	}
+
 	[Fact]
 	public void MainMenuPlacesTheMapUnderTheCommonMenu()
 	{
