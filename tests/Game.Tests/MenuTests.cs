@@ -10,8 +10,15 @@ using _NetTask;
 
 // The main menu: the map with its facilities, the common menu over it and the scenes its buttons open.
 [Collection("Engine")]
-public class MenuTests
+public class MenuTests : IDisposable
 {
+	// The map keeps its facilities in statics from one main menu to the next, as the game does; each test
+	// drops them when it ends (as leaving for another owner's map does), so no later run sees them.
+	public void Dispose()
+	{
+		MapManagerScript.destroyFacilitys();
+	}
+
 	static Scene_CommonMenu ToCommonMenu(GameRun run)
 	{
 		run.ToMainMenu();
@@ -24,7 +31,6 @@ public class MenuTests
 	// types and of their next grade; then answers the other requests with the given answer, if any.
 	static void GiveFacilities(GameRun run, Func<PacketBase, PacketBase, bool> answer, params FacilityData[] facilities)
 	{
-		MapManagerScript.destroyFacilitys();
 		Assert.True(GameRun.RunUntil(() => GameContext.Exists()), "context");
 		MemoryStream objects = new MemoryStream();
 		BinaryWriter w = new BinaryWriter(objects);
