@@ -59,6 +59,7 @@ public static class Program
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
 	// length. Each slot gets a blank placeholder.
 	static readonly object[,] sSceneArrays = {
+		{ "CategoryIconHolderSimple", "categoryIcons_", typeof(CategoryIconHolderSimple.CategoryIcon) },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
@@ -129,6 +130,8 @@ public static class Program
 			object length = sSceneArrays[a, 2];
 			Placeholder.sArrayLengths[(string)sSceneArrays[a, 0] + "." + (string)sSceneArrays[a, 1]] = length is Type ? Enum.GetNames((Type)length).Length : (int)length;
 		}
+		// the common dialog's prefab holds its mask as the child MaskPrefab (Scene_Box finds it by that name)
+		((GameObject)Resources.Load("CommonDialog")).GetComponent<CommonDialog>().collisionMask_.name = "MaskPrefab";
 		SceneManager.Register(FirstScene, () => new GameObject(FirstScene).AddComponent<BootLoad>());
 		for (int i = 0; i < GameContext.LevelName.Length; i++) {
 			string root = GameContext.SceneRootName[i].Substring(1);

@@ -312,4 +312,102 @@ public class SocialTests
 			Assert.False(System.Array.Exists(GameContext.instance.mUserData.mFriendData, f => f != null && f.mUserID == 88));
 		}
 	}
+
+	// A present of DP in the box, as the server lists it.
+	static _NetTask.PresentBox Present(ulong id, uint dp)
+	{
+		_NetTask.PresentBox present = new _NetTask.PresentBox();
+		present.mBoxID = id;
+		present.mObject.mObjectType = (ushort)_NetTask.OBJECT_TYPE.OBJ_TYPE_DP;
+		present.mObject.mNum = dp;
+		present.mSenderName = "staff";
+		present.mMessage = "<TITLE>gift " + id + "</TITLE><BODY>for you</BODY>";
+		return present;
+	}
+
+	// The object table's row of DP (the data files here hold none).
+	static void DPInObjectTable()
+	{
+		System.IO.MemoryStream objects = new System.IO.MemoryStream();
+		System.IO.BinaryWriter w = new System.IO.BinaryWriter(objects);
+		w.Write((uint)_NetTask.OBJECT_TYPE.OBJ_TYPE_DP);
+		w.Write((uint)ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NONE);
+		w.Write("DP"); w.Write("text"); w.Write("icon");
+		w.Write(0); w.Write(0); w.Write(0); w.Write(0);
+		GameContext.instance.mObjectParam.ObjectInfoInit(objects.ToArray());
+	}
+
+	// The present box with the two presents that the server lists; gives its entries once listed.
+	static PresentBoxEntry[] OpenBox(GameRun run)
+	{
+		DPInObjectTable();
+		run.Server.Answer = (req, rep) => {
+			_NetTask.FetchPresentBoxRepPacket box = rep as _NetTask.FetchPresentBoxRepPacket;
+			if (box != null) {
+				box.mPresentBoxNum = 2;
+				box.mPresentBoxLen = 2;
+				box.mPresentBox = new _NetTask.PresentBox[] { Present(11, 100), Present(12, 200) };
+			}
+			return true;
+		};
+		GameContext.instance.ChangeScene(GameContext.Scene.Box);
+		Assert.True(GameRun.RunUntil(() => Object.FindObjectsOfType(typeof(PresentBoxEntry)).Length == 2), "presents listed");
+		Scene_Box scene = GameRun.Find<Scene_Box>();
+		Assert.Equal("2", scene.num_.Text);
+		PresentBoxEntry[] entries = System.Array.ConvertAll(Object.FindObjectsOfType(typeof(PresentBoxEntry)), o => (PresentBoxEntry)o);
+		System.Array.Sort(entries, (a, b) => a.presentBox_.mBoxID.CompareTo(b.presentBox_.mBoxID));
+		return entries;
+	}
+
+	[Fact]
+	public void PresentIsReceivedFromTheBox()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			PresentBoxEntry[] entries = OpenBox(run);
+			Assert.Equal("gift 11", entries[0].comment_.Text);
+			Assert.Equal("DP x100", entries[0].name_.Text);
+			uint dp = GameContext.instance.mUserData.mGamePoint.mDP;
+			run.Server.Answer = (req, rep) => {
+				_NetTask.ReceivePresentRepPacket got = rep as _NetTask.ReceivePresentRepPacket;
+				if (got != null) {
+					got.mObject = Present(11, 100).mObject;
+				}
+				return true;
+			};
+			GameRun.Tap(entries[0].button_);
+			CampaignCommon confirm = GameRun.Find<CampaignCommon>();
+			Engine.Step(1f / 30f);
+			GameRun.Tap(confirm.buttonRight_);
+			Assert.True(GameRun.RunUntil(() => entries[0].isReceived()), "received");
+			Assert.False(entries[1].isReceived());
+			Assert.Equal(dp + 100, GameContext.instance.mUserData.mGamePoint.mDP);
+			Assert.Equal("1", GameRun.Find<Scene_Box>().num_.Text);
+		}
+	}
+
+	[Fact]
+	public void AllPresentsAreReceivedAtOnce()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			PresentBoxEntry[] entries = OpenBox(run);
+			run.Server.Answer = (req, rep) => {
+				_NetTask.ReceivePresentAllRepPacket all = rep as _NetTask.ReceivePresentAllRepPacket;
+				if (all != null) {
+					all.mPresentBoxLen = 2;
+					all.mPresentBox = ((_NetTask.ReceivePresentAllReqPacket)req).mBoxID;
+					all.mObjectLen = 2;
+					all.mObject = new _NetTask.ObjectData[] { Present(11, 100).mObject, Present(12, 200).mObject };
+				}
+				return true;
+			};
+			Scene_Box scene = GameRun.Find<Scene_Box>();
+			GameRun.Tap(scene.allGetButton_);
+			CommonDialog confirm = GameRun.Find<CommonDialog>();
+			confirm.OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => entries[0].isReceived() && entries[1].isReceived()), "received");
+			Assert.Equal("0", scene.num_.Text);
+		}
+	}
 }
