@@ -410,4 +410,61 @@ public class SocialTests
 			Assert.Equal("0", scene.num_.Text);
 		}
 	}
+
+	static _NetTask.ObjectData Objects(ushort type, uint num)
+	{
+		_NetTask.ObjectData obj = new _NetTask.ObjectData();
+		obj.mObjectType = type;
+		obj.mNum = num;
+		return obj;
+	}
+
+	// Objects kept on the server for the owner (CP 15, medals 16, dried fish 17) that the boot fetched, taken
+	// from the menu panel one by one and then all: each reply's count goes onto the medals (12) and the fish
+	// (2111), the points come from the reply, and each entry shows none left.
+	[Fact]
+	public void PendingObjectsAreTakenOneAndThenAll()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				_NetTask.GetPendingObjectRepPacket pending = rep as _NetTask.GetPendingObjectRepPacket;
+				if (pending != null) {
+					pending.mPendingObj = new _NetTask.ObjectData[] { Objects(15, 30), Objects(16, 4), Objects(17, 2) };
+				}
+				_NetTask.ReceivePendingObjectRepPacket taken = rep as _NetTask.ReceivePendingObjectRepPacket;
+				if (taken != null) {
+					ushort type = ((_NetTask.ReceivePendingObjectReqPacket)req).mObjectType;
+					taken.mAddedCount = type == 16 ? 4u : 2u;
+					taken.mGamePoint.mCP = 30;
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			_NetTask.UserData user = GameContext.instance.mUserData;
+			user.mInventories = new _NetTask.ObjectData[] { Objects(15, 30), Objects(16, 4), Objects(17, 2), Objects(12, 1), Objects(2111, 0) };
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null), "common menu");
+			GameRun.Tap(GameRun.Find<Scene_CommonMenu>().buttonMenuPanel_);
+			PendingObjectPanel panel = GameRun.Find<CommonMenuPanel>().pending;
+			// the entry's prefab, an asset of its own (the blank scene data holds a shallow one)
+			panel.pendprefab = Placeholder.Asset("Pendingprefab");
+			Assert.True(GameRun.RunUntil(() => panel.scroll.Count == 3), "pending objects listed");
+			Pendingprefab[] items = new Pendingprefab[3];
+			for (int i = 0; i < 3; i++) {
+				items[i] = panel.scroll.GetItem(i).gameObject.GetComponent<Pendingprefab>();
+			}
+			Assert.Equal("4枚", items[1].item_num.Text);
+			GameRun.Tap(items[1].btn);
+			Assert.True(GameRun.RunUntil(() => items[1].packetFlag), "medals taken");
+			Assert.Equal("0枚", items[1].item_num.Text);
+			Assert.Equal(5u, user.mInventories[3].mNum);
+			Assert.Equal("30CP", items[0].item_num.Text);
+			GameRun.Tap(panel.btAll);
+			Assert.True(GameRun.RunUntil(() => items[0].packetFlag && items[2].packetFlag), "all taken");
+			Assert.Equal("0CP", items[0].item_num.Text);
+			Assert.Equal("0個", items[2].item_num.Text);
+			Assert.Equal(2u, user.mInventories[4].mNum);
+			Assert.Equal(30u, user.mGamePoint.mCP);
+			Assert.Equal(UIButton.CONTROL_STATE.DISABLED, panel.btAll.controlState);
+		}
+	}
 }
