@@ -60,6 +60,7 @@ public static class Program
 	// length. Each slot gets a blank placeholder.
 	static readonly object[,] sSceneArrays = {
 		{ "CategoryIconHolderSimple", "categoryIcons_", typeof(CategoryIconHolderSimple.CategoryIcon) },
+		{ "Scene_InfoFriend", "scrolls_", 5 },	// one a panel, Panel.None aside
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):

@@ -7,30 +7,13 @@ using Xunit;
 [Collection("Engine")]
 public class SocialTests
 {
-	// What the main menu's scene would hold: its movers and the friends screen's scroll lists (a blank
-	// scene gives empty arrays).
-	static void FillScene()
-	{
-		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null), "common menu");
-		Scene_CommonMenu menu = GameRun.Find<Scene_CommonMenu>();
-		menu.mover_ = new GameObject[5];
-		for (int i = 0; i < menu.mover_.Length; i++) {
-			menu.mover_[i] = new GameObject("mover" + i);
-		}
-	}
-
 	static Scene_InfoFriend OpenFriends()
 	{
-		FillScene();
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null), "common menu");
 		GameRun.Tap(GameRun.Find<Scene_CommonMenu>().buttonFriendList_);
 		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_InfoFriend>() != null), "friends screen");
-		Scene_InfoFriend friends = GameRun.Find<Scene_InfoFriend>();
-		friends.scrolls_ = new UIScrollList[5];
-		for (int i = 0; i < friends.scrolls_.Length; i++) {
-			friends.scrolls_[i] = Placeholder.Asset("scroll" + i).GetComponent<UIScrollList>();
-		}
 		Engine.Step(1f / 30f);
-		return friends;
+		return GameRun.Find<Scene_InfoFriend>();
 	}
 
 	[Fact]
@@ -86,29 +69,36 @@ public class SocialTests
 		}
 	}
 
+	// A bravo that the owner's data brings, read on the sign tab: its details open the sender's info, which
+	// fetches the sender's visiting data, and the visit goes to the sender's farm.
 	[Fact]
-	public void MessageTabFetchesTheMessages()
+	public void ReceivedBravoIsReadAndItsSenderVisited()
 	{
 		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				_NetTask.GetUserDataRepPacket login = rep as _NetTask.GetUserDataRepPacket;
+				if (login != null) {
+					_NetTask.BravoData bravo = new _NetTask.BravoData();
+					bravo.mSendID = 77;
+					bravo.mSenderName = "rider";
+					bravo.mComment = "nice run";
+					login.mUserData.mBravoInfo.mMsgNum = 1;
+					login.mUserData.mRecvBravoDataLen = 1;
+					login.mUserData.mRecvBravoData = new _NetTask.BravoData[] { bravo };
+				}
+				return true;
+			};
 			run.ToMainMenu();
 			Scene_InfoFriend friends = OpenFriends();
-			TapTab(friends, Scene_InfoFriend.Panel.Message);
-			Assert.NotNull(GameRun.Find<SeqGetMessage>());
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqGetMessage>() == null), "messages answered");
-			Engine.Step(1f / 30f);
-			Assert.Equal(GameStatic.instance.getTable(GameStatic.TableID.CommonText).get(CommonWarning.MessageKey[(int)CommonWarning.KeyID.WarnMail]), GameRun.Find<CommonWarning>().text_.Text);
-		}
-	}
-
-	[Fact]
-	public void FriendInfoFetchesTheVisitingDataAndVisits()
-	{
-		using (GameRun run = new GameRun()) {
-			run.ToMainMenu();
-			Scene_InfoFriend friends = OpenFriends();
-			_NetTask.BravoData bravo = new _NetTask.BravoData();
-			bravo.mSendID = 77;
-			friends.OnClickVisit(bravo, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_NONE);
+			Assert.True(friends.hasBravoFlag_.activeSelf);
+			TapTab(friends, Scene_InfoFriend.Panel.Sign);
+			UIScrollList list = friends.scrolls_[(int)Scene_InfoFriend.Panel.Sign];
+			Assert.True(GameRun.RunUntil(() => list.Count == 1), "bravos listed");
+			Assert.False(friends.hasBravoFlag_.activeSelf);
+			MailListEntry entry = list.GetItem(0).gameObject.GetComponent<MailListEntry>();
+			Assert.Equal("rider", entry.name_.Text);
+			Assert.Equal("nice run", entry.message_.Text);
+			GameRun.Tap(entry.accept_);
 			Scene_InfoFriend.FriendVisitingData data = default(Scene_InfoFriend.FriendVisitingData);
 			Assert.True(GameRun.RunUntil(() => friends.findVisitingData(77, out data)), "visiting data");
 			FriendInfoDialog dialog = GameRun.Find<FriendInfoDialog>();
@@ -127,11 +117,7 @@ public class SocialTests
 		using (GameRun run = new GameRun()) {
 			run.ToMainMenu();
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null), "common menu");
-			try {
-				GameRun.Find<Scene_CommonMenu>().buttonMenuPanel_.Tap();
-			} catch (System.IndexOutOfRangeException) {
-				// the menu's slide-out needs the scene's movers; the panel is shown before it
-			}
+			GameRun.Tap(GameRun.Find<Scene_CommonMenu>().buttonMenuPanel_);
 			CommonMenuPanel panel = GameRun.Find<CommonMenuPanel>();
 			GameRun.RunUntil(() => false, 0.5);
 			GameRun.Tap(panel.buttonOption_);
@@ -242,30 +228,65 @@ public class SocialTests
 		}
 	}
 
+	static _NetTask.MessageHeader Request(ulong id, uint from, string name)
+	{
+		_NetTask.MessageHeader request = new _NetTask.MessageHeader();
+		request.mMessageID = id;
+		request.mFrom = from;
+		request.mFromUserName = name;
+		request.mDateTime = 1000 + id;
+		request.mMessageType = _NetTask.MESSAGE_TYPE.REQUEST_BE_MY_FRIEND;
+		return request;
+	}
+
+	// The message tab with the friend requests that the server lists, newest first; gives their entries.
+	static MailListEntry[] OpenMessages(GameRun run, Scene_InfoFriend friends)
+	{
+		run.Server.Answer = (req, rep) => {
+			_NetTask.GetMessageHeadersRepPacket headers = rep as _NetTask.GetMessageHeadersRepPacket;
+			if (headers != null) {
+				headers.mHeadersLen = 2;
+				headers.mHeaders = new _NetTask.MessageHeader[] { Request(5, 99, "rider"), Request(6, 98, "jockey") };
+			}
+			return true;
+		};
+		TapTab(friends, Scene_InfoFriend.Panel.Message);
+		Assert.NotNull(GameRun.Find<SeqGetMessage>());
+		UIScrollList list = friends.scrolls_[(int)Scene_InfoFriend.Panel.Message];
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqGetMessage>() == null && list.Count == 2), "messages listed");
+		GameRun.RunUntil(() => false, 0.3);
+		Assert.True(friends.hasFriendRequestFlag_.activeSelf);
+		return new MailListEntry[] { list.GetItem(0).gameObject.GetComponent<MailListEntry>(), list.GetItem(1).gameObject.GetComponent<MailListEntry>() };
+	}
+
+	// A friend request from the list accepted makes a friend, one refused is only dropped; each leaves the list.
 	[Fact]
-	public void AcceptingAFriendRequestMakesAFriend()
+	public void FriendRequestsFromTheServerAreAcceptedAndRefused()
 	{
 		using (GameRun run = new GameRun()) {
 			run.ToMainMenu();
 			Scene_InfoFriend friends = OpenFriends();
-			TapTab(friends, Scene_InfoFriend.Panel.Message);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqGetMessage>() == null), "messages answered");
-			GameRun.RunUntil(() => false, 0.3);
-			_NetTask.MessageHeader request = new _NetTask.MessageHeader();
-			request.mMessageID = 5;
-			request.mFrom = 99;
-			request.mFromUserName = "rider";
-			request.mMessageType = _NetTask.MESSAGE_TYPE.REQUEST_BE_MY_FRIEND;
-			_NetTask.UserData user = GameContext.instance.mUserData;
-			user.mMessageHeaders = new _NetTask.MessageHeader[] { request };
-			user.mMessageHeadersLen = 1;
-			friends.OnClickReplyMessage(request, _NetTask.MESSAGE_TYPE.REPLY_BE_MY_FRIEND_OK);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm");
+			MailListEntry[] entries = OpenMessages(run, friends);
+			Assert.Equal("jockey", entries[0].name_.Text);
+			Assert.Equal("rider", entries[1].name_.Text);
+			UIScrollList list = friends.scrolls_[(int)Scene_InfoFriend.Panel.Message];
+			GameRun.Tap(entries[1].accept_);
 			GameRun.Find<CommonDialog>().OnClickButton1();
-			Assert.True(GameRun.RunUntil(() => GameContext.instance.getNumFriends() == 1), "accepted");
+			Assert.True(GameRun.RunUntil(() => list.Count == 1), "accepted");
+			_NetTask.UserData user = GameContext.instance.mUserData;
 			_NetTask.FriendData friend = System.Array.Find(user.mFriendData, f => f != null && f.mUserID == 99);
 			Assert.Equal(_NetTask.FRIEND_STATUS.FRIEND_STATUS_CONFIRMED, friend.mFriendStatus);
 			Assert.Equal("rider", friend.mUserName);
+			Assert.Equal("1", friends.numFriends_.Text);
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() == null), "accepted dialog closed");
+			GameRun.Tap(entries[0].deny_);
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => list.Count == 0), "refused");
+			Assert.Equal(1, GameContext.instance.getNumFriends());
+			Assert.Equal(0u, user.mMessageHeadersLen);
+			Assert.False(friends.hasFriendRequestFlag_.activeSelf);
+			Assert.Equal(GameStatic.instance.getTable(GameStatic.TableID.CommonText).get(CommonWarning.MessageKey[(int)CommonWarning.KeyID.WarnMail]), GameRun.Find<CommonWarning>().text_.Text);
 			// the friend's icon is fetched in the background: let it end before the run stops
 			GameRun.RunUntil(() => !IconCacheUpdater.exist(), 3);
 		}
