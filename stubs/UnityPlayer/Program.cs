@@ -61,6 +61,7 @@ public static class Program
 	static readonly object[,] sSceneArrays = {
 		{ "CategoryIconHolderSimple", "categoryIcons_", typeof(CategoryIconHolderSimple.CategoryIcon) },
 		{ "Scene_InfoFriend", "scrolls_", 5 },	// one a panel, Panel.None aside
+		{ "PlayDataBase", "ownerRankPrefabs_", DOCMParam.MaxOwnerRank + 1 },	// one a rank, 0 to MaxOwnerRank
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):

@@ -488,4 +488,93 @@ public class SocialTests
 			Assert.Equal(UIButton.CONTROL_STATE.DISABLED, panel.btAll.controlState);
 		}
 	}
+
+	// The comment screen over the data center's owner page; gives the page, the screen open.
+	static DataCenterMain OpenComment()
+	{
+		GameContext.instance.ChangeScene(GameContext.Scene.DataCenter);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_DataCenter>() != null), "data center");
+		Engine.Step(1f / 30f);
+		DataCenterMain main = GameRun.Find<Scene_DataCenter>().dataCenterMain_.GetComponent<DataCenterMain>();
+		GameRun.Tap(main.commentButton_);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqProfile>() != null), "comment screen");
+		Engine.Step(1f / 30f);
+		return main;
+	}
+
+	static bool DialogSays(CommonDialog.ID id)
+	{
+		string text = GameContext.instance.mCommonDialogDB.getText(id);
+		return GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text == text);
+	}
+
+	[Fact]
+	public void CommentIsChangedFromTheDataCenter()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			DataCenterMain main = OpenComment();
+			SeqProfile seq = GameRun.Find<SeqProfile>();
+			seq.textField_.Text = "fast horses";
+			GameRun.Tap(seq.ok_);
+			Assert.True(DialogSays(CommonDialog.ID.DoneComment), "done");
+			Assert.Equal("fast horses", GameContext.instance.mUserData.mUserComment);
+			Assert.Equal("fast horses", main.textComment_.Text);
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqProfile>() == null), "comment screen closed");
+		}
+	}
+
+	// A comment left as it was is done without asking the server; one past 54 half-width places is refused.
+	[Fact]
+	public void UnchangedCommentIsNotSentAndALongOneIsRefused()
+	{
+		using (GameRun run = new GameRun()) {
+			int sent = 0;
+			run.Server.Answer = (req, rep) => {
+				if (req is _NetTask.UpdateUserConfigReqPacket) {
+					sent++;
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			OpenComment();
+			SeqProfile seq = GameRun.Find<SeqProfile>();
+			seq.textField_.Text = new string('\u99ac', 28);
+			GameRun.Tap(seq.ok_);
+			Assert.True(DialogSays(CommonDialog.ID.ErrorCommentLength), "too long");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() == null), "closed");
+			Assert.NotNull(GameRun.Find<SeqProfile>());
+			seq.textField_.Text = GameContext.instance.mUserData.mUserComment;
+			GameRun.Tap(seq.ok_);
+			Assert.True(DialogSays(CommonDialog.ID.DoneComment), "done");
+			Assert.Equal(0, sent);
+		}
+	}
+
+	// The server's bad-word reply is shown as the invalid-character error and the comment stays as it was.
+	[Fact]
+	public void CommentWithABadWordIsRefusedByTheServer()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				_NetTask.UpdateUserConfigRepPacket config = rep as _NetTask.UpdateUserConfigRepPacket;
+				if (config != null) {
+					config.mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_BADWORD;
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			DataCenterMain main = OpenComment();
+			string old = main.textComment_.Text;
+			SeqProfile seq = GameRun.Find<SeqProfile>();
+			seq.textField_.Text = "bad word";
+			GameRun.Tap(seq.ok_);
+			Assert.True(DialogSays(CommonDialog.ID.ErrorProhibitChar), "refused");
+			Assert.Equal(old, main.textComment_.Text);
+			Assert.NotEqual("bad word", GameContext.instance.mUserData.mUserComment);
+			Assert.NotNull(GameRun.Find<SeqProfile>());
+		}
+	}
 }
