@@ -577,4 +577,45 @@ public class SocialTests
 			Assert.NotNull(GameRun.Find<SeqProfile>());
 		}
 	}
+
+	// The invitation's reward list from the invite screen: one card a reward with the invitations still to
+	// make, the best reward featured; closing it shows the invite screen again.
+	[Fact]
+	public void InviteRewardsAreListedFromTheInviteScreen()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				_NetTask.GetUserDataRepPacket login = rep as _NetTask.GetUserDataRepPacket;
+				if (login != null) {
+					_NetTask.InviteData invite = login.mUserData.mInviteData;
+					invite.mNumInvite = 1;
+					invite.mNumReward = new int[] { 1, 3, 5, 0, 0 };
+					for (int i = 0; i < 3; i++) {
+						invite.mReward[i] = Present(0, 100 * (uint)(i + 1)).mObject;
+					}
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			DPInObjectTable();
+			GameContext.instance.ChangeScene(GameContext.Scene.Invite);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_Invite>() != null), "invite screen");
+			Engine.Step(1f / 30f);
+			Scene_Invite invite = GameRun.Find<Scene_Invite>();
+			GameRun.Tap(invite.buttonPresent_);
+			ProfilePresent rewards = GameRun.Find<ProfilePresent>();
+			// the card's prefab, an asset of its own (the blank scene data holds a shallow one)
+			rewards.itemPrefab_ = Placeholder.Asset("ProfilePresentCard");
+			Assert.False(invite.content_.activeSelf);
+			Assert.True(GameRun.RunUntil(() => rewards.scroll_.Count == 3 && rewards.featureText0_.Text != ""), "rewards listed");
+			ProfilePresentCard last = rewards.scroll_.GetItem(2).gameObject.GetComponent<ProfilePresentCard>();
+			Assert.Equal("あと4人招待", last.title_.Text);
+			Assert.Equal("DP", last.comment_.Text);
+			Assert.Equal("1人招待で", rewards.featureText0_.Text);
+			Assert.Equal("「DP×100」", rewards.featureText1_.Text);
+			GameRun.Tap(rewards.closeButton_);
+			Assert.True(invite.content_.activeSelf);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ProfilePresent>() == null), "rewards closed");
+		}
+	}
 }
