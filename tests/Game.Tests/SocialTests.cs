@@ -1,9 +1,10 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The social area: the friends screen (list, search, messages), a friend's info, the profile, the
-// communication scene and the rankings, from the main menu against the server stand-in.
+// The social area from the main menu against the server stand-in (its answers given by each test): the friends
+// screen (search, requests, messages, bravos, a friend's info and visit), the present box and the pending objects,
+// the profile, the comment and the invitation's rewards, the communication scene and the rankings, Twitter; then
+// the refusals and the server's errors.
 [Collection("Engine")]
 public class SocialTests
 {
@@ -14,18 +15,6 @@ public class SocialTests
 		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_InfoFriend>() != null), "friends screen");
 		Engine.Step(1f / 30f);
 		return GameRun.Find<Scene_InfoFriend>();
-	}
-
-	[Fact]
-	public void FriendButtonOpensTheFriendsScreen()
-	{
-		using (GameRun run = new GameRun()) {
-			run.ToMainMenu();
-			Scene_InfoFriend friends = OpenFriends();
-			Assert.True(GameRun.Loaded(GameContext.Scene.InfoFriend));
-			Assert.Equal("0", friends.numFriends_.Text);
-			Assert.Equal("/" + GameContext.instance.getMaxFriends(), friends.numFriendsMax_.Text);
-		}
 	}
 
 	// A tab of the friends screen, wired as the screen wires its tabs (they are scene data), and pressed.
@@ -39,20 +28,42 @@ public class SocialTests
 		GameRun.Tap(tab);
 	}
 
+	// An owner found by name (the owner's own entry in the answer left out) is asked to be a friend from the
+	// result list: the request is sent and kept as asked.
 	[Fact]
-	public void SearchByNameShowsTheServersAnswer()
+	public void OwnerFoundByNameIsAskedToBeAFriend()
 	{
 		using (GameRun run = new GameRun()) {
 			run.ToMainMenu();
 			Scene_InfoFriend friends = OpenFriends();
+			uint self = GameContext.instance.mUserData.mUserID;
+			run.Server.Answer = (req, rep) => {
+				_NetTask.SearchUserRepPacket found = rep as _NetTask.SearchUserRepPacket;
+				if (found != null && ((_NetTask.SearchUserReqPacket)req).mUserName == "rival") {
+					found.mFriendData[0] = Rival(_NetTask.FRIEND_STATUS.FRIEND_STATUS_NONE);
+					found.mFriendData[1].mUserID = self;
+				}
+				return true;
+			};
 			TapTab(friends, Scene_InfoFriend.Panel.Search);
 			friends.textFieldSearch_.Text = "rival";
 			GameRun.Tap(friends.buttonSearch_);
 			Assert.NotNull(GameRun.Find<SeqSearchFriend>());
+			UIScrollList list = friends.scrolls_[(int)Scene_InfoFriend.Panel.Search];
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqSearchFriend>() == null), "search answered");
-			CommonWarning warn = GameRun.Find<CommonWarning>();
-			Assert.True(warn.gameObject.activeSelf);
-			Assert.Equal(GameStatic.instance.getTable(GameStatic.TableID.CommonText).get(CommonWarning.MessageKey[(int)CommonWarning.KeyID.WarnSearch]), warn.text_.Text);
+			Assert.Equal(1, list.Count);
+			FriendListEntry entry = list.GetItem(0).gameObject.GetComponent<FriendListEntry>();
+			Assert.Equal("rival", entry.textName_.Text);
+			Engine.Step(1f / 30f);
+			GameRun.Tap(entry.buttonDelete_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => System.Array.Exists(GameContext.instance.mUserData.mFriendData, f => f != null && f.mUserID == 88)), "request sent");
+			_NetTask.FriendData kept = System.Array.Find(GameContext.instance.mUserData.mFriendData, f => f != null && f.mUserID == 88);
+			Assert.Equal(_NetTask.FRIEND_STATUS.FRIEND_STATUS_REQUEST, kept.mFriendStatus);
+			Assert.Equal("rival", kept.mUserName);
+			// the friend's icon is fetched in the background: let it end before the run stops
+			GameRun.RunUntil(() => !IconCacheUpdater.exist(), 3);
 		}
 	}
 
@@ -167,25 +178,6 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void RequestToBeFriendsIsSentAndKept()
-	{
-		using (GameRun run = new GameRun()) {
-			run.ToMainMenu();
-			Scene_InfoFriend friends = OpenFriends();
-			GameRun.RunUntil(() => false, 0.3);
-			friends.OnRequestBeFriend(Rival(_NetTask.FRIEND_STATUS.FRIEND_STATUS_NONE), _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_FROM_SEARCH_DEFAULT);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm");
-			GameRun.Find<CommonDialog>().OnClickButton1();
-			Assert.True(GameRun.RunUntil(() => System.Array.Exists(GameContext.instance.mUserData.mFriendData, f => f != null && f.mUserID == 88)), "request sent");
-			_NetTask.FriendData kept = System.Array.Find(GameContext.instance.mUserData.mFriendData, f => f != null && f.mUserID == 88);
-			Assert.Equal(_NetTask.FRIEND_STATUS.FRIEND_STATUS_REQUEST, kept.mFriendStatus);
-			Assert.Equal("rival", kept.mUserName);
-			// the friend's icon is fetched in the background: let it end before the run stops
-			GameRun.RunUntil(() => !IconCacheUpdater.exist(), 3);
-		}
-	}
-
-	[Fact]
 	public void DeletingAFriendAsksTheServerAndEmptiesTheList()
 	{
 		using (GameRun run = new GameRun()) {
@@ -195,6 +187,7 @@ public class SocialTests
 			Scene_InfoFriend friends = OpenFriends();
 			GameRun.RunUntil(() => false, 0.3);
 			Assert.Equal("1", friends.numFriends_.Text);
+			Assert.Equal("/" + GameContext.instance.getMaxFriends(), friends.numFriendsMax_.Text);
 			friends.OnClickDelete(rival);
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm");
 			GameRun.Find<CommonDialog>().OnClickButton1();
@@ -616,6 +609,76 @@ public class SocialTests
 			GameRun.Tap(rewards.closeButton_);
 			Assert.True(invite.content_.activeSelf);
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<ProfilePresent>() == null), "rewards closed");
+		}
+	}
+
+	// Accepting a request that the server refuses (already friends, or the sender's list full) shows the
+	// refusal and makes no friend; the request stays listed.
+	[Fact]
+	public void AcceptedRequestRefusedByTheServerMakesNoFriend()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			MailListEntry[] entries = OpenMessages(run, friends);
+			_NetTask.SERVER_RESULT code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_FRIEND_ALREADY;
+			run.Server.Answer = (req, rep) => {
+				_NetTask.ReplyToRequestRepPacket reply = rep as _NetTask.ReplyToRequestRepPacket;
+				if (reply != null) {
+					reply.mServerResult.reply_code = code;
+				}
+				return true;
+			};
+			GameRun.Tap(entries[1].accept_);
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text == FriendRequestBeFriend.MsgAlreadyFriend), "already friends");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() == null), "closed");
+			code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_FRIEND_NUM_MAX;
+			GameRun.Tap(entries[1].accept_);
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(DialogSays(CommonDialog.ID.ConfirmFullFriendOther), "sender's list full");
+			Assert.Equal(0, GameContext.instance.getNumFriends());
+			Assert.Equal(2, friends.scrolls_[(int)Scene_InfoFriend.Panel.Message].Count);
+		}
+	}
+
+	// A reply the server keeps back leaves the input locked and the request listed, no friend made.
+	[Fact]
+	public void AcceptedRequestWithoutAnAnswerChangesNothing()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			MailListEntry[] entries = OpenMessages(run, friends);
+			run.Server.Answer = (req, rep) => !(req is _NetTask.ReplyToRequestReqPacket);
+			GameRun.Tap(entries[1].accept_);
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			GameRun.RunUntil(() => false, 1);
+			Assert.True(UIManager.instance.blockInput);
+			Assert.NotNull(GameRun.Find<SeqReply>());
+			Assert.Equal(0, GameContext.instance.getNumFriends());
+			Assert.Equal(2, friends.scrolls_[(int)Scene_InfoFriend.Panel.Message].Count);
+		}
+	}
+
+	// A reply with a server error code ends in the network layer's error message and the reboot to the title.
+	[Fact]
+	public void MessagesAnsweredWithAServerErrorRebootToTheTitle()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			run.Server.Answer = (req, rep) => {
+				_NetTask.GetMessageHeadersRepPacket headers = rep as _NetTask.GetMessageHeadersRepPacket;
+				if (headers != null) {
+					headers.mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_ERROR_DB_UNKNOWN;
+				}
+				return true;
+			};
+			TapTab(friends, Scene_InfoFriend.Panel.Message);
+			Assert.True(GameRun.RunUntil(() => GameContext.instance.mCurrentScene == GameContext.Scene.Boot && GameRun.Loaded(GameContext.Scene.Boot)), "rebooted");
+			Assert.Null(GameRun.Find<Scene_InfoFriend>());
 		}
 	}
 }
