@@ -128,6 +128,10 @@ namespace UnityEngine
 				Engine.sDefer--;
 			}
 			root.name = src.name + "(Clone)";
+			if (root.mPlaceholder) {
+				// a copy of a prefab is as full as the prefab asset, wherever the reference to it was
+				root.mDepth = Math.Max(root.mDepth, Placeholder.SceneDepth);
+			}
 			if (parent != null) {
 				root.transform.SetParent(parent, false);
 			}

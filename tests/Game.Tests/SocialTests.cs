@@ -459,8 +459,6 @@ public class SocialTests
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null), "common menu");
 			GameRun.Tap(GameRun.Find<Scene_CommonMenu>().buttonMenuPanel_);
 			PendingObjectPanel panel = GameRun.Find<CommonMenuPanel>().pending;
-			// the entry's prefab, an asset of its own (the blank scene data holds a shallow one)
-			panel.pendprefab = Placeholder.Asset("Pendingprefab");
 			Assert.True(GameRun.RunUntil(() => panel.scroll.Count == 3), "pending objects listed");
 			Pendingprefab[] items = new Pendingprefab[3];
 			for (int i = 0; i < 3; i++) {
@@ -597,8 +595,6 @@ public class SocialTests
 			Scene_Invite invite = GameRun.Find<Scene_Invite>();
 			GameRun.Tap(invite.buttonPresent_);
 			ProfilePresent rewards = GameRun.Find<ProfilePresent>();
-			// the card's prefab, an asset of its own (the blank scene data holds a shallow one)
-			rewards.itemPrefab_ = Placeholder.Asset("ProfilePresentCard");
 			Assert.False(invite.content_.activeSelf);
 			Assert.True(GameRun.RunUntil(() => rewards.scroll_.Count == 3 && rewards.featureText0_.Text != ""), "rewards listed");
 			ProfilePresentCard last = rewards.scroll_.GetItem(2).gameObject.GetComponent<ProfilePresentCard>();
