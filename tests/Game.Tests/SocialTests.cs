@@ -185,13 +185,18 @@ public class SocialTests
 			_NetTask.FriendData rival = Rival(_NetTask.FRIEND_STATUS.FRIEND_STATUS_CONFIRMED);
 			new _NetTask.DataSyncHelper(GameContext.instance.mUserData).UpdateFriendData(rival);
 			Scene_InfoFriend friends = OpenFriends();
-			GameRun.RunUntil(() => false, 0.3);
+			UIScrollList list = friends.scrolls_[(int)Scene_InfoFriend.Panel.List];
+			Assert.True(GameRun.RunUntil(() => list.Count == 1), "listed");
 			Assert.Equal("1", friends.numFriends_.Text);
 			Assert.Equal("/" + GameContext.instance.getMaxFriends(), friends.numFriendsMax_.Text);
-			friends.OnClickDelete(rival);
+			FriendListEntry entry = list.GetItem(0).gameObject.GetComponent<FriendListEntry>();
+			Assert.Equal("rival", entry.textName_.Text);
+			GameRun.RunUntil(() => false, 0.3);
+			GameRun.Tap(entry.buttonDelete_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm");
 			GameRun.Find<CommonDialog>().OnClickButton1();
 			Assert.True(GameRun.RunUntil(() => friends.numFriends_.Text == "0"), "deleted");
+			Assert.Equal(0, list.Count);
 			Assert.Equal(0, GameContext.instance.getNumFriends());
 		}
 	}
