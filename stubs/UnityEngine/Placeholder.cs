@@ -88,6 +88,13 @@ namespace UnityEngine
 						old = Array.CreateInstance(f.FieldType.GetElementType(), length);
 						f.SetValue(target, old);
 					}
+					IList list = old as IList;
+					if (list != null && !(old is Array) && list.Count == 0 && sArrayLengths.TryGetValue(t.Name + "." + f.Name, out length)) {
+						// a list that the player sized as the scene holds it, a placeholder a slot
+						for (int i = 0; i < length; i++) {
+							list.Add(Make(f.FieldType.GetGenericArguments()[0], f.Name, owner, depth));
+						}
+					}
 					Array sized = old as Array;
 					if (sized != null) {
 						// an array that the player sized as the scene holds it: its empty slots filled

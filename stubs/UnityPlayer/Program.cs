@@ -5,7 +5,7 @@
  * named as in GameContext.SceneRootName holding the scene's Scene_* script; the engine gives every
  * reference that the scene would fill a blank placeholder; the few scene objects that scripts find by path or
  * tag (the main camera, the map manager, the quest menu) are made beside it. The boot scene also holds the object
- * "GameContext" with its sound table (one blank pack per category), and Scene_Boot's server address
+ * "GameContext" with its sound table (a pack per category, holding a sound object per name), and Scene_Boot's server address
  * is the --server setting (default 127.0.0.1); the common menu holds its movable parts (mover_), the match race select its three match panels. The game's data files are read from 002_HutongGames/Resources,
  * copied beside the program; missing OBB files and other assets load blank, but the prefab
  * NetworkStateSyncPrefab holds its PhotonView and NetworkStateSync. The serialized arrays that a job
@@ -59,6 +59,10 @@ public static class Program
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
 	// length. Each slot gets a blank placeholder.
 	static readonly object[,] sSceneArrays = {
+		{ "HorseCardBase", "CardTextures_", 8 },	// a frame a rarity, DOCMParam.GetHorseRarity's 0..7
+		{ "HorseCardBase", "CardRealTextures_", 9 },	// a frame an item rarity, C..SLE+ as MixPanelPrefab names them
+		{ "MixHorse", "mixHorseCard", 3 },	// the helper cards A, B and C (ITEM_HORSE_1..3)
+		{ "CategoryIconHolderSimple", "categoryIcons_", typeof(CategoryIconHolderSimple.CategoryIcon) },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
@@ -142,6 +146,12 @@ public static class Program
 					audioDB.packPrefabs_ = new GameObject[(int)AudioDB.Category.Num];
 					for (int c = 0; c < audioDB.packPrefabs_.Length; c++) {
 						audioDB.packPrefabs_[c] = Placeholder.Asset(((AudioDB.Category)c).ToString());
+						// a pack holds a sound object for each name of its category's list
+						foreach (string name in Enum.GetNames(typeof(AudioDB).GetNestedType(((AudioDB.Category)c).ToString(), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.IgnoreCase))) {
+							GameObject sound = Placeholder.Asset(name);
+							sound.AddComponent<AudioSource>();
+							sound.transform.SetParent(audioDB.packPrefabs_[c].transform, false);
+						}
 					}
 					context.AddComponent<GameContext>().mAudioDB = audioDB;
 				}

@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -94,6 +95,144 @@ public class FarmTests
 			entry.setName("ミライ");
 			TapWhenReady(entry.button_);
 			Assert.True(GameRun.RunUntil(() => entry == null), "named");
+		}
+	}
+
+	// A recipe of a hall-of-fame horse: its two frames of materials, the horse it awakens and the rewards.
+	static _NetTask.MixHorseReceipe Recipe(uint id, string name)
+	{
+		_NetTask.MixHorseReceipe recipe = new _NetTask.MixHorseReceipe();
+		recipe.mMixHorseID = id;
+		recipe.mGroup = 1;
+		recipe.mRatio = 3000;
+		recipe.mRatioLimit = 10000;
+		recipe.mOriginalHorse.mName = name;
+		recipe.mSuccessHorse.mItemRarity = 4;
+		recipe.mFailureHorse.mItemRarity = 3;
+		for (int f = 0; f < 2; f++) {
+			recipe.mFrame[f].mFrameNo = (byte)f;
+			recipe.mFrame[f].mNeedNum = 1;
+			recipe.mFrame[f].mObjectType[0] = (ushort)(_NetTask.OBJECT_TYPE.HORSE_COMBINE_03 + f);
+		}
+		return recipe;
+	}
+
+	static _NetTask.ObjectData Material(int frame, uint num)
+	{
+		_NetTask.ObjectData material = new _NetTask.ObjectData();
+		material.mObjectType = (ushort)(_NetTask.OBJECT_TYPE.HORSE_COMBINE_03 + frame);
+		material.mNum = num;
+		return material;
+	}
+
+	// The mix horse select asks the server for the recipes; each group gets a banner and its recipes a panel.
+	[Fact]
+	public void MixHorseSelectShowsTheRecipes()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.GetMixHorseReceipeRepPacket) {
+					((_NetTask.GetMixHorseReceipeRepPacket)rep).mReceipeLen = 1;
+					((_NetTask.GetMixHorseReceipeRepPacket)rep).mReceipe = new _NetTask.MixHorseReceipe[] { Recipe(5, "ミックス") };
+				}
+				return true;
+			};
+			GameContext.instance.mUserData.mInventories = new _NetTask.ObjectData[] { Material(0, 1), Material(1, 1) };
+			GameContext.instance.ChangeScene(GameContext.Scene.MixHorseSelect);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MixHorseSelect>() != null && GameRun.Find<MixHorseSelect>().MixTicketScroll.Count == 1), "recipes");
+			MixHorseSelect select = GameRun.Find<MixHorseSelect>();
+			Assert.Equal("ミックス", select.MixHorseScroll.GetItem(0).gameObject.GetComponent<MixHorsePrefab>().horseNameText.text);
+			MixPanelPrefab panel = select.MixTicketScroll.GetItem(0).gameObject.GetComponent<MixPanelPrefab>();
+			Assert.Equal("30%", panel.ratioText.text);
+			GameRun.Tap(panel.button);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.MixHorse) && GameRun.Find<MixHorse>() != null), "mix horse");
+			Assert.Equal(5u, GameContext.instance.MixHorse.mMixHorseID);
+		}
+	}
+
+	// The object table rows of the two materials and the three helper cards (this machine's table is empty).
+	static void MixObjects()
+	{
+		MemoryStream objects = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(objects);
+		foreach (_NetTask.OBJECT_TYPE type in new[] { _NetTask.OBJECT_TYPE.HORSE_COMBINE_03, _NetTask.OBJECT_TYPE.HORSE_COMBINE_04,
+				_NetTask.OBJECT_TYPE.ITEM_HORSE_1, _NetTask.OBJECT_TYPE.ITEM_HORSE_2, _NetTask.OBJECT_TYPE.ITEM_HORSE_3 }) {
+			w.Write((uint)type);
+			w.Write((uint)ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_PIECES);
+			w.Write("Item" + (uint)type); w.Write("text"); w.Write("icon");
+			w.Write(0); w.Write(0); w.Write(0); w.Write(0);
+		}
+		GameContext.instance.mObjectParam.ObjectInfoInit(objects.ToArray());
+	}
+
+	// The recipe's scene, as its panel opens it, with one material of each frame held.
+	static MixHorse ToMixHorse(GameRun run)
+	{
+		run.ToMainMenu();
+		MixObjects();
+		GameContext.instance.mUserData.mInventories = new _NetTask.ObjectData[] { Material(0, 1), Material(1, 1) };
+		GameContext.instance.MixHorse = Recipe(5, "ミックス");
+		GameContext.instance.ChangeScene(GameContext.Scene.MixHorse);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<MixHorse>() != null && !LevelLoader.exist()), "mix horse");
+		return GameRun.Find<MixHorse>();
+	}
+
+	// Both frames filled with their material, awakening sends the materials with the recipe, and the
+	// server's reply takes them from the owner's inventory.
+	[Fact]
+	public void MixHorseSendsTheMaterialsAndUsesThemUp()
+	{
+		using (GameRun run = new GameRun()) {
+			MixHorse mix = ToMixHorse(run);
+			_NetTask.MixHorseReqPacket sent = null;
+			run.Server.Answer = (req, rep) => {
+				if (req is _NetTask.MixHorseReqPacket) {
+					sent = (_NetTask.MixHorseReqPacket)req;
+				}
+				return true;
+			};
+			Assert.Equal(UIButton.CONTROL_STATE.DISABLED, mix.nextButon.controlState);
+			GameRun.Tap(mix.fatherButtonAll);
+			GameRun.Tap(mix.motherButtonAll);
+			Assert.Equal("父 1/1", mix.Ground0.Text);
+			Assert.Equal("母 1/1", mix.Ground1.Text);
+			Assert.True(GameRun.RunUntil(() => mix.nextButon.controlState == UIButton.CONTROL_STATE.NORMAL), "next");
+			GameRun.Tap(mix.nextButon);
+			GameRun.Tap(mix.kakuseiButton);
+			Assert.True(GameRun.RunUntil(() => GameContext.instance.mUserData.mInventories[0].mNum == 0), "materials used");
+			Assert.Equal(5u, sent.mMixHorseID);
+			Assert.Equal((ushort)_NetTask.OBJECT_TYPE.HORSE_COMBINE_03, sent.mObj[0].mObjectType);
+			Assert.Equal(1u, sent.mObj[0].mNum);
+			Assert.Equal((ushort)_NetTask.OBJECT_TYPE.HORSE_COMBINE_04, sent.mObj[1].mObjectType);
+			Assert.Equal(0u, GameContext.instance.mUserData.mInventories[1].mNum);
+		}
+	}
+
+	// A reply that the inventory is short ends in the game's error dialog, keeps the materials, and its
+	// button goes back to the recipes.
+	[Fact]
+	public void MixHorseShortInventoryReplyGoesBackToTheRecipes()
+	{
+		using (GameRun run = new GameRun()) {
+			MixHorse mix = ToMixHorse(run);
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.MixHorseRepPacket) {
+					((_NetTask.MixHorseRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_INVENTORY_NOT_ENOUGH;
+				}
+				return true;
+			};
+			GameRun.Tap(mix.fatherButtonAll);
+			GameRun.Tap(mix.motherButtonAll);
+			Assert.True(GameRun.RunUntil(() => mix.nextButon.controlState == UIButton.CONTROL_STATE.NORMAL), "next");
+			GameRun.Tap(mix.nextButon);
+			GameRun.Tap(mix.kakuseiButton);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "error dialog");
+			Assert.Contains("持ち物が足りません", GameRun.Find<CommonDialog>().text_.Text);
+			Assert.Equal(1u, GameContext.instance.mUserData.mInventories[0].mNum);
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.MixHorseSelect)), "recipes");
+			Assert.Null(GameContext.instance.MixHorse);
 		}
 	}
 }
