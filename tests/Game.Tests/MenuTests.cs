@@ -105,6 +105,85 @@ public class MenuTests
 		}
 	}
 
+	// A grade-up that the owner's DP doesn't cover is refused (its dialog's row is not in this dialog table, so
+	// none shows) and nothing is sent; one that the server refuses shows the server's error and the facility
+	// keeps its grade.
+	[Fact]
+	public void GradeUpIsRefusedWithoutDPAndUndoneOnAServerError()
+	{
+		using (GameRun run = new GameRun()) {
+			int sent = 0;
+			GiveFacilities(run, (req, rep) => {
+				if (req is FacilityConstructionReqPacket) {
+					sent++;
+					((FacilityConstructionRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_RESULT_NG_DP_NOT_ENOUGH;
+				}
+				return true;
+			}, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 0));
+			FacilityUI facility = ToFacility(run, 1);
+			GameContext.instance.mUserData.mGamePoint.mDP = 0;
+			facility.setTapAction(FacilityUI.UNIT_ACTION_TYPE.UAT_GRADEUP, FacilityUI.UNIT_ACTION_TYPE.BUTTON_R);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null, 2), "confirm");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => facility.mIsWaitMode, 2), "back to waiting");
+			Assert.Equal(0, sent);
+			Assert.Null(GameRun.Find<MapUnitGradeUpScript>());
+
+			GameContext.instance.mUserData.mGamePoint.mDP = 100000;
+			facility.setTapAction(FacilityUI.UNIT_ACTION_TYPE.UAT_GRADEUP, FacilityUI.UNIT_ACTION_TYPE.BUTTON_R);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null, 2), "confirm again");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MapUnitGradeUpScript>() != null, 2), "grade-up");
+			Engine.Step(1f / 30f);
+			Engine.Step(1f / 30f);
+			MapManagerScript.getInstance().isOKButton();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().title_.Text.Contains("サーバーエラー"), 5), "server error");
+			Assert.Equal(1, sent);
+			Assert.True(GameRun.RunUntil(() => facility.mFacilityData.mLevel == 1, 1), "grade kept");
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MapUnitGradeUpScript>() == null, 2), "ends");
+		}
+	}
+
+	// The menu panel's move button starts the facilities' mover; a touch on the map picks the facility there
+	// (the stand-in's camera, not placed as the scene places it, sees every touch at cell 1,0: the facility at
+	// 0,1 covers it), a second sets it down, the decide button sends the move and the server's answer is the
+	// owner's facility now.
+	[Fact]
+	public void MoveSendsTheFacilityAndTakesTheAnswer()
+	{
+		using (GameRun run = new GameRun()) {
+			MoveFacilityReqPacket sent = null;
+			GiveFacilities(run, (req, rep) => {
+				if (req is MoveFacilityReqPacket) {
+					sent = (MoveFacilityReqPacket)req;
+					((MoveFacilityRepPacket)rep).mFacility = Facility(sent.mFacID, OBJECT_TYPE.TRAIN_POOL, 5, 6);
+				}
+				return true;
+			}, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 1), Facility(2, OBJECT_TYPE.TRAIN_DIRT_S, 20, 20));
+			FacilityUI facility = ToFacility(run, 1);
+			Scene_CommonMenu menu = Scene_CommonMenu.find();
+			GameRun.Tap(menu.buttonMenuPanel_);
+			CommonMenuPanel panel = null;
+			Assert.True(GameRun.RunUntil(() => (panel = GameRun.Find<CommonMenuPanel>()) != null && panel.transform.localScale == Vector3.one, 2), "panel");
+			GameRun.Tap(panel.buttonMove_);
+			MapUnitReplaceScript mover = null;
+			Assert.True(GameRun.RunUntil(() => (mover = GameRun.Find<MapUnitReplaceScript>()) != null, 2), "mover");
+			Engine.Step(1f / 30f);
+			UIStateToggleBtn map = MapManagerScript.getInstance().MapCollision.GetComponent<UIStateToggleBtn>();
+			GameRun.Tap(map);
+			Assert.True(GameRun.RunUntil(() => MainMenuCamera.instance_.mode_ == MainMenuCamera.CameraMode.FacilityMove, 1), "picked");
+			Assert.Equal(1, mover.mCollisionHitIndex);
+			GameRun.Tap(map);
+			Assert.True(GameRun.RunUntil(() => MainMenuCamera.instance_.mode_ == MainMenuCamera.CameraMode.Main && !MainMenuMover.exist(), 2), "set down");
+			GameRun.Tap(mover.ok_);
+			Assert.True(GameRun.RunUntil(() => sent != null && GameContext.instance.mUserData.mFacilities[0].mPosX == 5, 5), "sent");
+			Assert.Equal(1, (int)sent.mFacID);
+			Assert.Equal(1, (int)sent.mPosY);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MapUnitReplaceScript>() == null, 3), "ends");
+		}
+	}
+
 	[Fact]
 	public void MainMenuPlacesTheMapUnderTheCommonMenu()
 	{
