@@ -67,6 +67,10 @@ public static class Program
 		{ "HorseCardBase", "CardRealTextures_", 9 },	// a frame an item rarity, C..SLE+ as MixPanelPrefab names them
 		{ "MixHorse", "mixHorseCard", 3 },	// the helper cards A, B and C (ITEM_HORSE_1..3)
 		{ "CategoryIconHolderSimple", "categoryIcons_", typeof(CategoryIconHolderSimple.CategoryIcon) },
+		{ "CategoryIconHolder", "categoryIcons_", typeof(CategoryIconHolder.CategoryIcon) },
+		{ "PullDownMenu", "menuButtons_", 11 },	// the farm and its ten extra farms (Scene_MoveRetire.numHorses_)
+		{ "Scene_Harness", "menuItems_", 3 },	// mask, bandage, shadow roll: its category tables
+		{ "Scene_Harness", "panelScrolls_", 3 },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
