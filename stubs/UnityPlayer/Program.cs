@@ -59,6 +59,10 @@ public static class Program
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
 	// length. Each slot gets a blank placeholder.
 	static readonly object[,] sSceneArrays = {
+		{ "ClubBBSView", "tabs_", 3 },	// club, global threads, match chat
+		{ "ClubBBSView", "panels_", 3 },
+		{ "Scene_RaceSelect", "panels_", 14 },	// a panel per menu item: the top, five grades and the promotion, maiden, allowance, friend, special, event, beginner, gathering
+		{ "Scene_RaceSelect", "m_ticket_prefab", 4 },	// turf, dirt, special turf, special dirt
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
@@ -174,6 +178,37 @@ public static class Program
 					// the panels of the club's, the open and the private matches
 					((Scene_ClubRaceSelect)scene).matches_ = new Scene_ClubRaceSelect.Match[3];
 				}
+				if (scene is Scene_RaceSelect) {
+					// the race-mode list's items, one per RaceUtil.Mode
+					UIScrollList modes = new GameObject("raceModeScroll_").AddComponent<UIScrollList>();
+					modes.transform.SetParent(go.transform, false);
+					foreach (string mode in Enum.GetNames(typeof(RaceUtil.Mode))) {
+						GameObject item = new GameObject(mode);
+						item.AddComponent<UIAutoSprite>();
+						modes.AddItem(item);
+					}
+					((Scene_RaceSelect)scene).raceModeScroll_ = modes;
+					// the menu list, which its builder fills
+					GameObject menu = Placeholder.Child(go, "menuScroll_");
+					((Scene_RaceSelect)scene).menuScroll_ = menu.AddComponent<UIScrollList>();
+					RaceSelectMenuBuilder builder = menu.AddComponent<RaceSelectMenuBuilder>();
+					builder.m_bg = new GameObject[] { MenuItem("shop_C_chip_A"), MenuItem("shop_C_chip_B") };
+					builder.m_bg2 = new GameObject[] { MenuItem(""), MenuItem("") };
+					((Scene_RaceSelect)scene).menuScrollGrade_ = builder;
+					((Scene_RaceSelect)scene).menuScrollGameobject = menu;
+					// the horse's info panel and its six ability bars
+					GameObject info = Placeholder.Child(go, "m_infor_horse_obj");
+					GameObject bars = Placeholder.Child(info, "aptitude_");
+					bars.AddComponent<InformationAbilityBar>();
+					for (int b = 0; b < 6; b++) {
+						Placeholder.Child(bars, "Bar" + b).AddComponent<UIAutoSprite>();
+					}
+					inforHorse panel = info.AddComponent<inforHorse>();
+					panel.aptitude_ = bars;
+					panel.texConfidence0_ = new Texture2D(64, 64, TextureFormat.RGBA32, false);
+					panel.texConfidence2_ = new Texture2D(64, 64, TextureFormat.RGBA32, false);
+					((Scene_RaceSelect)scene).m_infor_horse_obj = info;
+				}
 				if (scene is Scene_CommonMenu) {
 					// the menu's movable parts, one object per Mover as the scene holds them
 					string[] movers = Enum.GetNames(typeof(Scene_CommonMenu).GetNestedType("Mover", System.Reflection.BindingFlags.NonPublic));
@@ -190,6 +225,18 @@ public static class Program
 			SceneManager.Register(s[0], () => new GameObject(s[1]).AddComponent(typeof(GameContext).Assembly.GetType(s[2])));
 		}
 		SceneManager.LoadNow(FirstScene, LoadSceneMode.Single);
+	}
+
+	// A prefab of race select's menu items: a list item of a sprite with its texture and its text.
+	static GameObject MenuItem(string texture)
+	{
+		GameObject item = Placeholder.Asset("menuItem");
+		Texture2D tex = new Texture2D(64, 64, TextureFormat.RGBA32, false);
+		tex.name = texture;
+		item.AddComponent<MeshRenderer>().sharedMaterial.mainTexture = tex;
+		GameObject text = Placeholder.Child(item, "text");
+		item.AddComponent<UIListItemContainer>().spriteText = text.AddComponent<SpriteText>();
+		return item;
 	}
 
 	static Type SceneClass(string level, string root)

@@ -1,6 +1,6 @@
-// Stands in for the EZ GUI plug-in: UIManager, the UI's one manager: its cameras and the input lock. Each
-// LockInput blocks the UI's input until a matching UnlockInput (blockInput tells whether it is blocked; a control's
-// Tap does nothing then). It is made when first asked for and lives through scene changes.
+// Stands in for the EZ GUI plug-in: UIManager, the UI's one manager: its cameras and the input lock. LockInput
+// blocks the UI's input until the next UnlockInput, however many locks came before it (a scene locks at its start
+// and its first task's indicator lets go; blockInput tells whether it is blocked; a control's Tap does nothing then). It is made when first asked for and lives through scene changes.
 using UnityEngine;
 
 public class UIManager : MonoBehaviour
@@ -14,7 +14,7 @@ public class UIManager : MonoBehaviour
 
 	static UIManager sInstance;
 
-	int mLocks;
+	bool mLocked;
 
 	public static UIManager instance {
 		get {
@@ -33,7 +33,7 @@ public class UIManager : MonoBehaviour
 	}
 
 	public bool blockInput {
-		get { return mLocks > 0; }
+		get { return mLocked; }
 	}
 
 	void Awake()
@@ -53,14 +53,12 @@ public class UIManager : MonoBehaviour
 
 	public void LockInput()
 	{
-		mLocks++;
+		mLocked = true;
 	}
 
 	public void UnlockInput()
 	{
-		if (mLocks > 0) {
-			mLocks--;
-		}
+		mLocked = false;
 	}
 
 	public void ReplaceCamera(int index, Camera cam)
