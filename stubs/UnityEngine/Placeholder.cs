@@ -32,6 +32,16 @@ namespace UnityEngine
 			return go;
 		}
 
+		// The child of that name that a placeholder object stands for (the scene or prefab holds it): a blank one.
+		internal static GameObject Child(GameObject parent, string name)
+		{
+			GameObject go = new GameObject(name, parent.mScene);
+			go.mPlaceholder = true;
+			go.mDepth = Math.Max(parent.mDepth - 1, 0);
+			go.transform.SetParent(parent.transform, false);
+			return go;
+		}
+
 		// Fills the components of a freshly loaded scene's objects.
 		internal static void FillScene(IEnumerable<GameObject> roots)
 		{

@@ -88,7 +88,7 @@ namespace UnityEngine
 			}
 		}
 
-		// "A/B" finds child A, then its child B (inactive ones too).
+		// "A/B" finds child A, then its child B (inactive ones too). A placeholder holds the child asked for.
 		public Transform Find(string name)
 		{
 			Transform t = this;
@@ -101,7 +101,10 @@ namespace UnityEngine
 					}
 				}
 				if (found == null) {
-					return null;
+					if (!t.mGameObject.mPlaceholder) {
+						return null;
+					}
+					found = Placeholder.Child(t.mGameObject, part).transform;
 				}
 				t = found;
 			}

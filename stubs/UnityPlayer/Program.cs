@@ -59,6 +59,12 @@ public static class Program
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
 	// length. Each slot gets a blank placeholder.
 	static readonly object[,] sSceneArrays = {
+		{ "ClubMain", "tabs_", 3 },	// league, members, the leader's management
+		{ "ClubMain", "panels_", 3 },
+		{ "ClubMain", "members_", 8 },	// a club's 8 members (ClubData.mMember)
+		{ "ClubChangeLeader", "members_", 8 },
+		{ "ClubBBSView", "tabs_", 3 },	// club, global threads, match chat
+		{ "ClubBBSView", "panels_", 3 },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
