@@ -88,7 +88,8 @@ namespace UnityEngine
 			}
 		}
 
-		// "A/B" finds child A, then its child B (inactive ones too). A placeholder holds the child asked for.
+		// "A/B" finds child A, then its child B (inactive ones too). A placeholder holds the child asked for,
+		// unless it is one that Instantiate makes at run time (a copy's name ends in "(Clone)").
 		public Transform Find(string name)
 		{
 			Transform t = this;
@@ -101,7 +102,7 @@ namespace UnityEngine
 					}
 				}
 				if (found == null) {
-					if (!t.mGameObject.mPlaceholder) {
+					if (!t.mGameObject.mPlaceholder || part.EndsWith("(Clone)")) {
 						return null;
 					}
 					found = Placeholder.Child(t.mGameObject, part).transform;

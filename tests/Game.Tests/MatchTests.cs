@@ -80,4 +80,32 @@ public class MatchTests
 			Assert.False(PhotonNetwork.inRoom);
 		}
 	}
+
+	[Fact]
+	public void OpenMatchStartsTheRaceThatTheServerSetUp()
+	{
+		using (GameRun run = new GameRun()) {
+			// the server's race data: the owner runs in it
+			run.Server.Answer = (req, rep) => {
+				_NetTask.FetchNetRaceInitDataRepPacket init = rep as _NetTask.FetchNetRaceInitDataRepPacket;
+				if (init != null) {
+					init.mRaceDataID = 99;
+					init.mRaceUserData[0].mUserID = ((_NetTask.FetchNetRaceInitDataReqPacket)req).mPlayerUserID;
+				}
+				return true;
+			};
+			_NetTask.RaceInformation race = new _NetTask.RaceInformation();
+			race.mRaceID = 3;
+			race.mDateTwrd = DOCMTimeUtil.UTCToSecNow() + 3600;
+			ToMatch(run, GameContext.Scene.OpenMatch, race);
+			Assert.True(GameRun.RunUntil(() => PhotonNetwork.inRoom), "in a room");
+			GameRun.Tap(GameRun.Find<Scene_OpenMatch>().buttonStart_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.RaceMain)), "the race");
+			GameContext context = GameContext.instance;
+			Assert.True(context.m_is_p2p);
+			Assert.Equal(99ul, context.m_netRaceInitData.mRaceDataID);
+			Assert.Equal(0, context.m_my_entryID);
+			Assert.Same(race, context.mCurrRaceInfomation);
+		}
+	}
 }
