@@ -75,6 +75,10 @@ public static class Program
 		{ "ClubBBSView", "panels_", 3 },
 		{ "Scene_RaceSelect", "panels_", 14 },	// a panel per menu item: the top, five grades and the promotion, maiden, allowance, friend, special, event, beginner, gathering
 		{ "Scene_RaceSelect", "m_ticket_prefab", 4 },	// turf, dirt, special turf, special dirt
+		{ "ClubMain", "tabs_", 3 },	// league, members, the leader's management
+		{ "ClubMain", "panels_", 3 },
+		{ "ClubMain", "members_", 8 },	// a club's 8 members (ClubData.mMember)
+		{ "ClubChangeLeader", "members_", 8 },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
