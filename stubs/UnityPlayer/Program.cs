@@ -79,6 +79,8 @@ public static class Program
 		{ "ClubMain", "panels_", 3 },
 		{ "ClubMain", "members_", 8 },	// a club's 8 members (ClubData.mMember)
 		{ "ClubChangeLeader", "members_", 8 },
+		{ "Scene_InfoFriend", "scrolls_", 5 },	// one a panel, Panel.None aside
+		{ "PlayDataBase", "ownerRankPrefabs_", DOCMParam.MaxOwnerRank + 1 },	// one a rank, 0 to MaxOwnerRank
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
@@ -149,6 +151,8 @@ public static class Program
 			object length = sSceneArrays[a, 2];
 			Placeholder.sArrayLengths[(string)sSceneArrays[a, 0] + "." + (string)sSceneArrays[a, 1]] = length is Type ? Enum.GetNames((Type)length).Length : (int)length;
 		}
+		// the common dialog's prefab holds its mask as the child MaskPrefab (Scene_Box finds it by that name)
+		((GameObject)Resources.Load("CommonDialog")).GetComponent<CommonDialog>().collisionMask_.name = "MaskPrefab";
 		SceneManager.Register(FirstScene, () => new GameObject(FirstScene).AddComponent<BootLoad>());
 		for (int i = 0; i < GameContext.LevelName.Length; i++) {
 			string root = GameContext.SceneRootName[i].Substring(1);
