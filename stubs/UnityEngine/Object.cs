@@ -128,6 +128,10 @@ namespace UnityEngine
 				Engine.sDefer--;
 			}
 			root.name = src.name + "(Clone)";
+			if (root.mPlaceholder) {
+				// a prefab is whole: its copy's blank components get placeholders as deep as a scene's
+				root.mDepth = Placeholder.SceneDepth;
+			}
 			if (parent != null) {
 				root.transform.SetParent(parent, false);
 			}

@@ -59,6 +59,11 @@ public static class Program
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
 	// length. Each slot gets a blank placeholder.
 	static readonly object[,] sSceneArrays = {
+		{ "Scene_Item", "panelScrolls_", 10 },	// a panel a depot category (its title tables)
+		{ "Scene_Item", "menuItems_", 10 },
+		{ "Scene_Item", "filterTabs_", 9 },	// all horses, then one a rarity (MaxHorseRarity)
+		{ "ShopPriceMenuBuilder", "m_bg", 2 },	// two backgrounds, in turn
+		{ "CategoryIconHolder", "categoryIcons_", typeof(CategoryIconHolder.CategoryIcon) },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):

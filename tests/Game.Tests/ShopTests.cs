@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using _NetTask;
 using UnityEngine;
@@ -6,7 +7,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // The shop area: buying with in-game currency, real money (billing answers unpaid), gacha and its lotteries,
-// item horses and the present box, each from the main menu against the server stand-in.
+// item horses, the present box and the depot's items (use, sell one or in bulk), each from the main menu
+// against the server stand-in.
 [Collection("Engine")]
 public class ShopTests
 {
@@ -59,7 +61,6 @@ public class ShopTests
 		menu.mover_ = SceneObjects(menu.gameObject, "mover", 5);
 		SceneWithArrays<Scene_Shop>(GameContext.Scene.Shop);
 		SceneWithArrays<Scene_Gatcha>(GameContext.Scene.Gatcha, "banner_gacha_noah");
-		SceneWithArrays<Scene_Item>(GameContext.Scene.Item);
 	}
 
 	static Scene_Shop ToShop(GameRun run)
@@ -224,6 +225,186 @@ public class ShopTests
 			GameContext.instance.ChangeScene(GameContext.Scene.Box);
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Box)), "box");
 			Assert.True(GameRun.RunUntil(() => GameContext.instance.mUserData.mPresentBoxNum == 0), "presents fetched");
+		}
+	}
+
+	// The item table: a food (2001) that sells for 5 DP, an item to use (1101) and item horse 1 (5001) worth
+	// 30 DP; the owner's inventory and item horses come with GetUserData.
+	static void Depot(GameRun run, uint carrots, uint tickets, int horses)
+	{
+		run.Server.Answer = (req, rep) => {
+			GetUserDataRepPacket user = rep as GetUserDataRepPacket;
+			if (user != null) {
+				user.mUserData.mInventories = new ObjectData[] { Item(2001, carrots), Item(1101, tickets) };
+				user.mUserData.mInventoriesLen = 2;
+				user.mUserData.mItemHorse = new ItemHorseData[horses];
+				for (int i = 0; i < horses; i++) {
+					user.mUserData.mItemHorse[i] = new ItemHorseData();
+					user.mUserData.mItemHorse[i].mItemHorseID = 1;
+					user.mUserData.mItemHorse[i].mUniqueID = (ulong)(70 + i);
+				}
+				user.mUserData.mItemHorseLen = (uint)horses;
+			}
+			return true;
+		};
+		run.ToMainMenu();
+		MemoryStream objects = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(objects);
+		foreach (int type in new[] { 2001, 1101, 5001 }) {
+			w.Write((uint)type);
+			w.Write((uint)(type == 2001 ? ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD : type == 1101 ? ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM : ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_HORSE));
+			w.Write(type == 2001 ? "Carrot" : type == 1101 ? "Ticket" : "Umao"); w.Write("text"); w.Write("icon");
+			w.Write(type == 5001 ? 30 : 5); w.Write(0); w.Write(0); w.Write(0);
+		}
+		GameContext.instance.mObjectParam.ObjectInfoInit(objects.ToArray());
+		MemoryStream table = new MemoryStream();
+		w = new BinaryWriter(table);
+		w.Write(1);
+		HorseData horse = new HorseData();
+		horse.mName = "Umao";
+		horse.mItemHorseID = 1;
+		w.Write(horse.ToArray());
+		GameContext.instance.mItemHorseDataParam.ItemHorseDataInit(table.ToArray());
+	}
+
+	static ObjectData Item(ushort type, uint num)
+	{
+		ObjectData item = new ObjectData();
+		item.mObjectType = type;
+		item.mNum = num;
+		return item;
+	}
+
+	// The depot from the main menu's panel; gives the item shown under that name once its panel is loaded.
+	static DepotItem ToDepot(string name)
+	{
+		Assert.True(GameRun.RunUntil(() => GameObject.Find("/buttonMenuPanel_") != null), "main menu");
+		GameRun.Tap(GameObject.Find("/buttonMenuPanel_").GetComponent<UIButton>());
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonMenuPanel>() != null), "menu panel");
+		GameRun.Tap(GameRun.Find<CommonMenuPanel>().buttonDepo_);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_Item>() != null), "depot");
+		return Shown(name);
+	}
+
+	static DepotItem[] Items()
+	{
+		return Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(DepotItem)), o => (DepotItem)o);
+	}
+
+	static DepotItem Shown(string name)
+	{
+		DepotItem shown = null;
+		GameRun.RunUntil(() => (shown = Array.Find(Items(), d => d.name_.Text == name && d.gameObject.activeInHierarchy)) != null);
+		Assert.True(shown != null, name);
+		return shown;
+	}
+
+	// The depot lists the inventory by category: the foods' panel first, with each count.
+	[Fact]
+	public void DepotShowsTheInventory()
+	{
+		using (GameRun run = new GameRun()) {
+			Depot(run, 12, 2, 0);
+			DepotItem carrot = ToDepot("Carrot");
+			Assert.Equal("x12", carrot.number_.Text);
+			Assert.Null(Array.Find(Items(), d => d.name_.Text == "Ticket"));
+		}
+	}
+
+	// Selling a food: its count is chosen in the sell dialog (the ones' list scrolled to 3), confirmed, and
+	// SellItem goes with it; the reply's sold count comes off the inventory and the depot shows the rest.
+	[Fact]
+	public void SellingAnItemSendsSellItemAndTakesTheSoldCount()
+	{
+		using (GameRun run = new GameRun()) {
+			Depot(run, 12, 2, 0);
+			SellItemReqPacket sent = null;
+			run.Server.Answer = (req, rep) => {
+				if (req is SellItemReqPacket) {
+					sent = (SellItemReqPacket)req;
+					((SellItemRepPacket)rep).mSoldObject[0] = sent.mSellObject[0];
+				}
+				return true;
+			};
+			DepotItem carrot = ToDepot("Carrot");
+			// the sell button of an item (the horses' one selects them for the bulk sale)
+			((SellItemInterface)GameRun.Find<Scene_Item>()).onClickSellButton(carrot);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SellDialog>() != null), "sell dialog");
+			SellDialog dialog = GameRun.Find<SellDialog>();
+			Assert.Contains("Carrot（5DP）", dialog.comment_.Text);
+			dialog.builder0_.GetComponent<UIScrollList>().ScrollToItem(3, 0f);
+			GameRun.Tap(dialog.ok_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm dialog");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => carrot.Data.mNum == 9), "sold");
+			Assert.Equal(2001, sent.mSellObject[0].mObjectType);
+			Assert.Equal(3u, sent.mSellObject[0].mNum);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "result dialog");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqSell>() == null), "sequence ended");
+			Assert.Equal("x9", carrot.number_.Text);
+		}
+	}
+
+	// Using an item from the items' panel: UseItem goes for it and the game tells it was used.
+	[Fact]
+	public void UsingAnItemSendsUseItemAndShowsItWasUsed()
+	{
+		using (GameRun run = new GameRun()) {
+			Depot(run, 12, 2, 0);
+			ushort used = 0;
+			run.Server.Answer = (req, rep) => {
+				if (req is UseItemReqPacket) {
+					used = ((UseItemReqPacket)req).mItem;
+				}
+				return true;
+			};
+			ToDepot("Carrot");
+			GameRun.Find<Scene_Item>().menuScroll_.ScrollToItem(4, 0.3f);
+			DepotItem ticket = Shown("Ticket");
+			GameRun.Tap(ticket.GetComponentInChildren<DepotItem>().transform.Find("buttonPrefab_(Clone)").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "result dialog");
+			Assert.Equal(1101, used);
+			Assert.Equal("Ticketを使用しました。", GameRun.Find<CommonDialog>().text_.Text);
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ItemUse>() == null), "use ended");
+		}
+	}
+
+	// Item horses are sold in bulk: the active horses' panel, all selected, the bulk sale confirmed; SellItem
+	// carries each horse, the sold ones leave the owner's horses and their buttons say they were sold.
+	[Fact]
+	public void SellingHorsesInBulkSendsThemAllAndMarksThemSold()
+	{
+		using (GameRun run = new GameRun()) {
+			Depot(run, 12, 2, 2);
+			SellItemReqPacket sent = null;
+			run.Server.Answer = (req, rep) => {
+				if (req is SellItemReqPacket) {
+					sent = (SellItemReqPacket)req;
+					for (int i = 0; i < 2; i++) {
+						((SellItemRepPacket)rep).mSoldHorse[i] = sent.mItemHorse[i];
+					}
+				}
+				return true;
+			};
+			ToDepot("Carrot");
+			Scene_Item scene = GameRun.Find<Scene_Item>();
+			scene.menuScroll_.ScrollToItem(1, 0.3f);
+			Shown("Umao");
+			GameRun.Tap(scene.horseSelectMax_);
+			Assert.Equal(2, scene.sellBulkDialog_.NumItems);
+			Assert.Equal("[#fbd829]60[#d7d8d8]DP", scene.sellBulkDialog_.sellAmount_.Text);
+			GameRun.Tap(scene.buttonBulkSell_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm dialog");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => sent != null && GameContext.instance.mUserData.mItemHorse.Length == 0), "sold");
+			Assert.Equal(new ulong[] { 70, 71 }, new[] { sent.mItemHorse[0].mUniqueID, sent.mItemHorse[1].mUniqueID });
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "result dialog");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqSell>() == null), "sequence ended");
+			Assert.Equal(0, scene.sellBulkDialog_.NumItems);
+			Assert.All(Items(), d => Assert.True(d.HorseData == null || !d.canSell()));
 		}
 	}
 }

@@ -113,12 +113,13 @@ public class UIScrollList : MonoBehaviour, IUIObject
 		RepositionItems();
 	}
 
-	// Adds an object as the last item; an object with no list item component gets a UIListItemContainer.
+	// Adds an object as the last item; an object with no list item component gets a UIListItemContainer (a
+	// placeholder, standing for a scene's list item, gives its blank one).
 	public void AddItem(GameObject itemGO)
 	{
 		IUIListObject item = itemGO.GetComponent(typeof(IUIListObject)) as IUIListObject;
 		if (item == null) {
-			item = itemGO.AddComponent<UIListItemContainer>();
+			item = itemGO.GetComponent<UIListItemContainer>() ?? itemGO.AddComponent<UIListItemContainer>();
 		}
 		AddItem(item);
 	}
