@@ -65,6 +65,10 @@ namespace UnityEngine
 			try {
 				c = go.Attach(type);
 				Fill(c, go, go.mDepth);
+				if (c is MeshCollider) {
+					// a prefab's mesh collider holds its mesh
+					((MeshCollider)c).sharedMesh = new Mesh { name = "" };
+				}
 			} finally {
 				Engine.sDefer--;
 			}
@@ -87,6 +91,13 @@ namespace UnityEngine
 					if (f.FieldType.IsArray && (old == null || ((Array)old).Length == 0) && sArrayLengths.TryGetValue(t.Name + "." + f.Name, out length)) {
 						old = Array.CreateInstance(f.FieldType.GetElementType(), length);
 						f.SetValue(target, old);
+					}
+					IList list = old as IList;
+					if (list != null && !(old is Array) && list.Count == 0 && sArrayLengths.TryGetValue(t.Name + "." + f.Name, out length)) {
+						// a list that the player sized as the scene holds it, a placeholder a slot
+						for (int i = 0; i < length; i++) {
+							list.Add(Make(f.FieldType.GetGenericArguments()[0], f.Name, owner, depth));
+						}
 					}
 					Array sized = old as Array;
 					if (sized != null) {

@@ -5,7 +5,7 @@
  * named as in GameContext.SceneRootName holding the scene's Scene_* script; the engine gives every
  * reference that the scene would fill a blank placeholder; the few scene objects that scripts find by path or
  * tag (the main camera, the map manager, the quest menu) are made beside it. The boot scene also holds the object
- * "GameContext" with its sound table (one blank pack per category), and Scene_Boot's server address
+ * "GameContext" with its sound table (a pack per category, holding a sound object per name), and Scene_Boot's server address
  * is the --server setting (default 127.0.0.1); the common menu holds its movable parts (mover_), the match race select its three match panels. The game's data files are read from 002_HutongGames/Resources,
  * copied beside the program; missing OBB files and other assets load blank, but the prefab
  * NetworkStateSyncPrefab holds its PhotonView and NetworkStateSync. The serialized arrays that a job
@@ -51,7 +51,8 @@ public static class Program
 
 	// Objects of a scene, besides its root, that the game's scripts find by path or tag: level, path, script.
 	static readonly object[,] sSceneObjects = {
-		{ "Main", "Main Camera", typeof(Camera) },
+		{ "Main", "MainMenu/MainCameraPrefab", typeof(Camera) },
+		{ "Main", "MainMenu/MainCameraPrefab", typeof(MainMenuCamera) },
 		{ "Main", "MapManagerPrefab", typeof(MapManagerScript) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
 	};
@@ -59,6 +60,13 @@ public static class Program
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
 	// length. Each slot gets a blank placeholder.
 	static readonly object[,] sSceneArrays = {
+		{ "MapManagerScript", "trainPrefabs_", _NetTask.OBJECT_TYPE.TRAIN_NUM - _NetTask.OBJECT_TYPE.TRAIN_CORN - 1 },
+		{ "UnitCursorManagerScript", "CursorGreen", 16 },
+		{ "UnitCursorManagerScript", "CursorRed", 16 },
+		{ "HorseCardBase", "CardTextures_", 8 },	// a frame a rarity, DOCMParam.GetHorseRarity's 0..7
+		{ "HorseCardBase", "CardRealTextures_", 9 },	// a frame an item rarity, C..SLE+ as MixPanelPrefab names them
+		{ "MixHorse", "mixHorseCard", 3 },	// the helper cards A, B and C (ITEM_HORSE_1..3)
+		{ "CategoryIconHolderSimple", "categoryIcons_", typeof(CategoryIconHolderSimple.CategoryIcon) },
 		{ "Scene_Item", "panelScrolls_", 10 },	// a panel a depot category (its title tables)
 		{ "Scene_Item", "menuItems_", 10 },
 		{ "Scene_Item", "filterTabs_", 9 },	// all horses, then one a rarity (MaxHorseRarity)
@@ -147,6 +155,12 @@ public static class Program
 					audioDB.packPrefabs_ = new GameObject[(int)AudioDB.Category.Num];
 					for (int c = 0; c < audioDB.packPrefabs_.Length; c++) {
 						audioDB.packPrefabs_[c] = Placeholder.Asset(((AudioDB.Category)c).ToString());
+						// a pack holds a sound object for each name of its category's list
+						foreach (string name in Enum.GetNames(typeof(AudioDB).GetNestedType(((AudioDB.Category)c).ToString(), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.IgnoreCase))) {
+							GameObject sound = Placeholder.Asset(name);
+							sound.AddComponent<AudioSource>();
+							sound.transform.SetParent(audioDB.packPrefabs_[c].transform, false);
+						}
 					}
 					context.AddComponent<GameContext>().mAudioDB = audioDB;
 				}
