@@ -407,4 +407,69 @@ public class ShopTests
 			Assert.All(Items(), d => Assert.True(d.HorseData == null || !d.canSell()));
 		}
 	}
+
+	// The sale of a food up to its confirmation; gives the item.
+	static DepotItem SellCarrots(GameRun run, Func<PacketBase, PacketBase, bool> answer, int count)
+	{
+		Depot(run, 12, 2, 0);
+		run.Server.Answer = answer;
+		DepotItem carrot = ToDepot("Carrot");
+		((SellItemInterface)GameRun.Find<Scene_Item>()).onClickSellButton(carrot);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<SellDialog>() != null), "sell dialog");
+		SellDialog dialog = GameRun.Find<SellDialog>();
+		dialog.builder0_.GetComponent<UIScrollList>().ScrollToItem(count, 0f);
+		GameRun.Tap(dialog.ok_);
+		return carrot;
+	}
+
+	// None chosen in the sell dialog: the sale ends there, nothing is asked of the server.
+	[Fact]
+	public void SellingNoneSendsNothing()
+	{
+		using (GameRun run = new GameRun()) {
+			bool sent = false;
+			DepotItem carrot = SellCarrots(run, (req, rep) => { sent |= req is SellItemReqPacket; return true; }, 0);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqSell>() == null), "sale ended");
+			Assert.Null(GameRun.Find<CommonDialog>());
+			Assert.False(sent);
+			Assert.Equal(12u, carrot.Data.mNum);
+		}
+	}
+
+	// A sale the server refuses (its reply code) ends without a result and takes nothing off.
+	[Fact]
+	public void SaleRefusedByTheServerTakesNothing()
+	{
+		using (GameRun run = new GameRun()) {
+			DepotItem carrot = SellCarrots(run, (req, rep) => {
+				if (rep is SellItemRepPacket) {
+					((SellItemRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_RESULT_NG_INVENTORY_NOT_ENOUGH;
+					((SellItemRepPacket)rep).mSoldObject[0] = Item(2001, 3);
+				}
+				return true;
+			}, 3);
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqSell>() == null), "sale ended");
+			Assert.Null(GameRun.Find<CommonDialog>());
+			Assert.Equal(12u, carrot.Data.mNum);
+			Assert.False(UIManager.instance.blockInput);
+		}
+	}
+
+	// A sale whose reply is kept back: the game waits with the input locked (its indicator), and nothing is
+	// taken off while it waits.
+	[Fact]
+	public void SaleWithoutReplyWaitsLocked()
+	{
+		using (GameRun run = new GameRun()) {
+			bool asked = false;
+			DepotItem carrot = SellCarrots(run, (req, rep) => { asked |= req is SellItemReqPacket; return !(req is SellItemReqPacket); }, 3);
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => asked), "asked");
+			GameRun.RunUntil(() => false, 1);
+			Assert.True(UIManager.instance.blockInput);
+			Assert.NotNull(GameRun.Find<SeqSell>());
+			Assert.Equal(12u, carrot.Data.mNum);
+		}
+	}
 }
