@@ -81,6 +81,10 @@ public static class Program
 		{ "ClubChangeLeader", "members_", 8 },
 		{ "Scene_InfoFriend", "scrolls_", 5 },	// one a panel, Panel.None aside
 		{ "PlayDataBase", "ownerRankPrefabs_", DOCMParam.MaxOwnerRank + 1 },	// one a rank, 0 to MaxOwnerRank
+		{ "Scene_Item", "panelScrolls_", 10 },	// a panel a depot category (its title tables)
+		{ "Scene_Item", "menuItems_", 10 },
+		{ "Scene_Item", "filterTabs_", 9 },	// all horses, then one a rarity (MaxHorseRarity)
+		{ "ShopPriceMenuBuilder", "m_bg", 2 },	// two backgrounds, in turn
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
