@@ -99,8 +99,14 @@ namespace UnityEngine
 					if (sized != null) {
 						// an array that the player sized as the scene holds it: its empty slots filled
 						for (int i = 0; i < sized.Length; i++) {
-							if (sized.GetValue(i) == null) {
+							object slot = sized.GetValue(i);
+							if (slot == null) {
 								sized.SetValue(Make(f.FieldType.GetElementType(), f.Name, owner, depth), i);
+							} else if (slot.GetType().IsValueType && slot.GetType().IsSerializable && !slot.GetType().IsPrimitive && !slot.GetType().IsEnum
+									&& slot.GetType().Assembly != typeof(object).Assembly && slot.GetType().Assembly != typeof(Object).Assembly && depth > 0) {
+								// a serializable struct holds what the scene gives its fields
+								Fill(slot, owner, depth - 1);
+								sized.SetValue(slot, i);
 							}
 						}
 					}

@@ -63,6 +63,9 @@ public static class Program
 		{ "HorseCardBase", "CardRealTextures_", 9 },	// a frame an item rarity, C..SLE+ as MixPanelPrefab names them
 		{ "MixHorse", "mixHorseCard", 3 },	// the helper cards A, B and C (ITEM_HORSE_1..3)
 		{ "CategoryIconHolderSimple", "categoryIcons_", typeof(CategoryIconHolderSimple.CategoryIcon) },
+		{ "BreedingSelectDrink", "buttons", 6 },	// the remedy, bomb, AT, CP, medal and niboshi buttons
+		{ "BreedingSelectDrink", "material_ArousalBtn", 2 },	// the two chosen abilities' plates
+		{ "BreedingSelectDrink", "title_", 2 },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):

@@ -235,4 +235,105 @@ public class FarmTests
 			Assert.Null(GameContext.instance.MixHorse);
 		}
 	}
+
+	// A breeding horse of its own family (its parents' IDs), with one breeding left.
+	static _NetTask.HorseData Horse(ulong id, string name, byte sex)
+	{
+		_NetTask.HorseData horse = new _NetTask.HorseData();
+		horse.mUniqueID = id;
+		horse.mName = name;
+		horse.mSexType = sex;
+		horse.mSireID = id * 10;
+		horse.mDamID = id * 10 + 1;
+		horse.mBreedPoint = BreedingParam.BreedMaxPoint;
+		return horse;
+	}
+
+	// The farm whose breeding horses are a sire and a dam, with the parent selection open; the owner has a
+	// stall free for the foal.
+	static SeqBreeding ToBreeding(GameRun run)
+	{
+		run.ToMainMenu();
+		_NetTask.FacilityData stall = new _NetTask.FacilityData();
+		stall.mType = (ushort)_NetTask.OBJECT_TYPE.BUILD_EXTRA_FAC;
+		GameContext.instance.mUserData.mFacilities = new _NetTask.FacilityData[] { stall };
+		run.Server.Answer = (req, rep) => {
+			if (rep is _NetTask.FetchBreedingHorseRepPacket) {
+				((_NetTask.FetchBreedingHorseRepPacket)rep).mHorseDataLen = 2;
+				((_NetTask.FetchBreedingHorseRepPacket)rep).mHorseData = new _NetTask.HorseData[] { Horse(11, "チチ", 1), Horse(12, "ハハ", 2) };
+			}
+			return true;
+		};
+		GameContext.instance.ChangeScene(GameContext.Scene.Farm);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_Farm>() != null && GameRun.Find<Scene_Farm>().getBreedingHorseData_ && !LevelLoader.exist()), "farm");
+		TapWhenReady(GameRun.Find<Scene_Farm>().buttonBleeding_);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqBreeding>() != null && GameRun.Find<SeqBreeding>().createParentsDone()), "parents");
+		Engine.Step(1f / 30f);
+		return GameRun.Find<SeqBreeding>();
+	}
+
+	// The chosen parents, no drink, and yes to the confirmation.
+	static void Breed()
+	{
+		TapWhenReady(GameRun.Find<BreedingSelectParent>().buttonNext_);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<BreedingSelectDrink>() != null), "drink");
+		Engine.Step(1f / 30f);
+		TapWhenReady(GameRun.Find<BreedingSelectDrink>().startButton_);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm");
+		GameRun.Find<CommonDialog>().OnClickButton1();
+	}
+
+	// Breeding the chosen sire and dam: the drink, the confirmation, the server's foal, the pair and
+	// birth scenes, then the foal's name entry.
+	[Fact]
+	public void BreedingGivesAFoalToName()
+	{
+		using (GameRun run = new GameRun()) {
+			SeqBreeding seq = ToBreeding(run);
+			_NetTask.CreateHorseReqPacket sent = null;
+			run.Server.Answer = (req, rep) => {
+				if (req is _NetTask.CreateHorseReqPacket) {
+					sent = (_NetTask.CreateHorseReqPacket)req;
+					((_NetTask.CreateHorseRepPacket)rep).mHorseData = Horse(99, "-", 1);
+				}
+				return true;
+			};
+			Breed();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<BreedingNameEntry>() != null, 40), "name entry");
+			Assert.Equal(11ul, sent.mSireID);
+			Assert.Equal(12ul, sent.mDamID);
+			Assert.Contains(GameContext.instance.mUserData.mHorseData, h => h != null && h.mUniqueID == 99);
+			// the named foal is shown to the owner, and the dialog's button ends the breeding
+			BreedingNameEntry entry = GameRun.Find<BreedingNameEntry>();
+			Engine.Step(1f / 30f);
+			entry.setName("コウマ");
+			TapWhenReady(entry.button_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "result");
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqBreeding>() == null), "breeding ends");
+			Assert.NotNull(GameRun.Find<Scene_Farm>());
+		}
+	}
+
+	// A full stable's reply to the breeding ends in the game's error dialog, no foal, and its button
+	// closes the breeding.
+	[Fact]
+	public void BreedingIntoAFullStableIsRefused()
+	{
+		using (GameRun run = new GameRun()) {
+			ToBreeding(run);
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.CreateHorseRepPacket) {
+					((_NetTask.CreateHorseRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_STABLE_NUM_NOT_ENOUGH;
+				}
+				return true;
+			};
+			int horses = GameContext.instance.mUserData.mHorseData.Length;
+			Breed();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.Contains("厩舎が一杯")), "error");
+			Assert.Equal(horses, GameContext.instance.mUserData.mHorseData.Length);
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqBreeding>() == null), "breeding ends");
+		}
+	}
 }
