@@ -85,6 +85,9 @@ public static class Program
 		{ "Scene_Item", "menuItems_", 10 },
 		{ "Scene_Item", "filterTabs_", 9 },	// all horses, then one a rarity (MaxHorseRarity)
 		{ "ShopPriceMenuBuilder", "m_bg", 2 },	// two backgrounds, in turn
+		{ "BreedingSelectDrink", "buttons", 6 },	// the remedy, bomb, AT, CP, medal and niboshi buttons
+		{ "BreedingSelectDrink", "material_ArousalBtn", 2 },	// the two chosen abilities' plates
+		{ "BreedingSelectDrink", "title_", 2 },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
