@@ -1,5 +1,9 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
+using _NetTask;
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
 
 // The guide's screens from the main menu: the data center, the achievements with the daily missions,
 // the mini game, the tutorial help, the time and VS bonuses; and the owner rank's rule.
@@ -12,6 +16,91 @@ public class GuideTests
 		Assert.True(GameRun.RunUntil(() => GameRun.Loaded(scene) && GameRun.Find<T>() != null), scene.ToString());
 		Engine.Step(1f / 30f);
 		return GameRun.Find<T>();
+	}
+
+	// The quest table that the game reads from its data file QuestInfoData (not among the files here): the test's
+	// quests, each with its type and prefab; given before the game starts.
+	static void GiveQuestInfo(params object[] quests)
+	{
+		MemoryStream ms = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(ms);
+		for (int i = 0; i < quests.Length; i += 3) {
+			w.Write((int)(QUEST_ID)quests[i]);
+			w.Write((int)(QUEST_TYPE)quests[i + 1]);
+			w.Write(quests[i].ToString());
+			w.Write("");
+			w.Write((string)quests[i + 2]);
+			for (int p = 0; p < 10; p++) {
+				w.Write(0u);
+			}
+		}
+		Resources.sLoaded["UnityEngine.TextAsset:QuestInfoData"] = new TextAsset(ms.ToArray());
+	}
+
+	// The server as the guide's jobs need it: the user's quests in the user data, and each owner rank reward that
+	// the main menu claims kept as taken in the achievement flags (else the menu asks again and never goes on to
+	// its quests); then the test's own answer, if any.
+	static void Serve(GameRun run, QUEST_ID[] quests, System.Func<PacketBase, PacketBase, bool> answer = null)
+	{
+		int[] flags = new int[34];
+		run.Server.Answer = (req, rep) => {
+			GetUserDataRepPacket user = rep as GetUserDataRepPacket;
+			if (user != null) {
+				user.mUserData.mQuestDataLen = (uint)quests.Length;
+				user.mUserData.mQuestData = System.Array.ConvertAll(quests, id => new QuestData { mQuestID = id });
+			}
+			AchievementRepPacket achieved = rep as AchievementRepPacket;
+			if (achieved != null) {
+				int id = (int)((AchievementReqPacket)req).mAchievementID;
+				flags[id / 32] |= 1 << (id % 32);
+				achieved.mAchievementFlag = (int[])flags.Clone();
+			}
+			return answer == null || answer(req, rep);
+		};
+	}
+
+	[Fact]
+	public void NewUsersTutorialIsInvokedOnTheMainMenu()
+	{
+		using (GameRun run = new GameRun()) {
+			GiveQuestInfo(QUEST_ID.QUEST_TUTORIAL_01, QUEST_TYPE.QUEST_TYPE_TUTORIAL, "QUEST_TUTORIAL_01");
+			Serve(run, new QUEST_ID[] { QUEST_ID.QUEST_TUTORIAL_01 });
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => QuestMng.exist() && QuestMng.instance.isInvokeTutorial()));
+			Assert.Equal(QUEST_ID.QUEST_TUTORIAL_01, QuestMng.instance.getInvokedTutorial());
+			Assert.Equal(QUEST_ID.QUEST_TUTORIAL_01, QuestMng.instance.mQuestSeq[QUEST_ID.QUEST_TUTORIAL_01].GetComponent<QuestBase>().questID_);
+		}
+	}
+
+	[Fact]
+	public void TutorialActionsShowTheirMessageThenChangeTheSceneAndWaitForIt()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			// a tutorial's FSM as its prefab holds it: a message, then a scene change, then the wait for its load
+			GameObject go = new GameObject("tutorial");
+			go.SetActive(false);
+			Object.DontDestroyOnLoad(go);	// as the tutorials keep themselves
+			PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
+			fsm.Fsm.States = new FsmState[] {
+				new FsmState("Message", new FsmStateAction[] { new MessageWindow { m_title = "説明", m_message = "データセンターへ", m_iconText = "" } },
+					new FsmTransition[] { new FsmTransition("ok", "Change") }),
+				new FsmState("Change", new FsmStateAction[] { new ChangeScene { m_scene = GameContext.Scene.DataCenter } },
+					new FsmTransition[] { new FsmTransition("FINISHED", "Wait") }),
+				new FsmState("Wait", new FsmStateAction[] { new LoadedScene { m_scene = GameContext.Scene.DataCenter } },
+					new FsmTransition[] { new FsmTransition("ok", "Done") }),
+				new FsmState("Done", new FsmStateAction[0], new FsmTransition[0]) };
+			fsm.Fsm.StartState = "Message";
+			go.SetActive(true);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+			CommonDialog dialog = GameRun.Find<CommonDialog>();
+			Assert.Equal("データセンターへ", dialog.text_.Text);
+			dialog.OnClickButton1();	// the OK button as the dialog's prefab wires it
+			Assert.Equal("Wait", fsm.ActiveStateName);
+			Assert.True(GameRun.RunUntil(() => fsm.ActiveStateName == "Done"));
+			Assert.True(GameRun.Loaded(GameContext.Scene.DataCenter));
+			Assert.True(dialog == null);
+		}
 	}
 
 	[Fact]
@@ -146,11 +235,11 @@ public class GuideTests
 			go.SetActive(false);
 			go.AddComponent<QuestBase>().questID_ = _NetTask.QUEST_ID.QUEST_TUTORIAL_01;
 			PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
-			fsm.Fsm.States = new HutongGames.PlayMaker.FsmState[] {
-				new HutongGames.PlayMaker.FsmState("StartProceedQuest",
-					new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.ActionProxy { componentName_ = "QuestBase" } },
-					new HutongGames.PlayMaker.FsmTransition[] { new HutongGames.PlayMaker.FsmTransition("ok", "Joined") }),
-				new HutongGames.PlayMaker.FsmState("Joined", new HutongGames.PlayMaker.FsmStateAction[0], new HutongGames.PlayMaker.FsmTransition[0]) };
+			fsm.Fsm.States = new FsmState[] {
+				new FsmState("StartProceedQuest",
+					new FsmStateAction[] { new ActionProxy { componentName_ = "QuestBase" } },
+					new FsmTransition[] { new FsmTransition("ok", "Joined") }),
+				new FsmState("Joined", new FsmStateAction[0], new FsmTransition[0]) };
 			fsm.Fsm.StartState = "StartProceedQuest";
 			go.SetActive(true);
 			Assert.True(GameRun.RunUntil(() => fsm.ActiveStateName == "Joined"));
