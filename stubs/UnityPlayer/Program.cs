@@ -54,6 +54,15 @@ public static class Program
 		{ "Main", "Main Camera", typeof(Camera) },
 		{ "Main", "MapManagerPrefab", typeof(MapManagerScript) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
+		{ "DataMatch", "DataMatch/infoHorse_", typeof(inforHorse) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_", typeof(InformationAbilityBar) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar0", typeof(UIAutoSprite) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar1", typeof(UIAutoSprite) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar2", typeof(UIAutoSprite) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar3", typeof(UIAutoSprite) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar4", typeof(UIAutoSprite) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar5", typeof(UIAutoSprite) },
+		{ "DataMatch", "DataMatch/infoHorse_/text/Category", typeof(SpriteText) },
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
@@ -66,6 +75,9 @@ public static class Program
 		{ "BreedingSelectDrink", "buttons", 6 },	// the remedy, bomb, AT, CP, medal and niboshi buttons
 		{ "BreedingSelectDrink", "material_ArousalBtn", 2 },	// the two chosen abilities' plates
 		{ "BreedingSelectDrink", "title_", 2 },
+		{ "RaceBGMAudioManager", "BGMPrefabs", typeof(RaceBGMAudioManager.BGM) },	// a tune a BGM, indexed by it (Num counted too)
+		{ "Scene_DataMatch", "menus_", 4 },	// a menu and a panel a race type (TypeNum)
+		{ "Scene_DataMatch", "panels_", 4 },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):

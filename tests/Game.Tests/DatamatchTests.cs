@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -61,6 +62,66 @@ public class DatamatchTests
 			Assert.True(GameRun.RunUntil(() => tapped || (tapped = !LevelLoader.exist() && vsData.buttonMonday_.Tap())), "tap");
 			Assert.True(GameRun.RunUntil(() => !vsData.buttonMonday_.controlIsEnabled), "monday chosen");
 			Assert.True(vsData.buttonTuesday_.controlIsEnabled);
+		}
+	}
+
+	// The race program row of race 1 (this machine's table is empty) and a horse in training.
+	static void RaceAndHorse()
+	{
+		MemoryStream races = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(races);
+		w.Write(1u); w.Write("データレース"); w.Write("データ"); w.Write(0u); w.Write(true); w.Write(0u); w.Write(false);
+		w.Write(0u); w.Write(0u); w.Write("コース"); w.Write(0u); w.Write(1600u); w.Write(0u); w.Write(0u);
+		for (int i = 0; i < 9; i++) {
+			w.Write(0u);
+		}
+		GameContext.instance.mRaceParam.RaceProgramInit(races.ToArray());
+		_NetTask.HorseData horse = new _NetTask.HorseData();
+		horse.mUniqueID = 7;
+		horse.mName = "マイウマ";
+		GameContext.instance.mCurrHorseData = horse;
+	}
+
+	// A rival of race 1 that the server found for the horse.
+	static _NetTask.MatchInfo Rival()
+	{
+		_NetTask.MatchInfo info = new _NetTask.MatchInfo();
+		info.mRaceInfo.mRaceID = 1;
+		info.mRaceInfo.mRaceGrow = 1;
+		info.mRaceInfo.mNeedObject.mObjectType = (ushort)_NetTask.OBJECT_TYPE.ITEM_AP;
+		info.mGhostID = 55;
+		info.mRaceUser.mUserID = 20001;
+		info.mRaceUser.mUserName = "rival";
+		info.mHorseData.mUniqueID = 8;
+		info.mHorseData.mName = "ライバル";
+		return info;
+	}
+
+	// The data match asks the server for its horse's rivals and sorts their races into the race types'
+	// menus: a normal race and a limited special one here, the other two types' menus hidden.
+	[Fact]
+	public void DataMatchSortsTheRivalsRacesByType()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			RaceAndHorse();
+			_NetTask.MatchInfo special = Rival();
+			special.mRaceInfo.mRaceGrow = 0;
+			special.mRaceInfo.mSpRaceID = 3;
+			_NetTask.FetchVsUsersReqPacket sent = null;
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.FetchVsUsersRepPacket) {
+					sent = (_NetTask.FetchVsUsersReqPacket)req;
+					((_NetTask.FetchVsUsersRepPacket)rep).mMatchInfoLen = 2;
+					((_NetTask.FetchVsUsersRepPacket)rep).mMatchInfo = new _NetTask.MatchInfo[] { Rival(), special };
+				}
+				return true;
+			};
+			GameContext.instance.ChangeScene(GameContext.Scene.DataMatch);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_DataMatch>() != null && GameRun.Find<Scene_DataMatch>().menuScroll_.Count == 2), "menus");
+			Scene_DataMatch match = GameRun.Find<Scene_DataMatch>();
+			Assert.Equal(7ul, sent.mHorseID);
+			Assert.Equal(new[] { true, false, false, true }, System.Array.ConvertAll(match.menus_, m => m.activeSelf));
 		}
 	}
 }
