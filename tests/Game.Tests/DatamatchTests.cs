@@ -124,4 +124,70 @@ public class DatamatchTests
 			Assert.Equal(new[] { true, false, false, true }, System.Array.ConvertAll(match.menus_, m => m.activeSelf));
 		}
 	}
+
+	// A program of the data match's first group: its entries close and its race runs the hours ahead.
+	static _NetTask.DMatchProgram Program(uint id, ulong hours)
+	{
+		_NetTask.DMatchProgram program = new _NetTask.DMatchProgram();
+		program.mDMatchProgramID = id;
+		program.mGroup = 1;
+		program.mEntryTwrd = DOCMTimeUtil.UTCToSecNow() + hours * 3600;
+		program.mRaceTime = program.mEntryTwrd + 600;
+		return program;
+	}
+
+	// The owner's data match is open: the main menu gets its setting and program from the server, and the
+	// deck's reply holds the given decks.
+	static void OpenDataMatch(GameRun run, params _NetTask.DMatchDeck[] decks)
+	{
+		run.Server.Answer = (req, rep) => {
+			if (rep is _NetTask.GetUserDataRepPacket) {
+				((_NetTask.GetUserDataRepPacket)rep).mUserData.mDatamatchAvailable = 1;
+			}
+			if (rep is _NetTask.GetDatamatchSettingRepPacket) {
+				((_NetTask.GetDatamatchSettingRepPacket)rep).mResetCountLimit = 3;
+			}
+			if (rep is _NetTask.GetDatamatchProgramRepPacket) {
+				((_NetTask.GetDatamatchProgramRepPacket)rep).mProgramLen = 2;
+				((_NetTask.GetDatamatchProgramRepPacket)rep).mProgram = new _NetTask.DMatchProgram[] { Program(2, 5), Program(1, 2) };
+			}
+			if (rep is _NetTask.GetDatamatchDeckRepPacket) {
+				((_NetTask.GetDatamatchDeckRepPacket)rep).mDeckLen = (uint)decks.Length;
+				((_NetTask.GetDatamatchDeckRepPacket)rep).mDeck = decks;
+			}
+			return true;
+		};
+		run.ToMainMenu();
+		Assert.True(GameRun.RunUntil(() => GameStatic.instance.vsDataParam.MProgram.Count == 2), "program");
+	}
+
+	// With the data match open the main menu keeps its setting and its program, sorted by time.
+	[Fact]
+	public void MainMenuFetchesTheDataMatchProgram()
+	{
+		using (GameRun run = new GameRun()) {
+			OpenDataMatch(run);
+			Assert.Equal(3, GameStatic.instance.vsDataParam.mDatamatchSetting.mResetCountLimit);
+			Assert.Equal(new uint[] { 1, 2 }, GameStatic.instance.vsDataParam.MProgram.ConvertAll(p => p.mDMatchProgramID).ToArray());
+		}
+	}
+
+	// The VS data race button asks for the owner's decks: a registered deck goes to choosing its race.
+	[Fact]
+	public void VsDataRaceWithADeckGoesToTheRaceSelect()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.DMatchDeck deck = new _NetTask.DMatchDeck();
+			deck.mDMatchDeckID = 5;
+			deck.mBlockType = 1;
+			OpenDataMatch(run, deck);
+			GameContext.instance.ChangeScene(GameContext.Scene.VsChoice);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.VsChoice)), "choice");
+			Scene_Choice choice = GameRun.Find<Scene_Choice>();
+			bool tapped = false;
+			Assert.True(GameRun.RunUntil(() => tapped || (tapped = !LevelLoader.exist() && choice.DataVsRace.Tap())), "tap");
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.VsSelect)), "race select");
+			Assert.True(GameStatic.instance.vsDataParam.MDeck.ContainsKey(5));
+		}
+	}
 }
