@@ -76,6 +76,15 @@ namespace UnityEngine
 			try {
 				c = go.Attach(type);
 				Fill(c, go, go.mDepth);
+				int materials;
+				if (c is Renderer && sArrayLengths.TryGetValue("Renderer.materials", out materials)) {
+					// a scene's renderer holds as many blank materials as its mesh has parts
+					Material[] blank = new Material[materials];
+					for (int i = 0; i < materials; i++) {
+						blank[i] = new Material();
+					}
+					((Renderer)c).sharedMaterials = blank;
+				}
 				if (c is MeshCollider) {
 					// a prefab's mesh collider holds its mesh
 					((MeshCollider)c).sharedMesh = new Mesh { name = "" };

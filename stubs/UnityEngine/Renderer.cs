@@ -1,5 +1,6 @@
 // Stands in for the Unity engine: UnityEngine.Renderer, the base of renderers: materials and flags kept, nothing drawn.
-// A renderer's materials can't be read from its scene or prefab, so it starts with one blank material.
+// A renderer's materials can't be read from its scene or prefab, so it starts with one blank material (a scene's
+// renderer with as many as the player says its meshes have).
 // Reading material (or materials) first gives this renderer its own copies, as in Unity.
 namespace UnityEngine
 {

@@ -69,6 +69,7 @@ public static class Program
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
 	// length. Each slot gets a blank placeholder.
 	static readonly object[,] sSceneArrays = {
+		{ "Renderer", "materials", 6 },	// a scene's meshes: the horse's body has six parts (HiHorseTexAcce reads up to materials[5])
 		{ "MapManagerScript", "trainPrefabs_", _NetTask.OBJECT_TYPE.TRAIN_NUM - _NetTask.OBJECT_TYPE.TRAIN_CORN - 1 },
 		{ "UnitCursorManagerScript", "CursorGreen", 16 },
 		{ "UnitCursorManagerScript", "CursorRed", 16 },
