@@ -129,8 +129,8 @@ namespace UnityEngine
 			}
 			root.name = src.name + "(Clone)";
 			if (root.mPlaceholder) {
-				// a copy of a prefab is as full as the prefab asset, wherever the reference to it was
-				root.mDepth = Math.Max(root.mDepth, Placeholder.SceneDepth);
+				// a prefab is whole: its copy's blank components get placeholders as deep as a scene's
+				root.mDepth = Placeholder.SceneDepth;
 			}
 			if (parent != null) {
 				root.transform.SetParent(parent, false);
