@@ -21,6 +21,43 @@ public class CareTests
 		return horse;
 	}
 
+	// The user data that the server gives at the start holds these horses and items.
+	static void GiveAtStart(GameRun run, _NetTask.HorseData[] horses, _NetTask.ObjectData[] items)
+	{
+		run.Server.Answer = (req, rep) => {
+			_NetTask.GetUserDataRepPacket data = rep as _NetTask.GetUserDataRepPacket;
+			if (data != null) {
+				data.mUserData.mHorseDataLen = (uint)horses.Length;
+				data.mUserData.mHorseData = horses;
+				data.mUserData.mInventoriesLen = (uint)items.Length;
+				data.mUserData.mInventories = items;
+			}
+			return true;
+		};
+	}
+
+	static _NetTask.HorseData Horse(ulong id, string name)
+	{
+		_NetTask.HorseData horse = new _NetTask.HorseData();
+		horse.mUniqueID = id;
+		horse.mName = name;
+		return horse;
+	}
+
+	// The object table as the game reads it: these object types, each of its category.
+	static void Objects(params object[] typeAndCategory)
+	{
+		MemoryStream objects = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(objects);
+		for (int i = 0; i < typeAndCategory.Length; i += 2) {
+			w.Write(Convert.ToUInt32(typeAndCategory[i]));
+			w.Write((uint)(ObjectParam.OBJECT_CATEGORY)typeAndCategory[i + 1]);
+			w.Write("Object" + Convert.ToUInt32(typeAndCategory[i])); w.Write("text"); w.Write("icon");
+			w.Write(0); w.Write(0); w.Write(0); w.Write(0);
+		}
+		GameContext.instance.mObjectParam.ObjectInfoInit(objects.ToArray());
+	}
+
 	// The menu's horse list button opens the horse info over the menu.
 	[Fact]
 	public void HorseListButtonOpensTheHorseInfo()
@@ -259,6 +296,71 @@ public class CareTests
 			Assert.Equal("+5", Gain(seq, children).text_.Text);
 			Assert.Null(finished);
 			Assert.True(GameRun.RunUntil(() => finished != null));
+		}
+	}
+
+	// Harness: the horse's menu opens the harness over the menu, its list holds the owner's mask, and
+	// putting it on asks the server and puts the mask on the horse.
+	[Fact]
+	public void PuttingAMaskOnTheHorseAsksTheServer()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.ObjectData mask = new _NetTask.ObjectData();
+			mask.mObjectType = 4001;
+			mask.mNum = 1;
+			GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { mask });
+			run.ToMainMenu();
+			Objects(4001, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_MASK);
+			_NetTask.HorseData horse = GameContext.instance.mUserData.mHorseData[0];
+			GameContext.instance.CurrentHorse = horse;
+			GameContext.loadSceneAdditive(GameContext.Scene.Harness);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<HarnessItem>() != null));
+			HarnessItem item = GameRun.Find<HarnessItem>();
+			Assert.Equal("Object4001", item.name_.Text);
+			Assert.Equal("1/1", item.number_.Text);
+			GameRun.Tap(item.button_);
+			Assert.True(GameRun.RunUntil(() => horse.mHorseMaskID == 4001));
+			Assert.True(GameRun.RunUntil(() => item.number_.Text == "0/1"));
+		}
+	}
+
+	// Moving retired horses: each farm's horses come from the server; a horse dropped into the other
+	// farm is sent to the server when the scene closes, and the farm shows again.
+	[Fact]
+	public void ARetiredHorseMovedToTheOtherFarmIsSentOnClose()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.ObjectData farm = new _NetTask.ObjectData();
+			farm.mObjectType = (ushort)_NetTask.OBJECT_TYPE.EXTRA_FARM;
+			farm.mNum = 1;
+			GiveAtStart(run, new _NetTask.HorseData[0], new[] { farm });
+			_NetTask.HorseData retired = Horse(77, "Umao");
+			retired.mRetired = 1;
+			ulong[] moved = null;
+			Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				_NetTask.FetchBreedingHorseRepPacket horses = rep as _NetTask.FetchBreedingHorseRepPacket;
+				if (horses != null && ((_NetTask.FetchBreedingHorseReqPacket)req).mFarmID == 0) {
+					horses.mHorseNum[0] = 1;
+					horses.mHorseDataLen = 1;
+					horses.mHorseData = new[] { retired };
+				}
+				if (req is _NetTask.SetHorseFarmIDReqPacket) {
+					moved = ((_NetTask.SetHorseFarmIDReqPacket)req).mHorseID_1;
+				}
+				return start(req, rep);
+			};
+			run.ToMainMenu();
+			GameContext.instance.ChangeScene(GameContext.Scene.MoveRetire);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<InfoMoveRetireHorse>() != null));
+			Scene_MoveRetire scene = GameRun.Find<Scene_MoveRetire>();
+			Assert.Equal(1, scene.scroll0_.Count);
+			Assert.Equal("Umao", GameRun.Find<InfoMoveRetireHorse>().name_.Text);
+			scene.dropTo(0, 0, 0);
+			Assert.Equal(1, scene.scroll1_.Count);
+			GameRun.Tap(scene.closeButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Farm)));
+			Assert.Equal(77UL, moved[0]);
 		}
 	}
 }
