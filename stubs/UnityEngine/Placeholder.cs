@@ -14,7 +14,7 @@ namespace UnityEngine
 {
 	internal static class Placeholder
 	{
-		internal const int SceneDepth = 4;
+		internal const int SceneDepth = 3;
 
 		// The scripts on the root objects that the player's scene builders made, by type: a reference of such a
 		// type is that object (the one the scene would have wired), not a blank copy.

@@ -233,10 +233,7 @@ public class MenuTests : IDisposable
 				return true;
 			}, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 1), Facility(2, OBJECT_TYPE.TRAIN_DIRT_S, 20, 20));
 			FacilityUI facility = ToFacility(run, 1);
-			Scene_CommonMenu menu = Scene_CommonMenu.find();
-			GameRun.Tap(menu.buttonMenuPanel_);
-			CommonMenuPanel panel = null;
-			Assert.True(GameRun.RunUntil(() => (panel = GameRun.Find<CommonMenuPanel>()) != null && panel.transform.localScale == Vector3.one, 2), "panel");
+			CommonMenuPanel panel = OpenMenuPanel(Scene_CommonMenu.find());
 			GameRun.Tap(panel.buttonMove_);
 			MapUnitReplaceScript mover = null;
 			Assert.True(GameRun.RunUntil(() => (mover = GameRun.Find<MapUnitReplaceScript>()) != null, 2), "mover");
@@ -259,7 +256,9 @@ public class MenuTests : IDisposable
 	{
 		GameRun.Tap(menu.buttonMenuPanel_);
 		CommonMenuPanel panel = null;
-		Assert.True(GameRun.RunUntil(() => (panel = GameRun.Find<CommonMenuPanel>()) != null && panel.transform.localScale == Vector3.one, 2), "panel");
+		Assert.True(GameRun.RunUntil(() => (panel = GameRun.Find<CommonMenuPanel>()) != null, 2), "panel");
+		// its buttons take their handlers when its opening animation (0.3 s) ends
+		GameRun.RunUntil(() => false, 0.5);
 		return panel;
 	}
 
