@@ -218,37 +218,59 @@ public class MenuTests : IDisposable
 
 	// The menu panel's move button starts the facilities' mover; a touch on the map picks the facility there
 	// (the stand-in's camera, not placed as the scene places it, sees every touch at cell 1,0: the facility at
-	// 0,1 covers it), a second sets it down, the decide button sends the move and the server's answer is the
-	// owner's facility now.
+	// 0,1 covers it), a second sets it down; then the decide button.
+	static void MoveFacilityOne(GameRun run, Func<PacketBase, PacketBase, bool> answer)
+	{
+		GiveFacilities(run, answer, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 1), Facility(2, OBJECT_TYPE.TRAIN_DIRT_S, 20, 20));
+		ToFacility(run, 1);
+		CommonMenuPanel panel = OpenMenuPanel(Scene_CommonMenu.find());
+		GameRun.Tap(panel.buttonMove_);
+		MapUnitReplaceScript mover = null;
+		Assert.True(GameRun.RunUntil(() => (mover = GameRun.Find<MapUnitReplaceScript>()) != null, 2), "mover");
+		Engine.Step(1f / 30f);
+		UIStateToggleBtn map = MapManagerScript.getInstance().MapCollision.GetComponent<UIStateToggleBtn>();
+		GameRun.Tap(map);
+		Assert.True(GameRun.RunUntil(() => MainMenuCamera.instance_.mode_ == MainMenuCamera.CameraMode.FacilityMove, 1), "picked");
+		Assert.Equal(1, mover.mCollisionHitIndex);
+		GameRun.Tap(map);
+		Assert.True(GameRun.RunUntil(() => MainMenuCamera.instance_.mode_ == MainMenuCamera.CameraMode.Main && !MainMenuMover.exist(), 2), "set down");
+		GameRun.Tap(mover.ok_);
+	}
+
+	// The move is sent and the server's answer is the owner's facility now.
 	[Fact]
 	public void MoveSendsTheFacilityAndTakesTheAnswer()
 	{
 		using (GameRun run = new GameRun()) {
 			MoveFacilityReqPacket sent = null;
-			GiveFacilities(run, (req, rep) => {
+			MoveFacilityOne(run, (req, rep) => {
 				if (req is MoveFacilityReqPacket) {
 					sent = (MoveFacilityReqPacket)req;
 					((MoveFacilityRepPacket)rep).mFacility = Facility(sent.mFacID, OBJECT_TYPE.TRAIN_POOL, 5, 6);
 				}
 				return true;
-			}, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 1), Facility(2, OBJECT_TYPE.TRAIN_DIRT_S, 20, 20));
-			FacilityUI facility = ToFacility(run, 1);
-			CommonMenuPanel panel = OpenMenuPanel(Scene_CommonMenu.find());
-			GameRun.Tap(panel.buttonMove_);
-			MapUnitReplaceScript mover = null;
-			Assert.True(GameRun.RunUntil(() => (mover = GameRun.Find<MapUnitReplaceScript>()) != null, 2), "mover");
-			Engine.Step(1f / 30f);
-			UIStateToggleBtn map = MapManagerScript.getInstance().MapCollision.GetComponent<UIStateToggleBtn>();
-			GameRun.Tap(map);
-			Assert.True(GameRun.RunUntil(() => MainMenuCamera.instance_.mode_ == MainMenuCamera.CameraMode.FacilityMove, 1), "picked");
-			Assert.Equal(1, mover.mCollisionHitIndex);
-			GameRun.Tap(map);
-			Assert.True(GameRun.RunUntil(() => MainMenuCamera.instance_.mode_ == MainMenuCamera.CameraMode.Main && !MainMenuMover.exist(), 2), "set down");
-			GameRun.Tap(mover.ok_);
+			});
 			Assert.True(GameRun.RunUntil(() => sent != null && GameContext.instance.mUserData.mFacilities[0].mPosX == 5, 5), "sent");
 			Assert.Equal(1, (int)sent.mFacID);
 			Assert.Equal(1, (int)sent.mPosY);
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<MapUnitReplaceScript>() == null, 3), "ends");
+		}
+	}
+
+	// A move that the server refuses shows its message, the mover ends and the facility keeps its place.
+	[Fact]
+	public void MoveRefusedByTheServerShowsItAndEnds()
+	{
+		using (GameRun run = new GameRun()) {
+			MoveFacilityOne(run, (req, rep) => {
+				if (rep is MoveFacilityRepPacket) {
+					((MoveFacilityRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_RESULT_NG_USER_ID_NOT_FOUND;
+				}
+				return true;
+			});
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.StartsWith("ダメ"), 5), "refused");
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MapUnitReplaceScript>() == null, 3), "ends");
+			Assert.Equal(1, (int)GameContext.instance.mUserData.mFacilities[0].mPosY);
 		}
 	}
 
