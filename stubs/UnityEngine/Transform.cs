@@ -72,7 +72,22 @@ namespace UnityEngine
 
 		public Transform GetChild(int index)
 		{
+			while (index >= mChildren.Count && BlankChild("child") != null) {
+			}
 			return mChildren[index];
+		}
+
+		// A placeholder stands for an object of a scene or prefab: it holds the child that the code looks for.
+		internal Transform BlankChild(string name)
+		{
+			if (!gameObject.mPlaceholder) {
+				return null;
+			}
+			GameObject go = new GameObject(name, gameObject.mScene);
+			go.mPlaceholder = true;
+			go.mDepth = System.Math.Max(gameObject.mDepth - 1, 0);
+			go.transform.SetParent(this, false);
+			return go.transform;
 		}
 
 		public int GetSiblingIndex()
@@ -101,11 +116,11 @@ namespace UnityEngine
 						break;
 					}
 				}
+				if (found == null && !part.EndsWith("(Clone)")) {
+					found = t.BlankChild(part);
+				}
 				if (found == null) {
-					if (!t.mGameObject.mPlaceholder || part.EndsWith("(Clone)")) {
-						return null;
-					}
-					found = Placeholder.Child(t.mGameObject, part).transform;
+					return null;
 				}
 				t = found;
 			}

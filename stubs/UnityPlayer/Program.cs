@@ -68,7 +68,8 @@ public static class Program
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
-	// length. Each slot gets a blank placeholder.
+	// length. Each slot gets a blank placeholder. A row whose field is a type name gives a prefab's script that
+	// many children with a component of that type (what GetComponentsInChildren finds).
 	static readonly object[,] sSceneArrays = {
 		{ "Renderer", "materials", 6 },	// a scene's meshes: the horse's body has six parts (HiHorseTexAcce reads up to materials[5])
 		{ "MapManagerScript", "trainPrefabs_", _NetTask.OBJECT_TYPE.TRAIN_NUM - _NetTask.OBJECT_TYPE.TRAIN_CORN - 1 },
@@ -78,8 +79,11 @@ public static class Program
 		{ "HorseCardBase", "CardRealTextures_", 9 },	// a frame an item rarity, C..SLE+ as MixPanelPrefab names them
 		{ "MixHorse", "mixHorseCard", 3 },	// the helper cards A, B and C (ITEM_HORSE_1..3)
 		{ "CategoryIconHolderSimple", "categoryIcons_", typeof(CategoryIconHolderSimple.CategoryIcon) },
+		{ "InformationAbilityBar", "UIAutoSprite", 7 },	// six ability bars after a first that is no bar (its set)
 		{ "CategoryIconHolder", "categoryIcons_", typeof(CategoryIconHolder.CategoryIcon) },
+		{ "HorseButtonUI2", "abilityBars_", 6 },	// start, corner, box, compe, tenac, agility
 		{ "PullDownMenu", "menuButtons_", 11 },	// the farm and its ten extra farms (Scene_MoveRetire.numHorses_)
+		{ "Scene_AutoTrain", "heart_", 16 },	// a heart a level of GrowParam.mLevelTbl
 		{ "Scene_Harness", "menuItems_", 3 },	// mask, bandage, shadow roll: its category tables
 		{ "Scene_Harness", "panelScrolls_", 3 },
 		{ "ClubBBSView", "tabs_", 3 },	// club, global threads, match chat
@@ -102,6 +106,15 @@ public static class Program
 		{ "RaceBGMAudioManager", "BGMPrefabs", typeof(RaceBGMAudioManager.BGM) },	// a tune a BGM, indexed by it (Num counted too)
 		{ "Scene_DataMatch", "menus_", 4 },	// a menu and a panel a race type (TypeNum)
 		{ "Scene_DataMatch", "panels_", 4 },
+		{ "Scene_SpeedTrain", "facilityButtons_", 9 },	// a button a training facility (its slot constants)
+		{ "Scene_SpeedTrain", "upFoodIcons_", 6 },	// an icon an ability, as the result panel's bars
+		{ "Scene_SpeedTrain", "upIcons_", 6 },
+		{ "TrainingLegType", "texType_", 5 },	// Leg's five types
+		{ "TrainingLegType", "texTypeW_", 5 },
+		{ "TrainingResultPanel", "abilityBars_", 6 },	// its NumAbilities
+		{ "TrainingResultPanel", "blueSubBars_", 6 },
+		{ "TrainingResultPanel", "effectBars_", 6 },
+		{ "TrainingResultPanel", "subBars_", 6 },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):

@@ -22,18 +22,51 @@ public class CareTests
 	}
 
 	// The user data that the server gives at the start holds these horses and items.
-	static void GiveAtStart(GameRun run, _NetTask.HorseData[] horses, _NetTask.ObjectData[] items)
+	static void GiveAtStart(GameRun run, _NetTask.HorseData[] horses, _NetTask.ObjectData[] items, params _NetTask.GrowHorseData[] growing)
+	{
+		GiveAtStart(run, horses, items, new _NetTask.FacilityData[0], growing);
+	}
+
+	static void GiveAtStart(GameRun run, _NetTask.HorseData[] horses, _NetTask.ObjectData[] items, _NetTask.FacilityData[] facilities, params _NetTask.GrowHorseData[] growing)
 	{
 		run.Server.Answer = (req, rep) => {
 			_NetTask.GetUserDataRepPacket data = rep as _NetTask.GetUserDataRepPacket;
 			if (data != null) {
+				data.mUserData.mFacilitiesLen = (uint)facilities.Length;
+				data.mUserData.mFacilities = facilities;
 				data.mUserData.mHorseDataLen = (uint)horses.Length;
 				data.mUserData.mHorseData = horses;
 				data.mUserData.mInventoriesLen = (uint)items.Length;
 				data.mUserData.mInventories = items;
+				data.mUserData.mGrowHorseDataLen = (uint)growing.Length;
+				data.mUserData.mGrowHorseData = growing;
 			}
 			return true;
 		};
+	}
+
+	// A horse in auto training (grown by then or not), its card on the menu pressed.
+	static HorseButtonUI2 PressGrowingHorse(GameRun run, bool grown, Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> answer)
+	{
+		_NetTask.GrowHorseData growing = new _NetTask.GrowHorseData();
+		growing.mUniqueID = 77;
+		growing.mCompleteDate = DOCMTimeUtil.UTCToSec(DateTime.UtcNow) + (grown ? 0UL : 3600UL) - 60;
+		GiveAtStart(run, new[] { Horse(77, "Umao") }, new _NetTask.ObjectData[0], growing);
+		Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+		run.Server.Answer = (req, rep) => start(req, rep) && answer(req, rep);
+		run.ToMainMenu();
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<HorseButtonUI2>() != null));
+		HorseButtonUI2 card = GameRun.Find<HorseButtonUI2>();
+		GameRun.Tap(card.transform.Find("Button").GetComponent<UIButton>());
+		return card;
+	}
+
+	static _NetTask.ObjectData Item(object type, uint num)
+	{
+		_NetTask.ObjectData item = new _NetTask.ObjectData();
+		item.mObjectType = (ushort)Convert.ToUInt32(type);
+		item.mNum = num;
+		return item;
 	}
 
 	static _NetTask.HorseData Horse(ulong id, string name)
@@ -361,6 +394,166 @@ public class CareTests
 			GameRun.Tap(scene.closeButton_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Farm)));
 			Assert.Equal(77UL, moved[0]);
+		}
+	}
+
+	// The horse lists: the owner's active horses from the server are the menu's horse cards and the
+	// horse info's entries; a retired horse is in neither.
+	[Fact]
+	public void TheHorseListsShowTheActiveHorsesFromTheServer()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.HorseData retired = Horse(78, "Umako");
+			retired.mRetired = 1;
+			GiveAtStart(run, new[] { Horse(77, "Umao"), retired }, new _NetTask.ObjectData[0]);
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<HorseButtonUI2>() != null));
+			Engine.Step(1f / 30f);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(HorseButtonUI2)));
+			Assert.Equal(77UL, GameRun.Find<HorseButtonUI2>().mHorseData.mUniqueID);
+			GameRun.Tap(GameRun.Find<Scene_CommonMenu>().buttonHorseList_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<HorseListEntry>() != null && GameRun.Find<HorseListEntry>().Data != null));
+			Engine.Step(1f / 30f);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(HorseListEntry)));
+			Assert.Equal("Umao", GameRun.Find<HorseListEntry>().name_.Text);
+		}
+	}
+
+	// Auto training complete: a grown horse's card asks to take it back; yes completes the growth on
+	// the server and shows the finished dialog; the horse is no longer growing.
+	[Fact]
+	public void AGrownHorseIsTakenBackFromAutoTraining()
+	{
+		using (GameRun run = new GameRun()) {
+			bool asked = false;
+			PressGrowingHorse(run, true, (req, rep) => {
+				if (rep is _NetTask.HorseGrowCompleteRepPacket) {
+					asked = ((_NetTask.HorseGrowCompleteReqPacket)req).mHorseID == 77 && ((_NetTask.HorseGrowCompleteReqPacket)req).mFinishNow == 0;
+					((_NetTask.HorseGrowCompleteRepPacket)rep).mGrowHorseData.mUniqueID = 77;
+				}
+				return true;
+			});
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+			CommonDialog confirm = GameRun.Find<CommonDialog>();
+			confirm.OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => asked && GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>() != confirm));
+			Assert.DoesNotContain(GameContext.instance.mUserData.mGrowHorseData, g => g != null && g.mUniqueID == 77);
+		}
+	}
+
+	// Auto training cancel: a growing horse's card shows the training dialog; its cancel button asks once
+	// more, and yes cancels the growth on the server.
+	[Fact]
+	public void AGrowingHorsesAutoTrainingIsCancelled()
+	{
+		using (GameRun run = new GameRun()) {
+			bool asked = false;
+			HorseButtonUI2 card = PressGrowingHorse(run, false, (req, rep) => {
+				if (rep is _NetTask.HorseGrowCancelRepPacket) {
+					asked = ((_NetTask.HorseGrowCancelReqPacket)req).mHorseID == 77;
+					((_NetTask.HorseGrowCancelRepPacket)rep).mGrowHorseData.mUniqueID = 77;
+				}
+				return true;
+			});
+			Transform dialog = Scene_CommonMenu.findInstance().transform.Find("autoTrainDialogPrefab_(Clone)");
+			Assert.NotNull(dialog);
+			GameRun.Tap(dialog.Find("Button").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+			CommonDialog confirm = GameRun.Find<CommonDialog>();
+			confirm.OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => asked && GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>() != confirm));
+			Assert.DoesNotContain(GameContext.instance.mUserData.mGrowHorseData, g => g != null && g.mUniqueID == 77);
+		}
+	}
+
+	// Auto training start: the grow center's training dialog starts the horse's growth on the server; the
+	// horse is growing, and OK goes back to the main menu.
+	[Fact]
+	public void AutoTrainingStartsTheHorsesGrowthOnTheServer()
+	{
+		using (GameRun run = new GameRun()) {
+			GiveAtStart(run, new[] { Horse(77, "Umao") }, new _NetTask.ObjectData[0]);
+			Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				_NetTask.GetUserDataRepPacket data = rep as _NetTask.GetUserDataRepPacket;
+				if (data != null) {
+					// eight levels reached with nothing given: the grow center's training opens
+					uint[] levels = data.mUserData.mGrowParam.mLevelTbl;
+					for (int i = 0; i < levels.Length; i++) {
+						levels[i] = i < 8 ? 0u : 100u * (uint)i;
+					}
+				}
+				_NetTask.HorseGrowRepPacket grow = rep as _NetTask.HorseGrowRepPacket;
+				if (grow != null && ((_NetTask.HorseGrowReqPacket)req).mHorseID == 77 && ((_NetTask.HorseGrowReqPacket)req).mFinishNow == 0) {
+					grow.mGrowHorseData.mUniqueID = 77;
+				}
+				return start(req, rep);
+			};
+			run.ToMainMenu();
+			GameContext context = GameContext.instance;
+			context.m_grow_center_used = true;
+			context.CurrentHorse = context.mUserData.mHorseData[0];
+			context.ChangeScene(GameContext.Scene.AutoTrain);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_AutoTrain>() != null));
+			Scene_AutoTrain scene = GameRun.Find<Scene_AutoTrain>();
+			// the button opens the dialog once the lists are made
+			Assert.True(GameRun.RunUntil(() => { scene.autoTrainCPButton_.Tap(); return scene.transform.Find("autoTrainDialogPrefab_(Clone)") != null; }));
+			Transform dialog = scene.transform.Find("autoTrainDialogPrefab_(Clone)");
+			GameRun.Tap(dialog.Find("Button").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+			Assert.Contains(context.mUserData.mGrowHorseData, g => g != null && g.mUniqueID == 77);
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => !GameRun.Loaded(GameContext.Scene.AutoTrain) && GameRun.Loaded(GameContext.Scene.Main)));
+		}
+	}
+
+	// Speed training: a facility and a food chosen, a ticket spent: the server hastens the horse's growth,
+	// and the ticket and the food are used up from the owner's items.
+	[Fact]
+	public void SpeedTrainingHastensTheGrowthOnTheServer()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.FacilityData turf = new _NetTask.FacilityData();
+			turf.mFacID = 5;
+			turf.mType = (ushort)_NetTask.OBJECT_TYPE.UPDOWN_TURF;
+			GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { Item(_NetTask.OBJECT_TYPE.SPTRAINING_TICKET, 2), Item(2001, 3) }, new[] { turf });
+			_NetTask.HastenGrowthReqPacket sent = null;
+			Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				if (req is _NetTask.HastenGrowthReqPacket) {
+					sent = (_NetTask.HastenGrowthReqPacket)req;
+				}
+				return start(req, rep);
+			};
+			run.ToMainMenu();
+			Objects(2001, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD);
+			GameContext context = GameContext.instance;
+			// the food's reliance table (the data file RelianceValueData): its row, a value a horse
+			MemoryStream reliance = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(reliance);
+			w.Write(1);
+			for (int i = 0; i < 16; i++) {
+				w.Write(2);
+			}
+			((ObjectParam.RelianceVal)typeof(GameContext).GetField("mRelianceVal", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(context)).RelianceValueInit(reliance.ToArray());
+			context.CurrentHorse = context.mUserData.mHorseData[0];
+			context.ChangeScene(GameContext.Scene.SpeedTrain);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_SpeedTrain>() != null && GameRun.Find<Scene_SpeedTrain>().foodScrollList_.Count == 1));
+			Scene_SpeedTrain scene = GameRun.Find<Scene_SpeedTrain>();
+			GameRun.Tap(scene.facilityButtons_[0]);
+			GameRun.Tap(scene.nextButton_);
+			// the food list shows once the facility is chosen
+			SpeedTrainEntry food = scene.foodScrollList_.GetItem(0).gameObject.GetComponent<SpeedTrainEntry>();
+			Assert.Equal("Object2001", food.name_.Text);
+			food.gameObject.SetActive(true);
+			GameRun.Tap(food.GetComponentInChildren<UIButton>());
+			// next, once the food list is in place, asks to spend a ticket
+			Assert.True(GameRun.RunUntil(() => { scene.nextButton_.Tap(); return GameObject.Find("speedTrainDialog_(Clone)") != null; }));
+			GameRun.Tap(GameObject.Find("speedTrainDialog_(Clone)").transform.Find("ButtonCP").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => sent != null && Array.Find(context.mUserData.mInventories, i => i.mObjectType == 2001).mNum == 2));
+			Assert.Equal(5u, sent.mFacilityID);
+			Assert.Equal(77UL, sent.mHorseID);
+			Assert.Equal(1u, Array.Find(context.mUserData.mInventories, i => i.mObjectType == (ushort)_NetTask.OBJECT_TYPE.SPTRAINING_TICKET).mNum);
 		}
 	}
 }
