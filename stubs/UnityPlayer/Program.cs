@@ -54,6 +54,7 @@ public static class Program
 		{ "Main", "Main Camera", typeof(Camera) },
 		{ "Main", "MapManagerPrefab", typeof(MapManagerScript) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
+		{ "RaceMain", "Main Camera", typeof(Camera) },
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
@@ -63,6 +64,7 @@ public static class Program
 		{ "ClubBBSView", "panels_", 3 },
 		{ "Scene_RaceSelect", "panels_", 14 },	// a panel per menu item: the top, five grades and the promotion, maiden, allowance, friend, special, event, beginner, gathering
 		{ "Scene_RaceSelect", "m_ticket_prefab", 4 },	// turf, dirt, special turf, special dirt
+		{ "RaceBGMAudioManager", "BGMPrefabs", (int)RaceBGMAudioManager.BGM.Num },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
@@ -196,18 +198,10 @@ public static class Program
 					builder.m_bg2 = new GameObject[] { MenuItem(""), MenuItem("") };
 					((Scene_RaceSelect)scene).menuScrollGrade_ = builder;
 					((Scene_RaceSelect)scene).menuScrollGameobject = menu;
-					// the horse's info panel and its six ability bars
-					GameObject info = Placeholder.Child(go, "m_infor_horse_obj");
-					GameObject bars = Placeholder.Child(info, "aptitude_");
-					bars.AddComponent<InformationAbilityBar>();
-					for (int b = 0; b < 6; b++) {
-						Placeholder.Child(bars, "Bar" + b).AddComponent<UIAutoSprite>();
-					}
-					inforHorse panel = info.AddComponent<inforHorse>();
-					panel.aptitude_ = bars;
-					panel.texConfidence0_ = new Texture2D(64, 64, TextureFormat.RGBA32, false);
-					panel.texConfidence2_ = new Texture2D(64, 64, TextureFormat.RGBA32, false);
-					((Scene_RaceSelect)scene).m_infor_horse_obj = info;
+					((Scene_RaceSelect)scene).m_infor_horse_obj = HorsePanel(go);
+				}
+				if (scene is Scene_RaceBefore) {
+					((Scene_RaceBefore)scene).m_infor_horse_obj = HorsePanel(go);
 				}
 				if (scene is Scene_CommonMenu) {
 					// the menu's movable parts, one object per Mover as the scene holds them
@@ -225,6 +219,22 @@ public static class Program
 			SceneManager.Register(s[0], () => new GameObject(s[1]).AddComponent(typeof(GameContext).Assembly.GetType(s[2])));
 		}
 		SceneManager.LoadNow(FirstScene, LoadSceneMode.Single);
+	}
+
+	// The race's horse info panel (race select, before the race): its six ability bars and confidence textures.
+	static GameObject HorsePanel(GameObject root)
+	{
+		GameObject info = Placeholder.Child(root, "m_infor_horse_obj");
+		GameObject bars = Placeholder.Child(info, "aptitude_");
+		bars.AddComponent<InformationAbilityBar>();
+		for (int b = 0; b < 6; b++) {
+			Placeholder.Child(bars, "Bar" + b).AddComponent<UIAutoSprite>();
+		}
+		inforHorse panel = info.AddComponent<inforHorse>();
+		panel.aptitude_ = bars;
+		panel.texConfidence0_ = new Texture2D(64, 64, TextureFormat.RGBA32, false);
+		panel.texConfidence2_ = new Texture2D(64, 64, TextureFormat.RGBA32, false);
+		return info;
 	}
 
 	// A prefab of race select's menu items: a list item of a sprite with its texture and its text.

@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -10,11 +12,13 @@ public class RaceTests
 {
 	const ushort RaceID = 101;
 
-	// The horse that the common menu's horse select picked, and the race programs' table (a data file
-	// that the device holds) with one allowance race.
+	// An owner past the first tutorial with the horse that the common menu's horse select picked, and the race
+	// programs' table (a data file that the device holds) with one allowance race.
 	static _NetTask.HorseData ReadyHorse()
 	{
 		GameContext context = GameContext.instance;
+		int done = (int)_NetTask.ACHIEVEMENT_ID.TUTORIAL_00_2;
+		context.mUserData.mPlayData.mAchievementFlag[done / 8] |= (byte)(1 << (done % 8));
 		context.mCurrHorseData = new _NetTask.HorseData();
 		context.mCurrHorseData.mUniqueID = 77;
 		context.mCurrHorseData.mName = "Umao";
@@ -43,6 +47,11 @@ public class RaceTests
 	// The server's program list: the allowance race, for no AP.
 	static bool Programs(_NetTask.PacketBase req, _NetTask.PacketBase rep)
 	{
+		return Programs(req, rep, 0);
+	}
+
+	static bool Programs(_NetTask.PacketBase req, _NetTask.PacketBase rep, uint ap)
+	{
 		_NetTask.FetchRaceProgramsRepPacket programs = rep as _NetTask.FetchRaceProgramsRepPacket;
 		if (programs != null) {
 			_NetTask.RaceInformation race = new _NetTask.RaceInformation();
@@ -50,10 +59,43 @@ public class RaceTests
 			race.mRaceID = RaceID;
 			race.mRaceName = "メイクデビュー東京";
 			race.mNeedObject.mObjectType = (ushort)_NetTask.OBJECT_TYPE.OBJ_TYPE_AP;
+			race.mNeedObject.mNum = ap;
 			programs.mRacePrograms = new _NetTask.RaceInformation[] { race };
 			programs.mRaceProgramsLen = 1;
 		}
 		return true;
+	}
+
+	// The requests that reached the server, as the test's Answer saw them.
+	static List<_NetTask.PacketBase> Record(GameRun run, Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> answer)
+	{
+		List<_NetTask.PacketBase> requests = new List<_NetTask.PacketBase>();
+		run.Server.Answer = (req, rep) => { lock (requests) { requests.Add(req); } return answer(req, rep); };
+		return requests;
+	}
+
+	static T Sent<T>(List<_NetTask.PacketBase> requests) where T : _NetTask.PacketBase
+	{
+		lock (requests) {
+			return (T)requests.Find(r => r is T);
+		}
+	}
+
+	// From the main menu (its special gifts fetched) to race select, where the allowance race's ticket is pressed.
+	static void SelectRace(GameRun run)
+	{
+		run.ToMainMenu();
+		Assert.True(GameRun.RunUntil(() => DOCMParam.mSetting != null), "special gifts");
+		ReadyHorse();
+		GameContext.instance.ChangeScene(GameContext.Scene.RaceSelect);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<ticket>() != null), "ticket");
+		GameRun.Tap(GameRun.Find<ticket>().m_select_bt);
+	}
+
+	static void EnterRace(GameRun run)
+	{
+		SelectRace(run);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_RaceBefore>() != null), "before the race");
 	}
 
 	// Race select lists the server's programs as tickets; a ticket's button fetches the race's init data
@@ -79,6 +121,74 @@ public class RaceTests
 			}
 			Assert.Equal(RaceID, init.mRaceID);
 			Assert.Equal(77ul, init.mHorseID);
+		}
+	}
+
+	// A race that costs more AP than the owner holds (AP and extra AP) shows the AP error and is not entered.
+	[Fact]
+	public void ARaceCostingMoreAPThanHeldIsRefused()
+	{
+		using (GameRun run = new GameRun()) {
+			List<_NetTask.PacketBase> requests = Record(run, (req, rep) => Programs(req, rep, 5));
+			run.ToMainMenu();
+			GameContext.instance.mUserData.mGamePoint.mAP = 3;
+			GameContext.instance.mUserData.mGamePoint.mExAP = 1;
+			Assert.True(GameRun.RunUntil(() => DOCMParam.mSetting != null), "special gifts");
+			ReadyHorse();
+			GameContext.instance.ChangeScene(GameContext.Scene.RaceSelect);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ticket>() != null), "ticket");
+			GameRun.Tap(GameRun.Find<ticket>().m_select_bt);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "AP error");
+			GameRun.RunUntil(() => false, 0.5);
+			Assert.Null(Sent<_NetTask.FetchRaceInitDataReqPacket>(requests));
+			Assert.Null(GameRun.Find<Scene_RaceBefore>());
+		}
+	}
+
+	// An error reply to the race's init data is the network layer's retry: its system dialog asks, the retry
+	// sends the request again, and the race is entered once the server answers.
+	[Fact]
+	public void AFailedRaceDataRequestIsRetriedAfterTheDialog()
+	{
+		using (GameRun run = new GameRun()) {
+			int inits = 0;
+			Record(run, (req, rep) => {
+				if (rep is _NetTask.FetchRaceInitDataRepPacket && Interlocked.Increment(ref inits) == 1) {
+					((_NetTask.FetchRaceInitDataRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_ERROR_UNKNOWN;
+				}
+				return Programs(req, rep);
+			});
+			SelectRace(run);
+			Assert.True(GameRun.RunUntil(() => GameObject.Find("/" + NativeMsgReceiver.TARGET_OBJECT_NAME) != null), "retry dialog");
+			Assert.Null(GameRun.Find<Scene_RaceBefore>());
+			GameObject.Find("/" + NativeMsgReceiver.TARGET_OBJECT_NAME).SendMessage("OnClick", "0");
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_RaceBefore>() != null), "before the race");
+			Assert.Equal(2, inits);
+		}
+	}
+
+	// Before the race: the race that the server drew (its init data) goes into the race engine, and the
+	// horse's info panel shows the horse that runs.
+	[Fact]
+	public void BeforeTheRaceTheEngineTakesTheServersRace()
+	{
+		using (GameRun run = new GameRun()) {
+			Record(run, (req, rep) => {
+				_NetTask.FetchRaceInitDataRepPacket init = rep as _NetTask.FetchRaceInitDataRepPacket;
+				if (init != null) {
+					DOCMINIT_CS_RESULT race = new DOCMINIT_CS_RESULT();
+					race.distance = 1600;
+					byte[] data = race.ToArray();
+					Array.Resize(ref data, init.mRaceInitData.Length);
+					init.mRaceInitData = data;
+				}
+				return Programs(req, rep);
+			});
+			EnterRace(run);
+			Scene_RaceBefore before = GameRun.Find<Scene_RaceBefore>();
+			Assert.True(GameRun.RunUntil(() => before.m_infor_horse_obj.activeSelf), "horse panel");
+			Assert.Equal(1600, PluginImport.instance.GetRaceInitOut().distance);
+			Assert.Equal("Umao", before.m_infor_horse_obj.GetComponent<inforHorse>().name_.Text);
 		}
 	}
 }
