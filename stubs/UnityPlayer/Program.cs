@@ -65,6 +65,7 @@ public static class Program
 		{ "Scene_RaceSelect", "panels_", 14 },	// a panel per menu item: the top, five grades and the promotion, maiden, allowance, friend, special, event, beginner, gathering
 		{ "Scene_RaceSelect", "m_ticket_prefab", 4 },	// turf, dirt, special turf, special dirt
 		{ "RaceBGMAudioManager", "BGMPrefabs", (int)RaceBGMAudioManager.BGM.Num },
+		{ "Scene_RaceReview", "pm_tbl", 1 },	// the review's FSM (mScriptIndex 0)
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):

@@ -191,4 +191,33 @@ public class RaceTests
 			Assert.Equal("Umao", before.m_infor_horse_obj.GetComponent<inforHorse>().name_.Text);
 		}
 	}
+
+	// The race review (the menu's review of a horse after its race): the review's FSM asks the server for the
+	// horse's review, through its RaceReviewScript, and goes on when the answer came.
+	[Fact]
+	public void TheReviewFetchesTheHorsesReviewAndItsFsmGoesOn()
+	{
+		using (GameRun run = new GameRun()) {
+			List<_NetTask.PacketBase> requests = Record(run, (req, rep) => true);
+			run.ToMainMenu();
+			ReadyHorse();
+			GameContext.instance.ChangeScene(GameContext.Scene.RaceReview);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_RaceReview>() != null), "review");
+			Scene_RaceReview review = GameRun.Find<Scene_RaceReview>();
+			// the scene's FSM graph: its first step and the events that leave it
+			PlayMakerFSM fsm = review.pm_tbl[review.mScriptIndex];
+			fsm.Fsm.States = new HutongGames.PlayMaker.FsmState[] {
+				new HutongGames.PlayMaker.FsmState("GetHorseParam",
+					new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.ActionProxy { componentName_ = "RaceReviewScript" } },
+					new HutongGames.PlayMaker.FsmTransition[] {
+						new HutongGames.PlayMaker.FsmTransition("NETWORKACCESSFINISHED", "Init"),
+						new HutongGames.PlayMaker.FsmTransition("NETWORKACCESSERR", "ERR") }),
+				new HutongGames.PlayMaker.FsmState("Init", new HutongGames.PlayMaker.FsmStateAction[0], new HutongGames.PlayMaker.FsmTransition[0]),
+				new HutongGames.PlayMaker.FsmState("ERR", new HutongGames.PlayMaker.FsmStateAction[0], new HutongGames.PlayMaker.FsmTransition[0]) };
+			fsm.Fsm.StartState = "GetHorseParam";
+			fsm.Fsm.Start();
+			Assert.True(GameRun.RunUntil(() => fsm.ActiveStateName == "Init"), "answered");
+			Assert.Equal(77ul, Sent<_NetTask.FetchRaceReviewParamReqPacket>(requests).mHorseID);
+		}
+	}
 }
