@@ -246,7 +246,7 @@ public class GameContext : MonoBehaviour
 	public uint mRaceReplayTargetClubID;
 	public uint mRaceReplayWinClubID;
 	public uint mRaceReplayWinRewardClubPoint;
-	public uint[] mRaceReplayRewardClubPoint = new uint[2];
+	public uint[] mRaceReplayRewardClubPoint = new uint[16];	// the replay reply's club points, one a horse of the race
 	public bool isAutoRace;
 	public bool isAutoRaceReplay;
 	public bool isVsDataRaceReplayAll;

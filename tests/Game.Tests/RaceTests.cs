@@ -18,7 +18,7 @@ public class RaceTests
 	{
 		GameContext context = GameContext.instance;
 		int done = (int)_NetTask.ACHIEVEMENT_ID.TUTORIAL_00_2;
-		context.mUserData.mPlayData.mAchievementFlag[done / 8] |= (byte)(1 << (done % 8));
+		context.mUserData.mPlayData.mAchievementFlag[done / 32] |= 1 << (done % 32);
 		context.mCurrHorseData = new _NetTask.HorseData();
 		context.mCurrHorseData.mUniqueID = 77;
 		context.mCurrHorseData.mName = "Umao";
@@ -218,6 +218,90 @@ public class RaceTests
 			fsm.Fsm.Start();
 			Assert.True(GameRun.RunUntil(() => fsm.ActiveStateName == "Init"), "answered");
 			Assert.Equal(77ul, Sent<_NetTask.FetchRaceReviewParamReqPacket>(requests).mHorseID);
+		}
+	}
+
+	// Replaying a race: a club match of the club's match history is replayed; its race data comes from the
+	// server and goes into the race engine before the race, as a replay.
+	[Fact]
+	public void AClubMatchIsReplayedFromTheMatchHistory()
+	{
+		using (GameRun run = new GameRun()) {
+			int[] reached = new int[34];
+			int tutorial = (int)_NetTask.ACHIEVEMENT_ID.TUTORIAL_00_2;
+			reached[tutorial / 32] |= 1 << (tutorial % 32);
+			List<_NetTask.PacketBase> requests = Record(run, (req, rep) => {
+				if (rep is _NetTask.AchievementRepPacket) {
+					// the owner's achievements as the server keeps them: the one the main menu asks for is reached
+					int id = (int)((_NetTask.AchievementReqPacket)req).mAchievementID;
+					reached[id / 32] |= 1 << (id % 32);
+					reached.CopyTo(((_NetTask.AchievementRepPacket)rep).mAchievementFlag, 0);
+				}
+				// a member of club 9, as each reply that carries it says
+				if (rep is _NetTask.GetUserDataRepPacket) {
+					((_NetTask.GetUserDataRepPacket)rep).mUserData.mClubInfo.mClubID = 9;
+					((_NetTask.GetUserDataRepPacket)rep).mUserData.mClubRoll = _NetTask.CLUB_ROLL.CLUB_ROLL_MEMBER;
+				}
+				if (rep is _NetTask.GetMessageHeadersRepPacket) {
+					((_NetTask.GetMessageHeadersRepPacket)rep).mRoll = _NetTask.CLUB_ROLL.CLUB_ROLL_MEMBER;
+				}
+				if (rep is _NetTask.FetchClubDataRepPacket) {
+					((_NetTask.FetchClubDataRepPacket)rep).mClubData.mClubInfo.mClubID = 9;
+					((_NetTask.FetchClubDataRepPacket)rep).mRoll = _NetTask.CLUB_ROLL.CLUB_ROLL_MEMBER;
+				}
+				if (rep is _NetTask.FetchCvcResultRepPacket) {
+					_NetTask.CvCResult match = ((_NetTask.FetchCvcResultRepPacket)rep).mCvCResult[0];
+					match.mCvcInfo.mCvCCount = 1;
+					match.mCvcInfo.mRaceID = RaceID;
+					match.mClubInfo[0].mClubID = 9;
+					match.mRaceDataID = 555;
+				}
+				_NetTask.FetchReplayDataRepPacket replay = rep as _NetTask.FetchReplayDataRepPacket;
+				if (replay != null) {
+					replay.mRaceProgram.mRaceID = RaceID;
+					DOCMINIT_CS_RESULT race = new DOCMINIT_CS_RESULT();
+					race.distance = 2000;
+					byte[] data = race.ToArray();
+					Array.Resize(ref data, replay.mRaceInitData.Length);
+					replay.mRaceInitData = data;
+				}
+				return true;
+			});
+			run.ToMainMenu();
+			ReadyHorse();
+			GameStatic.setPrefBool(GameStatic.PrefKey.ClubTutorial, true);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null));
+			GameRun.Tap(GameRun.Find<Scene_CommonMenu>().buttonClub_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ClubMain>() != null), "club");
+			Engine.Step(1f / 30f);
+			GameRun.Tap(GameRun.Find<ClubMain>().buttonMatchHistory_);
+			// the match's entry in the history (set from the server's result), its replay button enabled by its race data
+			CvCHistoryEntry entry = null;
+			Assert.True(GameRun.RunUntil(() => {
+				foreach (CvCHistoryEntry e in UnityEngine.Object.FindObjectsOfType(typeof(CvCHistoryEntry))) {
+					if (e.textOppositeName_.Text.StartsWith("vs") && e.buttonReplay_.controlIsEnabled) {
+						entry = e;
+					}
+				}
+				return entry != null;
+			}), "history");
+			Engine.Step(1f / 30f);
+			GameRun.Tap(entry.buttonReplay_);
+			GameRun.RunUntil(() => false, 1);
+			CommonDialog confirm = null;
+			Assert.True(GameRun.RunUntil(() => {
+				foreach (CommonDialog d in UnityEngine.Object.FindObjectsOfType(typeof(CommonDialog))) {
+					if (d.text_.Text == GameContext.instance.mCommonDialogDB.getText(CommonDialog.ID.ClubReplayConfirm)) {
+						confirm = d;
+					}
+				}
+				return confirm != null;
+			}), "confirm");
+			confirm.OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_RaceBefore>() != null), "replay");
+			Assert.Equal(555ul, Sent<_NetTask.FetchReplayDataReqPacket>(requests).mReplayRaceID);
+			Assert.True(GameContext.instance.mIsReplay);
+			Assert.True(GameRun.RunUntil(() => PluginImport.instance.GetRaceInitOut().distance == 2000), "the replay's race");
 		}
 	}
 }
