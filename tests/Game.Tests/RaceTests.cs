@@ -16,6 +16,12 @@ public class RaceTests
 	// programs' table (a data file that the device holds) with one allowance race.
 	static _NetTask.HorseData ReadyHorse()
 	{
+		return ReadyHorse(false);
+	}
+
+	// fillies: the race is for fillies and mares only
+	static _NetTask.HorseData ReadyHorse(bool fillies)
+	{
 		GameContext context = GameContext.instance;
 		int done = (int)_NetTask.ACHIEVEMENT_ID.TUTORIAL_00_2;
 		context.mUserData.mPlayData.mAchievementFlag[done / 32] |= 1 << (done % 32);
@@ -31,7 +37,7 @@ public class RaceTests
 		bw.Write((uint)DOCMParam.GRADE.RACE_GRADE_ALLOWANCE);
 		bw.Write(true);
 		bw.Write(0u);
-		bw.Write(false);
+		bw.Write(fillies);
 		bw.Write(1u);
 		bw.Write(1u);
 		bw.Write("東京");
@@ -142,6 +148,28 @@ public class RaceTests
 			GameRun.RunUntil(() => false, 0.5);
 			Assert.Null(Sent<_NetTask.FetchRaceInitDataReqPacket>(requests));
 			Assert.Null(GameRun.Find<Scene_RaceBefore>());
+		}
+	}
+
+	// A race for fillies and mares only is locked for a colt: its ticket's button takes no tap and no race
+	// data is asked for.
+	[Fact]
+	public void AFilliesRaceIsLockedForAColt()
+	{
+		using (GameRun run = new GameRun()) {
+			List<_NetTask.PacketBase> requests = Record(run, Programs);
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => DOCMParam.mSetting != null), "special gifts");
+			ReadyHorse(true).mSexType = (byte)DOCMParam.SEX_TYPE.SEX_TYPE_MALE;
+			GameContext.instance.ChangeScene(GameContext.Scene.RaceSelect);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ticket>() != null), "ticket");
+			ticket tick = GameRun.Find<ticket>();
+			Assert.False(tick.m_select_bt.controlIsEnabled);
+			Assert.True(tick.lockMask_.activeSelf);
+			Assert.Equal(GameStatic.instance.getTable(GameStatic.TableID.raceSelect).get("race_lock_female_only"), tick.lockReasonText_);
+			Assert.False(tick.m_select_bt.Tap());
+			GameRun.RunUntil(() => false, 0.5);
+			Assert.Null(Sent<_NetTask.FetchRaceInitDataReqPacket>(requests));
 		}
 	}
 
