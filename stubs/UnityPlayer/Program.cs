@@ -65,6 +65,7 @@ public static class Program
 		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar5", typeof(UIAutoSprite) },
 		{ "DataMatch", "DataMatch/infoHorse_/text/Category", typeof(SpriteText) },
 		{ "RaceMain", "Main Camera", typeof(Camera) },
+		{ "RaceMain", "RaceBeforeSettingPrefab", typeof(RaceBeforeSetting) },
 		{ "RaceSelect", "RaceSelect/m_infor_horse_obj", typeof(inforHorse) },
 		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_", typeof(InformationAbilityBar) },
 		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_/Bar0", typeof(UIAutoSprite) },
@@ -214,6 +215,8 @@ public static class Program
 						}
 					}
 					context.AddComponent<GameContext>().mAudioDB = audioDB;
+					// the UI's camera, kept with the context through the scenes (found by its name)
+					new GameObject("GUICamera").AddComponent<Camera>().transform.SetParent(context.transform, false);
 				}
 				GameObject go = new GameObject(root);
 				for (int o = 0; o < sSceneObjects.GetLength(0); o++) {
