@@ -5,8 +5,9 @@
  * named as in GameContext.SceneRootName holding the scene's Scene_* script; the engine gives every
  * reference that the scene would fill a blank placeholder; the few scene objects that scripts find by path or
  * tag (the main camera, the map manager, the quest menu) are made beside it. The boot scene also holds the object
- * "GameContext" with its sound table (a pack per category, holding a sound object per name), and Scene_Boot's server address
- * is the --server setting (default 127.0.0.1); the common menu holds its movable parts (mover_), the match race select its three match panels. The game's data files are read from 002_HutongGames/Resources,
+ * "GameContext" with its sound table (a pack per category, holding a sound object per name) and the UI's camera "GUICamera", and Scene_Boot's server address
+ * is the --server setting (default 127.0.0.1); the common menu holds its movable parts (mover_), the match race select its three match panels,
+ * the race select its race-mode list's three items and its menu list (the list its builder fills, items of a textured sprite and a text). The game's data files are read from 002_HutongGames/Resources,
  * copied beside the program; missing OBB files and other assets load blank, but the prefab
  * NetworkStateSyncPrefab holds its PhotonView and NetworkStateSync. The serialized arrays that a job
  * needs filled are as long as sSceneArrays says, with a blank placeholder in each slot.
@@ -65,6 +66,26 @@ public static class Program
 		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar4", typeof(UIAutoSprite) },
 		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar5", typeof(UIAutoSprite) },
 		{ "DataMatch", "DataMatch/infoHorse_/text/Category", typeof(SpriteText) },
+		{ "RaceMain", "Main Camera", typeof(Camera) },
+		{ "RaceMain", "RaceBeforeSettingPrefab", typeof(RaceBeforeSetting) },
+		{ "RaceSelect", "RaceSelect/m_infor_horse_obj", typeof(inforHorse) },
+		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_", typeof(InformationAbilityBar) },
+		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_/Bar0", typeof(UIAutoSprite) },
+		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_/Bar1", typeof(UIAutoSprite) },
+		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_/Bar2", typeof(UIAutoSprite) },
+		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_/Bar3", typeof(UIAutoSprite) },
+		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_/Bar4", typeof(UIAutoSprite) },
+		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_/Bar5", typeof(UIAutoSprite) },
+		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/text/Category", typeof(SpriteText) },
+		{ "RaceMain", "RaceMain/m_infor_horse_obj", typeof(inforHorse) },
+		{ "RaceMain", "RaceMain/m_infor_horse_obj/aptitude_", typeof(InformationAbilityBar) },
+		{ "RaceMain", "RaceMain/m_infor_horse_obj/aptitude_/Bar0", typeof(UIAutoSprite) },
+		{ "RaceMain", "RaceMain/m_infor_horse_obj/aptitude_/Bar1", typeof(UIAutoSprite) },
+		{ "RaceMain", "RaceMain/m_infor_horse_obj/aptitude_/Bar2", typeof(UIAutoSprite) },
+		{ "RaceMain", "RaceMain/m_infor_horse_obj/aptitude_/Bar3", typeof(UIAutoSprite) },
+		{ "RaceMain", "RaceMain/m_infor_horse_obj/aptitude_/Bar4", typeof(UIAutoSprite) },
+		{ "RaceMain", "RaceMain/m_infor_horse_obj/aptitude_/Bar5", typeof(UIAutoSprite) },
+		{ "RaceMain", "RaceMain/m_infor_horse_obj/text/Category", typeof(SpriteText) },
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
@@ -115,6 +136,7 @@ public static class Program
 		{ "TrainingResultPanel", "blueSubBars_", 6 },
 		{ "TrainingResultPanel", "effectBars_", 6 },
 		{ "TrainingResultPanel", "subBars_", 6 },
+		{ "Scene_RaceReview", "pm_tbl", 1 },	// the review's FSM (mScriptIndex 0)
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
@@ -208,6 +230,8 @@ public static class Program
 						}
 					}
 					context.AddComponent<GameContext>().mAudioDB = audioDB;
+					// the UI's camera, kept with the context through the scenes (found by its name)
+					new GameObject("GUICamera").AddComponent<Camera>().transform.SetParent(context.transform, false);
 				}
 				GameObject go = new GameObject(root);
 				for (int o = 0; o < sSceneObjects.GetLength(0); o++) {
@@ -256,18 +280,6 @@ public static class Program
 					builder.m_bg2 = new GameObject[] { MenuItem(""), MenuItem("") };
 					((Scene_RaceSelect)scene).menuScrollGrade_ = builder;
 					((Scene_RaceSelect)scene).menuScrollGameobject = menu;
-					// the horse's info panel and its six ability bars
-					GameObject info = Placeholder.Child(go, "m_infor_horse_obj");
-					GameObject bars = Placeholder.Child(info, "aptitude_");
-					bars.AddComponent<InformationAbilityBar>();
-					for (int b = 0; b < 6; b++) {
-						Placeholder.Child(bars, "Bar" + b).AddComponent<UIAutoSprite>();
-					}
-					inforHorse panel = info.AddComponent<inforHorse>();
-					panel.aptitude_ = bars;
-					panel.texConfidence0_ = new Texture2D(64, 64, TextureFormat.RGBA32, false);
-					panel.texConfidence2_ = new Texture2D(64, 64, TextureFormat.RGBA32, false);
-					((Scene_RaceSelect)scene).m_infor_horse_obj = info;
 				}
 				if (scene is Scene_CommonMenu) {
 					// the menu's movable parts, one object per Mover as the scene holds them
