@@ -128,6 +128,10 @@ namespace UnityEngine
 				Engine.sDefer--;
 			}
 			root.name = src.name + "(Clone)";
+			if (root.mPlaceholder) {
+				// a whole prefab: its blank parts as deep as those of a prefab that a scene holds
+				root.mDepth = Math.Max(root.mDepth, Placeholder.SceneDepth - 1);
+			}
 			if (parent != null) {
 				root.transform.SetParent(parent, false);
 			}

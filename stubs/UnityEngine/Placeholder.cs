@@ -42,6 +42,17 @@ namespace UnityEngine
 			return go;
 		}
 
+		// A placeholder that a scene's script holds stands for an object of that scene, which sits under a parent:
+		// asked for, a blank parent takes its place at the root.
+		internal static void Parent(GameObject go)
+		{
+			GameObject parent = new GameObject(go.name + "Parent", go.mScene);
+			parent.mPlaceholder = true;
+			parent.mDepth = go.mDepth;
+			parent.mOwner = go.mOwner;
+			go.transform.SetParent(parent.transform, false);
+		}
+
 		// Fills the components of a freshly loaded scene's objects.
 		internal static void FillScene(IEnumerable<GameObject> roots)
 		{
@@ -111,7 +122,7 @@ namespace UnityEngine
 						// a serializable class that the initializer made holds what the scene gives its fields
 						Type ot = old.GetType();
 						if (ot.IsClass && ot.IsSerializable && !(old is Object) && ot.Assembly != typeof(object).Assembly && !(old is Delegate) && !(old is Array) && depth > 0) {
-							Fill(old, owner, depth - 1);
+							Nested(old, owner, depth);
 						}
 						continue;
 					}
@@ -120,6 +131,23 @@ namespace UnityEngine
 						f.SetValue(target, v);
 					}
 				}
+			}
+		}
+
+		// A serializable class is part of the object that holds it (its fields take no level of their own), filled
+		// as deep in such classes as Unity serializes them.
+		static int sNesting;
+
+		static void Nested(object target, GameObject owner, int depth)
+		{
+			if (sNesting >= 10) {
+				return;
+			}
+			sNesting++;
+			try {
+				Fill(target, owner, depth);
+			} finally {
+				sNesting--;
 			}
 		}
 
@@ -164,7 +192,7 @@ namespace UnityEngine
 			if (!typeof(Object).IsAssignableFrom(type) && type.Assembly != typeof(object).Assembly && type.IsClass && !type.IsAbstract && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type)
 					&& type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null && depth > 0) {
 				object o = Activator.CreateInstance(type, true);
-				Fill(o, owner, depth - 1);
+				Nested(o, owner, depth);
 				return o;
 			}
 			return null;

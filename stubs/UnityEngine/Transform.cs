@@ -19,7 +19,12 @@ namespace UnityEngine
 		// ---- tree ----
 
 		public Transform parent {
-			get { return mParent; }
+			get {
+				if (mParent == null && mGameObject.mOwner != null) {
+					Placeholder.Parent(mGameObject);
+				}
+				return mParent;
+			}
 			set { SetParent(value, true); }
 		}
 

@@ -65,6 +65,15 @@ public static class Program
 		{ "ClubChangeLeader", "members_", 8 },
 		{ "ClubBBSView", "tabs_", 3 },	// club, global threads, match chat
 		{ "ClubBBSView", "panels_", 3 },
+		{ "LeagueInformation", "m_tris", 8 },	// a mark per league 1-6, then the triangle's two corners
+		{ "LeagueInformation", "bar_", 4 },
+		{ "LeagueInformation", "leagueRanks_", 3 },	// the league below, this one, the one above
+		{ "LeagueInformation", "rewardNames_", 4 },
+		{ "LeagueInformation", "leagueRewards_", 7 },	// those three and the master league's four
+		{ "LeagueRewardSet", "rewards_", 5 },	// the five ranks of a league's reward (LeagueRewardByLeague.mRank)
+		{ "LeagueInformation", "position_", 7 },	// by CLUB_LEAGUE, 1-6
+		{ "LeagueInformation", "rankRange_", 4 },
+		{ "ClubLeagueResult", "chara_", 4 },	// promoted, stayed, demoted, stayed in the master league
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):

@@ -343,4 +343,66 @@ public class ClubTests
 			Assert.Equal(string.Empty, bbs.clubEdit_.Text);
 		}
 	}
+
+	// The club's league of the server's replies: league 3, rank 5 of 20, a club match this hour, and last
+	// round's result (league 2, now promoted) not yet seen.
+	static void InLeague(GameRun run)
+	{
+		System.Func<PacketBase, PacketBase, bool> club = run.Server.Answer;
+		run.Server.Answer = (req, rep) => {
+			bool answered = club(req, rep);
+			LeagueInfo league = null;
+			if (rep is GetUserDataRepPacket) {
+				UserData user = ((GetUserDataRepPacket)rep).mUserData;
+				league = user.mClubInfo.mLeagueInfo;
+				user.mCvCInfo[0].mRaceID = 3;
+				user.mCvCInfo[0].mEntryStart = DOCMTimeUtil.UTCToSecNow() + 1800;
+				user.mCvCInfo[0].mEntryEnd = DOCMTimeUtil.UTCToSecNow() + 3600;
+			}
+			if (rep is FetchClubDataRepPacket) {
+				league = ((FetchClubDataRepPacket)rep).mClubData.mClubInfo.mLeagueInfo;
+			}
+			if (league != null) {
+				league.mLeague = CLUB_LEAGUE.LEAGUE_03;
+				league.mRank = 5;
+				league.mAllNum = 20;
+				league.mPrevLeague = CLUB_LEAGUE.LEAGUE_02;
+				league.mCurrRound = 4;
+			}
+			if (rep is FetchLeagueRewardReceivedInfoRepPacket) {
+				ClubLeagueRewardReceivedInfo result = ((FetchLeagueRewardReceivedInfoRepPacket)rep).mClubLeagueRewardReceivedInfo;
+				result.mLeague = CLUB_LEAGUE.LEAGUE_02;
+				result.mLeagueNew = CLUB_LEAGUE.LEAGUE_03;
+				result.mLeagueRank = 1;
+				result.mLeagueAllNum = 20;
+			}
+			return answered;
+		};
+	}
+
+	[Fact]
+	public void ClubMainShowsTheLeagueAndLastRoundsResult()
+	{
+		using (GameRun run = new GameRun()) {
+			InClub(run, CLUB_ROLL.CLUB_ROLL_MEMBER);
+			InLeague(run);
+			ClubMain main = ToClubMain(run);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ClubLeagueResult>() != null), "last round's result");
+			Engine.Step(1f / 30f);
+			ClubLeagueResult result = GameRun.Find<ClubLeagueResult>();
+			Assert.Equal("リーグ内順位：1位", result.textRank_.Text);
+			Assert.EndsWith("リーグに昇格", result.textResult_.Text);
+			GameRun.Tap(result.buttonOK_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ClubLeagueResult>() == null), "the result closed");
+			// seen once: the round is kept
+			Assert.Equal(4, GameStatic.getPrefInt(GameStatic.PrefKey.ClubLeagueUpdate, 0));
+			Assert.False(ClubMain.isLeagueInfoUpdated(GameContext.instance));
+			// this round: league 3, rank 5 of 20 in the middle third (promoted up to 6th, demoted from 14th)
+			LeagueInformation info = main.panels_[0].GetComponent<LeagueInformation>();
+			Assert.Equal("1～6", info.rankRange_[2].Text);
+			Assert.Equal("7～13", info.rankRange_[1].Text);
+			Assert.Equal("14～20", info.rankRange_[0].Text);
+			Assert.Equal("5位", main.leagueRank_.Text);
+		}
+	}
 }
