@@ -246,7 +246,7 @@ public class GameContext : MonoBehaviour
 	public uint mRaceReplayTargetClubID;
 	public uint mRaceReplayWinClubID;
 	public uint mRaceReplayWinRewardClubPoint;
-	public uint[] mRaceReplayRewardClubPoint = new uint[2];
+	public uint[] mRaceReplayRewardClubPoint = new uint[16];
 	public bool isAutoRace;
 	public bool isAutoRaceReplay;
 	public bool isVsDataRaceReplayAll;

@@ -11,7 +11,7 @@ public class ClubTests
 {
 	// The server's answers for an owner in club 5 ("myclub") of two members (the owner and "rider", user 77)
 	// with one join request ("newbie", user 88) and one message on its board; each request that reaches the server is kept in the list.
-	static List<PacketBase> InClub(GameRun run, CLUB_ROLL roll, uint numMembers = 2)
+	internal static List<PacketBase> InClub(GameRun run, CLUB_ROLL roll, uint numMembers = 2)
 	{
 		List<PacketBase> requests = new List<PacketBase>();
 		run.Server.Answer = (req, rep) => {
@@ -80,7 +80,7 @@ public class ClubTests
 	}
 
 	// The club's main screen of a club member, its club data answered.
-	static ClubMain ToClubMain(GameRun run)
+	internal static ClubMain ToClubMain(GameRun run)
 	{
 		run.ToMainMenu();
 		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null));
@@ -100,7 +100,7 @@ public class ClubTests
 	}
 
 	// The game's dialog of that id (its text as the dialog table gives it).
-	static CommonDialog Dialog(CommonDialog.ID id)
+	internal static CommonDialog Dialog(CommonDialog.ID id)
 	{
 		CommonDialog shown = null;
 		GameRun.RunUntil(() => {

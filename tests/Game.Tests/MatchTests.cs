@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -106,6 +107,78 @@ public class MatchTests
 			Assert.Equal(99ul, context.m_netRaceInitData.mRaceDataID);
 			Assert.Equal(0, context.m_my_entryID);
 			Assert.Same(race, context.mCurrRaceInfomation);
+		}
+	}
+
+	// The race program of that ID, as the game's race program table holds it: a G2 race, 1600m on turf.
+	static void RaceProgram(uint id, string name)
+	{
+		MemoryStream table = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(table);
+		w.Write(id);
+		w.Write(name);
+		w.Write(name);
+		w.Write((uint)DOCMParam.GRADE.RACE_GRADE_G2);
+		w.Write(false);
+		w.Write(0u);
+		w.Write(false);
+		w.Write(1u);
+		w.Write(1u);
+		w.Write("Tokyo");
+		w.Write(0u);
+		w.Write(1600u);
+		for (int i = 0; i < 2 + 3 * 3; i++) {
+			w.Write(0u);
+		}
+		GameContext.instance.mRaceParam.RaceProgramInit(table.ToArray());
+	}
+
+	[Fact]
+	public void ClubMatchHistoryShowsAResultAndReplaysItsRace()
+	{
+		using (GameRun run = new GameRun()) {
+			ClubTests.InClub(run, _NetTask.CLUB_ROLL.CLUB_ROLL_MEMBER);
+			System.Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> club = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				_NetTask.FetchCvcResultRepPacket history = rep as _NetTask.FetchCvcResultRepPacket;
+				if (history != null) {
+					// one club match: "myclub" (5), 4 runners, beat "rivals" (6), 3 runners
+					_NetTask.CvCResult result = history.mCvCResult[0];
+					result.mCvcInfo.mCvCCount = 1;
+					result.mCvcInfo.mRaceID = 3;
+					result.mClubInfo[0].mClubID = 5;
+					result.mClubInfo[0].mClubName = "myclub";
+					result.mClubInfo[1].mClubID = 6;
+					result.mClubInfo[1].mClubName = "rivals";
+					result.mPoints[0] = 30;
+					result.mPoints[1] = 10;
+					result.mUserNum[0] = 4;
+					result.mUserNum[1] = 3;
+					result.mRaceDataID = 42;
+				}
+				_NetTask.FetchReplayDataRepPacket replay = rep as _NetTask.FetchReplayDataRepPacket;
+				if (replay != null) {
+					replay.mRaceProgram.mRaceID = 3;
+				}
+				return club(req, rep);
+			};
+			ClubMain main = ClubTests.ToClubMain(run);
+			RaceProgram(3, "Club Cup");
+			GameRun.Tap(main.buttonMatchHistory_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CvCHistoryEntry>() != null && GameRun.Find<ClubMatchHistory>().scroll_.Count == 1), "the history");
+			Engine.Step(1f / 30f);
+			CvCHistoryEntry entry = GameRun.Find<CvCHistoryEntry>();
+			Assert.Equal("vs rivals", entry.textOppositeName_.Text);
+			Assert.Equal("4人", entry.textOwnNum_.Text);
+			Assert.True(entry.win_.activeSelf);
+			Assert.False(entry.lose_.activeSelf);
+			Assert.Equal(6u, entry.getClubID());
+
+			GameRun.Tap(entry.buttonReplay_);
+			ClubTests.Dialog(CommonDialog.ID.ClubReplayConfirm).OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.RaceMain)), "the replay");
+			Assert.Equal(42ul, GameContext.instance.mRaceReplayDataID);
+			Assert.Equal(5u, GameContext.instance.mRaceReplayTargetClubID);
 		}
 	}
 }
