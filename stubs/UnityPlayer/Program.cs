@@ -74,6 +74,8 @@ public static class Program
 		{ "LeagueInformation", "position_", 7 },	// by CLUB_LEAGUE, 1-6
 		{ "LeagueInformation", "rankRange_", 4 },
 		{ "ClubLeagueResult", "chara_", 4 },	// promoted, stayed, demoted, stayed in the master league
+		{ "Scene_OpenMatch", "members_", 8 },	// an open room's players (DOCMNetClient.MaxOpenMatchNumPlayers)
+		{ "Scene_PrivateMatch", "members_", 16 },	// a private room's players (DOCMNetClient.MaxNumPlayers)
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):

@@ -8,20 +8,43 @@ using Object = UnityEngine.Object;
 [Collection("Engine")]
 public class MatchTests
 {
-	static void ToMatch(GameRun run, GameContext.Scene scene, object param1)
+	static void ToMatch(GameRun run, GameContext.Scene scene, object param1, _NetTask.FetchNetRaceParamRepPacket program = null)
 	{
 		run.ToMainMenu();
 		// a fresh start: no Photon connection left by an earlier run
 		PhotonNetwork.Disconnect();
 		Assert.True(GameRun.RunUntil(() => PhotonNetwork.connectionStateDetailed == PeerState.PeerCreated));
-		// the owner's horse (the server stand-in gives a new owner none)
+		// the owner's horse, fed and ready to race (the server stand-in gives a new owner none)
 		GameContext context = GameContext.instance;
 		context.mCurrHorseData = new _NetTask.HorseData();
 		context.mCurrHorseData.mUniqueID = 1;
-		context.sendMessage(GameContext.MessageID.Param0, new _NetTask.FetchNetRaceParamRepPacket());
+		context.mCurrHorseData.mFeedCount = 1;
+		context.mUserData.mHorseData = new _NetTask.HorseData[] { context.mCurrHorseData };
+		RaceProgram(3, "Match Cup");
+		context.sendMessage(GameContext.MessageID.Param0, program != null ? program : new _NetTask.FetchNetRaceParamRepPacket());
 		context.sendMessage(GameContext.MessageID.Param1, param1);
 		context.ChangeScene(scene);
 		Assert.True(GameRun.RunUntil(() => GameRun.Loaded(scene)), scene.ToString());
+	}
+
+	// A race of the program (ID 3) that ends within the hour.
+	static _NetTask.RaceInformation Race(_NetTask.RaceInformation race)
+	{
+		race.mRaceID = 3;
+		race.mDateFrom = DOCMTimeUtil.UTCToSecNow();
+		race.mDateTwrd = DOCMTimeUtil.UTCToSecNow() + 3600;
+		return race;
+	}
+
+	// The server's race data for the room's race: the owner runs in it.
+	static bool RaceData(_NetTask.PacketBase req, _NetTask.PacketBase rep)
+	{
+		_NetTask.FetchNetRaceInitDataRepPacket init = rep as _NetTask.FetchNetRaceInitDataRepPacket;
+		if (init != null) {
+			init.mRaceDataID = 99;
+			init.mRaceUserData[0].mUserID = ((_NetTask.FetchNetRaceInitDataReqPacket)req).mPlayerUserID;
+		}
+		return true;
 	}
 
 	static bool MatchingError()
@@ -86,18 +109,8 @@ public class MatchTests
 	public void OpenMatchStartsTheRaceThatTheServerSetUp()
 	{
 		using (GameRun run = new GameRun()) {
-			// the server's race data: the owner runs in it
-			run.Server.Answer = (req, rep) => {
-				_NetTask.FetchNetRaceInitDataRepPacket init = rep as _NetTask.FetchNetRaceInitDataRepPacket;
-				if (init != null) {
-					init.mRaceDataID = 99;
-					init.mRaceUserData[0].mUserID = ((_NetTask.FetchNetRaceInitDataReqPacket)req).mPlayerUserID;
-				}
-				return true;
-			};
-			_NetTask.RaceInformation race = new _NetTask.RaceInformation();
-			race.mRaceID = 3;
-			race.mDateTwrd = DOCMTimeUtil.UTCToSecNow() + 3600;
+			run.Server.Answer = RaceData;
+			_NetTask.RaceInformation race = Race(new _NetTask.RaceInformation());
 			ToMatch(run, GameContext.Scene.OpenMatch, race);
 			Assert.True(GameRun.RunUntil(() => PhotonNetwork.inRoom), "in a room");
 			GameRun.Tap(GameRun.Find<Scene_OpenMatch>().buttonStart_);
@@ -179,6 +192,25 @@ public class MatchTests
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.RaceMain)), "the replay");
 			Assert.Equal(42ul, GameContext.instance.mRaceReplayDataID);
 			Assert.Equal(5u, GameContext.instance.mRaceReplayTargetClubID);
+		}
+	}
+
+	[Fact]
+	public void PrivateMatchOwnerStartsTheRaceOfTheProgram()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = RaceData;
+			_NetTask.FetchNetRaceParamRepPacket program = new _NetTask.FetchNetRaceParamRepPacket();
+			Race(program.mPrivateRace[0]);
+			ToMatch(run, GameContext.Scene.PrivateMatch, null, program);
+			Scene_PrivateMatch match = GameRun.Find<Scene_PrivateMatch>();
+			// the room's owner may start the race
+			Assert.True(GameRun.RunUntil(() => PhotonNetwork.inRoom && match.buttonRace_.gameObject.activeSelf), "the owner's start");
+			GameRun.Tap(match.buttonRace_);
+			ClubTests.Dialog(CommonDialog.ID.ClubPrivateMatch).OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.RaceMain)), "the race");
+			Assert.Equal(99ul, GameContext.instance.m_netRaceInitData.mRaceDataID);
+			Assert.Equal(3, GameContext.instance.mCurrRaceInfomation.mRaceID);
 		}
 	}
 }
