@@ -42,14 +42,22 @@ namespace UnityEngine
 			return go;
 		}
 
+		// The blank parents made below: each stands at the root of its scene.
+		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, object> sParents = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, object>();
+
 		// A placeholder that a scene's script holds stands for an object of that scene, which sits under a parent:
 		// asked for, a blank parent takes its place at the root.
 		internal static void Parent(GameObject go)
 		{
+			object made;
+			if (sParents.TryGetValue(go, out made)) {
+				return;
+			}
 			GameObject parent = new GameObject(go.name + "Parent", go.mScene);
 			parent.mPlaceholder = true;
 			parent.mDepth = go.mDepth;
 			parent.mOwner = go.mOwner;
+			sParents.Add(parent, null);
 			go.transform.SetParent(parent.transform, false);
 		}
 

@@ -294,6 +294,7 @@ public static class Program
 
 	static string PathOf(Transform t)
 	{
-		return (t.parent != null ? PathOf(t.parent) : "") + "/" + t.name;
+		// the tree as it stands (asking a placeholder for its parent would make one)
+		return (t.mParent != null ? PathOf(t.mParent) : "") + "/" + t.name;
 	}
 }

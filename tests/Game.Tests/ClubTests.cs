@@ -405,4 +405,40 @@ public class ClubTests
 			Assert.Equal("5位", main.leagueRank_.Text);
 		}
 	}
+
+	// The match race select (the club's race select) fetches the program and shows its races: the open and the
+	// private match of this hour. (Its Start stops at the horse card's ability bars, sprites that the card's
+	// prefab holds as children, so its entry buttons are not wired here.)
+	[Fact]
+	public void MatchRaceSelectShowsTheServersProgram()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				FetchNetRaceParamRepPacket program = rep as FetchNetRaceParamRepPacket;
+				if (program != null) {
+					MatchTests.Race(program.mGrowRace[0]);
+					MatchTests.Race(program.mPrivateRace[0]);
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			GameContext context = GameContext.instance;
+			context.mCurrHorseData = new HorseData();
+			context.mCurrHorseData.mUniqueID = 1;
+			MatchTests.RaceProgram(3, "Match Cup");
+			context.ChangeScene(GameContext.Scene.MatchRaceSelect);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_ClubRaceSelect>() != null), "the race select");
+			Scene_ClubRaceSelect select = GameRun.Find<Scene_ClubRaceSelect>();
+			Assert.True(GameRun.RunUntil(() => select.matches_[2].textRaceName_.Text != string.Empty), "the private race");
+			foreach (int match in new int[] { 1, 2 }) {
+				Assert.EndsWith("Match Cup", select.matches_[match].textRaceName_.Text);
+				Assert.StartsWith("Tokyo", select.matches_[match].textRace_.Text);
+				Assert.StartsWith("あと", select.matches_[match].textTime_.Text);
+				Assert.True(select.matches_[match].isEntryButtonEnabled);
+			}
+			// no club match this hour
+			Assert.Equal(string.Empty, select.matches_[0].textRaceName_.Text);
+			Assert.False(select.matches_[0].isEntryButtonEnabled);
+		}
+	}
 }

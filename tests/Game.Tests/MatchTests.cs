@@ -28,7 +28,7 @@ public class MatchTests
 	}
 
 	// A race of the program (ID 3) that ends within the hour.
-	static _NetTask.RaceInformation Race(_NetTask.RaceInformation race)
+	internal static _NetTask.RaceInformation Race(_NetTask.RaceInformation race)
 	{
 		race.mRaceID = 3;
 		race.mDateFrom = DOCMTimeUtil.UTCToSecNow();
@@ -124,7 +124,7 @@ public class MatchTests
 	}
 
 	// The race program of that ID, as the game's race program table holds it: a G2 race, 1600m on turf.
-	static void RaceProgram(uint id, string name)
+	internal static void RaceProgram(uint id, string name)
 	{
 		MemoryStream table = new MemoryStream();
 		BinaryWriter w = new BinaryWriter(table);
