@@ -76,6 +76,7 @@ public static class Program
 		{ "ClubLeagueResult", "chara_", 4 },	// promoted, stayed, demoted, stayed in the master league
 		{ "Scene_OpenMatch", "members_", 8 },	// an open room's players (DOCMNetClient.MaxOpenMatchNumPlayers)
 		{ "Scene_PrivateMatch", "members_", 16 },	// a private room's players (DOCMNetClient.MaxNumPlayers)
+		{ "Scene_CvCMatch", "members_", 8 },	// the club's room (DOCMNetClient.MaxOpenMatchNumPlayers), a club's 8 members
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
