@@ -216,40 +216,55 @@ public class MatchTests
 		}
 	}
 
-	// A club member's club match: the club's room until the race's entry closes, the server's entry and matching
-	// (the rival club, one runner in all), the match room, the race data, the race.
+	// A club member's club match of race 3 at that time, its entry open now; the server answers the entry and
+	// the matching (the rival club, one runner in all) and gives the race data.
+	static void ToClubMatch(GameRun run, ulong start)
+	{
+		ClubTests.InClub(run, _NetTask.CLUB_ROLL.CLUB_ROLL_MEMBER);
+		System.Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> club = run.Server.Answer;
+		run.Server.Answer = (req, rep) => {
+			_NetTask.GetUserDataRepPacket login = rep as _NetTask.GetUserDataRepPacket;
+			if (login != null) {
+				login.mUserData.mCvCInfo[0].mRaceID = 3;
+				login.mUserData.mCvCInfo[0].mCvCCount = 1;
+				login.mUserData.mCvCInfo[0].mEntryStart = DOCMTimeUtil.UTCToSecNow() - 600;
+				login.mUserData.mCvCInfo[0].mEntryEnd = start + 600;
+			}
+			_NetTask.CvCMatchingRepPacket matching = rep as _NetTask.CvCMatchingRepPacket;
+			if (matching != null) {
+				matching.mUserNum = 1;
+				matching.mMatchingClubID[0] = 5;
+				matching.mMatchingClubID[1] = 6;
+			}
+			RaceData(req, rep);
+			return club(req, rep);
+		};
+		_NetTask.FetchNetRaceParamRepPacket program = new _NetTask.FetchNetRaceParamRepPacket();
+		Race(program.mCvCRace[0]).mDateTwrd = start;
+		program.mCvCRace[0].mCategory = (ushort)_NetTask.RaceCategory.RACE_CATEGORY_P2P_LEAGUE;
+		run.ToMainMenu();
+		ToMatch(run, GameContext.Scene.CvCMatch, ClubMain.getCurrentCvCInfo(GameContext.instance.mUserData.mCvCInfo), program, false);
+	}
+
+	// The club's room until the race's entry closes, the entry, the matching, the match room, the race.
 	[Fact]
 	public void ClubMatchEntersAndMatchesIntoTheRace()
 	{
 		using (GameRun run = new GameRun()) {
-			ulong start = DOCMTimeUtil.UTCToSecNow() + 3;
-			ClubTests.InClub(run, _NetTask.CLUB_ROLL.CLUB_ROLL_MEMBER);
-			System.Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> club = run.Server.Answer;
-			run.Server.Answer = (req, rep) => {
-				_NetTask.GetUserDataRepPacket login = rep as _NetTask.GetUserDataRepPacket;
-				if (login != null) {
-					// the club match whose entry is open now
-					login.mUserData.mCvCInfo[0].mRaceID = 3;
-					login.mUserData.mCvCInfo[0].mCvCCount = 1;
-					login.mUserData.mCvCInfo[0].mEntryStart = start - 600;
-					login.mUserData.mCvCInfo[0].mEntryEnd = start + 600;
-				}
-				_NetTask.CvCMatchingRepPacket matching = rep as _NetTask.CvCMatchingRepPacket;
-				if (matching != null) {
-					matching.mUserNum = 1;
-					matching.mMatchingClubID[0] = 5;
-					matching.mMatchingClubID[1] = 6;
-				}
-				RaceData(req, rep);
-				return club(req, rep);
-			};
-			_NetTask.FetchNetRaceParamRepPacket program = new _NetTask.FetchNetRaceParamRepPacket();
-			Race(program.mCvCRace[0]).mDateTwrd = start;
-			program.mCvCRace[0].mCategory = (ushort)_NetTask.RaceCategory.RACE_CATEGORY_P2P_LEAGUE;
-			run.ToMainMenu();
-			ToMatch(run, GameContext.Scene.CvCMatch, ClubMain.getCurrentCvCInfo(GameContext.instance.mUserData.mCvCInfo), program, false);
+			ToClubMatch(run, DOCMTimeUtil.UTCToSecNow() + 3);
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.RaceMain), 30), "the race");
 			Assert.Equal(99ul, GameContext.instance.m_netRaceInitData.mRaceDataID);
+		}
+	}
+
+	// A club match is entered in its last ten minutes only.
+	[Fact]
+	public void ClubMatchMoreThanTenMinutesAheadEndsInTheMatchingError()
+	{
+		using (GameRun run = new GameRun()) {
+			ToClubMatch(run, DOCMTimeUtil.UTCToSecNow() + 11 * 60);
+			Assert.True(MatchingError());
+			Assert.False(PhotonNetwork.inRoom);
 		}
 	}
 }
