@@ -12,7 +12,7 @@
  * needs filled are as long as sSceneArrays says, with a blank placeholder in each slot.
  * When what is on screen changes it is printed: the active objects' texts and controls, by path.
  * Commands, one a line on stdin:
- *   tap <object path>   presses the control (button, toggle, text field) at that path
+ *   tap <object path>   presses the control (button, toggle, text field) at that path, once the input takes it
  *   type <text>         types the text into the open on-screen keyboard and closes it
  *   answer <n>          answers the open system dialog with its button n (0 is the first)
  *   wait <seconds>      waits before taking the next command
@@ -32,6 +32,7 @@ public static class Program
 	public const string FirstScene = "BootLoad";
 	const float FrameTime = 1f / 30f;
 	const int PrintEvery = 10;
+	const string NoTap = "it takes no tap now";
 
 	// Scenes whose script is not named after the scene or its root object.
 	static readonly Dictionary<string, string> sSceneClasses = new Dictionary<string, string> {
@@ -110,14 +111,27 @@ public static class Program
 		Stopwatch clock = Stopwatch.StartNew();
 		double waitUntil = 0;
 		string shown = null;
+		// a tap that the input lock refused (a task's indicator) is tried again each frame, up to 5 seconds
+		string retry = null;
+		double retryUntil = 0;
 		for (int frame = 0; !Application.sQuitRequested; frame++) {
 			string command;
-			while (clock.Elapsed.TotalSeconds >= waitUntil && commands.TryDequeue(out command)) {
+			if (retry != null) {
+				string result = Run(retry);
+				if (result != NoTap || clock.Elapsed.TotalSeconds > retryUntil) {
+					Console.WriteLine("> " + retry + ": " + result);
+					retry = null;
+				}
+			}
+			while (retry == null && clock.Elapsed.TotalSeconds >= waitUntil && commands.TryDequeue(out command)) {
 				if (command.StartsWith("wait ")) {
 					waitUntil = clock.Elapsed.TotalSeconds + double.Parse(command.Substring(5));
 				} else if (command == "quit") {
 					Engine.Quit();
 					return;
+				} else if (command.StartsWith("tap ")) {
+					retry = command;
+					retryUntil = clock.Elapsed.TotalSeconds + 5;
 				} else if (command.Length > 0) {
 					Console.WriteLine("> " + command + ": " + Run(command));
 				}
@@ -232,7 +246,7 @@ public static class Program
 				return "no control there";
 			}
 			try {
-				return control.Tap() ? "tapped" : "it takes no tap now";
+				return control.Tap() ? "tapped" : NoTap;
 			} catch (Exception e) {
 				// as in Unity, an exception in an input handler is logged and the game goes on
 				UnityEngine.Debug.LogException(e);
