@@ -5,12 +5,14 @@ using Xunit;
 using _NetTask;
 
 // The club: from the main menu's club button to the club scene, creating and finding a club; a club's
-// members, join requests, leader change and BBS, with the club data that the server's replies hold.
+// members, join requests, leader change, BBS and league, and the match race select, with the club data and
+// the races that the server's replies hold.
 [Collection("Engine")]
 public class ClubTests
 {
 	// The server's answers for an owner in club 5 ("myclub") of two members (the owner and "rider", user 77)
-	// with one join request ("newbie", user 88) and one message on its board; each request that reaches the server is kept in the list.
+	// with one join request ("newbie", user 88) and one message on its board; each request that reaches the
+	// server is kept in the list.
 	internal static List<PacketBase> InClub(GameRun run, CLUB_ROLL roll, uint numMembers = 2)
 	{
 		List<PacketBase> requests = new List<PacketBase>();
@@ -66,8 +68,8 @@ public class ClubTests
 		member.mRoll = roll;
 	}
 
-	// The first request of that type that reached the server.
-	static T Sent<T>(List<PacketBase> requests) where T : PacketBase
+	// The first request of that type that reached the server (waiting for it that long).
+	static T Sent<T>(List<PacketBase> requests, double seconds = 5) where T : PacketBase
 	{
 		T sent = null;
 		GameRun.RunUntil(() => {
@@ -75,7 +77,7 @@ public class ClubTests
 				sent = (T)requests.Find(r => r is T);
 			}
 			return sent != null;
-		}, 5);
+		}, seconds);
 		return sent;
 	}
 
@@ -89,6 +91,7 @@ public class ClubTests
 		Engine.Step(1f / 30f);
 		return GameRun.Find<ClubMain>();
 	}
+
 	static Scene_Club ToClub(GameRun run)
 	{
 		run.ToMainMenu();
@@ -237,7 +240,7 @@ public class ClubTests
 			Engine.Step(1f / 30f);
 			GameRun.Tap(GameRun.Find<ClubRequestMember>().buttonAccept_);
 			Dialog(CommonDialog.ID.ClubErrorMemberMax);
-			Assert.Null(Sent<ClubManagementReqPacket>(requests));
+			Assert.Null(Sent<ClubManagementReqPacket>(requests, 1));
 		}
 	}
 
@@ -286,7 +289,7 @@ public class ClubTests
 
 	// The BBS of the main menu, opened on the club's board once its messages are fetched; a post waits for
 	// the board's frame count as the view's own send does.
-	static ClubBBSView OpenBbs(GameRun run, List<PacketBase> requests)
+	static ClubBBSView OpenBbs(GameRun run)
 	{
 		run.ToMainMenu();
 		Assert.True(GameRun.RunUntil(() => GameRun.Find<ClubBBSView>() != null));
@@ -304,7 +307,7 @@ public class ClubTests
 	{
 		using (GameRun run = new GameRun()) {
 			List<PacketBase> requests = InClub(run, CLUB_ROLL.CLUB_ROLL_MEMBER);
-			ClubBBSView bbs = OpenBbs(run, requests);
+			ClubBBSView bbs = OpenBbs(run);
 			Assert.Equal(ClubBBSView.PositionOpen, bbs.transform.localPosition);
 			Assert.Equal(5u, Sent<BbsFetchReqPacket>(requests).mBbsID);
 			ClubChatEntry entry = bbs.clubScroll_.GetItem(0).gameObject.GetComponent<ClubChatEntry>();
@@ -333,9 +336,9 @@ public class ClubTests
 				}
 				return club(req, rep);
 			};
-			ClubBBSView bbs = OpenBbs(run, requests);
+			ClubBBSView bbs = OpenBbs(run);
 			GameRun.Tap(bbs.buttonSend_);
-			Assert.Null(Sent<BbsPostReqPacket>(requests));
+			Assert.Null(Sent<BbsPostReqPacket>(requests, 1));
 
 			bbs.clubEdit_.Text = "bad";
 			GameRun.Tap(bbs.buttonSend_);
@@ -344,7 +347,7 @@ public class ClubTests
 		}
 	}
 
-	// The club's league of the server's replies: league 3, rank 5 of 20, a club match this hour, and last
+	// The club's league of the server's replies: league 3, rank 5 of 20, a club match ahead, and last
 	// round's result (league 2, now promoted) not yet seen.
 	static void InLeague(GameRun run)
 	{
@@ -397,7 +400,7 @@ public class ClubTests
 			// seen once: the round is kept
 			Assert.Equal(4, GameStatic.getPrefInt(GameStatic.PrefKey.ClubLeagueUpdate, 0));
 			Assert.False(ClubMain.isLeagueInfoUpdated(GameContext.instance));
-			// this round: league 3, rank 5 of 20 in the middle third (promoted up to 6th, demoted from 14th)
+			// this round: league 3 of 20 clubs, promoted up to 6th, kept to 13th, demoted from 14th
 			LeagueInformation info = main.panels_[0].GetComponent<LeagueInformation>();
 			Assert.Equal("1～6", info.rankRange_[2].Text);
 			Assert.Equal("7～13", info.rankRange_[1].Text);
