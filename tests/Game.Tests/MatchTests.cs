@@ -5,6 +5,8 @@ using Object = UnityEngine.Object;
 
 // Network matches over the Photon stand-in (one local player, rooms made on this machine), entered as the
 // match race select enters them: its race program and the race (or room code) as messages, then the scene.
+// The server stand-in schedules no race: a test's replies give the races, the matching and the race data.
+// And the club's match history with its replays.
 [Collection("Engine")]
 public class MatchTests
 {
