@@ -55,6 +55,9 @@ public static class Program
 		{ "Main", "Main Camera", typeof(Camera) },
 		{ "Main", "MapManagerPrefab", typeof(MapManagerScript) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
+		{ "OpenMatch", "OpenMatch", typeof(PhotonView) },	// the view that the match's chat RPC goes through
+		{ "PrivateMatch", "PrivateMatch", typeof(PhotonView) },
+		{ "CvCMatch", "CvCMatch", typeof(PhotonView) },
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,

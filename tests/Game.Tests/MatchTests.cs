@@ -269,4 +269,30 @@ public class MatchTests
 			Assert.False(PhotonNetwork.inRoom);
 		}
 	}
+
+	// In a match room the BBS opens on its chat: a line sent goes to the room's players (the owner alone here)
+	// and comes back as a chat entry under the sender's name.
+	[Fact]
+	public void MatchChatSendsALineToTheRoom()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.GetUserDataRepPacket) {
+					((_NetTask.GetUserDataRepPacket)rep).mUserData.mUserName = "owner";
+				}
+				return true;
+			};
+			ToMatch(run, GameContext.Scene.OpenMatch, Race(new _NetTask.RaceInformation()));
+			Assert.True(GameRun.RunUntil(() => PhotonNetwork.inRoom), "in a room");
+			ClubBBSView bbs = GameRun.Find<ClubBBSView>();
+			Assert.True(bbs.tabs_[2].gameObject.activeSelf);
+			bbs.chatEdit_.Text = "good luck";
+			GameRun.Tap(bbs.buttonSend_);
+			Assert.True(GameRun.RunUntil(() => bbs.chatScroll_.Count == 1), "the chat line");
+			ClubChatEntry entry = bbs.chatScroll_.GetItem(0).gameObject.GetComponent<ClubChatEntry>();
+			Assert.Equal("owner", entry.name_.Text);
+			Assert.Equal("good luck", entry.text_.Text);
+			Assert.Equal(string.Empty, bbs.chatEdit_.Text);
+		}
+	}
 }
