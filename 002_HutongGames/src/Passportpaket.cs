@@ -92,7 +92,7 @@ public class Passportpaket : MonoBehaviour
 				_NetTask.GetUserPassportRepPacket result_ = task_ .GetResult() as _NetTask.GetUserPassportRepPacket;
 				if(result_.mUserPassportInfo.Length != mGameCtx.mUserData.mUserPassportInfo.Length)
 				{
-					Array.Copy(mGameCtx.mUserData.mUserPassportInfo,result_.mUserPassportInfo,result_.mUserPassportInfo.Length);
+					mGameCtx.mUserData.mUserPassportInfo = result_.mUserPassportInfo;
 				}else
 				{	
 					for(int i=0; i<result_.mUserPassportInfo.Length; i++)

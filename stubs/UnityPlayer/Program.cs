@@ -55,6 +55,7 @@ public static class Program
 		{ "Main", "MainMenu/MainCameraPrefab", typeof(MainMenuCamera) },
 		{ "Main", "MapManagerPrefab", typeof(MapManagerScript) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
+		{ "CommonMenu", "CommonMenu/ScreenPlacementTop/PassPort", typeof(PassPort) },
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,

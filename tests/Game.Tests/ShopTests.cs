@@ -248,6 +248,11 @@ public class ShopTests
 			return true;
 		};
 		run.ToMainMenu();
+		Table();
+	}
+
+	static void Table()
+	{
 		MemoryStream objects = new MemoryStream();
 		BinaryWriter w = new BinaryWriter(objects);
 		foreach (int type in new[] { 2001, 1101, 5001 }) {
@@ -470,6 +475,142 @@ public class ShopTests
 			Assert.True(UIManager.instance.blockInput);
 			Assert.NotNull(GameRun.Find<SeqSell>());
 			Assert.Equal(12u, carrot.Data.mNum);
+		}
+	}
+
+	// The owner's passports as GetUserData gives them: passport 1, "Daily", sold today for 100 free CP, with
+	// a food a day; the owner has played (the passports show after the first experience) and holds free CP.
+	static PassPort Passports(GameRun run, Func<PacketBase, PacketBase, bool> answer, uint freeCP = 500)
+	{
+		ulong now = DOCMTimeUtil.FromDateTime(DOCMTimeUtil.getLocalNow());
+		run.Server.Answer = (req, rep) => {
+			GetUserDataRepPacket user = rep as GetUserDataRepPacket;
+			if (user != null) {
+				UserData data = user.mUserData;
+				data.mGamePoint.mEXP = 10;
+				PassportInfo info = new PassportInfo();
+				info.mPassportID = 1;
+				info.mPassportType = 1;
+				info.mPassportName = "Daily";
+				data.mPassportInfo = new PassportInfo[] { info };
+				data.mPassportInfoLen = 1;
+				PassportSchedule schedule = new PassportSchedule();
+				schedule.mPassportID = 1;
+				schedule.mDateFrom = now - 86400;
+				schedule.mDateTwrd = now + 86400;
+				schedule.mPayObj.mObjectType = 13;
+				schedule.mPayObj.mNum = 100;
+				data.mPassportSchedule = new PassportSchedule[] { schedule };
+				data.mPassportScheduleLen = 1;
+				PassportItem item = new PassportItem();
+				item.mPassportID = 1;
+				item.mDay = 1;
+				item.mObj = new ObjectData[] { Item(2001, 3), new ObjectData(), new ObjectData() };
+				data.mPassportItem = new PassportItem[] { item };
+				data.mPassportItemLen = 1;
+			}
+			GetUserGamePointRepPacket points = rep as GetUserGamePointRepPacket;
+			if (points != null) {
+				points.mGamePoint.mCP = freeCP;
+				points.mGamePoint.mCPFree = freeCP;
+			}
+			return answer(req, rep);
+		};
+		run.ToMainMenu();
+		// the item table that the passports' items are shown from, then the main menu again
+		Table();
+		GameContext.instance.ChangeScene(GameContext.Scene.Main);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<PassPort>() != null && GameRun.Find<PassPort>().passportbuttonGameObject.activeSelf), "passport button");
+		return GameRun.Find<PassPort>();
+	}
+
+	// The passports' button fetches the owner's points and passports and shows a banner a passport.
+	[Fact]
+	public void PassportsFetchTheOwnersPassports()
+	{
+		using (GameRun run = new GameRun()) {
+			PassPort passport = Passports(run, (req, rep) => {
+				GetUserPassportRepPacket owned = rep as GetUserPassportRepPacket;
+				if (owned != null) {
+					owned.mUserPassportInfo[0] = new UserPassportInfo();
+					owned.mUserPassportInfo[0].mPassportID = 1;
+					owned.mUserPassportInfo[0].mMaxReceiveCount = 7;
+					owned.mUserPassportInfoLen = 1;
+				}
+				return true;
+			});
+			GameRun.Tap(passport.buttonPassport_);
+			Assert.True(passport.passport_.activeSelf);
+			Assert.True(GameRun.RunUntil(() => GameContext.instance.mUserData.mUserPassportInfo.Length == 1), "passports fetched");
+			Assert.Equal(7, GameContext.instance.mUserData.mUserPassportInfo[0].mMaxReceiveCount);
+			Assert.True(GameRun.RunUntil(() => passport.textCpTallFree_.Text == "無料CP : 500"), "points");
+			Assert.Equal(1, passport.scroll.Count);
+		}
+	}
+
+	// Opens the passports and presses the one passport's buy button.
+	static void BuyPassport(PassPort passport)
+	{
+		GameRun.Tap(passport.buttonPassport_);
+		Assert.True(GameRun.RunUntil(() => passport.scroll.Count == 1 && passport.textCpTallFree_.Text != "無料CP : 取得中"), "passports fetched");
+		Passportlist banner = passport.scroll.GetItem(0).gameObject.GetComponent<Passportlist>();
+		Engine.Step(1f / 30f);	// the banner starts
+		GameRun.Tap(banner.buttonPassportCp);
+	}
+
+	// Buying a passport: the price in free CP confirmed, PurchasePassport goes for it; the reply's passport is
+	// the owner's, its points taken, and the game thanks.
+	[Fact]
+	public void BuyingAPassportSendsPurchasePassportAndAddsIt()
+	{
+		using (GameRun run = new GameRun()) {
+			uint bought = 0;
+			PassPort passport = Passports(run, (req, rep) => {
+				PurchasePassportRepPacket purchase = rep as PurchasePassportRepPacket;
+				if (purchase != null) {
+					bought = ((PurchasePassportReqPacket)req).mPassportID;
+					purchase.mUserPassportInfo.mPassportID = bought;
+					purchase.mGamePoint.mCPFree = 400;
+				}
+				return true;
+			});
+			BuyPassport(passport);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm dialog");
+			Assert.Contains("100CP利用して\n『Daily』を購入します", GameRun.Find<CommonDialog>().text_.Text);
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameContext.instance.mUserData.mUserPassportInfo.Length == 1), "bought");
+			Assert.Equal(1u, bought);
+			Assert.Equal(1u, GameContext.instance.mUserData.mUserPassportInfo[0].mPassportID);
+			Assert.Equal(400u, GameContext.instance.mUserData.mGamePoint.mCPFree);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.Contains("購入して頂きありがとうございます")), "thanks");
+		}
+	}
+
+	// A passport the owner can't pay is refused at once, nothing sent; one the server refuses (not on sale)
+	// is told so, and the owner's passports stay as they were.
+	[Theory]
+	[InlineData(50u, SERVER_RESULT.SERVER_RESULT_OK, "購入の為のアイテムが足りません")]
+	[InlineData(500u, SERVER_RESULT.SERVER_RESULT_NOT_SELLING, "販売期間外です")]
+	public void PassportRefused(uint freeCP, SERVER_RESULT code, string told)
+	{
+		using (GameRun run = new GameRun()) {
+			bool sent = false;
+			PassPort passport = Passports(run, (req, rep) => {
+				if (rep is PurchasePassportRepPacket) {
+					sent = true;
+					((PurchasePassportRepPacket)rep).mServerResult.reply_code = code;
+				}
+				return true;
+			}, freeCP);
+			BuyPassport(passport);
+			if (freeCP >= 100) {
+				Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm dialog");
+				GameRun.Find<CommonDialog>().OnClickButton1();
+				Assert.True(GameRun.RunUntil(() => sent), "asked");
+			}
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.Contains(told)), told);
+			Assert.Equal(freeCP >= 100, sent);
+			Assert.Empty(GameContext.instance.mUserData.mUserPassportInfo);
 		}
 	}
 }
