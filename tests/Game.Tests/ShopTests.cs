@@ -154,25 +154,34 @@ public class ShopTests
 		}
 	}
 
+	static GatchaInfo Gacha(uint category, uint price)
+	{
+		GatchaInfo info = new GatchaInfo();
+		info.mCategory = category;
+		info.mBulkNum = 1;
+		info.mPay.mObjectType = (ushort)OBJECT_TYPE.DP;
+		info.mPay.mNum = price;
+		return info;
+	}
+
 	// The gacha scene from the main menu with one gacha of ten DP, shown as a lottery; gives its info.
 	static GatchaInfo ToGacha(GameRun run)
 	{
+		GatchaInfo info = Gacha(3, 10);
+		ToGacha(run, info);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Lottery>() != null), "lottery shown");
+		return info;
+	}
+
+	static void ToGacha(GameRun run, params GatchaInfo[] infos)
+	{
 		ToMainMenu(run);
 		UserData user = GameContext.instance.mUserData;
-		GatchaInfo info = new GatchaInfo();
-		info.mCategory = 3;
-		info.mBulkNum = 1;
-		info.mPay.mObjectType = (ushort)OBJECT_TYPE.DP;
-		info.mPay.mNum = 10;
-		user.mGatchaInfo = new GatchaInfo[] { info };
-		GatchaObjMenu prize = new GatchaObjMenu();
-		prize.mCategory = 3;
-		user.mGatchaObjMenu = new GatchaObjMenu[] { prize };
+		user.mGatchaInfo = infos;
+		user.mGatchaObjMenu = Array.ConvertAll(infos, info => new GatchaObjMenu { mCategory = info.mCategory });
 		user.mGamePoint.mDP = 100;
 		GameContext.instance.mShopUpdateTime = DOCMTimeUtil.getLocalNow();	// the shop data just came
 		GameRun.Tap(GameObject.Find("/buttonGatcha_").GetComponent<UIButton>());
-		Assert.True(GameRun.RunUntil(() => GameRun.Find<Lottery>() != null), "lottery shown");
-		return info;
 	}
 
 	// A draw: the lottery's buy opens the sequence, the confirmation sends DrawGatcha and the reply
@@ -613,4 +622,83 @@ public class ShopTests
 			Assert.Empty(GameContext.instance.mUserData.mUserPassportInfo);
 		}
 	}
+
+	// A step-up gacha: its steps (one draw each, the same step-up ID) are one ticket that offers the first
+	// step; its draw sends the first step's category, and the ticket then offers the next step.
+	[Fact]
+	public void StepUpGachaMovesToItsNextStepAfterADraw()
+	{
+		using (GameRun run = new GameRun()) {
+			GatchaInfo first = Gacha(5, 10), second = Gacha(6, 20);
+			foreach (GatchaInfo step in new[] { first, second }) {
+				step.mStepupID = 7;
+				step.mUserLimitNum = 1;
+			}
+			uint drawn = 0;
+			run.Server.Answer = (req, rep) => {
+				if (req is DrawGatchaReqPacket) {
+					drawn = ((DrawGatchaReqPacket)req).mGatchaCategory;
+				}
+				return true;
+			};
+			ToGacha(run, second, first);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<GatchaStepUpTicket>() != null), "step-up ticket");
+			IGatchaInfo ticket = GameRun.Find<GatchaStepUpTicket>();
+			Assert.Same(first, ticket.getGatchaInfo());
+			((IScene_Gatcha)GameRun.Find<Scene_Gatcha>()).OnClickGatchaButton(ticket);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm dialog");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => ticket.getGatchaInfo() == second), "next step");
+			Assert.Equal(5u, drawn);
+			Assert.Equal("20", GameRun.Find<GatchaStepUpTicket>().buttonBuy_.Text);
+		}
+	}
+
+	// Kakuhen (raised odds): a draw that puts the owner's group in it makes the game ask Get_Kakuhen_Info again;
+	// with the group's status on, the lottery offers the group's kakuhen gacha and shows its flag.
+	[Fact]
+	public void KakuhenDrawTurnsTheLotteryToTheKakuhenGacha()
+	{
+		using (GameRun run = new GameRun()) {
+			GatchaInfo normal = Gacha(3, 10), kakuhen = Gacha(4, 10);
+			normal.mGroupID = kakuhen.mGroupID = 9;
+			kakuhen.mGatchaType = GATCHA_TYPE.GATCHA_TYPE_KAKUHEN_ON;	// offered only while the group is in kakuhen
+			int asked = 0;
+			bool drawn = false;
+			run.Server.Answer = (req, rep) => {
+				DrawGatchaRepPacket draw = rep as DrawGatchaRepPacket;
+				if (draw != null) {
+					drawn = true;
+					draw.mUserKakuhenInfo.mGroupID = 9;
+					draw.mUserKakuhenInfo.mStatus = 1;
+				}
+				Get_Kakuhen_InfoRepPacket info = rep as Get_Kakuhen_InfoRepPacket;
+				if (info != null && drawn) {
+					asked++;
+					info.mGatchaKakuhenInfo[0] = new GatchaKakuhenInfo();
+					info.mGatchaKakuhenInfo[0].mGroupID = 9;
+					info.mGatchaKakuhenInfo[0].mNormalGatchaID = 3;
+					info.mGatchaKakuhenInfo[0].mKakuhenGatchaID = 4;
+					info.mGatchaKakuhenInfoLen = 1;
+					info.mUserKakuhenInfo[0] = new UserKakuhenInfo();
+					info.mUserKakuhenInfo[0].mGroupID = 9;
+					info.mUserKakuhenInfo[0].mStatus = 1;
+					info.mUserKakuhenInfoLen = 1;
+				}
+				return true;
+			};
+			ToGacha(run, normal, kakuhen);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Lottery>() != null), "lottery shown");
+			Lottery lottery = GameRun.Find<Lottery>();
+			Assert.Same(normal, ((IGatchaInfo)lottery).getGatchaInfo());
+			Assert.False(GameContext.instance.checkKakuhen(normal));
+			((IScene_Gatcha)GameRun.Find<Scene_Gatcha>()).OnClickGatchaButton(lottery);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm dialog");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => ((IGatchaInfo)lottery).getGatchaInfo() == kakuhen), "kakuhen gacha");
+			Assert.Equal(1, asked);
+			Assert.True(lottery.kakuhenFlag_obj.activeSelf);
+		}
+	}
 }
+
