@@ -90,6 +90,7 @@ public static class Program
 		{ "OpenMatch", "OpenMatch", typeof(PhotonView) },	// the view that the match's chat RPC goes through
 		{ "PrivateMatch", "PrivateMatch", typeof(PhotonView) },
 		{ "CvCMatch", "CvCMatch", typeof(PhotonView) },
+		{ "CommonMenu", "CommonMenu/ScreenPlacementTop/PassPort", typeof(PassPort) },
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
