@@ -63,6 +63,7 @@ public static class Program
 		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar4", typeof(UIAutoSprite) },
 		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar5", typeof(UIAutoSprite) },
 		{ "DataMatch", "DataMatch/infoHorse_/text/Category", typeof(SpriteText) },
+		{ "VsHorseEntry", "VsHorseEntry/scroll/Mover", typeof(Transform) },
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,

@@ -125,6 +125,8 @@ public class DatamatchTests
 		}
 	}
 
+	static int decksAnswered_;
+
 	// A program of the data match's first group: its entries close and its race runs the hours ahead.
 	static _NetTask.DMatchProgram Program(uint id, ulong hours)
 	{
@@ -136,8 +138,8 @@ public class DatamatchTests
 		return program;
 	}
 
-	// The owner's data match is open: the main menu gets its setting and program from the server, and the
-	// deck's reply holds the given decks.
+	// The owner's data match is open: the main menu gets its setting (one group of horse powers) and its
+	// program from the server, and the deck's reply holds the given decks.
 	static void OpenDataMatch(GameRun run, params _NetTask.DMatchDeck[] decks)
 	{
 		run.Server.Answer = (req, rep) => {
@@ -146,12 +148,18 @@ public class DatamatchTests
 			}
 			if (rep is _NetTask.GetDatamatchSettingRepPacket) {
 				((_NetTask.GetDatamatchSettingRepPacket)rep).mResetCountLimit = 3;
+				_NetTask.DMatchGroup group = new _NetTask.DMatchGroup();
+				group.mGroup = 1;
+				group.mHorsePowTo = 22;
+				((_NetTask.GetDatamatchSettingRepPacket)rep).mGroupLen = 1;
+				((_NetTask.GetDatamatchSettingRepPacket)rep).mGroup = new _NetTask.DMatchGroup[] { group };
 			}
 			if (rep is _NetTask.GetDatamatchProgramRepPacket) {
 				((_NetTask.GetDatamatchProgramRepPacket)rep).mProgramLen = 2;
 				((_NetTask.GetDatamatchProgramRepPacket)rep).mProgram = new _NetTask.DMatchProgram[] { Program(2, 5), Program(1, 2) };
 			}
 			if (rep is _NetTask.GetDatamatchDeckRepPacket) {
+				decksAnswered_++;
 				((_NetTask.GetDatamatchDeckRepPacket)rep).mDeckLen = (uint)decks.Length;
 				((_NetTask.GetDatamatchDeckRepPacket)rep).mDeck = decks;
 			}
@@ -159,6 +167,15 @@ public class DatamatchTests
 		};
 		run.ToMainMenu();
 		Assert.True(GameRun.RunUntil(() => GameStatic.instance.vsDataParam.MProgram.Count == 2), "program");
+	}
+
+	// The choice scene, once it has shown the owner's points and decks, and its VS data race button.
+	static void TapVsDataRace()
+	{
+		decksAnswered_ = 0;
+		GameContext.instance.ChangeScene(GameContext.Scene.VsChoice);
+		Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.VsChoice) && decksAnswered_ == 1 && !LevelLoader.exist()), "choice");
+		GameRun.Tap(GameRun.Find<Scene_Choice>().DataVsRace);
 	}
 
 	// With the data match open the main menu keeps its setting and its program, sorted by time.
@@ -181,13 +198,34 @@ public class DatamatchTests
 			deck.mDMatchDeckID = 5;
 			deck.mBlockType = 1;
 			OpenDataMatch(run, deck);
-			GameContext.instance.ChangeScene(GameContext.Scene.VsChoice);
-			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.VsChoice)), "choice");
-			Scene_Choice choice = GameRun.Find<Scene_Choice>();
-			bool tapped = false;
-			Assert.True(GameRun.RunUntil(() => tapped || (tapped = !LevelLoader.exist() && choice.DataVsRace.Tap())), "tap");
+			TapVsDataRace();
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.VsSelect)), "race select");
 			Assert.True(GameStatic.instance.vsDataParam.MDeck.ContainsKey(5));
+		}
+	}
+
+	// The VS data race button with no deck of the owner's goes to entering horses.
+	static Scene_VsDataHorseEntry ToHorseEntry(GameRun run)
+	{
+		OpenDataMatch(run);
+		TapVsDataRace();
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_VsDataHorseEntry>() != null && !LevelLoader.exist()), "horse entry");
+		Engine.Step(1f / 30f);
+		return GameRun.Find<Scene_VsDataHorseEntry>();
+	}
+
+	// Without a deck the VS data race button goes to entering horses, whose entry is refused while no
+	// horse is picked.
+	[Fact]
+	public void VsDataRaceWithoutADeckGoesToTheHorseEntry()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_VsDataHorseEntry entry = ToHorseEntry(run);
+			bool sent = false;
+			run.Server.Answer = (req, rep) => sent |= req is _NetTask.RegistDatamatchDeckReqPacket;
+			GameRun.Tap(entry.entryBtn_);
+			Assert.True(GameRun.RunUntil(() => System.Array.Exists(Object.FindObjectsOfType(typeof(CommonDialog)), d => ((CommonDialog)d).text_ != null && ((CommonDialog)d).text_.Text.Contains("最低でも一頭"))), "refused");
+			Assert.False(sent);
 		}
 	}
 }
