@@ -228,4 +228,36 @@ public class DatamatchTests
 			Assert.False(sent);
 		}
 	}
+
+	// The yells' rank button asks the server for the races that take yells and shows a ticket for each of
+	// that rank's group (here one of the two).
+	[Fact]
+	public void OuenShowsTheYellableRacesOfTheRank()
+	{
+		using (GameRun run = new GameRun()) {
+			OpenDataMatch(run);
+			RaceAndHorse();
+			_NetTask.DMatchYell[] yells = new _NetTask.DMatchYell[2];
+			for (int y = 0; y < 2; y++) {
+				yells[y] = new _NetTask.DMatchYell();
+				yells[y].mGroup = (byte)(y + 1);
+				yells[y].mDMatchProgramID = 1;
+			}
+			GameStatic.instance.vsDataParam.MProgram[0].mRaceID = 1;
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.GetDatamatchYellRepPacket) {
+					((_NetTask.GetDatamatchYellRepPacket)rep).mYellLen = 2;
+					((_NetTask.GetDatamatchYellRepPacket)rep).mYell = yells;
+				}
+				return true;
+			};
+			GameContext.instance.ChangeScene(GameContext.Scene.Ouen);
+			Assert.True(GameRun.RunUntil(() => GameStatic.instance.vsDataParam.result_GetYellHistoryRepPacket != null && !LevelLoader.exist()), "yell history");
+			GameRun.Tap(GameObject.Find("/button_rank01").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Ouenticket>() != null), "ticket");
+			GameRun.RunUntil(() => false, 0.3);
+			Assert.Single(Object.FindObjectsOfType(typeof(Ouenticket)));
+			Assert.Equal(2u, (uint)GameStatic.instance.vsDataParam.mDMatchYellSetting.mYellLen);
+		}
+	}
 }
