@@ -126,6 +126,7 @@ public class DatamatchTests
 	}
 
 	static int decksAnswered_;
+	static int programsAnswered_;
 
 	// A program of the data match's first group: its entries close and its race runs the hours ahead.
 	static _NetTask.DMatchProgram Program(uint id, ulong hours)
@@ -133,12 +134,14 @@ public class DatamatchTests
 		_NetTask.DMatchProgram program = new _NetTask.DMatchProgram();
 		program.mDMatchProgramID = id;
 		program.mGroup = 1;
+		program.mDMatchBlockID = 1;
 		program.mEntryTwrd = DOCMTimeUtil.UTCToSecNow() + hours * 3600;
 		program.mRaceTime = program.mEntryTwrd + 600;
 		return program;
 	}
 
-	// The owner's data match is open: the main menu gets its setting (one group of horse powers) and its
+	// The owner's data match is open: the main menu gets its setting (one group of horse powers, three deck
+	// resets a day for CP) and its
 	// program from the server, and the deck's reply holds the given decks.
 	static void OpenDataMatch(GameRun run, params _NetTask.DMatchDeck[] decks)
 	{
@@ -148,6 +151,7 @@ public class DatamatchTests
 			}
 			if (rep is _NetTask.GetDatamatchSettingRepPacket) {
 				((_NetTask.GetDatamatchSettingRepPacket)rep).mResetCountLimit = 3;
+				((_NetTask.GetDatamatchSettingRepPacket)rep).mResetDeckNeedCP = 100;
 				_NetTask.DMatchGroup group = new _NetTask.DMatchGroup();
 				group.mGroup = 1;
 				group.mHorsePowTo = 22;
@@ -155,6 +159,7 @@ public class DatamatchTests
 				((_NetTask.GetDatamatchSettingRepPacket)rep).mGroup = new _NetTask.DMatchGroup[] { group };
 			}
 			if (rep is _NetTask.GetDatamatchProgramRepPacket) {
+				programsAnswered_++;
 				((_NetTask.GetDatamatchProgramRepPacket)rep).mProgramLen = 2;
 				((_NetTask.GetDatamatchProgramRepPacket)rep).mProgram = new _NetTask.DMatchProgram[] { Program(2, 5), Program(1, 2) };
 			}
@@ -165,17 +170,23 @@ public class DatamatchTests
 			}
 			return true;
 		};
+		programsAnswered_ = 0;
 		run.ToMainMenu();
-		Assert.True(GameRun.RunUntil(() => GameStatic.instance.vsDataParam.MProgram.Count == 2), "program");
+		Assert.True(GameRun.RunUntil(() => programsAnswered_ == 1 && GameStatic.instance.vsDataParam.MProgram.Count == 2), "program");
 	}
 
-	// The choice scene, once it has shown the owner's points and decks, and its VS data race button.
-	static void TapVsDataRace()
+	// The choice scene, once it has shown the owner's points and decks.
+	static Scene_Choice ToChoice()
 	{
 		decksAnswered_ = 0;
 		GameContext.instance.ChangeScene(GameContext.Scene.VsChoice);
 		Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.VsChoice) && decksAnswered_ == 1 && !LevelLoader.exist()), "choice");
-		GameRun.Tap(GameRun.Find<Scene_Choice>().DataVsRace);
+		return GameRun.Find<Scene_Choice>();
+	}
+
+	static void TapVsDataRace()
+	{
+		GameRun.Tap(ToChoice().DataVsRace);
 	}
 
 	// With the data match open the main menu keeps its setting and its program, sorted by time.
@@ -251,6 +262,7 @@ public class DatamatchTests
 				}
 				return true;
 			};
+			GameStatic.instance.vsDataParam.result_GetYellHistoryRepPacket = null;
 			GameContext.instance.ChangeScene(GameContext.Scene.Ouen);
 			Assert.True(GameRun.RunUntil(() => GameStatic.instance.vsDataParam.result_GetYellHistoryRepPacket != null && !LevelLoader.exist()), "yell history");
 			GameRun.Tap(GameObject.Find("/button_rank01").GetComponent<UIButton>());
@@ -258,6 +270,33 @@ public class DatamatchTests
 			GameRun.RunUntil(() => false, 0.3);
 			Assert.Single(Object.FindObjectsOfType(typeof(Ouenticket)));
 			Assert.Equal(2u, (uint)GameStatic.instance.vsDataParam.mDMatchYellSetting.mYellLen);
+		}
+	}
+
+	// A deck reset for CP that the server refuses for too few races left ends in the game's error dialog,
+	// and the owner's decks are kept.
+	[Fact]
+	public void DeckResetRefusedByTheServerKeepsTheDeck()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.DMatchDeck deck = new _NetTask.DMatchDeck();
+			deck.mDMatchDeckID = 5;
+			deck.mBlockType = 1;
+			OpenDataMatch(run, deck);
+			Scene_Choice choice = ToChoice();
+			System.Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> open = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.ResetDatamatchDeckRepPacket) {
+					((_NetTask.ResetDatamatchDeckRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_CANNOT_RESET_DECK;
+				}
+				return open(req, rep);
+			};
+			GameStatic.instance.vsDataParam.MDeck[5] = new VsDataParam.DeckData();
+			GameRun.Tap(choice.buttonReset);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.Contains("残りレース数がたりない")), "refused");
+			Assert.True(GameStatic.instance.vsDataParam.MDeck.ContainsKey(5));
 		}
 	}
 }
