@@ -61,6 +61,11 @@ namespace UnityEngine
 			if (type == typeof(Collider)) {
 				type = typeof(BoxCollider);
 			}
+			// the script of a scene's root object: the placeholder stands for that object
+			Component live;
+			if (sSceneScripts.TryGetValue(type, out live) && !live.mDestroyed) {
+				return live;
+			}
 			Engine.sDefer++;
 			Component c;
 			try {

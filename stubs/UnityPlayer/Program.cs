@@ -79,6 +79,7 @@ public static class Program
 		{ "RaceBGMAudioManager", "BGMPrefabs", typeof(RaceBGMAudioManager.BGM) },	// a tune a BGM, indexed by it (Num counted too)
 		{ "Scene_DataMatch", "menus_", 4 },	// a menu and a panel a race type (TypeNum)
 		{ "Scene_DataMatch", "panels_", 4 },
+		{ "MatchHorseInfo", "abilityBars_", 6 },	// start, corner, box, compe, tenac, agility
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):

@@ -216,9 +216,10 @@ public class DatamatchTests
 	}
 
 	// The VS data race button with no deck of the owner's goes to entering horses.
-	static Scene_VsDataHorseEntry ToHorseEntry(GameRun run)
+	static Scene_VsDataHorseEntry ToHorseEntry(GameRun run, params _NetTask.HorseData[] horses)
 	{
 		OpenDataMatch(run);
+		GameContext.instance.mUserData.mHorseData = horses;
 		TapVsDataRace();
 		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_VsDataHorseEntry>() != null && !LevelLoader.exist()), "horse entry");
 		Engine.Step(1f / 30f);
@@ -297,6 +298,65 @@ public class DatamatchTests
 			GameRun.Find<CommonDialog>().OnClickButton1();
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.Contains("残りレース数がたりない")), "refused");
 			Assert.True(GameStatic.instance.vsDataParam.MDeck.ContainsKey(5));
+		}
+	}
+
+	// Picks the list's first horse, enters the deck under the name given, and says yes to registering it
+	// (the decks kept from a run before are let go).
+	static void EnterFirstHorse(Scene_VsDataHorseEntry entry)
+	{
+		GameStatic.instance.vsDataParam.MDeck.Clear();
+		GameRun.Tap(entry.VsDataHorseSelect_.horseList_.GetItem(0).gameObject.GetComponent<MatchHorseInfo>().button_);
+		GameRun.Tap(entry.entryBtn_);
+		GameRun.Tap(entry.deckNameButton);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>() != entry.nameDialog), "confirm");
+		GameRun.Find<CommonDialog>().OnClickButton1();
+	}
+
+	// A horse picked from the owner's list goes into the deck; the deck, named, is registered with the
+	// server, kept under the ID of its reply, and the dialog's button goes on to choosing its races.
+	[Fact]
+	public void HorseEntryRegistersTheDeck()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.HorseData horse = new _NetTask.HorseData();
+			horse.mUniqueID = 7;
+			horse.mName = "マイウマ";
+			Scene_VsDataHorseEntry entry = ToHorseEntry(run, horse);
+			_NetTask.RegistDatamatchDeckReqPacket sent = null;
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.RegistDatamatchDeckRepPacket) {
+					sent = (_NetTask.RegistDatamatchDeckReqPacket)req;
+					((_NetTask.RegistDatamatchDeckRepPacket)rep).mDMatchDeckID = 9;
+				}
+				return true;
+			};
+			EnterFirstHorse(entry);
+			Assert.Equal(new[] { horse }, entry.entryHorseList);
+			Assert.True(GameRun.RunUntil(() => GameStatic.instance.vsDataParam.MDeck.ContainsKey(9)), "deck");
+			Assert.Equal(7u, sent.mHorseID[0]);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.Contains("登録完了")), "registered");
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.VsSelect)), "race select");
+		}
+	}
+
+	// A deck whose horse the server finds too weak is refused with the game's warning and not kept.
+	[Fact]
+	public void HorseEntryOfTooWeakAHorseIsRefused()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_VsDataHorseEntry entry = ToHorseEntry(run, new _NetTask.HorseData());
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.RegistDatamatchDeckRepPacket) {
+					((_NetTask.RegistDatamatchDeckRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_TOO_LOW_HORSEPOW;
+					((_NetTask.RegistDatamatchDeckRepPacket)rep).mDMatchDeckID = 9;
+				}
+				return true;
+			};
+			EnterFirstHorse(entry);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.Contains("馬総合力が足りない")), "refused");
+			Assert.Empty(GameStatic.instance.vsDataParam.MDeck);
 		}
 	}
 }
