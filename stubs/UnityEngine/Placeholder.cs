@@ -1,7 +1,7 @@
 // Stands in for the Unity engine: what a scene or an asset file would hold. Not a Unity type; internal.
 // Scenes and prefabs can't be read here, so each serialized reference (public or [SerializeField]) of a
 // Component or GameObject type that a loaded scene's component leaves null gets a blank placeholder object (a
-// texture a blank texture),
+// texture or material a blank one),
 // and a placeholder object answers GetComponent with a blank component of the asked type. As Unity's
 // loading does, null serialized arrays and lists become empty (or as long as the player says the scene holds
 // them), strings "", serializable classes new.
@@ -151,8 +151,8 @@ namespace UnityEngine
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
 				return Serializable(type.GetGenericArguments()[0]) ? Activator.CreateInstance(type) : null;
 			}
-			if (typeof(Texture).IsAssignableFrom(type) && !type.IsAbstract) {
-				// a texture asset the scene names: blank, named as the reference
+			if ((typeof(Texture).IsAssignableFrom(type) && !type.IsAbstract) || type == typeof(Material)) {
+				// a texture or material asset the scene names: blank, named as the reference
 				Object texture = Resources.Blank(type);
 				texture.name = name;
 				return texture;

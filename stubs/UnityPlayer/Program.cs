@@ -80,6 +80,8 @@ public static class Program
 		{ "Scene_DataMatch", "menus_", 4 },	// a menu and a panel a race type (TypeNum)
 		{ "Scene_DataMatch", "panels_", 4 },
 		{ "MatchHorseInfo", "abilityBars_", 6 },	// start, corner, box, compe, tenac, agility
+		{ "Scene_RaseSelectVsData", "rank", 5 },	// a group's rank texture, as the horse entry's rank00..04
+		{ "Scene_RaseSelectVsData", "panels_", 3 },	// a panel a time of day: morning, noon, night (onClickDay 0..2)
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):

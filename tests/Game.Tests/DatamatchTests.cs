@@ -65,7 +65,11 @@ public class DatamatchTests
 		}
 	}
 
-	// The race program row of race 1 (this machine's table is empty) and a horse in training.
+	// The data match's helper ticket, that the race select names.
+	const int SuperTicket = 2475;
+
+	// The race program row of race 1 and the helper ticket's object row (this machine's tables are empty),
+	// and a horse in training.
 	static void RaceAndHorse()
 	{
 		MemoryStream races = new MemoryStream();
@@ -76,6 +80,11 @@ public class DatamatchTests
 			w.Write(0u);
 		}
 		GameContext.instance.mRaceParam.RaceProgramInit(races.ToArray());
+		MemoryStream objects = new MemoryStream();
+		w = new BinaryWriter(objects);
+		w.Write((uint)SuperTicket); w.Write((uint)ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM);
+		w.Write("チケット"); w.Write("text"); w.Write("icon"); w.Write(0); w.Write(0); w.Write(0); w.Write(0);
+		GameContext.instance.mObjectParam.ObjectInfoInit(objects.ToArray());
 		_NetTask.HorseData horse = new _NetTask.HorseData();
 		horse.mUniqueID = 7;
 		horse.mName = "マイウマ";
@@ -135,6 +144,7 @@ public class DatamatchTests
 		program.mDMatchProgramID = id;
 		program.mGroup = 1;
 		program.mDMatchBlockID = 1;
+		program.mRaceID = 1;
 		program.mEntryTwrd = DOCMTimeUtil.UTCToSecNow() + hours * 3600;
 		program.mRaceTime = program.mEntryTwrd + 600;
 		return program;
@@ -200,7 +210,8 @@ public class DatamatchTests
 		}
 	}
 
-	// The VS data race button asks for the owner's decks: a registered deck goes to choosing its race.
+	// The VS data race button asks for the owner's decks: a registered deck goes to choosing its races,
+	// which asks for the deck's horses.
 	[Fact]
 	public void VsDataRaceWithADeckGoesToTheRaceSelect()
 	{
@@ -208,10 +219,23 @@ public class DatamatchTests
 			_NetTask.DMatchDeck deck = new _NetTask.DMatchDeck();
 			deck.mDMatchDeckID = 5;
 			deck.mBlockType = 1;
+			deck.mGroup = 1;
+			deck.mHorseID0 = 7;
 			OpenDataMatch(run, deck);
+			RaceAndHorse();
+			_NetTask.HorseData horse = GameContext.instance.mCurrHorseData;
+			System.Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> open = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.GetDatamatchHorseDataRepPacket) {
+					((_NetTask.GetDatamatchHorseDataRepPacket)rep).mHorseData[0] = horse;
+				}
+				return open(req, rep);
+			};
 			TapVsDataRace();
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.VsSelect)), "race select");
 			Assert.True(GameStatic.instance.vsDataParam.MDeck.ContainsKey(5));
+			// the race select asks for the deck's horses and keeps them with the deck
+			Assert.True(GameRun.RunUntil(() => GameStatic.instance.vsDataParam.MDeck[5].mHorseData != null && GameStatic.instance.vsDataParam.MDeck[5].mHorseData[0].mUniqueID == 7), "deck's horses");
 		}
 	}
 
