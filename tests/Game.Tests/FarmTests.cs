@@ -125,26 +125,31 @@ public class FarmTests
 		return material;
 	}
 
-	// The mix horse select asks the server for the recipes; each group gets a banner and its recipes a panel.
+	// The mix horse select asks the server for the recipes; each group gets a banner and its recipes a panel,
+	// which opens the recipe's mix when the owner holds its materials.
 	[Fact]
 	public void MixHorseSelectShowsTheRecipes()
 	{
 		using (GameRun run = new GameRun()) {
 			run.ToMainMenu();
+			_NetTask.MixHorseReceipe lacking = Recipe(6, "タリナイ");
+			lacking.mFrame[0].mObjectType[0] = (ushort)_NetTask.OBJECT_TYPE.HORSE_COMBINE_05;
 			run.Server.Answer = (req, rep) => {
 				if (rep is _NetTask.GetMixHorseReceipeRepPacket) {
-					((_NetTask.GetMixHorseReceipeRepPacket)rep).mReceipeLen = 1;
-					((_NetTask.GetMixHorseReceipeRepPacket)rep).mReceipe = new _NetTask.MixHorseReceipe[] { Recipe(5, "ミックス") };
+					((_NetTask.GetMixHorseReceipeRepPacket)rep).mReceipeLen = 2;
+					((_NetTask.GetMixHorseReceipeRepPacket)rep).mReceipe = new _NetTask.MixHorseReceipe[] { Recipe(5, "ミックス"), lacking };
 				}
 				return true;
 			};
 			GameContext.instance.mUserData.mInventories = new _NetTask.ObjectData[] { Material(0, 1), Material(1, 1) };
 			GameContext.instance.ChangeScene(GameContext.Scene.MixHorseSelect);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<MixHorseSelect>() != null && GameRun.Find<MixHorseSelect>().MixTicketScroll.Count == 1), "recipes");
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MixHorseSelect>() != null && GameRun.Find<MixHorseSelect>().MixTicketScroll.Count == 2), "recipes");
 			MixHorseSelect select = GameRun.Find<MixHorseSelect>();
 			Assert.Equal("ミックス", select.MixHorseScroll.GetItem(0).gameObject.GetComponent<MixHorsePrefab>().horseNameText.text);
-			MixPanelPrefab panel = select.MixTicketScroll.GetItem(0).gameObject.GetComponent<MixPanelPrefab>();
+			// the recipes are listed last first; the one whose materials the owner lacks takes no tap
+			MixPanelPrefab panel = select.MixTicketScroll.GetItem(1).gameObject.GetComponent<MixPanelPrefab>();
 			Assert.Equal("30%", panel.ratioText.text);
+			Assert.False(select.MixTicketScroll.GetItem(0).gameObject.GetComponent<MixPanelPrefab>().button.Tap());
 			GameRun.Tap(panel.button);
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.MixHorse) && GameRun.Find<MixHorse>() != null), "mix horse");
 			Assert.Equal(5u, GameContext.instance.MixHorse.mMixHorseID);
