@@ -33,6 +33,16 @@ namespace UnityEngine
 			return go;
 		}
 
+		// The child of that name that a placeholder object stands for (the scene or prefab holds it): a blank one.
+		internal static GameObject Child(GameObject parent, string name)
+		{
+			GameObject go = new GameObject(name, parent.mScene);
+			go.mPlaceholder = true;
+			go.mDepth = Math.Max(parent.mDepth - 1, 0);
+			go.transform.SetParent(parent.transform, false);
+			return go;
+		}
+
 		// Fills the components of a freshly loaded scene's objects.
 		internal static void FillScene(IEnumerable<GameObject> roots)
 		{
@@ -71,6 +81,19 @@ namespace UnityEngine
 			try {
 				c = go.Attach(type);
 				Fill(c, go, go.mDepth);
+				int materials;
+				if (c is Renderer && sArrayLengths.TryGetValue("Renderer.materials", out materials)) {
+					// a scene's renderer holds as many blank materials as its mesh has parts
+					Material[] blank = new Material[materials];
+					for (int i = 0; i < materials; i++) {
+						blank[i] = new Material();
+					}
+					((Renderer)c).sharedMaterials = blank;
+				}
+				if (c is MeshCollider) {
+					// a prefab's mesh collider holds its mesh
+					((MeshCollider)c).sharedMesh = new Mesh { name = "" };
+				}
 			} finally {
 				Engine.sDefer--;
 			}

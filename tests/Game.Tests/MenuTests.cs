@@ -1,16 +1,424 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using UnityEngine;
 using Xunit;
+using _NetTask;
 
 // The main menu: the map with its facilities, the common menu over it and the scenes its buttons open.
 [Collection("Engine")]
-public class MenuTests
+public class MenuTests : IDisposable
 {
+	// The map keeps its facilities in statics from one main menu to the next, as the game does; each test
+	// drops them when it ends (as leaving for another owner's map does), so no later run sees them.
+	public void Dispose()
+	{
+		MapManagerScript.destroyFacilitys();
+	}
+
 	static Scene_CommonMenu ToCommonMenu(GameRun run)
 	{
 		run.ToMainMenu();
 		Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.CommonMenu) && Scene_CommonMenu.find() != null), "common menu");
 		Engine.Step(1f / 30f);
 		return Scene_CommonMenu.find();
+	}
+
+	// The owner's facilities as GetUserData gives them (with DP to spend), and the object table's rows of their
+	// types and of their next grade; then answers the other requests with the given answer, if any.
+	static void GiveFacilities(GameRun run, Func<PacketBase, PacketBase, bool> answer, params FacilityData[] facilities)
+	{
+		Assert.True(GameRun.RunUntil(() => GameContext.Exists()), "context");
+		MemoryStream objects = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(objects);
+		foreach (FacilityData f in facilities) {
+			for (int grade = 0; grade < 2; grade++) {
+				w.Write((uint)f.mType + (uint)grade);
+				w.Write((uint)ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY);
+				w.Write("Facility" + f.mType); w.Write("text"); w.Write("icon");
+				w.Write(0); w.Write(0); w.Write(0); w.Write(0);
+			}
+		}
+		GameContext.instance.mObjectParam.ObjectInfoInit(objects.ToArray());
+		run.Server.Answer = (req, rep) => {
+			GetUserDataRepPacket user = rep as GetUserDataRepPacket;
+			if (user != null) {
+				user.mUserData.mFacilitiesLen = (uint)facilities.Length;
+				user.mUserData.mFacilities = facilities;
+				user.mUserData.mGamePoint.mDP = 100000;
+				return true;
+			}
+			return answer == null || answer(req, rep);
+		};
+	}
+
+	static FacilityData Facility(uint id, OBJECT_TYPE type, int x, int y)
+	{
+		return new FacilityData { mFacID = id, mType = (ushort)type, mLevel = 1, mPosX = (sbyte)x, mPosY = (sbyte)y };
+	}
+
+	// The map builds the owner's facilities from the user data, a ring around the map's centre at a time.
+	[Fact]
+	public void MapBuildsTheOwnersFacilities()
+	{
+		using (GameRun run = new GameRun()) {
+			GiveFacilities(run, null, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 0), Facility(2, OBJECT_TYPE.TRAIN_DIRT_S, -30, 20));
+			ToCommonMenu(run);
+			MapManagerScript map = MapManagerScript.getInstance();
+			Assert.True(GameRun.RunUntil(() => map.getUnitObject(2) != null, 5), "far facility " + map.getCenterIndex().x + "," + map.getCenterIndex().y);
+			GameObject far = map.getUnitObject(2);
+			Assert.Equal("/UnitGroup", "/" + far.transform.parent.name);
+			Assert.Equal(-30, far.GetComponent<FacilityUI>().mFacilityData.mPosX);
+			Assert.NotNull(map.getUnitObject(1));
+		}
+	}
+
+	// Building from the shop: a facility bought there is placed on the map, and the placing panel's OK (its button
+	// calls the build script's isOKButton) sends the construction; the facility that the server answers with
+	// stands on the map and in the owner's data.
+	[Fact]
+	public void BuildingABoughtFacilitySendsTheConstruction()
+	{
+		using (GameRun run = new GameRun()) {
+			FacilityConstructionReqPacket sent = null;
+			GiveFacilities(run, (req, rep) => {
+				if (req is FacilityConstructionReqPacket) {
+					sent = (FacilityConstructionReqPacket)req;
+					((FacilityConstructionRepPacket)rep).mFacilityData = Facility(9, OBJECT_TYPE.TRAIN_POOL, sent.mPosX, sent.mPosY);
+				}
+				return true;
+			}, Facility(1, OBJECT_TYPE.TRAIN_POOL, 20, 20));
+			Scene_CommonMenu menu = ToCommonMenu(run);
+			GameRun.Tap(menu.buttonShop_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_Shop>() != null), "shop");
+			Engine.Step(1f / 30f);
+			ShoppingMenu pool = new ShoppingMenu();
+			pool.mShoppingMenuID = 104;
+			pool.mCategory = 1;
+			pool.mBuy.mObjectType = (ushort)OBJECT_TYPE.TRAIN_POOL;
+			pool.mBuy.mNum = 1;
+			pool.mPay.mObjectType = (ushort)OBJECT_TYPE.DP;
+			pool.mPay.mNum = 300;
+			GameContext.instance.mUserData.mShoppingMenu = new ShoppingMenu[] { pool };
+			GameRun.Find<Scene_Shop>().OnClickBuy(pool);
+			MapUnitBuildScript build = null;
+			Assert.True(GameRun.RunUntil(() => (build = GameRun.Find<MapUnitBuildScript>()) != null, 2), "placing");
+			Engine.Step(1f / 30f);
+			Engine.Step(1f / 30f);
+			build.isOKButton();
+			MapManagerScript map = MapManagerScript.getInstance();
+			Assert.True(GameRun.RunUntil(() => map.getUnitObject(9) != null, 5), "built");
+			Assert.Equal(104u, sent.mShoppingMenuID);
+			Assert.Equal(0u, sent.mLevelUpFacID);
+			Assert.Equal(2, GameContext.instance.mUserData.mFacilities.Length);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MapUnitBuildScript>() == null, 3), "ends");
+		}
+	}
+
+	static FacilityUI ToFacility(GameRun run, uint id)
+	{
+		ToCommonMenu(run);
+		MapManagerScript map = MapManagerScript.getInstance();
+		Assert.True(GameRun.RunUntil(() => map.getUnitObject((int)id) != null, 5), "facility");
+		Engine.Step(1f / 30f);
+		return map.getUnitObject((int)id).GetComponent<FacilityUI>();
+	}
+
+	// The facility's grade-up: its panel's right button, the confirm dialog's OK, the grade-up panel's OK (its
+	// button calls the map's isOKButton); the construction request names the facility and the server's answer
+	// is the owner's facility now.
+	[Fact]
+	public void GradeUpSendsTheConstructionAndTakesTheAnswer()
+	{
+		using (GameRun run = new GameRun()) {
+			FacilityConstructionReqPacket sent = null;
+			GiveFacilities(run, (req, rep) => {
+				if (req is FacilityConstructionReqPacket) {
+					sent = (FacilityConstructionReqPacket)req;
+					((FacilityConstructionRepPacket)rep).mFacilityData = Facility(sent.mLevelUpFacID, OBJECT_TYPE.TRAIN_POOL, sent.mPosX, sent.mPosY);
+					((FacilityConstructionRepPacket)rep).mFacilityData.mLevel = 2;
+				}
+				return true;
+			}, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 0));
+			FacilityUI facility = ToFacility(run, 1);
+			facility.setTapAction(FacilityUI.UNIT_ACTION_TYPE.UAT_GRADEUP, FacilityUI.UNIT_ACTION_TYPE.BUTTON_R);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null, 2), "confirm");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MapUnitGradeUpScript>() != null, 2), "grade-up");
+			Engine.Step(1f / 30f);
+			Engine.Step(1f / 30f);
+			MapManagerScript.getInstance().isOKButton();
+			Assert.True(GameRun.RunUntil(() => sent != null && GameContext.instance.mUserData.mFacilities[0].mLevel == 2, 5), "sent");
+			Assert.Equal(1u, sent.mLevelUpFacID);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MapUnitGradeUpScript>() == null, 5), "ends");
+		}
+	}
+
+	// The facility's details: its panel's left button opens the facility popup with the facility's name, grade
+	// and text; the popup's close ends it and the facility waits for taps again.
+	[Fact]
+	public void FacilityPopupShowsTheFacilityAndCloses()
+	{
+		using (GameRun run = new GameRun()) {
+			GiveFacilities(run, null, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 0));
+			FacilityUI facility = ToFacility(run, 1);
+			MainMenuFacilityPopup popup = MapManagerScript.getInstance().mMainFacilityPopupPrefab.GetComponent<MainMenuFacilityPopup>();
+			Assert.False(popup.gameObject.activeSelf);
+			facility.setTapAction(FacilityUI.UNIT_ACTION_TYPE.UAT_GRADEUP, FacilityUI.UNIT_ACTION_TYPE.BUTTON_L);
+			Assert.True(GameRun.RunUntil(() => popup.gameObject.activeSelf && popup.name_.Text == "Facility81", 2), "popup");
+			Assert.EndsWith("1", popup.level_.Text);
+			Assert.Equal("text", popup.comment_.Text);
+			GameRun.Tap(popup.close_);
+			Assert.True(GameRun.RunUntil(() => !popup.gameObject.activeSelf && GameRun.Find<MapUnitKWSKScript>() == null && facility.mIsWaitMode, 2), "closed");
+		}
+	}
+
+	// A grade-up that the owner's DP doesn't cover is refused (its dialog's row is not in this dialog table, so
+	// none shows) and nothing is sent; one that the server refuses shows the server's error and the facility
+	// keeps its grade.
+	[Fact]
+	public void GradeUpIsRefusedWithoutDPAndUndoneOnAServerError()
+	{
+		using (GameRun run = new GameRun()) {
+			int sent = 0;
+			GiveFacilities(run, (req, rep) => {
+				if (req is FacilityConstructionReqPacket) {
+					sent++;
+					((FacilityConstructionRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_RESULT_NG_DP_NOT_ENOUGH;
+				}
+				return true;
+			}, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 0));
+			FacilityUI facility = ToFacility(run, 1);
+			GameContext.instance.mUserData.mGamePoint.mDP = 0;
+			facility.setTapAction(FacilityUI.UNIT_ACTION_TYPE.UAT_GRADEUP, FacilityUI.UNIT_ACTION_TYPE.BUTTON_R);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null, 2), "confirm");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => facility.mIsWaitMode, 2), "back to waiting");
+			Assert.Equal(0, sent);
+			Assert.Null(GameRun.Find<MapUnitGradeUpScript>());
+
+			GameContext.instance.mUserData.mGamePoint.mDP = 100000;
+			facility.setTapAction(FacilityUI.UNIT_ACTION_TYPE.UAT_GRADEUP, FacilityUI.UNIT_ACTION_TYPE.BUTTON_R);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null, 2), "confirm again");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MapUnitGradeUpScript>() != null, 2), "grade-up");
+			Engine.Step(1f / 30f);
+			Engine.Step(1f / 30f);
+			MapManagerScript.getInstance().isOKButton();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().title_.Text.Contains("サーバーエラー"), 5), "server error");
+			Assert.Equal(1, sent);
+			Assert.True(GameRun.RunUntil(() => facility.mFacilityData.mLevel == 1, 1), "grade kept");
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MapUnitGradeUpScript>() == null, 2), "ends");
+		}
+	}
+
+	// The menu panel's move button starts the facilities' mover; a touch on the map picks the facility there
+	// (the stand-in's camera, not placed as the scene places it, sees every touch at cell 1,0: the facility at
+	// 0,1 covers it), a second sets it down; then the decide button.
+	static void MoveFacilityOne(GameRun run, Func<PacketBase, PacketBase, bool> answer)
+	{
+		GiveFacilities(run, answer, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 1), Facility(2, OBJECT_TYPE.TRAIN_DIRT_S, 20, 20));
+		ToFacility(run, 1);
+		CommonMenuPanel panel = OpenMenuPanel(Scene_CommonMenu.find());
+		GameRun.Tap(panel.buttonMove_);
+		MapUnitReplaceScript mover = null;
+		Assert.True(GameRun.RunUntil(() => (mover = GameRun.Find<MapUnitReplaceScript>()) != null, 2), "mover");
+		Engine.Step(1f / 30f);
+		UIStateToggleBtn map = MapManagerScript.getInstance().MapCollision.GetComponent<UIStateToggleBtn>();
+		GameRun.Tap(map);
+		Assert.True(GameRun.RunUntil(() => MainMenuCamera.instance_.mode_ == MainMenuCamera.CameraMode.FacilityMove, 1), "picked");
+		Assert.Equal(1, mover.mCollisionHitIndex);
+		GameRun.Tap(map);
+		Assert.True(GameRun.RunUntil(() => MainMenuCamera.instance_.mode_ == MainMenuCamera.CameraMode.Main && !MainMenuMover.exist(), 2), "set down");
+		GameRun.Tap(mover.ok_);
+	}
+
+	// The move is sent and the server's answer is the owner's facility now.
+	[Fact]
+	public void MoveSendsTheFacilityAndTakesTheAnswer()
+	{
+		using (GameRun run = new GameRun()) {
+			MoveFacilityReqPacket sent = null;
+			MoveFacilityOne(run, (req, rep) => {
+				if (req is MoveFacilityReqPacket) {
+					sent = (MoveFacilityReqPacket)req;
+					((MoveFacilityRepPacket)rep).mFacility = Facility(sent.mFacID, OBJECT_TYPE.TRAIN_POOL, 5, 6);
+				}
+				return true;
+			});
+			Assert.True(GameRun.RunUntil(() => sent != null && GameContext.instance.mUserData.mFacilities[0].mPosX == 5, 5), "sent");
+			Assert.Equal(1, (int)sent.mFacID);
+			Assert.Equal(1, (int)sent.mPosY);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MapUnitReplaceScript>() == null, 3), "ends");
+		}
+	}
+
+	// A move that the server refuses shows its message, the mover ends and the facility keeps its place.
+	[Fact]
+	public void MoveRefusedByTheServerShowsItAndEnds()
+	{
+		using (GameRun run = new GameRun()) {
+			MoveFacilityOne(run, (req, rep) => {
+				if (rep is MoveFacilityRepPacket) {
+					((MoveFacilityRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_RESULT_NG_USER_ID_NOT_FOUND;
+				}
+				return true;
+			});
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.StartsWith("ダメ"), 5), "refused");
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MapUnitReplaceScript>() == null, 3), "ends");
+			Assert.Equal(1, (int)GameContext.instance.mUserData.mFacilities[0].mPosY);
+		}
+	}
+
+	static CommonMenuPanel OpenMenuPanel(Scene_CommonMenu menu)
+	{
+		GameRun.Tap(menu.buttonMenuPanel_);
+		CommonMenuPanel panel = null;
+		Assert.True(GameRun.RunUntil(() => (panel = GameRun.Find<CommonMenuPanel>()) != null, 2), "panel");
+		// its buttons take their handlers when its opening animation (0.3 s) ends
+		GameRun.RunUntil(() => false, 0.5);
+		return panel;
+	}
+
+	// The menu button opens the menu panel; its depot button opens the item list over the menu and folds the panel.
+	[Fact]
+	public void MenuPanelsDepotButtonOpensTheItems()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_CommonMenu menu = ToCommonMenu(run);
+			CommonMenuPanel panel = OpenMenuPanel(menu);
+			GameRun.Tap(panel.buttonDepo_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Item), 3), "items");
+			Assert.False(panel.gameObject.activeSelf);
+			Assert.True(GameRun.Loaded(GameContext.Scene.Main));
+		}
+	}
+
+	// The ranking opens only for an owner who built the memorial (the ranking centre); without it the panel warns.
+	[Fact]
+	public void RankingNeedsTheMemorial()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_CommonMenu menu = ToCommonMenu(run);
+			CommonMenuPanel panel = OpenMenuPanel(menu);
+			GameRun.Tap(panel.buttonRanking_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null, 2), "warning");
+			Assert.Contains("WarnDisableRanking", GameRun.Find<CommonDialog>().text_.Text);
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.Equal(GameContext.Scene.Main, GameContext.instance.mCurrentScene);
+		}
+		using (GameRun run = new GameRun()) {
+			GiveFacilities(run, null, Facility(1, OBJECT_TYPE.OBJECT_RANKING_CENTER, 0, 0));
+			Scene_CommonMenu menu = ToCommonMenu(run);
+			CommonMenuPanel panel = OpenMenuPanel(menu);
+			GameRun.Tap(panel.buttonRanking_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Ranking), 3), "ranking");
+		}
+	}
+
+	// The banners: the scroll reads the event server's list (a listener on this machine stands for the event
+	// server, whose address the build holds), shows the first by its order, and its button opens the banner's
+	// page: a shop banner the shop.
+	[Fact]
+	public void BannerFromTheEventServerOpensItsPage()
+	{
+		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		int port = ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		using (HttpListener events = new HttpListener())
+		using (GameRun run = new GameRun()) {
+			events.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			events.Start();
+			new Thread(() => {
+				try {
+					while (true) {
+						HttpListenerContext c = events.GetContext();
+						byte[] body = Encoding.ASCII.GetBytes("type=20 id=3 ord=2\ntype=10 id=4 ord=1\n");
+						c.Response.StatusCode = c.Request.Url.AbsolutePath.EndsWith("doc_banner_fetch.php") ? 200 : 404;
+						c.Response.OutputStream.Write(body, 0, c.Response.StatusCode == 200 ? body.Length : 0);
+						c.Response.Close();
+					}
+				} catch (Exception) {
+				}
+			}) { IsBackground = true }.Start();
+			// the server records each achievement asked for (the new owner's rank and grade), so the menu goes on
+			int[] achieved = new int[34];
+			run.Server.Answer = (req, rep) => {
+				if (req is AchievementReqPacket) {
+					int id = (int)((AchievementReqPacket)req).mAchievementID;
+					achieved[id / 32] |= 1 << (id % 32);
+					achieved.CopyTo(((AchievementRepPacket)rep).mAchievementFlag, 0);
+				}
+				return true;
+			};
+			Assert.True(GameRun.RunUntil(() => GameContext.Exists()), "context");
+			GameContext.instance.mEventServerURL = "http://127.0.0.1:" + port + "/";
+			ToCommonMenu(run);
+			BannerScroll banner = null;
+			Assert.True(GameRun.RunUntil(() => (banner = GameRun.Find<BannerScroll>()) != null && banner.GetIsBannerLoadComp(), 5), "banners");
+			Assert.True(banner.left_.activeSelf);
+			GameRun.Tap(banner.bannerButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Shop), 3), "shop");
+		}
+	}
+
+	// The system messages: the main menu fetches the body of each message that the user data lists and shows it
+	// on a sheet; its OK closes it and the message is read (its header cleared).
+	[Fact]
+	public void SystemMessageShowsOnASheetAndIsRead()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				if (rep is GetUserDataRepPacket) {
+					UserData user = ((GetUserDataRepPacket)rep).mUserData;
+					user.mMessageHeadersLen = 1;
+					user.mMessageHeaders = new MessageHeader[] { new MessageHeader { mMessageID = 42, mMessageType = MESSAGE_TYPE.MESSAGE_TYPE_SYSTEM_DEFAULT, mSubject = "Notice" } };
+				} else if (rep is GetMessageBodyRepPacket && ((GetMessageBodyReqPacket)req).mMessageID == 42) {
+					MessageBody body = ((GetMessageBodyRepPacket)rep).mMessageBody;
+					body.mHeader.mMessageID = 42;
+					body.mHeader.mSubject = "Notice";
+					body.mBody = "<TEXT>The stable opens</TEXT>";
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			CampaignCommon sheet = null;
+			Assert.True(GameRun.RunUntil(() => (sheet = GameRun.Find<CampaignCommon>()) != null && sheet.title_.Text == "Notice"), "sheet");
+			Assert.Equal("The stable opens", sheet.comment_.Text);
+			Engine.Step(1f / 30f);
+			GameRun.Tap(sheet.button_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CampaignCommon>() == null, 2), "closed");
+			Assert.True(GameRun.RunUntil(() => GameContext.instance.mUserData.mMessageHeaders[0].mMessageID == 0, 2), "read");
+		}
+	}
+
+	// The login bonus: a daily login whose reward waits opens the stamp sheet, which stamps the day, gives the
+	// reward and takes it as received; its OK closes the sheet and the menu goes on.
+	[Fact]
+	public void LoginBonusIsStampedAndReceived()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				if (rep is GetUserDataRepPacket) {
+					DailyLoginData login = ((GetUserDataRepPacket)rep).mUserData.mDailyLoginData[0];
+					login.mReceiveReward = 1;
+					login.mContinuousNum = 2;
+					login.mTitle = "Login bonus";
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			CampaignStamp stamp = null;
+			Assert.True(GameRun.RunUntil(() => (stamp = GameRun.Find<CampaignStamp>()) != null && stamp.title_.Text == "Login bonus"), "stamp sheet");
+			Assert.True(GameRun.RunUntil(() => GameContext.instance.mUserData.mDailyLoginData[0].mReceiveReward == 0 && stamp.button_.gameObject.activeSelf, 5), "received");
+			GameRun.Tap(stamp.button_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CampaignStamp>() == null, 2), "closed");
+		}
 	}
 
 	[Fact]
