@@ -175,9 +175,13 @@ namespace UnityEngine
 				return Serializable(type.GetGenericArguments()[0]) ? Activator.CreateInstance(type) : null;
 			}
 			if ((typeof(Texture).IsAssignableFrom(type) && !type.IsAbstract) || type == typeof(Material)) {
-				// a texture or material asset the scene names: blank, named as the reference
+				// a texture or material asset the scene names: blank, named as the reference (a material drawing a
+				// blank texture of that name)
 				Object texture = Resources.Blank(type);
 				texture.name = name;
+				if (texture is Material) {
+					((Material)texture).mainTexture = (Texture)Make(typeof(Texture2D), name, owner, depth);
+				}
 				return texture;
 			}
 			bool component = typeof(Component).IsAssignableFrom(type);

@@ -106,6 +106,37 @@ public class DatamatchTests
 		return info;
 	}
 
+	// A rival's ticket in the data match asks for the race's data with the rival's ghost, and the reply
+	// starts the race against it.
+	[Fact]
+	public void DataMatchTicketStartsTheRaceAgainstTheRival()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			RaceAndHorse();
+			_NetTask.FetchRaceInitDataReqPacket sent = null;
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.FetchVsUsersRepPacket) {
+					((_NetTask.FetchVsUsersRepPacket)rep).mMatchInfoLen = 1;
+					((_NetTask.FetchVsUsersRepPacket)rep).mMatchInfo = new _NetTask.MatchInfo[] { Rival() };
+				}
+				if (req is _NetTask.FetchRaceInitDataReqPacket) {
+					sent = (_NetTask.FetchRaceInitDataReqPacket)req;
+				}
+				return true;
+			};
+			GameContext.instance.ChangeScene(GameContext.Scene.DataMatch);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<TicketDataMatch>() != null), "ticket");
+			TicketDataMatch ticket = GameRun.Find<TicketDataMatch>();
+			Assert.Equal("ライバル", ticket.horseName_.Text);
+			Engine.Step(1f / 30f);
+			GameRun.Tap(ticket.selectButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.RaceMain)), "race");
+			Assert.Equal(55ul, sent.mVsGhostID);
+			Assert.True(GameContext.instance.mIsVSGhostMatch);
+		}
+	}
+
 	// The data match asks the server for its horse's rivals and sorts their races into the race types'
 	// menus: a normal race and a limited special one here, the other two types' menus hidden.
 	[Fact]
