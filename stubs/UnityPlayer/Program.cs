@@ -59,6 +59,7 @@ public static class Program
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
 	// length. Each slot gets a blank placeholder.
 	static readonly object[,] sSceneArrays = {
+		{ "MainMenuQuestMenu", "QuestIconPrefabs", 7 },	// one a quest type up to QUEST_TYPE_NORMAL_6, as createQuestIcon clamps it
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):

@@ -40,14 +40,14 @@ public class GuideTests
 	// The server as the guide's jobs need it: the user's quests in the user data, and each owner rank reward that
 	// the main menu claims kept as taken in the achievement flags (else the menu asks again and never goes on to
 	// its quests); then the test's own answer, if any.
-	static void Serve(GameRun run, QUEST_ID[] quests, System.Func<PacketBase, PacketBase, bool> answer = null)
+	static void Serve(GameRun run, QuestData[] quests, System.Func<PacketBase, PacketBase, bool> answer = null)
 	{
 		int[] flags = new int[34];
 		run.Server.Answer = (req, rep) => {
 			GetUserDataRepPacket user = rep as GetUserDataRepPacket;
 			if (user != null) {
 				user.mUserData.mQuestDataLen = (uint)quests.Length;
-				user.mUserData.mQuestData = System.Array.ConvertAll(quests, id => new QuestData { mQuestID = id });
+				user.mUserData.mQuestData = quests;
 			}
 			AchievementRepPacket achieved = rep as AchievementRepPacket;
 			if (achieved != null) {
@@ -64,11 +64,96 @@ public class GuideTests
 	{
 		using (GameRun run = new GameRun()) {
 			GiveQuestInfo(QUEST_ID.QUEST_TUTORIAL_01, QUEST_TYPE.QUEST_TYPE_TUTORIAL, "QUEST_TUTORIAL_01");
-			Serve(run, new QUEST_ID[] { QUEST_ID.QUEST_TUTORIAL_01 });
+			Serve(run, new QuestData[] { new QuestData { mQuestID = QUEST_ID.QUEST_TUTORIAL_01 } });
 			run.ToMainMenu();
 			Assert.True(GameRun.RunUntil(() => QuestMng.exist() && QuestMng.instance.isInvokeTutorial()));
 			Assert.Equal(QUEST_ID.QUEST_TUTORIAL_01, QuestMng.instance.getInvokedTutorial());
 			Assert.Equal(QUEST_ID.QUEST_TUTORIAL_01, QuestMng.instance.mQuestSeq[QUEST_ID.QUEST_TUTORIAL_01].GetComponent<QuestBase>().questID_);
+		}
+	}
+
+	// A quest's prefab as the game's assets hold it, given as the asset Quest/<name>: its script and its PlayMaker
+	// FSM, whose states the script runs through ActionProxy; each state: its name, then its transitions "event>state".
+	static void GiveQuestPrefab<T>(string name, params string[][] states) where T : QuestBase
+	{
+		GameObject prefab = new GameObject(name, -1);
+		prefab.AddComponent<T>();
+		PlayMakerFSM fsm = prefab.AddComponent<PlayMakerFSM>();
+		fsm.Fsm.States = System.Array.ConvertAll(states, state => new FsmState(state[0],
+			new FsmStateAction[] { new ActionProxy { componentName_ = typeof(T).Name } },
+			System.Array.ConvertAll(state[1..], t => new FsmTransition(t.Split('>')[0], t.Split('>')[1]))));
+		fsm.Fsm.StartState = states[0][0];
+		Resources.sLoaded["UnityEngine.Object:Quest/" + name] = prefab;
+	}
+
+	// The quest of the menu's first button, its prefab run by its FSM: its first comment, the check of its clear,
+	// the finish proceeded on the server, the reward, and its end; or the error.
+	static PlayMakerFSM StartClearedQuest(GameRun run, System.Func<PacketBase, PacketBase, bool> answer)
+	{
+		GiveQuestInfo(QUEST_ID.QUEST_NORMAL_100, QUEST_TYPE.QUEST_TYPE_NORMAL_0, "QUEST_NORMAL");
+		GiveQuestPrefab<QUEST_NORMAL>("QUEST_NORMAL",
+			new string[] { "comment_00", "ok>QuestCheck" },
+			new string[] { "QuestCheck", "ok>ProceedQuest", "not_yet>ExitSequence" },
+			new string[] { "ProceedQuest", "ok>ReceiveReward", "error>Error" },
+			new string[] { "ReceiveReward", "ok>RemoveSequence" },
+			new string[] { "RemoveSequence" },
+			new string[] { "ExitSequence" },
+			new string[] { "Error" });
+		Serve(run, new QuestData[] { new QuestData { mQuestID = QUEST_ID.QUEST_NORMAL_100, mCleared = 1 } }, answer);
+		run.ToMainMenu();
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<MainMenuQuestMenu>() != null));
+		MainMenuQuestMenu menu = GameRun.Find<MainMenuQuestMenu>();
+		Assert.True(GameRun.RunUntil(() => menu.scroll_.Count == 1));
+		MainMenuQuestItem item = menu.scroll_.GetItem(0).gameObject.GetComponent<MainMenuQuestItem>();
+		Assert.Equal(QUEST_ID.QUEST_NORMAL_100, item.questID_);
+		Engine.Step(1f / 30f);
+		GameRun.Tap(item.button_);
+		Assert.True(QuestMng.instance.isInvokeQuest());
+		GameObject quest = QuestMng.instance.mQuestSeq[QUEST_ID.QUEST_NORMAL_100];
+		Assert.Equal(QUEST_ID.QUEST_NORMAL_100, quest.GetComponent<QUEST_NORMAL>().questID_);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+		CommonDialog dialog = GameRun.Find<CommonDialog>();
+		Assert.Equal("QUEST_NORMAL_100", dialog.title_.Text);
+		dialog.OnClickButton1();
+		return quest.GetComponent<PlayMakerFSM>();
+	}
+
+	[Fact]
+	public void QuestFromTheMenuIsFinishedOnTheServerAndEnds()
+	{
+		using (GameRun run = new GameRun()) {
+			QUEST_PROCEEDING? asked = null;
+			PlayMakerFSM fsm = StartClearedQuest(run, (req, rep) => {
+				ProceedQuestRepPacket proceed = rep as ProceedQuestRepPacket;
+				if (proceed != null) {
+					asked = ((ProceedQuestReqPacket)req).mProceeding;
+					proceed.mQuestDataLen = 1;
+					proceed.mQuestData = new QuestData[] { new QuestData { mQuestID = QUEST_ID.QUEST_NORMAL_101 } };
+				}
+				return true;
+			});
+			Assert.True(GameRun.RunUntil(() => fsm == null));
+			Assert.Equal(QUEST_PROCEEDING.QUEST_PROCEEDING_FINISH, asked);
+			Assert.False(QuestMng.instance.isInvokeQuest());
+			Assert.Equal(new QUEST_ID[] { QUEST_ID.QUEST_NORMAL_101 }, QuestMng.instance.m_questID);
+		}
+	}
+
+	[Fact]
+	public void QuestFinishRefusedByTheServerEndsInTheNetworkErrorAndTheReboot()
+	{
+		using (GameRun run = new GameRun()) {
+			PlayMakerFSM fsm = StartClearedQuest(run, (req, rep) => {
+				if (rep is ProceedQuestRepPacket) {
+					((ProceedQuestRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_RESULT_NG_ALREADY_QUEST_COMPLETED;
+				}
+				return true;
+			});
+			Assert.True(GameRun.RunUntil(() => fsm.ActiveStateName == "Error"));
+			CommonDialog dialog = GameRun.Find<CommonDialog>();
+			Assert.Equal("ネットワークエラー", dialog.title_.Text);
+			dialog.OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Boot)));
 		}
 	}
 
