@@ -251,6 +251,60 @@ public class GuideTests
 		}
 	}
 
+	// The item table that the game reads from its data file ObjectInfoData: one object of the test, given before
+	// the game starts.
+	static void GiveObjectInfo(OBJECT_TYPE type, ObjectParam.OBJECT_CATEGORY category, string name)
+	{
+		MemoryStream ms = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(ms);
+		w.Write((uint)type);
+		w.Write((uint)category);
+		w.Write(name);
+		w.Write("");
+		w.Write("");
+		for (int i = 0; i < 4; i++) {
+			w.Write(0);
+		}
+		Resources.sLoaded["UnityEngine.TextAsset:ObjectInfoData"] = new TextAsset(ms.ToArray());
+	}
+
+	[Fact]
+	public void DailyMissionListFromTheServerIsShownAndAClearedMissionsRewardReceived()
+	{
+		using (GameRun run = new GameRun()) {
+			GiveObjectInfo(OBJECT_TYPE.OBJ_TYPE_CP, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_POINT, "CP");
+			uint? received = null;
+			Serve(run, new QuestData[0], (req, rep) => {
+				GetMissionInfoRepPacket missions = rep as GetMissionInfoRepPacket;
+				if (missions != null) {
+					MissionInfo cleared = new MissionInfo { mMissionTitle = "毎日レース", mMissionString = "レースに出よう" };
+					cleared.mMissionCore.mMissionID = 7;
+					cleared.mMissionCore.mFlags = 1 | 4;	// open and cleared, its reward not yet taken
+					cleared.mReward[0].mObjectType = (ushort)OBJECT_TYPE.OBJ_TYPE_CP;
+					cleared.mReward[0].mNum = 100;
+					missions.mMissionInfosLen = 1;
+					missions.mMissionInfos = new MissionInfo[] { cleared };
+				}
+				if (req is ReceiveMissionRewardReqPacket) {
+					received = ((ReceiveMissionRewardReqPacket)req).mMissionID;
+				}
+				return true;
+			});
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => GameContext.instance.mMissionInfo[0] != null && GameContext.instance.mMissionInfo[0].mMissionCore.mMissionID == 7));
+			AchieveCommon achieve = Open<AchieveCommon>(GameContext.Scene.Achievement);
+			Assert.True(GameRun.RunUntil(() => !LevelLoader.exist()));
+			Engine.Step(1f / 30f);
+			GameRun.Tap(achieve.m_ButtonDailyMission);
+			DailyMission list = achieve.m_ObjDailyMissionScene.GetComponent<DailyMission>();	// as the scene's mission panel holds it
+			Assert.True(GameRun.RunUntil(() => list.scroll_.Count == 1));
+			DailyMissionEntry entry = list.scroll_.GetItem(0).gameObject.GetComponent<DailyMissionEntry>();
+			Assert.Equal("レースに出よう", entry.comment_.Text);
+			GameRun.Tap(entry.transform.Find("buttonPrefab_(Clone)").GetComponent<UIButton>());	// the receive button
+			Assert.True(GameRun.RunUntil(() => received == 7));
+		}
+	}
+
 	[Fact]
 	public void DailyMissionRewardIsReceivedFromTheServerAndItsDialogFinishes()
 	{
