@@ -306,6 +306,56 @@ public class GuideTests
 	}
 
 	[Fact]
+	public void EventNoticeRunsOverTheMainMenuOnceARegionIsReachedAndItsBannersAreIn()
+	{
+		using (GameRun run = new GameRun())
+		using (System.Net.HttpListener banners = new System.Net.HttpListener()) {
+			// the event server's banner list (its images are not there)
+			int port = new System.Random().Next(20000, 30000);
+			banners.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			banners.Start();
+			System.Threading.Tasks.Task.Run(() => {
+				while (banners.IsListening) {
+					System.Net.HttpListenerContext c;
+					try { c = banners.GetContext(); } catch (System.Net.HttpListenerException) { return; }
+					byte[] body = System.Text.Encoding.UTF8.GetBytes(c.Request.Url.AbsolutePath.EndsWith("doc_banner_fetch.php") ? "type=0 id=1 ord=0 url=event\n" : "");
+					c.Response.StatusCode = body.Length > 0 ? 200 : 404;
+					c.Response.OutputStream.Write(body, 0, body.Length);
+					c.Response.Close();
+				}
+			});
+			// the event: 500 km run, the region ending at 300 reached and not yet rewarded, the next one ends at 1000
+			Serve(run, new QuestData[0], (req, rep) => {
+				if (rep is GetEventOverAllPointRepPacket) {
+					((GetEventOverAllPointRepPacket)rep).mEventID = 3;
+					((GetEventOverAllPointRepPacket)rep).mOverAllPoint = 500;
+				}
+				if (rep is GetEventOverAllInfoRepPacket) {
+					((GetEventOverAllInfoRepPacket)rep).mOverAllRewardDataLen = 1;
+					((GetEventOverAllInfoRepPacket)rep).mOverAllRewardData = new EventOverAllRewardData[] { new EventOverAllRewardData { mOverAllRewardPoint = 800 } };
+				}
+				if (rep is GetEventOverAllRegionPointRepPacket) {
+					((GetEventOverAllRegionPointRepPacket)rep).EventOverAllRegionRewardDataLen = 2;
+					((GetEventOverAllRegionPointRepPacket)rep).mRegionRewardData = new EventOverAllRegionRewardData[] {
+						new EventOverAllRegionRewardData { mRegionId = 1, mRegionName = "札幌", mRankU = 300 },
+						new EventOverAllRegionRewardData { mRegionId = 2, mRegionName = "東京", mRankL = 300, mRankU = 1000 } };
+				}
+				return true;
+			});
+			GameStatic.setPrefBool(GameStatic.PrefKey.ClubTutorial, true);	// the club tutorial was seen: the notice may run
+			run.ToMainMenu();
+			GameContext.instance.mEventServerURL = "http://127.0.0.1:" + port + "/";
+			Scene_MainMenu menu = GameRun.Find<Scene_MainMenu>();
+			EventOverAllNotice notice = menu.eventOverAllNotice_.GetComponent<EventOverAllNotice>();	// as the scene holds it
+			Assert.True(GameRun.RunUntil(() => menu.eventOverAllNotice_.activeSelf));
+			Assert.Equal("次の東京突破報酬まで", notice.textEventOverAllPoint.Text);
+			Assert.EndsWith("300km", notice.textEventOverAllNextRewardPointDiff.Text);	// to the reward at 800
+			Assert.True(GameRun.RunUntil(() => notice.GeIsMoveEnd()));
+			Assert.False(menu.eventOverAllNotice_.activeSelf);
+		}
+	}
+
+	[Fact]
 	public void DailyMissionRewardIsReceivedFromTheServerAndItsDialogFinishes()
 	{
 		using (GameRun run = new GameRun()) {
