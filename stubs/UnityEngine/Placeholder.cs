@@ -1,6 +1,7 @@
 // Stands in for the Unity engine: what a scene or an asset file would hold. Not a Unity type; internal.
 // Scenes and prefabs can't be read here, so each serialized reference (public or [SerializeField]) of a
-// Component or GameObject type that a loaded scene's component leaves null gets a blank placeholder object,
+// Component or GameObject type that a loaded scene's component leaves null gets a blank placeholder object (a
+// texture a blank texture),
 // and a placeholder object answers GetComponent with a blank component of the asked type. As Unity's
 // loading does, null serialized arrays and lists become empty (or as long as the player says the scene holds
 // them), strings "", serializable classes new.
@@ -29,6 +30,16 @@ namespace UnityEngine
 			GameObject go = new GameObject(name, -1);
 			go.mPlaceholder = true;
 			go.mDepth = SceneDepth;
+			return go;
+		}
+
+		// The child of that name that a placeholder object stands for (the scene or prefab holds it): a blank one.
+		internal static GameObject Child(GameObject parent, string name)
+		{
+			GameObject go = new GameObject(name, parent.mScene);
+			go.mPlaceholder = true;
+			go.mDepth = Math.Max(parent.mDepth - 1, 0);
+			go.transform.SetParent(parent.transform, false);
 			return go;
 		}
 
@@ -65,6 +76,19 @@ namespace UnityEngine
 			try {
 				c = go.Attach(type);
 				Fill(c, go, go.mDepth);
+				int materials;
+				if (c is Renderer && sArrayLengths.TryGetValue("Renderer.materials", out materials)) {
+					// a scene's renderer holds as many blank materials as its mesh has parts
+					Material[] blank = new Material[materials];
+					for (int i = 0; i < materials; i++) {
+						blank[i] = new Material();
+					}
+					((Renderer)c).sharedMaterials = blank;
+				}
+				if (c is MeshCollider) {
+					// a prefab's mesh collider holds its mesh
+					((MeshCollider)c).sharedMesh = new Mesh { name = "" };
+				}
 			} finally {
 				Engine.sDefer--;
 			}
@@ -88,12 +112,25 @@ namespace UnityEngine
 						old = Array.CreateInstance(f.FieldType.GetElementType(), length);
 						f.SetValue(target, old);
 					}
+					IList list = old as IList;
+					if (list != null && !(old is Array) && list.Count == 0 && sArrayLengths.TryGetValue(t.Name + "." + f.Name, out length)) {
+						// a list that the player sized as the scene holds it, a placeholder a slot
+						for (int i = 0; i < length; i++) {
+							list.Add(Make(f.FieldType.GetGenericArguments()[0], f.Name, owner, depth));
+						}
+					}
 					Array sized = old as Array;
 					if (sized != null) {
 						// an array that the player sized as the scene holds it: its empty slots filled
 						for (int i = 0; i < sized.Length; i++) {
-							if (sized.GetValue(i) == null) {
+							object slot = sized.GetValue(i);
+							if (slot == null) {
 								sized.SetValue(Make(f.FieldType.GetElementType(), f.Name, owner, depth), i);
+							} else if (slot.GetType().IsValueType && slot.GetType().IsSerializable && !slot.GetType().IsPrimitive && !slot.GetType().IsEnum
+									&& slot.GetType().Assembly != typeof(object).Assembly && slot.GetType().Assembly != typeof(Object).Assembly && depth > 0) {
+								// a serializable struct holds what the scene gives its fields
+								Fill(slot, owner, depth - 1);
+								sized.SetValue(slot, i);
 							}
 						}
 					}
@@ -132,12 +169,23 @@ namespace UnityEngine
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
 				return Serializable(type.GetGenericArguments()[0]) ? Activator.CreateInstance(type) : null;
 			}
+			if (typeof(Texture).IsAssignableFrom(type) && !type.IsAbstract) {
+				// a texture asset the scene names: blank, named as the reference
+				Object texture = Resources.Blank(type);
+				texture.name = name;
+				return texture;
+			}
 			bool component = typeof(Component).IsAssignableFrom(type);
 			Component live;
 			if (component && sSceneScripts.TryGetValue(type, out live) && !live.mDestroyed) {
 				return live;
 			}
 			if (component || type == typeof(GameObject)) {
+				// a child of a scene object named as the reference is the object the scene wired
+				Transform child = owner.mPlaceholder ? null : owner.transform.Find(name);
+				if (child != null) {
+					return component ? (object)child.GetComponent(type) : child.gameObject;
+				}
 				if (depth <= 0 || (component && type.IsAbstract)) {
 					return null;
 				}

@@ -5,7 +5,7 @@
  * named as in GameContext.SceneRootName holding the scene's Scene_* script; the engine gives every
  * reference that the scene would fill a blank placeholder; the few scene objects that scripts find by path or
  * tag (the main camera, the map manager, the quest menu) are made beside it. The boot scene also holds the object
- * "GameContext" with its sound table (one blank pack per category), and Scene_Boot's server address
+ * "GameContext" with its sound table (a pack per category, holding a sound object per name), and Scene_Boot's server address
  * is the --server setting (default 127.0.0.1); the common menu holds its movable parts (mover_), the match race select its three match panels. The game's data files are read from 002_HutongGames/Resources,
  * copied beside the program; missing OBB files and other assets load blank, but the prefab
  * NetworkStateSyncPrefab holds its PhotonView and NetworkStateSync. The serialized arrays that a job
@@ -51,14 +51,57 @@ public static class Program
 
 	// Objects of a scene, besides its root, that the game's scripts find by path or tag: level, path, script.
 	static readonly object[,] sSceneObjects = {
-		{ "Main", "Main Camera", typeof(Camera) },
+		{ "Main", "MainMenu/MainCameraPrefab", typeof(Camera) },
+		{ "Main", "MainMenu/MainCameraPrefab", typeof(MainMenuCamera) },
 		{ "Main", "MapManagerPrefab", typeof(MapManagerScript) },
+		{ "Main", "MainMenu/MoveFacilityUIPrefab", typeof(UnitActionPanelScript) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
+		{ "DataMatch", "DataMatch/infoHorse_", typeof(inforHorse) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_", typeof(InformationAbilityBar) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar0", typeof(UIAutoSprite) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar1", typeof(UIAutoSprite) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar2", typeof(UIAutoSprite) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar3", typeof(UIAutoSprite) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar4", typeof(UIAutoSprite) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar5", typeof(UIAutoSprite) },
+		{ "DataMatch", "DataMatch/infoHorse_/text/Category", typeof(SpriteText) },
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
 	// length. Each slot gets a blank placeholder.
 	static readonly object[,] sSceneArrays = {
+		{ "Renderer", "materials", 6 },	// a scene's meshes: the horse's body has six parts (HiHorseTexAcce reads up to materials[5])
+		{ "MapManagerScript", "trainPrefabs_", _NetTask.OBJECT_TYPE.TRAIN_NUM - _NetTask.OBJECT_TYPE.TRAIN_CORN - 1 },
+		{ "UnitCursorManagerScript", "CursorGreen", 16 },
+		{ "UnitCursorManagerScript", "CursorRed", 16 },
+		{ "HorseCardBase", "CardTextures_", 8 },	// a frame a rarity, DOCMParam.GetHorseRarity's 0..7
+		{ "HorseCardBase", "CardRealTextures_", 9 },	// a frame an item rarity, C..SLE+ as MixPanelPrefab names them
+		{ "MixHorse", "mixHorseCard", 3 },	// the helper cards A, B and C (ITEM_HORSE_1..3)
+		{ "CategoryIconHolderSimple", "categoryIcons_", typeof(CategoryIconHolderSimple.CategoryIcon) },
+		{ "CategoryIconHolder", "categoryIcons_", typeof(CategoryIconHolder.CategoryIcon) },
+		{ "PullDownMenu", "menuButtons_", 11 },	// the farm and its ten extra farms (Scene_MoveRetire.numHorses_)
+		{ "Scene_Harness", "menuItems_", 3 },	// mask, bandage, shadow roll: its category tables
+		{ "Scene_Harness", "panelScrolls_", 3 },
+		{ "ClubBBSView", "tabs_", 3 },	// club, global threads, match chat
+		{ "ClubBBSView", "panels_", 3 },
+		{ "Scene_RaceSelect", "panels_", 14 },	// a panel per menu item: the top, five grades and the promotion, maiden, allowance, friend, special, event, beginner, gathering
+		{ "Scene_RaceSelect", "m_ticket_prefab", 4 },	// turf, dirt, special turf, special dirt
+		{ "ClubMain", "tabs_", 3 },	// league, members, the leader's management
+		{ "ClubMain", "panels_", 3 },
+		{ "ClubMain", "members_", 8 },	// a club's 8 members (ClubData.mMember)
+		{ "ClubChangeLeader", "members_", 8 },
+		{ "Scene_InfoFriend", "scrolls_", 5 },	// one a panel, Panel.None aside
+		{ "PlayDataBase", "ownerRankPrefabs_", DOCMParam.MaxOwnerRank + 1 },	// one a rank, 0 to MaxOwnerRank
+		{ "Scene_Item", "panelScrolls_", 10 },	// a panel a depot category (its title tables)
+		{ "Scene_Item", "menuItems_", 10 },
+		{ "Scene_Item", "filterTabs_", 9 },	// all horses, then one a rarity (MaxHorseRarity)
+		{ "ShopPriceMenuBuilder", "m_bg", 2 },	// two backgrounds, in turn
+		{ "BreedingSelectDrink", "buttons", 6 },	// the remedy, bomb, AT, CP, medal and niboshi buttons
+		{ "BreedingSelectDrink", "material_ArousalBtn", 2 },	// the two chosen abilities' plates
+		{ "BreedingSelectDrink", "title_", 2 },
+		{ "RaceBGMAudioManager", "BGMPrefabs", typeof(RaceBGMAudioManager.BGM) },	// a tune a BGM, indexed by it (Num counted too)
+		{ "Scene_DataMatch", "menus_", 4 },	// a menu and a panel a race type (TypeNum)
+		{ "Scene_DataMatch", "panels_", 4 },
 		{ "MainMenuQuestMenu", "QuestIconPrefabs", 7 },	// one a quest type up to QUEST_TYPE_NORMAL_6, as createQuestIcon clamps it
 	};
 
@@ -130,6 +173,8 @@ public static class Program
 			object length = sSceneArrays[a, 2];
 			Placeholder.sArrayLengths[(string)sSceneArrays[a, 0] + "." + (string)sSceneArrays[a, 1]] = length is Type ? Enum.GetNames((Type)length).Length : (int)length;
 		}
+		// the common dialog's prefab holds its mask as the child MaskPrefab (Scene_Box finds it by that name)
+		((GameObject)Resources.Load("CommonDialog")).GetComponent<CommonDialog>().collisionMask_.name = "MaskPrefab";
 		SceneManager.Register(FirstScene, () => new GameObject(FirstScene).AddComponent<BootLoad>());
 		for (int i = 0; i < GameContext.LevelName.Length; i++) {
 			string root = GameContext.SceneRootName[i].Substring(1);
@@ -143,6 +188,12 @@ public static class Program
 					audioDB.packPrefabs_ = new GameObject[(int)AudioDB.Category.Num];
 					for (int c = 0; c < audioDB.packPrefabs_.Length; c++) {
 						audioDB.packPrefabs_[c] = Placeholder.Asset(((AudioDB.Category)c).ToString());
+						// a pack holds a sound object for each name of its category's list
+						foreach (string name in Enum.GetNames(typeof(AudioDB).GetNestedType(((AudioDB.Category)c).ToString(), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.IgnoreCase))) {
+							GameObject sound = Placeholder.Asset(name);
+							sound.AddComponent<AudioSource>();
+							sound.transform.SetParent(audioDB.packPrefabs_[c].transform, false);
+						}
 					}
 					context.AddComponent<GameContext>().mAudioDB = audioDB;
 				}
@@ -175,6 +226,37 @@ public static class Program
 					// the panels of the club's, the open and the private matches
 					((Scene_ClubRaceSelect)scene).matches_ = new Scene_ClubRaceSelect.Match[3];
 				}
+				if (scene is Scene_RaceSelect) {
+					// the race-mode list's items, one per RaceUtil.Mode
+					UIScrollList modes = new GameObject("raceModeScroll_").AddComponent<UIScrollList>();
+					modes.transform.SetParent(go.transform, false);
+					foreach (string mode in Enum.GetNames(typeof(RaceUtil.Mode))) {
+						GameObject item = new GameObject(mode);
+						item.AddComponent<UIAutoSprite>();
+						modes.AddItem(item);
+					}
+					((Scene_RaceSelect)scene).raceModeScroll_ = modes;
+					// the menu list, which its builder fills
+					GameObject menu = Placeholder.Child(go, "menuScroll_");
+					((Scene_RaceSelect)scene).menuScroll_ = menu.AddComponent<UIScrollList>();
+					RaceSelectMenuBuilder builder = menu.AddComponent<RaceSelectMenuBuilder>();
+					builder.m_bg = new GameObject[] { MenuItem("shop_C_chip_A"), MenuItem("shop_C_chip_B") };
+					builder.m_bg2 = new GameObject[] { MenuItem(""), MenuItem("") };
+					((Scene_RaceSelect)scene).menuScrollGrade_ = builder;
+					((Scene_RaceSelect)scene).menuScrollGameobject = menu;
+					// the horse's info panel and its six ability bars
+					GameObject info = Placeholder.Child(go, "m_infor_horse_obj");
+					GameObject bars = Placeholder.Child(info, "aptitude_");
+					bars.AddComponent<InformationAbilityBar>();
+					for (int b = 0; b < 6; b++) {
+						Placeholder.Child(bars, "Bar" + b).AddComponent<UIAutoSprite>();
+					}
+					inforHorse panel = info.AddComponent<inforHorse>();
+					panel.aptitude_ = bars;
+					panel.texConfidence0_ = new Texture2D(64, 64, TextureFormat.RGBA32, false);
+					panel.texConfidence2_ = new Texture2D(64, 64, TextureFormat.RGBA32, false);
+					((Scene_RaceSelect)scene).m_infor_horse_obj = info;
+				}
 				if (scene is Scene_CommonMenu) {
 					// the menu's movable parts, one object per Mover as the scene holds them
 					string[] movers = Enum.GetNames(typeof(Scene_CommonMenu).GetNestedType("Mover", System.Reflection.BindingFlags.NonPublic));
@@ -183,6 +265,12 @@ public static class Program
 						((Scene_CommonMenu)scene).mover_[m] = new GameObject(movers[m]);
 						((Scene_CommonMenu)scene).mover_[m].transform.SetParent(go.transform, false);
 					}
+					// the prefab of the facilities' mover holds its script, and its decide button calls it
+					GameObject replace = Placeholder.Asset("mapUnitReplacePrefab_");
+					MapUnitReplaceScript mover = (MapUnitReplaceScript)Placeholder.Blank(replace, typeof(MapUnitReplaceScript));
+					mover.ok_.scriptWithMethodToInvoke = mover;
+					mover.ok_.methodToInvoke = "isOKButton";
+					((Scene_CommonMenu)scene).mapUnitReplacePrefab_ = replace;
 				}
 			});
 		}
@@ -191,6 +279,18 @@ public static class Program
 			SceneManager.Register(s[0], () => new GameObject(s[1]).AddComponent(typeof(GameContext).Assembly.GetType(s[2])));
 		}
 		SceneManager.LoadNow(FirstScene, LoadSceneMode.Single);
+	}
+
+	// A prefab of race select's menu items: a list item of a sprite with its texture and its text.
+	static GameObject MenuItem(string texture)
+	{
+		GameObject item = Placeholder.Asset("menuItem");
+		Texture2D tex = new Texture2D(64, 64, TextureFormat.RGBA32, false);
+		tex.name = texture;
+		item.AddComponent<MeshRenderer>().sharedMaterial.mainTexture = tex;
+		GameObject text = Placeholder.Child(item, "text");
+		item.AddComponent<UIListItemContainer>().spriteText = text.AddComponent<SpriteText>();
+		return item;
 	}
 
 	static Type SceneClass(string level, string root)
