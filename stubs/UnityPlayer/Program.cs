@@ -47,6 +47,7 @@ public static class Program
 		{ "Communication", "CommSceneScript" },
 		{ "Ranking", "RankingView" },
 		{ "MatchRaceSelect", "Scene_ClubRaceSelect" },
+		{ "RaceList", "DataCenterRaceRecord" },
 	};
 
 	// Objects of a scene, besides its root, that the game's scripts find by path or tag: level, path, script.
@@ -103,6 +104,8 @@ public static class Program
 		{ "Scene_DataMatch", "menus_", 4 },	// a menu and a panel a race type (TypeNum)
 		{ "Scene_DataMatch", "panels_", 4 },
 		{ "MainMenuQuestMenu", "QuestIconPrefabs", 7 },	// one a quest type up to QUEST_TYPE_NORMAL_6, as createQuestIcon clamps it
+		{ "DataCenterRaceRecord", "menuItems_", 4 },	// the grades G1, G2, G3 and open, as updateLoad reads them
+		{ "DataCenterRaceRecord", "panelScrolls_", 4 },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):

@@ -206,6 +206,52 @@ public class GuideTests
 	}
 
 	[Fact]
+	public void DataCenterRaceRecordsListTheRacesRunAndWon()
+	{
+		using (GameRun run = new GameRun()) {
+			// the race table that the game reads from its data file RaceProgramData: one G1 race on turf
+			MemoryStream ms = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(ms);
+			w.Write(5u);
+			w.Write("ダービー");
+			w.Write("ダービー");
+			w.Write((uint)DOCMParam.GRADE.RACE_GRADE_G1);
+			w.Write(true);
+			w.Write(0u);
+			w.Write(false);
+			w.Write(0u);
+			w.Write(0u);
+			w.Write("東京");
+			w.Write((uint)DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF);
+			w.Write(2400u);
+			for (int i = 0; i < 2 + 3 * 3; i++) {
+				w.Write(0u);
+			}
+			Resources.sLoaded["UnityEngine.TextAsset:RaceProgramData"] = new TextAsset(ms.ToArray());
+			Serve(run, new QuestData[0], (req, rep) => {
+				if (rep is GetUserDataRepPacket) {
+					((GetUserDataRepPacket)rep).mUserData.mPlayData.mRaceUseFlag[0] = 1 << 5;	// run and won
+					((GetUserDataRepPacket)rep).mUserData.mPlayData.mRaceWinFlag[0] = 1 << 5;
+				}
+				return true;
+			});
+			run.ToMainMenu();
+			Scene_DataCenter center = Open<Scene_DataCenter>(GameContext.Scene.DataCenter);
+			DataCenterMain main = center.dataCenterMain_.GetComponent<DataCenterMain>();
+			GameRun.Tap(main.raceButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<DataCenterRaceRecord>() != null));
+			Assert.False(center.dataCenterMain_.activeSelf);
+			DataCenterRaceRecord records = GameRun.Find<DataCenterRaceRecord>();
+			Assert.True(GameRun.RunUntil(() => records.panelScrolls_[0].Count == 1));
+			DataCenterTicket ticket = records.panelScrolls_[0].GetItem(0).gameObject.GetComponent<DataCenterTicket>();
+			Assert.Equal("ダービー", ticket.name_.Text);
+			Assert.Equal("1/1", records.textCount_.Text);
+			GameRun.Tap(records.closeButton_);
+			Assert.True(GameRun.RunUntil(() => center.dataCenterMain_.activeSelf));
+		}
+	}
+
+	[Fact]
 	public void AchievementsSwitchToTheDailyMissions()
 	{
 		using (GameRun run = new GameRun()) {
