@@ -106,34 +106,79 @@ public class DatamatchTests
 		return info;
 	}
 
+	static System.Collections.Generic.List<_NetTask.PacketBase> requests_ = new System.Collections.Generic.List<_NetTask.PacketBase>();
+
+	// The data match's ticket of the rival the server finds; the race data's reply has the code given.
+	static TicketDataMatch ToTicket(GameRun run, _NetTask.MatchInfo rival, _NetTask.SERVER_RESULT raceReply)
+	{
+		run.ToMainMenu();
+		RaceAndHorse();
+		requests_.Clear();
+		run.Server.Answer = (req, rep) => {
+			lock (requests_) {
+				requests_.Add(req);
+			}
+			if (rep is _NetTask.FetchVsUsersRepPacket) {
+				((_NetTask.FetchVsUsersRepPacket)rep).mMatchInfoLen = 1;
+				((_NetTask.FetchVsUsersRepPacket)rep).mMatchInfo = new _NetTask.MatchInfo[] { rival };
+			}
+			if (rep is _NetTask.FetchRaceInitDataRepPacket) {
+				((_NetTask.FetchRaceInitDataRepPacket)rep).mServerResult.reply_code = raceReply;
+			}
+			return true;
+		};
+		GameContext.instance.ChangeScene(GameContext.Scene.DataMatch);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<TicketDataMatch>() != null), "ticket");
+		Engine.Step(1f / 30f);
+		return GameRun.Find<TicketDataMatch>();
+	}
+
+	static int Requests<T>()
+	{
+		lock (requests_) {
+			return requests_.FindAll(r => r is T).Count;
+		}
+	}
+
 	// A rival's ticket in the data match asks for the race's data with the rival's ghost, and the reply
 	// starts the race against it.
 	[Fact]
 	public void DataMatchTicketStartsTheRaceAgainstTheRival()
 	{
 		using (GameRun run = new GameRun()) {
-			run.ToMainMenu();
-			RaceAndHorse();
-			_NetTask.FetchRaceInitDataReqPacket sent = null;
-			run.Server.Answer = (req, rep) => {
-				if (rep is _NetTask.FetchVsUsersRepPacket) {
-					((_NetTask.FetchVsUsersRepPacket)rep).mMatchInfoLen = 1;
-					((_NetTask.FetchVsUsersRepPacket)rep).mMatchInfo = new _NetTask.MatchInfo[] { Rival() };
-				}
-				if (req is _NetTask.FetchRaceInitDataReqPacket) {
-					sent = (_NetTask.FetchRaceInitDataReqPacket)req;
-				}
-				return true;
-			};
-			GameContext.instance.ChangeScene(GameContext.Scene.DataMatch);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<TicketDataMatch>() != null), "ticket");
-			TicketDataMatch ticket = GameRun.Find<TicketDataMatch>();
+			TicketDataMatch ticket = ToTicket(run, Rival(), _NetTask.SERVER_RESULT.SERVER_RESULT_OK);
 			Assert.Equal("ライバル", ticket.horseName_.Text);
-			Engine.Step(1f / 30f);
 			GameRun.Tap(ticket.selectButton_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.RaceMain)), "race");
-			Assert.Equal(55ul, sent.mVsGhostID);
+			Assert.Equal(55ul, ((_NetTask.FetchRaceInitDataReqPacket)requests_.Find(r => r is _NetTask.FetchRaceInitDataReqPacket)).mVsGhostID);
 			Assert.True(GameContext.instance.mIsVSGhostMatch);
+		}
+	}
+
+	// A race that needs more AP than the owner has is refused with the game's dialog and asks nothing.
+	[Fact]
+	public void DataMatchTicketWithoutTheAPIsRefused()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.MatchInfo rival = Rival();
+			rival.mRaceInfo.mNeedObject.mNum = 1000;
+			GameRun.Tap(ToTicket(run, rival, _NetTask.SERVER_RESULT.SERVER_RESULT_OK).selectButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "refused");
+			GameRun.RunUntil(() => false, 0.3);
+			Assert.Equal(0, Requests<_NetTask.FetchRaceInitDataReqPacket>());
+			Assert.False(GameRun.Loaded(GameContext.Scene.RaceMain));
+		}
+	}
+
+	// When the server no longer has the rival's race data the data match asks for its rivals again.
+	[Fact]
+	public void DataMatchRaceDataGoneFetchesTheRivalsAgain()
+	{
+		using (GameRun run = new GameRun()) {
+			GameRun.Tap(ToTicket(run, Rival(), _NetTask.SERVER_RESULT.SERVER_RESULT_NG_RACEDATA_NOT_FOUND).selectButton_);
+			Assert.True(GameRun.RunUntil(() => Requests<_NetTask.FetchVsUsersReqPacket>() == 2), "rivals again");
+			Assert.Equal(1, Requests<_NetTask.FetchRaceInitDataReqPacket>());
+			Assert.False(GameRun.Loaded(GameContext.Scene.RaceMain));
 		}
 	}
 
