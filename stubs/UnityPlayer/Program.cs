@@ -66,6 +66,7 @@ public static class Program
 		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar5", typeof(UIAutoSprite) },
 		{ "DataMatch", "DataMatch/infoHorse_/text/Category", typeof(SpriteText) },
 		{ "VsHorseEntry", "VsHorseEntry/scroll/Mover", typeof(Transform) },
+		{ "VsSelect", "FINALButton", typeof(UIButton) },
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
@@ -106,6 +107,7 @@ public static class Program
 		{ "MatchHorseInfo", "abilityBars_", 6 },	// start, corner, box, compe, tenac, agility
 		{ "Scene_RaseSelectVsData", "rank", 5 },	// a group's rank texture, as the horse entry's rank00..04
 		{ "Scene_RaseSelectVsData", "panels_", 3 },	// a panel a time of day: morning, noon, night (onClickDay 0..2)
+		{ "Scene_RaseSelectVsData", "m_ticket_prefab", 2 },	// turf and dirt tickets (getTicketTypeIndex)
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):

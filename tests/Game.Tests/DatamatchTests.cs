@@ -219,7 +219,7 @@ public class DatamatchTests
 		_NetTask.DMatchProgram program = new _NetTask.DMatchProgram();
 		program.mDMatchProgramID = id;
 		program.mGroup = 1;
-		program.mDMatchBlockID = 1;
+		program.mDMatchBlockID = 4;
 		program.mRaceID = 1;
 		program.mEntryTwrd = DOCMTimeUtil.UTCToSecNow() + hours * 3600;
 		program.mRaceTime = program.mEntryTwrd + 600;
@@ -286,15 +286,15 @@ public class DatamatchTests
 		}
 	}
 
-	// The VS data race button asks for the owner's decks: a registered deck goes to choosing its races,
-	// which asks for the deck's horses.
+	// The VS data race button asks for the owner's decks: a registered deck (of the final block here) goes to
+	// choosing its races, which asks for the deck's horses and shows a ticket of the block's programs.
 	[Fact]
 	public void VsDataRaceWithADeckGoesToTheRaceSelect()
 	{
 		using (GameRun run = new GameRun()) {
 			_NetTask.DMatchDeck deck = new _NetTask.DMatchDeck();
 			deck.mDMatchDeckID = 5;
-			deck.mBlockType = 1;
+			deck.mBlockType = 4;
 			deck.mGroup = 1;
 			deck.mHorseID0 = 7;
 			OpenDataMatch(run, deck);
@@ -312,6 +312,7 @@ public class DatamatchTests
 			Assert.True(GameStatic.instance.vsDataParam.MDeck.ContainsKey(5));
 			// the race select asks for the deck's horses and keeps them with the deck
 			Assert.True(GameRun.RunUntil(() => GameStatic.instance.vsDataParam.MDeck[5].mHorseData != null && GameStatic.instance.vsDataParam.MDeck[5].mHorseData[0].mUniqueID == 7), "deck's horses");
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<vs_ticket>() != null, 5), "race tickets");
 		}
 	}
 
