@@ -93,6 +93,7 @@ public static class Program
 		{ "CvCMatch", "CvCMatch", typeof(PhotonView) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementTop/PassPort", typeof(PassPort) },
 		{ "VsHorseEntry", "VsHorseEntry/scroll/Mover", typeof(Transform) },
+		{ "VsSelect", "FINALButton", typeof(UIButton) },
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
@@ -162,6 +163,7 @@ public static class Program
 		{ "MainMenuQuestMenu", "QuestIconPrefabs", 7 },	// one a quest type up to QUEST_TYPE_NORMAL_6, as createQuestIcon clamps it
 		{ "DataCenterRaceRecord", "menuItems_", 4 },	// the grades G1, G2, G3 and open, as updateLoad reads them
 		{ "DataCenterRaceRecord", "panelScrolls_", 4 },
+		{ "Scene_RaseSelectVsData", "m_ticket_prefab", 2 },	// turf and dirt tickets (getTicketTypeIndex)
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
