@@ -129,8 +129,8 @@ namespace UnityEngine
 			}
 			root.name = src.name + "(Clone)";
 			if (root.mPlaceholder) {
-				// a whole prefab: its blank parts as deep as those of a prefab that a scene holds
-				root.mDepth = Math.Max(root.mDepth, Placeholder.SceneDepth - 1);
+				// a prefab is whole: its copy's blank components get placeholders as deep as a scene's
+				root.mDepth = Placeholder.SceneDepth;
 			}
 			if (parent != null) {
 				root.transform.SetParent(parent, false);
