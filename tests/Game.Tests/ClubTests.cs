@@ -409,30 +409,37 @@ public class ClubTests
 		}
 	}
 
-	// The match race select (the club's race select) fetches the program and shows its races: the open and the
-	// private match of this hour. (Its Start stops at the horse card's ability bars, sprites that the card's
-	// prefab holds as children, so its entry buttons are not wired here.)
+	// The match race select (the club's race select) of an owner with a horse ready to race: the program that
+	// it fetches holds an open and a private match of this hour, race 3 of the race program table.
+	static Scene_ClubRaceSelect ToRaceSelect(GameRun run)
+	{
+		run.Server.Answer = (req, rep) => {
+			FetchNetRaceParamRepPacket program = rep as FetchNetRaceParamRepPacket;
+			if (program != null) {
+				MatchTests.Race(program.mGrowRace[0]);
+				MatchTests.Race(program.mPrivateRace[0]);
+			}
+			return true;
+		};
+		run.ToMainMenu();
+		GameContext context = GameContext.instance;
+		context.mCurrHorseData = new HorseData();
+		context.mCurrHorseData.mUniqueID = 1;
+		context.mCurrHorseData.mFeedCount = 1;
+		context.mUserData.mHorseData = new HorseData[] { context.mCurrHorseData };
+		MatchTests.RaceProgram(3, "Match Cup");
+		context.ChangeScene(GameContext.Scene.MatchRaceSelect);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_ClubRaceSelect>() != null), "the race select");
+		Scene_ClubRaceSelect select = GameRun.Find<Scene_ClubRaceSelect>();
+		Assert.True(GameRun.RunUntil(() => select.matches_[2].textRaceName_.Text != string.Empty), "the private race");
+		return select;
+	}
+
 	[Fact]
 	public void MatchRaceSelectShowsTheServersProgram()
 	{
 		using (GameRun run = new GameRun()) {
-			run.Server.Answer = (req, rep) => {
-				FetchNetRaceParamRepPacket program = rep as FetchNetRaceParamRepPacket;
-				if (program != null) {
-					MatchTests.Race(program.mGrowRace[0]);
-					MatchTests.Race(program.mPrivateRace[0]);
-				}
-				return true;
-			};
-			run.ToMainMenu();
-			GameContext context = GameContext.instance;
-			context.mCurrHorseData = new HorseData();
-			context.mCurrHorseData.mUniqueID = 1;
-			MatchTests.RaceProgram(3, "Match Cup");
-			context.ChangeScene(GameContext.Scene.MatchRaceSelect);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_ClubRaceSelect>() != null), "the race select");
-			Scene_ClubRaceSelect select = GameRun.Find<Scene_ClubRaceSelect>();
-			Assert.True(GameRun.RunUntil(() => select.matches_[2].textRaceName_.Text != string.Empty), "the private race");
+			Scene_ClubRaceSelect select = ToRaceSelect(run);
 			foreach (int match in new int[] { 1, 2 }) {
 				Assert.EndsWith("Match Cup", select.matches_[match].textRaceName_.Text);
 				Assert.StartsWith("Tokyo", select.matches_[match].textRace_.Text);
@@ -442,6 +449,24 @@ public class ClubTests
 			// no club match this hour
 			Assert.Equal(string.Empty, select.matches_[0].textRaceName_.Text);
 			Assert.False(select.matches_[0].isEntryButtonEnabled);
+		}
+	}
+
+	// The private match's invite shows the owner's room code of the day; its OK goes to the private match.
+	[Fact]
+	public void PrivateInviteShowsTheRoomCodeAndOpensThePrivateMatch()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_ClubRaceSelect select = ToRaceSelect(run);
+			GameRun.Tap(select.matches_[2].buttonInvite_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ClubPrivateInvite>() != null), "the invite");
+			Engine.Step(1f / 30f);
+			ClubPrivateInvite invite = GameRun.Find<ClubPrivateInvite>();
+			GameContext context = GameContext.instance;
+			Assert.Equal(DOCMNetClient.makeRoomCode(context.mUserData.mUserID, context.GetLastDayCount()), invite.textCode_.Text);
+			Assert.Contains(invite.textCode_.Text, invite.getInviteBody());
+			GameRun.Tap(invite.buttonOK_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.PrivateMatch)), "the private match");
 		}
 	}
 }
