@@ -49,6 +49,7 @@ public static class Program
 		{ "Communication", "CommSceneScript" },
 		{ "Ranking", "RankingView" },
 		{ "MatchRaceSelect", "Scene_ClubRaceSelect" },
+		{ "RaceList", "DataCenterRaceRecord" },
 	};
 
 	// Objects of a scene, besides its root, that the game's scripts find by path or tag: level, path, script.
@@ -90,6 +91,8 @@ public static class Program
 		{ "OpenMatch", "OpenMatch", typeof(PhotonView) },	// the view that the match's chat RPC goes through
 		{ "PrivateMatch", "PrivateMatch", typeof(PhotonView) },
 		{ "CvCMatch", "CvCMatch", typeof(PhotonView) },
+		{ "CommonMenu", "CommonMenu/ScreenPlacementTop/PassPort", typeof(PassPort) },
+		{ "VsHorseEntry", "VsHorseEntry/scroll/Mover", typeof(Transform) },
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
@@ -153,6 +156,12 @@ public static class Program
 		{ "Scene_OpenMatch", "members_", 8 },	// an open room's players (DOCMNetClient.MaxOpenMatchNumPlayers)
 		{ "Scene_PrivateMatch", "members_", 16 },	// a private room's players (DOCMNetClient.MaxNumPlayers)
 		{ "Scene_CvCMatch", "members_", 8 },	// the club's room (DOCMNetClient.MaxOpenMatchNumPlayers), a club's 8 members
+		{ "MatchHorseInfo", "abilityBars_", 6 },	// start, corner, box, compe, tenac, agility
+		{ "Scene_RaseSelectVsData", "rank", 5 },	// a group's rank texture, as the horse entry's rank00..04
+		{ "Scene_RaseSelectVsData", "panels_", 3 },	// a panel a time of day: morning, noon, night (onClickDay 0..2)
+		{ "MainMenuQuestMenu", "QuestIconPrefabs", 7 },	// one a quest type up to QUEST_TYPE_NORMAL_6, as createQuestIcon clamps it
+		{ "DataCenterRaceRecord", "menuItems_", 4 },	// the grades G1, G2, G3 and open, as updateLoad reads them
+		{ "DataCenterRaceRecord", "panelScrolls_", 4 },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
