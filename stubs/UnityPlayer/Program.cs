@@ -12,7 +12,8 @@
  * needs filled are as long as sSceneArrays says, with a blank placeholder in each slot.
  * When what is on screen changes it is printed: the active objects' texts and controls, by path.
  * Commands, one a line on stdin:
- *   tap <object path>   presses the control (button, toggle, text field) at that path
+ *   tap <object path>   presses the control (button, toggle, text field) at that path, once it takes a
+ *                       tap (a task's indicator locks the input while it waits; 5 s at most)
  *   type <text>         types the text into the open on-screen keyboard and closes it
  *   answer <n>          answers the open system dialog with its button n (0 is the first)
  *   wait <seconds>      waits before taking the next command
@@ -32,6 +33,7 @@ public static class Program
 	public const string FirstScene = "BootLoad";
 	const float FrameTime = 1f / 30f;
 	const int PrintEvery = 10;
+	const string NoTapNow = "it takes no tap now";
 
 	// Scenes whose script is not named after the scene or its root object.
 	static readonly Dictionary<string, string> sSceneClasses = new Dictionary<string, string> {
@@ -135,17 +137,30 @@ public static class Program
 		Stopwatch clock = Stopwatch.StartNew();
 		double waitUntil = 0;
 		string shown = null;
+		string locked = null;		// a tap that the locked input has not taken yet
+		double lockedUntil = 0;
 		for (int frame = 0; !Application.sQuitRequested; frame++) {
-			string command;
-			while (clock.Elapsed.TotalSeconds >= waitUntil && commands.TryDequeue(out command)) {
+			string command = locked;
+			while (clock.Elapsed.TotalSeconds >= waitUntil && (command != null || commands.TryDequeue(out command))) {
+				if (locked == null) {
+					lockedUntil = clock.Elapsed.TotalSeconds + 5;
+				}
+				locked = null;
 				if (command.StartsWith("wait ")) {
 					waitUntil = clock.Elapsed.TotalSeconds + double.Parse(command.Substring(5));
 				} else if (command == "quit") {
 					Engine.Quit();
 					return;
 				} else if (command.Length > 0) {
-					Console.WriteLine("> " + command + ": " + Run(command));
+					string result = Run(command);
+					if (result == NoTapNow && clock.Elapsed.TotalSeconds < lockedUntil) {
+						// a task's indicator locks the input while it waits: the tap waits for it (5 s at most)
+						locked = command;
+						break;
+					}
+					Console.WriteLine("> " + command + ": " + result);
 				}
+				command = null;
 			}
 			Engine.Step(FrameTime);
 			if (frame % PrintEvery == 0) {
@@ -314,7 +329,7 @@ public static class Program
 				return "no control there";
 			}
 			try {
-				return control.Tap() ? "tapped" : "it takes no tap now";
+				return control.Tap() ? "tapped" : NoTapNow;
 			} catch (Exception e) {
 				// as in Unity, an exception in an input handler is logged and the game goes on
 				UnityEngine.Debug.LogException(e);
