@@ -188,7 +188,14 @@ public static class Program
 			Placeholder.sArrayLengths[(string)sSceneArrays[a, 0] + "." + (string)sSceneArrays[a, 1]] = length is Type ? Enum.GetNames((Type)length).Length : (int)length;
 		}
 		// the common dialog's prefab holds its mask as the child MaskPrefab (Scene_Box finds it by that name)
-		((GameObject)Resources.Load("CommonDialog")).GetComponent<CommonDialog>().collisionMask_.name = "MaskPrefab";
+		CommonDialog dialog = ((GameObject)Resources.Load("CommonDialog")).GetComponent<CommonDialog>();
+		dialog.collisionMask_.name = "MaskPrefab";
+		// and its buttons call the handlers that it keeps for them
+		foreach (string button in new string[] { "button0_:OnClickButton0", "button1_:OnClickButton1", "close_:OnClickClose" }) {
+			UIButton control = (UIButton)typeof(CommonDialog).GetField(button.Split(':')[0]).GetValue(dialog);
+			control.scriptWithMethodToInvoke = dialog;
+			control.methodToInvoke = button.Split(':')[1];
+		}
 		SceneManager.Register(FirstScene, () => new GameObject(FirstScene).AddComponent<BootLoad>());
 		for (int i = 0; i < GameContext.LevelName.Length; i++) {
 			string root = GameContext.SceneRootName[i].Substring(1);
