@@ -157,6 +157,20 @@ public class MenuTests : IDisposable
 		}
 	}
 
+	// A facility's action: its panel's right button does what the facility is for; the data center opens the
+	// data center's scene.
+	[Fact]
+	public void FacilityActionOpensItsScene()
+	{
+		using (GameRun run = new GameRun()) {
+			GiveFacilities(run, null, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 0));
+			FacilityUI facility = ToFacility(run, 1);
+			facility.setTapAction(FacilityUI.UNIT_ACTION_TYPE.UAT_DATACENTER, FacilityUI.UNIT_ACTION_TYPE.BUTTON_R);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.DataCenter), 5), "data center");
+			Assert.Equal(GameContext.Scene.DataCenter, GameContext.instance.mCurrentScene);
+		}
+	}
+
 	// The facility's details: its panel's left button opens the facility popup with the facility's name, grade
 	// and text; the popup's close ends it and the facility waits for taps again.
 	[Fact]
