@@ -1,8 +1,8 @@
 // Stands in for the Unity engine: what a scene or an asset file would hold. Not a Unity type; internal.
 // Scenes and prefabs can't be read here, so each serialized reference (public or [SerializeField]) of a
-// Component or GameObject type that a loaded scene's component leaves null gets a blank placeholder object (a
-// texture a blank texture),
-// and a placeholder object answers GetComponent with a blank component of the asked type. As Unity's
+// Component or GameObject type that a loaded scene's component leaves null gets a blank placeholder object (of
+// a texture or material type a blank one), and a placeholder object answers GetComponent with a blank component of the
+// asked type and Find with a blank child of that name. As Unity's
 // loading does, null serialized arrays and lists become empty (or as long as the player says the scene holds
 // them), strings "", serializable classes new.
 using System;
@@ -33,7 +33,7 @@ namespace UnityEngine
 			return go;
 		}
 
-		// The child of that name that a placeholder object stands for (the scene or prefab holds it): a blank one.
+		// A child that the player builds into a placeholder object, as the scene or prefab holds it.
 		internal static GameObject Child(GameObject parent, string name)
 		{
 			GameObject go = new GameObject(name, parent.mScene);
@@ -94,6 +94,25 @@ namespace UnityEngine
 			}
 			Engine.Refresh(go);
 			return c;
+		}
+
+		// The children of a placeholder that a script of it finds by their type, as many as the player says the
+		// prefab holds ("Script.Type"): each a blank child with a blank component of the type.
+		internal static bool Children(GameObject go, Type type)
+		{
+			int length = 0;
+			foreach (Component c in go.mComponents.ToArray()) {
+				if (sArrayLengths.TryGetValue(c.GetType().Name + "." + type.Name, out length)) {
+					break;
+				}
+			}
+			for (int i = 0; i < length; i++) {
+				Transform child = go.transform.BlankChild(type.Name + i);
+				if (child != null) {
+					child.gameObject.GetComponent(type);
+				}
+			}
+			return length > 0;
 		}
 
 		static void Fill(object target, GameObject owner, int depth)
@@ -169,11 +188,11 @@ namespace UnityEngine
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
 				return Serializable(type.GetGenericArguments()[0]) ? Activator.CreateInstance(type) : null;
 			}
-			if (typeof(Texture).IsAssignableFrom(type) && !type.IsAbstract) {
-				// a texture asset the scene names: blank, named as the reference
-				Object texture = Resources.Blank(type);
-				texture.name = name;
-				return texture;
+			if ((typeof(Texture).IsAssignableFrom(type) || type == typeof(Material)) && depth > 0) {
+				// a texture or material that the scene or prefab names: blank, as an asset file would give it
+				Object asset = Resources.Blank(type);
+				asset.name = name;
+				return asset;
 			}
 			bool component = typeof(Component).IsAssignableFrom(type);
 			Component live;

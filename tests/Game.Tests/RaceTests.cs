@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -10,11 +12,19 @@ public class RaceTests
 {
 	const ushort RaceID = 101;
 
-	// The horse that the common menu's horse select picked, and the race programs' table (a data file
-	// that the device holds) with one allowance race.
+	// An owner past the first tutorial with the horse that the common menu's horse select picked, and the race
+	// programs' table (a data file that the device holds) with one allowance race.
 	static _NetTask.HorseData ReadyHorse()
 	{
+		return ReadyHorse(false);
+	}
+
+	// fillies: the race is for fillies and mares only
+	static _NetTask.HorseData ReadyHorse(bool fillies)
+	{
 		GameContext context = GameContext.instance;
+		int done = (int)_NetTask.ACHIEVEMENT_ID.TUTORIAL_00_2;
+		context.mUserData.mPlayData.mAchievementFlag[done / 32] |= 1 << (done % 32);
 		context.mCurrHorseData = new _NetTask.HorseData();
 		context.mCurrHorseData.mUniqueID = 77;
 		context.mCurrHorseData.mName = "Umao";
@@ -27,7 +37,7 @@ public class RaceTests
 		bw.Write((uint)DOCMParam.GRADE.RACE_GRADE_ALLOWANCE);
 		bw.Write(true);
 		bw.Write(0u);
-		bw.Write(false);
+		bw.Write(fillies);
 		bw.Write(1u);
 		bw.Write(1u);
 		bw.Write("東京");
@@ -43,6 +53,11 @@ public class RaceTests
 	// The server's program list: the allowance race, for no AP.
 	static bool Programs(_NetTask.PacketBase req, _NetTask.PacketBase rep)
 	{
+		return Programs(req, rep, 0);
+	}
+
+	static bool Programs(_NetTask.PacketBase req, _NetTask.PacketBase rep, uint ap)
+	{
 		_NetTask.FetchRaceProgramsRepPacket programs = rep as _NetTask.FetchRaceProgramsRepPacket;
 		if (programs != null) {
 			_NetTask.RaceInformation race = new _NetTask.RaceInformation();
@@ -50,10 +65,43 @@ public class RaceTests
 			race.mRaceID = RaceID;
 			race.mRaceName = "メイクデビュー東京";
 			race.mNeedObject.mObjectType = (ushort)_NetTask.OBJECT_TYPE.OBJ_TYPE_AP;
+			race.mNeedObject.mNum = ap;
 			programs.mRacePrograms = new _NetTask.RaceInformation[] { race };
 			programs.mRaceProgramsLen = 1;
 		}
 		return true;
+	}
+
+	// The requests that reached the server, as the test's Answer saw them.
+	static List<_NetTask.PacketBase> Record(GameRun run, Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> answer)
+	{
+		List<_NetTask.PacketBase> requests = new List<_NetTask.PacketBase>();
+		run.Server.Answer = (req, rep) => { lock (requests) { requests.Add(req); } return answer(req, rep); };
+		return requests;
+	}
+
+	static T Sent<T>(List<_NetTask.PacketBase> requests) where T : _NetTask.PacketBase
+	{
+		lock (requests) {
+			return (T)requests.Find(r => r is T);
+		}
+	}
+
+	// From the main menu (its special gifts fetched) to race select, where the allowance race's ticket is pressed.
+	static void SelectRace(GameRun run)
+	{
+		run.ToMainMenu();
+		Assert.True(GameRun.RunUntil(() => DOCMParam.mSetting != null), "special gifts");
+		ReadyHorse();
+		GameContext.instance.ChangeScene(GameContext.Scene.RaceSelect);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<ticket>() != null), "ticket");
+		GameRun.Tap(GameRun.Find<ticket>().m_select_bt);
+	}
+
+	static void EnterRace(GameRun run)
+	{
+		SelectRace(run);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_RaceBefore>() != null), "before the race");
 	}
 
 	// Race select lists the server's programs as tickets; a ticket's button fetches the race's init data
@@ -79,6 +127,209 @@ public class RaceTests
 			}
 			Assert.Equal(RaceID, init.mRaceID);
 			Assert.Equal(77ul, init.mHorseID);
+		}
+	}
+
+	// A race that costs more AP than the owner holds (AP and extra AP) shows the AP error and is not entered.
+	[Fact]
+	public void ARaceCostingMoreAPThanHeldIsRefused()
+	{
+		using (GameRun run = new GameRun()) {
+			List<_NetTask.PacketBase> requests = Record(run, (req, rep) => Programs(req, rep, 5));
+			run.ToMainMenu();
+			GameContext.instance.mUserData.mGamePoint.mAP = 3;
+			GameContext.instance.mUserData.mGamePoint.mExAP = 1;
+			Assert.True(GameRun.RunUntil(() => DOCMParam.mSetting != null), "special gifts");
+			ReadyHorse();
+			GameContext.instance.ChangeScene(GameContext.Scene.RaceSelect);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ticket>() != null), "ticket");
+			GameRun.Tap(GameRun.Find<ticket>().m_select_bt);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "AP error");
+			GameRun.RunUntil(() => false, 0.5);
+			Assert.Null(Sent<_NetTask.FetchRaceInitDataReqPacket>(requests));
+			Assert.Null(GameRun.Find<Scene_RaceBefore>());
+		}
+	}
+
+	// A race for fillies and mares only is locked for a colt: its ticket's button takes no tap and no race
+	// data is asked for.
+	[Fact]
+	public void AFilliesRaceIsLockedForAColt()
+	{
+		using (GameRun run = new GameRun()) {
+			List<_NetTask.PacketBase> requests = Record(run, Programs);
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => DOCMParam.mSetting != null), "special gifts");
+			ReadyHorse(true).mSexType = (byte)DOCMParam.SEX_TYPE.SEX_TYPE_MALE;
+			GameContext.instance.ChangeScene(GameContext.Scene.RaceSelect);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ticket>() != null), "ticket");
+			ticket tick = GameRun.Find<ticket>();
+			Assert.False(tick.m_select_bt.controlIsEnabled);
+			Assert.True(tick.lockMask_.activeSelf);
+			Assert.Equal(GameStatic.instance.getTable(GameStatic.TableID.raceSelect).get("race_lock_female_only"), tick.lockReasonText_);
+			Assert.False(tick.m_select_bt.Tap());
+			GameRun.RunUntil(() => false, 0.5);
+			Assert.Null(Sent<_NetTask.FetchRaceInitDataReqPacket>(requests));
+		}
+	}
+
+	// An error reply to the race's init data is the network layer's retry: its system dialog asks, the retry
+	// sends the request again, and the race is entered once the server answers.
+	[Fact]
+	public void AFailedRaceDataRequestIsRetriedAfterTheDialog()
+	{
+		using (GameRun run = new GameRun()) {
+			int inits = 0;
+			Record(run, (req, rep) => {
+				if (rep is _NetTask.FetchRaceInitDataRepPacket && Interlocked.Increment(ref inits) == 1) {
+					((_NetTask.FetchRaceInitDataRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_ERROR_UNKNOWN;
+				}
+				return Programs(req, rep);
+			});
+			SelectRace(run);
+			Assert.True(GameRun.RunUntil(() => GameObject.Find("/" + NativeMsgReceiver.TARGET_OBJECT_NAME) != null), "retry dialog");
+			Assert.Null(GameRun.Find<Scene_RaceBefore>());
+			GameObject.Find("/" + NativeMsgReceiver.TARGET_OBJECT_NAME).SendMessage("OnClick", "0");
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_RaceBefore>() != null), "before the race");
+			Assert.Equal(2, inits);
+		}
+	}
+
+	// Before the race: the race that the server drew (its init data) goes into the race engine, and the
+	// horse's info panel shows the horse that runs.
+	[Fact]
+	public void BeforeTheRaceTheEngineTakesTheServersRace()
+	{
+		using (GameRun run = new GameRun()) {
+			Record(run, (req, rep) => {
+				_NetTask.FetchRaceInitDataRepPacket init = rep as _NetTask.FetchRaceInitDataRepPacket;
+				if (init != null) {
+					DOCMINIT_CS_RESULT race = new DOCMINIT_CS_RESULT();
+					race.distance = 1600;
+					byte[] data = race.ToArray();
+					Array.Resize(ref data, init.mRaceInitData.Length);
+					init.mRaceInitData = data;
+				}
+				return Programs(req, rep);
+			});
+			EnterRace(run);
+			Scene_RaceBefore before = GameRun.Find<Scene_RaceBefore>();
+			Assert.True(GameRun.RunUntil(() => before.m_infor_horse_obj.activeSelf), "horse panel");
+			Assert.Equal(1600, PluginImport.instance.GetRaceInitOut().distance);
+			Assert.Equal("Umao", before.m_infor_horse_obj.GetComponent<inforHorse>().name_.Text);
+		}
+	}
+
+	// The race review (the menu's review of a horse after its race): the review's FSM asks the server for the
+	// horse's review, through its RaceReviewScript, and goes on when the answer came.
+	[Fact]
+	public void TheReviewFetchesTheHorsesReviewAndItsFsmGoesOn()
+	{
+		using (GameRun run = new GameRun()) {
+			List<_NetTask.PacketBase> requests = Record(run, (req, rep) => true);
+			run.ToMainMenu();
+			ReadyHorse();
+			GameContext.instance.ChangeScene(GameContext.Scene.RaceReview);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_RaceReview>() != null), "review");
+			Scene_RaceReview review = GameRun.Find<Scene_RaceReview>();
+			// the scene's FSM graph: its first step and the events that leave it
+			PlayMakerFSM fsm = review.pm_tbl[review.mScriptIndex];
+			fsm.Fsm.States = new HutongGames.PlayMaker.FsmState[] {
+				new HutongGames.PlayMaker.FsmState("GetHorseParam",
+					new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.ActionProxy { componentName_ = "RaceReviewScript" } },
+					new HutongGames.PlayMaker.FsmTransition[] {
+						new HutongGames.PlayMaker.FsmTransition("NETWORKACCESSFINISHED", "Init"),
+						new HutongGames.PlayMaker.FsmTransition("NETWORKACCESSERR", "ERR") }),
+				new HutongGames.PlayMaker.FsmState("Init", new HutongGames.PlayMaker.FsmStateAction[0], new HutongGames.PlayMaker.FsmTransition[0]),
+				new HutongGames.PlayMaker.FsmState("ERR", new HutongGames.PlayMaker.FsmStateAction[0], new HutongGames.PlayMaker.FsmTransition[0]) };
+			fsm.Fsm.StartState = "GetHorseParam";
+			fsm.Fsm.Start();
+			Assert.True(GameRun.RunUntil(() => fsm.ActiveStateName == "Init"), "answered");
+			Assert.Equal(77ul, Sent<_NetTask.FetchRaceReviewParamReqPacket>(requests).mHorseID);
+		}
+	}
+
+	// Replaying a race: a club match of the club's match history is replayed; its race data comes from the
+	// server and goes into the race engine before the race, as a replay.
+	[Fact]
+	public void AClubMatchIsReplayedFromTheMatchHistory()
+	{
+		using (GameRun run = new GameRun()) {
+			int[] reached = new int[34];
+			int tutorial = (int)_NetTask.ACHIEVEMENT_ID.TUTORIAL_00_2;
+			reached[tutorial / 32] |= 1 << (tutorial % 32);
+			List<_NetTask.PacketBase> requests = Record(run, (req, rep) => {
+				if (rep is _NetTask.AchievementRepPacket) {
+					// the owner's achievements as the server keeps them: the one the main menu asks for is reached
+					int id = (int)((_NetTask.AchievementReqPacket)req).mAchievementID;
+					reached[id / 32] |= 1 << (id % 32);
+					reached.CopyTo(((_NetTask.AchievementRepPacket)rep).mAchievementFlag, 0);
+				}
+				// a member of club 9, as each reply that carries it says
+				if (rep is _NetTask.GetUserDataRepPacket) {
+					((_NetTask.GetUserDataRepPacket)rep).mUserData.mClubInfo.mClubID = 9;
+					((_NetTask.GetUserDataRepPacket)rep).mUserData.mClubRoll = _NetTask.CLUB_ROLL.CLUB_ROLL_MEMBER;
+				}
+				if (rep is _NetTask.GetMessageHeadersRepPacket) {
+					((_NetTask.GetMessageHeadersRepPacket)rep).mRoll = _NetTask.CLUB_ROLL.CLUB_ROLL_MEMBER;
+				}
+				if (rep is _NetTask.FetchClubDataRepPacket) {
+					((_NetTask.FetchClubDataRepPacket)rep).mClubData.mClubInfo.mClubID = 9;
+					((_NetTask.FetchClubDataRepPacket)rep).mRoll = _NetTask.CLUB_ROLL.CLUB_ROLL_MEMBER;
+				}
+				if (rep is _NetTask.FetchCvcResultRepPacket) {
+					_NetTask.CvCResult match = ((_NetTask.FetchCvcResultRepPacket)rep).mCvCResult[0];
+					match.mCvcInfo.mCvCCount = 1;
+					match.mCvcInfo.mRaceID = RaceID;
+					match.mClubInfo[0].mClubID = 9;
+					match.mRaceDataID = 555;
+				}
+				_NetTask.FetchReplayDataRepPacket replay = rep as _NetTask.FetchReplayDataRepPacket;
+				if (replay != null) {
+					replay.mRaceProgram.mRaceID = RaceID;
+					DOCMINIT_CS_RESULT race = new DOCMINIT_CS_RESULT();
+					race.distance = 2000;
+					byte[] data = race.ToArray();
+					Array.Resize(ref data, replay.mRaceInitData.Length);
+					replay.mRaceInitData = data;
+				}
+				return true;
+			});
+			run.ToMainMenu();
+			ReadyHorse();
+			GameStatic.setPrefBool(GameStatic.PrefKey.ClubTutorial, true);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null));
+			GameRun.Tap(GameRun.Find<Scene_CommonMenu>().buttonClub_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ClubMain>() != null), "club");
+			Engine.Step(1f / 30f);
+			GameRun.Tap(GameRun.Find<ClubMain>().buttonMatchHistory_);
+			// the match's entry in the history (set from the server's result), its replay button enabled by its race data
+			CvCHistoryEntry entry = null;
+			Assert.True(GameRun.RunUntil(() => {
+				foreach (CvCHistoryEntry e in UnityEngine.Object.FindObjectsOfType(typeof(CvCHistoryEntry))) {
+					if (e.textOppositeName_.Text.StartsWith("vs") && e.buttonReplay_.controlIsEnabled) {
+						entry = e;
+					}
+				}
+				return entry != null;
+			}), "history");
+			Engine.Step(1f / 30f);
+			GameRun.Tap(entry.buttonReplay_);
+			GameRun.RunUntil(() => false, 1);
+			CommonDialog confirm = null;
+			Assert.True(GameRun.RunUntil(() => {
+				foreach (CommonDialog d in UnityEngine.Object.FindObjectsOfType(typeof(CommonDialog))) {
+					if (d.text_.Text == GameContext.instance.mCommonDialogDB.getText(CommonDialog.ID.ClubReplayConfirm)) {
+						confirm = d;
+					}
+				}
+				return confirm != null;
+			}), "confirm");
+			confirm.OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_RaceBefore>() != null), "replay");
+			Assert.Equal(555ul, Sent<_NetTask.FetchReplayDataReqPacket>(requests).mReplayRaceID);
+			Assert.True(GameContext.instance.mIsReplay);
+			Assert.True(GameRun.RunUntil(() => PluginImport.instance.GetRaceInitOut().distance == 2000), "the replay's race");
 		}
 	}
 }
