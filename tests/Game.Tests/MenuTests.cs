@@ -12,6 +12,12 @@ using _NetTask;
 [Collection("Engine")]
 public class MenuTests : IDisposable
 {
+	// Each test starts the app afresh: the main menu's first entry (its static is reset as a reboot does).
+	public MenuTests()
+	{
+		Scene_MainMenu.OnReboot();
+	}
+
 	// The map keeps its facilities in statics from one main menu to the next, as the game does; each test
 	// drops them when it ends (as leaving for another owner's map does), so no later run sees them.
 	public void Dispose()
