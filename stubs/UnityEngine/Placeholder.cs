@@ -1,7 +1,7 @@
 // Stands in for the Unity engine: what a scene or an asset file would hold. Not a Unity type; internal.
 // Scenes and prefabs can't be read here, so each serialized reference (public or [SerializeField]) of a
 // Component or GameObject type that a loaded scene's component leaves null gets a blank placeholder object (of
-// a texture or material type a blank one), and a placeholder object answers GetComponent with a blank component of the
+// a texture or material type a blank one, a material drawing a blank texture), and a placeholder object answers GetComponent with a blank component of the
 // asked type and Find with a blank child of that name. As Unity's
 // loading does, null serialized arrays and lists become empty (or as long as the player says the scene holds
 // them), strings "", serializable classes new.
@@ -43,6 +43,25 @@ namespace UnityEngine
 			return go;
 		}
 
+		// The blank parents made below: each stands at the root of its scene.
+		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, object> sParents = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, object>();
+
+		// A placeholder that a scene's script holds stands for an object of that scene, which sits under a parent:
+		// asked for, a blank parent takes its place at the root.
+		internal static void Parent(GameObject go)
+		{
+			object made;
+			if (sParents.TryGetValue(go, out made)) {
+				return;
+			}
+			GameObject parent = new GameObject(go.name + "Parent", go.mScene);
+			parent.mPlaceholder = true;
+			parent.mDepth = go.mDepth;
+			parent.mOwner = go.mOwner;
+			sParents.Add(parent, null);
+			go.transform.SetParent(parent.transform, false);
+		}
+
 		// Fills the components of a freshly loaded scene's objects.
 		internal static void FillScene(IEnumerable<GameObject> roots)
 		{
@@ -70,6 +89,11 @@ namespace UnityEngine
 			// Unity holds no bare Collider, only one of a shape: a blank box stands for it.
 			if (type == typeof(Collider)) {
 				type = typeof(BoxCollider);
+			}
+			// the script of a scene's root object: the placeholder stands for that object
+			Component live;
+			if (sSceneScripts.TryGetValue(type, out live) && !live.mDestroyed) {
+				return live;
 			}
 			Engine.sDefer++;
 			Component c;
@@ -157,7 +181,7 @@ namespace UnityEngine
 						// a serializable class that the initializer made holds what the scene gives its fields
 						Type ot = old.GetType();
 						if (ot.IsClass && ot.IsSerializable && !(old is Object) && ot.Assembly != typeof(object).Assembly && !(old is Delegate) && !(old is Array) && depth > 0) {
-							Fill(old, owner, depth - 1);
+							Nested(old, owner, depth);
 						}
 						continue;
 					}
@@ -166,6 +190,23 @@ namespace UnityEngine
 						f.SetValue(target, v);
 					}
 				}
+			}
+		}
+
+		// A serializable class is part of the object that holds it (its fields take no level of their own), filled
+		// as deep in such classes as Unity serializes them.
+		static int sNesting;
+
+		static void Nested(object target, GameObject owner, int depth)
+		{
+			if (sNesting >= 10) {
+				return;
+			}
+			sNesting++;
+			try {
+				Fill(target, owner, depth);
+			} finally {
+				sNesting--;
 			}
 		}
 
@@ -188,11 +229,15 @@ namespace UnityEngine
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
 				return Serializable(type.GetGenericArguments()[0]) ? Activator.CreateInstance(type) : null;
 			}
-			if ((typeof(Texture).IsAssignableFrom(type) || type == typeof(Material)) && depth > 0) {
-				// a texture or material that the scene or prefab names: blank, as an asset file would give it
-				Object asset = Resources.Blank(type);
-				asset.name = name;
-				return asset;
+			if ((typeof(Texture).IsAssignableFrom(type) && !type.IsAbstract) || type == typeof(Material)) {
+				// a texture or material asset the scene names: blank, named as the reference (a material drawing a
+				// blank texture of that name)
+				Object texture = Resources.Blank(type);
+				texture.name = name;
+				if (texture is Material) {
+					((Material)texture).mainTexture = (Texture)Make(typeof(Texture2D), name, owner, depth);
+				}
+				return texture;
 			}
 			bool component = typeof(Component).IsAssignableFrom(type);
 			Component live;
@@ -221,7 +266,7 @@ namespace UnityEngine
 			if (!typeof(Object).IsAssignableFrom(type) && type.Assembly != typeof(object).Assembly && type.IsClass && !type.IsAbstract && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type)
 					&& type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null && depth > 0) {
 				object o = Activator.CreateInstance(type, true);
-				Fill(o, owner, depth - 1);
+				Nested(o, owner, depth);
 				return o;
 			}
 			return null;

@@ -13,8 +13,7 @@
  * needs filled are as long as sSceneArrays says, with a blank placeholder in each slot.
  * When what is on screen changes it is printed: the active objects' texts and controls, by path.
  * Commands, one a line on stdin:
- *   tap <object path>   presses the control (button, toggle, text field) at that path, once it takes a
- *                       tap (a task's indicator locks the input while it waits; 5 s at most)
+ *   tap <object path>   presses the control (button, toggle, text field) at that path, once the input takes it
  *   type <text>         types the text into the open on-screen keyboard and closes it
  *   answer <n>          answers the open system dialog with its button n (0 is the first)
  *   wait <seconds>      waits before taking the next command
@@ -34,7 +33,7 @@ public static class Program
 	public const string FirstScene = "BootLoad";
 	const float FrameTime = 1f / 30f;
 	const int PrintEvery = 10;
-	const string NoTapNow = "it takes no tap now";
+	const string NoTap = "it takes no tap now";
 
 	// Scenes whose script is not named after the scene or its root object.
 	static readonly Dictionary<string, string> sSceneClasses = new Dictionary<string, string> {
@@ -50,6 +49,7 @@ public static class Program
 		{ "Communication", "CommSceneScript" },
 		{ "Ranking", "RankingView" },
 		{ "MatchRaceSelect", "Scene_ClubRaceSelect" },
+		{ "RaceList", "DataCenterRaceRecord" },
 	};
 
 	// Objects of a scene, besides its root, that the game's scripts find by path or tag: level, path, script.
@@ -88,6 +88,11 @@ public static class Program
 		{ "RaceMain", "RaceMain/m_infor_horse_obj/aptitude_/Bar4", typeof(UIAutoSprite) },
 		{ "RaceMain", "RaceMain/m_infor_horse_obj/aptitude_/Bar5", typeof(UIAutoSprite) },
 		{ "RaceMain", "RaceMain/m_infor_horse_obj/text/Category", typeof(SpriteText) },
+		{ "OpenMatch", "OpenMatch", typeof(PhotonView) },	// the view that the match's chat RPC goes through
+		{ "PrivateMatch", "PrivateMatch", typeof(PhotonView) },
+		{ "CvCMatch", "CvCMatch", typeof(PhotonView) },
+		{ "CommonMenu", "CommonMenu/ScreenPlacementTop/PassPort", typeof(PassPort) },
+		{ "VsHorseEntry", "VsHorseEntry/scroll/Mover", typeof(Transform) },
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
@@ -139,6 +144,24 @@ public static class Program
 		{ "TrainingResultPanel", "effectBars_", 6 },
 		{ "TrainingResultPanel", "subBars_", 6 },
 		{ "Scene_RaceReview", "pm_tbl", 1 },	// the review's FSM (mScriptIndex 0)
+		{ "LeagueInformation", "m_tris", 8 },	// a mark per league 1-6, then the triangle's two corners
+		{ "LeagueInformation", "bar_", 4 },
+		{ "LeagueInformation", "leagueRanks_", 3 },	// the league below, this one, the one above
+		{ "LeagueInformation", "rewardNames_", 4 },
+		{ "LeagueInformation", "leagueRewards_", 7 },	// those three and the master league's four
+		{ "LeagueRewardSet", "rewards_", 5 },	// the five ranks of a league's reward (LeagueRewardByLeague.mRank)
+		{ "LeagueInformation", "position_", 7 },	// by CLUB_LEAGUE, 1-6
+		{ "LeagueInformation", "rankRange_", 4 },
+		{ "ClubLeagueResult", "chara_", 4 },	// promoted, stayed, demoted, stayed in the master league
+		{ "Scene_OpenMatch", "members_", 8 },	// an open room's players (DOCMNetClient.MaxOpenMatchNumPlayers)
+		{ "Scene_PrivateMatch", "members_", 16 },	// a private room's players (DOCMNetClient.MaxNumPlayers)
+		{ "Scene_CvCMatch", "members_", 8 },	// the club's room (DOCMNetClient.MaxOpenMatchNumPlayers), a club's 8 members
+		{ "MatchHorseInfo", "abilityBars_", 6 },	// start, corner, box, compe, tenac, agility
+		{ "Scene_RaseSelectVsData", "rank", 5 },	// a group's rank texture, as the horse entry's rank00..04
+		{ "Scene_RaseSelectVsData", "panels_", 3 },	// a panel a time of day: morning, noon, night (onClickDay 0..2)
+		{ "MainMenuQuestMenu", "QuestIconPrefabs", 7 },	// one a quest type up to QUEST_TYPE_NORMAL_6, as createQuestIcon clamps it
+		{ "DataCenterRaceRecord", "menuItems_", 4 },	// the grades G1, G2, G3 and open, as updateLoad reads them
+		{ "DataCenterRaceRecord", "panelScrolls_", 4 },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
@@ -172,30 +195,30 @@ public static class Program
 		Stopwatch clock = Stopwatch.StartNew();
 		double waitUntil = 0;
 		string shown = null;
-		string locked = null;		// a tap that the locked input has not taken yet
-		double lockedUntil = 0;
+		// a tap that the input lock refused (a task's indicator) is tried again each frame, up to 5 seconds
+		string retry = null;
+		double retryUntil = 0;
 		for (int frame = 0; !Application.sQuitRequested; frame++) {
-			string command = locked;
-			while (clock.Elapsed.TotalSeconds >= waitUntil && (command != null || commands.TryDequeue(out command))) {
-				if (locked == null) {
-					lockedUntil = clock.Elapsed.TotalSeconds + 5;
+			string command;
+			if (retry != null) {
+				string result = Run(retry);
+				if (result != NoTap || clock.Elapsed.TotalSeconds > retryUntil) {
+					Console.WriteLine("> " + retry + ": " + result);
+					retry = null;
 				}
-				locked = null;
+			}
+			while (retry == null && clock.Elapsed.TotalSeconds >= waitUntil && commands.TryDequeue(out command)) {
 				if (command.StartsWith("wait ")) {
 					waitUntil = clock.Elapsed.TotalSeconds + double.Parse(command.Substring(5));
 				} else if (command == "quit") {
 					Engine.Quit();
 					return;
+				} else if (command.StartsWith("tap ")) {
+					retry = command;
+					retryUntil = clock.Elapsed.TotalSeconds + 5;
 				} else if (command.Length > 0) {
-					string result = Run(command);
-					if (result == NoTapNow && clock.Elapsed.TotalSeconds < lockedUntil) {
-						// a task's indicator locks the input while it waits: the tap waits for it (5 s at most)
-						locked = command;
-						break;
-					}
-					Console.WriteLine("> " + command + ": " + result);
+					Console.WriteLine("> " + command + ": " + Run(command));
 				}
-				command = null;
 			}
 			Engine.Step(FrameTime);
 			if (frame % PrintEvery == 0) {
@@ -361,7 +384,7 @@ public static class Program
 				return "no control there";
 			}
 			try {
-				return control.Tap() ? "tapped" : NoTapNow;
+				return control.Tap() ? "tapped" : NoTap;
 			} catch (Exception e) {
 				// as in Unity, an exception in an input handler is logged and the game goes on
 				UnityEngine.Debug.LogException(e);
@@ -424,6 +447,7 @@ public static class Program
 
 	static string PathOf(Transform t)
 	{
-		return (t.parent != null ? PathOf(t.parent) : "") + "/" + t.name;
+		// the tree as it stands (asking a placeholder for its parent would make one)
+		return (t.mParent != null ? PathOf(t.mParent) : "") + "/" + t.name;
 	}
 }

@@ -40,14 +40,14 @@ public class GuideTests
 	// The server as the guide's jobs need it: the user's quests in the user data, and each owner rank reward that
 	// the main menu claims kept as taken in the achievement flags (else the menu asks again and never goes on to
 	// its quests); then the test's own answer, if any.
-	static void Serve(GameRun run, QUEST_ID[] quests, System.Func<PacketBase, PacketBase, bool> answer = null)
+	static void Serve(GameRun run, QuestData[] quests, System.Func<PacketBase, PacketBase, bool> answer = null)
 	{
 		int[] flags = new int[34];
 		run.Server.Answer = (req, rep) => {
 			GetUserDataRepPacket user = rep as GetUserDataRepPacket;
 			if (user != null) {
 				user.mUserData.mQuestDataLen = (uint)quests.Length;
-				user.mUserData.mQuestData = System.Array.ConvertAll(quests, id => new QuestData { mQuestID = id });
+				user.mUserData.mQuestData = quests;
 			}
 			AchievementRepPacket achieved = rep as AchievementRepPacket;
 			if (achieved != null) {
@@ -64,11 +64,96 @@ public class GuideTests
 	{
 		using (GameRun run = new GameRun()) {
 			GiveQuestInfo(QUEST_ID.QUEST_TUTORIAL_01, QUEST_TYPE.QUEST_TYPE_TUTORIAL, "QUEST_TUTORIAL_01");
-			Serve(run, new QUEST_ID[] { QUEST_ID.QUEST_TUTORIAL_01 });
+			Serve(run, new QuestData[] { new QuestData { mQuestID = QUEST_ID.QUEST_TUTORIAL_01 } });
 			run.ToMainMenu();
 			Assert.True(GameRun.RunUntil(() => QuestMng.exist() && QuestMng.instance.isInvokeTutorial()));
 			Assert.Equal(QUEST_ID.QUEST_TUTORIAL_01, QuestMng.instance.getInvokedTutorial());
 			Assert.Equal(QUEST_ID.QUEST_TUTORIAL_01, QuestMng.instance.mQuestSeq[QUEST_ID.QUEST_TUTORIAL_01].GetComponent<QuestBase>().questID_);
+		}
+	}
+
+	// A quest's prefab as the game's assets hold it, given as the asset Quest/<name>: its script and its PlayMaker
+	// FSM, whose states the script runs through ActionProxy; each state: its name, then its transitions "event>state".
+	static void GiveQuestPrefab<T>(string name, params string[][] states) where T : QuestBase
+	{
+		GameObject prefab = new GameObject(name, -1);
+		prefab.AddComponent<T>();
+		PlayMakerFSM fsm = prefab.AddComponent<PlayMakerFSM>();
+		fsm.Fsm.States = System.Array.ConvertAll(states, state => new FsmState(state[0],
+			new FsmStateAction[] { new ActionProxy { componentName_ = typeof(T).Name } },
+			System.Array.ConvertAll(state[1..], t => new FsmTransition(t.Split('>')[0], t.Split('>')[1]))));
+		fsm.Fsm.StartState = states[0][0];
+		Resources.sLoaded["UnityEngine.Object:Quest/" + name] = prefab;
+	}
+
+	// The quest of the menu's first button, its prefab run by its FSM: its first comment, the check of its clear,
+	// the finish proceeded on the server, the reward, and its end; or the error.
+	static PlayMakerFSM StartClearedQuest(GameRun run, System.Func<PacketBase, PacketBase, bool> answer)
+	{
+		GiveQuestInfo(QUEST_ID.QUEST_NORMAL_100, QUEST_TYPE.QUEST_TYPE_NORMAL_0, "QUEST_NORMAL");
+		GiveQuestPrefab<QUEST_NORMAL>("QUEST_NORMAL",
+			new string[] { "comment_00", "ok>QuestCheck" },
+			new string[] { "QuestCheck", "ok>ProceedQuest", "not_yet>ExitSequence" },
+			new string[] { "ProceedQuest", "ok>ReceiveReward", "error>Error" },
+			new string[] { "ReceiveReward", "ok>RemoveSequence" },
+			new string[] { "RemoveSequence" },
+			new string[] { "ExitSequence" },
+			new string[] { "Error" });
+		Serve(run, new QuestData[] { new QuestData { mQuestID = QUEST_ID.QUEST_NORMAL_100, mCleared = 1 } }, answer);
+		run.ToMainMenu();
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<MainMenuQuestMenu>() != null));
+		MainMenuQuestMenu menu = GameRun.Find<MainMenuQuestMenu>();
+		Assert.True(GameRun.RunUntil(() => menu.scroll_.Count == 1));
+		MainMenuQuestItem item = menu.scroll_.GetItem(0).gameObject.GetComponent<MainMenuQuestItem>();
+		Assert.Equal(QUEST_ID.QUEST_NORMAL_100, item.questID_);
+		Engine.Step(1f / 30f);
+		GameRun.Tap(item.button_);
+		Assert.True(QuestMng.instance.isInvokeQuest());
+		GameObject quest = QuestMng.instance.mQuestSeq[QUEST_ID.QUEST_NORMAL_100];
+		Assert.Equal(QUEST_ID.QUEST_NORMAL_100, quest.GetComponent<QUEST_NORMAL>().questID_);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+		CommonDialog dialog = GameRun.Find<CommonDialog>();
+		Assert.Equal("QUEST_NORMAL_100", dialog.title_.Text);
+		dialog.OnClickButton1();
+		return quest.GetComponent<PlayMakerFSM>();
+	}
+
+	[Fact]
+	public void QuestFromTheMenuIsFinishedOnTheServerAndEnds()
+	{
+		using (GameRun run = new GameRun()) {
+			QUEST_PROCEEDING? asked = null;
+			PlayMakerFSM fsm = StartClearedQuest(run, (req, rep) => {
+				ProceedQuestRepPacket proceed = rep as ProceedQuestRepPacket;
+				if (proceed != null) {
+					asked = ((ProceedQuestReqPacket)req).mProceeding;
+					proceed.mQuestDataLen = 1;
+					proceed.mQuestData = new QuestData[] { new QuestData { mQuestID = QUEST_ID.QUEST_NORMAL_101 } };
+				}
+				return true;
+			});
+			Assert.True(GameRun.RunUntil(() => fsm == null));
+			Assert.Equal(QUEST_PROCEEDING.QUEST_PROCEEDING_FINISH, asked);
+			Assert.False(QuestMng.instance.isInvokeQuest());
+			Assert.Equal(new QUEST_ID[] { QUEST_ID.QUEST_NORMAL_101 }, QuestMng.instance.m_questID);
+		}
+	}
+
+	[Fact]
+	public void QuestFinishRefusedByTheServerEndsInTheNetworkErrorAndTheReboot()
+	{
+		using (GameRun run = new GameRun()) {
+			PlayMakerFSM fsm = StartClearedQuest(run, (req, rep) => {
+				if (rep is ProceedQuestRepPacket) {
+					((ProceedQuestRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_RESULT_NG_ALREADY_QUEST_COMPLETED;
+				}
+				return true;
+			});
+			Assert.True(GameRun.RunUntil(() => fsm.ActiveStateName == "Error"));
+			CommonDialog dialog = GameRun.Find<CommonDialog>();
+			Assert.Equal("ネットワークエラー", dialog.title_.Text);
+			dialog.OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Boot)));
 		}
 	}
 
@@ -121,6 +206,52 @@ public class GuideTests
 	}
 
 	[Fact]
+	public void DataCenterRaceRecordsListTheRacesRunAndWon()
+	{
+		using (GameRun run = new GameRun()) {
+			// the race table that the game reads from its data file RaceProgramData: one G1 race on turf
+			MemoryStream ms = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(ms);
+			w.Write(5u);
+			w.Write("ダービー");
+			w.Write("ダービー");
+			w.Write((uint)DOCMParam.GRADE.RACE_GRADE_G1);
+			w.Write(true);
+			w.Write(0u);
+			w.Write(false);
+			w.Write(0u);
+			w.Write(0u);
+			w.Write("東京");
+			w.Write((uint)DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF);
+			w.Write(2400u);
+			for (int i = 0; i < 2 + 3 * 3; i++) {
+				w.Write(0u);
+			}
+			Resources.sLoaded["UnityEngine.TextAsset:RaceProgramData"] = new TextAsset(ms.ToArray());
+			Serve(run, new QuestData[0], (req, rep) => {
+				if (rep is GetUserDataRepPacket) {
+					((GetUserDataRepPacket)rep).mUserData.mPlayData.mRaceUseFlag[0] = 1 << 5;	// run and won
+					((GetUserDataRepPacket)rep).mUserData.mPlayData.mRaceWinFlag[0] = 1 << 5;
+				}
+				return true;
+			});
+			run.ToMainMenu();
+			Scene_DataCenter center = Open<Scene_DataCenter>(GameContext.Scene.DataCenter);
+			DataCenterMain main = center.dataCenterMain_.GetComponent<DataCenterMain>();
+			GameRun.Tap(main.raceButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<DataCenterRaceRecord>() != null));
+			Assert.False(center.dataCenterMain_.activeSelf);
+			DataCenterRaceRecord records = GameRun.Find<DataCenterRaceRecord>();
+			Assert.True(GameRun.RunUntil(() => records.panelScrolls_[0].Count == 1));
+			DataCenterTicket ticket = records.panelScrolls_[0].GetItem(0).gameObject.GetComponent<DataCenterTicket>();
+			Assert.Equal("ダービー", ticket.name_.Text);
+			Assert.Equal("1/1", records.textCount_.Text);
+			GameRun.Tap(records.closeButton_);
+			Assert.True(GameRun.RunUntil(() => center.dataCenterMain_.activeSelf));
+		}
+	}
+
+	[Fact]
 	public void AchievementsSwitchToTheDailyMissions()
 	{
 		using (GameRun run = new GameRun()) {
@@ -163,6 +294,110 @@ public class GuideTests
 			dialog.OnClickButton1();	// the OK button as the dialog's prefab wires it
 			Assert.True(GameRun.RunUntil(() => dialog == null));
 			Assert.True(TutorialManager.checkPrefsVal(TutorialManager.TutorialID.VSDATA_RASESELECT));
+		}
+	}
+
+	// The item table that the game reads from its data file ObjectInfoData: one object of the test, given before
+	// the game starts.
+	static void GiveObjectInfo(OBJECT_TYPE type, ObjectParam.OBJECT_CATEGORY category, string name)
+	{
+		MemoryStream ms = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(ms);
+		w.Write((uint)type);
+		w.Write((uint)category);
+		w.Write(name);
+		w.Write("");
+		w.Write("");
+		for (int i = 0; i < 4; i++) {
+			w.Write(0);
+		}
+		Resources.sLoaded["UnityEngine.TextAsset:ObjectInfoData"] = new TextAsset(ms.ToArray());
+	}
+
+	[Fact]
+	public void DailyMissionListFromTheServerIsShownAndAClearedMissionsRewardReceived()
+	{
+		using (GameRun run = new GameRun()) {
+			GiveObjectInfo(OBJECT_TYPE.OBJ_TYPE_CP, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_POINT, "CP");
+			uint? received = null;
+			Serve(run, new QuestData[0], (req, rep) => {
+				GetMissionInfoRepPacket missions = rep as GetMissionInfoRepPacket;
+				if (missions != null) {
+					MissionInfo cleared = new MissionInfo { mMissionTitle = "毎日レース", mMissionString = "レースに出よう" };
+					cleared.mMissionCore.mMissionID = 7;
+					cleared.mMissionCore.mFlags = 1 | 4;	// open and cleared, its reward not yet taken
+					cleared.mReward[0].mObjectType = (ushort)OBJECT_TYPE.OBJ_TYPE_CP;
+					cleared.mReward[0].mNum = 100;
+					missions.mMissionInfosLen = 1;
+					missions.mMissionInfos = new MissionInfo[] { cleared };
+				}
+				if (req is ReceiveMissionRewardReqPacket) {
+					received = ((ReceiveMissionRewardReqPacket)req).mMissionID;
+				}
+				return true;
+			});
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => GameContext.instance.mMissionInfo[0] != null && GameContext.instance.mMissionInfo[0].mMissionCore.mMissionID == 7));
+			AchieveCommon achieve = Open<AchieveCommon>(GameContext.Scene.Achievement);
+			Assert.True(GameRun.RunUntil(() => !LevelLoader.exist()));
+			Engine.Step(1f / 30f);
+			GameRun.Tap(achieve.m_ButtonDailyMission);
+			DailyMission list = achieve.m_ObjDailyMissionScene.GetComponent<DailyMission>();	// as the scene's mission panel holds it
+			Assert.True(GameRun.RunUntil(() => list.scroll_.Count == 1));
+			DailyMissionEntry entry = list.scroll_.GetItem(0).gameObject.GetComponent<DailyMissionEntry>();
+			Assert.Equal("レースに出よう", entry.comment_.Text);
+			GameRun.Tap(entry.transform.Find("buttonPrefab_(Clone)").GetComponent<UIButton>());	// the receive button
+			Assert.True(GameRun.RunUntil(() => received == 7));
+		}
+	}
+
+	[Fact]
+	public void EventNoticeRunsOverTheMainMenuOnceARegionIsReachedAndItsBannersAreIn()
+	{
+		using (GameRun run = new GameRun())
+		using (System.Net.HttpListener banners = new System.Net.HttpListener()) {
+			// the event server's banner list (its images are not there)
+			int port = new System.Random().Next(20000, 30000);
+			banners.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			banners.Start();
+			System.Threading.Tasks.Task.Run(() => {
+				while (banners.IsListening) {
+					System.Net.HttpListenerContext c;
+					try { c = banners.GetContext(); } catch (System.Net.HttpListenerException) { return; }
+					byte[] body = System.Text.Encoding.UTF8.GetBytes(c.Request.Url.AbsolutePath.EndsWith("doc_banner_fetch.php") ? "type=0 id=1 ord=0 url=event\n" : "");
+					c.Response.StatusCode = body.Length > 0 ? 200 : 404;
+					c.Response.OutputStream.Write(body, 0, body.Length);
+					c.Response.Close();
+				}
+			});
+			// the event: 500 km run, the region ending at 300 reached and not yet rewarded, the next one ends at 1000
+			Serve(run, new QuestData[0], (req, rep) => {
+				if (rep is GetEventOverAllPointRepPacket) {
+					((GetEventOverAllPointRepPacket)rep).mEventID = 3;
+					((GetEventOverAllPointRepPacket)rep).mOverAllPoint = 500;
+				}
+				if (rep is GetEventOverAllInfoRepPacket) {
+					((GetEventOverAllInfoRepPacket)rep).mOverAllRewardDataLen = 1;
+					((GetEventOverAllInfoRepPacket)rep).mOverAllRewardData = new EventOverAllRewardData[] { new EventOverAllRewardData { mOverAllRewardPoint = 800 } };
+				}
+				if (rep is GetEventOverAllRegionPointRepPacket) {
+					((GetEventOverAllRegionPointRepPacket)rep).EventOverAllRegionRewardDataLen = 2;
+					((GetEventOverAllRegionPointRepPacket)rep).mRegionRewardData = new EventOverAllRegionRewardData[] {
+						new EventOverAllRegionRewardData { mRegionId = 1, mRegionName = "札幌", mRankU = 300 },
+						new EventOverAllRegionRewardData { mRegionId = 2, mRegionName = "東京", mRankL = 300, mRankU = 1000 } };
+				}
+				return true;
+			});
+			GameStatic.setPrefBool(GameStatic.PrefKey.ClubTutorial, true);	// the club tutorial was seen: the notice may run
+			run.ToMainMenu();
+			GameContext.instance.mEventServerURL = "http://127.0.0.1:" + port + "/";
+			Scene_MainMenu menu = GameRun.Find<Scene_MainMenu>();
+			EventOverAllNotice notice = menu.eventOverAllNotice_.GetComponent<EventOverAllNotice>();	// as the scene holds it
+			Assert.True(GameRun.RunUntil(() => menu.eventOverAllNotice_.activeSelf));
+			Assert.Equal("次の東京突破報酬まで", notice.textEventOverAllPoint.Text);
+			Assert.EndsWith("300km", notice.textEventOverAllNextRewardPointDiff.Text);	// to the reward at 800
+			Assert.True(GameRun.RunUntil(() => notice.GeIsMoveEnd()));
+			Assert.False(menu.eventOverAllNotice_.activeSelf);
 		}
 	}
 
