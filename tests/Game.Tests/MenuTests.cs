@@ -12,6 +12,12 @@ using _NetTask;
 [Collection("Engine")]
 public class MenuTests : IDisposable
 {
+	// Each test starts the app afresh: the main menu's first entry (its static is reset as a reboot does).
+	public MenuTests()
+	{
+		Scene_MainMenu.OnReboot();
+	}
+
 	// The map keeps its facilities in statics from one main menu to the next, as the game does; each test
 	// drops them when it ends (as leaving for another owner's map does), so no later run sees them.
 	public void Dispose()
@@ -154,6 +160,20 @@ public class MenuTests : IDisposable
 			Assert.True(GameRun.RunUntil(() => sent != null && GameContext.instance.mUserData.mFacilities[0].mLevel == 2, 5), "sent");
 			Assert.Equal(1u, sent.mLevelUpFacID);
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<MapUnitGradeUpScript>() == null, 5), "ends");
+		}
+	}
+
+	// A facility's action: its panel's right button does what the facility is for; the data center opens the
+	// data center's scene.
+	[Fact]
+	public void FacilityActionOpensItsScene()
+	{
+		using (GameRun run = new GameRun()) {
+			GiveFacilities(run, null, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 0));
+			FacilityUI facility = ToFacility(run, 1);
+			facility.setTapAction(FacilityUI.UNIT_ACTION_TYPE.UAT_DATACENTER, FacilityUI.UNIT_ACTION_TYPE.BUTTON_R);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.DataCenter), 5), "data center");
+			Assert.Equal(GameContext.Scene.DataCenter, GameContext.instance.mCurrentScene);
 		}
 	}
 
