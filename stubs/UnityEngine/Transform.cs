@@ -19,7 +19,12 @@ namespace UnityEngine
 		// ---- tree ----
 
 		public Transform parent {
-			get { return mParent; }
+			get {
+				if (mParent == null && mGameObject.mOwner != null) {
+					Placeholder.Parent(mGameObject);
+				}
+				return mParent;
+			}
 			set { SetParent(value, true); }
 		}
 
@@ -80,12 +85,12 @@ namespace UnityEngine
 		// A placeholder stands for an object of a scene or prefab: it holds the child that the code looks for.
 		internal Transform BlankChild(string name)
 		{
-			if (!gameObject.mPlaceholder || gameObject.mDepth <= 0) {
+			if (!gameObject.mPlaceholder) {
 				return null;
 			}
 			GameObject go = new GameObject(name, gameObject.mScene);
 			go.mPlaceholder = true;
-			go.mDepth = gameObject.mDepth - 1;
+			go.mDepth = System.Math.Max(gameObject.mDepth - 1, 0);
 			go.transform.SetParent(this, false);
 			return go.transform;
 		}
@@ -103,7 +108,8 @@ namespace UnityEngine
 			}
 		}
 
-		// "A/B" finds child A, then its child B (inactive ones too).
+		// "A/B" finds child A, then its child B (inactive ones too). A placeholder holds the child asked for,
+		// unless it is one that Instantiate makes at run time (a copy's name ends in "(Clone)").
 		public Transform Find(string name)
 		{
 			Transform t = this;
@@ -115,7 +121,7 @@ namespace UnityEngine
 						break;
 					}
 				}
-				if (found == null) {
+				if (found == null && !part.EndsWith("(Clone)")) {
 					found = t.BlankChild(part);
 				}
 				if (found == null) {

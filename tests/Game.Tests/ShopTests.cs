@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using _NetTask;
 using UnityEngine;
@@ -6,7 +7,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // The shop area: buying with in-game currency, real money (billing answers unpaid), gacha and its lotteries,
-// item horses and the present box, each from the main menu against the server stand-in.
+// item horses, the present box and the depot's items (use, sell one or in bulk), each from the main menu
+// against the server stand-in.
 [Collection("Engine")]
 public class ShopTests
 {
@@ -59,7 +61,6 @@ public class ShopTests
 		menu.mover_ = SceneObjects(menu.gameObject, "mover", 5);
 		SceneWithArrays<Scene_Shop>(GameContext.Scene.Shop);
 		SceneWithArrays<Scene_Gatcha>(GameContext.Scene.Gatcha, "banner_gacha_noah");
-		SceneWithArrays<Scene_Item>(GameContext.Scene.Item);
 	}
 
 	static Scene_Shop ToShop(GameRun run)
@@ -153,25 +154,34 @@ public class ShopTests
 		}
 	}
 
+	static GatchaInfo Gacha(uint category, uint price)
+	{
+		GatchaInfo info = new GatchaInfo();
+		info.mCategory = category;
+		info.mBulkNum = 1;
+		info.mPay.mObjectType = (ushort)OBJECT_TYPE.DP;
+		info.mPay.mNum = price;
+		return info;
+	}
+
 	// The gacha scene from the main menu with one gacha of ten DP, shown as a lottery; gives its info.
 	static GatchaInfo ToGacha(GameRun run)
 	{
+		GatchaInfo info = Gacha(3, 10);
+		ToGacha(run, info);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Lottery>() != null), "lottery shown");
+		return info;
+	}
+
+	static void ToGacha(GameRun run, params GatchaInfo[] infos)
+	{
 		ToMainMenu(run);
 		UserData user = GameContext.instance.mUserData;
-		GatchaInfo info = new GatchaInfo();
-		info.mCategory = 3;
-		info.mBulkNum = 1;
-		info.mPay.mObjectType = (ushort)OBJECT_TYPE.DP;
-		info.mPay.mNum = 10;
-		user.mGatchaInfo = new GatchaInfo[] { info };
-		GatchaObjMenu prize = new GatchaObjMenu();
-		prize.mCategory = 3;
-		user.mGatchaObjMenu = new GatchaObjMenu[] { prize };
+		user.mGatchaInfo = infos;
+		user.mGatchaObjMenu = Array.ConvertAll(infos, info => new GatchaObjMenu { mCategory = info.mCategory });
 		user.mGamePoint.mDP = 100;
 		GameContext.instance.mShopUpdateTime = DOCMTimeUtil.getLocalNow();	// the shop data just came
 		GameRun.Tap(GameObject.Find("/buttonGatcha_").GetComponent<UIButton>());
-		Assert.True(GameRun.RunUntil(() => GameRun.Find<Lottery>() != null), "lottery shown");
-		return info;
 	}
 
 	// A draw: the lottery's buy opens the sequence, the confirmation sends DrawGatcha and the reply
@@ -226,4 +236,469 @@ public class ShopTests
 			Assert.True(GameRun.RunUntil(() => GameContext.instance.mUserData.mPresentBoxNum == 0), "presents fetched");
 		}
 	}
+
+	// The item table: a food (2001) that sells for 5 DP, an item to use (1101) and item horse 1 (5001) worth
+	// 30 DP; the owner's inventory and item horses come with GetUserData.
+	static void Depot(GameRun run, uint carrots, uint tickets, int horses)
+	{
+		run.Server.Answer = (req, rep) => {
+			GetUserDataRepPacket user = rep as GetUserDataRepPacket;
+			if (user != null) {
+				user.mUserData.mInventories = new ObjectData[] { Item(2001, carrots), Item(1101, tickets) };
+				user.mUserData.mInventoriesLen = 2;
+				user.mUserData.mItemHorse = new ItemHorseData[horses];
+				for (int i = 0; i < horses; i++) {
+					user.mUserData.mItemHorse[i] = new ItemHorseData();
+					user.mUserData.mItemHorse[i].mItemHorseID = 1;
+					user.mUserData.mItemHorse[i].mUniqueID = (ulong)(70 + i);
+				}
+				user.mUserData.mItemHorseLen = (uint)horses;
+			}
+			return true;
+		};
+		run.ToMainMenu();
+		Table();
+	}
+
+	static void Table()
+	{
+		MemoryStream objects = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(objects);
+		foreach (int type in new[] { 2001, 1101, 5001 }) {
+			w.Write((uint)type);
+			w.Write((uint)(type == 2001 ? ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD : type == 1101 ? ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM : ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_HORSE));
+			w.Write(type == 2001 ? "Carrot" : type == 1101 ? "Ticket" : "Umao"); w.Write("text"); w.Write("icon");
+			w.Write(type == 5001 ? 30 : 5); w.Write(0); w.Write(0); w.Write(0);
+		}
+		GameContext.instance.mObjectParam.ObjectInfoInit(objects.ToArray());
+		MemoryStream table = new MemoryStream();
+		w = new BinaryWriter(table);
+		w.Write(1);
+		HorseData horse = new HorseData();
+		horse.mName = "Umao";
+		horse.mItemHorseID = 1;
+		w.Write(horse.ToArray());
+		GameContext.instance.mItemHorseDataParam.ItemHorseDataInit(table.ToArray());
+	}
+
+	static ObjectData Item(ushort type, uint num)
+	{
+		ObjectData item = new ObjectData();
+		item.mObjectType = type;
+		item.mNum = num;
+		return item;
+	}
+
+	// The depot from the main menu's panel; gives the item shown under that name once its panel is loaded.
+	static DepotItem ToDepot(string name)
+	{
+		Assert.True(GameRun.RunUntil(() => GameObject.Find("/buttonMenuPanel_") != null), "main menu");
+		GameRun.Tap(GameObject.Find("/buttonMenuPanel_").GetComponent<UIButton>());
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonMenuPanel>() != null), "menu panel");
+		GameRun.Tap(GameRun.Find<CommonMenuPanel>().buttonDepo_);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_Item>() != null), "depot");
+		return Shown(name);
+	}
+
+	static DepotItem[] Items()
+	{
+		return Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(DepotItem)), o => (DepotItem)o);
+	}
+
+	static DepotItem Shown(string name)
+	{
+		DepotItem shown = null;
+		GameRun.RunUntil(() => (shown = Array.Find(Items(), d => d.name_.Text == name && d.gameObject.activeInHierarchy)) != null);
+		Assert.True(shown != null, name);
+		return shown;
+	}
+
+	// The depot lists the inventory by category: the foods' panel first, with each count.
+	[Fact]
+	public void DepotShowsTheInventory()
+	{
+		using (GameRun run = new GameRun()) {
+			Depot(run, 12, 2, 0);
+			DepotItem carrot = ToDepot("Carrot");
+			Assert.Equal("x12", carrot.number_.Text);
+			Assert.Null(Array.Find(Items(), d => d.name_.Text == "Ticket"));
+		}
+	}
+
+	// Selling a food: its count is chosen in the sell dialog (the ones' list scrolled to 3), confirmed, and
+	// SellItem goes with it; the reply's sold count comes off the inventory and the depot shows the rest.
+	[Fact]
+	public void SellingAnItemSendsSellItemAndTakesTheSoldCount()
+	{
+		using (GameRun run = new GameRun()) {
+			Depot(run, 12, 2, 0);
+			SellItemReqPacket sent = null;
+			run.Server.Answer = (req, rep) => {
+				if (req is SellItemReqPacket) {
+					sent = (SellItemReqPacket)req;
+					((SellItemRepPacket)rep).mSoldObject[0] = sent.mSellObject[0];
+				}
+				return true;
+			};
+			DepotItem carrot = ToDepot("Carrot");
+			// the sell button of an item (the horses' one selects them for the bulk sale)
+			((SellItemInterface)GameRun.Find<Scene_Item>()).onClickSellButton(carrot);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SellDialog>() != null), "sell dialog");
+			SellDialog dialog = GameRun.Find<SellDialog>();
+			Assert.Contains("Carrot（5DP）", dialog.comment_.Text);
+			dialog.builder0_.GetComponent<UIScrollList>().ScrollToItem(3, 0f);
+			GameRun.Tap(dialog.ok_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm dialog");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => carrot.Data.mNum == 9), "sold");
+			Assert.Equal(2001, sent.mSellObject[0].mObjectType);
+			Assert.Equal(3u, sent.mSellObject[0].mNum);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "result dialog");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqSell>() == null), "sequence ended");
+			Assert.Equal("x9", carrot.number_.Text);
+		}
+	}
+
+	// Using an item from the items' panel: UseItem goes for it and the game tells it was used.
+	[Fact]
+	public void UsingAnItemSendsUseItemAndShowsItWasUsed()
+	{
+		using (GameRun run = new GameRun()) {
+			Depot(run, 12, 2, 0);
+			ushort used = 0;
+			run.Server.Answer = (req, rep) => {
+				if (req is UseItemReqPacket) {
+					used = ((UseItemReqPacket)req).mItem;
+				}
+				return true;
+			};
+			ToDepot("Carrot");
+			GameRun.Find<Scene_Item>().menuScroll_.ScrollToItem(4, 0.3f);
+			DepotItem ticket = Shown("Ticket");
+			GameRun.Tap(ticket.GetComponentInChildren<DepotItem>().transform.Find("buttonPrefab_(Clone)").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "result dialog");
+			Assert.Equal(1101, used);
+			Assert.Equal("Ticketを使用しました。", GameRun.Find<CommonDialog>().text_.Text);
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ItemUse>() == null), "use ended");
+		}
+	}
+
+	// Item horses are sold in bulk: the active horses' panel, all selected, the bulk sale confirmed; SellItem
+	// carries each horse, the sold ones leave the owner's horses and their buttons say they were sold.
+	[Fact]
+	public void SellingHorsesInBulkSendsThemAllAndMarksThemSold()
+	{
+		using (GameRun run = new GameRun()) {
+			Depot(run, 12, 2, 2);
+			SellItemReqPacket sent = null;
+			run.Server.Answer = (req, rep) => {
+				if (req is SellItemReqPacket) {
+					sent = (SellItemReqPacket)req;
+					for (int i = 0; i < 2; i++) {
+						((SellItemRepPacket)rep).mSoldHorse[i] = sent.mItemHorse[i];
+					}
+				}
+				return true;
+			};
+			ToDepot("Carrot");
+			Scene_Item scene = GameRun.Find<Scene_Item>();
+			scene.menuScroll_.ScrollToItem(1, 0.3f);
+			Shown("Umao");
+			GameRun.Tap(scene.horseSelectMax_);
+			Assert.Equal(2, scene.sellBulkDialog_.NumItems);
+			Assert.Equal("[#fbd829]60[#d7d8d8]DP", scene.sellBulkDialog_.sellAmount_.Text);
+			GameRun.Tap(scene.buttonBulkSell_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm dialog");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => sent != null && GameContext.instance.mUserData.mItemHorse.Length == 0), "sold");
+			Assert.Equal(new ulong[] { 70, 71 }, new[] { sent.mItemHorse[0].mUniqueID, sent.mItemHorse[1].mUniqueID });
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "result dialog");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqSell>() == null), "sequence ended");
+			Assert.Equal(0, scene.sellBulkDialog_.NumItems);
+			Assert.All(Items(), d => Assert.True(d.HorseData == null || !d.canSell()));
+		}
+	}
+
+	// The sale of a food up to its confirmation; gives the item.
+	static DepotItem SellCarrots(GameRun run, Func<PacketBase, PacketBase, bool> answer, int count)
+	{
+		Depot(run, 12, 2, 0);
+		run.Server.Answer = answer;
+		DepotItem carrot = ToDepot("Carrot");
+		((SellItemInterface)GameRun.Find<Scene_Item>()).onClickSellButton(carrot);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<SellDialog>() != null), "sell dialog");
+		SellDialog dialog = GameRun.Find<SellDialog>();
+		dialog.builder0_.GetComponent<UIScrollList>().ScrollToItem(count, 0f);
+		GameRun.Tap(dialog.ok_);
+		return carrot;
+	}
+
+	// None chosen in the sell dialog: the sale ends there, nothing is asked of the server.
+	[Fact]
+	public void SellingNoneSendsNothing()
+	{
+		using (GameRun run = new GameRun()) {
+			bool sent = false;
+			DepotItem carrot = SellCarrots(run, (req, rep) => { sent |= req is SellItemReqPacket; return true; }, 0);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqSell>() == null), "sale ended");
+			Assert.Null(GameRun.Find<CommonDialog>());
+			Assert.False(sent);
+			Assert.Equal(12u, carrot.Data.mNum);
+		}
+	}
+
+	// A sale the server refuses (its reply code) ends without a result and takes nothing off.
+	[Fact]
+	public void SaleRefusedByTheServerTakesNothing()
+	{
+		using (GameRun run = new GameRun()) {
+			DepotItem carrot = SellCarrots(run, (req, rep) => {
+				if (rep is SellItemRepPacket) {
+					((SellItemRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_RESULT_NG_INVENTORY_NOT_ENOUGH;
+					((SellItemRepPacket)rep).mSoldObject[0] = Item(2001, 3);
+				}
+				return true;
+			}, 3);
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqSell>() == null), "sale ended");
+			Assert.Null(GameRun.Find<CommonDialog>());
+			Assert.Equal(12u, carrot.Data.mNum);
+			Assert.False(UIManager.instance.blockInput);
+		}
+	}
+
+	// A sale whose reply is kept back: the game waits with the input locked (its indicator), and nothing is
+	// taken off while it waits.
+	[Fact]
+	public void SaleWithoutReplyWaitsLocked()
+	{
+		using (GameRun run = new GameRun()) {
+			bool asked = false;
+			DepotItem carrot = SellCarrots(run, (req, rep) => { asked |= req is SellItemReqPacket; return !(req is SellItemReqPacket); }, 3);
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => asked), "asked");
+			GameRun.RunUntil(() => false, 1);
+			Assert.True(UIManager.instance.blockInput);
+			Assert.NotNull(GameRun.Find<SeqSell>());
+			Assert.Equal(12u, carrot.Data.mNum);
+		}
+	}
+
+	// The owner's passports as GetUserData gives them: passport 1, "Daily", sold today for 100 free CP, with
+	// a food a day; the owner has played (the passports show after the first experience) and holds free CP.
+	static PassPort Passports(GameRun run, Func<PacketBase, PacketBase, bool> answer, uint freeCP = 500)
+	{
+		ulong now = DOCMTimeUtil.FromDateTime(DOCMTimeUtil.getLocalNow());
+		run.Server.Answer = (req, rep) => {
+			GetUserDataRepPacket user = rep as GetUserDataRepPacket;
+			if (user != null) {
+				UserData data = user.mUserData;
+				data.mGamePoint.mEXP = 10;
+				PassportInfo info = new PassportInfo();
+				info.mPassportID = 1;
+				info.mPassportType = 1;
+				info.mPassportName = "Daily";
+				data.mPassportInfo = new PassportInfo[] { info };
+				data.mPassportInfoLen = 1;
+				PassportSchedule schedule = new PassportSchedule();
+				schedule.mPassportID = 1;
+				schedule.mDateFrom = now - 86400;
+				schedule.mDateTwrd = now + 86400;
+				schedule.mPayObj.mObjectType = 13;
+				schedule.mPayObj.mNum = 100;
+				data.mPassportSchedule = new PassportSchedule[] { schedule };
+				data.mPassportScheduleLen = 1;
+				PassportItem item = new PassportItem();
+				item.mPassportID = 1;
+				item.mDay = 1;
+				item.mObj = new ObjectData[] { Item(2001, 3), new ObjectData(), new ObjectData() };
+				data.mPassportItem = new PassportItem[] { item };
+				data.mPassportItemLen = 1;
+			}
+			GetUserGamePointRepPacket points = rep as GetUserGamePointRepPacket;
+			if (points != null) {
+				points.mGamePoint.mCP = freeCP;
+				points.mGamePoint.mCPFree = freeCP;
+			}
+			return answer(req, rep);
+		};
+		run.ToMainMenu();
+		// the item table that the passports' items are shown from, then the main menu again
+		Table();
+		GameContext.instance.ChangeScene(GameContext.Scene.Main);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<PassPort>() != null && GameRun.Find<PassPort>().passportbuttonGameObject.activeSelf), "passport button");
+		return GameRun.Find<PassPort>();
+	}
+
+	// The passports' button fetches the owner's points and passports and shows a banner a passport.
+	[Fact]
+	public void PassportsFetchTheOwnersPassports()
+	{
+		using (GameRun run = new GameRun()) {
+			PassPort passport = Passports(run, (req, rep) => {
+				GetUserPassportRepPacket owned = rep as GetUserPassportRepPacket;
+				if (owned != null) {
+					owned.mUserPassportInfo[0] = new UserPassportInfo();
+					owned.mUserPassportInfo[0].mPassportID = 1;
+					owned.mUserPassportInfo[0].mMaxReceiveCount = 7;
+					owned.mUserPassportInfoLen = 1;
+				}
+				return true;
+			});
+			GameRun.Tap(passport.buttonPassport_);
+			Assert.True(passport.passport_.activeSelf);
+			Assert.True(GameRun.RunUntil(() => GameContext.instance.mUserData.mUserPassportInfo.Length == 1), "passports fetched");
+			Assert.Equal(7, GameContext.instance.mUserData.mUserPassportInfo[0].mMaxReceiveCount);
+			Assert.True(GameRun.RunUntil(() => passport.textCpTallFree_.Text == "無料CP : 500"), "points");
+			Assert.Equal(1, passport.scroll.Count);
+		}
+	}
+
+	// Opens the passports and presses the one passport's buy button.
+	static void BuyPassport(PassPort passport)
+	{
+		GameRun.Tap(passport.buttonPassport_);
+		Assert.True(GameRun.RunUntil(() => passport.scroll.Count == 1 && passport.textCpTallFree_.Text != "無料CP : 取得中"), "passports fetched");
+		Passportlist banner = passport.scroll.GetItem(0).gameObject.GetComponent<Passportlist>();
+		Engine.Step(1f / 30f);	// the banner starts
+		GameRun.Tap(banner.buttonPassportCp);
+	}
+
+	// Buying a passport: the price in free CP confirmed, PurchasePassport goes for it; the reply's passport is
+	// the owner's, its points taken, and the game thanks.
+	[Fact]
+	public void BuyingAPassportSendsPurchasePassportAndAddsIt()
+	{
+		using (GameRun run = new GameRun()) {
+			uint bought = 0;
+			PassPort passport = Passports(run, (req, rep) => {
+				PurchasePassportRepPacket purchase = rep as PurchasePassportRepPacket;
+				if (purchase != null) {
+					bought = ((PurchasePassportReqPacket)req).mPassportID;
+					purchase.mUserPassportInfo.mPassportID = bought;
+					purchase.mGamePoint.mCPFree = 400;
+				}
+				return true;
+			});
+			BuyPassport(passport);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm dialog");
+			Assert.Contains("100CP利用して\n『Daily』を購入します", GameRun.Find<CommonDialog>().text_.Text);
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameContext.instance.mUserData.mUserPassportInfo.Length == 1), "bought");
+			Assert.Equal(1u, bought);
+			Assert.Equal(1u, GameContext.instance.mUserData.mUserPassportInfo[0].mPassportID);
+			Assert.Equal(400u, GameContext.instance.mUserData.mGamePoint.mCPFree);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.Contains("購入して頂きありがとうございます")), "thanks");
+		}
+	}
+
+	// A passport the owner can't pay is refused at once, nothing sent; one the server refuses (not on sale)
+	// is told so, and the owner's passports stay as they were.
+	[Theory]
+	[InlineData(50u, SERVER_RESULT.SERVER_RESULT_OK, "購入の為のアイテムが足りません")]
+	[InlineData(500u, SERVER_RESULT.SERVER_RESULT_NOT_SELLING, "販売期間外です")]
+	public void PassportRefused(uint freeCP, SERVER_RESULT code, string told)
+	{
+		using (GameRun run = new GameRun()) {
+			bool sent = false;
+			PassPort passport = Passports(run, (req, rep) => {
+				if (rep is PurchasePassportRepPacket) {
+					sent = true;
+					((PurchasePassportRepPacket)rep).mServerResult.reply_code = code;
+				}
+				return true;
+			}, freeCP);
+			BuyPassport(passport);
+			if (freeCP >= 100) {
+				Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm dialog");
+				GameRun.Find<CommonDialog>().OnClickButton1();
+				Assert.True(GameRun.RunUntil(() => sent), "asked");
+			}
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.Contains(told)), told);
+			Assert.Equal(freeCP >= 100, sent);
+			Assert.Empty(GameContext.instance.mUserData.mUserPassportInfo);
+		}
+	}
+
+	// A step-up gacha: its steps (one draw each, the same step-up ID) are one ticket that offers the first
+	// step; its draw sends the first step's category, and the ticket then offers the next step.
+	[Fact]
+	public void StepUpGachaMovesToItsNextStepAfterADraw()
+	{
+		using (GameRun run = new GameRun()) {
+			GatchaInfo first = Gacha(5, 10), second = Gacha(6, 20);
+			foreach (GatchaInfo step in new[] { first, second }) {
+				step.mStepupID = 7;
+				step.mUserLimitNum = 1;
+			}
+			uint drawn = 0;
+			run.Server.Answer = (req, rep) => {
+				if (req is DrawGatchaReqPacket) {
+					drawn = ((DrawGatchaReqPacket)req).mGatchaCategory;
+				}
+				return true;
+			};
+			ToGacha(run, second, first);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<GatchaStepUpTicket>() != null), "step-up ticket");
+			IGatchaInfo ticket = GameRun.Find<GatchaStepUpTicket>();
+			Assert.Same(first, ticket.getGatchaInfo());
+			((IScene_Gatcha)GameRun.Find<Scene_Gatcha>()).OnClickGatchaButton(ticket);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm dialog");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => ticket.getGatchaInfo() == second), "next step");
+			Assert.Equal(5u, drawn);
+			Assert.Equal("20", GameRun.Find<GatchaStepUpTicket>().buttonBuy_.Text);
+		}
+	}
+
+	// Kakuhen (raised odds): a draw that puts the owner's group in it makes the game ask Get_Kakuhen_Info again;
+	// with the group's status on, the lottery offers the group's kakuhen gacha and shows its flag.
+	[Fact]
+	public void KakuhenDrawTurnsTheLotteryToTheKakuhenGacha()
+	{
+		using (GameRun run = new GameRun()) {
+			GatchaInfo normal = Gacha(3, 10), kakuhen = Gacha(4, 10);
+			normal.mGroupID = kakuhen.mGroupID = 9;
+			kakuhen.mGatchaType = GATCHA_TYPE.GATCHA_TYPE_KAKUHEN_ON;	// offered only while the group is in kakuhen
+			int asked = 0;
+			bool drawn = false;
+			run.Server.Answer = (req, rep) => {
+				DrawGatchaRepPacket draw = rep as DrawGatchaRepPacket;
+				if (draw != null) {
+					drawn = true;
+					draw.mUserKakuhenInfo.mGroupID = 9;
+					draw.mUserKakuhenInfo.mStatus = 1;
+				}
+				Get_Kakuhen_InfoRepPacket info = rep as Get_Kakuhen_InfoRepPacket;
+				if (info != null && drawn) {
+					asked++;
+					info.mGatchaKakuhenInfo[0] = new GatchaKakuhenInfo();
+					info.mGatchaKakuhenInfo[0].mGroupID = 9;
+					info.mGatchaKakuhenInfo[0].mNormalGatchaID = 3;
+					info.mGatchaKakuhenInfo[0].mKakuhenGatchaID = 4;
+					info.mGatchaKakuhenInfoLen = 1;
+					info.mUserKakuhenInfo[0] = new UserKakuhenInfo();
+					info.mUserKakuhenInfo[0].mGroupID = 9;
+					info.mUserKakuhenInfo[0].mStatus = 1;
+					info.mUserKakuhenInfoLen = 1;
+				}
+				return true;
+			};
+			ToGacha(run, normal, kakuhen);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Lottery>() != null), "lottery shown");
+			Lottery lottery = GameRun.Find<Lottery>();
+			Assert.Same(normal, ((IGatchaInfo)lottery).getGatchaInfo());
+			Assert.False(GameContext.instance.checkKakuhen(normal));
+			((IScene_Gatcha)GameRun.Find<Scene_Gatcha>()).OnClickGatchaButton(lottery);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm dialog");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => ((IGatchaInfo)lottery).getGatchaInfo() == kakuhen), "kakuhen gacha");
+			Assert.Equal(1, asked);
+			Assert.True(lottery.kakuhenFlag_obj.activeSelf);
+		}
+	}
 }
+
