@@ -130,6 +130,24 @@ public class RaceTests
 		}
 	}
 
+	// Race select's close button, once the programs are listed, goes back to the main menu.
+	[Fact]
+	public void TheCloseButtonGoesBackToTheMainMenu()
+	{
+		using (GameRun run = new GameRun()) {
+			Record(run, Programs);
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => DOCMParam.mSetting != null), "special gifts");
+			ReadyHorse();
+			GameContext.instance.ChangeScene(GameContext.Scene.RaceSelect);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ticket>() != null), "ticket");
+			GameRun.Tap(GameRun.Find<Scene_RaceSelect>().closeButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Main)), "main menu");
+			Assert.Equal(GameContext.Scene.Main, GameContext.instance.mCurrentScene);
+			Assert.False(GameRun.Loaded(GameContext.Scene.RaceSelect));
+		}
+	}
+
 	// A race that costs more AP than the owner holds (AP and extra AP) shows the AP error and is not entered.
 	[Fact]
 	public void ARaceCostingMoreAPThanHeldIsRefused()
