@@ -700,5 +700,25 @@ public class ShopTests
 			Assert.True(lottery.kakuhenFlag_obj.activeSelf);
 		}
 	}
-}
 
+	// A draw the server refuses for want of DP (its reply code) shows the game's dialog, and no draw counts.
+	[Fact]
+	public void DrawRefusedByTheServerShowsNotEnoughDp()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				if (rep is DrawGatchaRepPacket) {
+					((DrawGatchaRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_RESULT_NG_DP_NOT_ENOUGH;
+				}
+				return true;
+			};
+			GatchaInfo info = ToGacha(run);
+			((IScene_Gatcha)GameRun.Find<Scene_Gatcha>()).OnClickGatchaButton(GameRun.Find<Lottery>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm dialog");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			string notEnough = GameContext.instance.mCommonDialogDB.getText(CommonDialog.ID.NotEnoughDP);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text == notEnough), "not enough DP");
+			Assert.Equal(0u, info.mUserDrawCount);
+		}
+	}
+}
