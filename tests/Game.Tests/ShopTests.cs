@@ -376,7 +376,7 @@ public class ShopTests
 			ToDepot("Carrot");
 			GameRun.Find<Scene_Item>().menuScroll_.ScrollToItem(4, 0.3f);
 			DepotItem ticket = Shown("Ticket");
-			GameRun.Tap(ticket.GetComponentInChildren<DepotItem>().transform.Find("buttonPrefab_(Clone)").GetComponent<UIButton>());
+			GameRun.Tap(ticket.transform.Find("buttonPrefab_(Clone)").GetComponent<UIButton>());	// its use button
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "result dialog");
 			Assert.Equal(1101, used);
 			Assert.Equal("Ticketを使用しました。", GameRun.Find<CommonDialog>().text_.Text);
