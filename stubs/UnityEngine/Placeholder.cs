@@ -1,7 +1,8 @@
 // Stands in for the Unity engine: what a scene or an asset file would hold. Not a Unity type; internal.
 // Scenes and prefabs can't be read here, so each serialized reference (public or [SerializeField]) of a
-// Component or GameObject type that a loaded scene's component leaves null gets a blank placeholder object,
-// and a placeholder object answers GetComponent with a blank component of the asked type. As Unity's
+// Component or GameObject type that a loaded scene's component leaves null gets a blank placeholder object (of
+// a texture or material type a blank one, a material drawing a blank texture), and a placeholder object answers GetComponent with a blank component of the
+// asked type and Find with a blank child of that name. As Unity's
 // loading does, null serialized arrays and lists become empty (or as long as the player says the scene holds
 // them), strings "", serializable classes new.
 using System;
@@ -32,6 +33,35 @@ namespace UnityEngine
 			return go;
 		}
 
+		// A child that the player builds into a placeholder object, as the scene or prefab holds it.
+		internal static GameObject Child(GameObject parent, string name)
+		{
+			GameObject go = new GameObject(name, parent.mScene);
+			go.mPlaceholder = true;
+			go.mDepth = Math.Max(parent.mDepth - 1, 0);
+			go.transform.SetParent(parent.transform, false);
+			return go;
+		}
+
+		// The blank parents made below: each stands at the root of its scene.
+		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, object> sParents = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, object>();
+
+		// A placeholder that a scene's script holds stands for an object of that scene, which sits under a parent:
+		// asked for, a blank parent takes its place at the root.
+		internal static void Parent(GameObject go)
+		{
+			object made;
+			if (sParents.TryGetValue(go, out made)) {
+				return;
+			}
+			GameObject parent = new GameObject(go.name + "Parent", go.mScene);
+			parent.mPlaceholder = true;
+			parent.mDepth = go.mDepth;
+			parent.mOwner = go.mOwner;
+			sParents.Add(parent, null);
+			go.transform.SetParent(parent.transform, false);
+		}
+
 		// Fills the components of a freshly loaded scene's objects.
 		internal static void FillScene(IEnumerable<GameObject> roots)
 		{
@@ -60,11 +90,25 @@ namespace UnityEngine
 			if (type == typeof(Collider)) {
 				type = typeof(BoxCollider);
 			}
+			// the script of a scene's root object: the placeholder stands for that object
+			Component live;
+			if (sSceneScripts.TryGetValue(type, out live) && !live.mDestroyed) {
+				return live;
+			}
 			Engine.sDefer++;
 			Component c;
 			try {
 				c = go.Attach(type);
 				Fill(c, go, go.mDepth);
+				int materials;
+				if (c is Renderer && sArrayLengths.TryGetValue("Renderer.materials", out materials)) {
+					// a scene's renderer holds as many blank materials as its mesh has parts
+					Material[] blank = new Material[materials];
+					for (int i = 0; i < materials; i++) {
+						blank[i] = new Material();
+					}
+					((Renderer)c).sharedMaterials = blank;
+				}
 				if (c is MeshCollider) {
 					// a prefab's mesh collider holds its mesh
 					((MeshCollider)c).sharedMesh = new Mesh { name = "" };
@@ -74,6 +118,25 @@ namespace UnityEngine
 			}
 			Engine.Refresh(go);
 			return c;
+		}
+
+		// The children of a placeholder that a script of it finds by their type, as many as the player says the
+		// prefab holds ("Script.Type"): each a blank child with a blank component of the type.
+		internal static bool Children(GameObject go, Type type)
+		{
+			int length = 0;
+			foreach (Component c in go.mComponents.ToArray()) {
+				if (sArrayLengths.TryGetValue(c.GetType().Name + "." + type.Name, out length)) {
+					break;
+				}
+			}
+			for (int i = 0; i < length; i++) {
+				Transform child = go.transform.BlankChild(type.Name + i);
+				if (child != null) {
+					child.gameObject.GetComponent(type);
+				}
+			}
+			return length > 0;
 		}
 
 		static void Fill(object target, GameObject owner, int depth)
@@ -103,8 +166,14 @@ namespace UnityEngine
 					if (sized != null) {
 						// an array that the player sized as the scene holds it: its empty slots filled
 						for (int i = 0; i < sized.Length; i++) {
-							if (sized.GetValue(i) == null) {
+							object slot = sized.GetValue(i);
+							if (slot == null) {
 								sized.SetValue(Make(f.FieldType.GetElementType(), f.Name, owner, depth), i);
+							} else if (slot.GetType().IsValueType && slot.GetType().IsSerializable && !slot.GetType().IsPrimitive && !slot.GetType().IsEnum
+									&& slot.GetType().Assembly != typeof(object).Assembly && slot.GetType().Assembly != typeof(Object).Assembly && depth > 0) {
+								// a serializable struct holds what the scene gives its fields
+								Fill(slot, owner, depth - 1);
+								sized.SetValue(slot, i);
 							}
 						}
 					}
@@ -112,7 +181,7 @@ namespace UnityEngine
 						// a serializable class that the initializer made holds what the scene gives its fields
 						Type ot = old.GetType();
 						if (ot.IsClass && ot.IsSerializable && !(old is Object) && ot.Assembly != typeof(object).Assembly && !(old is Delegate) && !(old is Array) && depth > 0) {
-							Fill(old, owner, depth - 1);
+							Nested(old, owner, depth);
 						}
 						continue;
 					}
@@ -121,6 +190,23 @@ namespace UnityEngine
 						f.SetValue(target, v);
 					}
 				}
+			}
+		}
+
+		// A serializable class is part of the object that holds it (its fields take no level of their own), filled
+		// as deep in such classes as Unity serializes them.
+		static int sNesting;
+
+		static void Nested(object target, GameObject owner, int depth)
+		{
+			if (sNesting >= 10) {
+				return;
+			}
+			sNesting++;
+			try {
+				Fill(target, owner, depth);
+			} finally {
+				sNesting--;
 			}
 		}
 
@@ -143,12 +229,27 @@ namespace UnityEngine
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
 				return Serializable(type.GetGenericArguments()[0]) ? Activator.CreateInstance(type) : null;
 			}
+			if ((typeof(Texture).IsAssignableFrom(type) && !type.IsAbstract) || type == typeof(Material)) {
+				// a texture or material asset the scene names: blank, named as the reference (a material drawing a
+				// blank texture of that name)
+				Object texture = Resources.Blank(type);
+				texture.name = name;
+				if (texture is Material) {
+					((Material)texture).mainTexture = (Texture)Make(typeof(Texture2D), name, owner, depth);
+				}
+				return texture;
+			}
 			bool component = typeof(Component).IsAssignableFrom(type);
 			Component live;
 			if (component && sSceneScripts.TryGetValue(type, out live) && !live.mDestroyed) {
 				return live;
 			}
 			if (component || type == typeof(GameObject)) {
+				// a child of a scene object named as the reference is the object the scene wired
+				Transform child = owner.mPlaceholder ? null : owner.transform.Find(name);
+				if (child != null) {
+					return component ? (object)child.GetComponent(type) : child.gameObject;
+				}
 				if (depth <= 0 || (component && type.IsAbstract)) {
 					return null;
 				}
@@ -165,7 +266,7 @@ namespace UnityEngine
 			if (!typeof(Object).IsAssignableFrom(type) && type.Assembly != typeof(object).Assembly && type.IsClass && !type.IsAbstract && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type)
 					&& type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null && depth > 0) {
 				object o = Activator.CreateInstance(type, true);
-				Fill(o, owner, depth - 1);
+				Nested(o, owner, depth);
 				return o;
 			}
 			return null;

@@ -5,14 +5,15 @@
  * named as in GameContext.SceneRootName holding the scene's Scene_* script; the engine gives every
  * reference that the scene would fill a blank placeholder; the few scene objects that scripts find by path or
  * tag (the main camera, the map manager, the quest menu) are made beside it. The boot scene also holds the object
- * "GameContext" with its sound table (a pack per category, holding a sound object per name), and Scene_Boot's server address
- * is the --server setting (default 127.0.0.1); the common menu holds its movable parts (mover_), the match race select its three match panels. The game's data files are read from 002_HutongGames/Resources,
+ * "GameContext" with its sound table (a pack per category, holding a sound object per name) and the UI's camera "GUICamera", and Scene_Boot's server address
+ * is the --server setting (default 127.0.0.1); the common menu holds its movable parts (mover_), the match race select its three match panels,
+ * the race select its race-mode list's three items and its menu list (the list its builder fills, items of a textured sprite and a text). The game's data files are read from 002_HutongGames/Resources,
  * copied beside the program; missing OBB files and other assets load blank, but the prefab
  * NetworkStateSyncPrefab holds its PhotonView and NetworkStateSync. The serialized arrays that a job
  * needs filled are as long as sSceneArrays says, with a blank placeholder in each slot.
  * When what is on screen changes it is printed: the active objects' texts and controls, by path.
  * Commands, one a line on stdin:
- *   tap <object path>   presses the control (button, toggle, text field) at that path
+ *   tap <object path>   presses the control (button, toggle, text field) at that path, once the input takes it
  *   type <text>         types the text into the open on-screen keyboard and closes it
  *   answer <n>          answers the open system dialog with its button n (0 is the first)
  *   wait <seconds>      waits before taking the next command
@@ -32,6 +33,7 @@ public static class Program
 	public const string FirstScene = "BootLoad";
 	const float FrameTime = 1f / 30f;
 	const int PrintEvery = 10;
+	const string NoTap = "it takes no tap now";
 
 	// Scenes whose script is not named after the scene or its root object.
 	static readonly Dictionary<string, string> sSceneClasses = new Dictionary<string, string> {
@@ -47,6 +49,7 @@ public static class Program
 		{ "Communication", "CommSceneScript" },
 		{ "Ranking", "RankingView" },
 		{ "MatchRaceSelect", "Scene_ClubRaceSelect" },
+		{ "RaceList", "DataCenterRaceRecord" },
 	};
 
 	// Objects of a scene, besides its root, that the game's scripts find by path or tag: level, path, script.
@@ -54,13 +57,50 @@ public static class Program
 		{ "Main", "MainMenu/MainCameraPrefab", typeof(Camera) },
 		{ "Main", "MainMenu/MainCameraPrefab", typeof(MainMenuCamera) },
 		{ "Main", "MapManagerPrefab", typeof(MapManagerScript) },
+		{ "Main", "MainMenu/MoveFacilityUIPrefab", typeof(UnitActionPanelScript) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
+		{ "DataMatch", "DataMatch/infoHorse_", typeof(inforHorse) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_", typeof(InformationAbilityBar) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar0", typeof(UIAutoSprite) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar1", typeof(UIAutoSprite) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar2", typeof(UIAutoSprite) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar3", typeof(UIAutoSprite) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar4", typeof(UIAutoSprite) },
+		{ "DataMatch", "DataMatch/infoHorse_/aptitude_/Bar5", typeof(UIAutoSprite) },
+		{ "DataMatch", "DataMatch/infoHorse_/text/Category", typeof(SpriteText) },
+		{ "RaceMain", "Main Camera", typeof(Camera) },
+		{ "RaceMain", "RaceBeforeSettingPrefab", typeof(RaceBeforeSetting) },
+		{ "RaceSelect", "RaceSelect/m_infor_horse_obj", typeof(inforHorse) },
+		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_", typeof(InformationAbilityBar) },
+		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_/Bar0", typeof(UIAutoSprite) },
+		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_/Bar1", typeof(UIAutoSprite) },
+		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_/Bar2", typeof(UIAutoSprite) },
+		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_/Bar3", typeof(UIAutoSprite) },
+		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_/Bar4", typeof(UIAutoSprite) },
+		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_/Bar5", typeof(UIAutoSprite) },
+		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/text/Category", typeof(SpriteText) },
+		{ "RaceMain", "RaceMain/m_infor_horse_obj", typeof(inforHorse) },
+		{ "RaceMain", "RaceMain/m_infor_horse_obj/aptitude_", typeof(InformationAbilityBar) },
+		{ "RaceMain", "RaceMain/m_infor_horse_obj/aptitude_/Bar0", typeof(UIAutoSprite) },
+		{ "RaceMain", "RaceMain/m_infor_horse_obj/aptitude_/Bar1", typeof(UIAutoSprite) },
+		{ "RaceMain", "RaceMain/m_infor_horse_obj/aptitude_/Bar2", typeof(UIAutoSprite) },
+		{ "RaceMain", "RaceMain/m_infor_horse_obj/aptitude_/Bar3", typeof(UIAutoSprite) },
+		{ "RaceMain", "RaceMain/m_infor_horse_obj/aptitude_/Bar4", typeof(UIAutoSprite) },
+		{ "RaceMain", "RaceMain/m_infor_horse_obj/aptitude_/Bar5", typeof(UIAutoSprite) },
+		{ "RaceMain", "RaceMain/m_infor_horse_obj/text/Category", typeof(SpriteText) },
+		{ "OpenMatch", "OpenMatch", typeof(PhotonView) },	// the view that the match's chat RPC goes through
+		{ "PrivateMatch", "PrivateMatch", typeof(PhotonView) },
+		{ "CvCMatch", "CvCMatch", typeof(PhotonView) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementTop/PassPort", typeof(PassPort) },
+		{ "VsHorseEntry", "VsHorseEntry/scroll/Mover", typeof(Transform) },
+		{ "VsSelect", "FINALButton", typeof(UIButton) },
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
-	// length. Each slot gets a blank placeholder.
+	// length. Each slot gets a blank placeholder. A row whose field is a type name gives a prefab's script that
+	// many children with a component of that type (what GetComponentsInChildren finds).
 	static readonly object[,] sSceneArrays = {
+		{ "Renderer", "materials", 6 },	// a scene's meshes: the horse's body has six parts (HiHorseTexAcce reads up to materials[5])
 		{ "MapManagerScript", "trainPrefabs_", _NetTask.OBJECT_TYPE.TRAIN_NUM - _NetTask.OBJECT_TYPE.TRAIN_CORN - 1 },
 		{ "UnitCursorManagerScript", "CursorGreen", 16 },
 		{ "UnitCursorManagerScript", "CursorRed", 16 },
@@ -68,11 +108,62 @@ public static class Program
 		{ "HorseCardBase", "CardRealTextures_", 9 },	// a frame an item rarity, C..SLE+ as MixPanelPrefab names them
 		{ "MixHorse", "mixHorseCard", 3 },	// the helper cards A, B and C (ITEM_HORSE_1..3)
 		{ "CategoryIconHolderSimple", "categoryIcons_", typeof(CategoryIconHolderSimple.CategoryIcon) },
+		{ "InformationAbilityBar", "UIAutoSprite", 7 },	// six ability bars after a first that is no bar (its set)
+		{ "CategoryIconHolder", "categoryIcons_", typeof(CategoryIconHolder.CategoryIcon) },
+		{ "HorseButtonUI2", "abilityBars_", 6 },	// start, corner, box, compe, tenac, agility
+		{ "PullDownMenu", "menuButtons_", 11 },	// the farm and its ten extra farms (Scene_MoveRetire.numHorses_)
+		{ "Scene_AutoTrain", "heart_", 16 },	// a heart a level of GrowParam.mLevelTbl
+		{ "Scene_Harness", "menuItems_", 3 },	// mask, bandage, shadow roll: its category tables
+		{ "Scene_Harness", "panelScrolls_", 3 },
+		{ "ClubBBSView", "tabs_", 3 },	// club, global threads, match chat
+		{ "ClubBBSView", "panels_", 3 },
+		{ "Scene_RaceSelect", "panels_", 14 },	// a panel per menu item: the top, five grades and the promotion, maiden, allowance, friend, special, event, beginner, gathering
+		{ "Scene_RaceSelect", "m_ticket_prefab", 4 },	// turf, dirt, special turf, special dirt
+		{ "ClubMain", "tabs_", 3 },	// league, members, the leader's management
+		{ "ClubMain", "panels_", 3 },
+		{ "ClubMain", "members_", 8 },	// a club's 8 members (ClubData.mMember)
+		{ "ClubChangeLeader", "members_", 8 },
+		{ "Scene_InfoFriend", "scrolls_", 5 },	// one a panel, Panel.None aside
+		{ "PlayDataBase", "ownerRankPrefabs_", DOCMParam.MaxOwnerRank + 1 },	// one a rank, 0 to MaxOwnerRank
 		{ "Scene_Item", "panelScrolls_", 10 },	// a panel a depot category (its title tables)
 		{ "Scene_Item", "menuItems_", 10 },
 		{ "Scene_Item", "filterTabs_", 9 },	// all horses, then one a rarity (MaxHorseRarity)
 		{ "ShopPriceMenuBuilder", "m_bg", 2 },	// two backgrounds, in turn
-		{ "CategoryIconHolder", "categoryIcons_", typeof(CategoryIconHolder.CategoryIcon) },
+		{ "BreedingSelectDrink", "buttons", 6 },	// the remedy, bomb, AT, CP, medal and niboshi buttons
+		{ "BreedingSelectDrink", "material_ArousalBtn", 2 },	// the two chosen abilities' plates
+		{ "BreedingSelectDrink", "title_", 2 },
+		{ "RaceBGMAudioManager", "BGMPrefabs", typeof(RaceBGMAudioManager.BGM) },	// a tune a BGM, indexed by it (Num counted too)
+		{ "Scene_DataMatch", "menus_", 4 },	// a menu and a panel a race type (TypeNum)
+		{ "Scene_DataMatch", "panels_", 4 },
+		{ "Scene_SpeedTrain", "facilityButtons_", 9 },	// a button a training facility (its slot constants)
+		{ "Scene_SpeedTrain", "upFoodIcons_", 6 },	// an icon an ability, as the result panel's bars
+		{ "Scene_SpeedTrain", "upIcons_", 6 },
+		{ "TrainingLegType", "texType_", 5 },	// Leg's five types
+		{ "TrainingLegType", "texTypeW_", 5 },
+		{ "TrainingResultPanel", "abilityBars_", 6 },	// its NumAbilities
+		{ "TrainingResultPanel", "blueSubBars_", 6 },
+		{ "TrainingResultPanel", "effectBars_", 6 },
+		{ "TrainingResultPanel", "subBars_", 6 },
+		{ "Scene_RaceReview", "pm_tbl", 1 },	// the review's FSM (mScriptIndex 0)
+		{ "LeagueInformation", "m_tris", 8 },	// a mark per league 1-6, then the triangle's two corners
+		{ "LeagueInformation", "bar_", 4 },
+		{ "LeagueInformation", "leagueRanks_", 3 },	// the league below, this one, the one above
+		{ "LeagueInformation", "rewardNames_", 4 },
+		{ "LeagueInformation", "leagueRewards_", 7 },	// those three and the master league's four
+		{ "LeagueRewardSet", "rewards_", 5 },	// the five ranks of a league's reward (LeagueRewardByLeague.mRank)
+		{ "LeagueInformation", "position_", 7 },	// by CLUB_LEAGUE, 1-6
+		{ "LeagueInformation", "rankRange_", 4 },
+		{ "ClubLeagueResult", "chara_", 4 },	// promoted, stayed, demoted, stayed in the master league
+		{ "Scene_OpenMatch", "members_", 8 },	// an open room's players (DOCMNetClient.MaxOpenMatchNumPlayers)
+		{ "Scene_PrivateMatch", "members_", 16 },	// a private room's players (DOCMNetClient.MaxNumPlayers)
+		{ "Scene_CvCMatch", "members_", 8 },	// the club's room (DOCMNetClient.MaxOpenMatchNumPlayers), a club's 8 members
+		{ "MatchHorseInfo", "abilityBars_", 6 },	// start, corner, box, compe, tenac, agility
+		{ "Scene_RaseSelectVsData", "rank", 5 },	// a group's rank texture, as the horse entry's rank00..04
+		{ "Scene_RaseSelectVsData", "panels_", 3 },	// a panel a time of day: morning, noon, night (onClickDay 0..2)
+		{ "MainMenuQuestMenu", "QuestIconPrefabs", 7 },	// one a quest type up to QUEST_TYPE_NORMAL_6, as createQuestIcon clamps it
+		{ "DataCenterRaceRecord", "menuItems_", 4 },	// the grades G1, G2, G3 and open, as updateLoad reads them
+		{ "DataCenterRaceRecord", "panelScrolls_", 4 },
+		{ "Scene_RaseSelectVsData", "m_ticket_prefab", 2 },	// turf and dirt tickets (getTicketTypeIndex)
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
@@ -106,14 +197,27 @@ public static class Program
 		Stopwatch clock = Stopwatch.StartNew();
 		double waitUntil = 0;
 		string shown = null;
+		// a tap that the input lock refused (a task's indicator) is tried again each frame, up to 5 seconds
+		string retry = null;
+		double retryUntil = 0;
 		for (int frame = 0; !Application.sQuitRequested; frame++) {
 			string command;
-			while (clock.Elapsed.TotalSeconds >= waitUntil && commands.TryDequeue(out command)) {
+			if (retry != null) {
+				string result = Run(retry);
+				if (result != NoTap || clock.Elapsed.TotalSeconds > retryUntil) {
+					Console.WriteLine("> " + retry + ": " + result);
+					retry = null;
+				}
+			}
+			while (retry == null && clock.Elapsed.TotalSeconds >= waitUntil && commands.TryDequeue(out command)) {
 				if (command.StartsWith("wait ")) {
 					waitUntil = clock.Elapsed.TotalSeconds + double.Parse(command.Substring(5));
 				} else if (command == "quit") {
 					Engine.Quit();
 					return;
+				} else if (command.StartsWith("tap ")) {
+					retry = command;
+					retryUntil = clock.Elapsed.TotalSeconds + 5;
 				} else if (command.Length > 0) {
 					Console.WriteLine("> " + command + ": " + Run(command));
 				}
@@ -143,6 +247,15 @@ public static class Program
 			object length = sSceneArrays[a, 2];
 			Placeholder.sArrayLengths[(string)sSceneArrays[a, 0] + "." + (string)sSceneArrays[a, 1]] = length is Type ? Enum.GetNames((Type)length).Length : (int)length;
 		}
+		// the common dialog's prefab holds its mask as the child MaskPrefab (Scene_Box finds it by that name)
+		CommonDialog dialog = ((GameObject)Resources.Load("CommonDialog")).GetComponent<CommonDialog>();
+		dialog.collisionMask_.name = "MaskPrefab";
+		// and its buttons call the handlers that it keeps for them
+		foreach (string button in new string[] { "button0_:OnClickButton0", "button1_:OnClickButton1", "close_:OnClickClose" }) {
+			UIButton control = (UIButton)typeof(CommonDialog).GetField(button.Split(':')[0]).GetValue(dialog);
+			control.scriptWithMethodToInvoke = dialog;
+			control.methodToInvoke = button.Split(':')[1];
+		}
 		SceneManager.Register(FirstScene, () => new GameObject(FirstScene).AddComponent<BootLoad>());
 		for (int i = 0; i < GameContext.LevelName.Length; i++) {
 			string root = GameContext.SceneRootName[i].Substring(1);
@@ -164,6 +277,8 @@ public static class Program
 						}
 					}
 					context.AddComponent<GameContext>().mAudioDB = audioDB;
+					// the UI's camera, kept with the context through the scenes (found by its name)
+					new GameObject("GUICamera").AddComponent<Camera>().transform.SetParent(context.transform, false);
 				}
 				GameObject go = new GameObject(root);
 				for (int o = 0; o < sSceneObjects.GetLength(0); o++) {
@@ -194,6 +309,25 @@ public static class Program
 					// the panels of the club's, the open and the private matches
 					((Scene_ClubRaceSelect)scene).matches_ = new Scene_ClubRaceSelect.Match[3];
 				}
+				if (scene is Scene_RaceSelect) {
+					// the race-mode list's items, one per RaceUtil.Mode
+					UIScrollList modes = new GameObject("raceModeScroll_").AddComponent<UIScrollList>();
+					modes.transform.SetParent(go.transform, false);
+					foreach (string mode in Enum.GetNames(typeof(RaceUtil.Mode))) {
+						GameObject item = new GameObject(mode);
+						item.AddComponent<UIAutoSprite>();
+						modes.AddItem(item);
+					}
+					((Scene_RaceSelect)scene).raceModeScroll_ = modes;
+					// the menu list, which its builder fills
+					GameObject menu = Placeholder.Child(go, "menuScroll_");
+					((Scene_RaceSelect)scene).menuScroll_ = menu.AddComponent<UIScrollList>();
+					RaceSelectMenuBuilder builder = menu.AddComponent<RaceSelectMenuBuilder>();
+					builder.m_bg = new GameObject[] { MenuItem("shop_C_chip_A"), MenuItem("shop_C_chip_B") };
+					builder.m_bg2 = new GameObject[] { MenuItem(""), MenuItem("") };
+					((Scene_RaceSelect)scene).menuScrollGrade_ = builder;
+					((Scene_RaceSelect)scene).menuScrollGameobject = menu;
+				}
 				if (scene is Scene_CommonMenu) {
 					// the menu's movable parts, one object per Mover as the scene holds them
 					string[] movers = Enum.GetNames(typeof(Scene_CommonMenu).GetNestedType("Mover", System.Reflection.BindingFlags.NonPublic));
@@ -202,6 +336,12 @@ public static class Program
 						((Scene_CommonMenu)scene).mover_[m] = new GameObject(movers[m]);
 						((Scene_CommonMenu)scene).mover_[m].transform.SetParent(go.transform, false);
 					}
+					// the prefab of the facilities' mover holds its script, and its decide button calls it
+					GameObject replace = Placeholder.Asset("mapUnitReplacePrefab_");
+					MapUnitReplaceScript mover = (MapUnitReplaceScript)Placeholder.Blank(replace, typeof(MapUnitReplaceScript));
+					mover.ok_.scriptWithMethodToInvoke = mover;
+					mover.ok_.methodToInvoke = "isOKButton";
+					((Scene_CommonMenu)scene).mapUnitReplacePrefab_ = replace;
 				}
 			});
 		}
@@ -210,6 +350,18 @@ public static class Program
 			SceneManager.Register(s[0], () => new GameObject(s[1]).AddComponent(typeof(GameContext).Assembly.GetType(s[2])));
 		}
 		SceneManager.LoadNow(FirstScene, LoadSceneMode.Single);
+	}
+
+	// A prefab of race select's menu items: a list item of a sprite with its texture and its text.
+	static GameObject MenuItem(string texture)
+	{
+		GameObject item = Placeholder.Asset("menuItem");
+		Texture2D tex = new Texture2D(64, 64, TextureFormat.RGBA32, false);
+		tex.name = texture;
+		item.AddComponent<MeshRenderer>().sharedMaterial.mainTexture = tex;
+		GameObject text = Placeholder.Child(item, "text");
+		item.AddComponent<UIListItemContainer>().spriteText = text.AddComponent<SpriteText>();
+		return item;
 	}
 
 	static Type SceneClass(string level, string root)
@@ -234,7 +386,7 @@ public static class Program
 				return "no control there";
 			}
 			try {
-				return control.Tap() ? "tapped" : "it takes no tap now";
+				return control.Tap() ? "tapped" : NoTap;
 			} catch (Exception e) {
 				// as in Unity, an exception in an input handler is logged and the game goes on
 				UnityEngine.Debug.LogException(e);
@@ -297,6 +449,7 @@ public static class Program
 
 	static string PathOf(Transform t)
 	{
-		return (t.parent != null ? PathOf(t.parent) : "") + "/" + t.name;
+		// the tree as it stands (asking a placeholder for its parent would make one)
+		return (t.mParent != null ? PathOf(t.mParent) : "") + "/" + t.name;
 	}
 }

@@ -21,6 +21,76 @@ public class CareTests
 		return horse;
 	}
 
+	// The user data that the server gives at the start holds these horses and items.
+	static void GiveAtStart(GameRun run, _NetTask.HorseData[] horses, _NetTask.ObjectData[] items, params _NetTask.GrowHorseData[] growing)
+	{
+		GiveAtStart(run, horses, items, new _NetTask.FacilityData[0], growing);
+	}
+
+	static void GiveAtStart(GameRun run, _NetTask.HorseData[] horses, _NetTask.ObjectData[] items, _NetTask.FacilityData[] facilities, params _NetTask.GrowHorseData[] growing)
+	{
+		run.Server.Answer = (req, rep) => {
+			_NetTask.GetUserDataRepPacket data = rep as _NetTask.GetUserDataRepPacket;
+			if (data != null) {
+				data.mUserData.mFacilitiesLen = (uint)facilities.Length;
+				data.mUserData.mFacilities = facilities;
+				data.mUserData.mHorseDataLen = (uint)horses.Length;
+				data.mUserData.mHorseData = horses;
+				data.mUserData.mInventoriesLen = (uint)items.Length;
+				data.mUserData.mInventories = items;
+				data.mUserData.mGrowHorseDataLen = (uint)growing.Length;
+				data.mUserData.mGrowHorseData = growing;
+			}
+			return true;
+		};
+	}
+
+	// A horse in auto training (grown by then or not), its card on the menu pressed.
+	static HorseButtonUI2 PressGrowingHorse(GameRun run, bool grown, Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> answer)
+	{
+		_NetTask.GrowHorseData growing = new _NetTask.GrowHorseData();
+		growing.mUniqueID = 77;
+		growing.mCompleteDate = DOCMTimeUtil.UTCToSec(DateTime.UtcNow) + (grown ? 0UL : 3600UL) - 60;
+		GiveAtStart(run, new[] { Horse(77, "Umao") }, new _NetTask.ObjectData[0], growing);
+		Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+		run.Server.Answer = (req, rep) => start(req, rep) && answer(req, rep);
+		run.ToMainMenu();
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<HorseButtonUI2>() != null));
+		HorseButtonUI2 card = GameRun.Find<HorseButtonUI2>();
+		GameRun.Tap(card.transform.Find("Button").GetComponent<UIButton>());
+		return card;
+	}
+
+	static _NetTask.ObjectData Item(object type, uint num)
+	{
+		_NetTask.ObjectData item = new _NetTask.ObjectData();
+		item.mObjectType = (ushort)Convert.ToUInt32(type);
+		item.mNum = num;
+		return item;
+	}
+
+	static _NetTask.HorseData Horse(ulong id, string name)
+	{
+		_NetTask.HorseData horse = new _NetTask.HorseData();
+		horse.mUniqueID = id;
+		horse.mName = name;
+		return horse;
+	}
+
+	// The object table as the game reads it: these object types, each of its category.
+	static void Objects(params object[] typeAndCategory)
+	{
+		MemoryStream objects = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(objects);
+		for (int i = 0; i < typeAndCategory.Length; i += 2) {
+			w.Write(Convert.ToUInt32(typeAndCategory[i]));
+			w.Write((uint)(ObjectParam.OBJECT_CATEGORY)typeAndCategory[i + 1]);
+			w.Write("Object" + Convert.ToUInt32(typeAndCategory[i])); w.Write("text"); w.Write("icon");
+			w.Write(0); w.Write(0); w.Write(0); w.Write(0);
+		}
+		GameContext.instance.mObjectParam.ObjectInfoInit(objects.ToArray());
+	}
+
 	// The menu's horse list button opens the horse info over the menu.
 	[Fact]
 	public void HorseListButtonOpensTheHorseInfo()
@@ -259,6 +329,231 @@ public class CareTests
 			Assert.Equal("+5", Gain(seq, children).text_.Text);
 			Assert.Null(finished);
 			Assert.True(GameRun.RunUntil(() => finished != null));
+		}
+	}
+
+	// Harness: the horse's menu opens the harness over the menu, its list holds the owner's mask, and
+	// putting it on asks the server and puts the mask on the horse.
+	[Fact]
+	public void PuttingAMaskOnTheHorseAsksTheServer()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.ObjectData mask = new _NetTask.ObjectData();
+			mask.mObjectType = 4001;
+			mask.mNum = 1;
+			GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { mask });
+			run.ToMainMenu();
+			Objects(4001, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_MASK);
+			_NetTask.HorseData horse = GameContext.instance.mUserData.mHorseData[0];
+			GameContext.instance.CurrentHorse = horse;
+			GameContext.loadSceneAdditive(GameContext.Scene.Harness);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<HarnessItem>() != null));
+			HarnessItem item = GameRun.Find<HarnessItem>();
+			Assert.Equal("Object4001", item.name_.Text);
+			Assert.Equal("1/1", item.number_.Text);
+			GameRun.Tap(item.button_);
+			Assert.True(GameRun.RunUntil(() => horse.mHorseMaskID == 4001));
+			Assert.True(GameRun.RunUntil(() => item.number_.Text == "0/1"));
+		}
+	}
+
+	// Moving retired horses: each farm's horses come from the server; a horse dropped into the other
+	// farm is sent to the server when the scene closes, and the farm shows again.
+	[Fact]
+	public void ARetiredHorseMovedToTheOtherFarmIsSentOnClose()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.ObjectData farm = new _NetTask.ObjectData();
+			farm.mObjectType = (ushort)_NetTask.OBJECT_TYPE.EXTRA_FARM;
+			farm.mNum = 1;
+			GiveAtStart(run, new _NetTask.HorseData[0], new[] { farm });
+			_NetTask.HorseData retired = Horse(77, "Umao");
+			retired.mRetired = 1;
+			ulong[] moved = null;
+			Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				_NetTask.FetchBreedingHorseRepPacket horses = rep as _NetTask.FetchBreedingHorseRepPacket;
+				if (horses != null && ((_NetTask.FetchBreedingHorseReqPacket)req).mFarmID == 0) {
+					horses.mHorseNum[0] = 1;
+					horses.mHorseDataLen = 1;
+					horses.mHorseData = new[] { retired };
+				}
+				if (req is _NetTask.SetHorseFarmIDReqPacket) {
+					moved = ((_NetTask.SetHorseFarmIDReqPacket)req).mHorseID_1;
+				}
+				return start(req, rep);
+			};
+			run.ToMainMenu();
+			GameContext.instance.ChangeScene(GameContext.Scene.MoveRetire);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<InfoMoveRetireHorse>() != null));
+			Scene_MoveRetire scene = GameRun.Find<Scene_MoveRetire>();
+			Assert.Equal(1, scene.scroll0_.Count);
+			Assert.Equal("Umao", GameRun.Find<InfoMoveRetireHorse>().name_.Text);
+			scene.dropTo(0, 0, 0);
+			Assert.Equal(1, scene.scroll1_.Count);
+			GameRun.Tap(scene.closeButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Farm)));
+			Assert.Equal(77UL, moved[0]);
+		}
+	}
+
+	// The horse lists: the owner's active horses from the server are the menu's horse cards and the
+	// horse info's entries; a retired horse is in neither.
+	[Fact]
+	public void TheHorseListsShowTheActiveHorsesFromTheServer()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.HorseData retired = Horse(78, "Umako");
+			retired.mRetired = 1;
+			GiveAtStart(run, new[] { Horse(77, "Umao"), retired }, new _NetTask.ObjectData[0]);
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<HorseButtonUI2>() != null));
+			Engine.Step(1f / 30f);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(HorseButtonUI2)));
+			Assert.Equal(77UL, GameRun.Find<HorseButtonUI2>().mHorseData.mUniqueID);
+			GameRun.Tap(GameRun.Find<Scene_CommonMenu>().buttonHorseList_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<HorseListEntry>() != null && GameRun.Find<HorseListEntry>().Data != null));
+			Engine.Step(1f / 30f);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(HorseListEntry)));
+			Assert.Equal("Umao", GameRun.Find<HorseListEntry>().name_.Text);
+		}
+	}
+
+	// Auto training complete: a grown horse's card asks to take it back; yes completes the growth on
+	// the server and shows the finished dialog; the horse is no longer growing.
+	[Fact]
+	public void AGrownHorseIsTakenBackFromAutoTraining()
+	{
+		using (GameRun run = new GameRun()) {
+			bool asked = false;
+			PressGrowingHorse(run, true, (req, rep) => {
+				if (rep is _NetTask.HorseGrowCompleteRepPacket) {
+					asked = ((_NetTask.HorseGrowCompleteReqPacket)req).mHorseID == 77 && ((_NetTask.HorseGrowCompleteReqPacket)req).mFinishNow == 0;
+					((_NetTask.HorseGrowCompleteRepPacket)rep).mGrowHorseData.mUniqueID = 77;
+				}
+				return true;
+			});
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+			CommonDialog confirm = GameRun.Find<CommonDialog>();
+			confirm.OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => asked && GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>() != confirm));
+			Assert.DoesNotContain(GameContext.instance.mUserData.mGrowHorseData, g => g != null && g.mUniqueID == 77);
+		}
+	}
+
+	// Auto training cancel: a growing horse's card shows the training dialog; its cancel button asks once
+	// more, and yes cancels the growth on the server.
+	[Fact]
+	public void AGrowingHorsesAutoTrainingIsCancelled()
+	{
+		using (GameRun run = new GameRun()) {
+			bool asked = false;
+			HorseButtonUI2 card = PressGrowingHorse(run, false, (req, rep) => {
+				if (rep is _NetTask.HorseGrowCancelRepPacket) {
+					asked = ((_NetTask.HorseGrowCancelReqPacket)req).mHorseID == 77;
+					((_NetTask.HorseGrowCancelRepPacket)rep).mGrowHorseData.mUniqueID = 77;
+				}
+				return true;
+			});
+			Transform dialog = Scene_CommonMenu.findInstance().transform.Find("autoTrainDialogPrefab_(Clone)");
+			Assert.NotNull(dialog);
+			GameRun.Tap(dialog.Find("Button").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+			CommonDialog confirm = GameRun.Find<CommonDialog>();
+			confirm.OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => asked && GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>() != confirm));
+			Assert.DoesNotContain(GameContext.instance.mUserData.mGrowHorseData, g => g != null && g.mUniqueID == 77);
+		}
+	}
+
+	// Auto training start: the grow center's training dialog starts the horse's growth on the server; the
+	// horse is growing, and OK goes back to the main menu.
+	[Fact]
+	public void AutoTrainingStartsTheHorsesGrowthOnTheServer()
+	{
+		using (GameRun run = new GameRun()) {
+			GiveAtStart(run, new[] { Horse(77, "Umao") }, new _NetTask.ObjectData[0]);
+			Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				_NetTask.GetUserDataRepPacket data = rep as _NetTask.GetUserDataRepPacket;
+				if (data != null) {
+					// eight levels reached with nothing given: the grow center's training opens
+					uint[] levels = data.mUserData.mGrowParam.mLevelTbl;
+					for (int i = 0; i < levels.Length; i++) {
+						levels[i] = i < 8 ? 0u : 100u * (uint)i;
+					}
+				}
+				_NetTask.HorseGrowRepPacket grow = rep as _NetTask.HorseGrowRepPacket;
+				if (grow != null && ((_NetTask.HorseGrowReqPacket)req).mHorseID == 77 && ((_NetTask.HorseGrowReqPacket)req).mFinishNow == 0) {
+					grow.mGrowHorseData.mUniqueID = 77;
+				}
+				return start(req, rep);
+			};
+			run.ToMainMenu();
+			GameContext context = GameContext.instance;
+			context.m_grow_center_used = true;
+			context.CurrentHorse = context.mUserData.mHorseData[0];
+			context.ChangeScene(GameContext.Scene.AutoTrain);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_AutoTrain>() != null));
+			Scene_AutoTrain scene = GameRun.Find<Scene_AutoTrain>();
+			// the button opens the dialog once the lists are made
+			Assert.True(GameRun.RunUntil(() => { scene.autoTrainCPButton_.Tap(); return scene.transform.Find("autoTrainDialogPrefab_(Clone)") != null; }));
+			Transform dialog = scene.transform.Find("autoTrainDialogPrefab_(Clone)");
+			GameRun.Tap(dialog.Find("Button").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+			Assert.Contains(context.mUserData.mGrowHorseData, g => g != null && g.mUniqueID == 77);
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => !GameRun.Loaded(GameContext.Scene.AutoTrain) && GameRun.Loaded(GameContext.Scene.Main)));
+		}
+	}
+
+	// Speed training: a facility and a food chosen, a ticket spent: the server hastens the horse's growth,
+	// and the ticket and the food are used up from the owner's items.
+	[Fact]
+	public void SpeedTrainingHastensTheGrowthOnTheServer()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.FacilityData turf = new _NetTask.FacilityData();
+			turf.mFacID = 5;
+			turf.mType = (ushort)_NetTask.OBJECT_TYPE.UPDOWN_TURF;
+			GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { Item(_NetTask.OBJECT_TYPE.SPTRAINING_TICKET, 2), Item(2001, 3) }, new[] { turf });
+			_NetTask.HastenGrowthReqPacket sent = null;
+			Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				if (req is _NetTask.HastenGrowthReqPacket) {
+					sent = (_NetTask.HastenGrowthReqPacket)req;
+				}
+				return start(req, rep);
+			};
+			run.ToMainMenu();
+			Objects(2001, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD);
+			GameContext context = GameContext.instance;
+			// the food's reliance table (the data file RelianceValueData): its row, a value a horse
+			MemoryStream reliance = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(reliance);
+			w.Write(1);
+			for (int i = 0; i < 16; i++) {
+				w.Write(2);
+			}
+			((ObjectParam.RelianceVal)typeof(GameContext).GetField("mRelianceVal", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(context)).RelianceValueInit(reliance.ToArray());
+			context.CurrentHorse = context.mUserData.mHorseData[0];
+			context.ChangeScene(GameContext.Scene.SpeedTrain);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_SpeedTrain>() != null && GameRun.Find<Scene_SpeedTrain>().foodScrollList_.Count == 1));
+			Scene_SpeedTrain scene = GameRun.Find<Scene_SpeedTrain>();
+			GameRun.Tap(scene.facilityButtons_[0]);
+			GameRun.Tap(scene.nextButton_);
+			// the food list shows once the facility is chosen
+			SpeedTrainEntry food = scene.foodScrollList_.GetItem(0).gameObject.GetComponent<SpeedTrainEntry>();
+			Assert.Equal("Object2001", food.name_.Text);
+			food.gameObject.SetActive(true);
+			GameRun.Tap(food.GetComponentInChildren<UIButton>());
+			// next, once the food list is in place, asks to spend a ticket
+			Assert.True(GameRun.RunUntil(() => { scene.nextButton_.Tap(); return GameObject.Find("speedTrainDialog_(Clone)") != null; }));
+			GameRun.Tap(GameObject.Find("speedTrainDialog_(Clone)").transform.Find("ButtonCP").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => sent != null && Array.Find(context.mUserData.mInventories, i => i.mObjectType == 2001).mNum == 2));
+			Assert.Equal(5u, sent.mFacilityID);
+			Assert.Equal(77UL, sent.mHorseID);
+			Assert.Equal(1u, Array.Find(context.mUserData.mInventories, i => i.mObjectType == (ushort)_NetTask.OBJECT_TYPE.SPTRAINING_TICKET).mNum);
 		}
 	}
 }
