@@ -48,6 +48,7 @@ public static class Program
 		{ "Ranking", "RankingView" },
 		{ "MatchRaceSelect", "Scene_ClubRaceSelect" },
 		{ "RaceList", "DataCenterRaceRecord" },
+		{ "ClipImage", "ImageTest" },
 	};
 
 	// Objects of a scene, besides its root, that the game's scripts find by path or tag: level, path, script.
@@ -106,6 +107,8 @@ public static class Program
 		{ "MainMenuQuestMenu", "QuestIconPrefabs", 7 },	// one a quest type up to QUEST_TYPE_NORMAL_6, as createQuestIcon clamps it
 		{ "DataCenterRaceRecord", "menuItems_", 4 },	// the grades G1, G2, G3 and open, as updateLoad reads them
 		{ "DataCenterRaceRecord", "panelScrolls_", 4 },
+		{ "DataCenterSRA", "menuItems_", typeof(Scene_DataCenter.Grade) },	// a menu and a panel a rarity, as updateLoad takes the index
+		{ "DataCenterSRA", "panelScrolls_", typeof(Scene_DataCenter.Grade) },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):

@@ -252,6 +252,74 @@ public class GuideTests
 	}
 
 	[Fact]
+	public void DataCenterSraListsTheGatchaHorsesByRarityWithTheShareGot()
+	{
+		using (GameRun run = new GameRun()) {
+			// the item horse table that the game reads from its data file ItemHorseData: two horses of rarity C
+			MemoryStream ms = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(ms);
+			w.Write(2);
+			for (int i = 0; i < 2; i++) {
+				w.Write(new HorseData { mName = "SRA" + i, mItemRarity = 1 }.ToArray());
+			}
+			Resources.sLoaded["UnityEngine.TextAsset:ItemHorseData"] = new TextAsset(ms.ToArray());
+			Serve(run, new QuestData[0], (req, rep) => {
+				if (rep is GetUserDataRepPacket) {
+					((GetUserDataRepPacket)rep).mUserData.mPlayData.mGatchaHorsePutFlag[0] = (1 << 1) | (1 << 2);	// both in the gatcha
+					((GetUserDataRepPacket)rep).mUserData.mPlayData.mGatchaHorseGetFlag[0] = 1 << 1;	// the first one got
+				}
+				return true;
+			});
+			run.ToMainMenu();
+			Scene_DataCenter center = Open<Scene_DataCenter>(GameContext.Scene.DataCenter);
+			GameRun.Tap(center.dataCenterMain_.GetComponent<DataCenterMain>().sraButton_);
+			DataCenterSRA sra = GameRun.Find<DataCenterSRA>();
+			Assert.False(center.dataCenterMain_.activeSelf);
+			Assert.True(GameRun.RunUntil(() => sra.panelScrolls_[(int)Scene_DataCenter.Grade.C].Count == 1));
+			Assert.Equal("001/002 50%", sra.numText_.Text);
+			GameRun.Tap(sra.closeButton_);
+			Assert.True(center.dataCenterMain_.activeSelf);
+		}
+	}
+
+	// The data center's icon button: the clip image scene once the user holds the unlock, else the lock dialog.
+	static void TapIconUpload(GameRun run, ushort unlocks)
+	{
+		Serve(run, new QuestData[0], (req, rep) => {
+			if (rep is GetUserDataRepPacket) {
+				((GetUserDataRepPacket)rep).mUserData.mInventoriesLen = 1;
+				((GetUserDataRepPacket)rep).mUserData.mInventories = new ObjectData[] { new ObjectData { mObjectType = (ushort)OBJECT_TYPE.UNLOCK_CREATE_OWNER_ICON, mNum = unlocks } };
+			}
+			return true;
+		});
+		run.ToMainMenu();
+		Scene_DataCenter center = Open<Scene_DataCenter>(GameContext.Scene.DataCenter);
+		Engine.Step(1f / 30f);
+		GameRun.Tap(center.dataCenterMain_.GetComponent<DataCenterMain>().iconUploadButton_);
+	}
+
+	[Fact]
+	public void DataCenterIconButtonOpensTheClipImageOnceUnlocked()
+	{
+		using (GameRun run = new GameRun()) {
+			TapIconUpload(run, 1);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.ClipImage) && GameRun.Find<ImageTest>() != null));
+		}
+	}
+
+	[Fact]
+	public void DataCenterIconButtonStaysLockedWithoutTheUnlock()
+	{
+		using (GameRun run = new GameRun()) {
+			TapIconUpload(run, 0);
+			Assert.NotNull(GameRun.Find<CommonDialog>());
+			Engine.Step(1f / 30f);
+			Assert.True(GameRun.Loaded(GameContext.Scene.DataCenter));
+			Assert.False(GameRun.Loaded(GameContext.Scene.ClipImage));
+		}
+	}
+
+	[Fact]
 	public void AchievementsSwitchToTheDailyMissions()
 	{
 		using (GameRun run = new GameRun()) {
