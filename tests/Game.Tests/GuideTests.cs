@@ -60,15 +60,46 @@ public class GuideTests
 	}
 
 	[Fact]
-	public void NewUsersTutorialIsInvokedOnTheMainMenu()
+	public void NewUsersTutorialIsInvokedOnTheMainMenuAndChecksTheTraining()
 	{
 		using (GameRun run = new GameRun()) {
 			GiveQuestInfo(QUEST_ID.QUEST_TUTORIAL_01, QUEST_TYPE.QUEST_TYPE_TUTORIAL, "QUEST_TUTORIAL_01");
-			Serve(run, new QuestData[] { new QuestData { mQuestID = QUEST_ID.QUEST_TUTORIAL_01 } });
+			GiveQuestPrefab<QUEST_TUTORIAL_01>("QUEST_TUTORIAL_01",
+				new string[] { "TrainingCheck", "ok>Trained", "notTraining>TrainingHorseTouchWait" },
+				new string[] { "Trained" },
+				new string[] { "TrainingHorseTouchWait" });
+			Serve(run, new QuestData[] { new QuestData { mQuestID = QUEST_ID.QUEST_TUTORIAL_01 } }, (req, rep) => {
+				if (rep is GetUserDataRepPacket) {
+					((GetUserDataRepPacket)rep).mUserData.mHorseDataLen = 1;	// the first horse, not yet trained
+					((GetUserDataRepPacket)rep).mUserData.mHorseData = new HorseData[] { new HorseData { mName = "first" } };
+				}
+				return true;
+			});
 			run.ToMainMenu();
 			Assert.True(GameRun.RunUntil(() => QuestMng.exist() && QuestMng.instance.isInvokeTutorial()));
 			Assert.Equal(QUEST_ID.QUEST_TUTORIAL_01, QuestMng.instance.getInvokedTutorial());
-			Assert.Equal(QUEST_ID.QUEST_TUTORIAL_01, QuestMng.instance.mQuestSeq[QUEST_ID.QUEST_TUTORIAL_01].GetComponent<QuestBase>().questID_);
+			GameObject tutorial = QuestMng.instance.mQuestSeq[QUEST_ID.QUEST_TUTORIAL_01];
+			Assert.Equal(QUEST_ID.QUEST_TUTORIAL_01, tutorial.GetComponent<QUEST_TUTORIAL_01>().questID_);
+			PlayMakerFSM fsm = tutorial.GetComponent<PlayMakerFSM>();
+			Assert.True(GameRun.RunUntil(() => fsm.ActiveStateName == "TrainingHorseTouchWait"));
+		}
+	}
+
+	[Fact]
+	public void TutorialHelpIsNotOfferedAgainOnceTheServerKeepsItsCommit()
+	{
+		using (GameRun run = new GameRun()) {
+			byte? asked = null;
+			run.Server.Answer = (req, rep) => {
+				if (rep is TutorialInfoRepPacket) {
+					asked = ((TutorialInfoReqPacket)req).mTutorialId;
+					((TutorialInfoRepPacket)rep).mTutorialFlag = 1;
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			Assert.True(TutorialManager.checkTutorialID(TutorialManager.TutorialID.VSDATA_RASESELECT));
+			Assert.Equal((byte)TutorialManager.TutorialID.VSDATA_RASESELECT, asked);
 		}
 	}
 
