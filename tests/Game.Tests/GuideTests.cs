@@ -527,6 +527,31 @@ public class GuideTests
 	}
 
 	[Fact]
+	public void DailyMissionRewardRefusedByTheServerShowsItsCodeAndFinishesUnreceived()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				if (rep is ReceiveMissionRewardRepPacket) {
+					((ReceiveMissionRewardRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_RESULT_NG_MISSION_CHANGED;
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			SeqDailyMission seq = new GameObject("seq").AddComponent<SeqDailyMission>();
+			DailyMissionParam.OneMissionInfo info = new DailyMissionParam.OneMissionInfo();
+			info.mMissionCore.mMissionID = 7;
+			bool? finished = null;
+			seq.set(info, success => finished = success);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+			CommonDialog dialog = GameRun.Find<CommonDialog>();
+			Assert.Equal(SERVER_RESULT.SERVER_RESULT_NG_MISSION_CHANGED.ToString(), dialog.text_.Text);
+			Assert.Null(GameRun.Find<CampaignCommon>());	// no reward shown
+			dialog.OnClickButton1();
+			Assert.False(finished);
+		}
+	}
+
+	[Fact]
 	public void VsBonusShowsTheStreakUntilItsTimeEnds()
 	{
 		using (GameRun run = new GameRun()) {
