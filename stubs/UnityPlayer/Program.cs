@@ -50,6 +50,7 @@ public static class Program
 		{ "Ranking", "RankingView" },
 		{ "MatchRaceSelect", "Scene_ClubRaceSelect" },
 		{ "RaceList", "DataCenterRaceRecord" },
+		{ "ClipImage", "ImageTest" },
 	};
 
 	// Objects of a scene, besides its root, that the game's scripts find by path or tag: level, path, script.
@@ -169,6 +170,8 @@ public static class Program
 		{ "DataCenterRaceRecord", "menuItems_", 4 },	// the grades G1, G2, G3 and open, as updateLoad reads them
 		{ "DataCenterRaceRecord", "panelScrolls_", 4 },
 		{ "Scene_RaseSelectVsData", "m_ticket_prefab", 2 },	// turf and dirt tickets (getTicketTypeIndex)
+		{ "DataCenterSRA", "menuItems_", typeof(Scene_DataCenter.Grade) },	// a menu and a panel a rarity, as updateLoad takes the index
+		{ "DataCenterSRA", "panelScrolls_", typeof(Scene_DataCenter.Grade) },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):

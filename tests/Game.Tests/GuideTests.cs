@@ -60,15 +60,46 @@ public class GuideTests
 	}
 
 	[Fact]
-	public void NewUsersTutorialIsInvokedOnTheMainMenu()
+	public void NewUsersTutorialIsInvokedOnTheMainMenuAndChecksTheTraining()
 	{
 		using (GameRun run = new GameRun()) {
 			GiveQuestInfo(QUEST_ID.QUEST_TUTORIAL_01, QUEST_TYPE.QUEST_TYPE_TUTORIAL, "QUEST_TUTORIAL_01");
-			Serve(run, new QuestData[] { new QuestData { mQuestID = QUEST_ID.QUEST_TUTORIAL_01 } });
+			GiveQuestPrefab<QUEST_TUTORIAL_01>("QUEST_TUTORIAL_01",
+				new string[] { "TrainingCheck", "ok>Trained", "notTraining>TrainingHorseTouchWait" },
+				new string[] { "Trained" },
+				new string[] { "TrainingHorseTouchWait" });
+			Serve(run, new QuestData[] { new QuestData { mQuestID = QUEST_ID.QUEST_TUTORIAL_01 } }, (req, rep) => {
+				if (rep is GetUserDataRepPacket) {
+					((GetUserDataRepPacket)rep).mUserData.mHorseDataLen = 1;	// the first horse, not yet trained
+					((GetUserDataRepPacket)rep).mUserData.mHorseData = new HorseData[] { new HorseData { mName = "first" } };
+				}
+				return true;
+			});
 			run.ToMainMenu();
 			Assert.True(GameRun.RunUntil(() => QuestMng.exist() && QuestMng.instance.isInvokeTutorial()));
 			Assert.Equal(QUEST_ID.QUEST_TUTORIAL_01, QuestMng.instance.getInvokedTutorial());
-			Assert.Equal(QUEST_ID.QUEST_TUTORIAL_01, QuestMng.instance.mQuestSeq[QUEST_ID.QUEST_TUTORIAL_01].GetComponent<QuestBase>().questID_);
+			GameObject tutorial = QuestMng.instance.mQuestSeq[QUEST_ID.QUEST_TUTORIAL_01];
+			Assert.Equal(QUEST_ID.QUEST_TUTORIAL_01, tutorial.GetComponent<QUEST_TUTORIAL_01>().questID_);
+			PlayMakerFSM fsm = tutorial.GetComponent<PlayMakerFSM>();
+			Assert.True(GameRun.RunUntil(() => fsm.ActiveStateName == "TrainingHorseTouchWait"));
+		}
+	}
+
+	[Fact]
+	public void TutorialHelpIsNotOfferedAgainOnceTheServerKeepsItsCommit()
+	{
+		using (GameRun run = new GameRun()) {
+			byte? asked = null;
+			run.Server.Answer = (req, rep) => {
+				if (rep is TutorialInfoRepPacket) {
+					asked = ((TutorialInfoReqPacket)req).mTutorialId;
+					((TutorialInfoRepPacket)rep).mTutorialFlag = 1;
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			Assert.True(TutorialManager.checkTutorialID(TutorialManager.TutorialID.VSDATA_RASESELECT));
+			Assert.Equal((byte)TutorialManager.TutorialID.VSDATA_RASESELECT, asked);
 		}
 	}
 
@@ -252,6 +283,74 @@ public class GuideTests
 	}
 
 	[Fact]
+	public void DataCenterSraListsTheGatchaHorsesByRarityWithTheShareGot()
+	{
+		using (GameRun run = new GameRun()) {
+			// the item horse table that the game reads from its data file ItemHorseData: two horses of rarity C
+			MemoryStream ms = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(ms);
+			w.Write(2);
+			for (int i = 0; i < 2; i++) {
+				w.Write(new HorseData { mName = "SRA" + i, mItemRarity = 1 }.ToArray());
+			}
+			Resources.sLoaded["UnityEngine.TextAsset:ItemHorseData"] = new TextAsset(ms.ToArray());
+			Serve(run, new QuestData[0], (req, rep) => {
+				if (rep is GetUserDataRepPacket) {
+					((GetUserDataRepPacket)rep).mUserData.mPlayData.mGatchaHorsePutFlag[0] = (1 << 1) | (1 << 2);	// both in the gatcha
+					((GetUserDataRepPacket)rep).mUserData.mPlayData.mGatchaHorseGetFlag[0] = 1 << 1;	// the first one got
+				}
+				return true;
+			});
+			run.ToMainMenu();
+			Scene_DataCenter center = Open<Scene_DataCenter>(GameContext.Scene.DataCenter);
+			GameRun.Tap(center.dataCenterMain_.GetComponent<DataCenterMain>().sraButton_);
+			DataCenterSRA sra = GameRun.Find<DataCenterSRA>();
+			Assert.False(center.dataCenterMain_.activeSelf);
+			Assert.True(GameRun.RunUntil(() => sra.panelScrolls_[(int)Scene_DataCenter.Grade.C].Count == 1));
+			Assert.Equal("001/002 50%", sra.numText_.Text);
+			GameRun.Tap(sra.closeButton_);
+			Assert.True(center.dataCenterMain_.activeSelf);
+		}
+	}
+
+	// The data center's icon button: the clip image scene once the user holds the unlock, else the lock dialog.
+	static void TapIconUpload(GameRun run, ushort unlocks)
+	{
+		Serve(run, new QuestData[0], (req, rep) => {
+			if (rep is GetUserDataRepPacket) {
+				((GetUserDataRepPacket)rep).mUserData.mInventoriesLen = 1;
+				((GetUserDataRepPacket)rep).mUserData.mInventories = new ObjectData[] { new ObjectData { mObjectType = (ushort)OBJECT_TYPE.UNLOCK_CREATE_OWNER_ICON, mNum = unlocks } };
+			}
+			return true;
+		});
+		run.ToMainMenu();
+		Scene_DataCenter center = Open<Scene_DataCenter>(GameContext.Scene.DataCenter);
+		Engine.Step(1f / 30f);
+		GameRun.Tap(center.dataCenterMain_.GetComponent<DataCenterMain>().iconUploadButton_);
+	}
+
+	[Fact]
+	public void DataCenterIconButtonOpensTheClipImageOnceUnlocked()
+	{
+		using (GameRun run = new GameRun()) {
+			TapIconUpload(run, 1);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.ClipImage) && GameRun.Find<ImageTest>() != null));
+		}
+	}
+
+	[Fact]
+	public void DataCenterIconButtonStaysLockedWithoutTheUnlock()
+	{
+		using (GameRun run = new GameRun()) {
+			TapIconUpload(run, 0);
+			Assert.NotNull(GameRun.Find<CommonDialog>());
+			Engine.Step(1f / 30f);
+			Assert.True(GameRun.Loaded(GameContext.Scene.DataCenter));
+			Assert.False(GameRun.Loaded(GameContext.Scene.ClipImage));
+		}
+	}
+
+	[Fact]
 	public void AchievementsSwitchToTheDailyMissions()
 	{
 		using (GameRun run = new GameRun()) {
@@ -424,6 +523,31 @@ public class GuideTests
 			Engine.Step(1f / 30f);
 			GameRun.Tap(dialog.button_);
 			Assert.True(finished);
+		}
+	}
+
+	[Fact]
+	public void DailyMissionRewardRefusedByTheServerShowsItsCodeAndFinishesUnreceived()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				if (rep is ReceiveMissionRewardRepPacket) {
+					((ReceiveMissionRewardRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_RESULT_NG_MISSION_CHANGED;
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			SeqDailyMission seq = new GameObject("seq").AddComponent<SeqDailyMission>();
+			DailyMissionParam.OneMissionInfo info = new DailyMissionParam.OneMissionInfo();
+			info.mMissionCore.mMissionID = 7;
+			bool? finished = null;
+			seq.set(info, success => finished = success);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+			CommonDialog dialog = GameRun.Find<CommonDialog>();
+			Assert.Equal(SERVER_RESULT.SERVER_RESULT_NG_MISSION_CHANGED.ToString(), dialog.text_.Text);
+			Assert.Null(GameRun.Find<CampaignCommon>());	// no reward shown
+			dialog.OnClickButton1();
+			Assert.False(finished);
 		}
 	}
 
