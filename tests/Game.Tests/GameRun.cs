@@ -22,6 +22,8 @@ public sealed class GameRun : IDisposable
 	public GameRun()
 	{
 		Engine.Reset();
+		// a fresh start of the app: the main menu's first entry comes again
+		Scene_MainMenu.OnReboot();
 		root_ = Path.Combine(Path.GetTempPath(), "GameRun" + Path.GetRandomFileName());
 		oldRoot_ = Application.sRoot;
 		oldPlatform_ = Application.sPlatform;

@@ -315,7 +315,6 @@ public class RaceTests
 			});
 			run.ToMainMenu();
 			ReadyHorse();
-			GameStatic.setPrefBool(GameStatic.PrefKey.ClubTutorial, true);
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null));
 			GameRun.Tap(GameRun.Find<Scene_CommonMenu>().buttonClub_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<ClubMain>() != null), "club");
