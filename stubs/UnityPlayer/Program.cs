@@ -13,7 +13,7 @@
  * needs filled are as long as sSceneArrays says, with a blank placeholder in each slot.
  * When what is on screen changes it is printed: the active objects' texts and controls, by path.
  * Commands, one a line on stdin:
- *   tap <object path>   presses the control (button, toggle, text field) at that path
+ *   tap <object path>   presses the control (button, toggle, text field) at that path, once the input takes it
  *   type <text>         types the text into the open on-screen keyboard and closes it
  *   answer <n>          answers the open system dialog with its button n (0 is the first)
  *   wait <seconds>      waits before taking the next command
@@ -33,6 +33,7 @@ public static class Program
 	public const string FirstScene = "BootLoad";
 	const float FrameTime = 1f / 30f;
 	const int PrintEvery = 10;
+	const string NoTap = "it takes no tap now";
 
 	// Scenes whose script is not named after the scene or its root object.
 	static readonly Dictionary<string, string> sSceneClasses = new Dictionary<string, string> {
@@ -48,6 +49,8 @@ public static class Program
 		{ "Communication", "CommSceneScript" },
 		{ "Ranking", "RankingView" },
 		{ "MatchRaceSelect", "Scene_ClubRaceSelect" },
+		{ "RaceList", "DataCenterRaceRecord" },
+		{ "ClipImage", "ImageTest" },
 	};
 
 	// Objects of a scene, besides its root, that the game's scripts find by path or tag: level, path, script.
@@ -86,6 +89,15 @@ public static class Program
 		{ "RaceMain", "RaceMain/m_infor_horse_obj/aptitude_/Bar4", typeof(UIAutoSprite) },
 		{ "RaceMain", "RaceMain/m_infor_horse_obj/aptitude_/Bar5", typeof(UIAutoSprite) },
 		{ "RaceMain", "RaceMain/m_infor_horse_obj/text/Category", typeof(SpriteText) },
+		{ "OpenMatch", "OpenMatch", typeof(PhotonView) },	// the view that the match's chat RPC goes through
+		{ "PrivateMatch", "PrivateMatch", typeof(PhotonView) },
+		{ "CvCMatch", "CvCMatch", typeof(PhotonView) },
+		{ "CommonMenu", "CommonMenu/ScreenPlacementTop/PassPort", typeof(PassPort) },
+		{ "VsHorseEntry", "VsHorseEntry/scroll/Mover", typeof(Transform) },
+		{ "VsSelect", "FINALButton", typeof(UIButton) },
+		{ "Stable", "Main Camera", typeof(Camera) },
+		{ "Stable", "Feeding/horse_facial/horse_high_Prefab", typeof(HiHorseTexAcce) },
+		{ "Stable", "Feeding/horse_facial", typeof(FeedSceneScript) },
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
@@ -102,6 +114,7 @@ public static class Program
 		{ "CategoryIconHolderSimple", "categoryIcons_", typeof(CategoryIconHolderSimple.CategoryIcon) },
 		{ "InformationAbilityBar", "UIAutoSprite", 7 },	// six ability bars after a first that is no bar (its set)
 		{ "CategoryIconHolder", "categoryIcons_", typeof(CategoryIconHolder.CategoryIcon) },
+		{ "FeedHorseAbility", "progressAbility_", 6 },	// start, corner, box, compe, tenac, agility
 		{ "HorseButtonUI2", "abilityBars_", 6 },	// start, corner, box, compe, tenac, agility
 		{ "PullDownMenu", "menuButtons_", 11 },	// the farm and its ten extra farms (Scene_MoveRetire.numHorses_)
 		{ "Scene_AutoTrain", "heart_", 16 },	// a heart a level of GrowParam.mLevelTbl
@@ -130,6 +143,7 @@ public static class Program
 		{ "Scene_SpeedTrain", "facilityButtons_", 9 },	// a button a training facility (its slot constants)
 		{ "Scene_SpeedTrain", "upFoodIcons_", 6 },	// an icon an ability, as the result panel's bars
 		{ "Scene_SpeedTrain", "upIcons_", 6 },
+		{ "StableMenuBase", "legTypes_", 5 },	// TrainingLegType.Leg's five types
 		{ "TrainingLegType", "texType_", 5 },	// Leg's five types
 		{ "TrainingLegType", "texTypeW_", 5 },
 		{ "TrainingResultPanel", "abilityBars_", 6 },	// its NumAbilities
@@ -137,6 +151,27 @@ public static class Program
 		{ "TrainingResultPanel", "effectBars_", 6 },
 		{ "TrainingResultPanel", "subBars_", 6 },
 		{ "Scene_RaceReview", "pm_tbl", 1 },	// the review's FSM (mScriptIndex 0)
+		{ "LeagueInformation", "m_tris", 8 },	// a mark per league 1-6, then the triangle's two corners
+		{ "LeagueInformation", "bar_", 4 },
+		{ "LeagueInformation", "leagueRanks_", 3 },	// the league below, this one, the one above
+		{ "LeagueInformation", "rewardNames_", 4 },
+		{ "LeagueInformation", "leagueRewards_", 7 },	// those three and the master league's four
+		{ "LeagueRewardSet", "rewards_", 5 },	// the five ranks of a league's reward (LeagueRewardByLeague.mRank)
+		{ "LeagueInformation", "position_", 7 },	// by CLUB_LEAGUE, 1-6
+		{ "LeagueInformation", "rankRange_", 4 },
+		{ "ClubLeagueResult", "chara_", 4 },	// promoted, stayed, demoted, stayed in the master league
+		{ "Scene_OpenMatch", "members_", 8 },	// an open room's players (DOCMNetClient.MaxOpenMatchNumPlayers)
+		{ "Scene_PrivateMatch", "members_", 16 },	// a private room's players (DOCMNetClient.MaxNumPlayers)
+		{ "Scene_CvCMatch", "members_", 8 },	// the club's room (DOCMNetClient.MaxOpenMatchNumPlayers), a club's 8 members
+		{ "MatchHorseInfo", "abilityBars_", 6 },	// start, corner, box, compe, tenac, agility
+		{ "Scene_RaseSelectVsData", "rank", 5 },	// a group's rank texture, as the horse entry's rank00..04
+		{ "Scene_RaseSelectVsData", "panels_", 3 },	// a panel a time of day: morning, noon, night (onClickDay 0..2)
+		{ "MainMenuQuestMenu", "QuestIconPrefabs", 7 },	// one a quest type up to QUEST_TYPE_NORMAL_6, as createQuestIcon clamps it
+		{ "DataCenterRaceRecord", "menuItems_", 4 },	// the grades G1, G2, G3 and open, as updateLoad reads them
+		{ "DataCenterRaceRecord", "panelScrolls_", 4 },
+		{ "Scene_RaseSelectVsData", "m_ticket_prefab", 2 },	// turf and dirt tickets (getTicketTypeIndex)
+		{ "DataCenterSRA", "menuItems_", typeof(Scene_DataCenter.Grade) },	// a menu and a panel a rarity, as updateLoad takes the index
+		{ "DataCenterSRA", "panelScrolls_", typeof(Scene_DataCenter.Grade) },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
@@ -170,14 +205,27 @@ public static class Program
 		Stopwatch clock = Stopwatch.StartNew();
 		double waitUntil = 0;
 		string shown = null;
+		// a tap that the input lock refused (a task's indicator) is tried again each frame, up to 5 seconds
+		string retry = null;
+		double retryUntil = 0;
 		for (int frame = 0; !Application.sQuitRequested; frame++) {
 			string command;
-			while (clock.Elapsed.TotalSeconds >= waitUntil && commands.TryDequeue(out command)) {
+			if (retry != null) {
+				string result = Run(retry);
+				if (result != NoTap || clock.Elapsed.TotalSeconds > retryUntil) {
+					Console.WriteLine("> " + retry + ": " + result);
+					retry = null;
+				}
+			}
+			while (retry == null && clock.Elapsed.TotalSeconds >= waitUntil && commands.TryDequeue(out command)) {
 				if (command.StartsWith("wait ")) {
 					waitUntil = clock.Elapsed.TotalSeconds + double.Parse(command.Substring(5));
 				} else if (command == "quit") {
 					Engine.Quit();
 					return;
+				} else if (command.StartsWith("tap ")) {
+					retry = command;
+					retryUntil = clock.Elapsed.TotalSeconds + 5;
 				} else if (command.Length > 0) {
 					Console.WriteLine("> " + command + ": " + Run(command));
 				}
@@ -208,7 +256,14 @@ public static class Program
 			Placeholder.sArrayLengths[(string)sSceneArrays[a, 0] + "." + (string)sSceneArrays[a, 1]] = length is Type ? Enum.GetNames((Type)length).Length : (int)length;
 		}
 		// the common dialog's prefab holds its mask as the child MaskPrefab (Scene_Box finds it by that name)
-		((GameObject)Resources.Load("CommonDialog")).GetComponent<CommonDialog>().collisionMask_.name = "MaskPrefab";
+		CommonDialog dialog = ((GameObject)Resources.Load("CommonDialog")).GetComponent<CommonDialog>();
+		dialog.collisionMask_.name = "MaskPrefab";
+		// and its buttons call the handlers that it keeps for them
+		foreach (string button in new string[] { "button0_:OnClickButton0", "button1_:OnClickButton1", "close_:OnClickClose" }) {
+			UIButton control = (UIButton)typeof(CommonDialog).GetField(button.Split(':')[0]).GetValue(dialog);
+			control.scriptWithMethodToInvoke = dialog;
+			control.methodToInvoke = button.Split(':')[1];
+		}
 		SceneManager.Register(FirstScene, () => new GameObject(FirstScene).AddComponent<BootLoad>());
 		for (int i = 0; i < GameContext.LevelName.Length; i++) {
 			string root = GameContext.SceneRootName[i].Substring(1);
@@ -234,13 +289,17 @@ public static class Program
 					new GameObject("GUICamera").AddComponent<Camera>().transform.SetParent(context.transform, false);
 				}
 				GameObject go = new GameObject(root);
+				List<Transform> roots = new List<Transform> { go.transform };
 				for (int o = 0; o < sSceneObjects.GetLength(0); o++) {
 					if ((string)sSceneObjects[o, 0] == level) {
 						Transform parent = null;
 						foreach (string name in ((string)sSceneObjects[o, 1]).Split('/')) {
-							Transform t = parent == null ? (name == root ? go.transform : null) : parent.Find(name);
+							Transform t = parent == null ? roots.Find(r => r.name == name) : parent.Find(name);
 							if (t == null) {
 								t = new GameObject(name).transform;
+								if (parent == null) {
+									roots.Add(t);
+								}
 								t.parent = parent;
 							}
 							parent = t;
@@ -339,7 +398,7 @@ public static class Program
 				return "no control there";
 			}
 			try {
-				return control.Tap() ? "tapped" : "it takes no tap now";
+				return control.Tap() ? "tapped" : NoTap;
 			} catch (Exception e) {
 				// as in Unity, an exception in an input handler is logged and the game goes on
 				UnityEngine.Debug.LogException(e);
@@ -402,6 +461,7 @@ public static class Program
 
 	static string PathOf(Transform t)
 	{
-		return (t.parent != null ? PathOf(t.parent) : "") + "/" + t.name;
+		// the tree as it stands (asking a placeholder for its parent would make one)
+		return (t.mParent != null ? PathOf(t.mParent) : "") + "/" + t.name;
 	}
 }

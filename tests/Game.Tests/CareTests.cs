@@ -205,15 +205,8 @@ public class CareTests
 		using (GameRun run = new GameRun()) {
 			run.ToMainMenu();
 			GameContext context = GameContext.instance;
-			MemoryStream objects = new MemoryStream();
-			BinaryWriter w = new BinaryWriter(objects);
-			foreach (_NetTask.OBJECT_TYPE type in new[] { _NetTask.OBJECT_TYPE.OBJ_USE_ITEM_SP_RACECOUNT_01, _NetTask.OBJECT_TYPE.OBJ_USE_ITEM_SP_RACECOUNT_02 }) {
-				w.Write((uint)type);
-				w.Write((uint)ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NONE);
-				w.Write("Ticket" + (uint)type); w.Write("text"); w.Write("icon");
-				w.Write(0); w.Write(0); w.Write(0); w.Write(0);
-			}
-			context.mObjectParam.ObjectInfoInit(objects.ToArray());
+			Objects(_NetTask.OBJECT_TYPE.OBJ_USE_ITEM_SP_RACECOUNT_01, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NONE,
+				_NetTask.OBJECT_TYPE.OBJ_USE_ITEM_SP_RACECOUNT_02, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NONE);
 			_NetTask.HorseData horse = GiveHorse(77, "Umao");
 			context.ChangeScene(GameContext.Scene.InfoUseItemForHorse);
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_InfoUseItemForHorse>() != null && GameRun.Find<Scene_InfoUseItemForHorse>().textItem1Name.Text != ""));
@@ -332,28 +325,54 @@ public class CareTests
 		}
 	}
 
+	// The harness over the menu for the owner's horse, its list holding the owner's one mask.
+	static HarnessItem OpenHarness(GameRun run, Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> answer)
+	{
+		GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { Item(4001, 1) });
+		Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+		run.Server.Answer = (req, rep) => start(req, rep) && answer(req, rep);
+		run.ToMainMenu();
+		Objects(4001, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_MASK);
+		GameContext.instance.CurrentHorse = GameContext.instance.mUserData.mHorseData[0];
+		GameContext.loadSceneAdditive(GameContext.Scene.Harness);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<HarnessItem>() != null));
+		HarnessItem item = GameRun.Find<HarnessItem>();
+		Assert.Equal("Object4001", item.name_.Text);
+		Assert.Equal("1/1", item.number_.Text);
+		return item;
+	}
+
 	// Harness: the horse's menu opens the harness over the menu, its list holds the owner's mask, and
 	// putting it on asks the server and puts the mask on the horse.
 	[Fact]
 	public void PuttingAMaskOnTheHorseAsksTheServer()
 	{
 		using (GameRun run = new GameRun()) {
-			_NetTask.ObjectData mask = new _NetTask.ObjectData();
-			mask.mObjectType = 4001;
-			mask.mNum = 1;
-			GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { mask });
-			run.ToMainMenu();
-			Objects(4001, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_MASK);
-			_NetTask.HorseData horse = GameContext.instance.mUserData.mHorseData[0];
-			GameContext.instance.CurrentHorse = horse;
-			GameContext.loadSceneAdditive(GameContext.Scene.Harness);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<HarnessItem>() != null));
-			HarnessItem item = GameRun.Find<HarnessItem>();
-			Assert.Equal("Object4001", item.name_.Text);
-			Assert.Equal("1/1", item.number_.Text);
+			HarnessItem item = OpenHarness(run, (req, rep) => true);
 			GameRun.Tap(item.button_);
-			Assert.True(GameRun.RunUntil(() => horse.mHorseMaskID == 4001));
+			Assert.True(GameRun.RunUntil(() => GameContext.instance.mUserData.mHorseData[0].mHorseMaskID == 4001));
 			Assert.True(GameRun.RunUntil(() => item.number_.Text == "0/1"));
+		}
+	}
+
+	// A mask that the server refuses stays off the horse and in the list as it was.
+	[Fact]
+	public void AMaskTheServerRefusesStaysOff()
+	{
+		using (GameRun run = new GameRun()) {
+			bool asked = false;
+			HarnessItem item = OpenHarness(run, (req, rep) => {
+				if (rep is _NetTask.SetHorseMaskRepPacket) {
+					asked = true;
+					((_NetTask.SetHorseMaskRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_USER_ID_NOT_FOUND;
+				}
+				return true;
+			});
+			GameRun.Tap(item.button_);
+			Assert.True(GameRun.RunUntil(() => asked));
+			Assert.False(GameRun.RunUntil(() => GameContext.instance.mUserData.mHorseData[0].mHorseMaskID != 0, 1));
+			Assert.Equal("1/1", item.number_.Text);
+			Assert.Equal(1u, GameContext.instance.mUserData.mInventories[0].mNum);
 		}
 	}
 
@@ -363,10 +382,7 @@ public class CareTests
 	public void ARetiredHorseMovedToTheOtherFarmIsSentOnClose()
 	{
 		using (GameRun run = new GameRun()) {
-			_NetTask.ObjectData farm = new _NetTask.ObjectData();
-			farm.mObjectType = (ushort)_NetTask.OBJECT_TYPE.EXTRA_FARM;
-			farm.mNum = 1;
-			GiveAtStart(run, new _NetTask.HorseData[0], new[] { farm });
+			GiveAtStart(run, new _NetTask.HorseData[0], new[] { Item(_NetTask.OBJECT_TYPE.EXTRA_FARM, 1) });
 			_NetTask.HorseData retired = Horse(77, "Umao");
 			retired.mRetired = 1;
 			ulong[] moved = null;
@@ -394,6 +410,42 @@ public class CareTests
 			GameRun.Tap(scene.closeButton_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Farm)));
 			Assert.Equal(77UL, moved[0]);
+		}
+	}
+
+	// An extra farm holds fifty horses: with one more the close is refused with the farm's error dialog,
+	// and nothing is sent.
+	[Fact]
+	public void AFarmOverItsStallsIsRefusedOnClose()
+	{
+		using (GameRun run = new GameRun()) {
+			GiveAtStart(run, new _NetTask.HorseData[0], new[] { Item(_NetTask.OBJECT_TYPE.EXTRA_FARM, 1) });
+			bool sent = false;
+			Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				_NetTask.FetchBreedingHorseRepPacket horses = rep as _NetTask.FetchBreedingHorseRepPacket;
+				if (horses != null && ((_NetTask.FetchBreedingHorseReqPacket)req).mFarmID == 1) {
+					horses.mHorseData = new _NetTask.HorseData[51];
+					for (int i = 0; i < horses.mHorseData.Length; i++) {
+						horses.mHorseData[i] = Horse(100 + (ulong)i, "Umao" + i);
+						horses.mHorseData[i].mRetired = 1;
+						horses.mHorseData[i].mFarmID = 1;
+					}
+					horses.mHorseNum[1] = 51;
+					horses.mHorseDataLen = 51;
+				}
+				sent |= req is _NetTask.SetHorseFarmIDReqPacket;
+				return start(req, rep);
+			};
+			run.ToMainMenu();
+			GameContext.instance.ChangeScene(GameContext.Scene.MoveRetire);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_MoveRetire>() != null && GameRun.Find<Scene_MoveRetire>().scroll1_.Count == 51));
+			Scene_MoveRetire scene = GameRun.Find<Scene_MoveRetire>();
+			GameRun.Tap(scene.closeButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+			Assert.Contains("ErrorMaxHorsesInFarm", GameRun.Find<CommonDialog>().text_.Text);
+			Assert.True(GameRun.Loaded(GameContext.Scene.MoveRetire));
+			Assert.False(sent);
 		}
 	}
 
@@ -466,6 +518,29 @@ public class CareTests
 		}
 	}
 
+	// A cancel that the server refuses leaves the horse growing, with no done dialog.
+	[Fact]
+	public void ACancelTheServerRefusesLeavesTheHorseGrowing()
+	{
+		using (GameRun run = new GameRun()) {
+			bool asked = false;
+			PressGrowingHorse(run, false, (req, rep) => {
+				if (rep is _NetTask.HorseGrowCancelRepPacket) {
+					asked = true;
+					((_NetTask.HorseGrowCancelRepPacket)rep).mGrowHorseData.mUniqueID = 77;
+					((_NetTask.HorseGrowCancelRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_USER_ID_NOT_FOUND;
+				}
+				return true;
+			});
+			GameRun.Tap(Scene_CommonMenu.findInstance().transform.Find("autoTrainDialogPrefab_(Clone)/Button").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => asked));
+			Assert.False(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null, 1));
+			Assert.Contains(GameContext.instance.mUserData.mGrowHorseData, g => g != null && g.mUniqueID == 77);
+		}
+	}
+
 	// Auto training start: the grow center's training dialog starts the horse's growth on the server; the
 	// horse is growing, and OK goes back to the main menu.
 	[Fact]
@@ -507,46 +582,54 @@ public class CareTests
 		}
 	}
 
+	// Speed training up to its food chosen: the owner's horse, a turf facility and a food, and these tickets.
+	static Scene_SpeedTrain ChooseSpeedTraining(GameRun run, uint tickets, Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> answer)
+	{
+		_NetTask.FacilityData turf = new _NetTask.FacilityData();
+		turf.mFacID = 5;
+		turf.mType = (ushort)_NetTask.OBJECT_TYPE.UPDOWN_TURF;
+		GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { Item(_NetTask.OBJECT_TYPE.SPTRAINING_TICKET, tickets), Item(2001, 3) }, new[] { turf });
+		Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+		run.Server.Answer = (req, rep) => start(req, rep) && answer(req, rep);
+		run.ToMainMenu();
+		Objects(2001, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD, _NetTask.OBJECT_TYPE.SPTRAINING_TICKET, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_NONE);
+		GameContext context = GameContext.instance;
+		// the food's reliance table (the data file RelianceValueData): its row, a value a horse
+		MemoryStream reliance = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(reliance);
+		w.Write(1);
+		for (int i = 0; i < 16; i++) {
+			w.Write(2);
+		}
+		((ObjectParam.RelianceVal)typeof(GameContext).GetField("mRelianceVal", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(context)).RelianceValueInit(reliance.ToArray());
+		context.CurrentHorse = context.mUserData.mHorseData[0];
+		context.ChangeScene(GameContext.Scene.SpeedTrain);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_SpeedTrain>() != null && GameRun.Find<Scene_SpeedTrain>().foodScrollList_.Count == 1));
+		Scene_SpeedTrain scene = GameRun.Find<Scene_SpeedTrain>();
+		GameRun.Tap(scene.facilityButtons_[0]);
+		GameRun.Tap(scene.nextButton_);
+		// the food list shows once the facility is chosen
+		SpeedTrainEntry food = scene.foodScrollList_.GetItem(0).gameObject.GetComponent<SpeedTrainEntry>();
+		Assert.Equal("Object2001", food.name_.Text);
+		food.gameObject.SetActive(true);
+		GameRun.Tap(food.GetComponentInChildren<UIButton>());
+		return scene;
+	}
+
 	// Speed training: a facility and a food chosen, a ticket spent: the server hastens the horse's growth,
 	// and the ticket and the food are used up from the owner's items.
 	[Fact]
 	public void SpeedTrainingHastensTheGrowthOnTheServer()
 	{
 		using (GameRun run = new GameRun()) {
-			_NetTask.FacilityData turf = new _NetTask.FacilityData();
-			turf.mFacID = 5;
-			turf.mType = (ushort)_NetTask.OBJECT_TYPE.UPDOWN_TURF;
-			GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { Item(_NetTask.OBJECT_TYPE.SPTRAINING_TICKET, 2), Item(2001, 3) }, new[] { turf });
 			_NetTask.HastenGrowthReqPacket sent = null;
-			Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
-			run.Server.Answer = (req, rep) => {
+			Scene_SpeedTrain scene = ChooseSpeedTraining(run, 2, (req, rep) => {
 				if (req is _NetTask.HastenGrowthReqPacket) {
 					sent = (_NetTask.HastenGrowthReqPacket)req;
 				}
-				return start(req, rep);
-			};
-			run.ToMainMenu();
-			Objects(2001, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD);
+				return true;
+			});
 			GameContext context = GameContext.instance;
-			// the food's reliance table (the data file RelianceValueData): its row, a value a horse
-			MemoryStream reliance = new MemoryStream();
-			BinaryWriter w = new BinaryWriter(reliance);
-			w.Write(1);
-			for (int i = 0; i < 16; i++) {
-				w.Write(2);
-			}
-			((ObjectParam.RelianceVal)typeof(GameContext).GetField("mRelianceVal", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(context)).RelianceValueInit(reliance.ToArray());
-			context.CurrentHorse = context.mUserData.mHorseData[0];
-			context.ChangeScene(GameContext.Scene.SpeedTrain);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_SpeedTrain>() != null && GameRun.Find<Scene_SpeedTrain>().foodScrollList_.Count == 1));
-			Scene_SpeedTrain scene = GameRun.Find<Scene_SpeedTrain>();
-			GameRun.Tap(scene.facilityButtons_[0]);
-			GameRun.Tap(scene.nextButton_);
-			// the food list shows once the facility is chosen
-			SpeedTrainEntry food = scene.foodScrollList_.GetItem(0).gameObject.GetComponent<SpeedTrainEntry>();
-			Assert.Equal("Object2001", food.name_.Text);
-			food.gameObject.SetActive(true);
-			GameRun.Tap(food.GetComponentInChildren<UIButton>());
 			// next, once the food list is in place, asks to spend a ticket
 			Assert.True(GameRun.RunUntil(() => { scene.nextButton_.Tap(); return GameObject.Find("speedTrainDialog_(Clone)") != null; }));
 			GameRun.Tap(GameObject.Find("speedTrainDialog_(Clone)").transform.Find("ButtonCP").GetComponent<UIButton>());
@@ -554,6 +637,116 @@ public class CareTests
 			Assert.Equal(5u, sent.mFacilityID);
 			Assert.Equal(77UL, sent.mHorseID);
 			Assert.Equal(1u, Array.Find(context.mUserData.mInventories, i => i.mObjectType == (ushort)_NetTask.OBJECT_TYPE.SPTRAINING_TICKET).mNum);
+		}
+	}
+
+	// Speed training with no ticket left: next warns with the ticket's name instead, and nothing is sent.
+	[Fact]
+	public void SpeedTrainingWithoutATicketIsRefused()
+	{
+		using (GameRun run = new GameRun()) {
+			bool sent = false;
+			Scene_SpeedTrain scene = ChooseSpeedTraining(run, 0, (req, rep) => {
+				sent |= req is _NetTask.HastenGrowthReqPacket;
+				return true;
+			});
+			Assert.True(GameRun.RunUntil(() => { scene.nextButton_.Tap(); return GameRun.Find<CommonDialog>() != null; }));
+			Assert.Contains("WarnSpeedTickets", GameRun.Find<CommonDialog>().text_.Text);
+			Assert.Null(GameObject.Find("speedTrainDialog_(Clone)"));
+			Assert.False(sent);
+		}
+	}
+
+	// A state of the feeding scene's FSM that reaches FeedSceneScript through ActionProxy, with its
+	// transitions: event, state, event, state...
+	static HutongGames.PlayMaker.FsmState FeedState(string name, params string[] transitions)
+	{
+		HutongGames.PlayMaker.FsmTransition[] to = new HutongGames.PlayMaker.FsmTransition[transitions.Length / 2];
+		for (int i = 0; i < to.Length; i++) {
+			to[i] = new HutongGames.PlayMaker.FsmTransition(transitions[i * 2], transitions[i * 2 + 1]);
+		}
+		return new HutongGames.PlayMaker.FsmState(name,
+			new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.ActionProxy { componentName_ = "FeedSceneScript" } }, to);
+	}
+
+	// The stable's feeding scene for the owner's horse, with three of a food, driven by the scene's FSM as
+	// far as the script's states go (a food the horse rejects: no effect); a server error goes to ERR and
+	// its OK back to the food choice.
+	static FeedSceneScript OpenFeeding(GameRun run, Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> answer)
+	{
+		GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { Item(2001, 3) });
+		Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+		run.Server.Answer = (req, rep) => start(req, rep) && answer(req, rep);
+		run.ToMainMenu();
+		Objects(2001, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD);
+		GameContext context = GameContext.instance;
+		context.CurrentHorse = context.mUserData.mHorseData[0];
+		context.ChangeScene(GameContext.Scene.Stable);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<FeedSceneScript>() != null));
+		FeedSceneScript feed = GameRun.Find<FeedSceneScript>();
+		PlayMakerFSM fsm = feed.gameObject.AddComponent<PlayMakerFSM>();
+		fsm.Fsm.States = new HutongGames.PlayMaker.FsmState[] {
+			FeedState("GetHorseParam", "NETWORKACCESSFINISHED", "Init"),
+			FeedState("Init", "INTRO_0", "Select", "INTRO_1", "Select", "INTRO_2", "Select"),
+			FeedState("Select", "ok", "SendHorseParam"),
+			FeedState("SendHorseParam", "NETWORKACCESSFINISHED", "SelectReaction", "NETWORKACCESSERR", "ERR"),
+			FeedState("ERR", "TAP_OK", "Select"),
+			FeedState("SelectReaction", "TASTE_0", "Comment_Taste"),
+			FeedState("Comment_Taste", "TASTE_0", "End"),
+			FeedState("End") };
+		fsm.Fsm.StartState = "GetHorseParam";
+		feed.m_fsm = fsm;
+		Assert.True(GameRun.RunUntil(() => fsm.ActiveStateName == "Select" && feed.feedMenu_.onSelectDelegate_ != null));
+		// the menu gives the food that was fed
+		feed.feedMenu_.onSelectDelegate_(Array.Find(context.mUserData.mInventories, i => i.mObjectType == 2001));
+		return feed;
+	}
+
+	// Feeding: the stable's feeding scene fetches the horse's state, the menu's chosen food is sent to
+	// the server, the reply's horse and the used food go into the user data, and the scene ends at the
+	// main menu.
+	[Fact]
+	public void FeedingAHorseSendsTheFoodToTheServer()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.FeedReqPacket sent = null;
+			OpenFeeding(run, (req, rep) => {
+				if (req is _NetTask.FeedReqPacket) {
+					sent = (_NetTask.FeedReqPacket)req;
+					_NetTask.FeedRepPacket fed = (_NetTask.FeedRepPacket)rep;
+					fed.mFeedID = sent.mFeedID;
+					fed.mHorseData = Horse(77, "Umao");
+					fed.mHorseData.mFeedCount = 1;
+				}
+				return true;
+			});
+			GameContext context = GameContext.instance;
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Main) && !GameRun.Loaded(GameContext.Scene.Stable)));
+			Assert.Equal(77UL, sent.mHorseID);
+			Assert.Equal(2001, sent.mFeedID);
+			Assert.Equal(1, context.mUserData.mHorseData[0].mFeedCount);
+			Assert.Equal(2u, Array.Find(context.mUserData.mInventories, i => i.mObjectType == 2001).mNum);
+		}
+	}
+
+	// Feeding that the server refuses shows the server error panel; its OK goes back to the food choice,
+	// and the food is not used.
+	[Fact]
+	public void FeedingTheServerRefusesShowsTheErrorPanel()
+	{
+		using (GameRun run = new GameRun()) {
+			FeedSceneScript feed = OpenFeeding(run, (req, rep) => {
+				if (rep is _NetTask.FeedRepPacket) {
+					((_NetTask.FeedRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_USER_ID_NOT_FOUND;
+				}
+				return true;
+			});
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
+			Assert.Contains("サーバーエラー", GameRun.Find<CommonDialog>().title_.Text);
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => feed.m_fsm.ActiveStateName == "Select" && GameRun.Find<CommonDialog>() == null));
+			Assert.Equal(3u, Array.Find(GameContext.instance.mUserData.mInventories, i => i.mObjectType == 2001).mNum);
+			Assert.True(GameRun.Loaded(GameContext.Scene.Stable));
 		}
 	}
 }

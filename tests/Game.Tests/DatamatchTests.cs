@@ -65,7 +65,11 @@ public class DatamatchTests
 		}
 	}
 
-	// The race program row of race 1 (this machine's table is empty) and a horse in training.
+	// The data match's helper ticket, that the race select names.
+	const int SuperTicket = 2475;
+
+	// The race program row of race 1 and the helper ticket's object row (this machine's tables are empty),
+	// and a horse in training.
 	static void RaceAndHorse()
 	{
 		MemoryStream races = new MemoryStream();
@@ -76,6 +80,11 @@ public class DatamatchTests
 			w.Write(0u);
 		}
 		GameContext.instance.mRaceParam.RaceProgramInit(races.ToArray());
+		MemoryStream objects = new MemoryStream();
+		w = new BinaryWriter(objects);
+		w.Write((uint)SuperTicket); w.Write((uint)ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM);
+		w.Write("チケット"); w.Write("text"); w.Write("icon"); w.Write(0); w.Write(0); w.Write(0); w.Write(0);
+		GameContext.instance.mObjectParam.ObjectInfoInit(objects.ToArray());
 		_NetTask.HorseData horse = new _NetTask.HorseData();
 		horse.mUniqueID = 7;
 		horse.mName = "マイウマ";
@@ -95,6 +104,82 @@ public class DatamatchTests
 		info.mHorseData.mUniqueID = 8;
 		info.mHorseData.mName = "ライバル";
 		return info;
+	}
+
+	static System.Collections.Generic.List<_NetTask.PacketBase> requests_ = new System.Collections.Generic.List<_NetTask.PacketBase>();
+
+	// The data match's ticket of the rival the server finds; the race data's reply has the code given.
+	static TicketDataMatch ToTicket(GameRun run, _NetTask.MatchInfo rival, _NetTask.SERVER_RESULT raceReply)
+	{
+		run.ToMainMenu();
+		RaceAndHorse();
+		requests_.Clear();
+		run.Server.Answer = (req, rep) => {
+			lock (requests_) {
+				requests_.Add(req);
+			}
+			if (rep is _NetTask.FetchVsUsersRepPacket) {
+				((_NetTask.FetchVsUsersRepPacket)rep).mMatchInfoLen = 1;
+				((_NetTask.FetchVsUsersRepPacket)rep).mMatchInfo = new _NetTask.MatchInfo[] { rival };
+			}
+			if (rep is _NetTask.FetchRaceInitDataRepPacket) {
+				((_NetTask.FetchRaceInitDataRepPacket)rep).mServerResult.reply_code = raceReply;
+			}
+			return true;
+		};
+		GameContext.instance.ChangeScene(GameContext.Scene.DataMatch);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<TicketDataMatch>() != null), "ticket");
+		Engine.Step(1f / 30f);
+		return GameRun.Find<TicketDataMatch>();
+	}
+
+	static int Requests<T>()
+	{
+		lock (requests_) {
+			return requests_.FindAll(r => r is T).Count;
+		}
+	}
+
+	// A rival's ticket in the data match asks for the race's data with the rival's ghost, and the reply
+	// starts the race against it.
+	[Fact]
+	public void DataMatchTicketStartsTheRaceAgainstTheRival()
+	{
+		using (GameRun run = new GameRun()) {
+			TicketDataMatch ticket = ToTicket(run, Rival(), _NetTask.SERVER_RESULT.SERVER_RESULT_OK);
+			Assert.Equal("ライバル", ticket.horseName_.Text);
+			GameRun.Tap(ticket.selectButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.RaceMain)), "race");
+			Assert.Equal(55ul, ((_NetTask.FetchRaceInitDataReqPacket)requests_.Find(r => r is _NetTask.FetchRaceInitDataReqPacket)).mVsGhostID);
+			Assert.True(GameContext.instance.mIsVSGhostMatch);
+		}
+	}
+
+	// A race that needs more AP than the owner has is refused with the game's dialog and asks nothing.
+	[Fact]
+	public void DataMatchTicketWithoutTheAPIsRefused()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.MatchInfo rival = Rival();
+			rival.mRaceInfo.mNeedObject.mNum = 1000;
+			GameRun.Tap(ToTicket(run, rival, _NetTask.SERVER_RESULT.SERVER_RESULT_OK).selectButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "refused");
+			GameRun.RunUntil(() => false, 0.3);
+			Assert.Equal(0, Requests<_NetTask.FetchRaceInitDataReqPacket>());
+			Assert.False(GameRun.Loaded(GameContext.Scene.RaceMain));
+		}
+	}
+
+	// When the server no longer has the rival's race data the data match asks for its rivals again.
+	[Fact]
+	public void DataMatchRaceDataGoneFetchesTheRivalsAgain()
+	{
+		using (GameRun run = new GameRun()) {
+			GameRun.Tap(ToTicket(run, Rival(), _NetTask.SERVER_RESULT.SERVER_RESULT_NG_RACEDATA_NOT_FOUND).selectButton_);
+			Assert.True(GameRun.RunUntil(() => Requests<_NetTask.FetchVsUsersReqPacket>() == 2), "rivals again");
+			Assert.Equal(1, Requests<_NetTask.FetchRaceInitDataReqPacket>());
+			Assert.False(GameRun.Loaded(GameContext.Scene.RaceMain));
+		}
 	}
 
 	// The data match asks the server for its horse's rivals and sorts their races into the race types'
@@ -125,19 +210,25 @@ public class DatamatchTests
 		}
 	}
 
+	static int decksAnswered_;
+	static int programsAnswered_;
+
 	// A program of the data match's first group: its entries close and its race runs the hours ahead.
 	static _NetTask.DMatchProgram Program(uint id, ulong hours)
 	{
 		_NetTask.DMatchProgram program = new _NetTask.DMatchProgram();
 		program.mDMatchProgramID = id;
 		program.mGroup = 1;
+		program.mDMatchBlockID = 4;
+		program.mRaceID = 1;
 		program.mEntryTwrd = DOCMTimeUtil.UTCToSecNow() + hours * 3600;
 		program.mRaceTime = program.mEntryTwrd + 600;
 		return program;
 	}
 
-	// The owner's data match is open: the main menu gets its setting and program from the server, and the
-	// deck's reply holds the given decks.
+	// The owner's data match is open: the main menu gets its setting (one group of horse powers, three deck
+	// resets a day for CP) and its
+	// program from the server, and the deck's reply holds the given decks.
 	static void OpenDataMatch(GameRun run, params _NetTask.DMatchDeck[] decks)
 	{
 		run.Server.Answer = (req, rep) => {
@@ -146,19 +237,42 @@ public class DatamatchTests
 			}
 			if (rep is _NetTask.GetDatamatchSettingRepPacket) {
 				((_NetTask.GetDatamatchSettingRepPacket)rep).mResetCountLimit = 3;
+				((_NetTask.GetDatamatchSettingRepPacket)rep).mResetDeckNeedCP = 100;
+				_NetTask.DMatchGroup group = new _NetTask.DMatchGroup();
+				group.mGroup = 1;
+				group.mHorsePowTo = 22;
+				((_NetTask.GetDatamatchSettingRepPacket)rep).mGroupLen = 1;
+				((_NetTask.GetDatamatchSettingRepPacket)rep).mGroup = new _NetTask.DMatchGroup[] { group };
 			}
 			if (rep is _NetTask.GetDatamatchProgramRepPacket) {
+				programsAnswered_++;
 				((_NetTask.GetDatamatchProgramRepPacket)rep).mProgramLen = 2;
 				((_NetTask.GetDatamatchProgramRepPacket)rep).mProgram = new _NetTask.DMatchProgram[] { Program(2, 5), Program(1, 2) };
 			}
 			if (rep is _NetTask.GetDatamatchDeckRepPacket) {
+				decksAnswered_++;
 				((_NetTask.GetDatamatchDeckRepPacket)rep).mDeckLen = (uint)decks.Length;
 				((_NetTask.GetDatamatchDeckRepPacket)rep).mDeck = decks;
 			}
 			return true;
 		};
+		programsAnswered_ = 0;
 		run.ToMainMenu();
-		Assert.True(GameRun.RunUntil(() => GameStatic.instance.vsDataParam.MProgram.Count == 2), "program");
+		Assert.True(GameRun.RunUntil(() => programsAnswered_ == 1 && GameStatic.instance.vsDataParam.MProgram.Count == 2), "program");
+	}
+
+	// The choice scene, once it has shown the owner's points and decks.
+	static Scene_Choice ToChoice()
+	{
+		decksAnswered_ = 0;
+		GameContext.instance.ChangeScene(GameContext.Scene.VsChoice);
+		Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.VsChoice) && decksAnswered_ == 1 && !LevelLoader.exist()), "choice");
+		return GameRun.Find<Scene_Choice>();
+	}
+
+	static void TapVsDataRace()
+	{
+		GameRun.Tap(ToChoice().DataVsRace);
 	}
 
 	// With the data match open the main menu keeps its setting and its program, sorted by time.
@@ -172,22 +286,178 @@ public class DatamatchTests
 		}
 	}
 
-	// The VS data race button asks for the owner's decks: a registered deck goes to choosing its race.
+	// The VS data race button asks for the owner's decks: a registered deck (of the final block here) goes to
+	// choosing its races, which asks for the deck's horses and shows a ticket of the block's programs.
 	[Fact]
 	public void VsDataRaceWithADeckGoesToTheRaceSelect()
 	{
 		using (GameRun run = new GameRun()) {
 			_NetTask.DMatchDeck deck = new _NetTask.DMatchDeck();
 			deck.mDMatchDeckID = 5;
-			deck.mBlockType = 1;
+			deck.mBlockType = 4;
+			deck.mGroup = 1;
+			deck.mHorseID0 = 7;
 			OpenDataMatch(run, deck);
-			GameContext.instance.ChangeScene(GameContext.Scene.VsChoice);
-			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.VsChoice)), "choice");
-			Scene_Choice choice = GameRun.Find<Scene_Choice>();
-			bool tapped = false;
-			Assert.True(GameRun.RunUntil(() => tapped || (tapped = !LevelLoader.exist() && choice.DataVsRace.Tap())), "tap");
+			RaceAndHorse();
+			_NetTask.HorseData horse = GameContext.instance.mCurrHorseData;
+			System.Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> open = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.GetDatamatchHorseDataRepPacket) {
+					((_NetTask.GetDatamatchHorseDataRepPacket)rep).mHorseData[0] = horse;
+				}
+				return open(req, rep);
+			};
+			TapVsDataRace();
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.VsSelect)), "race select");
 			Assert.True(GameStatic.instance.vsDataParam.MDeck.ContainsKey(5));
+			// the race select asks for the deck's horses and keeps them with the deck
+			Assert.True(GameRun.RunUntil(() => GameStatic.instance.vsDataParam.MDeck[5].mHorseData != null && GameStatic.instance.vsDataParam.MDeck[5].mHorseData[0].mUniqueID == 7), "deck's horses");
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<vs_ticket>() != null, 5), "race tickets");
+		}
+	}
+
+	// The VS data race button with no deck of the owner's goes to entering horses.
+	static Scene_VsDataHorseEntry ToHorseEntry(GameRun run, params _NetTask.HorseData[] horses)
+	{
+		OpenDataMatch(run);
+		GameContext.instance.mUserData.mHorseData = horses;
+		TapVsDataRace();
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_VsDataHorseEntry>() != null && !LevelLoader.exist()), "horse entry");
+		Engine.Step(1f / 30f);
+		return GameRun.Find<Scene_VsDataHorseEntry>();
+	}
+
+	// Without a deck the VS data race button goes to entering horses, whose entry is refused while no
+	// horse is picked.
+	[Fact]
+	public void VsDataRaceWithoutADeckGoesToTheHorseEntry()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_VsDataHorseEntry entry = ToHorseEntry(run);
+			bool sent = false;
+			run.Server.Answer = (req, rep) => sent |= req is _NetTask.RegistDatamatchDeckReqPacket;
+			GameRun.Tap(entry.entryBtn_);
+			Assert.True(GameRun.RunUntil(() => System.Array.Exists(Object.FindObjectsOfType(typeof(CommonDialog)), d => ((CommonDialog)d).text_ != null && ((CommonDialog)d).text_.Text.Contains("最低でも一頭"))), "refused");
+			Assert.False(sent);
+		}
+	}
+
+	// The yells' rank button asks the server for the races that take yells and shows a ticket for each of
+	// that rank's group (here one of the two).
+	[Fact]
+	public void OuenShowsTheYellableRacesOfTheRank()
+	{
+		using (GameRun run = new GameRun()) {
+			OpenDataMatch(run);
+			RaceAndHorse();
+			_NetTask.DMatchYell[] yells = new _NetTask.DMatchYell[2];
+			for (int y = 0; y < 2; y++) {
+				yells[y] = new _NetTask.DMatchYell();
+				yells[y].mGroup = (byte)(y + 1);
+				yells[y].mDMatchProgramID = 1;
+			}
+			GameStatic.instance.vsDataParam.MProgram[0].mRaceID = 1;
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.GetDatamatchYellRepPacket) {
+					((_NetTask.GetDatamatchYellRepPacket)rep).mYellLen = 2;
+					((_NetTask.GetDatamatchYellRepPacket)rep).mYell = yells;
+				}
+				return true;
+			};
+			GameStatic.instance.vsDataParam.result_GetYellHistoryRepPacket = null;
+			GameContext.instance.ChangeScene(GameContext.Scene.Ouen);
+			Assert.True(GameRun.RunUntil(() => GameStatic.instance.vsDataParam.result_GetYellHistoryRepPacket != null && !LevelLoader.exist()), "yell history");
+			GameRun.Tap(GameObject.Find("/button_rank01").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Ouenticket>() != null), "ticket");
+			GameRun.RunUntil(() => false, 0.3);
+			Assert.Single(Object.FindObjectsOfType(typeof(Ouenticket)));
+			Assert.Equal(2u, (uint)GameStatic.instance.vsDataParam.mDMatchYellSetting.mYellLen);
+		}
+	}
+
+	// A deck reset for CP that the server refuses for too few races left ends in the game's error dialog,
+	// and the owner's decks are kept.
+	[Fact]
+	public void DeckResetRefusedByTheServerKeepsTheDeck()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.DMatchDeck deck = new _NetTask.DMatchDeck();
+			deck.mDMatchDeckID = 5;
+			deck.mBlockType = 1;
+			OpenDataMatch(run, deck);
+			Scene_Choice choice = ToChoice();
+			System.Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> open = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.ResetDatamatchDeckRepPacket) {
+					((_NetTask.ResetDatamatchDeckRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_CANNOT_RESET_DECK;
+				}
+				return open(req, rep);
+			};
+			GameStatic.instance.vsDataParam.MDeck[5] = new VsDataParam.DeckData();
+			GameRun.Tap(choice.buttonReset);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.Contains("残りレース数がたりない")), "refused");
+			Assert.True(GameStatic.instance.vsDataParam.MDeck.ContainsKey(5));
+		}
+	}
+
+	// Picks the list's first horse, enters the deck under the name given, and says yes to registering it
+	// (the decks kept from a run before are let go).
+	static void EnterFirstHorse(Scene_VsDataHorseEntry entry)
+	{
+		GameStatic.instance.vsDataParam.MDeck.Clear();
+		GameRun.Tap(entry.VsDataHorseSelect_.horseList_.GetItem(0).gameObject.GetComponent<MatchHorseInfo>().button_);
+		GameRun.Tap(entry.entryBtn_);
+		GameRun.Tap(entry.deckNameButton);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>() != entry.nameDialog), "confirm");
+		GameRun.Find<CommonDialog>().OnClickButton1();
+	}
+
+	// A horse picked from the owner's list goes into the deck; the deck, named, is registered with the
+	// server, kept under the ID of its reply, and the dialog's button goes on to choosing its races.
+	[Fact]
+	public void HorseEntryRegistersTheDeck()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.HorseData horse = new _NetTask.HorseData();
+			horse.mUniqueID = 7;
+			horse.mName = "マイウマ";
+			Scene_VsDataHorseEntry entry = ToHorseEntry(run, horse);
+			_NetTask.RegistDatamatchDeckReqPacket sent = null;
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.RegistDatamatchDeckRepPacket) {
+					sent = (_NetTask.RegistDatamatchDeckReqPacket)req;
+					((_NetTask.RegistDatamatchDeckRepPacket)rep).mDMatchDeckID = 9;
+				}
+				return true;
+			};
+			EnterFirstHorse(entry);
+			Assert.Equal(new[] { horse }, entry.entryHorseList);
+			Assert.True(GameRun.RunUntil(() => GameStatic.instance.vsDataParam.MDeck.ContainsKey(9)), "deck");
+			Assert.Equal(7u, sent.mHorseID[0]);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.Contains("登録完了")), "registered");
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.VsSelect)), "race select");
+		}
+	}
+
+	// A deck whose horse the server finds too weak is refused with the game's warning and not kept.
+	[Fact]
+	public void HorseEntryOfTooWeakAHorseIsRefused()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_VsDataHorseEntry entry = ToHorseEntry(run, new _NetTask.HorseData());
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.RegistDatamatchDeckRepPacket) {
+					((_NetTask.RegistDatamatchDeckRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_TOO_LOW_HORSEPOW;
+					((_NetTask.RegistDatamatchDeckRepPacket)rep).mDMatchDeckID = 9;
+				}
+				return true;
+			};
+			EnterFirstHorse(entry);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.Contains("馬総合力が足りない")), "refused");
+			Assert.Empty(GameStatic.instance.vsDataParam.MDeck);
 		}
 	}
 }
