@@ -1,7 +1,8 @@
 // Stands in for the Unity engine: UnityEngine.Resources, the assets built into the player.
 // The only asset files are the text and data files of the player's Resources folder (sFolder): a TextAsset is
 // read from <path>.bytes or <path>.txt there. Else Load gives a blank placeholder of the asked type (a
-// GameObject when no type is asked), the same object for the same path and type, and never null.
+// GameObject when no type is asked, or what the player says the folder holds), the same object for the same path
+// and type, and never null.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -13,8 +14,17 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, Object> sLoaded = new Dictionary<string, Object>();
 		internal static string sFolder;
 
+		// What the asset folders hold, by path prefix (the player fills it): an untyped load there gives a blank of
+		// that type, as the asset file would be.
+		internal static readonly Dictionary<string, Type> sFolderTypes = new Dictionary<string, Type>();
+
 		public static Object Load(string path)
 		{
+			foreach (KeyValuePair<string, Type> folder in sFolderTypes) {
+				if (path.StartsWith(folder.Key)) {
+					return Load(path, folder.Value);
+				}
+			}
 			return Load(path, typeof(Object));
 		}
 

@@ -264,6 +264,7 @@ public static class Program
 			control.scriptWithMethodToInvoke = dialog;
 			control.methodToInvoke = button.Split(':')[1];
 		}
+		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
 		SceneManager.Register(FirstScene, () => new GameObject(FirstScene).AddComponent<BootLoad>());
 		for (int i = 0; i < GameContext.LevelName.Length; i++) {
 			string root = GameContext.SceneRootName[i].Substring(1);
