@@ -90,9 +90,10 @@ namespace UnityEngine
 			if (type == typeof(Collider)) {
 				type = typeof(BoxCollider);
 			}
-			// the script of a scene's root object: the placeholder stands for that object
+			// the script of a scene's root object: the placeholder stands for that object (an engine component,
+			// such as a camera, is the placeholder's own)
 			Component live;
-			if (sSceneScripts.TryGetValue(type, out live) && !live.mDestroyed) {
+			if (type.Assembly != typeof(Object).Assembly && sSceneScripts.TryGetValue(type, out live) && !live.mDestroyed) {
 				return live;
 			}
 			Engine.sDefer++;

@@ -98,6 +98,38 @@ public static class Program
 		{ "Stable", "Main Camera", typeof(Camera) },
 		{ "Stable", "Feeding/horse_facial/horse_high_Prefab", typeof(HiHorseTexAcce) },
 		{ "Stable", "Feeding/horse_facial", typeof(FeedSceneScript) },
+		{ "Scene_RaceMain", "RaceMainGUI/RaceButton/AssistButtonPrefab", typeof(UIButton) },
+		{ "Scene_RaceMain", "RaceMainGUI/RaceButton/AssistButtonPrefab", typeof(AssistButtonAction) },
+		{ "Scene_RaceMain", "RaceMainGUI/RaceButton/AssistButtonPrefab/BtActionEffForAssistPrefab", typeof(ButtonActionEff) },
+		{ "Scene_RaceMain", "RaceMainGUI/RaceButton/AssistButtonGradationBase", typeof(MeshRenderer) },
+		{ "Scene_RaceMain", "RaceMainGUI/RaceButton/AssistButtonGradationBase", typeof(MeshFilter) },
+		{ "Scene_RaceMain", "RaceMainGUI/RaceButton/AssistButtonGradationBase", typeof(AssistButtonGradation) },
+		{ "Scene_RaceMain", "RaceMainGUI/RaceButton/AssistButtonBeatPrefab", typeof(AssistButtonBeat) },
+		{ "Scene_RaceMain", "RaceMainGUI/window_under_gui_prefab/name_p01_prefab", typeof(Transform) },
+		{ "Scene_RaceMain", "RaceMainGUI/window_under_gui_prefab/name_pt01_prefab", typeof(Transform) },
+		{ "Scene_RaceMain", "RaceMainGUI/window_under_gui_prefab/condition_bord_prefab/control_text", typeof(SpriteText) },
+		{ "Scene_RaceMain", "RaceMainGUI/window_under_gui_prefab/reg_text_prefab", typeof(SpriteText) },
+		{ "Scene_RaceMain", "RaceMainGUI/window_under_gui_prefab/popular_text_prefab", typeof(SpriteText) },
+		{ "Scene_RaceMain", "RaceMainGUI/window_under_gui_prefab/horse_info_text_1_prefab", typeof(SpriteText) },
+		{ "Scene_RaceMain", "RaceMainGUI/window_under_gui_prefab/horse_info_text_2_prefab", typeof(SpriteText) },
+		{ "Scene_RaceMain", "RaceMainGUI/window_under_gui_prefab/horse_info_text_3_prefab", typeof(SpriteText) },
+		{ "Scene_RaceMain", "RaceMainGUI/window_under_gui_prefab/nameTextPrefab", typeof(SpriteText) },
+		{ "Scene_RaceMain", "RaceMainGUI/window_under_gui_prefab/course_info_prefab", typeof(SpriteText) },
+		{ "Scene_RaceMain", "RaceMainGUI/window_under_gui_prefab/result_number01_prefab", typeof(Transform) },
+		{ "Scene_RaceMain", "RaceMainGUI/Hearts/RaceStatusHeartEffectPrefab", typeof(StatusHeartEffect) },
+		{ "Scene_RaceMain", "DailyProgram/IconBlinkCtrlPrefab", typeof(IconBlinkCtrl) },
+		{ "Scene_RaceMain", "DailyProgram/titlebar/condition_bord_prefab/control_text", typeof(SpriteText) },
+		{ "Scene_RaceMain", "DailyProgram/titlebar/title_Text", typeof(SpriteText) },
+		{ "Scene_RaceMain", "ResultProgram/IconBlinkCtrlPrefab", typeof(IconBlinkCtrl) },
+		{ "Scene_RaceMain", "ResultProgram/titlebar/condition_bord_prefab/control_text", typeof(SpriteText) },
+		{ "Scene_RaceMain", "ResultProgram/titlebar/condition_bord_prefab/result_caution_Text", typeof(SpriteText) },
+		{ "Scene_RaceMain", "targetGUI/text_1", typeof(SpriteText) },
+		{ "Scene_RaceMain", "targetGUI/text_2", typeof(SpriteText) },
+		{ "Scene_RaceMain", "targetGUI/text_3", typeof(SpriteText) },
+		{ "Scene_RaceMain", "targetGUI/defence", typeof(Transform) },
+		{ "Scene_RaceMain", "InputSync", typeof(InputSync) },
+		{ "Scene_RaceMain", "RaceSceneCameraPrefab", typeof(RaceSceneCamera) },
+		{ "Scene_RaceMain", "RaceCameraCorePrefab", typeof(Camera) },	// the race's scene: its GUI, boards and cameras that RaceModeCtrl and its parts find by path
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
@@ -172,6 +204,15 @@ public static class Program
 		{ "Scene_RaseSelectVsData", "m_ticket_prefab", 2 },	// turf and dirt tickets (getTicketTypeIndex)
 		{ "DataCenterSRA", "menuItems_", typeof(Scene_DataCenter.Grade) },	// a menu and a panel a rarity, as updateLoad takes the index
 		{ "DataCenterSRA", "panelScrolls_", typeof(Scene_DataCenter.Grade) },
+		{ "HorseAccessary2", "m_harness_prefab", 7 },	// bridle, menko, shadow roll, ear, front hair, face mark, cheek pieces (callStart's harness index 0..6)
+		{ "RaceModeCtrl", "m_name_p_prefab", 7 },	// the result's horse faces for numbers 3-16, two a face (convUnum2namep)
+		{ "RaceModeCtrl", "m_name_pt_prefab", 15 },	// numbers 2-16 (unum - 2)
+		{ "RaceModeCtrl", "m_result_number_prefab", 15 },	// ranks 2-16
+		{ "RaceModeCtrl", "m_number_obj", 16 },	// a number a horse
+		{ "RaceModeCtrl", "m_rewardlist_obj", 3 },	// the three reward lists
+		{ "RaceModeCtrl", "m_rank_prefab", 16 },	// a rank a place
+		{ "RaceProgramListEntry", "arrows_", 5 },	// an arrow a leg type (set loops the five)
+		{ "ShoukakusenMixer", "m_data", typeof(ShoukakusenMixer.Type) },	// the race's title band, a prefab a Type
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
@@ -291,26 +332,7 @@ public static class Program
 				}
 				GameObject go = new GameObject(root);
 				List<Transform> roots = new List<Transform> { go.transform };
-				for (int o = 0; o < sSceneObjects.GetLength(0); o++) {
-					if ((string)sSceneObjects[o, 0] == level) {
-						Transform parent = null;
-						foreach (string name in ((string)sSceneObjects[o, 1]).Split('/')) {
-							Transform t = parent == null ? roots.Find(r => r.name == name) : parent.Find(name);
-							if (t == null) {
-								t = new GameObject(name).transform;
-								if (parent == null) {
-									roots.Add(t);
-								}
-								t.parent = parent;
-							}
-							parent = t;
-						}
-						Component c = parent.gameObject.AddComponent((Type)sSceneObjects[o, 2]);
-						if (c is Camera) {
-							c.gameObject.tag = "MainCamera";
-						}
-					}
-				}
+				SceneObjects(level, roots);
 				if (script == null) {
 					return;
 				}
@@ -360,9 +382,38 @@ public static class Program
 		}
 		foreach (string[] sub in sSubScenes) {
 			string[] s = sub;
-			SceneManager.Register(s[0], () => new GameObject(s[1]).AddComponent(typeof(GameContext).Assembly.GetType(s[2])));
+			SceneManager.Register(s[0], () => {
+				GameObject go = new GameObject(s[1]);
+				SceneObjects(s[0], new List<Transform> { go.transform });
+				go.AddComponent(typeof(GameContext).Assembly.GetType(s[2]));
+			});
 		}
 		SceneManager.LoadNow(FirstScene, LoadSceneMode.Single);
+	}
+
+	// Makes the objects of the scene that scripts find by path (sSceneObjects' rows of the level) beside its roots.
+	static void SceneObjects(string level, List<Transform> roots)
+	{
+		for (int o = 0; o < sSceneObjects.GetLength(0); o++) {
+			if ((string)sSceneObjects[o, 0] == level) {
+				Transform parent = null;
+				foreach (string name in ((string)sSceneObjects[o, 1]).Split('/')) {
+					Transform t = parent == null ? roots.Find(r => r.name == name) : parent.Find(name);
+					if (t == null) {
+						t = new GameObject(name).transform;
+						if (parent == null) {
+							roots.Add(t);
+						}
+						t.parent = parent;
+					}
+					parent = t;
+				}
+				Component c = parent.gameObject.AddComponent((Type)sSceneObjects[o, 2]);
+				if (c is Camera) {
+					c.gameObject.tag = "MainCamera";
+				}
+			}
+		}
 	}
 
 	// A prefab of race select's menu items: a list item of a sprite with its texture and its text.

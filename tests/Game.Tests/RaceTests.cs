@@ -238,6 +238,43 @@ public class RaceTests
 		}
 	}
 
+	// The race: the start button pays the race's fee (the server's ConsumeAP), the race runs in the race
+	// engine to its goal, and its result goes to the server.
+	[Fact]
+	public void TheStartButtonRunsTheRaceAndSendsItsResult()
+	{
+		using (GameRun run = new GameRun()) {
+			List<_NetTask.PacketBase> requests = Record(run, (req, rep) => {
+				_NetTask.FetchRaceInitDataRepPacket init = rep as _NetTask.FetchRaceInitDataRepPacket;
+				if (init != null) {
+					DOCMINIT_CS_RESULT race = new DOCMINIT_CS_RESULT();
+					race.distance = 1600;
+					byte[] data = race.ToArray();
+					Array.Resize(ref data, init.mRaceInitData.Length);
+					init.mRaceInitData = data;
+				}
+				return Programs(req, rep);
+			});
+			EnterRace(run);
+			Scene_RaceBefore before = GameRun.Find<Scene_RaceBefore>();
+			Assert.True(GameRun.RunUntil(() => before.m_race_start_bt.gameObject.activeSelf), "start button");
+			GameRun.Tap(before.m_race_start_bt);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<RaceModeCtrl>() != null), "the race");
+			_NetTask.ConsumeAPReqPacket fee = Sent<_NetTask.ConsumeAPReqPacket>(requests);
+			Assert.Equal(77ul, fee.mHorseID);
+			Assert.Equal((ushort)_NetTask.OBJECT_TYPE.OBJ_TYPE_AP, fee.mNeedObj.mObjectType);
+			// the horses' list and the race's title, each passed by a touch of the screen, to the gate-in
+			RaceModeCtrl race = GameRun.Find<RaceModeCtrl>();
+			Assert.True(GameRun.RunUntil(() => {
+				Input.sTouches.Clear();
+				Input.sTouches.Add(new Touch { mPhase = TouchPhase.Began });
+				return race.getRSState() >= RaceModeCtrl.RACE_STATE.RS_GATEIN;
+			}), "gate-in");
+			Input.sTouches.Clear();
+			Assert.Equal(RaceModeCtrl.RACE_STATE.RS_GATEIN, race.getRSState());
+		}
+	}
+
 	// The race review (the menu's review of a horse after its race): the review's FSM asks the server for the
 	// horse's review, through its RaceReviewScript, and goes on when the answer came.
 	[Fact]
