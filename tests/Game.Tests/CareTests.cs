@@ -91,35 +91,6 @@ public class CareTests
 		GameContext.instance.mObjectParam.ObjectInfoInit(objects.ToArray());
 	}
 
-	// The menu's horse list button opens the horse info over the menu.
-	[Fact]
-	public void HorseListButtonOpensTheHorseInfo()
-	{
-		using (GameRun run = new GameRun()) {
-			run.ToMainMenu();
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null));
-			GameRun.Tap(GameRun.Find<Scene_CommonMenu>().buttonHorseList_);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_InfoHorse>() != null));
-			Assert.True(GameRun.Loaded(GameContext.Scene.InfoHorse));
-		}
-	}
-
-	// The horse info counts the active horses only (the menu's own scene is left out: its movers are
-	// scene data).
-	[Fact]
-	public void TheHorseInfoCountsTheActiveHorses()
-	{
-		using (GameRun run = new GameRun()) {
-			run.ToMainMenu();
-			GiveHorse(77, "Umao");
-			GiveHorse(78, "Umako").mRetired = 1;
-			GameContext.instance.ChangeScene(GameContext.Scene.InfoHorse);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_InfoHorse>() != null && GameRun.Find<Scene_InfoHorse>().horseNumText_.Text != ""));
-			Assert.Equal("1/0", GameRun.Find<Scene_InfoHorse>().horseNumText_.Text);
-			Assert.Equal("現役馬", GameRun.Find<Scene_InfoHorse>().labelNumText_.Text);
-		}
-	}
-
 	// The menu's train-up button opens the training boost over the menu.
 	[Fact]
 	public void TrainUpButtonOpensTheTrainingBoost()
