@@ -278,7 +278,7 @@ public class GuideTests
 			Assert.Equal("ダービー", ticket.name_.Text);
 			Assert.Equal("1/1", records.textCount_.Text);
 			GameRun.Tap(records.closeButton_);
-			Assert.True(GameRun.RunUntil(() => center.dataCenterMain_.activeSelf));
+			Assert.True(GameRun.RunUntil(() => center.dataCenterMain_.activeSelf && records == null));
 		}
 	}
 
