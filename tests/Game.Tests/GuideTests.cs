@@ -5,8 +5,10 @@ using _NetTask;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 
-// The guide's screens from the main menu: the data center, the achievements with the daily missions,
-// the mini game, the tutorial help, the time and VS bonuses; and the owner rank's rule.
+// The guide's jobs from the main menu: a new user's tutorial and the menu's quests run by their FSMs, the
+// tutorials' PlayMaker actions, the event notice, the data center (race records, SRA, clip image), the
+// achievements with the daily missions, the mini game, the tutorial help, the time and VS bonuses; the rules
+// and error replies they rest on. The game's data tables (quests, items, races, item horses) come from the test.
 [Collection("Engine")]
 public class GuideTests
 {
