@@ -5,7 +5,8 @@
  * class's FromBR) and answers with the paired reply packet (the request ID + 1), built and written
  * by the project's own packet classes: a success reply code, the IDs the request carried echoed
  * back, the server time, a new user ID for a new user (and that ID again when the user name logs
- * in) and a new access token when the user data is fetched. A reply with a variable-length part
+ * in), a new access token when the user data is fetched, and the achievements that each user has
+ * claimed, kept and carried in each achievement reply's flags (the client takes its flags from it). A reply with a variable-length part
  * gets the part the client reads for its lists: the lists that the reply holds, each element as its
  * class writes it, and zero bytes for the client's reads of empty ones. No game rules. Each request
  * ID and reply ID is logged. Answer, when set, sees each reply before it goes: it may change what the
@@ -26,6 +27,7 @@ public class GameServer
 	private int mPlugID = 0;
 	private uint mUserID = 1000;
 	private Dictionary<string, uint> mUsers = new Dictionary<string, uint>();
+	private Dictionary<uint, int[]> mAchievements = new Dictionary<uint, int[]>();
 	private Random mRandom = new Random();
 	private static Dictionary<int, Type> sPacketTypes;
 
@@ -169,6 +171,18 @@ public class GameServer
 		GetUserIDRepPacket account = rep as GetUserIDRepPacket;
 		if (account != null) {
 			account.mUserID = UserID(((GetUserIDReqPacket)req).mUserName, false);
+		}
+		AchievementRepPacket achieved = rep as AchievementRepPacket;
+		if (achieved != null) {
+			AchievementReqPacket claim = (AchievementReqPacket)req;
+			lock (mAchievements) {
+				int[] flags;
+				if (!mAchievements.TryGetValue(claim.mUserID, out flags)) {
+					mAchievements[claim.mUserID] = flags = new int[achieved.mAchievementFlag.Length];
+				}
+				flags[(int)claim.mAchievementID / 32] |= 1 << ((int)claim.mAchievementID % 32);
+				achieved.mAchievementFlag = (int[])flags.Clone();
+			}
 		}
 		GetUserDataRepPacket login = rep as GetUserDataRepPacket;
 		if (login != null) {

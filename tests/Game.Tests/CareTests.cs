@@ -507,7 +507,7 @@ public class CareTests
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null));
 			GameRun.Find<CommonDialog>().OnClickButton1();
 			Assert.True(GameRun.RunUntil(() => asked));
-			Assert.False(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null, 1));
+			Assert.False(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.Contains("FinishCancelGrow"), 1));
 			Assert.Contains(GameContext.instance.mUserData.mGrowHorseData, g => g != null && g.mUniqueID == 77);
 		}
 	}

@@ -39,23 +39,14 @@ public class GuideTests
 		Resources.sLoaded["UnityEngine.TextAsset:QuestInfoData"] = new TextAsset(ms.ToArray());
 	}
 
-	// The server as the guide's jobs need it: the user's quests in the user data, and each owner rank reward that
-	// the main menu claims kept as taken in the achievement flags (else the menu asks again and never goes on to
-	// its quests); then the test's own answer, if any.
+	// The server as the guide's jobs need it: the user's quests in the user data; then the test's own answer, if any.
 	static void Serve(GameRun run, QuestData[] quests, System.Func<PacketBase, PacketBase, bool> answer = null)
 	{
-		int[] flags = new int[34];
 		run.Server.Answer = (req, rep) => {
 			GetUserDataRepPacket user = rep as GetUserDataRepPacket;
 			if (user != null) {
 				user.mUserData.mQuestDataLen = (uint)quests.Length;
 				user.mUserData.mQuestData = quests;
-			}
-			AchievementRepPacket achieved = rep as AchievementRepPacket;
-			if (achieved != null) {
-				int id = (int)((AchievementReqPacket)req).mAchievementID;
-				flags[id / 32] |= 1 << (id % 32);
-				achieved.mAchievementFlag = (int[])flags.Clone();
 			}
 			return answer == null || answer(req, rep);
 		};

@@ -366,16 +366,6 @@ public class MenuTests : IDisposable
 				} catch (Exception) {
 				}
 			}) { IsBackground = true }.Start();
-			// the server records each achievement asked for (the new owner's rank and grade), so the menu goes on
-			int[] achieved = new int[34];
-			run.Server.Answer = (req, rep) => {
-				if (req is AchievementReqPacket) {
-					int id = (int)((AchievementReqPacket)req).mAchievementID;
-					achieved[id / 32] |= 1 << (id % 32);
-					achieved.CopyTo(((AchievementRepPacket)rep).mAchievementFlag, 0);
-				}
-				return true;
-			};
 			Assert.True(GameRun.RunUntil(() => GameContext.Exists()), "context");
 			GameContext.instance.mEventServerURL = "http://127.0.0.1:" + port + "/";
 			ToCommonMenu(run);
