@@ -239,6 +239,12 @@ namespace UnityEngine
 				if (t.mParent != null) {
 					t.mParent.mChildren.Remove(t);
 				}
+				// the placeholders at the root made for a destroyed object go with it
+				foreach (GameObject owned in sObjects.FindAll(o => (object)o.mOwner != null && o.mOwner.mDestroyed && o.transform.mParent == null)) {
+					if (!owned.mDestroyed) {
+						DestroyNow(owned);
+					}
+				}
 			} else if (comp != null) {
 				if (comp is Transform) {
 					Debug.LogError("Can't destroy Transform component of '" + comp.name + "'.");
