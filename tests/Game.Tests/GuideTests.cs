@@ -5,8 +5,10 @@ using _NetTask;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 
-// The guide's screens from the main menu: the data center, the achievements with the daily missions,
-// the mini game, the tutorial help, the time and VS bonuses; and the owner rank's rule.
+// The guide's jobs from the main menu: a new user's tutorial and the menu's quests run by their FSMs, the
+// tutorials' PlayMaker actions, the event notice, the data center (race records, SRA, clip image), the
+// achievements with the daily missions, the mini game, the tutorial help, the time and VS bonuses; the rules
+// and error replies they rest on. The game's data tables (quests, items, races, item horses) come from the test.
 [Collection("Engine")]
 public class GuideTests
 {
@@ -37,23 +39,14 @@ public class GuideTests
 		Resources.sLoaded["UnityEngine.TextAsset:QuestInfoData"] = new TextAsset(ms.ToArray());
 	}
 
-	// The server as the guide's jobs need it: the user's quests in the user data, and each owner rank reward that
-	// the main menu claims kept as taken in the achievement flags (else the menu asks again and never goes on to
-	// its quests); then the test's own answer, if any.
+	// The server as the guide's jobs need it: the user's quests in the user data; then the test's own answer, if any.
 	static void Serve(GameRun run, QuestData[] quests, System.Func<PacketBase, PacketBase, bool> answer = null)
 	{
-		int[] flags = new int[34];
 		run.Server.Answer = (req, rep) => {
 			GetUserDataRepPacket user = rep as GetUserDataRepPacket;
 			if (user != null) {
 				user.mUserData.mQuestDataLen = (uint)quests.Length;
 				user.mUserData.mQuestData = quests;
-			}
-			AchievementRepPacket achieved = rep as AchievementRepPacket;
-			if (achieved != null) {
-				int id = (int)((AchievementReqPacket)req).mAchievementID;
-				flags[id / 32] |= 1 << (id % 32);
-				achieved.mAchievementFlag = (int[])flags.Clone();
 			}
 			return answer == null || answer(req, rep);
 		};
@@ -278,7 +271,7 @@ public class GuideTests
 			Assert.Equal("ダービー", ticket.name_.Text);
 			Assert.Equal("1/1", records.textCount_.Text);
 			GameRun.Tap(records.closeButton_);
-			Assert.True(GameRun.RunUntil(() => center.dataCenterMain_.activeSelf));
+			Assert.True(GameRun.RunUntil(() => center.dataCenterMain_.activeSelf && records == null));
 		}
 	}
 
