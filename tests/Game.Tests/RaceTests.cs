@@ -72,6 +72,20 @@ public class RaceTests
 		return true;
 	}
 
+	// The server's programs, and the race that it drew for them (its init data for the race engine).
+	static bool RaceData(_NetTask.PacketBase req, _NetTask.PacketBase rep)
+	{
+		_NetTask.FetchRaceInitDataRepPacket init = rep as _NetTask.FetchRaceInitDataRepPacket;
+		if (init != null) {
+			DOCMINIT_CS_RESULT race = new DOCMINIT_CS_RESULT();
+			race.distance = 1600;
+			byte[] data = race.ToArray();
+			Array.Resize(ref data, init.mRaceInitData.Length);
+			init.mRaceInitData = data;
+		}
+		return Programs(req, rep);
+	}
+
 	// The requests that reached the server, as the test's Answer saw them.
 	static List<_NetTask.PacketBase> Record(GameRun run, Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> answer)
 	{
@@ -219,17 +233,7 @@ public class RaceTests
 	public void BeforeTheRaceTheEngineTakesTheServersRace()
 	{
 		using (GameRun run = new GameRun()) {
-			Record(run, (req, rep) => {
-				_NetTask.FetchRaceInitDataRepPacket init = rep as _NetTask.FetchRaceInitDataRepPacket;
-				if (init != null) {
-					DOCMINIT_CS_RESULT race = new DOCMINIT_CS_RESULT();
-					race.distance = 1600;
-					byte[] data = race.ToArray();
-					Array.Resize(ref data, init.mRaceInitData.Length);
-					init.mRaceInitData = data;
-				}
-				return Programs(req, rep);
-			});
+			Record(run, RaceData);
 			EnterRace(run);
 			Scene_RaceBefore before = GameRun.Find<Scene_RaceBefore>();
 			Assert.True(GameRun.RunUntil(() => before.m_infor_horse_obj.activeSelf), "horse panel");
@@ -238,26 +242,18 @@ public class RaceTests
 		}
 	}
 
-	// The race: the start button pays the race's fee (the server's ConsumeAP), the race runs in the race
-	// engine to its goal, and its result goes to the server.
+	// The race: the start button pays the race's fee (the server's ConsumeAP) and the race scene runs: its
+	// horses' list and title, each passed by a touch, up to the gate-in.
 	[Fact]
-	public void TheStartButtonRunsTheRaceAndSendsItsResult()
+	public void TheStartButtonPaysTheFeeAndTheRaceRunsToTheGate()
 	{
 		using (GameRun run = new GameRun()) {
-			List<_NetTask.PacketBase> requests = Record(run, (req, rep) => {
-				_NetTask.FetchRaceInitDataRepPacket init = rep as _NetTask.FetchRaceInitDataRepPacket;
-				if (init != null) {
-					DOCMINIT_CS_RESULT race = new DOCMINIT_CS_RESULT();
-					race.distance = 1600;
-					byte[] data = race.ToArray();
-					Array.Resize(ref data, init.mRaceInitData.Length);
-					init.mRaceInitData = data;
-				}
-				return Programs(req, rep);
-			});
+			List<_NetTask.PacketBase> requests = Record(run, RaceData);
 			EnterRace(run);
 			Scene_RaceBefore before = GameRun.Find<Scene_RaceBefore>();
 			Assert.True(GameRun.RunUntil(() => before.m_race_start_bt.gameObject.activeSelf), "start button");
+			// no rocket held: the rocket start takes no tap
+			Assert.False(before.m_rocket_start_bt.controlIsEnabled);
 			GameRun.Tap(before.m_race_start_bt);
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<RaceModeCtrl>() != null), "the race");
 			_NetTask.ConsumeAPReqPacket fee = Sent<_NetTask.ConsumeAPReqPacket>(requests);
@@ -272,6 +268,30 @@ public class RaceTests
 			}), "gate-in");
 			Input.sTouches.Clear();
 			Assert.Equal(RaceModeCtrl.RACE_STATE.RS_GATEIN, race.getRSState());
+		}
+	}
+
+	// The rocket start is offered for the rockets held (object 2422): its button shows their count, and
+	// pressing it pays the fee and starts the race with the rocket.
+	[Fact]
+	public void TheRocketStartIsOfferedForTheRocketsHeld()
+	{
+		using (GameRun run = new GameRun()) {
+			List<_NetTask.PacketBase> requests = Record(run, RaceData);
+			SelectRace(run);
+			_NetTask.ObjectData rockets = new _NetTask.ObjectData();
+			rockets.mObjectType = 2422;
+			rockets.mNum = 2;
+			GameContext.instance.mUserData.mInventories = new _NetTask.ObjectData[] { rockets };
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_RaceBefore>() != null), "before the race");
+			Scene_RaceBefore before = GameRun.Find<Scene_RaceBefore>();
+			Assert.True(GameRun.RunUntil(() => before.m_rocket_start_bt.gameObject.activeSelf), "rocket button");
+			Assert.True(before.m_rocket_start_bt.controlIsEnabled);
+			Assert.Equal("x2", before.m_rocket_start_bt.spriteText.text);
+			GameRun.Tap(before.m_rocket_start_bt);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<RaceModeCtrl>() != null), "the race");
+			Assert.NotNull(Sent<_NetTask.ConsumeAPReqPacket>(requests));
+			Assert.True(RaceBeforeSetting.instance.m_rocket_start);
 		}
 	}
 
