@@ -1,9 +1,12 @@
 // Stands in for the Unity engine: UnityEngine.AnimationCurve, keys joined by Hermite curves, clamped at both ends.
 namespace UnityEngine
 {
+	[System.Serializable]
 	public class AnimationCurve
 	{
 		public Keyframe[] keys;
+
+		public AnimationCurve() { }
 
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 

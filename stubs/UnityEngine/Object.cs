@@ -297,7 +297,13 @@ namespace UnityEngine
 					}
 				}
 			}
-			return found.ToArray();
+			if (!typeof(Object).IsAssignableFrom(type)) {
+				return found.ToArray();
+			}
+			// as Unity's, the array is of the asked type (callers take it "as T[]")
+			Object[] typed = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(typed);
+			return typed;
 		}
 	}
 }

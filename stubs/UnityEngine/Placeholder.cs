@@ -24,6 +24,10 @@ namespace UnityEngine
 		// as the scenes hold them); any other serialized array is empty.
 		internal static readonly Dictionary<string, int> sArrayLengths = new Dictionary<string, int>();
 
+		// The clips that a prefab's Animation holds, in order, by its object's name (the player fills it as the
+		// prefabs hold them); any other blank Animation holds none until a clip is asked for by name.
+		internal static readonly Dictionary<string, string[]> sClips = new Dictionary<string, string[]>();
+
 		// A blank object standing for an asset (a prefab): outside the world until instantiated.
 		internal static GameObject Asset(string name)
 		{
@@ -109,6 +113,17 @@ namespace UnityEngine
 						blank[i] = new Material();
 					}
 					((Renderer)c).sharedMaterials = blank;
+				}
+				if (c is AudioSource) {
+					// a sound object's prefab holds its clip, named as the object
+					((AudioSource)c).clip = new AudioClip { name = go.name };
+				}
+				string[] clips;
+				if (c is Animation && sClips.TryGetValue(go.name, out clips)) {
+					foreach (string clip in clips) {
+						// a second long: the race's motions loop by taking their clip's length off their time
+						((Animation)c)[clip].clip.mLength = 1f;
+					}
 				}
 				if (c is MeshCollider) {
 					// a prefab's mesh collider holds its mesh

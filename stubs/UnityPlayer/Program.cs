@@ -128,6 +128,7 @@ public static class Program
 		{ "Scene_RaceMain", "targetGUI/text_3", typeof(SpriteText) },
 		{ "Scene_RaceMain", "targetGUI/defence", typeof(Transform) },
 		{ "Scene_RaceMain", "InputSync", typeof(InputSync) },
+		{ "Scene_RaceMain", "InputMng", typeof(InputMng) },	// the one that the race and its InputSync feed (NetInputSync finds it by name)
 		{ "Scene_RaceMain", "RaceSceneCameraPrefab", typeof(RaceSceneCamera) },
 		{ "Scene_RaceMain", "RaceCameraCorePrefab", typeof(Camera) },	// the race's scene: its GUI, boards and cameras that RaceModeCtrl and its parts find by path
 	};
@@ -139,6 +140,7 @@ public static class Program
 		{ "Renderer", "materials", 6 },	// a scene's meshes: the horse's body has six parts (HiHorseTexAcce reads up to materials[5])
 		{ "MapManagerScript", "trainPrefabs_", _NetTask.OBJECT_TYPE.TRAIN_NUM - _NetTask.OBJECT_TYPE.TRAIN_CORN - 1 },
 		{ "UnitCursorManagerScript", "CursorGreen", 16 },
+		{ "RaceSEAudioManager", "AudioObjects", typeof(RaceSEAudioManager.SE) },	// a sound an SE, played by the enum
 		{ "UnitCursorManagerScript", "CursorRed", 16 },
 		{ "HorseCardBase", "CardTextures_", 8 },	// a frame a rarity, DOCMParam.GetHorseRarity's 0..7
 		{ "HorseCardBase", "CardRealTextures_", 9 },	// a frame an item rarity, C..SLE+ as MixPanelPrefab names them
@@ -306,6 +308,9 @@ public static class Program
 			control.methodToInvoke = button.Split(':')[1];
 		}
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
+		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
+		Placeholder.sClips["horse123_"] = Motions(typeof(HorseMove.HORSE_MOTION_ID), (int)HorseMove.HORSE_MOTION_ID.HID_MAX);
+		Placeholder.sClips["jockey123_"] = Motions(typeof(HorseMove.JOCKEY_MOTION_ID), (int)HorseMove.JOCKEY_MOTION_ID.JID_MAX);
 		SceneManager.Register(FirstScene, () => new GameObject(FirstScene).AddComponent<BootLoad>());
 		for (int i = 0; i < GameContext.LevelName.Length; i++) {
 			string root = GameContext.SceneRootName[i].Substring(1);
@@ -417,6 +422,16 @@ public static class Program
 	}
 
 	// A prefab of race select's menu items: a list item of a sprite with its texture and its text.
+	// The names of a motion enum's first count values.
+	static string[] Motions(Type motion, int count)
+	{
+		string[] names = new string[count];
+		for (int m = 0; m < count; m++) {
+			names[m] = Enum.GetName(motion, m);
+		}
+		return names;
+	}
+
 	static GameObject MenuItem(string texture)
 	{
 		GameObject item = Placeholder.Asset("menuItem");

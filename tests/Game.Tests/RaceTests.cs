@@ -79,6 +79,9 @@ public class RaceTests
 		if (init != null) {
 			DOCMINIT_CS_RESULT race = new DOCMINIT_CS_RESULT();
 			race.distance = 1600;
+			for (int i = 0; i < race.entries.Length; i++) {
+				race.entries[i].gateNum = (byte)i;	// a gate each
+			}
 			byte[] data = race.ToArray();
 			Array.Resize(ref data, init.mRaceInitData.Length);
 			init.mRaceInitData = data;
@@ -243,9 +246,10 @@ public class RaceTests
 	}
 
 	// The race: the start button pays the race's fee (the server's ConsumeAP) and the race scene runs: its
-	// horses' list and title, each passed by a touch, up to the gate-in.
+	// horses' list and title, each passed by a touch, the gate-in, the start and the race run by the race
+	// engine up to the goal, after which the result goes to the server (RS_PRE_WINRUN).
 	[Fact]
-	public void TheStartButtonPaysTheFeeAndTheRaceRunsToTheGate()
+	public void TheStartButtonPaysTheFeeAndTheRaceRunsToTheGoal()
 	{
 		using (GameRun run = new GameRun()) {
 			List<_NetTask.PacketBase> requests = Record(run, RaceData);
@@ -268,6 +272,11 @@ public class RaceTests
 			}), "gate-in");
 			Input.sTouches.Clear();
 			Assert.Equal(RaceModeCtrl.RACE_STATE.RS_GATEIN, race.getRSState());
+			// the start, then the race engine runs the sixteen to the goal
+			Assert.True(GameRun.RunUntil(() => race.getRSState() == RaceModeCtrl.RACE_STATE.RS_RACE_MAIN), "start");
+			Assert.True(GameRun.RunUntil(() => race.getRSState() >= RaceModeCtrl.RACE_STATE.RS_GOAL, 90), "goal");
+			Assert.True(PluginImport.instance.isAllGoaled());
+			Assert.True(GameRun.RunUntil(() => race.getRSState() == RaceModeCtrl.RACE_STATE.RS_PRE_WINRUN), "result");
 		}
 	}
 
