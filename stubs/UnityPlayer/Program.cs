@@ -94,7 +94,7 @@ public static class Program
 		{ "CvCMatch", "CvCMatch", typeof(PhotonView) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementTop/PassPort", typeof(PassPort) },
 		{ "VsHorseEntry", "VsHorseEntry/scroll/Mover", typeof(Transform) },
-		{ "VsSelect", "FINALButton", typeof(UIButton) },
+		{ "VsSelect", "VS_RaceSelect/FINALButton", typeof(UIButton) },	// under the root: a root UIButton would stand for each of the scene's buttons
 		{ "Stable", "Main Camera", typeof(Camera) },
 		{ "Stable", "Feeding/horse_facial/horse_high_Prefab", typeof(HiHorseTexAcce) },
 		{ "Stable", "Feeding/horse_facial", typeof(FeedSceneScript) },

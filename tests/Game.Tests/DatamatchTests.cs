@@ -227,8 +227,8 @@ public class DatamatchTests
 	}
 
 	// The owner's data match is open: the main menu gets its setting (one group of horse powers, three deck
-	// resets a day for CP) and its
-	// program from the server, and the deck's reply holds the given decks.
+	// resets a day for CP, the AT a race of each block type takes) and its
+	// program from the server (with a block of each deck's type, one race a horse), and the deck's reply holds the given decks.
 	static void OpenDataMatch(GameRun run, params _NetTask.DMatchDeck[] decks)
 	{
 		run.Server.Answer = (req, rep) => {
@@ -238,6 +238,7 @@ public class DatamatchTests
 			if (rep is _NetTask.GetDatamatchSettingRepPacket) {
 				((_NetTask.GetDatamatchSettingRepPacket)rep).mResetCountLimit = 3;
 				((_NetTask.GetDatamatchSettingRepPacket)rep).mResetDeckNeedCP = 100;
+				((_NetTask.GetDatamatchSettingRepPacket)rep).mAtNum = new byte[] { 1, 1, 2, 2, 3 };
 				_NetTask.DMatchGroup group = new _NetTask.DMatchGroup();
 				group.mGroup = 1;
 				group.mHorsePowTo = 22;
@@ -248,6 +249,11 @@ public class DatamatchTests
 				programsAnswered_++;
 				((_NetTask.GetDatamatchProgramRepPacket)rep).mProgramLen = 2;
 				((_NetTask.GetDatamatchProgramRepPacket)rep).mProgram = new _NetTask.DMatchProgram[] { Program(2, 5), Program(1, 2) };
+				for (int d = 0; d < decks.Length; d++) {
+					((_NetTask.GetDatamatchProgramRepPacket)rep).mBlock[d].mDMatchBlockID = decks[d].mBlockType;
+					((_NetTask.GetDatamatchProgramRepPacket)rep).mBlock[d].mBlockType = decks[d].mBlockType;
+					((_NetTask.GetDatamatchProgramRepPacket)rep).mBlock[d].mEntryPerHorse = 1;
+				}
 			}
 			if (rep is _NetTask.GetDatamatchDeckRepPacket) {
 				decksAnswered_++;
@@ -292,27 +298,87 @@ public class DatamatchTests
 	public void VsDataRaceWithADeckGoesToTheRaceSelect()
 	{
 		using (GameRun run = new GameRun()) {
-			_NetTask.DMatchDeck deck = new _NetTask.DMatchDeck();
-			deck.mDMatchDeckID = 5;
-			deck.mBlockType = 4;
-			deck.mGroup = 1;
-			deck.mHorseID0 = 7;
-			OpenDataMatch(run, deck);
-			RaceAndHorse();
-			_NetTask.HorseData horse = GameContext.instance.mCurrHorseData;
-			System.Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> open = run.Server.Answer;
-			run.Server.Answer = (req, rep) => {
-				if (rep is _NetTask.GetDatamatchHorseDataRepPacket) {
-					((_NetTask.GetDatamatchHorseDataRepPacket)rep).mHorseData[0] = horse;
-				}
-				return open(req, rep);
-			};
-			TapVsDataRace();
-			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.VsSelect)), "race select");
-			Assert.True(GameStatic.instance.vsDataParam.MDeck.ContainsKey(5));
+			ToRaceSelect(run, _NetTask.SERVER_RESULT.SERVER_RESULT_OK);
+			Assert.True(GameRun.Loaded(GameContext.Scene.VsSelect), "race select");
 			// the race select asks for the deck's horses and keeps them with the deck
-			Assert.True(GameRun.RunUntil(() => GameStatic.instance.vsDataParam.MDeck[5].mHorseData != null && GameStatic.instance.vsDataParam.MDeck[5].mHorseData[0].mUniqueID == 7), "deck's horses");
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<vs_ticket>() != null, 5), "race tickets");
+			Assert.True(GameStatic.instance.vsDataParam.MDeck[5].mHorseData != null && GameStatic.instance.vsDataParam.MDeck[5].mHorseData[0].mUniqueID == 7, "deck's horses");
+		}
+	}
+
+	// The race select of the final block's deck (horse 7), once its race tickets are shown; the server's
+	// entries are kept in entries_, its answer to them is the code given.
+	static Scene_RaseSelectVsData ToRaceSelect(GameRun run, _NetTask.SERVER_RESULT entryReply)
+	{
+		_NetTask.DMatchDeck deck = new _NetTask.DMatchDeck();
+		deck.mDMatchDeckID = 5;
+		deck.mBlockType = 4;
+		deck.mGroup = 1;
+		deck.mHorseID0 = 7;
+		OpenDataMatch(run, deck);
+		RaceAndHorse();
+		_NetTask.HorseData horse = GameContext.instance.mCurrHorseData;
+		GameContext.instance.mUserData.mGamePoint.mAP = 10;
+		entries_.Clear();
+		System.Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> open = run.Server.Answer;
+		run.Server.Answer = (req, rep) => {
+			if (rep is _NetTask.GetDatamatchHorseDataRepPacket) {
+				((_NetTask.GetDatamatchHorseDataRepPacket)rep).mHorseData[0] = horse;
+			}
+			if (rep is _NetTask.EntryDatamatchRepPacket) {
+				lock (entries_) {
+					entries_.Add((_NetTask.EntryDatamatchReqPacket)req);
+				}
+				((_NetTask.EntryDatamatchRepPacket)rep).mServerResult.reply_code = entryReply;
+				((_NetTask.EntryDatamatchRepPacket)rep).mGamePoint.mAP = 7;
+			}
+			return open(req, rep);
+		};
+		GameStatic.instance.vsDataParam.MDeck.Clear();	// the decks kept from a run before are let go
+		TapVsDataRace();
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<vs_ticket>() != null && !LevelLoader.exist(), 5), "race tickets");
+		return GameRun.Find<Scene_RaseSelectVsData>();
+	}
+
+	static System.Collections.Generic.List<_NetTask.EntryDatamatchReqPacket> entries_ = new System.Collections.Generic.List<_NetTask.EntryDatamatchReqPacket>();
+
+	// Picks the race of the ticket for the deck's horse (a tentative registration), then enters it and says
+	// yes to registering.
+	static void EnterRace(Scene_RaseSelectVsData select)
+	{
+		vs_ticket ticket = GameRun.Find<vs_ticket>();
+		GameRun.Tap(ticket.m_select_bt);
+		Assert.Equal("仮受付", ticket.button_text_.Text);
+		Assert.Equal("3枚", select.atNumText.Text);
+		GameRun.Tap(select.buttonEntry_);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm");
+		GameRun.Find<CommonDialog>().OnClickButton1();
+	}
+
+	// A race picked on the race select for the deck's horse is registered tentatively at the block's AT;
+	// the entry sends the deck, horse, race and AT to the server, keeps the entry and the points of its
+	// reply, and tells that the entry is done.
+	[Fact]
+	public void RaceSelectEntersTheHorseInThePickedRace()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_RaseSelectVsData select = ToRaceSelect(run, _NetTask.SERVER_RESULT.SERVER_RESULT_OK);
+			EnterRace(select);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.Contains("受付完了")), "entered");
+			_NetTask.EntryDatamatchReqPacket sent = entries_[0];
+			Assert.Equal(new object[] { 5u, 7ul, 1u, (byte)3 }, new object[] { sent.mDMatchDeckID, sent.mHorseID, sent.mDMatchProgramID, sent.mAtNum });
+			Assert.Contains(GameStatic.instance.vsDataParam.MMatchEntry, e => e.mDMatchProgramID == 1 && e.mHorseID == 7);
+			Assert.Equal(7u, GameContext.instance.mUserData.mGamePoint.mAP);
+		}
+	}
+
+	// An entry the server refuses (its time is over) tells why and keeps no entry.
+	[Fact]
+	public void RaceSelectEntryRefusedByTheServerTellsWhy()
+	{
+		using (GameRun run = new GameRun()) {
+			EnterRace(ToRaceSelect(run, _NetTask.SERVER_RESULT.SERVER_RESULT_ENTRYTIME_PASSED));
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.Contains("受付時間が過ぎている")), "refused");
+			Assert.DoesNotContain(GameStatic.instance.vsDataParam.MMatchEntry, e => e.mDMatchProgramID == 1);
 		}
 	}
 
