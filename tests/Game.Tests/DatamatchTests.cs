@@ -65,6 +65,46 @@ public class DatamatchTests
 		}
 	}
 
+	// A day's results of the VS data list a history row for each race the owner's horses ran; the row's
+	// replay asks the server for that race's replay, which plays it in the race scene.
+	[Fact]
+	public void VsDataHistoryReplaysARace()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			RaceAndHorse();
+			_NetTask.VsDataResult result = new _NetTask.VsDataResult();
+			result.mRaceDataID = 30;
+			result.mHorseName = "マイウマ";
+			result.mAddPoint = 12;
+			result.mDMatchDeckID = 5;
+			result.mRaceInformation.mRaceID = 1;
+			_NetTask.FetchReplayVsDataReqPacket asked = null;
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.FetchVsDataResultRepPacket) {
+					((_NetTask.FetchVsDataResultRepPacket)rep).mVsDataResultLen = 1;
+					((_NetTask.FetchVsDataResultRepPacket)rep).mVsDataResult = new _NetTask.VsDataResult[] { result };
+				}
+				if (rep is _NetTask.FetchReplayVsDataRepPacket) {
+					asked = (_NetTask.FetchReplayVsDataReqPacket)req;
+					((_NetTask.FetchReplayVsDataRepPacket)rep).mRaceProgram.mRaceID = 1;
+				}
+				return true;
+			};
+			GameContext.instance.ChangeScene(GameContext.Scene.VsData);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<VsHistoryEntry>() != null && !LevelLoader.exist()), "history");
+			VsHistoryEntry entry = GameRun.Find<VsHistoryEntry>();
+			Assert.Equal(new[] { "マイウマ", "12ポイント" }, new[] { entry.mHorseName.Text, entry.mPoint.Text });
+			Engine.Step(1f / 30f);
+			GameRun.Tap(entry.buttonReplay);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.RaceMain)), "replay");
+			Assert.Equal(30ul, asked.mReplayRaceID);
+			Assert.Equal(30ul, GameContext.instance.mRaceReplayDataID);
+		}
+	}
+
 	// The data match's helper ticket, that the race select names.
 	const int SuperTicket = 2475;
 
