@@ -224,6 +224,9 @@ namespace UnityEngine
 			if (type == typeof(string)) {
 				return "";
 			}
+			if (type == typeof(AnimationCurve)) {
+				return new AnimationCurve();	// a curve the scene holds, without keys
+			}
 			if (type.IsArray) {
 				return Serializable(type.GetElementType()) ? Array.CreateInstance(type.GetElementType(), 0) : null;
 			}

@@ -213,6 +213,11 @@ public static class Program
 		{ "RaceModeCtrl", "m_rank_prefab", 16 },	// a rank a place
 		{ "RaceProgramListEntry", "arrows_", 5 },	// an arrow a leg type (set loops the five)
 		{ "ShoukakusenMixer", "m_data", typeof(ShoukakusenMixer.Type) },	// the race's title band, a prefab a Type
+		{ "BAP_GachaEffectManager", "audioclips", 11 },	// a sound an AudioPackKakuhenSE, whip to cut-in
+		{ "BAP_GachaEffectManager", "AudioPackKakuhen", 11 },
+		{ "BAP_GachaEffectManager", "m_mat", 6 },	// a jockey's material an item rarity R..SLE+ (SetMaterialMyHorse's val - 3)
+		{ "HorseAccessary3", "m_harness_prefab", 7 },	// bridle, menko, shadow roll, ear, front hair, face mark, cheek pieces (callStart's harness index 0..6)
+		{ "BAP_GatchaGetMulti", "drawInfoTex", 2 },	// the kakuhen's state, then the normal draw's
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
@@ -363,6 +368,9 @@ public static class Program
 					((Scene_RaceSelect)scene).menuScrollGrade_ = builder;
 					((Scene_RaceSelect)scene).menuScrollGameobject = menu;
 				}
+				if (scene is Scene_Gatcha) {
+					GatchaEffect((Scene_Gatcha)scene);
+				}
 				if (scene is Scene_CommonMenu) {
 					// the menu's movable parts, one object per Mover as the scene holds them
 					string[] movers = Enum.GetNames(typeof(Scene_CommonMenu).GetNestedType("Mover", System.Reflection.BindingFlags.NonPublic));
@@ -389,6 +397,22 @@ public static class Program
 			});
 		}
 		SceneManager.LoadNow(FirstScene, LoadSceneMode.Single);
+	}
+
+	// The draw sequence's prefab holds the gacha effect, whose intro texts and open button hold the animation nodes
+	// that its script looks up by id (the top text's second colour node, the bottom text's first, the button's slide).
+	public static void GatchaEffect(Scene_Gatcha scene)
+	{
+		GameObject seq = Placeholder.Asset("seqGatchaPrefab_");
+		BAP_GachaEffectManager effect = ((SeqGatcha)Placeholder.Blank(seq, typeof(SeqGatcha))).gachaEffectPrefab_.GetComponent<BAP_GachaEffectManager>();
+		foreach (string node in new string[] { "m_topIntroText:TextUIColorNode:2", "m_bottomIntroText:TextUIColorNode:1", "m_openButton:SlideNode2D:1" }) {
+			string[] n = node.Split(':');
+			Component holder = typeof(BAP_GachaEffectManager).GetField(n[0], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(effect) as Component;
+			GameObject go = holder != null ? holder.gameObject : (GameObject)typeof(BAP_GachaEffectManager).GetField(n[0], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(effect);
+			Component anim = go.AddComponent(typeof(GameContext).Assembly.GetType(n[1]));
+			typeof(AnimNode).GetField("m_id", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(anim, int.Parse(n[2]));
+		}
+		scene.seqGatchaPrefab_ = seq;
 	}
 
 	// Makes the objects of the scene that scripts find by path (sSceneObjects' rows of the level) beside its roots.
@@ -446,6 +470,15 @@ public static class Program
 		case "tap":
 			GameObject go = GameObject.Find(arg);
 			AutoSpriteControlBase control = go != null ? go.GetComponent<AutoSpriteControlBase>() : null;
+			UnityEngine.UI.Button button = go != null && control == null ? go.GetComponent<UnityEngine.UI.Button>() : null;
+			if (button != null) {
+				// a button of the UI's canvas (the gacha effect's): its click goes to its listeners
+				if (!button.interactable) {
+					return NoTap;
+				}
+				button.onClick.Invoke();
+				return "tapped";
+			}
 			if (control == null) {
 				return "no control there";
 			}

@@ -4,6 +4,7 @@ using System.Reflection;
 using _NetTask;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 // The shop area: buying with in-game currency, real money (billing answers unpaid), gacha and its lotteries,
@@ -719,6 +720,52 @@ public class ShopTests
 			string notEnough = GameContext.instance.mCommonDialogDB.getText(CommonDialog.ID.NotEnoughDP);
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text == notEnough), "not enough DP");
 			Assert.Equal(0u, info.mUserDrawCount);
+		}
+	}
+
+	static T Field<T>(object o, string name)
+	{
+		return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+	}
+
+	// A draw that gives a horse plays the gacha effect: after its intro the owner sends the horses off (its Go
+	// button) and skips the rest; the effect ends, the draw's result shows the horse drawn, and its OK ends the
+	// draw, counted.
+	[Fact]
+	public void GachaDrawPlaysTheEffectAndShowsTheDrawnHorse()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				DrawGatchaRepPacket draw = rep as DrawGatchaRepPacket;
+				if (draw != null) {
+					draw.mItemHorse[0].mItemHorseID = 1;
+					draw.mItemHorse[0].mUniqueID = 70;
+				}
+				return true;
+			};
+			GatchaInfo info = ToGacha(run);
+			Table();
+			HorseData umao;
+			GameContext.instance.mItemHorseDataParam.TryGetItemHorseData(1, out umao);
+			umao.mItemRarity = (byte)Rarity.SR;	// a gacha horse's rarity
+			Program.GatchaEffect(GameRun.Find<Scene_Gatcha>());	// the player's gacha scene holds it; this test's scene is its own
+			((IScene_Gatcha)GameRun.Find<Scene_Gatcha>()).OnClickGatchaButton(GameRun.Find<Lottery>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm dialog");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			SeqGatcha seq = GameRun.Find<SeqGatcha>();
+			Assert.True(GameRun.RunUntil(() => Field<GameObject>(seq, "effect_") != null), "effect");
+			BAP_GachaEffectManager effect = Field<GameObject>(seq, "effect_").GetComponent<BAP_GachaEffectManager>();
+			Button skip = Field<Button>(effect, "m_skipButton");
+			Assert.True(GameRun.RunUntil(() => skip.interactable), "intro played");
+			Field<Button>(effect, "m_goButton").onClick.Invoke();
+			Assert.True(GameRun.RunUntil(() => Field<GameObject>(effect, "m_openUIObject").activeSelf), "gates open");
+			skip.onClick.Invoke();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<BAP_GatchaGetMulti>() != null), "result");
+			Assert.True(GameRun.RunUntil(() => effect == null), "effect ended");
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ShopGatchaItem>() != null && GameRun.Find<ShopGatchaItem>().name_.Text == "Umao"), "horse shown");
+			GameRun.Tap(GameRun.Find<BAP_GatchaGetMulti>().button_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqGatcha>() == null), "draw ended");
+			Assert.Equal(1u, info.mUserDrawCount);
 		}
 	}
 }

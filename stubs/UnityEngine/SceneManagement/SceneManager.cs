@@ -103,6 +103,9 @@ namespace UnityEngine.SceneManagement
 			foreach (GameObject go in Roots()) {
 				if (go.mScene == scene) {
 					Engine.Refresh(go);
+				} else if (go.activeInHierarchy) {
+					// the objects kept from before hear that a level was loaded
+					Engine.Message(go, "OnLevelWasLoaded", scene);
 				}
 			}
 		}
