@@ -98,6 +98,7 @@ public static class Program
 		{ "Stable", "Main Camera", typeof(Camera) },
 		{ "Stable", "Feeding/horse_facial/horse_high_Prefab", typeof(HiHorseTexAcce) },
 		{ "Stable", "Feeding/horse_facial", typeof(FeedSceneScript) },
+		{ "Gatcha", "banner_gacha_noah", typeof(Transform) },	// the partner's banner, which Scene_Gatcha hides by name
 		{ "Scene_RaceMain", "RaceMainGUI/RaceButton/AssistButtonPrefab", typeof(UIButton) },
 		{ "Scene_RaceMain", "RaceMainGUI/RaceButton/AssistButtonPrefab", typeof(AssistButtonAction) },
 		{ "Scene_RaceMain", "RaceMainGUI/RaceButton/AssistButtonPrefab/BtActionEffForAssistPrefab", typeof(ButtonActionEff) },
@@ -218,6 +219,10 @@ public static class Program
 		{ "BAP_GachaEffectManager", "m_mat", 6 },	// a jockey's material an item rarity R..SLE+ (SetMaterialMyHorse's val - 3)
 		{ "HorseAccessary3", "m_harness_prefab", 7 },	// bridle, menko, shadow roll, ear, front hair, face mark, cheek pieces (callStart's harness index 0..6)
 		{ "BAP_GatchaGetMulti", "drawInfoTex", 2 },	// the kakuhen's state, then the normal draw's
+		{ "Scene_Gatcha", "menuItems_", typeof(Scene_Gatcha.MenuIndex) },	// a menu item and a panel a MenuIndex
+		{ "Scene_Gatcha", "panelScrolls_", typeof(Scene_Gatcha.MenuIndex) },
+		{ "Scene_Gatcha", "panels_", typeof(Scene_Gatcha.MenuIndex) },
+		{ "Scene_Gatcha", "filterTabs_", 6 },	// all, then the five monthly tickets (filterLeagueGatcha's tabs 1..5)
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
