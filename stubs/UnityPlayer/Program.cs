@@ -201,6 +201,8 @@ public static class Program
 		{ "MainMenuQuestMenu", "QuestIconPrefabs", 7 },	// one a quest type up to QUEST_TYPE_NORMAL_6, as createQuestIcon clamps it
 		{ "DataCenterRaceRecord", "menuItems_", 4 },	// the grades G1, G2, G3 and open, as updateLoad reads them
 		{ "DataCenterRaceRecord", "panelScrolls_", 4 },
+		{ "VsRewardView", "tabs_", 3 },	// three reward tabs (setTab clamps to 0..2)
+		{ "VsRewardView", "panels_", 3 },
 		{ "Scene_RaseSelectVsData", "m_ticket_prefab", 2 },	// turf and dirt tickets (getTicketTypeIndex)
 		{ "DataCenterSRA", "menuItems_", typeof(Scene_DataCenter.Grade) },	// a menu and a panel a rarity, as updateLoad takes the index
 		{ "DataCenterSRA", "panelScrolls_", typeof(Scene_DataCenter.Grade) },
