@@ -94,10 +94,11 @@ public static class Program
 		{ "CvCMatch", "CvCMatch", typeof(PhotonView) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementTop/PassPort", typeof(PassPort) },
 		{ "VsHorseEntry", "VsHorseEntry/scroll/Mover", typeof(Transform) },
-		{ "VsSelect", "FINALButton", typeof(UIButton) },
+		{ "VsSelect", "VS_RaceSelect/FINALButton", typeof(UIButton) },	// under the root: a root UIButton would stand for each of the scene's buttons
 		{ "Stable", "Main Camera", typeof(Camera) },
 		{ "Stable", "Feeding/horse_facial/horse_high_Prefab", typeof(HiHorseTexAcce) },
 		{ "Stable", "Feeding/horse_facial", typeof(FeedSceneScript) },
+		{ "Gatcha", "banner_gacha_noah", typeof(Transform) },	// the partner's banner, which Scene_Gatcha hides by name
 		{ "Scene_RaceMain", "RaceMainGUI/RaceButton/AssistButtonPrefab", typeof(UIButton) },
 		{ "Scene_RaceMain", "RaceMainGUI/RaceButton/AssistButtonPrefab", typeof(AssistButtonAction) },
 		{ "Scene_RaceMain", "RaceMainGUI/RaceButton/AssistButtonPrefab/BtActionEffForAssistPrefab", typeof(ButtonActionEff) },
@@ -203,6 +204,8 @@ public static class Program
 		{ "MainMenuQuestMenu", "QuestIconPrefabs", 7 },	// one a quest type up to QUEST_TYPE_NORMAL_6, as createQuestIcon clamps it
 		{ "DataCenterRaceRecord", "menuItems_", 4 },	// the grades G1, G2, G3 and open, as updateLoad reads them
 		{ "DataCenterRaceRecord", "panelScrolls_", 4 },
+		{ "VsRewardView", "tabs_", 3 },	// three reward tabs (setTab clamps to 0..2)
+		{ "VsRewardView", "panels_", 3 },
 		{ "Scene_RaseSelectVsData", "m_ticket_prefab", 2 },	// turf and dirt tickets (getTicketTypeIndex)
 		{ "DataCenterSRA", "menuItems_", typeof(Scene_DataCenter.Grade) },	// a menu and a panel a rarity, as updateLoad takes the index
 		{ "DataCenterSRA", "panelScrolls_", typeof(Scene_DataCenter.Grade) },
@@ -215,6 +218,15 @@ public static class Program
 		{ "RaceModeCtrl", "m_rank_prefab", 16 },	// a rank a place
 		{ "RaceProgramListEntry", "arrows_", 5 },	// an arrow a leg type (set loops the five)
 		{ "ShoukakusenMixer", "m_data", typeof(ShoukakusenMixer.Type) },	// the race's title band, a prefab a Type
+		{ "BAP_GachaEffectManager", "audioclips", 11 },	// a sound an AudioPackKakuhenSE, whip to cut-in
+		{ "BAP_GachaEffectManager", "AudioPackKakuhen", 11 },
+		{ "BAP_GachaEffectManager", "m_mat", 6 },	// a jockey's material an item rarity R..SLE+ (SetMaterialMyHorse's val - 3)
+		{ "HorseAccessary3", "m_harness_prefab", 7 },	// bridle, menko, shadow roll, ear, front hair, face mark, cheek pieces (callStart's harness index 0..6)
+		{ "BAP_GatchaGetMulti", "drawInfoTex", 2 },	// the kakuhen's state, then the normal draw's
+		{ "Scene_Gatcha", "menuItems_", typeof(Scene_Gatcha.MenuIndex) },	// a menu item and a panel a MenuIndex
+		{ "Scene_Gatcha", "panelScrolls_", typeof(Scene_Gatcha.MenuIndex) },
+		{ "Scene_Gatcha", "panels_", typeof(Scene_Gatcha.MenuIndex) },
+		{ "Scene_Gatcha", "filterTabs_", 6 },	// all, then the five monthly tickets (filterLeagueGatcha's tabs 1..5)
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
@@ -368,6 +380,9 @@ public static class Program
 					((Scene_RaceSelect)scene).menuScrollGrade_ = builder;
 					((Scene_RaceSelect)scene).menuScrollGameobject = menu;
 				}
+				if (scene is Scene_Gatcha) {
+					GatchaEffect((Scene_Gatcha)scene);
+				}
 				if (scene is Scene_CommonMenu) {
 					// the menu's movable parts, one object per Mover as the scene holds them
 					string[] movers = Enum.GetNames(typeof(Scene_CommonMenu).GetNestedType("Mover", System.Reflection.BindingFlags.NonPublic));
@@ -394,6 +409,22 @@ public static class Program
 			});
 		}
 		SceneManager.LoadNow(FirstScene, LoadSceneMode.Single);
+	}
+
+	// The draw sequence's prefab holds the gacha effect, whose intro texts and open button hold the animation nodes
+	// that its script looks up by id (the top text's second colour node, the bottom text's first, the button's slide).
+	public static void GatchaEffect(Scene_Gatcha scene)
+	{
+		GameObject seq = Placeholder.Asset("seqGatchaPrefab_");
+		BAP_GachaEffectManager effect = ((SeqGatcha)Placeholder.Blank(seq, typeof(SeqGatcha))).gachaEffectPrefab_.GetComponent<BAP_GachaEffectManager>();
+		foreach (string node in new string[] { "m_topIntroText:TextUIColorNode:2", "m_bottomIntroText:TextUIColorNode:1", "m_openButton:SlideNode2D:1" }) {
+			string[] n = node.Split(':');
+			Component holder = typeof(BAP_GachaEffectManager).GetField(n[0], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(effect) as Component;
+			GameObject go = holder != null ? holder.gameObject : (GameObject)typeof(BAP_GachaEffectManager).GetField(n[0], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(effect);
+			Component anim = go.AddComponent(typeof(GameContext).Assembly.GetType(n[1]));
+			typeof(AnimNode).GetField("m_id", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(anim, int.Parse(n[2]));
+		}
+		scene.seqGatchaPrefab_ = seq;
 	}
 
 	// Makes the objects of the scene that scripts find by path (sSceneObjects' rows of the level) beside its roots.
@@ -461,6 +492,15 @@ public static class Program
 		case "tap":
 			GameObject go = GameObject.Find(arg);
 			AutoSpriteControlBase control = go != null ? go.GetComponent<AutoSpriteControlBase>() : null;
+			UnityEngine.UI.Button button = go != null && control == null ? go.GetComponent<UnityEngine.UI.Button>() : null;
+			if (button != null) {
+				// a button of the UI's canvas (the gacha effect's): its click goes to its listeners
+				if (!button.interactable) {
+					return NoTap;
+				}
+				button.onClick.Invoke();
+				return "tapped";
+			}
 			if (control == null) {
 				return "no control there";
 			}
