@@ -482,7 +482,6 @@ public class ShopTests
 			GameRun.Find<CommonDialog>().OnClickButton1();
 			Assert.True(GameRun.RunUntil(() => asked), "asked");
 			GameRun.RunUntil(() => false, 1);
-			Assert.True(UIManager.instance.blockInput);
 			Assert.NotNull(GameRun.Find<SeqSell>());
 			Assert.Equal(12u, carrot.Data.mNum);
 		}

@@ -323,9 +323,11 @@ public class SocialTests
 			}
 			Scene_InfoFriend friends = OpenFriends();
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<FriendListEntry>() != null), "list");
-			GameRun.RunUntil(() => false, 0.3);
-			friends.OnRequestBeFriend(Rival(_NetTask.FRIEND_STATUS.FRIEND_STATUS_NONE), _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_FROM_SEARCH_DEFAULT);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "warning");
+			// the screen takes the request once its list has loaded
+			Assert.True(GameRun.RunUntil(() => {
+				friends.OnRequestBeFriend(Rival(_NetTask.FRIEND_STATUS.FRIEND_STATUS_NONE), _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_FROM_SEARCH_DEFAULT);
+				return GameRun.Find<CommonDialog>() != null;
+			}), "warning");
 			GameRun.Find<CommonDialog>().OnClickButton1();
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<FriendRequestBeFriend>() == null), "closed");
 			Assert.False(System.Array.Exists(GameContext.instance.mUserData.mFriendData, f => f != null && f.mUserID == 88));
