@@ -85,14 +85,7 @@ namespace UnityEngine
 		// A placeholder stands for an object of a scene or prefab: it holds the child that the code looks for.
 		internal Transform BlankChild(string name)
 		{
-			if (!gameObject.mPlaceholder) {
-				return null;
-			}
-			GameObject go = new GameObject(name, gameObject.mScene);
-			go.mPlaceholder = true;
-			go.mDepth = System.Math.Max(gameObject.mDepth - 1, 0);
-			go.transform.SetParent(this, false);
-			return go.transform;
+			return gameObject.mPlaceholder ? Placeholder.Child(gameObject, name).transform : null;
 		}
 
 		public int GetSiblingIndex()
