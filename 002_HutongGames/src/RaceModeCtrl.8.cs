@@ -3,7 +3,8 @@
  * network race, the camera button, the dialog state, the list layout and the result checks.
  * RACE_STATE runs m_rs_state and follows the race in order: the intro screens, the start, the
  * race, the goal, the result and the end. Update feeds the race input while the state is before
- * RS_FINAL_RESULTLIST, so the states of the race and of the winning run come before it.
+ * RS_FINAL_RESULTLIST, so it stands before RS_PRE_WINRUN: that state takes the other horses out of
+ * the list the input walks, and the winning run moves the own horse itself.
  * WINNING_ACT runs m_winning_act, the steps after the winning run (record, earnings, owner rank,
  * rewards, Twitter, friend request).
  */
@@ -48,6 +49,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		RS_PRE_RETRY,
 		RS_OWNERPROMOTE_RETRY,
 		RS_RETRY,				// リトライ
+		RS_FINAL_RESULTLIST,	// 最終結果一覧
 		RS_PRE_WINRUN,
 		RS_VS_RESULT,			// 対戦結果
 		RS_CVC_RACE_RESULT_WAIT,
@@ -57,7 +59,6 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		RS_WINNING_RUN,			// ウイニングラン
 		RS_REPLAY_WINNING_RUN,
 		RS_RACE_RESULT,			// レース結果
-		RS_FINAL_RESULTLIST,	// 最終結果一覧
 		RS_CLUBLEAGUE_RESULT,	// クラブリーグ結果
 		RS_AUTORACE_RESULT,		// オートレース結果
 		RS_TERM,				// 終了

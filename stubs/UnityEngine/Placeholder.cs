@@ -28,6 +28,10 @@ namespace UnityEngine
 		// prefabs hold them); any other blank Animation holds none until a clip is asked for by name.
 		internal static readonly Dictionary<string, string[]> sClips = new Dictionary<string, string[]>();
 
+		// The values that a prefab's script holds in a field, by "Class.field" (the player fills it as the prefabs
+		// hold them); any other field keeps its initializer's value.
+		internal static readonly Dictionary<string, object> sValues = new Dictionary<string, object>();
+
 		// A blank object standing for an asset (a prefab): outside the world until instantiated.
 		internal static GameObject Asset(string name)
 		{
@@ -115,8 +119,8 @@ namespace UnityEngine
 					((Renderer)c).sharedMaterials = blank;
 				}
 				if (c is AudioSource) {
-					// a sound object's prefab holds its clip, named as the object
-					((AudioSource)c).clip = new AudioClip { name = go.name };
+					// a sound object's prefab holds its clip, named as the prefab (a copy's clip too)
+					((AudioSource)c).clip = new AudioClip { name = go.name.Replace("(Clone)", "") };
 				}
 				string[] clips;
 				if (c is Animation && sClips.TryGetValue(go.name, out clips)) {
@@ -165,6 +169,11 @@ namespace UnityEngine
 					if (f.IsInitOnly || !Object.IsSerialized(f)) {
 						continue;
 					}
+					object given;
+					if (sValues.TryGetValue(target.GetType().Name + "." + f.Name, out given)) {
+						f.SetValue(target, given);
+						continue;
+					}
 					object old = f.GetValue(target);
 					int length;
 					if (f.FieldType.IsArray && (old == null || ((Array)old).Length == 0) && sArrayLengths.TryGetValue(t.Name + "." + f.Name, out length)) {
@@ -180,11 +189,11 @@ namespace UnityEngine
 					}
 					Array sized = old as Array;
 					if (sized != null) {
-						// an array that the player sized as the scene holds it: its empty slots filled
+						// an array that the player sized as the scene holds it: its empty slots filled, each named by its index
 						for (int i = 0; i < sized.Length; i++) {
 							object slot = sized.GetValue(i);
 							if (slot == null) {
-								sized.SetValue(Make(f.FieldType.GetElementType(), f.Name, owner, depth), i);
+								sized.SetValue(Make(f.FieldType.GetElementType(), f.Name + i, owner, depth), i);
 							} else if (slot.GetType().IsValueType && slot.GetType().IsSerializable && !slot.GetType().IsPrimitive && !slot.GetType().IsEnum
 									&& slot.GetType().Assembly != typeof(object).Assembly && slot.GetType().Assembly != typeof(Object).Assembly && depth > 0) {
 								// a serializable struct holds what the scene gives its fields

@@ -142,6 +142,7 @@ public static class Program
 		{ "MapManagerScript", "trainPrefabs_", _NetTask.OBJECT_TYPE.TRAIN_NUM - _NetTask.OBJECT_TYPE.TRAIN_CORN - 1 },
 		{ "UnitCursorManagerScript", "CursorGreen", 16 },
 		{ "RaceSEAudioManager", "AudioObjects", typeof(RaceSEAudioManager.SE) },	// a sound an SE, played by the enum
+		{ "RaceAisacAudioManager", "AudioObjects", typeof(RaceAisacAudioManager.ID) },	// a sound an ID: the gallops and cheers
 		{ "UnitCursorManagerScript", "CursorRed", 16 },
 		{ "HorseCardBase", "CardTextures_", 8 },	// a frame a rarity, DOCMParam.GetHorseRarity's 0..7
 		{ "HorseCardBase", "CardRealTextures_", 9 },	// a frame an item rarity, C..SLE+ as MixPanelPrefab names them
@@ -319,6 +320,8 @@ public static class Program
 			control.scriptWithMethodToInvoke = dialog;
 			control.methodToInvoke = button.Split(':')[1];
 		}
+		Placeholder.sValues["RaceSEAudioManager.m_is_se"] = true;	// the race's SE prefab queues its sounds (an SE plays again while it sounds)
+		Placeholder.sValues["RaceModeCtrl.ResultListEntryPrefab"] = Placeholder.Asset("result");	// the result list's row (a row finds the first as "result(Clone)")
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
 		Placeholder.sClips["horse123_"] = Motions(typeof(HorseMove.HORSE_MOTION_ID), (int)HorseMove.HORSE_MOTION_ID.HID_MAX);

@@ -79,6 +79,7 @@ public class RaceTests
 		if (init != null) {
 			DOCMINIT_CS_RESULT race = new DOCMINIT_CS_RESULT();
 			race.distance = 1600;
+			race.programID = RaceID;
 			for (int i = 0; i < race.entries.Length; i++) {
 				race.entries[i].gateNum = (byte)i;	// a gate each
 			}
@@ -247,12 +248,19 @@ public class RaceTests
 
 	// The race: the start button pays the race's fee (the server's ConsumeAP) and the race scene runs: its
 	// horses' list and title, each passed by a touch, the gate-in, the start and the race run by the race
-	// engine up to the goal, after which the result goes to the server (RS_PRE_WINRUN).
+	// engine up to the goal, after which the result goes to the server, the winning run and the result list
+	// show, and a touch leaves for the main menu.
 	[Fact]
-	public void TheStartButtonPaysTheFeeAndTheRaceRunsToTheGoal()
+	public void TheStartButtonPaysTheFeeAndTheRaceRunsToItsResult()
 	{
 		using (GameRun run = new GameRun()) {
-			List<_NetTask.PacketBase> requests = Record(run, RaceData);
+			List<_NetTask.PacketBase> requests = Record(run, (req, rep) => {
+				_NetTask.SendRaceResultRepPacket paid = rep as _NetTask.SendRaceResultRepPacket;
+				if (paid != null) {
+					paid.mRewardMoney[0] = 5000000;	// the winner's prize
+				}
+				return RaceData(req, rep);
+			});
 			EnterRace(run);
 			Scene_RaceBefore before = GameRun.Find<Scene_RaceBefore>();
 			Assert.True(GameRun.RunUntil(() => before.m_race_start_bt.gameObject.activeSelf), "start button");
@@ -277,6 +285,24 @@ public class RaceTests
 			Assert.True(GameRun.RunUntil(() => race.getRSState() >= RaceModeCtrl.RACE_STATE.RS_GOAL, 90), "goal");
 			Assert.True(PluginImport.instance.isAllGoaled());
 			Assert.True(GameRun.RunUntil(() => race.getRSState() == RaceModeCtrl.RACE_STATE.RS_PRE_WINRUN), "result");
+			// the result to the server, the winning run and the result list with the server's prize, each passed by a touch
+			Assert.True(GameRun.RunUntil(() => {
+				Input.sTouches.Clear();
+				Input.sTouches.Add(new Touch { mPhase = TouchPhase.Began });
+				return race.getRSState() == RaceModeCtrl.RACE_STATE.RS_FINAL_RESULTLIST;
+			}), "result list");
+			_NetTask.SendRaceResultReqPacket result = Sent<_NetTask.SendRaceResultReqPacket>(requests);
+			Assert.Equal(GameContext.instance.mUserData.mUserID, result.mRaceResult.mUserID);
+			Assert.Equal(RaceID, result.mRaceResult.mRaceID);
+			RaceProgramListEntry first = GameObject.Find("ResultProgram").transform.Find("result(Clone)").GetComponent<RaceProgramListEntry>();
+			Assert.Equal(DOCMStringUtil.getEarningStr(5000000, true, DOCMStringUtil.EARNING_KERNING_TYPE.EARNING_KERNING_TYPE_NONE), first.prize_.Text);
+			// a touch ends the race: the main menu
+			Assert.True(GameRun.RunUntil(() => {
+				Input.sTouches.Clear();
+				Input.sTouches.Add(new Touch { mPhase = TouchPhase.Began });
+				return GameRun.Find<Scene_MainMenu>() != null;
+			}), "main menu");
+			Input.sTouches.Clear();
 		}
 	}
 
