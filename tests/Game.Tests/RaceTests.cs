@@ -246,6 +246,29 @@ public class RaceTests
 		}
 	}
 
+	// Before the race: the start button pressed; the horses' list and the race's title, each passed by a touch of
+	// the screen, to the gate-in; the start, then the race engine runs the sixteen to the goal and the result is due.
+	static RaceModeCtrl RunToTheGoal()
+	{
+		Scene_RaceBefore before = GameRun.Find<Scene_RaceBefore>();
+		Assert.True(GameRun.RunUntil(() => before.m_race_start_bt.gameObject.activeSelf), "start button");
+		GameRun.Tap(before.m_race_start_bt);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<RaceModeCtrl>() != null), "the race");
+		RaceModeCtrl race = GameRun.Find<RaceModeCtrl>();
+		Assert.True(GameRun.RunUntil(() => {
+			Input.sTouches.Clear();
+			Input.sTouches.Add(new Touch { mPhase = TouchPhase.Began });
+			return race.getRSState() >= RaceModeCtrl.RACE_STATE.RS_GATEIN;
+		}), "gate-in");
+		Input.sTouches.Clear();
+		Assert.Equal(RaceModeCtrl.RACE_STATE.RS_GATEIN, race.getRSState());
+		Assert.True(GameRun.RunUntil(() => race.getRSState() == RaceModeCtrl.RACE_STATE.RS_RACE_MAIN), "start");
+		Assert.True(GameRun.RunUntil(() => race.getRSState() >= RaceModeCtrl.RACE_STATE.RS_GOAL, 90), "goal");
+		Assert.True(PluginImport.instance.isAllGoaled());
+		Assert.True(GameRun.RunUntil(() => race.getRSState() == RaceModeCtrl.RACE_STATE.RS_PRE_WINRUN), "result");
+		return race;
+	}
+
 	// The race: the start button pays the race's fee (the server's ConsumeAP) and the race scene runs: its
 	// horses' list and title, each passed by a touch, the gate-in, the start and the race run by the race
 	// engine up to the goal, after which the result goes to the server, the winning run and the result list
@@ -266,25 +289,10 @@ public class RaceTests
 			Assert.True(GameRun.RunUntil(() => before.m_race_start_bt.gameObject.activeSelf), "start button");
 			// no rocket held: the rocket start takes no tap
 			Assert.False(before.m_rocket_start_bt.controlIsEnabled);
-			GameRun.Tap(before.m_race_start_bt);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<RaceModeCtrl>() != null), "the race");
+			RaceModeCtrl race = RunToTheGoal();
 			_NetTask.ConsumeAPReqPacket fee = Sent<_NetTask.ConsumeAPReqPacket>(requests);
 			Assert.Equal(77ul, fee.mHorseID);
 			Assert.Equal((ushort)_NetTask.OBJECT_TYPE.OBJ_TYPE_AP, fee.mNeedObj.mObjectType);
-			// the horses' list and the race's title, each passed by a touch of the screen, to the gate-in
-			RaceModeCtrl race = GameRun.Find<RaceModeCtrl>();
-			Assert.True(GameRun.RunUntil(() => {
-				Input.sTouches.Clear();
-				Input.sTouches.Add(new Touch { mPhase = TouchPhase.Began });
-				return race.getRSState() >= RaceModeCtrl.RACE_STATE.RS_GATEIN;
-			}), "gate-in");
-			Input.sTouches.Clear();
-			Assert.Equal(RaceModeCtrl.RACE_STATE.RS_GATEIN, race.getRSState());
-			// the start, then the race engine runs the sixteen to the goal
-			Assert.True(GameRun.RunUntil(() => race.getRSState() == RaceModeCtrl.RACE_STATE.RS_RACE_MAIN), "start");
-			Assert.True(GameRun.RunUntil(() => race.getRSState() >= RaceModeCtrl.RACE_STATE.RS_GOAL, 90), "goal");
-			Assert.True(PluginImport.instance.isAllGoaled());
-			Assert.True(GameRun.RunUntil(() => race.getRSState() == RaceModeCtrl.RACE_STATE.RS_PRE_WINRUN), "result");
 			// the result to the server, the winning run and the result list with the server's prize, each passed by a touch
 			Assert.True(GameRun.RunUntil(() => {
 				Input.sTouches.Clear();
@@ -303,6 +311,28 @@ public class RaceTests
 				return GameRun.Find<Scene_MainMenu>() != null;
 			}), "main menu");
 			Input.sTouches.Clear();
+		}
+	}
+
+	// A result that the server refuses: the race data is invalid, no result list; the dialog's button ends the race
+	// for the main menu.
+	[Fact]
+	public void ARefusedResultEndsTheRaceAfterItsDialog()
+	{
+		using (GameRun run = new GameRun()) {
+			Record(run, (req, rep) => {
+				if (rep is _NetTask.SendRaceResultRepPacket) {
+					((_NetTask.SendRaceResultRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_USER_ID_NOT_FOUND;
+				}
+				return RaceData(req, rep);
+			});
+			EnterRace(run);
+			RaceModeCtrl race = RunToTheGoal();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "dialog");
+			Assert.Equal(RaceModeCtrl.RACE_STATE.RS_DIALOG_DISPLAY, race.getRSState());
+			Assert.Contains("RaceDataIsInvalid", GameRun.Find<CommonDialog>().text_.Text);
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_MainMenu>() != null), "main menu");
 		}
 	}
 
