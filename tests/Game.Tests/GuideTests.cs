@@ -234,24 +234,7 @@ public class GuideTests
 	{
 		using (GameRun run = new GameRun()) {
 			// the race table that the game reads from its data file RaceProgramData: one G1 race on turf
-			MemoryStream ms = new MemoryStream();
-			BinaryWriter w = new BinaryWriter(ms);
-			w.Write(5u);
-			w.Write("ダービー");
-			w.Write("ダービー");
-			w.Write((uint)DOCMParam.GRADE.RACE_GRADE_G1);
-			w.Write(true);
-			w.Write(0u);
-			w.Write(false);
-			w.Write(0u);
-			w.Write(0u);
-			w.Write("東京");
-			w.Write((uint)DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF);
-			w.Write(2400u);
-			for (int i = 0; i < 2 + 3 * 3; i++) {
-				w.Write(0u);
-			}
-			Resources.sLoaded["UnityEngine.TextAsset:RaceProgramData"] = new TextAsset(ms.ToArray());
+			Resources.sLoaded["UnityEngine.TextAsset:RaceProgramData"] = new TextAsset(RaceTests.ProgramRow(5, "ダービー", "ダービー", DOCMParam.GRADE.RACE_GRADE_G1, false, 0, 2400));
 			Serve(run, new QuestData[0], (req, rep) => {
 				if (rep is GetUserDataRepPacket) {
 					((GetUserDataRepPacket)rep).mUserData.mPlayData.mRaceUseFlag[0] = 1 << 5;	// run and won

@@ -29,25 +29,32 @@ public class RaceTests
 		context.mCurrHorseData.mUniqueID = 77;
 		context.mCurrHorseData.mName = "Umao";
 		context.mCurrHorseData.mRaceGrade = 6;
+		context.mRaceParam.RaceProgramInit(ProgramRow(RaceID, "新馬戦", "新馬", DOCMParam.GRADE.RACE_GRADE_ALLOWANCE, fillies, 1, 1600));
+		return context.mCurrHorseData;
+	}
+
+	// A row of the race programs' table (the device's data file RaceProgramData, as DOCMParam.RaceProgramTbl reads
+	// it): a Japanese race on turf at Tokyo, its rating, round and levels 0; track and course both the one given.
+	internal static byte[] ProgramRow(uint id, string name, string shortName, DOCMParam.GRADE grade, bool fillies, uint track, uint distance)
+	{
 		MemoryStream ms = new MemoryStream();
 		BinaryWriter bw = new BinaryWriter(ms);
-		bw.Write((uint)RaceID);
-		bw.Write("新馬戦");
-		bw.Write("新馬");
-		bw.Write((uint)DOCMParam.GRADE.RACE_GRADE_ALLOWANCE);
+		bw.Write(id);
+		bw.Write(name);
+		bw.Write(shortName);
+		bw.Write((uint)grade);
 		bw.Write(true);
 		bw.Write(0u);
 		bw.Write(fillies);
-		bw.Write(1u);
-		bw.Write(1u);
+		bw.Write(track);
+		bw.Write(track);
 		bw.Write("東京");
 		bw.Write((uint)DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF);
-		bw.Write(1600u);
-		for (int i = 0; i < 2 + 9; i++) {
+		bw.Write(distance);
+		for (int i = 0; i < 2 + 3 * 3; i++) {
 			bw.Write(0u);
 		}
-		context.mRaceParam.RaceProgramInit(ms.ToArray());
-		return context.mCurrHorseData;
+		return ms.ToArray();
 	}
 
 	// The server's program list: the allowance race, for no AP.
@@ -246,6 +253,18 @@ public class RaceTests
 		}
 	}
 
+	// Touches the screen each frame until done: the race's screens each pass on a touch.
+	static bool TouchUntil(Func<bool> done)
+	{
+		bool reached = GameRun.RunUntil(() => {
+			Input.sTouches.Clear();
+			Input.sTouches.Add(new Touch { mPhase = TouchPhase.Began });
+			return done();
+		});
+		Input.sTouches.Clear();
+		return reached;
+	}
+
 	// Before the race: the start button pressed; the horses' list and the race's title, each passed by a touch of
 	// the screen, to the gate-in; the start, then the race engine runs the sixteen to the goal and the result is due.
 	static RaceModeCtrl RunToTheGoal()
@@ -255,12 +274,7 @@ public class RaceTests
 		GameRun.Tap(before.m_race_start_bt);
 		Assert.True(GameRun.RunUntil(() => GameRun.Find<RaceModeCtrl>() != null), "the race");
 		RaceModeCtrl race = GameRun.Find<RaceModeCtrl>();
-		Assert.True(GameRun.RunUntil(() => {
-			Input.sTouches.Clear();
-			Input.sTouches.Add(new Touch { mPhase = TouchPhase.Began });
-			return race.getRSState() >= RaceModeCtrl.RACE_STATE.RS_GATEIN;
-		}), "gate-in");
-		Input.sTouches.Clear();
+		Assert.True(TouchUntil(() => race.getRSState() >= RaceModeCtrl.RACE_STATE.RS_GATEIN), "gate-in");
 		Assert.Equal(RaceModeCtrl.RACE_STATE.RS_GATEIN, race.getRSState());
 		Assert.True(GameRun.RunUntil(() => race.getRSState() == RaceModeCtrl.RACE_STATE.RS_RACE_MAIN), "start");
 		Assert.True(GameRun.RunUntil(() => race.getRSState() >= RaceModeCtrl.RACE_STATE.RS_GOAL, 90), "goal");
@@ -294,23 +308,14 @@ public class RaceTests
 			Assert.Equal(77ul, fee.mHorseID);
 			Assert.Equal((ushort)_NetTask.OBJECT_TYPE.OBJ_TYPE_AP, fee.mNeedObj.mObjectType);
 			// the result to the server, the winning run and the result list with the server's prize, each passed by a touch
-			Assert.True(GameRun.RunUntil(() => {
-				Input.sTouches.Clear();
-				Input.sTouches.Add(new Touch { mPhase = TouchPhase.Began });
-				return race.getRSState() == RaceModeCtrl.RACE_STATE.RS_FINAL_RESULTLIST;
-			}), "result list");
+			Assert.True(TouchUntil(() => race.getRSState() == RaceModeCtrl.RACE_STATE.RS_FINAL_RESULTLIST), "result list");
 			_NetTask.SendRaceResultReqPacket result = Sent<_NetTask.SendRaceResultReqPacket>(requests);
 			Assert.Equal(GameContext.instance.mUserData.mUserID, result.mRaceResult.mUserID);
 			Assert.Equal(RaceID, result.mRaceResult.mRaceID);
 			RaceProgramListEntry first = GameObject.Find("ResultProgram").transform.Find("result(Clone)").GetComponent<RaceProgramListEntry>();
 			Assert.Equal(DOCMStringUtil.getEarningStr(5000000, true, DOCMStringUtil.EARNING_KERNING_TYPE.EARNING_KERNING_TYPE_NONE), first.prize_.Text);
 			// a touch ends the race: the main menu
-			Assert.True(GameRun.RunUntil(() => {
-				Input.sTouches.Clear();
-				Input.sTouches.Add(new Touch { mPhase = TouchPhase.Began });
-				return GameRun.Find<Scene_MainMenu>() != null;
-			}), "main menu");
-			Input.sTouches.Clear();
+			Assert.True(TouchUntil(() => GameRun.Find<Scene_MainMenu>() != null), "main menu");
 		}
 	}
 
