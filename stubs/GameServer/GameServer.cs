@@ -11,6 +11,8 @@
  * class writes it, and zero bytes for the client's reads of empty ones. No game rules. Each request
  * ID and reply ID is logged. Answer, when set, sees each reply before it goes: it may change what the
  * reply holds (a test's lists or error code) or keep it back (a server that doesn't answer).
+ * With --data <file> (JSON), each reply of a packet that the file names (by its PACKET_ID name) gets the
+ * values that the file gives its fields, by their names in the packet class, after the echoed IDs.
  */
 using System;
 using System.Collections.Generic;
@@ -18,6 +20,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text.Json;
 using System.Threading;
 using _NetTask;
 
@@ -30,6 +33,7 @@ public class GameServer
 	private Dictionary<uint, int[]> mAchievements = new Dictionary<uint, int[]>();
 	private Random mRandom = new Random();
 	private static Dictionary<int, Type> sPacketTypes;
+	private Dictionary<int, JsonElement> mData = new Dictionary<int, JsonElement>();
 
 	/// <summary>
 	/// Called with each request and the reply built for it; false sends no reply.
@@ -41,12 +45,23 @@ public class GameServer
 	public static void Main(string[] args)
 	{
 		int port = 55001;
+		string data = null;
 		for (int i = 0; i + 1 < args.Length; i++) {
 			if (args[i] == "--port") {
 				port = int.Parse(args[i + 1]);
+			} else if (args[i] == "--data") {
+				data = args[i + 1];
 			}
 		}
 		GameServer server = new GameServer(port);
+		if (data != null) {
+			try {
+				server.LoadData(data);
+			} catch (Exception e) when (e is ArgumentException || e is IOException || e is JsonException || e is InvalidOperationException || e is FormatException || e is OverflowException) {
+				Console.WriteLine("GameServer: " + data + ": " + e.Message);
+				Environment.Exit(1);
+			}
+		}
 		server.Start();
 		Console.WriteLine("GameServer listening on 127.0.0.1:" + server.Port);
 		Thread.Sleep(Timeout.Infinite);
@@ -58,6 +73,87 @@ public class GameServer
 	public GameServer(int port)
 	{
 		mListener = new TcpListener(IPAddress.Loopback, port);
+	}
+
+	/// <summary>
+	/// Reads the data file: an object whose keys are reply packets' PACKET_ID names, each an object of the
+	/// reply's fields by name (nested objects and lists as the classes nest them). Each entry is tried on a
+	/// blank reply here, so a name that no packet or field has stops the start with that name.
+	/// </summary>
+	public void LoadData(string file)
+	{
+		using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file))) {
+			foreach (JsonProperty entry in doc.RootElement.EnumerateObject()) {
+				PACKET_ID id;
+				Type type;
+				if (!Enum.TryParse(entry.Name, out id) || !PacketTypes().TryGetValue((int)id, out type)) {
+					throw new ArgumentException(entry.Name + ": no such packet");
+				}
+				Set(Activator.CreateInstance(type), entry.Value, entry.Name);
+				mData[(int)id] = entry.Value.Clone();
+			}
+		}
+	}
+
+	/// <summary>
+	/// Sets the object's fields that the JSON object names. A list (an array with a ...Len field, or one
+	/// that the class leaves empty) takes the given elements, and its length field follows it unless the
+	/// object sets that too; a fixed-size array keeps its size and takes the given elements from its start.
+	/// </summary>
+	private static void Set(object target, JsonElement values, string path)
+	{
+		if (values.ValueKind != JsonValueKind.Object) {
+			throw new ArgumentException(path + ": an object is expected");
+		}
+		foreach (JsonProperty v in values.EnumerateObject()) {
+			FieldInfo f = target.GetType().GetField(v.Name, BindingFlags.Public | BindingFlags.Instance);
+			if (f == null) {
+				throw new ArgumentException(path + "." + v.Name + ": " + target.GetType().Name + " has no such field");
+			}
+			if (!f.FieldType.IsArray) {
+				f.SetValue(target, Value(f.FieldType, f.GetValue(target), v.Value, path + "." + v.Name));
+				continue;
+			}
+			if (v.Value.ValueKind != JsonValueKind.Array) {
+				throw new ArgumentException(path + "." + v.Name + ": a list is expected");
+			}
+			Type element = f.FieldType.GetElementType();
+			Array array = (Array)f.GetValue(target);
+			FieldInfo len = target.GetType().GetField(v.Name + "Len", BindingFlags.Public | BindingFlags.Instance);
+			int n = v.Value.GetArrayLength();
+			if (len != null || array == null || array.Length == 0) {
+				array = Array.CreateInstance(element, n);
+				if (len != null && !values.TryGetProperty(len.Name, out _)) {
+					len.SetValue(target, Convert.ChangeType(n, len.FieldType));
+				}
+			}
+			int i = 0;
+			foreach (JsonElement e in v.Value.EnumerateArray()) {
+				if (i < array.Length) {
+					array.SetValue(Value(element, array.GetValue(i), e, path + "." + v.Name + "[" + i + "]"), i);
+				}
+				i++;
+			}
+			f.SetValue(target, array);
+		}
+	}
+
+	private static object Value(Type type, object current, JsonElement e, string path)
+	{
+		if (type == typeof(string)) {
+			return e.GetString();
+		} else if (type.IsEnum) {
+			return e.ValueKind == JsonValueKind.String ? Enum.Parse(type, e.GetString()) : Enum.ToObject(type, e.GetInt64());
+		} else if (type == typeof(bool)) {
+			return e.ValueKind == JsonValueKind.Number ? e.GetInt32() != 0 : e.GetBoolean();
+		} else if (type == typeof(float) || type == typeof(double)) {
+			return Convert.ChangeType(e.GetDouble(), type);
+		} else if (type.IsPrimitive) {
+			return Convert.ChangeType(e.GetDecimal(), type);
+		}
+		object obj = current ?? Activator.CreateInstance(type);
+		Set(obj, e, path);
+		return obj;
 	}
 
 	public void Start()
@@ -189,6 +285,10 @@ public class GameServer
 			lock (mRandom) {
 				login.mNewAccessToken = mRandom.Next(1, int.MaxValue);
 			}
+		}
+		JsonElement data;
+		if (mData.TryGetValue(rep.mPacketID, out data)) {
+			Set(rep, data, ((PACKET_ID)rep.mPacketID).ToString());
 		}
 		return rep;
 	}
