@@ -15,6 +15,7 @@
  * Commands, one a line on stdin:
  *   tap <object path>   presses the control (button, toggle, text field) at that path, once the input takes it
  *   type <text>         types the text into the open on-screen keyboard and closes it
+ *   touch <object path> touches the screen where the main camera draws that object (down one frame, up the next)
  *   answer <n>          answers the open system dialog with its button n (0 is the first)
  *   wait <seconds>      waits before taking the next command
  *   quit
@@ -34,6 +35,9 @@ public static class Program
 	const float FrameTime = 1f / 30f;
 	const int PrintEvery = 10;
 	const string NoTap = "it takes no tap now";
+	// the phases of a touch still to come, one a frame
+	static readonly Queue<TouchPhase> sTouchPhases = new Queue<TouchPhase>();
+	static Vector2 sTouchAt;
 
 	// Scenes whose script is not named after the scene or its root object.
 	static readonly Dictionary<string, string> sSceneClasses = new Dictionary<string, string> {
@@ -286,6 +290,7 @@ public static class Program
 					Console.WriteLine("> " + command + ": " + Run(command));
 				}
 			}
+			TouchStep();
 			Engine.Step(FrameTime);
 			if (frame % PrintEvery == 0) {
 				string screen = Screen();
@@ -522,6 +527,22 @@ public static class Program
 			keyboard.text = arg;
 			keyboard.mDone = true;
 			return "typed";
+		case "touch":
+			GameObject touched = GameObject.Find(arg);
+			if (touched == null) {
+				return "nothing there";
+			}
+			if (Camera.main == null) {
+				return "no main camera";
+			}
+			Vector3 at = Camera.main.WorldToScreenPoint(touched.transform.position);
+			if (at.z < 0f) {
+				return "behind the camera";
+			}
+			sTouchAt = new Vector2(at.x, at.y);
+			sTouchPhases.Enqueue(TouchPhase.Began);
+			sTouchPhases.Enqueue(TouchPhase.Ended);
+			return "touched at " + (int)at.x + "," + (int)at.y;
 		case "answer":
 			GameObject receiver = GameObject.Find("/" + NativeMsgReceiver.TARGET_OBJECT_NAME);
 			if (receiver == null) {
@@ -534,7 +555,23 @@ public static class Program
 			GameContext.instance.ChangeScene((GameContext.Scene)Enum.Parse(typeof(GameContext.Scene), arg));
 			return "changing scene";
 		}
-		return "commands: tap <object path>, type <text>, answer <n>, scene <GameContext.Scene>, wait <seconds>, quit";
+		return "commands: tap <object path>, type <text>, touch <object path>, answer <n>, scene <GameContext.Scene>, wait <seconds>, quit";
+	}
+
+	// A touch as the device gives it, a phase a frame: the finger and the mouse's left button down, then up.
+	static void TouchStep()
+	{
+		Input.sTouches.Clear();
+		Input.sMouseDown[0] = Input.sMouseUp[0] = false;
+		if (sTouchPhases.Count == 0) {
+			return;
+		}
+		TouchPhase phase = sTouchPhases.Dequeue();
+		Input.sTouches.Add(new Touch { mPosition = sTouchAt, mPhase = phase, mTapCount = 1 });
+		Input.sMousePosition = new Vector3(sTouchAt.x, sTouchAt.y, 0f);
+		Input.sMouseDown[0] = phase == TouchPhase.Began;
+		Input.sMouseUp[0] = phase == TouchPhase.Ended;
+		Input.sMouseHeld[0] = phase == TouchPhase.Began;
 	}
 
 	/// The active objects' texts and controls, one a line.
