@@ -126,6 +126,7 @@ namespace _NetTask {
 		OBJECT_ICON_RACING_MOON					= 1014,
 		EXTRA_FARM								= 1019,
 		MENU_1019								= 1019,
+		OBJECT_RETIRE_STALL_MAX					= 1020,	// 引退馬厩舎の拡張 (Scene_Shop: 0x3fc)
 
 		// ---- 飼料 (2001 から 2399。ObjectParam.RelianceVal) ----
 		FEED						= 2001,

@@ -1122,6 +1122,11 @@ public class DOCMNetClient : Photon.MonoBehaviour
 		gameContext_.mRaceParam.TryGetRaceProgram((uint)nextRaceInformation_.mRaceID, out raceProgram);
 		gameContext_.mCurrRaceProgram = raceProgram;
 		gameContext_.mCurrRaceInfomation = nextRaceInformation_;
+		_NetTask.RaceCategory category = (_NetTask.RaceCategory)nextRaceInformation_.mCategory;
+		gameContext_.mIsClubMatch = category == _NetTask.RaceCategory.RACE_CATEGORY_P2P_LEAGUE;
+		gameContext_.mIsPrivateMatch = category == _NetTask.RaceCategory.RACE_CATEGORY_P2P_PRIVATE;
+		gameContext_.mIsWorldRankMatch = category == _NetTask.RaceCategory.RACE_CATEGORY_P2P_WORLD_RANK;
+		gameContext_.mIsWorldGrowMatch = category == _NetTask.RaceCategory.RACE_CATEGORY_P2P_WORLD_GROW;
 
 		gameContext_.sendMessage(GameContext.MessageID.Param1, matchResult_);
 

@@ -254,8 +254,9 @@ public class GameContext : MonoBehaviour
 	public bool m_is_race_quick_start;
 	public bool m_is_in_race_retry;
 	public bool m_is_club_match_rocketstart;
-	public bool m_is_race_mode_normal_unlocked;
-	public bool m_is_race_mode_hard_unlocked;
+	// the race modes open once their unlock objects (given with a race's reward) are held
+	public bool m_is_race_mode_normal_unlocked { get { return 0 < getNumObjects((OBJECT_TYPE)1017); } }
+	public bool m_is_race_mode_hard_unlocked { get { return 0 < getNumObjects((OBJECT_TYPE)1018); } }
 	public bool m_block_reload_server_time;
 	public bool m_force_block_reload_server_time;
 	public bool m_require_reload_server_time;
@@ -561,6 +562,10 @@ public class GameContext : MonoBehaviour
 	public void setWebServerURL(string url)
 	{
 		mWebServerURL = url;
+		// the banners, the gacha's and data match's images and the passports are on the web server too
+		mEventServerURL = url + "/";
+		mResourceServerURL = url;
+		mpassportServerURL = url;
 	}
 
 	public void setIconServerURL(string url)
@@ -578,10 +583,12 @@ public class GameContext : MonoBehaviour
 		isServerBusy = false;
 	}
 
-	/// The login is gone: the race result kept for resending belongs to it.
+	/// The login is gone: the race result kept for resending (the saved file that the main menu
+	/// resends) belongs to it.
 	public void RemoveRetryPacket()
 	{
 		m_raceResultPacket = null;
+		RaceModeCtrl.DeleteRaceResultPacketFile();
 	}
 
 	/// Back to the boot scene with a clean state.
@@ -727,7 +734,7 @@ public class GameContext : MonoBehaviour
 
 	public int getMaxRetireHorses()
 	{
-		return GameStatic.DefaultRetireStallMax;
+		return GameStatic.DefaultRetireStallMax + (int)getNumObjects(OBJECT_TYPE.OBJECT_RETIRE_STALL_MAX);
 	}
 
 	public uint getNumBreedingRights()
@@ -818,16 +825,22 @@ public class GameContext : MonoBehaviour
 	}
 
 	// ---- event over all
-	/// The next region whose reward is not reached yet.
+	/// The next region whose reward is not reached yet (past the last region, the last) and the
+	/// distance left to it.
 	public void setEventOverAllCycleData()
 	{
 		mEventOverAllRegionRewardNext = null;
+		mRemainingNum = 0;
 		if (mEventOverAllRegionRewardData == null) {
 			return;
 		}
 		foreach (EventOverAllRegionRewardData data in mEventOverAllRegionRewardData) {
-			if (data != null && mEventOverAllPoint < data.mRankU) {
-				mEventOverAllRegionRewardNext = data;
+			if (data == null) {
+				continue;
+			}
+			mEventOverAllRegionRewardNext = data;
+			if (mEventOverAllPoint < data.mRankU) {
+				mRemainingNum = (uint)(data.mRankU - mEventOverAllPoint);
 				return;
 			}
 		}

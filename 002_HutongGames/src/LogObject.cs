@@ -2,8 +2,9 @@
  * The client's play log: each screen calls addEnterLog with its key as it opens. For each key and
  * each hour of the day (local time) the number of entries and the seconds spent there are kept in
  * PlayerPrefs; a screen's seconds are added when the next screen opens. The login's user data
- * request carries them (Scene_Boot.createGetUserDataReqPacket). GetMacAddress gives the device's
- * hardware address that the logs are sent with.
+ * request carries them (Scene_Boot.createGetUserDataReqPacket), and they start again from zero
+ * once taken for it (clearLog). GetMacAddress gives the device's hardware address that the logs
+ * are sent with.
  */
 using System;
 using System.Net.NetworkInformation;
@@ -56,6 +57,17 @@ public class LogObject
 	public static int getSeqTimer(LogPrefKey key, int hour)
 	{
 		return PlayerPrefs.GetInt(timerKey(key, hour), 0);
+	}
+
+	/// Clears the counts and seconds that a request has taken.
+	public static void clearLog()
+	{
+		for (int p = 0; p < (int)LogPrefKey.Num; ++p) {
+			for (int hour = 0; hour < 24; ++hour) {
+				PlayerPrefs.DeleteKey(countKey((LogPrefKey)p, hour));
+				PlayerPrefs.DeleteKey(timerKey((LogPrefKey)p, hour));
+			}
+		}
 	}
 
 	private static string countKey(LogPrefKey key, int hour)

@@ -247,7 +247,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
         if (MaxWaitTime <= m_timer || isScreenTouch())
         {
-            if (mGameCtx.mCurrRaceProgram.mRaceGrade == DOCMParam.GRADE.RACE_GRADE_G1)
+            if (mGameCtx.mCurrRaceProgram.mRaceGrade == DOCMParam.GRADE.RACE_GRADE_TUTORIAL)
             {
                 m_rs_state.Set(RACE_STATE.RS_STARTER);
             }

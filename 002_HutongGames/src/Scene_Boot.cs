@@ -221,6 +221,7 @@ public class Scene_Boot : MonoBehaviour
 				packet.mClientLogInfo.mSequenceLogInfo[hour].mSec[p] = (ushort)LogObject.getSeqTimer((LogObject.LogPrefKey)p, hour);
 			}
 		}
+		LogObject.clearLog();
 		return packet;
 	}
 

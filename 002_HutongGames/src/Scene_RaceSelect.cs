@@ -388,7 +388,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 		if (buttonNo == 1)
 		{
 			m_race_bgm_mng_obj.GetComponent<RaceBGMAudioManager>().startFadeOut(RaceBGMAudioManager.BGM.RaceProgram);
-			GameContext.instance.sendMessage(GameContext.MessageID.Param0, 0);
+			GameContext.instance.sendMessage(GameContext.MessageID.Param0, (int)_NetTask.ShopTabType.PRESENT_ITEM_ACTION_POINT);
 			GameContext.loadSceneAdditive(GameContext.Scene.Shop);
 		}
 	}

@@ -352,6 +352,7 @@ public class SeqBootNew : MonoBehaviour
 						packet.mClientLogInfo.mSequenceLogInfo [day].mSec [p] = (ushort)time;
 				}
 		}
+		LogObject.clearLog();
 		task_ = new TaskBase(packet);
 		state_ = State.GetData;
 	}
