@@ -476,4 +476,32 @@ public class RaceTests
 			Assert.True(GameRun.RunUntil(() => PluginImport.instance.GetRaceInitOut().distance == 2000), "the replay's race");
 		}
 	}
+	static bool Shows(CommonDialog.ID id)
+	{
+		CommonDialog dialog = GameRun.Find<CommonDialog>();
+		return dialog != null && dialog.text_.Text == GameContext.instance.mCommonDialogDB.getText(id);
+	}
+
+	// The race modes: Normal, whose unlock object (1017, a race's reward) the owner holds, asks to change to it;
+	// Hard, whose object (1018) is not held, says it is locked.
+	[Fact]
+	public void ARaceModeOpensWithItsUnlockObject()
+	{
+		using (GameRun run = new GameRun()) {
+			Record(run, Programs);
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => DOCMParam.mSetting != null), "special gifts");
+			ReadyHorse();
+			GameContext.instance.mUserData.mInventories = new[] { new _NetTask.ObjectData { mObjectType = 1017, mNum = 1 } };
+			GameContext.instance.ChangeScene(GameContext.Scene.RaceSelect);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ticket>() != null), "ticket");
+			Scene_RaceSelect select = GameRun.Find<Scene_RaceSelect>();
+			select.raceModeScroll_.ScrollToItem((int)RaceUtil.Mode.Hard, 0f);
+			Assert.True(GameRun.RunUntil(() => Shows(CommonDialog.ID.LockRaceModeHard)), "Hard locked");
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() == null), "closed");
+			select.raceModeScroll_.ScrollToItem((int)RaceUtil.Mode.Normal, 0f);
+			Assert.True(GameRun.RunUntil(() => Shows(CommonDialog.ID.ChangeRaceModeNormal)), "Normal open");
+		}
+	}
 }
