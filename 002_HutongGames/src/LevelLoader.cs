@@ -1,8 +1,9 @@
 /*
  * The loading curtain between two screens. createInstance puts one up: it wipes in, loads the
- * given level (none when the name is empty, as when a scene rebuilds its own panels behind it),
- * and then waits at WaitWipeOut. The screen that comes up calls startWipeOut when it is ready;
- * a call made while the level still loads is kept and done once it has loaded. The curtain then
+ * given level and then waits at WaitWipeOut. The screen that comes up calls startWipeOut when it
+ * is ready; a call made while the level still loads is kept and done once it has loaded. With no
+ * level (an empty name, as when the race select turns to the auto race or an auto race is run
+ * before its scene) no screen comes up to call it: the curtain opens again by itself. The curtain then
  * wipes out and removes itself, so exist() turns false. startWipeOut with no curtain up does
  * nothing. The states only go forward, so callers compare them with < and >=.
  */
@@ -107,6 +108,8 @@ public class LevelLoader : MonoBehaviour
 	{
 		if (!string.IsNullOrEmpty(levelName_)) {
 			SceneManager.LoadScene(levelName_, additive_ ? LoadSceneMode.Additive : LoadSceneMode.Single);
+		} else {
+			wipeOutRequest_ = true;
 		}
 		if (unloadAssets_) {
 			GameContext.unloadAssets();

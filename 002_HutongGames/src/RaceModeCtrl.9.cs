@@ -5,7 +5,10 @@
  * result (m_race_result_rep: sent before the winning run, or by setWinningRun after a quick start)
  * and fills the result board from it and the race engine, RS_FINAL_RESULTLIST shows it until the
  * screen is touched, and RS_TERM leaves the race for the main menu. A replay's winning run has no
- * record, earnings or rewards and ends the race at a touch.
+ * record, earnings or rewards and ends the race at a touch. An auto race was run to its end before
+ * the race scene (Scene_RaceBefore), so RS_AUTORACE goes on after the goal; its reward items lead to
+ * RS_CLUBLEAGUE_RESULT, which goes on to the result list, and an auto race's replay shows its
+ * result board (RS_AUTORACE_RESULT) until the screen is touched.
  */
 using UnityEngine;
 
@@ -100,6 +103,29 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		m_result_program_obj.SetActive(true);
 		resultListGUIInit();
 		m_rs_state.Set(RACE_STATE.RS_FINAL_RESULTLIST);
+	}
+
+	// オートレース：出走前に最後まで走らせてあるのでゴール後から（実況も蹄音も始めていない）
+	public void RS_AUTORACE_Init()
+	{
+		m_rs_state.Set(RACE_STATE.RS_GOAL_WAIT);
+	}
+
+	// オートレースの報酬のあと：結果一覧へ
+	public void RS_CLUBLEAGUE_RESULT_Init()
+	{
+		m_rs_state.Set(RACE_STATE.RS_RACE_RESULT);
+	}
+
+	// オートレースのリプレイの結果：画面タッチで終了
+	public void RS_AUTORACE_RESULT_Init()
+	{
+		m_timer = 0.0f;
+	}
+
+	public void RS_AUTORACE_RESULT_Proc()
+	{
+		RS_FINAL_RESULTLIST_Proc();
 	}
 
 	// 最終結果一覧：画面タッチで終了

@@ -504,4 +504,30 @@ public class RaceTests
 			Assert.True(GameRun.RunUntil(() => Shows(CommonDialog.ID.ChangeRaceModeNormal)), "Normal open");
 		}
 	}
+	// An auto race (the map's auto race course sets it): the start button runs the race to its end before the race
+	// scene, which goes on from the goal; the result goes to the server, the result list shows, and a touch ends it.
+	[Fact]
+	public void AnAutoRaceRunsToItsResult()
+	{
+		using (GameRun run = new GameRun()) {
+			List<_NetTask.PacketBase> requests = Record(run, RaceData);
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => DOCMParam.mSetting != null), "special gifts");
+			ReadyHorse();
+			GameContext.instance.isAutoRace = true;
+			GameContext.instance.ChangeScene(GameContext.Scene.RaceSelect);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ticket>() != null), "ticket");
+			GameRun.Tap(GameRun.Find<ticket>().m_select_bt);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_RaceBefore>() != null), "before the race");
+			Scene_RaceBefore before = GameRun.Find<Scene_RaceBefore>();
+			Assert.True(GameRun.RunUntil(() => before.m_race_start_bt.gameObject.activeSelf), "start button");
+			GameRun.Tap(before.m_race_start_bt);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<RaceModeCtrl>() != null), "the race");
+			RaceModeCtrl race = GameRun.Find<RaceModeCtrl>();
+			Assert.True(PluginImport.instance.RaceIsEnd());
+			Assert.True(TouchUntil(() => race.getRSState() == RaceModeCtrl.RACE_STATE.RS_FINAL_RESULTLIST), "result list");
+			Assert.Equal(RaceID, Sent<_NetTask.SendRaceResultReqPacket>(requests).mRaceResult.mRaceID);
+			Assert.True(TouchUntil(() => GameRun.Find<Scene_MainMenu>() != null), "main menu");
+		}
+	}
 }
