@@ -20,6 +20,7 @@ public class UIScrollList : MonoBehaviour, IUIObject
 	public Vector2 viewableArea;
 	public float itemSpacing;
 	public bool touchScroll = true;
+	public bool activateWhenAdding = true;
 	public UISlider slider;
 	public GameObject[] sceneItems = new GameObject[0];
 
@@ -134,10 +135,14 @@ public class UIScrollList : MonoBehaviour, IUIObject
 		InsertItem(item, position, false);
 	}
 
-	// doEasing (moving the other items over frames) is not done: they move at once.
+	// doEasing (moving the other items over frames) is not done: they move at once. With activateWhenAdding
+	// the item's object is made active.
 	public void InsertItem(IUIListObject item, int position, bool doEasing)
 	{
 		item.transform.parent = transform;
+		if (activateWhenAdding) {
+			item.gameObject.SetActive(true);
+		}
 		mItems.Insert(Mathf.Clamp(position, 0, mItems.Count), item);
 		RepositionItems();
 	}
