@@ -152,6 +152,7 @@ public static class Program
 		{ "HorseCardBase", "CardRealTextures_", 9 },	// a frame an item rarity, C..SLE+ as MixPanelPrefab names them
 		{ "MixHorse", "mixHorseCard", 3 },	// the helper cards A, B and C (ITEM_HORSE_1..3)
 		{ "MixHorse", "AudioPackMixHorse", 7 },	// a sound an AudioPackMixHorseSE, gold card to laser
+		{ "HorseCardBase", "CardRetireTextures_", 8 },	// a retired horse's frame a rarity (the stalking's item horses)
 		{ "CategoryIconHolderSimple", "categoryIcons_", typeof(CategoryIconHolderSimple.CategoryIcon) },
 		{ "InformationAbilityBar", "UIAutoSprite", 7 },	// six ability bars after a first that is no bar (its set)
 		{ "CategoryIconHolder", "categoryIcons_", typeof(CategoryIconHolder.CategoryIcon) },
