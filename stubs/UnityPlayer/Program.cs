@@ -151,6 +151,8 @@ public static class Program
 		{ "HorseCardBase", "CardTextures_", 8 },	// a frame a rarity, DOCMParam.GetHorseRarity's 0..7
 		{ "HorseCardBase", "CardRealTextures_", 9 },	// a frame an item rarity, C..SLE+ as MixPanelPrefab names them
 		{ "MixHorse", "mixHorseCard", 3 },	// the helper cards A, B and C (ITEM_HORSE_1..3)
+		{ "MixHorse", "AudioPackMixHorse", 7 },	// a sound an AudioPackMixHorseSE, gold card to laser
+		{ "HorseCardBase", "CardRetireTextures_", 8 },	// a retired horse's frame a rarity (the stalking's item horses)
 		{ "CategoryIconHolderSimple", "categoryIcons_", typeof(CategoryIconHolderSimple.CategoryIcon) },
 		{ "InformationAbilityBar", "UIAutoSprite", 7 },	// six ability bars after a first that is no bar (its set)
 		{ "CategoryIconHolder", "categoryIcons_", typeof(CategoryIconHolder.CategoryIcon) },
@@ -327,6 +329,7 @@ public static class Program
 		}
 		Placeholder.sValues["RaceSEAudioManager.m_is_se"] = true;	// the race's SE prefab queues its sounds (an SE plays again while it sounds)
 		Placeholder.sValues["RaceModeCtrl.ResultListEntryPrefab"] = Placeholder.Asset("result");	// the result list's row (a row finds the first as "result(Clone)")
+		Placeholder.sValues["UITextField.maxLength"] = (int)DOCMParam.NAME_LENGTH.NAME_LEN;	// a name field's length (CustomTextField keeps no character past it)
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
 		Placeholder.sClips["horse123_"] = Motions(typeof(HorseMove.HORSE_MOTION_ID), (int)HorseMove.HORSE_MOTION_ID.HID_MAX);
