@@ -337,6 +337,8 @@ public class Scene_Box : CategoryIconHolder
 						yield return(0);
 				}
 				UIManager.instance.UnlockInput();
+				// 受け取ったものを一つずつ見せる
+				new GameObject("SeqGetPresents").AddComponent<SeqGetPresents>().start(result);
 				scrollList_.ScrollListTo(scrollList_.ScrollPosition);
 
 				// SRAが増えているかもしれないので取得しなおす。

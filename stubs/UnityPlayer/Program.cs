@@ -391,6 +391,19 @@ public static class Program
 				if (scene is Scene_Gatcha) {
 					GatchaEffect((Scene_Gatcha)scene);
 				}
+				if (scene is Scene_InfoFriend) {
+					// the friends screen's tabs, one a Panel before None, each bringing in its panel of the panel manager
+					Scene_InfoFriend friends = (Scene_InfoFriend)scene;
+					friends.panelManager_ = Placeholder.Child(go, "panelManager_").AddComponent<UIPanelManager>();
+					friends.panelTabs_ = new UIPanelTab[(int)Scene_InfoFriend.Panel.None];
+					for (int t = 0; t < friends.panelTabs_.Length; t++) {
+						UIPanelTab tab = Placeholder.Child(go, "panelTabs_" + t).AddComponent<UIPanelTab>();
+						tab.panelManager = friends.panelManager_;
+						tab.panel = Placeholder.Child(friends.panelManager_.gameObject, ((Scene_InfoFriend.Panel)t).ToString()).AddComponent<UIPanel>();
+						tab.panel.index = t;
+						friends.panelTabs_[t] = tab;
+					}
+				}
 				if (scene is Scene_CommonMenu) {
 					// the menu's movable parts, one object per Mover as the scene holds them
 					string[] movers = Enum.GetNames(typeof(Scene_CommonMenu).GetNestedType("Mover", System.Reflection.BindingFlags.NonPublic));
