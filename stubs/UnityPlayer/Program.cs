@@ -63,6 +63,8 @@ public static class Program
 		{ "Main", "MainMenu/MainCameraPrefab", typeof(MainMenuCamera) },
 		{ "Main", "MapManagerPrefab", typeof(MapManagerScript) },
 		{ "Main", "MainMenu/MoveFacilityUIPrefab", typeof(UnitActionPanelScript) },
+		{ "Friend", "Main Camera", typeof(Camera) },
+		{ "Friend", "MapManagerPrefab", typeof(MapManagerScript) },	// the friend's farm, built on the map as the main menu's
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
 		{ "DataMatch", "DataMatch/infoHorse_", typeof(inforHorse) },
 		{ "DataMatch", "DataMatch/infoHorse_/aptitude_", typeof(InformationAbilityBar) },
@@ -327,6 +329,7 @@ public static class Program
 		}
 		Placeholder.sValues["RaceSEAudioManager.m_is_se"] = true;	// the race's SE prefab queues its sounds (an SE plays again while it sounds)
 		Placeholder.sValues["RaceModeCtrl.ResultListEntryPrefab"] = Placeholder.Asset("result");	// the result list's row (a row finds the first as "result(Clone)")
+		Placeholder.sValues["UITextField.maxLength"] = 64;	// a text field's prefab holds its length limit (CustomTextField's check takes none past it)
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
 		Placeholder.sClips["horse123_"] = Motions(typeof(HorseMove.HORSE_MOTION_ID), (int)HorseMove.HORSE_MOTION_ID.HID_MAX);
