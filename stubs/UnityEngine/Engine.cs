@@ -91,6 +91,7 @@ namespace UnityEngine
 			sCoroutines.Clear();
 			sInvokes.Clear();
 			sDestroys.Clear();
+			sLeaving.Clear();
 			Resources.Reset();
 		}
 
@@ -189,7 +190,7 @@ namespace UnityEngine
 		internal static void Refresh(Component c)
 		{
 			GameObject go = c.mGameObject;
-			if (sDefer > 0 || c.mDestroyed || go.mScene < 0 || c is Transform) {
+			if (sDefer > 0 || c.mDestroyed || sLeaving.Contains(c) || go.mScene < 0 || c is Transform) {
 				return;
 			}
 			bool active = go.activeInHierarchy;
@@ -229,15 +230,15 @@ namespace UnityEngine
 			GameObject go = obj as GameObject;
 			Component comp = obj as Component;
 			if (go != null) {
+				// as in Unity, each script's OnDestroy still finds the other components of the tree
 				foreach (GameObject g in go.transform.Subtree()) {
-					// the scripts first: in their OnDestroy the object's engine parts (its camera…) are still there
 					foreach (Component c in g.mComponents.ToArray()) {
-						if (c.GetType().Assembly != typeof(Object).Assembly) {
-							DestroyComponent(c);
-						}
+						DestroyComponent(c, false);
 					}
+				}
+				foreach (GameObject g in go.transform.Subtree()) {
 					foreach (Component c in g.mComponents.ToArray()) {
-						DestroyComponent(c);
+						DestroyComponent(c, true);
 					}
 					g.mDestroyed = true;
 					sObjects.Remove(g);
@@ -257,25 +258,34 @@ namespace UnityEngine
 					Debug.LogError("Can't destroy Transform component of '" + comp.name + "'.");
 					return;
 				}
-				DestroyComponent(comp);
+				DestroyComponent(comp, true);
 				comp.mGameObject.mComponents.Remove(comp);
 			} else {
 				obj.mDestroyed = true;
 			}
 		}
 
-		static void DestroyComponent(Component c)
+		// OnDisable and OnDestroy once (the component is then leaving); with gone, the component is gone too.
+		static readonly HashSet<Component> sLeaving = new HashSet<Component>();
+
+		static void DestroyComponent(Component c, bool gone)
 		{
 			if (c.mDestroyed) {
 				return;
 			}
-			if (c.mEnabledCalled) {
-				c.mEnabledCalled = false;
-				Send(c, OnDisable, null);
+			if (sLeaving.Add(c)) {
+				if (c.mEnabledCalled) {
+					c.mEnabledCalled = false;
+					Send(c, OnDisable, null);
+				}
+				if (c.mAwoken) {
+					Send(c, OnDestroy, null);
+				}
 			}
-			if (c.mAwoken) {
-				Send(c, OnDestroy, null);
+			if (!gone) {
+				return;
 			}
+			sLeaving.Remove(c);
 			c.mDestroyed = true;
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null) {

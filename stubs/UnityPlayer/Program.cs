@@ -63,6 +63,13 @@ public static class Program
 		{ "Main", "MainMenu/MainCameraPrefab", typeof(MainMenuCamera) },
 		{ "Main", "MapManagerPrefab", typeof(MapManagerScript) },
 		{ "Main", "MainMenu/MoveFacilityUIPrefab", typeof(UnitActionPanelScript) },
+		{ "Communication", "Communication/horse_high_Prefab", typeof(HiHorseTexAcce) },	// the horse that CommSceneScript colours
+		{ "Communication", "Communication", typeof(AudioSource) },	// its five sounds: the last two its sound effects (audioSources[3], [4])
+		{ "Communication", "Communication", typeof(AudioSource) },
+		{ "Communication", "Communication", typeof(AudioSource) },
+		{ "Communication", "Communication", typeof(AudioSource) },
+		{ "Communication", "Communication", typeof(AudioSource) },
+		{ "Communication", "Main Camera", typeof(Camera) },
 		{ "Friend", "Main Camera", typeof(Camera) },
 		{ "Friend", "MapManagerPrefab", typeof(MapManagerScript) },	// the friend's farm, built on the map as the main menu's
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
@@ -171,6 +178,8 @@ public static class Program
 		{ "ClubMain", "members_", 8 },	// a club's 8 members (ClubData.mMember)
 		{ "ClubChangeLeader", "members_", 8 },
 		{ "Scene_InfoFriend", "scrolls_", 5 },	// one a panel, Panel.None aside
+		{ "CommCamScript", "mTgtTransform", 4 },	// a target a camera position (camID 0..3)
+		{ "CommSceneScript", "audioSE_", 2 },	// its two sound effects
 		{ "PlayDataBase", "ownerRankPrefabs_", DOCMParam.MaxOwnerRank + 1 },	// one a rank, 0 to MaxOwnerRank
 		{ "Scene_Item", "panelScrolls_", 10 },	// a panel a depot category (its title tables)
 		{ "Scene_Item", "menuItems_", 10 },
