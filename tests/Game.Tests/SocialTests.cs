@@ -429,6 +429,8 @@ public class SocialTests
 			confirm.OnClickButton1();
 			Assert.True(GameRun.RunUntil(() => entries[0].isReceived() && entries[1].isReceived()), "received");
 			Assert.Equal("0", scene.num_.Text);
+			// what came is shown, one dialog a present
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ItemGetDialog>() != null), "shown");
 		}
 	}
 
