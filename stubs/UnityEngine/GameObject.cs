@@ -186,10 +186,14 @@ namespace UnityEngine
 			if (c != null) {
 				return c;
 			}
-			foreach (Transform child in mTransform.mChildren) {
-				c = child.gameObject.GetComponentInChildren(type);
-				if (c != null) {
-					return c;
+			// below, only what the objects hold: a blank child answers no search with a blank of its own
+			foreach (GameObject g in mTransform.Subtree()) {
+				if (g != this && g.activeInHierarchy) {
+					foreach (Component held in g.mComponents) {
+						if (!held.mDestroyed && type.IsInstanceOfType(held)) {
+							return held;
+						}
+					}
 				}
 			}
 			return null;
