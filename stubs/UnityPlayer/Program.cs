@@ -63,6 +63,15 @@ public static class Program
 		{ "Main", "MainMenu/MainCameraPrefab", typeof(MainMenuCamera) },
 		{ "Main", "MapManagerPrefab", typeof(MapManagerScript) },
 		{ "Main", "MainMenu/MoveFacilityUIPrefab", typeof(UnitActionPanelScript) },
+		{ "Communication", "Communication/horse_high_Prefab", typeof(HiHorseTexAcce) },	// the horse that CommSceneScript colours
+		{ "Communication", "Communication", typeof(AudioSource) },	// its five sounds: the last two its sound effects (audioSources[3], [4])
+		{ "Communication", "Communication", typeof(AudioSource) },
+		{ "Communication", "Communication", typeof(AudioSource) },
+		{ "Communication", "Communication", typeof(AudioSource) },
+		{ "Communication", "Communication", typeof(AudioSource) },
+		{ "Communication", "Main Camera", typeof(Camera) },
+		{ "Friend", "Main Camera", typeof(Camera) },
+		{ "Friend", "MapManagerPrefab", typeof(MapManagerScript) },	// the friend's farm, built on the map as the main menu's
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
 		{ "DataMatch", "DataMatch/infoHorse_", typeof(inforHorse) },
 		{ "DataMatch", "DataMatch/infoHorse_/aptitude_", typeof(InformationAbilityBar) },
@@ -171,6 +180,8 @@ public static class Program
 		{ "ClubMain", "members_", 8 },	// a club's 8 members (ClubData.mMember)
 		{ "ClubChangeLeader", "members_", 8 },
 		{ "Scene_InfoFriend", "scrolls_", 5 },	// one a panel, Panel.None aside
+		{ "CommCamScript", "mTgtTransform", 4 },	// a target a camera position (camID 0..3)
+		{ "CommSceneScript", "audioSE_", 2 },	// its two sound effects
 		{ "PlayDataBase", "ownerRankPrefabs_", DOCMParam.MaxOwnerRank + 1 },	// one a rank, 0 to MaxOwnerRank
 		{ "Scene_Item", "panelScrolls_", 10 },	// a panel a depot category (its title tables)
 		{ "Scene_Item", "menuItems_", 10 },
@@ -329,7 +340,7 @@ public static class Program
 		}
 		Placeholder.sValues["RaceSEAudioManager.m_is_se"] = true;	// the race's SE prefab queues its sounds (an SE plays again while it sounds)
 		Placeholder.sValues["RaceModeCtrl.ResultListEntryPrefab"] = Placeholder.Asset("result");	// the result list's row (a row finds the first as "result(Clone)")
-		Placeholder.sValues["UITextField.maxLength"] = (int)DOCMParam.NAME_LENGTH.NAME_LEN;	// a name field's length (CustomTextField keeps no character past it)
+		Placeholder.sValues["UITextField.maxLength"] = 64;	// a text field's prefab holds its length limit (CustomTextField's check takes none past it)
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
 		Placeholder.sClips["horse123_"] = Motions(typeof(HorseMove.HORSE_MOTION_ID), (int)HorseMove.HORSE_MOTION_ID.HID_MAX);
@@ -393,6 +404,19 @@ public static class Program
 				}
 				if (scene is Scene_Gatcha) {
 					GatchaEffect((Scene_Gatcha)scene);
+				}
+				if (scene is Scene_InfoFriend) {
+					// the friends screen's tabs, one a Panel before None, each bringing in its panel of the panel manager
+					Scene_InfoFriend friends = (Scene_InfoFriend)scene;
+					friends.panelManager_ = Placeholder.Child(go, "panelManager_").AddComponent<UIPanelManager>();
+					friends.panelTabs_ = new UIPanelTab[(int)Scene_InfoFriend.Panel.None];
+					for (int t = 0; t < friends.panelTabs_.Length; t++) {
+						UIPanelTab tab = Placeholder.Child(go, "panelTabs_" + t).AddComponent<UIPanelTab>();
+						tab.panelManager = friends.panelManager_;
+						tab.panel = Placeholder.Child(friends.panelManager_.gameObject, ((Scene_InfoFriend.Panel)t).ToString()).AddComponent<UIPanel>();
+						tab.panel.index = t;
+						friends.panelTabs_[t] = tab;
+					}
 				}
 				if (scene is Scene_CommonMenu) {
 					// the menu's movable parts, one object per Mover as the scene holds them
