@@ -9,6 +9,7 @@ namespace UnityEngine
 		internal bool mAwoken;
 		internal bool mEnabledCalled;
 		internal bool mStarted;
+		internal bool mLeft;	// OnDestroy sent
 
 		public GameObject gameObject {
 			get { return mGameObject; }

@@ -228,7 +228,14 @@ namespace UnityEngine
 			GameObject go = obj as GameObject;
 			Component comp = obj as Component;
 			if (go != null) {
-				foreach (GameObject g in go.transform.Subtree()) {
+				List<GameObject> tree = new List<GameObject>(go.transform.Subtree());
+				// as in Unity, each script hears OnDisable and OnDestroy while the objects' other components still stand
+				foreach (GameObject g in tree) {
+					foreach (Component c in g.mComponents.ToArray()) {
+						Leave(c);
+					}
+				}
+				foreach (GameObject g in tree) {
 					foreach (Component c in g.mComponents.ToArray()) {
 						DestroyComponent(c);
 					}
@@ -257,7 +264,7 @@ namespace UnityEngine
 			}
 		}
 
-		static void DestroyComponent(Component c)
+		static void Leave(Component c)
 		{
 			if (c.mDestroyed) {
 				return;
@@ -266,9 +273,18 @@ namespace UnityEngine
 				c.mEnabledCalled = false;
 				Send(c, OnDisable, null);
 			}
-			if (c.mAwoken) {
+			if (c.mAwoken && !c.mLeft) {
+				c.mLeft = true;
 				Send(c, OnDestroy, null);
 			}
+		}
+
+		static void DestroyComponent(Component c)
+		{
+			if (c.mDestroyed) {
+				return;
+			}
+			Leave(c);
 			c.mDestroyed = true;
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null) {

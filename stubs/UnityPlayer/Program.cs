@@ -327,6 +327,8 @@ public static class Program
 		}
 		Placeholder.sValues["RaceSEAudioManager.m_is_se"] = true;	// the race's SE prefab queues its sounds (an SE plays again while it sounds)
 		Placeholder.sValues["RaceModeCtrl.ResultListEntryPrefab"] = Placeholder.Asset("result");	// the result list's row (a row finds the first as "result(Clone)")
+		// the flashing texts' red (FlashingSprite), up from the dark red that it rests at and back, in a second
+		Placeholder.sValues["FlashingSprite.curve_"] = new AnimationCurve(new Keyframe(0f, 0.3294118f, 0f, 0f), new Keyframe(0.5f, 1f, 0f, 0f), new Keyframe(1f, 0.3294118f, 0f, 0f));
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
 		Placeholder.sClips["horse123_"] = Motions(typeof(HorseMove.HORSE_MOTION_ID), (int)HorseMove.HORSE_MOTION_ID.HID_MAX);
