@@ -4,5 +4,10 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh;
+
+		// The mesh's box, scaled and moved with its object (turning left out).
+		public override Bounds bounds {
+			get { return sharedMesh == null ? base.bounds : new Bounds(transform.TransformPoint(sharedMesh.bounds.center), Vector3.Scale(sharedMesh.bounds.size, transform.lossyScale)); }
+		}
 	}
 }

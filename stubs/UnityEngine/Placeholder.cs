@@ -29,9 +29,9 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, string[]> sClips = new Dictionary<string, string[]>();
 
 		// The values that a prefab's script holds in a field, by "Class.field" (the player fills it as the prefabs
-		// hold them); any other field keeps its initializer's value.
+		// hold them; a Func<GameObject, object> gives the value for the script's object); any other field keeps its
+		// initializer's value.
 		internal static readonly Dictionary<string, object> sValues = new Dictionary<string, object>();
-
 		// A blank object standing for an asset (a prefab): outside the world until instantiated.
 		internal static GameObject Asset(string name)
 		{
@@ -171,7 +171,8 @@ namespace UnityEngine
 					}
 					object given;
 					if (sValues.TryGetValue(target.GetType().Name + "." + f.Name, out given)) {
-						f.SetValue(target, given);
+						Func<GameObject, object> of = given as Func<GameObject, object>;
+						f.SetValue(target, of != null ? of(owner) : given);
 						continue;
 					}
 					object old = f.GetValue(target);

@@ -138,6 +138,14 @@ public static class Program
 		{ "Scene_RaceMain", "RaceCameraCorePrefab", typeof(Camera) },	// the race's scene: its GUI, boards and cameras that RaceModeCtrl and its parts find by path
 	};
 
+	// The action of a facility's tap panel (its right button), by the facility's type, as its prefab holds it.
+	static readonly Dictionary<_NetTask.OBJECT_TYPE, FacilityUI.UNIT_ACTION_TYPE> sFacilityActions = new Dictionary<_NetTask.OBJECT_TYPE, FacilityUI.UNIT_ACTION_TYPE> {
+		{ _NetTask.OBJECT_TYPE.TRAIN_POOL, FacilityUI.UNIT_ACTION_TYPE.UAT_GRADEUP },
+		{ _NetTask.OBJECT_TYPE.BUILD_EXTRA_FAC, FacilityUI.UNIT_ACTION_TYPE.UAT_GRADEUP },
+		{ _NetTask.OBJECT_TYPE.SCHOOL_OF_STILLATWHITE, FacilityUI.UNIT_ACTION_TYPE.UAT_RACE_LINEUP },	// a horse dropped on it goes racing; its button shows the race line-up
+		{ (_NetTask.OBJECT_TYPE)120, FacilityUI.UNIT_ACTION_TYPE.UAT_DATACENTER },	// the example's data center (its table row's category)
+	};
+
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
 	// length. Each slot gets a blank placeholder. A row whose field is a type name gives a prefab's script that
 	// many children with a component of that type (what GetComponentsInChildren finds).
@@ -328,7 +336,25 @@ public static class Program
 		Placeholder.sValues["RaceSEAudioManager.m_is_se"] = true;	// the race's SE prefab queues its sounds (an SE plays again while it sounds)
 		Placeholder.sValues["RaceModeCtrl.ResultListEntryPrefab"] = Placeholder.Asset("result");	// the result list's row (a row finds the first as "result(Clone)")
 		// the flashing texts' red (FlashingSprite), up from the dark red that it rests at and back, in a second
+		Placeholder.sValues["Flashing.curve_"] = new AnimationCurve(new Keyframe(0f, 1f, 0f, 0f), new Keyframe(0.5f, 0.3f, 0f, 0f), new Keyframe(1f, 1f, 0f, 0f));	// a flashing button's alpha, down and back in a second
 		Placeholder.sValues["FlashingSprite.curve_"] = new AnimationCurve(new Keyframe(0f, 0.3294118f, 0f, 0f), new Keyframe(0.5f, 1f, 0f, 0f), new Keyframe(1f, 0.3294118f, 0f, 0f));
+		// a facility's button is its prefab's root, beside its collider; its tap panel holds the facility's action
+		Placeholder.sValues["FacilityUI.mButton"] = (Func<GameObject, object>)(facility => facility.GetComponent<UIStateToggleBtn>());
+		Placeholder.sValues["FacilityUI.mActionPanel"] = (Func<GameObject, object>)TapPanel;
+		// its grades' collision: a block of one unit (its mesh named by its size in blocks, as the map reads it)
+		Placeholder.sValues["FacilityUI.mfacilityLevelList"] = (Func<GameObject, object>)(facility => {
+			FacilityPrefabLevelList[] grades = new FacilityPrefabLevelList[Enum.GetNames(typeof(MapManagerScript.BuildLevelType)).Length];
+			for (int g = 0; g < grades.Length; g++) {
+				grades[g] = new FacilityPrefabLevelList { collision = new Mesh { name = "block_1x1", bounds = new Bounds(Vector3.zero, Vector3.one) } };
+			}
+			return grades;
+		});
+		// the grade-up panel's prefab holds its script, whose OK and cancel buttons call it
+		Placeholder.sValues["MapManagerScript.mUnitGradeUpPanelObj"] = Prefab("mUnitGradeUpPanelObj", typeof(MapUnitGradeUpPanelScript));
+		Placeholder.sValues["MapUnitGradeUpPanelScript.ok_"] = Button("ok_", typeof(MapUnitGradeUpPanelScript), "isOKButton");
+		Placeholder.sValues["MapUnitGradeUpPanelScript.cancel_"] = Button("cancel_", typeof(MapUnitGradeUpPanelScript), "isCANCELButton");
+		Placeholder.sValues["FacilityUI.mActionPanelObj"] = null;	// its tap panel, made when it is tapped
+		Placeholder.sValues["MapManagerScript.FriendPanelObject"] = null;	// the owner's map: a facility's own tap panel, not a friend's
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
 		Placeholder.sClips["horse123_"] = Motions(typeof(HorseMove.HORSE_MOTION_ID), (int)HorseMove.HORSE_MOTION_ID.HID_MAX);
@@ -362,6 +388,14 @@ public static class Program
 				SceneObjects(level, roots);
 				if (script == null) {
 					return;
+				}
+				if (level == "Main") {
+					// the main menu's camera looks down on the map, orthographic, the example's facilities in view
+					Camera camera = go.transform.Find("MainCameraPrefab").GetComponent<Camera>();
+					camera.orthographic = true;
+					camera.orthographicSize = 30f;
+					camera.transform.position = new Vector3(16f, 50f, -10f);
+					camera.transform.eulerAngles = new Vector3(90f, 0f, 0f);
 				}
 				Component scene = go.AddComponent(script);
 				if (scene is Scene_Boot) {
@@ -435,6 +469,44 @@ public static class Program
 			typeof(AnimNode).GetField("m_id", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(anim, int.Parse(n[2]));
 		}
 		scene.seqGatchaPrefab_ = seq;
+	}
+
+	// The tap panel of a facility's prefab (the map's trainPrefabs_ slot of its type): its script with the
+	// facility's action (sFacilityActions; none for the others), its left and right buttons calling it.
+	static object TapPanel(GameObject facility)
+	{
+		GameObject panel = Placeholder.Asset("mActionPanel");
+		UnitTapPanelScript script = (UnitTapPanelScript)Placeholder.Blank(panel, typeof(UnitTapPanelScript));
+		string slot = facility.name.Replace("(Clone)", "").Substring("trainPrefabs_".Length);
+		FacilityUI.UNIT_ACTION_TYPE action;
+		if (!sFacilityActions.TryGetValue((_NetTask.OBJECT_TYPE)(int.Parse(slot) + _NetTask.OBJECT_TYPE.TRAIN_CORN + 1), out action)) {
+			action = FacilityUI.UNIT_ACTION_TYPE.UAT_NO_ACTION;
+		}
+		script.mActionType = action;
+		Button("buttonL", typeof(UnitTapPanelScript), "tapLeft")(panel);
+		Button("buttonR", typeof(UnitTapPanelScript), "tapRight")(panel);
+		return panel;
+	}
+
+	// A prefab (a field's value) that holds the script.
+	static Func<GameObject, object> Prefab(string name, Type script)
+	{
+		return owner => {
+			GameObject prefab = Placeholder.Asset(name);
+			Placeholder.Blank(prefab, script);
+			return prefab;
+		};
+	}
+
+	// A button of a prefab (a field's value, or a child that it holds) that calls the method of the prefab's script.
+	static Func<GameObject, object> Button(string name, Type script, string method)
+	{
+		return owner => {
+			UIButton button = Placeholder.Child(owner, name).AddComponent<UIButton>();
+			button.scriptWithMethodToInvoke = (MonoBehaviour)owner.GetComponent(script);
+			button.methodToInvoke = method;
+			return button;
+		};
 	}
 
 	// Makes the objects of the scene that scripts find by path (sSceneObjects' rows of the level) beside its roots.

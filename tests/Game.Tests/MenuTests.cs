@@ -236,13 +236,13 @@ public class MenuTests : IDisposable
 		}
 	}
 
-	// The menu panel's move button starts the facilities' mover; a touch on the map picks the facility there
-	// (the stand-in's camera, not placed as the scene places it, sees every touch at cell 1,0: the facility at
-	// 0,1 covers it), a second sets it down; then the decide button.
+	// The menu panel's move button starts the facilities' mover; a touch on the map where the facility is drawn
+	// picks it, a second there sets it down; then the decide button.
 	static void MoveFacilityOne(GameRun run, Func<PacketBase, PacketBase, bool> answer)
 	{
 		GiveFacilities(run, answer, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 1), Facility(2, OBJECT_TYPE.TRAIN_DIRT_S, 20, 20));
-		ToFacility(run, 1);
+		Vector3 at = ToFacility(run, 1).transform.position;
+		Input.sMousePosition = Camera.main.WorldToScreenPoint(at);
 		CommonMenuPanel panel = OpenMenuPanel(Scene_CommonMenu.find());
 		GameRun.Tap(panel.buttonMove_);
 		MapUnitReplaceScript mover = null;

@@ -93,14 +93,20 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject, IEZDrag
 		if (!TakesInput) {
 			return false;
 		}
-		POINTER_INFO ptr = new POINTER_INFO();
-		ptr.ray = new Ray(transform.position - Vector3.forward, Vector3.forward);
-		ptr.prevRay = ptr.ray;
-		ptr.evt = POINTER_INFO.INPUT_EVENT.PRESS;
-		OnInput(ref ptr);
-		ptr.evt = POINTER_INFO.INPUT_EVENT.TAP;
-		OnInput(ref ptr);
+		Ray ray = new Ray(transform.position - Vector3.forward, Vector3.forward);
+		Pointer(POINTER_INFO.INPUT_EVENT.PRESS, ray);
+		Pointer(POINTER_INFO.INPUT_EVENT.TAP, ray);
 		return true;
+	}
+
+	// A pointer's event on the control, along the pointer's ray (the UI manager's touches come here too).
+	internal void Pointer(POINTER_INFO.INPUT_EVENT evt, Ray ray)
+	{
+		POINTER_INFO ptr = new POINTER_INFO();
+		ptr.ray = ray;
+		ptr.prevRay = ray;
+		ptr.evt = evt;
+		OnInput(ref ptr);
 	}
 
 	protected void OnInput(ref POINTER_INFO ptr)

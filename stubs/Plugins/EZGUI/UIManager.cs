@@ -51,6 +51,49 @@ public class UIManager : MonoBehaviour
 		}
 	}
 
+	// A touch goes, as EZ GUI's input does, through the UI cameras in turn (each reaching its mask's layers) to the
+	// control whose collider the ray through the touch strikes first: PRESS when the finger comes down, TAP when it
+	// lifts on the same control. Nothing while the input is locked.
+	AutoSpriteControlBase mPressed;
+
+	void Update()
+	{
+		if (Input.touchCount == 0 || mLocked) {
+			return;
+		}
+		Touch touch = Input.GetTouch(0);
+		Ray ray;
+		AutoSpriteControlBase control = Struck(touch.position, out ray);
+		if (touch.phase == TouchPhase.Began) {
+			mPressed = control;
+			if (control != null) {
+				control.Pointer(POINTER_INFO.INPUT_EVENT.PRESS, ray);
+			}
+		} else if (touch.phase == TouchPhase.Ended) {
+			if (control != null && control == mPressed) {
+				control.Pointer(POINTER_INFO.INPUT_EVENT.TAP, ray);
+			}
+			mPressed = null;
+		}
+	}
+
+	AutoSpriteControlBase Struck(Vector2 position, out Ray ray)
+	{
+		ray = new Ray();
+		foreach (EZCameraSettings settings in uiCameras) {
+			RaycastHit hit;
+			if (settings == null || settings.camera == null || !settings.camera.gameObject.activeInHierarchy) {
+				continue;
+			}
+			ray = settings.camera.ScreenPointToRay(position);
+			if (Physics.Raycast(ray, out hit, settings.camera.farClipPlane, settings.mask)) {
+				AutoSpriteControlBase control = hit.collider.GetComponent<AutoSpriteControlBase>();
+				return control != null && control.controlIsEnabled ? control : null;
+			}
+		}
+		return null;
+	}
+
 	public void LockInput()
 	{
 		mLocked = true;
