@@ -62,6 +62,8 @@ public static class Program
 		{ "Main", "MainMenu/MainCameraPrefab", typeof(Camera) },
 		{ "Main", "MainMenu/MainCameraPrefab", typeof(MainMenuCamera) },
 		{ "Main", "MapManagerPrefab", typeof(MapManagerScript) },
+		{ "Main", "MapManagerPrefab/MapCollision", typeof(UIStateToggleBtn) },	// the map's collision, under its facilities (up over them while a cell is picked)
+		{ "Main", "MapManagerPrefab/MapCollision", typeof(BoxCollider) },
 		{ "Main", "MainMenu/MoveFacilityUIPrefab", typeof(UnitActionPanelScript) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
 		{ "DataMatch", "DataMatch/infoHorse_", typeof(inforHorse) },
@@ -353,6 +355,10 @@ public static class Program
 		Placeholder.sValues["MapManagerScript.mUnitGradeUpPanelObj"] = Prefab("mUnitGradeUpPanelObj", typeof(MapUnitGradeUpPanelScript));
 		Placeholder.sValues["MapUnitGradeUpPanelScript.ok_"] = Button("ok_", typeof(MapUnitGradeUpPanelScript), "isOKButton");
 		Placeholder.sValues["MapUnitGradeUpPanelScript.cancel_"] = Button("cancel_", typeof(MapUnitGradeUpPanelScript), "isCANCELButton");
+		// the land buyer's prefab (the depot's deed of land) holds its script, whose OK and cancel buttons call it
+		Placeholder.sValues["Scene_Item.mapFieldBuyPrefab_"] = Prefab("mapFieldBuyPrefab_", typeof(MapFieldBuyScript));
+		Placeholder.sValues["MapFieldBuyScript.mPanelOkButton"] = (Func<GameObject, object>)(buyer => ((UIButton)Button("mPanelOkButton", typeof(MapFieldBuyScript), "isOKButton")(buyer)).gameObject);
+		Placeholder.sValues["MapFieldBuyScript.mPanelCancelButton"] = (Func<GameObject, object>)(buyer => ((UIButton)Button("mPanelCancelButton", typeof(MapFieldBuyScript), "isCANCELButton")(buyer)).gameObject);
 		Placeholder.sValues["FacilityUI.mActionPanelObj"] = null;	// its tap panel, made when it is tapped
 		Placeholder.sValues["MapManagerScript.FriendPanelObject"] = null;	// the owner's map: a facility's own tap panel, not a friend's
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
@@ -396,6 +402,7 @@ public static class Program
 					camera.orthographicSize = 30f;
 					camera.transform.position = new Vector3(16f, 50f, -10f);
 					camera.transform.eulerAngles = new Vector3(90f, 0f, 0f);
+					roots.Find(r => r.name == "MapManagerPrefab").Find("MapCollision").GetComponent<BoxCollider>().size = new Vector3(400f, 0f, 400f);
 				}
 				Component scene = go.AddComponent(script);
 				if (scene is Scene_Boot) {
