@@ -343,11 +343,18 @@ public static class Program
 		// a facility's button is its prefab's root, beside its collider; its tap panel holds the facility's action
 		Placeholder.sValues["FacilityUI.mButton"] = (Func<GameObject, object>)(facility => facility.GetComponent<UIStateToggleBtn>());
 		Placeholder.sValues["FacilityUI.mActionPanel"] = (Func<GameObject, object>)TapPanel;
-		// its grades' collision: a block of one unit (its mesh named by its size in blocks, as the map reads it)
+		// its grades' collision: a block of one unit, three cells a side from the facility's corner cell (its mesh
+		// named by its size in blocks, as the map reads it)
 		Placeholder.sValues["FacilityUI.mfacilityLevelList"] = (Func<GameObject, object>)(facility => {
+			Mesh block = new Mesh { name = "block_1x1" };
+			block.vertices = new Vector3[] {
+				MapManagerScript.mMatrix.MultiplyPoint(new Vector3(-3f, 0f, 0f)), MapManagerScript.mMatrix.MultiplyPoint(new Vector3(0f, 1f, 0f)),
+				MapManagerScript.mMatrix.MultiplyPoint(new Vector3(-3f, 0f, 3f)), MapManagerScript.mMatrix.MultiplyPoint(new Vector3(0f, 0f, 3f)),
+			};
+			block.RecalculateBounds();
 			FacilityPrefabLevelList[] grades = new FacilityPrefabLevelList[Enum.GetNames(typeof(MapManagerScript.BuildLevelType)).Length];
 			for (int g = 0; g < grades.Length; g++) {
-				grades[g] = new FacilityPrefabLevelList { collision = new Mesh { name = "block_1x1", bounds = new Bounds(Vector3.zero, Vector3.one) } };
+				grades[g] = new FacilityPrefabLevelList { collision = block };
 			}
 			return grades;
 		});
@@ -616,7 +623,9 @@ public static class Program
 			if (Camera.main == null) {
 				return "no main camera";
 			}
-			Vector3 at = Camera.main.WorldToScreenPoint(touched.transform.position);
+			// a finger presses the middle of what is pressed there (its collider), else the object's place
+			Collider[] colliders = touched.GetComponents<Collider>();
+			Vector3 at = Camera.main.WorldToScreenPoint(colliders.Length > 0 ? colliders[0].bounds.center : touched.transform.position);
 			if (at.z < 0f) {
 				return "behind the camera";
 			}

@@ -38,17 +38,11 @@ public class MenuTests : IDisposable
 	static void GiveFacilities(GameRun run, Func<PacketBase, PacketBase, bool> answer, params FacilityData[] facilities)
 	{
 		Assert.True(GameRun.RunUntil(() => GameContext.Exists()), "context");
-		MemoryStream objects = new MemoryStream();
-		BinaryWriter w = new BinaryWriter(objects);
 		foreach (FacilityData f in facilities) {
 			for (int grade = 0; grade < 2; grade++) {
-				w.Write((uint)f.mType + (uint)grade);
-				w.Write((uint)ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY);
-				w.Write("Facility" + f.mType); w.Write("text"); w.Write("icon");
-				w.Write(0); w.Write(0); w.Write(0); w.Write(0);
+				ObjectRow((uint)f.mType + (uint)grade, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY);
 			}
 		}
-		GameContext.instance.mObjectParam.ObjectInfoInit(objects.ToArray());
 		run.Server.Answer = (req, rep) => {
 			GetUserDataRepPacket user = rep as GetUserDataRepPacket;
 			if (user != null) {
@@ -59,6 +53,18 @@ public class MenuTests : IDisposable
 			}
 			return answer == null || answer(req, rep);
 		};
+	}
+
+	// The object table's row of a type, in the table's format.
+	static void ObjectRow(uint type, ObjectParam.OBJECT_CATEGORY category)
+	{
+		MemoryStream objects = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(objects);
+		w.Write(type);
+		w.Write((uint)category);
+		w.Write("Facility" + type); w.Write("text"); w.Write("icon");
+		w.Write(0); w.Write(0); w.Write(0); w.Write(0);
+		GameContext.instance.mObjectParam.ObjectInfoInit(objects.ToArray());
 	}
 
 	static FacilityData Facility(uint id, OBJECT_TYPE type, int x, int y)
@@ -241,7 +247,7 @@ public class MenuTests : IDisposable
 	static void MoveFacilityOne(GameRun run, Func<PacketBase, PacketBase, bool> answer)
 	{
 		GiveFacilities(run, answer, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 1), Facility(2, OBJECT_TYPE.TRAIN_DIRT_S, 20, 20));
-		Vector3 at = ToFacility(run, 1).transform.position;
+		Vector3 at = ToFacility(run, 1).GetComponent<MeshCollider>().bounds.center;
 		Input.sMousePosition = Camera.main.WorldToScreenPoint(at);
 		CommonMenuPanel panel = OpenMenuPanel(Scene_CommonMenu.find());
 		GameRun.Tap(panel.buttonMove_);
@@ -315,6 +321,35 @@ public class MenuTests : IDisposable
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Item), 3), "items");
 			Assert.False(panel.gameObject.activeSelf);
 			Assert.True(GameRun.Loaded(GameContext.Scene.Main));
+		}
+	}
+
+	// Buying land: the depot's deed of land starts the land buyer (its prefab's MapFieldBuyScript); a touch on the map
+	// where the land for sale is drawn picks it, and the buyer's OK sends the land's removal.
+	[Fact]
+	public void DeedOfLandBuysTheLandTouched()
+	{
+		using (GameRun run = new GameRun()) {
+			RemoveFacilityReqPacket sent = null;
+			GiveFacilities(run, (req, rep) => {
+				sent = req as RemoveFacilityReqPacket ?? sent;
+				return true;
+			}, Facility(1, (OBJECT_TYPE)127, 1, 0));
+			ObjectRow(127, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_SELL_LAND);
+			Vector3 at = ToFacility(run, 1).GetComponent<MeshCollider>().bounds.center;
+			GameRun.Tap(OpenMenuPanel(Scene_CommonMenu.find()).buttonDepo_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_Item>() != null, 3), "depot");
+			Engine.Step(1f / 30f);
+			((MenuUserItemInterface)GameRun.Find<Scene_Item>()).useItem(new ObjectData { mObjectType = (ushort)OBJECT_TYPE.RACE_LAND, mNum = 1 });
+			MapFieldBuyScript buyer = null;
+			Assert.True(GameRun.RunUntil(() => (buyer = GameRun.Find<MapFieldBuyScript>()) != null, 2), "buyer");
+			// the buyer takes the touch and the OK once its panel has come in
+			Input.sMousePosition = Camera.main.WorldToScreenPoint(at);
+			UIStateToggleBtn map = MapManagerScript.getInstance().MapCollision.GetComponent<UIStateToggleBtn>();
+			Assert.True(GameRun.RunUntil(() => map.Tap() && buyer.mPanelOkButton.activeSelf, 5), "picked");
+			UIButton ok = buyer.mPanelOkButton.GetComponent<UIButton>();
+			Assert.True(GameRun.RunUntil(() => ok.Tap() && sent != null, 5), "sent");
+			Assert.Equal(1u, sent.mFacID);
 		}
 	}
 
