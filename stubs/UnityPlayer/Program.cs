@@ -15,7 +15,7 @@
  * Commands, one a line on stdin:
  *   tap <object path>   presses the control (button, toggle, text field) at that path, once the input takes it
  *   type <text>         types the text into the open on-screen keyboard and closes it
- *   touch <object path> touches the screen where the main camera draws that object (down one frame, up the next)
+ *   touch <object path> touches the screen where the main camera draws that object (its collider's middle; down one frame, up the next)
  *   answer <n>          answers the open system dialog with its button n (0 is the first)
  *   wait <seconds>      waits before taking the next command
  *   quit
