@@ -97,6 +97,7 @@ public static class Program
 		{ "PrivateMatch", "PrivateMatch", typeof(PhotonView) },
 		{ "CvCMatch", "CvCMatch", typeof(PhotonView) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementTop/PassPort", typeof(PassPort) },
+		{ "CommonMenu", "CommonMenu/ScreenPlacementRight/ButtonClub", typeof(UIButton) },	// the club button, where the club tutorial finds it (QuestMng.maskList)
 		{ "VsHorseEntry", "VsHorseEntry/scroll/Mover", typeof(Transform) },
 		{ "VsSelect", "VS_RaceSelect/FINALButton", typeof(UIButton) },	// under the root: a root UIButton would stand for each of the scene's buttons
 		{ "Stable", "Main Camera", typeof(Camera) },
@@ -406,6 +407,7 @@ public static class Program
 					mover.ok_.scriptWithMethodToInvoke = mover;
 					mover.ok_.methodToInvoke = "isOKButton";
 					((Scene_CommonMenu)scene).mapUnitReplacePrefab_ = replace;
+					((Scene_CommonMenu)scene).buttonClub_ = go.transform.Find("ScreenPlacementRight/ButtonClub").GetComponent<UIButton>();
 				}
 			});
 		}
