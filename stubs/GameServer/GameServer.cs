@@ -6,7 +6,7 @@
  * by the project's own packet classes: a success reply code, the IDs the request carried echoed
  * back, the server time, a new user ID for a new user (and that ID again when the user name logs
  * in), a new access token when the user data is fetched, and the achievements that each user has
- * claimed, kept and carried in each achievement reply's flags (the client takes its flags from it). A reply with a variable-length part
+ * claimed (from the flags that the data file gives the user), kept and carried in each achievement reply's flags (the client takes its flags from it). A reply with a variable-length part
  * gets the part the client reads for its lists: the lists that the reply holds, each element as its
  * class writes it, and zero bytes for the client's reads of empty ones. No game rules. Each request
  * ID and reply ID is logged. Answer, when set, sees each reply before it goes: it may change what the
@@ -274,7 +274,15 @@ public class GameServer
 			lock (mAchievements) {
 				int[] flags;
 				if (!mAchievements.TryGetValue(claim.mUserID, out flags)) {
-					mAchievements[claim.mUserID] = flags = new int[achieved.mAchievementFlag.Length];
+					// a user's flags start as the data file gives them in the user data
+					GetUserDataRepPacket user = new GetUserDataRepPacket();
+					JsonElement given;
+					if (mData.TryGetValue((int)PACKET_ID.PACKET_ID_GET_USER_DATA_REP, out given)) {
+						Set(user, given, "PACKET_ID_GET_USER_DATA_REP");
+					}
+					flags = new int[achieved.mAchievementFlag.Length];
+					Array.Copy(user.mUserData.mPlayData.mAchievementFlag, flags, Math.Min(flags.Length, user.mUserData.mPlayData.mAchievementFlag.Length));
+					mAchievements[claim.mUserID] = flags;
 				}
 				flags[(int)claim.mAchievementID / 32] |= 1 << ((int)claim.mAchievementID % 32);
 				achieved.mAchievementFlag = (int[])flags.Clone();

@@ -98,6 +98,8 @@ public static class Program
 		{ "CvCMatch", "CvCMatch", typeof(PhotonView) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementTop/PassPort", typeof(PassPort) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementRight/ButtonClub", typeof(UIButton) },	// the club button, where the club tutorial finds it (QuestMng.maskList)
+		{ "Achievement", "Achievement/m_ObjAchieveScene", typeof(DataCenterAchieve) },	// the achievements' and the daily missions' panels with their scripts
+		{ "Achievement", "Achievement/m_ObjDailyMissionScene", typeof(DailyMission) },
 		{ "VsHorseEntry", "VsHorseEntry/scroll/Mover", typeof(Transform) },
 		{ "VsSelect", "VS_RaceSelect/FINALButton", typeof(UIButton) },	// under the root: a root UIButton would stand for each of the scene's buttons
 		{ "Stable", "Main Camera", typeof(Camera) },
@@ -329,6 +331,7 @@ public static class Program
 		}
 		Placeholder.sValues["RaceSEAudioManager.m_is_se"] = true;	// the race's SE prefab queues its sounds (an SE plays again while it sounds)
 		Placeholder.sValues["RaceModeCtrl.ResultListEntryPrefab"] = Placeholder.Asset("result");	// the result list's row (a row finds the first as "result(Clone)")
+		Placeholder.sValues["DataCenterRaceRecord.parent_"] = null;	// the race list's scene holds no data center (it is loaded over one, or alone)
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
 		Placeholder.sClips["horse123_"] = Motions(typeof(HorseMove.HORSE_MOTION_ID), (int)HorseMove.HORSE_MOTION_ID.HID_MAX);
