@@ -236,6 +236,7 @@ public static class Program
 		{ "Scene_Gatcha", "panels_", typeof(Scene_Gatcha.MenuIndex) },
 		{ "Scene_Gatcha", "filterTabs_", 6 },	// all, then the five monthly tickets (filterLeagueGatcha's tabs 1..5)
 		{ "QUEST_TUTORIAL_100", "textures_", 9 },	// a picture a dialog, count 0 to 8 (createDialog)
+		{ "OwnerRankBonusNext", "rewardText_", 5 },	// the next rank's five rewards (mOwnerClassReward 8..12)
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
