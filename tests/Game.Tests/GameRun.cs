@@ -84,6 +84,9 @@ public sealed class GameRun : IDisposable
 		seq.password_.Text = pass;
 		Assert.True(seq.create_.Tap());
 		Assert.True(RunUntil(() => Loaded(GameContext.Scene.Main)), "main menu");
+		// the device has seen the club's tutorial and turned the AT video offer off: their dialogs would cover the jobs' own
+		GameStatic.setPrefBool(GameStatic.PrefKey.ClubTutorial, true);
+		GameStatic.setPrefBool(GameStatic.PrefKey.atmove, true);
 		return boot;
 	}
 
