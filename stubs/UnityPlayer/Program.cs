@@ -108,6 +108,9 @@ public static class Program
 		{ "PrivateMatch", "PrivateMatch", typeof(PhotonView) },
 		{ "CvCMatch", "CvCMatch", typeof(PhotonView) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementTop/PassPort", typeof(PassPort) },
+		{ "CommonMenu", "CommonMenu/ScreenPlacementRight/ButtonClub", typeof(UIButton) },	// the club button, where the club tutorial finds it (QuestMng.maskList)
+		{ "Achievement", "Achievement/m_ObjAchieveScene", typeof(DataCenterAchieve) },	// the achievements' and the daily missions' panels with their scripts
+		{ "Achievement", "Achievement/m_ObjDailyMissionScene", typeof(DailyMission) },
 		{ "VsHorseEntry", "VsHorseEntry/scroll/Mover", typeof(Transform) },
 		{ "VsSelect", "VS_RaceSelect/FINALButton", typeof(UIButton) },	// under the root: a root UIButton would stand for each of the scene's buttons
 		{ "Stable", "Main Camera", typeof(Camera) },
@@ -255,6 +258,8 @@ public static class Program
 		{ "Scene_Gatcha", "panelScrolls_", typeof(Scene_Gatcha.MenuIndex) },
 		{ "Scene_Gatcha", "panels_", typeof(Scene_Gatcha.MenuIndex) },
 		{ "Scene_Gatcha", "filterTabs_", 6 },	// all, then the five monthly tickets (filterLeagueGatcha's tabs 1..5)
+		{ "QUEST_TUTORIAL_100", "textures_", 9 },	// a picture a dialog, count 0 to 8 (createDialog)
+		{ "OwnerRankBonusNext", "rewardText_", 5 },	// the next rank's five rewards (mOwnerClassReward 8..12)
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
@@ -382,6 +387,7 @@ public static class Program
 		Placeholder.sValues["MapFieldBuyScript.mPanelCancelButton"] = (Func<GameObject, object>)(buyer => ((UIButton)Button("mPanelCancelButton", typeof(MapFieldBuyScript), "isCANCELButton")(buyer)).gameObject);
 		Placeholder.sValues["FacilityUI.mActionPanelObj"] = null;	// its tap panel, made when it is tapped
 		Placeholder.sValues["MapManagerScript.FriendPanelObject"] = null;	// the owner's map: a facility's own tap panel, not a friend's
+		Placeholder.sValues["DataCenterRaceRecord.parent_"] = null;	// the race list's scene holds no data center (it is loaded over one, or alone)
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
 		Placeholder.sClips["horse123_"] = Motions(typeof(HorseMove.HORSE_MOTION_ID), (int)HorseMove.HORSE_MOTION_ID.HID_MAX);
@@ -482,6 +488,7 @@ public static class Program
 					mover.ok_.scriptWithMethodToInvoke = mover;
 					mover.ok_.methodToInvoke = "isOKButton";
 					((Scene_CommonMenu)scene).mapUnitReplacePrefab_ = replace;
+					((Scene_CommonMenu)scene).buttonClub_ = go.transform.Find("ScreenPlacementRight/ButtonClub").GetComponent<UIButton>();
 				}
 			});
 		}
