@@ -6,7 +6,7 @@
  * by the project's own packet classes: a success reply code, the IDs the request carried echoed
  * back, the server time, a new user ID for a new user (and that ID again when the user name logs
  * in), a new access token when the user data is fetched, and the achievements that each user has
- * claimed, kept and carried in each achievement reply's flags (the client takes its flags from it). A reply with a variable-length part
+ * (those that the user data gives, then those claimed), kept and carried in each achievement reply's flags (the client takes its flags from it). A reply with a variable-length part
  * gets the part the client reads for its lists: the lists that the reply holds, each element as its
  * class writes it, and zero bytes for the client's reads of empty ones. No game rules. Each request
  * ID and reply ID is logged. Answer, when set, sees each reply before it goes: it may change what the
@@ -98,7 +98,8 @@ public class GameServer
 	/// <summary>
 	/// Sets the object's fields that the JSON object names. A list (an array with a ...Len field, or one
 	/// that the class leaves empty) takes the given elements, and its length field follows it unless the
-	/// object sets that too; a fixed-size array keeps its size and takes the given elements from its start.
+	/// object sets that too; a fixed-size array keeps its size and takes the given elements from its start (a byte
+	/// array also a base64 string).
 	/// </summary>
 	private static void Set(object target, JsonElement values, string path)
 	{
@@ -112,6 +113,12 @@ public class GameServer
 			}
 			if (!f.FieldType.IsArray) {
 				f.SetValue(target, Value(f.FieldType, f.GetValue(target), v.Value, path + "." + v.Name));
+				continue;
+			}
+			if (f.FieldType == typeof(byte[]) && v.Value.ValueKind == JsonValueKind.String) {
+				// a blob (a byte array) as base64, into the array from its start
+				byte[] blob = Convert.FromBase64String(v.Value.GetString());
+				Array.Copy(blob, (byte[])f.GetValue(target), Math.Min(blob.Length, ((byte[])f.GetValue(target)).Length));
 				continue;
 			}
 			if (v.Value.ValueKind != JsonValueKind.Array) {
@@ -289,6 +296,14 @@ public class GameServer
 		JsonElement data;
 		if (mData.TryGetValue(rep.mPacketID, out data)) {
 			Set(rep, data, ((PACKET_ID)rep.mPacketID).ToString());
+		}
+		if (login != null) {
+			// the user's achievements are those that the user data gives, then those claimed
+			lock (mAchievements) {
+				if (!mAchievements.ContainsKey(((GetUserDataReqPacket)req).mUserID)) {
+					mAchievements[((GetUserDataReqPacket)req).mUserID] = (int[])login.mUserData.mPlayData.mAchievementFlag.Clone();
+				}
+			}
 		}
 		return rep;
 	}
