@@ -14,6 +14,7 @@
  * When what is on screen changes it is printed: the active objects' texts and controls, by path.
  * Commands, one a line on stdin:
  *   tap <object path>   presses the control (button, toggle, text field) at that path, once the input takes it
+ *                       (a path ending in [n]: the n-th of the objects at that path, 0 the first)
  *   type <text>         types the text into the open on-screen keyboard and closes it
  *   touch <object path> touches the screen where the main camera draws that object (down one frame, up the next)
  *   answer <n>          answers the open system dialog with its button n (0 is the first)
@@ -413,7 +414,13 @@ public static class Program
 			SceneManager.Register(s[0], () => {
 				GameObject go = new GameObject(s[1]);
 				SceneObjects(s[0], new List<Transform> { go.transform });
-				go.AddComponent(typeof(GameContext).Assembly.GetType(s[2]));
+				Component script = go.AddComponent(typeof(GameContext).Assembly.GetType(s[2]));
+				if (script is RaceModeCtrl) {
+					// the race's GUI holds the stamina gauge's point, hidden with it until the race
+					GameObject gui = Placeholder.Child(go, "m_gui_obj");
+					((RaceModeCtrl)script).m_gui_obj = gui;
+					((RaceModeCtrl)script).m_race_gauge_point_act_comp = (raceGaugePointAction)Placeholder.Blank(Placeholder.Child(gui, "m_race_gauge_point_act_comp"), typeof(raceGaugePointAction));
+				}
 			});
 		}
 		SceneManager.LoadNow(FirstScene, LoadSceneMode.Single);
@@ -498,7 +505,7 @@ public static class Program
 		string arg = space < 0 ? "" : command.Substring(space + 1);
 		switch (verb) {
 		case "tap":
-			GameObject go = GameObject.Find(arg);
+			GameObject go = Find(arg);
 			AutoSpriteControlBase control = go != null ? go.GetComponent<AutoSpriteControlBase>() : null;
 			UnityEngine.UI.Button button = go != null && control == null ? go.GetComponent<UnityEngine.UI.Button>() : null;
 			if (button != null) {
@@ -528,7 +535,7 @@ public static class Program
 			keyboard.mDone = true;
 			return "typed";
 		case "touch":
-			GameObject touched = GameObject.Find(arg);
+			GameObject touched = Find(arg);
 			if (touched == null) {
 				return "nothing there";
 			}
@@ -556,6 +563,25 @@ public static class Program
 			return "changing scene";
 		}
 		return "commands: tap <object path>, type <text>, touch <object path>, answer <n>, scene <GameContext.Scene>, wait <seconds>, quit";
+	}
+
+	// The active object at a path, as GameObject.Find; a path whose objects share a name takes "[n]" after it
+	// for the n-th of them (0 the first), in the order the screen prints them.
+	static GameObject Find(string path)
+	{
+		int open = path.LastIndexOf('[');
+		int n;
+		if (open < 0 || !path.EndsWith("]") || !int.TryParse(path.Substring(open + 1, path.Length - open - 2), out n)) {
+			return GameObject.Find(path);
+		}
+		string plain = path.Substring(0, open);
+		foreach (GameObject go in Engine.sObjects.ToArray()) {
+			string at = PathOf(go.transform);
+			if (!go.mDestroyed && go.activeInHierarchy && (plain.StartsWith("/") ? at == plain : at.EndsWith("/" + plain)) && n-- == 0) {
+				return go;
+			}
+		}
+		return null;
 	}
 
 	// A touch as the device gives it, a phase a frame: the finger and the mouse's left button down, then up.
