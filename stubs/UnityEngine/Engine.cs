@@ -1,6 +1,6 @@
 // Stands in for the Unity engine: the player loop. Not a Unity type; internal, called by the player
 // (stubs/UnityPlayer) and the tests. Step runs one frame: pending scene loads, FixedUpdate, Start, Update,
-// coroutines and Invoke, LateUpdate, end-of-frame coroutines, then the destroys of the frame.
+// coroutines and Invoke, LateUpdate, OnGUI, end-of-frame coroutines, then the destroys of the frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,8 +26,8 @@ namespace UnityEngine
 		}
 
 		const float FixedStep = 0.02f;
-		const int Awake = 0, Start = 1, Update = 2, LateUpdate = 3, FixedUpdate = 4, OnEnable = 5, OnDisable = 6, OnDestroy = 7, OnApplicationPause = 8, OnApplicationQuit = 9;
-		static readonly string[] sMessages = { "Awake", "Start", "Update", "LateUpdate", "FixedUpdate", "OnEnable", "OnDisable", "OnDestroy", "OnApplicationPause", "OnApplicationQuit" };
+		const int Awake = 0, Start = 1, Update = 2, LateUpdate = 3, FixedUpdate = 4, OnEnable = 5, OnDisable = 6, OnDestroy = 7, OnApplicationPause = 8, OnApplicationQuit = 9, OnGUI = 10;
+		static readonly string[] sMessages = { "Awake", "Start", "Update", "LateUpdate", "FixedUpdate", "OnEnable", "OnDisable", "OnDestroy", "OnApplicationPause", "OnApplicationQuit", "OnGUI" };
 		static readonly Dictionary<Type, MethodInfo[]> sMethods = new Dictionary<Type, MethodInfo[]>();
 
 		internal static readonly List<GameObject> sObjects = new List<GameObject>();
@@ -61,6 +61,7 @@ namespace UnityEngine
 			RunCoroutines(false);
 			RunInvokes();
 			SendAll(LateUpdate);
+			SendAll(OnGUI);
 			sEndOfFrame = true;
 			RunCoroutines(true);
 			sEndOfFrame = false;
