@@ -193,7 +193,10 @@ namespace UnityEngine
 						for (int i = 0; i < sized.Length; i++) {
 							object slot = sized.GetValue(i);
 							if (slot == null) {
-								sized.SetValue(Make(f.FieldType.GetElementType(), f.Name + i, owner, depth), i);
+								// a slot of a serializable class holds its objects under one of its own, named by its index
+								Type element = f.FieldType.GetElementType();
+								bool group = owner.mPlaceholder && element.IsClass && !typeof(Object).IsAssignableFrom(element) && element != typeof(string);
+								sized.SetValue(Make(element, f.Name + i, group ? Child(owner, f.Name + i) : owner, depth), i);
 							} else if (slot.GetType().IsValueType && slot.GetType().IsSerializable && !slot.GetType().IsPrimitive && !slot.GetType().IsEnum
 									&& slot.GetType().Assembly != typeof(object).Assembly && slot.GetType().Assembly != typeof(Object).Assembly && depth > 0) {
 								// a serializable struct holds what the scene gives its fields
