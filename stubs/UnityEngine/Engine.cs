@@ -230,8 +230,13 @@ namespace UnityEngine
 			Component comp = obj as Component;
 			if (go != null) {
 				foreach (GameObject g in go.transform.Subtree()) {
-					foreach (Component c in g.mComponents.ToArray()) {
-						DestroyComponent(c);
+					// as in Unity, an object's scripts hear OnDestroy while its other components are still there
+					Component[] components = g.mComponents.ToArray();
+					foreach (Component c in components) {
+						DestroyComponent(c, false);
+					}
+					foreach (Component c in components) {
+						c.mDestroyed = true;
 					}
 					g.mDestroyed = true;
 					sObjects.Remove(g);
@@ -258,7 +263,7 @@ namespace UnityEngine
 			}
 		}
 
-		static void DestroyComponent(Component c)
+		static void DestroyComponent(Component c, bool mark = true)
 		{
 			if (c.mDestroyed) {
 				return;
@@ -270,7 +275,9 @@ namespace UnityEngine
 			if (c.mAwoken) {
 				Send(c, OnDestroy, null);
 			}
-			c.mDestroyed = true;
+			if (mark) {
+				c.mDestroyed = true;
+			}
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null) {
 				StopCoroutines(mb);
