@@ -51,6 +51,20 @@ namespace UnityEngine
 			return go;
 		}
 
+		// A scene object's array slot of a serializable class: its objects stand at the root under one of the slot's
+		// name, each in a blank parent of its own (as a panel's parts sit in their frames).
+		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, object> sPanels = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, object>();
+
+		static GameObject Panel(GameObject owner, string name)
+		{
+			GameObject go = new GameObject(name, owner.transform.root.gameObject.mScene);
+			go.mPlaceholder = true;
+			go.mDepth = owner.mDepth;
+			go.mOwner = owner;
+			sPanels.Add(go, null);
+			return go;
+		}
+
 		// The blank parents made below: each stands at the root of its scene.
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, object> sParents = new System.Runtime.CompilerServices.ConditionalWeakTable<GameObject, object>();
 
@@ -195,8 +209,8 @@ namespace UnityEngine
 							if (slot == null) {
 								// a slot of a serializable class holds its objects under one of its own, named by its index
 								Type element = f.FieldType.GetElementType();
-								bool group = owner.mPlaceholder && element.IsClass && !typeof(Object).IsAssignableFrom(element) && element != typeof(string);
-								sized.SetValue(Make(element, f.Name + i, group ? Child(owner, f.Name + i) : owner, depth), i);
+								bool group = element.IsClass && !typeof(Object).IsAssignableFrom(element) && element != typeof(string);
+								sized.SetValue(Make(element, f.Name + i, !group ? owner : owner.mPlaceholder ? Child(owner, f.Name + i) : Panel(owner, f.Name + i), depth), i);
 							} else if (slot.GetType().IsValueType && slot.GetType().IsSerializable && !slot.GetType().IsPrimitive && !slot.GetType().IsEnum
 									&& slot.GetType().Assembly != typeof(object).Assembly && slot.GetType().Assembly != typeof(Object).Assembly && depth > 0) {
 								// a serializable struct holds what the scene gives its fields
@@ -287,7 +301,10 @@ namespace UnityEngine
 				GameObject go = new GameObject(name, owner.mPlaceholder ? owner.mScene : owner.transform.root.gameObject.mScene);
 				go.mPlaceholder = true;
 				go.mDepth = depth - 1;
-				if (owner.mPlaceholder) {
+				object panel;
+				if (sPanels.TryGetValue(owner, out panel)) {
+					go.transform.SetParent(Child(owner, name + "Parent").transform, false);
+				} else if (owner.mPlaceholder) {
 					go.transform.SetParent(owner.transform, false);
 				} else {
 					go.mOwner = owner;
