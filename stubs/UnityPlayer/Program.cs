@@ -328,6 +328,9 @@ public static class Program
 		Placeholder.sValues["RaceSEAudioManager.m_is_se"] = true;	// the race's SE prefab queues its sounds (an SE plays again while it sounds)
 		Placeholder.sValues["RaceModeCtrl.ResultListEntryPrefab"] = Placeholder.Asset("result");	// the result list's row (a row finds the first as "result(Clone)")
 		Placeholder.sValues["UITextField.maxLength"] = GameStatic.MaxCommentLength;	// a text field's length (CustomTextField keeps no more of what is typed)
+		// the match race select's dialogs, which it finds by their prefabs' names
+		Placeholder.sValues["Scene_ClubRaceSelect.clubRoomIDDialogPrefab_"] = Placeholder.Asset("ClubIDDialogPrefab");
+		Placeholder.sValues["Scene_ClubRaceSelect.privateInviteDialogPrefab_"] = Placeholder.Asset("PrivateInviteDialogPrefab");
 		Placeholder.sValues["Flashing.curve_"] = new AnimationCurve(new Keyframe(0f, 1f, 0f, 0f), new Keyframe(1f, 0f, 0f, 0f));	// the BBS knob's flashing: a fade over a second
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
