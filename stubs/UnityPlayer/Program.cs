@@ -356,7 +356,10 @@ public static class Program
 		}
 		Placeholder.sValues["RaceSEAudioManager.m_is_se"] = true;	// the race's SE prefab queues its sounds (an SE plays again while it sounds)
 		Placeholder.sValues["RaceModeCtrl.ResultListEntryPrefab"] = Placeholder.Asset("result");	// the result list's row (a row finds the first as "result(Clone)")
-		Placeholder.sValues["UITextField.maxLength"] = 64;	// a text field's prefab holds its length limit (CustomTextField's check takes none past it)
+		Placeholder.sValues["UITextField.maxLength"] = GameStatic.MaxCommentLength;	// a text field's length (CustomTextField keeps no more of what is typed)
+		// the match race select's dialogs, which it finds by their prefabs' names
+		Placeholder.sValues["Scene_ClubRaceSelect.clubRoomIDDialogPrefab_"] = Placeholder.Asset("ClubIDDialogPrefab");
+		Placeholder.sValues["Scene_ClubRaceSelect.privateInviteDialogPrefab_"] = Placeholder.Asset("PrivateInviteDialogPrefab");
 		// the flashing texts' red (FlashingSprite), up from the dark red that it rests at and back, in a second
 		Placeholder.sValues["Flashing.curve_"] = new AnimationCurve(new Keyframe(0f, 1f, 0f, 0f), new Keyframe(0.5f, 0.3f, 0f, 0f), new Keyframe(1f, 1f, 0f, 0f));	// a flashing button's alpha, down and back in a second
 		Placeholder.sValues["FlashingSprite.curve_"] = new AnimationCurve(new Keyframe(0f, 0.3294118f, 0f, 0f), new Keyframe(0.5f, 1f, 0f, 0f), new Keyframe(1f, 0.3294118f, 0f, 0f));
