@@ -232,6 +232,10 @@ public static class Program
 		{ "Scene_Gatcha", "panelScrolls_", typeof(Scene_Gatcha.MenuIndex) },
 		{ "Scene_Gatcha", "panels_", typeof(Scene_Gatcha.MenuIndex) },
 		{ "Scene_Gatcha", "filterTabs_", 6 },	// all, then the five monthly tickets (filterLeagueGatcha's tabs 1..5)
+		{ "Scene_Shop", "menuItems_", 6 },	// a menu item, a panel and its list a category (CategoryTitleTable)
+		{ "Scene_Shop", "panelScrolls_", 6 },
+		{ "Scene_Shop", "panels_", 6 },
+		{ "Scene_Shop", "filterTabs_", 4 },	// all, then the three categories of the recommended sets (filterSpecial's tabs 1..3)
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
