@@ -395,6 +395,21 @@ public static class Program
 				if (scene is Scene_Gatcha) {
 					GatchaEffect((Scene_Gatcha)scene);
 				}
+				if (scene is Scene_Shop || scene is Scene_Gatcha || scene is Scene_Item) {
+					// the menu's items: each a list item (its sprite and text) that holds its button
+					System.Reflection.FieldInfo items = script.GetField("menuItems_");
+					GameObject[] made = new GameObject[Placeholder.sArrayLengths[script.Name + ".menuItems_"]];
+					for (int m = 0; m < made.Length; m++) {
+						made[m] = new GameObject("menuItems_" + m);
+						made[m].transform.SetParent(go.transform, false);
+						made[m].AddComponent<MeshRenderer>();
+						GameObject text = new GameObject("text");
+						text.transform.SetParent(made[m].transform, false);
+						made[m].AddComponent<UIListItemContainer>().spriteText = text.AddComponent<SpriteText>();
+						Placeholder.Child(made[m], "button").AddComponent<UIButton>();
+					}
+					items.SetValue(scene, made);
+				}
 				if (scene is Scene_CommonMenu) {
 					// the menu's movable parts, one object per Mover as the scene holds them
 					string[] movers = Enum.GetNames(typeof(Scene_CommonMenu).GetNestedType("Mover", System.Reflection.BindingFlags.NonPublic));
