@@ -330,6 +330,8 @@ public static class Program
 			control.methodToInvoke = button.Split(':')[1];
 		}
 		Placeholder.sValues["RaceSEAudioManager.m_is_se"] = true;	// the race's SE prefab queues its sounds (an SE plays again while it sounds)
+		Placeholder.sValues["GatchaSet.parent_"] = null;	// a lottery's draw sets: the lottery sets itself as their parent
+		Placeholder.sValues["Lottery.buyButton_"] = null;	// a lottery's buy buttons are its draw sets'
 		Placeholder.sValues["RaceModeCtrl.ResultListEntryPrefab"] = Placeholder.Asset("result");	// the result list's row (a row finds the first as "result(Clone)")
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
