@@ -232,6 +232,8 @@ public static class Program
 		{ "Scene_Gatcha", "panelScrolls_", typeof(Scene_Gatcha.MenuIndex) },
 		{ "Scene_Gatcha", "panels_", typeof(Scene_Gatcha.MenuIndex) },
 		{ "Scene_Gatcha", "filterTabs_", 6 },	// all, then the five monthly tickets (filterLeagueGatcha's tabs 1..5)
+		{ "BAP_GachaItemPopup", "CardRealTextures_", 9 },	// the drawn card's frame an item rarity, as HorseCardBase's
+		{ "BAP_GachaEffectManager", "m_goalObjs", 2 },	// the goal boards that pass behind the racing horses while a card opens
 		{ "Scene_Shop", "menuItems_", 6 },	// a menu item, a panel and its list a category (CategoryTitleTable)
 		{ "Scene_Shop", "panelScrolls_", 6 },
 		{ "Scene_Shop", "panels_", 6 },
@@ -332,6 +334,11 @@ public static class Program
 		Placeholder.sValues["RaceSEAudioManager.m_is_se"] = true;	// the race's SE prefab queues its sounds (an SE plays again while it sounds)
 		Placeholder.sValues["GatchaSet.parent_"] = null;	// a lottery's draw sets: the lottery sets itself as their parent
 		Placeholder.sValues["Lottery.buyButton_"] = null;	// a lottery's buy buttons are its draw sets'
+		// a goal board runs from left to right across the screen, passing the point where the horses slow and the goal
+		Placeholder.sValues["BAP_MoveBGObject.m_pos1"] = new Vector3(-800f, 0f, 0f);
+		Placeholder.sValues["BAP_MoveBGObject.m_pos2"] = new Vector3(800f, 0f, 0f);
+		Placeholder.sValues["BAP_MoveBGObject.m_scalePos"] = new Vector3(0f, 0f, 0f);
+		Placeholder.sValues["BAP_MoveBGObject.m_goalPos"] = new Vector3(200f, 0f, 0f);
 		Placeholder.sValues["RaceModeCtrl.ResultListEntryPrefab"] = Placeholder.Asset("result");	// the result list's row (a row finds the first as "result(Clone)")
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
@@ -622,6 +629,10 @@ public static class Program
 					}
 					sb.Append(control.controlIsEnabled ? "\n" : " (disabled)\n");
 				}
+			}
+			foreach (UnityEngine.UI.Button button in go.GetComponents<UnityEngine.UI.Button>()) {
+				// a button of the UI's canvas (the gacha effect's)
+				sb.Append("[Button] ").Append(PathOf(go.transform)).Append(button.interactable ? "\n" : " (disabled)\n");
 			}
 		}
 		return sb.ToString();
