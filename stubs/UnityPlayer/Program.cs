@@ -332,6 +332,7 @@ public static class Program
 			control.methodToInvoke = button.Split(':')[1];
 		}
 		Placeholder.sValues["RaceSEAudioManager.m_is_se"] = true;	// the race's SE prefab queues its sounds (an SE plays again while it sounds)
+		Placeholder.sValues["ShopPriceMenuBuilder.m_bg"] = new GameObject[] { ListItem("number0", null), ListItem("number1", null) };	// a number drum's items, in turn
 		Placeholder.sValues["GatchaSet.parent_"] = null;	// a lottery's draw sets: the lottery sets itself as their parent
 		Placeholder.sValues["Lottery.buyButton_"] = null;	// a lottery's buy buttons are its draw sets'
 		// a goal board runs from left to right across the screen, passing the point where the horses slow and the goal
@@ -404,18 +405,21 @@ public static class Program
 				if (scene is Scene_Gatcha) {
 					GatchaEffect((Scene_Gatcha)scene);
 				}
+				if (scene is Scene_Item) {
+					// an item's row holds a plain sell or use button (the item horses' rows hold a check with it)
+					GameObject item = Placeholder.Asset("itemPrefab_");
+					GameObject button = Placeholder.Asset("buttonPrefab_");
+					button.mPlaceholder = false;
+					button.AddComponent<UIButton>();
+					((DepotItem)Placeholder.Blank(item, typeof(DepotItem))).buttonPrefab_ = button;
+					((Scene_Item)scene).itemPrefab_ = item;
+				}
 				if (scene is Scene_Shop || scene is Scene_Gatcha || scene is Scene_Item) {
 					// the menu's items: each a list item (its sprite and text) that holds its button
 					System.Reflection.FieldInfo items = script.GetField("menuItems_");
 					GameObject[] made = new GameObject[Placeholder.sArrayLengths[script.Name + ".menuItems_"]];
 					for (int m = 0; m < made.Length; m++) {
-						made[m] = new GameObject("menuItems_" + m);
-						made[m].transform.SetParent(go.transform, false);
-						made[m].AddComponent<MeshRenderer>();
-						GameObject text = new GameObject("text");
-						text.transform.SetParent(made[m].transform, false);
-						made[m].AddComponent<UIListItemContainer>().spriteText = text.AddComponent<SpriteText>();
-						Placeholder.Child(made[m], "button").AddComponent<UIButton>();
+						made[m] = ListItem("menuItems_" + m, go.transform);
 					}
 					items.SetValue(scene, made);
 				}
@@ -507,6 +511,22 @@ public static class Program
 		item.AddComponent<MeshRenderer>().sharedMaterial.mainTexture = tex;
 		GameObject text = Placeholder.Child(item, "text");
 		item.AddComponent<UIListItemContainer>().spriteText = text.AddComponent<SpriteText>();
+		return item;
+	}
+
+	// A list item as a scene or prefab (parent null) holds it: its sprite, its text, and a button that snaps the list to it.
+	static GameObject ListItem(string name, Transform parent)
+	{
+		GameObject item = parent != null ? new GameObject(name) : Placeholder.Asset(name);
+		item.mPlaceholder = false;
+		if (parent != null) {
+			item.transform.SetParent(parent, false);
+		}
+		item.AddComponent<MeshRenderer>();
+		GameObject text = new GameObject("text");
+		text.transform.SetParent(item.transform, false);
+		item.AddComponent<UIListItemContainer>().spriteText = text.AddComponent<SpriteText>();
+		Placeholder.Child(item, "button").AddComponent<UIButton>();
 		return item;
 	}
 
