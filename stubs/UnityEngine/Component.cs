@@ -7,6 +7,7 @@ namespace UnityEngine
 	{
 		internal GameObject mGameObject;
 		internal bool mAwoken;
+		internal bool mDestroyTold;	// OnDisable and OnDestroy have been sent
 		internal bool mEnabledCalled;
 		internal bool mStarted;
 

@@ -228,7 +228,14 @@ namespace UnityEngine
 			GameObject go = obj as GameObject;
 			Component comp = obj as Component;
 			if (go != null) {
-				foreach (GameObject g in go.transform.Subtree()) {
+				// as in Unity, each component is told before any goes, so OnDestroy still finds its siblings
+				List<GameObject> tree = new List<GameObject>(go.transform.Subtree());
+				foreach (GameObject g in tree) {
+					foreach (Component c in g.mComponents.ToArray()) {
+						TellDestroy(c);
+					}
+				}
+				foreach (GameObject g in tree) {
 					foreach (Component c in g.mComponents.ToArray()) {
 						DestroyComponent(c);
 					}
@@ -257,11 +264,13 @@ namespace UnityEngine
 			}
 		}
 
-		static void DestroyComponent(Component c)
+		// OnDisable and OnDestroy, once
+		static void TellDestroy(Component c)
 		{
-			if (c.mDestroyed) {
+			if (c.mDestroyed || c.mDestroyTold) {
 				return;
 			}
+			c.mDestroyTold = true;
 			if (c.mEnabledCalled) {
 				c.mEnabledCalled = false;
 				Send(c, OnDisable, null);
@@ -269,6 +278,14 @@ namespace UnityEngine
 			if (c.mAwoken) {
 				Send(c, OnDestroy, null);
 			}
+		}
+
+		static void DestroyComponent(Component c)
+		{
+			if (c.mDestroyed) {
+				return;
+			}
+			TellDestroy(c);
 			c.mDestroyed = true;
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null) {
