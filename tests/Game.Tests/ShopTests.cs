@@ -423,6 +423,35 @@ public class ShopTests
 		}
 	}
 
+	// Lottery tickets put the lottery button on the menu panel: it fetches the owner's lottery numbers and lists them.
+	[Fact]
+	public void LotteryButtonListsTheOwnersNumbers()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				GetUserDataRepPacket user = rep as GetUserDataRepPacket;
+				if (user != null) {
+					user.mUserData.mInventories = new ObjectData[] { Item(18, 2) };
+					user.mUserData.mInventoriesLen = 1;
+				}
+				GetLoterieIDRepPacket numbers = rep as GetLoterieIDRepPacket;
+				if (numbers != null) {
+					numbers.mLoterieID = new LoterieID[] { new LoterieID { mLoterieID = 1234 } };
+					numbers.mLoterieIDLen = 1;
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => GameObject.Find("/buttonMenuPanel_") != null), "main menu");
+			GameRun.Tap(GameObject.Find("/buttonMenuPanel_").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonMenuPanel>() != null), "menu panel");
+			CommonMenuPanel panel = GameRun.Find<CommonMenuPanel>();
+			GameRun.Tap(panel.buttonLottery_);
+			Assert.True(GameRun.RunUntil(() => panel.lotteryScroll.Count == 1), "numbers listed");
+			Assert.True(panel.bgLottery_.activeSelf);
+		}
+	}
+
 	// The sale of a food up to its confirmation; gives the item.
 	static DepotItem SellCarrots(GameRun run, Func<PacketBase, PacketBase, bool> answer, int count)
 	{
