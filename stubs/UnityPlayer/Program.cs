@@ -261,6 +261,12 @@ public static class Program
 		{ "Scene_Gatcha", "filterTabs_", 6 },	// all, then the five monthly tickets (filterLeagueGatcha's tabs 1..5)
 		{ "QUEST_TUTORIAL_100", "textures_", 9 },	// a picture a dialog, count 0 to 8 (createDialog)
 		{ "OwnerRankBonusNext", "rewardText_", 5 },	// the next rank's five rewards (mOwnerClassReward 8..12)
+		{ "BAP_GachaItemPopup", "CardRealTextures_", 9 },	// the drawn card's frame an item rarity, as HorseCardBase's
+		{ "BAP_GachaEffectManager", "m_goalObjs", 2 },	// the goal boards that pass behind the racing horses while a card opens
+		{ "Scene_Shop", "menuItems_", 6 },	// a menu item, a panel and its list a category (CategoryTitleTable)
+		{ "Scene_Shop", "panelScrolls_", 6 },
+		{ "Scene_Shop", "panels_", 6 },
+		{ "Scene_Shop", "filterTabs_", 4 },	// all, then the three categories of the recommended sets (filterSpecial's tabs 1..3)
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
@@ -355,6 +361,14 @@ public static class Program
 			control.methodToInvoke = button.Split(':')[1];
 		}
 		Placeholder.sValues["RaceSEAudioManager.m_is_se"] = true;	// the race's SE prefab queues its sounds (an SE plays again while it sounds)
+		Placeholder.sValues["ShopPriceMenuBuilder.m_bg"] = new GameObject[] { ListItem("number0", null), ListItem("number1", null) };	// a number drum's items, in turn
+		Placeholder.sValues["GatchaSet.parent_"] = null;	// a lottery's draw sets: the lottery sets itself as their parent
+		Placeholder.sValues["Lottery.buyButton_"] = null;	// a lottery's buy buttons are its draw sets'
+		// a goal board runs from left to right across the screen, passing the point where the horses slow and the goal
+		Placeholder.sValues["BAP_MoveBGObject.m_pos1"] = new Vector3(-800f, 0f, 0f);
+		Placeholder.sValues["BAP_MoveBGObject.m_pos2"] = new Vector3(800f, 0f, 0f);
+		Placeholder.sValues["BAP_MoveBGObject.m_scalePos"] = new Vector3(0f, 0f, 0f);
+		Placeholder.sValues["BAP_MoveBGObject.m_goalPos"] = new Vector3(200f, 0f, 0f);
 		Placeholder.sValues["RaceModeCtrl.ResultListEntryPrefab"] = Placeholder.Asset("result");	// the result list's row (a row finds the first as "result(Clone)")
 		Placeholder.sValues["UITextField.maxLength"] = GameStatic.MaxCommentLength;	// a text field's length (CustomTextField keeps no more of what is typed)
 		// the match race select's dialogs, which it finds by their prefabs' names
@@ -477,6 +491,24 @@ public static class Program
 						tab.panel.index = t;
 						friends.panelTabs_[t] = tab;
 					}
+				}
+				if (scene is Scene_Item) {
+					// an item's row holds a plain sell or use button (the item horses' rows hold a check with it)
+					GameObject item = Placeholder.Asset("itemPrefab_");
+					GameObject button = Placeholder.Asset("buttonPrefab_");
+					button.mPlaceholder = false;
+					button.AddComponent<UIButton>();
+					((DepotItem)Placeholder.Blank(item, typeof(DepotItem))).buttonPrefab_ = button;
+					((Scene_Item)scene).itemPrefab_ = item;
+				}
+				if (scene is Scene_Shop || scene is Scene_Gatcha || scene is Scene_Item) {
+					// the menu's items: each a list item (its sprite and text) that holds its button
+					System.Reflection.FieldInfo items = script.GetField("menuItems_");
+					GameObject[] made = new GameObject[Placeholder.sArrayLengths[script.Name + ".menuItems_"]];
+					for (int m = 0; m < made.Length; m++) {
+						made[m] = ListItem("menuItems_" + m, go.transform);
+					}
+					items.SetValue(scene, made);
 				}
 				if (scene is Scene_CommonMenu) {
 					// the menu's movable parts, one object per Mover as the scene holds them
@@ -611,6 +643,22 @@ public static class Program
 		item.AddComponent<MeshRenderer>().sharedMaterial.mainTexture = tex;
 		GameObject text = Placeholder.Child(item, "text");
 		item.AddComponent<UIListItemContainer>().spriteText = text.AddComponent<SpriteText>();
+		return item;
+	}
+
+	// A list item as a scene or prefab (parent null) holds it: its sprite, its text, and a button that snaps the list to it.
+	static GameObject ListItem(string name, Transform parent)
+	{
+		GameObject item = parent != null ? new GameObject(name) : Placeholder.Asset(name);
+		item.mPlaceholder = false;
+		if (parent != null) {
+			item.transform.SetParent(parent, false);
+		}
+		item.AddComponent<MeshRenderer>();
+		GameObject text = new GameObject("text");
+		text.transform.SetParent(item.transform, false);
+		item.AddComponent<UIListItemContainer>().spriteText = text.AddComponent<SpriteText>();
+		Placeholder.Child(item, "button").AddComponent<UIButton>();
 		return item;
 	}
 
@@ -754,6 +802,10 @@ public static class Program
 					}
 					sb.Append(control.controlIsEnabled ? "\n" : " (disabled)\n");
 				}
+			}
+			foreach (UnityEngine.UI.Button button in go.GetComponents<UnityEngine.UI.Button>()) {
+				// a button of the UI's canvas (the gacha effect's)
+				sb.Append("[Button] ").Append(PathOf(go.transform)).Append(button.interactable ? "\n" : " (disabled)\n");
 			}
 		}
 		return sb.ToString();
