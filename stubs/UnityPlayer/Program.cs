@@ -232,6 +232,15 @@ public static class Program
 		{ "Scene_Gatcha", "panelScrolls_", typeof(Scene_Gatcha.MenuIndex) },
 		{ "Scene_Gatcha", "panels_", typeof(Scene_Gatcha.MenuIndex) },
 		{ "Scene_Gatcha", "filterTabs_", 6 },	// all, then the five monthly tickets (filterLeagueGatcha's tabs 1..5)
+		{ "HorseInfoPopup", "abilities_", 6 },	// start, corner, box, compe, tenac, agility
+		{ "HorseInfoPopup", "speedShoes_", 4 },	// a shoe two potential steps (GetPotentialDigital's 1..8 >> 1)
+		{ "HorseInfoPopup", "staminaShoes_", 4 },
+		{ "HorseInfoPopup", "sharpShoes_", 4 },
+		{ "HorseInfoPopup", "gutShoes_", 4 },
+		{ "HorseInfoPopup", "arousal_material", 5 },	// AT, CP, bomb, medal, niboshi (the evolution bonuses' ids 0..4)
+		{ "Scene_InfoTrain2", "perfectProgress_", 9 },	// a bar, a name and a rate a training facility T0..T8 (initPerfectChances' text ids)
+		{ "Scene_InfoTrain2", "facilityTexts_", 9 },
+		{ "Scene_InfoTrain2", "facilityRates_", 9 },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
