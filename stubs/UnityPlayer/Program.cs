@@ -367,6 +367,12 @@ public static class Program
 				GameObject go = new GameObject(root);
 				List<Transform> roots = new List<Transform> { go.transform };
 				SceneObjects(level, roots);
+				foreach (Transform r in roots) {
+					FeedSceneScript feed = r.GetComponentInChildren<FeedSceneScript>();
+					if (feed != null) {
+						FeedFsm(feed);
+					}
+				}
 				if (script == null) {
 					return;
 				}
@@ -442,6 +448,35 @@ public static class Program
 			typeof(AnimNode).GetField("m_id", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(anim, int.Parse(n[2]));
 		}
 		scene.seqGatchaPrefab_ = seq;
+	}
+
+	// The feeding scene's FSM, which the scene holds: each state reaches FeedSceneScript through ActionProxy (its
+	// State_Enter, _Update and _Exit), with the transitions that the script's events take, as far as its states go
+	// for a food the horse rejects (no effect); a server error goes to ERR and its OK back to the food choice.
+	static void FeedFsm(FeedSceneScript feed)
+	{
+		string[][] states = {
+			new string[] { "GetHorseParam", "NETWORKACCESSFINISHED", "Init" },
+			new string[] { "Init", "INTRO_0", "Select", "INTRO_1", "Select", "INTRO_2", "Select" },
+			new string[] { "Select", "ok", "SendHorseParam" },
+			new string[] { "SendHorseParam", "NETWORKACCESSFINISHED", "SelectReaction", "NETWORKACCESSERR", "ERR" },
+			new string[] { "ERR", "TAP_OK", "Select" },
+			new string[] { "SelectReaction", "TASTE_0", "Comment_Taste" },
+			new string[] { "Comment_Taste", "TASTE_0", "End" },
+			new string[] { "End" },
+		};
+		PlayMakerFSM fsm = feed.gameObject.AddComponent<PlayMakerFSM>();
+		fsm.Fsm.States = new HutongGames.PlayMaker.FsmState[states.Length];
+		for (int i = 0; i < states.Length; i++) {
+			HutongGames.PlayMaker.FsmTransition[] to = new HutongGames.PlayMaker.FsmTransition[states[i].Length / 2];
+			for (int t = 0; t < to.Length; t++) {
+				to[t] = new HutongGames.PlayMaker.FsmTransition(states[i][t * 2 + 1], states[i][t * 2 + 2]);
+			}
+			fsm.Fsm.States[i] = new HutongGames.PlayMaker.FsmState(states[i][0],
+				new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.ActionProxy { componentName_ = "FeedSceneScript" } }, to);
+		}
+		fsm.Fsm.StartState = states[0][0];
+		feed.m_fsm = fsm;
 	}
 
 	// Makes the objects of the scene that scripts find by path (sSceneObjects' rows of the level) beside its roots.

@@ -628,21 +628,8 @@ public class CareTests
 		}
 	}
 
-	// A state of the feeding scene's FSM that reaches FeedSceneScript through ActionProxy, with its
-	// transitions: event, state, event, state...
-	static HutongGames.PlayMaker.FsmState FeedState(string name, params string[] transitions)
-	{
-		HutongGames.PlayMaker.FsmTransition[] to = new HutongGames.PlayMaker.FsmTransition[transitions.Length / 2];
-		for (int i = 0; i < to.Length; i++) {
-			to[i] = new HutongGames.PlayMaker.FsmTransition(transitions[i * 2], transitions[i * 2 + 1]);
-		}
-		return new HutongGames.PlayMaker.FsmState(name,
-			new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.ActionProxy { componentName_ = "FeedSceneScript" } }, to);
-	}
-
-	// The stable's feeding scene for the owner's horse, with three of a food, driven by the scene's FSM as
-	// far as the script's states go (a food the horse rejects: no effect); a server error goes to ERR and
-	// its OK back to the food choice.
+	// The stable's feeding scene for the owner's horse, with three of a food, driven by the FSM that the
+	// scene holds.
 	static FeedSceneScript OpenFeeding(GameRun run, Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> answer)
 	{
 		GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { Item(2001, 3) });
@@ -655,18 +642,7 @@ public class CareTests
 		context.ChangeScene(GameContext.Scene.Stable);
 		Assert.True(GameRun.RunUntil(() => GameRun.Find<FeedSceneScript>() != null));
 		FeedSceneScript feed = GameRun.Find<FeedSceneScript>();
-		PlayMakerFSM fsm = feed.gameObject.AddComponent<PlayMakerFSM>();
-		fsm.Fsm.States = new HutongGames.PlayMaker.FsmState[] {
-			FeedState("GetHorseParam", "NETWORKACCESSFINISHED", "Init"),
-			FeedState("Init", "INTRO_0", "Select", "INTRO_1", "Select", "INTRO_2", "Select"),
-			FeedState("Select", "ok", "SendHorseParam"),
-			FeedState("SendHorseParam", "NETWORKACCESSFINISHED", "SelectReaction", "NETWORKACCESSERR", "ERR"),
-			FeedState("ERR", "TAP_OK", "Select"),
-			FeedState("SelectReaction", "TASTE_0", "Comment_Taste"),
-			FeedState("Comment_Taste", "TASTE_0", "End"),
-			FeedState("End") };
-		fsm.Fsm.StartState = "GetHorseParam";
-		feed.m_fsm = fsm;
+		PlayMakerFSM fsm = feed.m_fsm;
 		Assert.True(GameRun.RunUntil(() => fsm.ActiveStateName == "Select" && feed.feedMenu_.onSelectDelegate_ != null));
 		// the menu gives the food that was fed
 		feed.feedMenu_.onSelectDelegate_(Array.Find(context.mUserData.mInventories, i => i.mObjectType == 2001));
