@@ -241,6 +241,7 @@ public static class Program
 		{ "Scene_InfoTrain2", "perfectProgress_", 9 },	// a bar, a name and a rate a training facility T0..T8 (initPerfectChances' text ids)
 		{ "Scene_InfoTrain2", "facilityTexts_", 9 },
 		{ "Scene_InfoTrain2", "facilityRates_", 9 },
+		{ "TrainingLevelUpEffect", "kirakiraObj", 2 },	// the expanding rectangle and text panels, in turn
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):

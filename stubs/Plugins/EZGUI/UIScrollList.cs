@@ -134,10 +134,12 @@ public class UIScrollList : MonoBehaviour, IUIObject
 		InsertItem(item, position, false);
 	}
 
-	// doEasing (moving the other items over frames) is not done: they move at once.
+	// doEasing (moving the other items over frames) is not done: they move at once. An added item is activated,
+	// as EZ GUI's lists do by default (activateWhenAdding).
 	public void InsertItem(IUIListObject item, int position, bool doEasing)
 	{
 		item.transform.parent = transform;
+		item.gameObject.SetActive(true);
 		mItems.Insert(Mathf.Clamp(position, 0, mItems.Count), item);
 		RepositionItems();
 	}
