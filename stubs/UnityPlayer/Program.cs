@@ -337,6 +337,12 @@ public static class Program
 		}
 		Placeholder.sValues["RaceSEAudioManager.m_is_se"] = true;	// the race's SE prefab queues its sounds (an SE plays again while it sounds)
 		Placeholder.sValues["RaceModeCtrl.ResultListEntryPrefab"] = Placeholder.Asset("result");	// the result list's row (a row finds the first as "result(Clone)")
+		// the feeding menu's food card holds its FeedFoodCard on a child (the menu lists the card, the child's parent),
+		// and the card itself no other script
+		GameObject foodCard = Placeholder.Asset("foodCardPrefab_");
+		Placeholder.Blank(Placeholder.Child(foodCard, "foodCard"), typeof(FeedFoodCard));
+		foodCard.mPlaceholder = false;
+		Placeholder.sValues["FeedMenu.foodCardPrefab_"] = foodCard;
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
 		Placeholder.sClips["horse123_"] = Motions(typeof(HorseMove.HORSE_MOTION_ID), (int)HorseMove.HORSE_MOTION_ID.HID_MAX);
