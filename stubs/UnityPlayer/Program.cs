@@ -242,6 +242,7 @@ public static class Program
 		{ "Scene_InfoTrain2", "facilityTexts_", 9 },
 		{ "Scene_InfoTrain2", "facilityRates_", 9 },
 		{ "TrainingLevelUpEffect", "kirakiraObj", 2 },	// the expanding rectangle and text panels, in turn
+		{ "Scene_InfoUseItemForHorse", "useItemForHorseListEntryPrefabs_", typeof(Scene_InfoUseItemForHorse.USE_ITEM_TYPE) },	// a list row a use-item type
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
