@@ -267,6 +267,17 @@ public static class Program
 		{ "Scene_Shop", "panelScrolls_", 6 },
 		{ "Scene_Shop", "panels_", 6 },
 		{ "Scene_Shop", "filterTabs_", 4 },	// all, then the three categories of the recommended sets (filterSpecial's tabs 1..3)
+		{ "HorseInfoPopup", "abilities_", 6 },	// start, corner, box, compe, tenac, agility
+		{ "HorseInfoPopup", "speedShoes_", 4 },	// a shoe two potential steps (GetPotentialDigital's 1..8 >> 1)
+		{ "HorseInfoPopup", "staminaShoes_", 4 },
+		{ "HorseInfoPopup", "sharpShoes_", 4 },
+		{ "HorseInfoPopup", "gutShoes_", 4 },
+		{ "HorseInfoPopup", "arousal_material", 5 },	// AT, CP, bomb, medal, niboshi (the evolution bonuses' ids 0..4)
+		{ "Scene_InfoTrain2", "perfectProgress_", 9 },	// a bar, a name and a rate a training facility T0..T8 (initPerfectChances' text ids)
+		{ "Scene_InfoTrain2", "facilityTexts_", 9 },
+		{ "Scene_InfoTrain2", "facilityRates_", 9 },
+		{ "TrainingLevelUpEffect", "kirakiraObj", 2 },	// the expanding rectangle and text panels, in turn
+		{ "Scene_InfoUseItemForHorse", "useItemForHorseListEntryPrefabs_", typeof(Scene_InfoUseItemForHorse.USE_ITEM_TYPE) },	// a list row a use-item type
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
@@ -406,6 +417,13 @@ public static class Program
 		Placeholder.sValues["FacilityUI.mActionPanelObj"] = null;	// its tap panel, made when it is tapped
 		Placeholder.sValues["MapManagerScript.FriendPanelObject"] = null;	// the owner's map: a facility's own tap panel, not a friend's
 		Placeholder.sValues["DataCenterRaceRecord.parent_"] = null;	// the race list's scene holds no data center (it is loaded over one, or alone)
+		// the feeding menu's food card holds its FeedFoodCard on a child (the menu lists the card, the child's parent),
+		// and the card itself no other script
+		GameObject foodCard = Placeholder.Asset("foodCardPrefab_");
+		Placeholder.Blank(Placeholder.Child(foodCard, "foodCard"), typeof(FeedFoodCard));
+		foodCard.mPlaceholder = false;
+		Placeholder.sValues["FeedMenu.foodCardPrefab_"] = foodCard;
+		Placeholder.sValues["RetireListEntry.sceneParent_"] = null;	// the retired list gives each row itself when it makes it
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
 		Placeholder.sClips["horse123_"] = Motions(typeof(HorseMove.HORSE_MOTION_ID), (int)HorseMove.HORSE_MOTION_ID.HID_MAX);
@@ -437,6 +455,12 @@ public static class Program
 				GameObject go = new GameObject(root);
 				List<Transform> roots = new List<Transform> { go.transform };
 				SceneObjects(level, roots);
+				foreach (Transform r in roots) {
+					FeedSceneScript feed = r.GetComponentInChildren<FeedSceneScript>();
+					if (feed != null) {
+						FeedFsm(feed);
+					}
+				}
 				if (script == null) {
 					return;
 				}
@@ -597,6 +621,35 @@ public static class Program
 			button.methodToInvoke = method;
 			return button;
 		};
+	}
+
+	// The feeding scene's FSM, which the scene holds: each state reaches FeedSceneScript through ActionProxy (its
+	// State_Enter, _Update and _Exit), with the transitions that the script's events take, as far as its states go
+	// for a food the horse rejects (no effect); a server error goes to ERR and its OK back to the food choice.
+	static void FeedFsm(FeedSceneScript feed)
+	{
+		string[][] states = {
+			new string[] { "GetHorseParam", "NETWORKACCESSFINISHED", "Init" },
+			new string[] { "Init", "INTRO_0", "Select", "INTRO_1", "Select", "INTRO_2", "Select" },
+			new string[] { "Select", "ok", "SendHorseParam" },
+			new string[] { "SendHorseParam", "NETWORKACCESSFINISHED", "SelectReaction", "NETWORKACCESSERR", "ERR" },
+			new string[] { "ERR", "TAP_OK", "Select" },
+			new string[] { "SelectReaction", "TASTE_0", "Comment_Taste" },
+			new string[] { "Comment_Taste", "TASTE_0", "End" },
+			new string[] { "End" },
+		};
+		PlayMakerFSM fsm = feed.gameObject.AddComponent<PlayMakerFSM>();
+		fsm.Fsm.States = new HutongGames.PlayMaker.FsmState[states.Length];
+		for (int i = 0; i < states.Length; i++) {
+			HutongGames.PlayMaker.FsmTransition[] to = new HutongGames.PlayMaker.FsmTransition[states[i].Length / 2];
+			for (int t = 0; t < to.Length; t++) {
+				to[t] = new HutongGames.PlayMaker.FsmTransition(states[i][t * 2 + 1], states[i][t * 2 + 2]);
+			}
+			fsm.Fsm.States[i] = new HutongGames.PlayMaker.FsmState(states[i][0],
+				new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.ActionProxy { componentName_ = "FeedSceneScript" } }, to);
+		}
+		fsm.Fsm.StartState = states[0][0];
+		feed.m_fsm = fsm;
 	}
 
 	// Makes the objects of the scene that scripts find by path (sSceneObjects' rows of the level) beside its roots.
