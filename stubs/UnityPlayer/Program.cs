@@ -411,7 +411,12 @@ public static class Program
 		Placeholder.sValues["MapUnitGradeUpPanelScript.ok_"] = Button("ok_", typeof(MapUnitGradeUpPanelScript), "isOKButton");
 		Placeholder.sValues["MapUnitGradeUpPanelScript.cancel_"] = Button("cancel_", typeof(MapUnitGradeUpPanelScript), "isCANCELButton");
 		// the land buyer's prefab (the depot's deed of land) holds its script, whose OK and cancel buttons call it
-		Placeholder.sValues["Scene_Item.mapFieldBuyPrefab_"] = Prefab("mapFieldBuyPrefab_", typeof(MapFieldBuyScript));
+		Placeholder.sValues["Scene_Item.mapFieldBuyPrefab_"] = Placing("mapFieldBuyPrefab_", typeof(MapFieldBuyScript));
+		// the building's prefab (the shop's or depot's facility) likewise
+		Placeholder.sValues["Scene_Shop.facilityBuildPrefab_"] = Placing("facilityBuildPrefab_", typeof(MapUnitBuildScript));
+		Placeholder.sValues["Scene_Item.mapUnitBuildPrefab_"] = Placing("mapUnitBuildPrefab_", typeof(MapUnitBuildScript));
+		Placeholder.sValues["MapUnitBuildScript.ok_"] = Button("ok_", typeof(MapUnitBuildScript), "isOKButton");
+		Placeholder.sValues["MapUnitBuildScript.cancel_"] = Button("cancel_", typeof(MapUnitBuildScript), "isCANCELButton");
 		Placeholder.sValues["MapFieldBuyScript.mPanelOkButton"] = (Func<GameObject, object>)(buyer => ((UIButton)Button("mPanelOkButton", typeof(MapFieldBuyScript), "isOKButton")(buyer)).gameObject);
 		Placeholder.sValues["MapFieldBuyScript.mPanelCancelButton"] = (Func<GameObject, object>)(buyer => ((UIButton)Button("mPanelCancelButton", typeof(MapFieldBuyScript), "isCANCELButton")(buyer)).gameObject);
 		Placeholder.sValues["FacilityUI.mActionPanelObj"] = null;	// its tap panel, made when it is tapped
@@ -608,6 +613,17 @@ public static class Program
 		return owner => {
 			GameObject prefab = Placeholder.Asset(name);
 			Placeholder.Blank(prefab, script);
+			return prefab;
+		};
+	}
+
+	// A placing prefab (building, land buyer): its script, and the placing panel that it holds and its script finds
+	// by name and leaves inactive when it ends.
+	static Func<GameObject, object> Placing(string name, Type script)
+	{
+		return owner => {
+			GameObject prefab = (GameObject)Prefab(name, script)(owner);
+			Placeholder.Child(prefab, "MoveFacilityUIPrefab");
 			return prefab;
 		};
 	}
