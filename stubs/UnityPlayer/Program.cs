@@ -149,6 +149,7 @@ public static class Program
 		{ "Scene_RaceMain", "targetGUI/defence", typeof(Transform) },
 		{ "Scene_RaceMain", "InputSync", typeof(InputSync) },
 		{ "Scene_RaceMain", "InputMng", typeof(InputMng) },	// the one that the race and its InputSync feed (NetInputSync finds it by name)
+		{ "Scene_RaceMain", "InputMng", typeof(PhotonView) },	// the view that a match race's inputs go through
 		{ "Scene_RaceMain", "RaceSceneCameraPrefab", typeof(RaceSceneCamera) },
 		{ "Scene_RaceMain", "RaceCameraCorePrefab", typeof(Camera) },	// the race's scene: its GUI, boards and cameras that RaceModeCtrl and its parts find by path
 	};
@@ -187,6 +188,8 @@ public static class Program
 		{ "Scene_Harness", "panelScrolls_", 3 },
 		{ "ClubBBSView", "tabs_", 3 },	// club, global threads, match chat
 		{ "ClubBBSView", "panels_", 3 },
+		{ "RaceClubInfo", "memberInfoes_", 8 },	// a row a horse of the club shown (RaceClubInfo.MaxHorse)
+		{ "RaceClubMemberInfo", "abilities_", 6 },	// start, corner, box, compe, tenac, agility
 		{ "Scene_RaceSelect", "panels_", 14 },	// a panel per menu item: the top, five grades and the promotion, maiden, allowance, friend, special, event, beginner, gathering
 		{ "Scene_RaceSelect", "m_ticket_prefab", 4 },	// turf, dirt, special turf, special dirt
 		{ "ClubMain", "tabs_", 3 },	// league, members, the leader's management
@@ -381,6 +384,7 @@ public static class Program
 		Placeholder.sValues["BAP_MoveBGObject.m_scalePos"] = new Vector3(0f, 0f, 0f);
 		Placeholder.sValues["BAP_MoveBGObject.m_goalPos"] = new Vector3(200f, 0f, 0f);
 		Placeholder.sValues["RaceModeCtrl.ResultListEntryPrefab"] = Placeholder.Asset("result");	// the result list's row (a row finds the first as "result(Clone)")
+		Placeholder.sValues["AssistButtonGradation.m_assist_button_obj"] = (Func<GameObject, object>)(grad => grad.transform.parent.Find("AssistButtonPrefab").gameObject);	// the assist button beside it
 		Placeholder.sValues["UITextField.maxLength"] = GameStatic.MaxCommentLength;	// a text field's length (CustomTextField keeps no more of what is typed)
 		// the match race select's dialogs, which it finds by their prefabs' names
 		Placeholder.sValues["Scene_ClubRaceSelect.clubRoomIDDialogPrefab_"] = Placeholder.Asset("ClubIDDialogPrefab");
