@@ -115,12 +115,19 @@ public class RaceTests
 	// From the main menu (its special gifts fetched) to race select, where the allowance race's ticket is pressed.
 	static void SelectRace(GameRun run)
 	{
+		ToRaceSelect(run);
+		GameRun.Tap(GameRun.Find<ticket>().m_select_bt);
+	}
+
+	// From the main menu (its special gifts fetched) to race select with the ready horse, its tickets listed.
+	static Scene_RaceSelect ToRaceSelect(GameRun run)
+	{
 		run.ToMainMenu();
 		Assert.True(GameRun.RunUntil(() => DOCMParam.mSetting != null), "special gifts");
 		ReadyHorse();
 		GameContext.instance.ChangeScene(GameContext.Scene.RaceSelect);
 		Assert.True(GameRun.RunUntil(() => GameRun.Find<ticket>() != null), "ticket");
-		GameRun.Tap(GameRun.Find<ticket>().m_select_bt);
+		return GameRun.Find<Scene_RaceSelect>();
 	}
 
 	static void EnterRace(GameRun run)
@@ -161,12 +168,7 @@ public class RaceTests
 	{
 		using (GameRun run = new GameRun()) {
 			Record(run, Programs);
-			run.ToMainMenu();
-			Assert.True(GameRun.RunUntil(() => DOCMParam.mSetting != null), "special gifts");
-			ReadyHorse();
-			GameContext.instance.ChangeScene(GameContext.Scene.RaceSelect);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<ticket>() != null), "ticket");
-			GameRun.Tap(GameRun.Find<Scene_RaceSelect>().closeButton_);
+			GameRun.Tap(ToRaceSelect(run).closeButton_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Main)), "main menu");
 			Assert.Equal(GameContext.Scene.Main, GameContext.instance.mCurrentScene);
 			Assert.False(GameRun.Loaded(GameContext.Scene.RaceSelect));
@@ -489,13 +491,8 @@ public class RaceTests
 	{
 		using (GameRun run = new GameRun()) {
 			Record(run, Programs);
-			run.ToMainMenu();
-			Assert.True(GameRun.RunUntil(() => DOCMParam.mSetting != null), "special gifts");
-			ReadyHorse();
+			Scene_RaceSelect select = ToRaceSelect(run);
 			GameContext.instance.mUserData.mInventories = new[] { new _NetTask.ObjectData { mObjectType = 1017, mNum = 1 } };
-			GameContext.instance.ChangeScene(GameContext.Scene.RaceSelect);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<ticket>() != null), "ticket");
-			Scene_RaceSelect select = GameRun.Find<Scene_RaceSelect>();
 			select.raceModeScroll_.ScrollToItem((int)RaceUtil.Mode.Hard, 0f);
 			Assert.True(GameRun.RunUntil(() => Shows(CommonDialog.ID.LockRaceModeHard)), "Hard locked");
 			GameRun.Find<CommonDialog>().OnClickButton0();
