@@ -433,6 +433,13 @@ public static class Program
 		foodCard.mPlaceholder = false;
 		Placeholder.sValues["FeedMenu.foodCardPrefab_"] = foodCard;
 		Placeholder.sValues["RetireListEntry.sceneParent_"] = null;	// the retired list gives each row itself when it makes it
+		// a horse's limit level icons (the horse info's and the yell's horse info's limit_lv1..3) each hold LimitBreakManager, which blinks their sprite
+		foreach (string popup in new string[] { "HorseInfoPopup", "OuenHorseInfoPopup" }) {
+			for (int lv = 1; lv <= 3; lv++) {
+				string icon = "limit_lv" + lv;
+				Placeholder.sValues[popup + "." + icon] = (Func<GameObject, object>)(info => Placeholder.Blank(Placeholder.Child(info, icon), typeof(LimitBreakManager)).gameObject);
+			}
+		}
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
 		Placeholder.sClips["horse123_"] = Motions(typeof(HorseMove.HORSE_MOTION_ID), (int)HorseMove.HORSE_MOTION_ID.HID_MAX);
