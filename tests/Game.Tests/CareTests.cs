@@ -442,6 +442,30 @@ public class CareTests
 		}
 	}
 
+	// An awakened horse's info from the horse list shows its limit level: an icon a level, each blinking by
+	// LimitBreakManager.
+	[Fact]
+	public void AnAwakenedHorsesInfoShowsItsLimitLevel()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.HorseData horse = Horse(77, "Umao");
+			horse.mEvoFuncFlag = 1;
+			horse.mLimitLv = 2;
+			GiveAtStart(run, new[] { horse }, new _NetTask.ObjectData[0]);
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null));
+			GameRun.Tap(GameRun.Find<Scene_CommonMenu>().buttonHorseList_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<HorseListEntry>() != null && GameRun.Find<HorseListEntry>().Data != null));
+			Engine.Step(1f / 30f);
+			GameRun.Tap(GameRun.Find<HorseListEntry>().iconButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<HorseInfoPopup>() != null && GameRun.Find<HorseInfoPopup>().Data != null && GameRun.Find<HorseInfoPopup>().Data.mUniqueID == 77));
+			HorseInfoPopup info = GameRun.Find<HorseInfoPopup>();
+			Assert.True(info.limit_lv1.activeSelf && info.limit_lv2.activeSelf);
+			Assert.False(info.limit_lv3.activeSelf);
+			Assert.Single(info.limit_lv2.GetComponents<LimitBreakManager>());
+		}
+	}
+
 	// Auto training complete: a grown horse's card asks to take it back; yes completes the growth on
 	// the server and shows the finished dialog; the horse is no longer growing.
 	[Fact]
