@@ -234,6 +234,10 @@ public static class Program
 		{ "Scene_PrivateMatch", "members_", 16 },	// a private room's players (DOCMNetClient.MaxNumPlayers)
 		{ "Scene_CvCMatch", "members_", 8 },	// the club's room (DOCMNetClient.MaxOpenMatchNumPlayers), a club's 8 members
 		{ "MatchHorseInfo", "abilityBars_", 6 },	// start, corner, box, compe, tenac, agility
+		{ "MatchHorseInfo", "speedShoes_", 4 },	// a shoe two potential steps, as HorseInfoPopup's
+		{ "MatchHorseInfo", "staminaShoes_", 4 },
+		{ "MatchHorseInfo", "sharpShoes_", 4 },
+		{ "MatchHorseInfo", "gutShoes_", 4 },
 		{ "Scene_RaseSelectVsData", "rank", 5 },	// a group's rank texture, as the horse entry's rank00..04
 		{ "Scene_RaseSelectVsData", "panels_", 3 },	// a panel a time of day: morning, noon, night (onClickDay 0..2)
 		{ "MainMenuQuestMenu", "QuestIconPrefabs", 7 },	// one a quest type up to QUEST_TYPE_NORMAL_6, as createQuestIcon clamps it
