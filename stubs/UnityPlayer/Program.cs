@@ -280,6 +280,13 @@ public static class Program
 		{ "HorseInfoPopup", "sharpShoes_", 4 },
 		{ "HorseInfoPopup", "gutShoes_", 4 },
 		{ "HorseInfoPopup", "arousal_material", 5 },	// AT, CP, bomb, medal, niboshi (the evolution bonuses' ids 0..4)
+		{ "OuenHorseInfoPopup", "statusBackground", 16 },	// a background a gate (mGateNo 1..16)
+		{ "OuenHorseInfoPopup", "abilities_", 6 },	// as HorseInfoPopup's
+		{ "OuenHorseInfoPopup", "speedShoes_", 4 },
+		{ "OuenHorseInfoPopup", "staminaShoes_", 4 },
+		{ "OuenHorseInfoPopup", "sharpShoes_", 4 },
+		{ "OuenHorseInfoPopup", "gutShoes_", 4 },
+		{ "OuenHorseInfoPopup", "arousal_material", 5 },
 		{ "Scene_InfoTrain2", "perfectProgress_", 9 },	// a bar, a name and a rate a training facility T0..T8 (initPerfectChances' text ids)
 		{ "Scene_InfoTrain2", "facilityTexts_", 9 },
 		{ "Scene_InfoTrain2", "facilityRates_", 9 },
@@ -430,6 +437,7 @@ public static class Program
 		Placeholder.sValues["FacilityUI.mActionPanelObj"] = null;	// its tap panel, made when it is tapped
 		Placeholder.sValues["MapManagerScript.FriendPanelObject"] = null;	// the owner's map: a facility's own tap panel, not a friend's
 		Placeholder.sValues["DataCenterRaceRecord.parent_"] = null;	// the race list's scene holds no data center (it is loaded over one, or alone)
+		Placeholder.sValues["OuenHorseInfoPopup.parent_"] = null;	// the yells' horse popup is a prefab: it holds no scene's common menu
 		// the feeding menu's food card holds its FeedFoodCard on a child (the menu lists the card, the child's parent),
 		// and the card itself no other script
 		GameObject foodCard = Placeholder.Asset("foodCardPrefab_");
