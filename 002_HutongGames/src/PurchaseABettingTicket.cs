@@ -4,8 +4,11 @@
  * in tickets_ counted from 1) and the number pad (calculation). A row's horse and bracket buttons
  * and its 単勝/枠連 switch report here, Calulation_ON opens the pad for a row, and the pad's digits
  * go through setCalulation to the open row together with the medals left: the yell medal limit
- * of the running data match less the medals in the yell history and in the other rows.
+ * of the running data match less the medals in the yell history and in the other rows. Its
+ * purchase button sends each row that OuenCheck passes as a yell of the race (Ouenpaket's
+ * YellDatamatchHorse): the row's type, its horse or bracket numbers and its medals.
  */
+using System.Collections;
 using UnityEngine;
 
 public class PurchaseABettingTicket : MonoBehaviour
@@ -18,12 +21,30 @@ public class PurchaseABettingTicket : MonoBehaviour
 	private GameObject calculation_;
 	// 電卓で入力中の行
 	private int currentID_ = 1;
+	// 応援するボタン
+	[SerializeField]
+	private UIButton buttonPurchase_;
+	// 応援する番組
+	private uint programID_;
+
+	void Start()
+	{
+		if (buttonPurchase_ != null) {
+			buttonPurchase_.SetValueChangedDelegate(OnClickPurchase);
+			buttonPurchase_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 3);
+		}
+	}
 
 	/// <summary>
 	/// 応援券を開く。dMatchYellArray は出走馬ごとに同じ番組が入る (空きは null)
 	/// </summary>
 	public void Initialized(_NetTask.DMatchYell[] dMatchYellArray)
 	{
+		foreach (_NetTask.DMatchYell yell in dMatchYellArray) {
+			if (yell != null) {
+				programID_ = yell.mDMatchProgramID;
+			}
+		}
 		foreach (OuenBettingticket row in tickets_) {
 			row.Initialized();
 			row.Bettingticket_Initialization();
@@ -120,6 +141,48 @@ public class PurchaseABettingTicket : MonoBehaviour
 		OuenBettingticket row = getTicket(ID);
 		if (row != null) {
 			row.Switch(mYellType == 1 ? 2 : 1);
+		}
+	}
+
+	/// <summary>
+	/// 応援する
+	/// </summary>
+	private void OnClickPurchase(IUIObject obj)
+	{
+		StartCoroutine(purchase());
+	}
+
+	// 応援できる行 (OuenCheck が 5) ごとに、順に応援依頼を送る
+	private IEnumerator purchase()
+	{
+		Ouenpaket paket = FindObjectOfType(typeof(Ouenpaket)) as Ouenpaket;
+		foreach (OuenBettingticket row in tickets_) {
+			if (paket != null && row.OuenCheck() == 5) {
+				yield return StartCoroutine(paket.YellDatamatchHorse(ok => onYelled(row, ok), (int)programID_, row.mYellType, getIdentifier(row), row.getOuenCheckSheet()));
+			}
+		}
+	}
+
+	// 単勝は馬番、枠連は二つの枠番 (1-2 は 12、1-1 は 11)
+	private static int getIdentifier(OuenBettingticket row)
+	{
+		int identifier = 0;
+		for (int x = 1; x < row.SelectBettingticket.Length; x++) {
+			if (row.SelectBettingticket[x] != 0) {
+				identifier = identifier * 10 + x;
+			}
+		}
+		if (row.mYellType == 2 && identifier < 10) {
+			identifier = identifier * 11;
+		}
+		return identifier;
+	}
+
+	// 応援できた行は応援済みにする
+	private static void onYelled(OuenBettingticket row, bool ok)
+	{
+		if (ok) {
+			row.SelectBettingticket_("materialONOFF");
 		}
 	}
 

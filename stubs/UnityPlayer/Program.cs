@@ -287,6 +287,8 @@ public static class Program
 		{ "OuenHorseInfoPopup", "sharpShoes_", 4 },
 		{ "OuenHorseInfoPopup", "gutShoes_", 4 },
 		{ "OuenHorseInfoPopup", "arousal_material", 5 },
+		{ "PurchaseABettingTicket", "tickets_", 3 },	// the betting panel's rows
+		{ "OuenBettingticket", "_material", 2 },	// a number's button off, on
 		{ "Scene_InfoTrain2", "perfectProgress_", 9 },	// a bar, a name and a rate a training facility T0..T8 (initPerfectChances' text ids)
 		{ "Scene_InfoTrain2", "facilityTexts_", 9 },
 		{ "Scene_InfoTrain2", "facilityRates_", 9 },
@@ -438,6 +440,15 @@ public static class Program
 		Placeholder.sValues["MapManagerScript.FriendPanelObject"] = null;	// the owner's map: a facility's own tap panel, not a friend's
 		Placeholder.sValues["DataCenterRaceRecord.parent_"] = null;	// the race list's scene holds no data center (it is loaded over one, or alone)
 		Placeholder.sValues["OuenHorseInfoPopup.parent_"] = null;	// the yells' horse popup is a prefab: it holds no scene's common menu
+		// the yells' dancing table, which its betting panel's parts find as "/DancingTable(Clone)/PurchaseABettingTicket": the panel
+		// is one object with its script, its rows numbered from 1 by their place, its number pad holds its script and finds the panel
+		Placeholder.sValues["Ouenticket.prefab_Dancing_table_odds"] = Placeholder.Asset("DancingTable");
+		Placeholder.sValues["DancingTable.PurchaseABettingTicket"] = (Func<GameObject, object>)(table => table.transform.Find("PurchaseABettingTicket").gameObject);
+		Placeholder.sValues["DancingTable.PurchaseABettingTicket_base"] = (Func<GameObject, object>)(table => table.transform.Find("PurchaseABettingTicket").gameObject);
+		Placeholder.sValues["DancingTable.PurchaseABettingTicketCode"] = (Func<GameObject, object>)(table => table.transform.Find("PurchaseABettingTicket").GetComponent<PurchaseABettingTicket>());
+		Placeholder.sValues["OuenBettingticket.ID"] = (Func<GameObject, object>)(row => int.Parse(row.name.Substring("tickets_".Length)) + 1);
+		Placeholder.sValues["PurchaseABettingTicket.calculation_"] = (Func<GameObject, object>)(panel => Placeholder.Blank(Placeholder.Child(panel, "calculation_"), typeof(calculation)).gameObject);
+		Placeholder.sValues["calculation.DancingTable"] = null;
 		// the feeding menu's food card holds its FeedFoodCard on a child (the menu lists the card, the child's parent),
 		// and the card itself no other script
 		GameObject foodCard = Placeholder.Asset("foodCardPrefab_");
