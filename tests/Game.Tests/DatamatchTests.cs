@@ -454,30 +454,76 @@ public class DatamatchTests
 	public void OuenShowsTheYellableRacesOfTheRank()
 	{
 		using (GameRun run = new GameRun()) {
-			OpenDataMatch(run);
-			RaceAndHorse();
-			_NetTask.DMatchYell[] yells = new _NetTask.DMatchYell[2];
-			for (int y = 0; y < 2; y++) {
-				yells[y] = new _NetTask.DMatchYell();
-				yells[y].mGroup = (byte)(y + 1);
-				yells[y].mDMatchProgramID = 1;
-			}
-			GameStatic.instance.vsDataParam.MProgram[0].mRaceID = 1;
-			run.Server.Answer = (req, rep) => {
-				if (rep is _NetTask.GetDatamatchYellRepPacket) {
-					((_NetTask.GetDatamatchYellRepPacket)rep).mYellLen = 2;
-					((_NetTask.GetDatamatchYellRepPacket)rep).mYell = yells;
-				}
-				return true;
-			};
-			GameStatic.instance.vsDataParam.result_GetYellHistoryRepPacket = null;
-			GameContext.instance.ChangeScene(GameContext.Scene.Ouen);
-			Assert.True(GameRun.RunUntil(() => GameStatic.instance.vsDataParam.result_GetYellHistoryRepPacket != null && !LevelLoader.exist()), "yell history");
-			GameRun.Tap(GameObject.Find("/button_rank01").GetComponent<UIButton>());
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<Ouenticket>() != null), "ticket");
+			ToYellTicket(run, (req, rep) => true);
 			GameRun.RunUntil(() => false, 0.3);
 			Assert.Single(Object.FindObjectsOfType(typeof(Ouenticket)));
 			Assert.Equal(2u, (uint)GameStatic.instance.vsDataParam.mDMatchYellSetting.mYellLen);
+		}
+	}
+
+	// The yells of the open data match: two races, of the first and second group, on program 1; the yells'
+	// rank button shows the first group's ticket. The server's other replies go through answer.
+	static Ouenticket ToYellTicket(GameRun run, System.Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> answer)
+	{
+		OpenDataMatch(run);
+		RaceAndHorse();
+		_NetTask.DMatchYell[] yells = new _NetTask.DMatchYell[2];
+		for (int y = 0; y < 2; y++) {
+			yells[y] = new _NetTask.DMatchYell();
+			yells[y].mGroup = (byte)(y + 1);
+			yells[y].mDMatchProgramID = 1;
+		}
+		GameStatic.instance.vsDataParam.MProgram[0].mRaceID = 1;
+		run.Server.Answer = (req, rep) => {
+			if (rep is _NetTask.GetDatamatchYellRepPacket) {
+				((_NetTask.GetDatamatchYellRepPacket)rep).mYellLen = 2;
+				((_NetTask.GetDatamatchYellRepPacket)rep).mYell = yells;
+			}
+			return answer(req, rep);
+		};
+		GameStatic.instance.vsDataParam.result_GetYellHistoryRepPacket = null;
+		GameContext.instance.ChangeScene(GameContext.Scene.Ouen);
+		Assert.True(GameRun.RunUntil(() => GameStatic.instance.vsDataParam.result_GetYellHistoryRepPacket != null && !LevelLoader.exist()), "yell history");
+		GameRun.Tap(GameObject.Find("/button_rank01").GetComponent<UIButton>());
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Ouenticket>() != null), "ticket");
+		return GameRun.Find<Ouenticket>();
+	}
+
+	// The betting panel of a yell race's dancing table (what its select opens) sends each ticket bought: a win
+	// ticket on horse 3 with 2 medals and a bracket ticket on 1-2 with 1 medal, as yells of the race's program.
+	[Fact]
+	public void OuenBettingTicketsAreBoughtAsYells()
+	{
+		using (GameRun run = new GameRun()) {
+			System.Collections.Generic.List<_NetTask.YellDatamatchHorseReqPacket> yells = new System.Collections.Generic.List<_NetTask.YellDatamatchHorseReqPacket>();
+			Ouenticket ticket = ToYellTicket(run, (req, rep) => {
+				lock (yells) {
+					if (req is _NetTask.YellDatamatchHorseReqPacket) {
+						yells.Add((_NetTask.YellDatamatchHorseReqPacket)req);
+						((_NetTask.YellDatamatchHorseRepPacket)rep).mGamePoint.mDP = 100;
+					}
+				}
+				return true;
+			});
+			GameStatic.instance.vsDataParam.mDatamatchSetting.mYellMedalLimit = 10;
+			GameStatic.instance.vsDataParam.mDatamatchSetting.mYellSingleLimit = 5;
+			GameStatic.instance.vsDataParam.mDatamatchSetting.mYellFrameLimit = 5;
+			GameContext.instance.mUserData.mGamePoint.mDP = 100;	// a yell's medals are counted against the DP
+			Engine.Step(1f / 30f);
+			GameRun.Tap(ticket.transform.Find("_button_Ouen").GetComponent<UIButton>());
+			string panel = "/DancingTable(Clone)/PurchaseABettingTicket";
+			Assert.True(GameRun.RunUntil(() => GameObject.Find(panel) != null), "dancing table");
+			GameObject.Find(panel).GetComponent<PurchaseABettingTicket>().Initialized(new[] { GameStatic.instance.vsDataParam.mDMatchYellSetting.mYell[0] });
+			Engine.Step(1f / 30f);
+			string[] taps = { "tickets_0/W01_03", "tickets_0/ButtonsupportSheet", "calculation_/c2",
+				"tickets_1/Buttonswitching", "tickets_1/B01_01", "tickets_1/B01_02", "tickets_1/ButtonsupportSheet", "calculation_/c1", "buttonPurchase_" };
+			foreach (string tap in taps) {
+				GameRun.Tap(GameObject.Find(panel + "/" + tap).GetComponent<UIButton>());
+				Engine.Step(1f / 30f);	// the number pad, once open, takes its taps from its next frame
+			}
+			Assert.True(GameRun.RunUntil(() => yells.Count == 2), "yells");
+			Assert.Equal(new object[] { 1u, (byte)1, (ushort)3, 2u, (byte)2, (ushort)12, 1u },
+				new object[] { yells[0].mDMatchProgramID, yells[0].mYellType, yells[0].mYellIdentifier, yells[0].mMedalNum, yells[1].mYellType, yells[1].mYellIdentifier, yells[1].mMedalNum });
 		}
 	}
 
