@@ -461,8 +461,9 @@ public class DatamatchTests
 		}
 	}
 
-	// The yells of the open data match: two races, of the first and second group, on program 1; the yells'
-	// rank button shows the first group's ticket. The server's other replies go through answer.
+	// The yells of the open data match: two races, of the first and second group, on program 1 (the first with
+	// Raijin at gate 1); the yells' rank button shows the first group's ticket. The server's other replies go
+	// through answer.
 	static Ouenticket ToYellTicket(GameRun run, System.Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> answer)
 	{
 		OpenDataMatch(run);
@@ -473,6 +474,8 @@ public class DatamatchTests
 			yells[y].mGroup = (byte)(y + 1);
 			yells[y].mDMatchProgramID = 1;
 		}
+		yells[0].mHorseInfo[0].mGateNo = 1;
+		yells[0].mHorseInfo[0].mHorseData.mName = "Raijin";
 		GameStatic.instance.vsDataParam.MProgram[0].mRaceID = 1;
 		run.Server.Answer = (req, rep) => {
 			if (rep is _NetTask.GetDatamatchYellRepPacket) {
@@ -487,6 +490,21 @@ public class DatamatchTests
 		GameRun.Tap(GameObject.Find("/button_rank01").GetComponent<UIButton>());
 		Assert.True(GameRun.RunUntil(() => GameRun.Find<Ouenticket>() != null), "ticket");
 		return GameRun.Find<Ouenticket>();
+	}
+
+	// A horse of a yell race's dancing table shows its details in the yells' horse popup.
+	[Fact]
+	public void OuenHorseShowsItsDetails()
+	{
+		using (GameRun run = new GameRun()) {
+			Ouenticket ticket = ToYellTicket(run, (req, rep) => true);
+			Engine.Step(1f / 30f);
+			GameRun.Tap(ticket.transform.Find("_button_Ouen").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<prefab_DancingTable>() != null), "dancing table");
+			Engine.Step(1f / 30f);
+			GameRun.Tap(GameRun.Find<prefab_DancingTable>().transform.Find("button_horceData").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => System.Array.Exists(Object.FindObjectsOfType(typeof(OuenHorseInfoPopup)), p => ((OuenHorseInfoPopup)p).name_.Text == "Raijin")), "popup");
+		}
 	}
 
 	// The betting panel of a yell race's dancing table (what its select opens) sends each ticket bought: a win
