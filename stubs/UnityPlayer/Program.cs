@@ -437,6 +437,7 @@ public static class Program
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
 		Placeholder.sClips["horse123_"] = Motions(typeof(HorseMove.HORSE_MOTION_ID), (int)HorseMove.HORSE_MOTION_ID.HID_MAX);
 		Placeholder.sClips["jockey123_"] = Motions(typeof(HorseMove.JOCKEY_MOTION_ID), (int)HorseMove.JOCKEY_MOTION_ID.JID_MAX);
+		QuestPrefabs();
 		SceneManager.Register(FirstScene, () => new GameObject(FirstScene).AddComponent<BootLoad>());
 		for (int i = 0; i < GameContext.LevelName.Length; i++) {
 			string root = GameContext.SceneRootName[i].Substring(1);
@@ -648,7 +649,7 @@ public static class Program
 	// for a food the horse rejects (no effect); a server error goes to ERR and its OK back to the food choice.
 	static void FeedFsm(FeedSceneScript feed)
 	{
-		string[][] states = {
+		feed.m_fsm = Fsm(feed.gameObject, "FeedSceneScript",
 			new string[] { "GetHorseParam", "NETWORKACCESSFINISHED", "Init" },
 			new string[] { "Init", "INTRO_0", "Select", "INTRO_1", "Select", "INTRO_2", "Select" },
 			new string[] { "Select", "ok", "SendHorseParam" },
@@ -656,9 +657,42 @@ public static class Program
 			new string[] { "ERR", "TAP_OK", "Select" },
 			new string[] { "SelectReaction", "TASTE_0", "Comment_Taste" },
 			new string[] { "Comment_Taste", "TASTE_0", "End" },
-			new string[] { "End" },
-		};
-		PlayMakerFSM fsm = feed.gameObject.AddComponent<PlayMakerFSM>();
+			new string[] { "End" });
+	}
+
+	// The quests' prefabs (the assets Quest/<name> that QuestMng instantiates): the quest's script and its FSM, as
+	// far as the jobs go. A menu quest: its first comment, the check of its clear, the finish proceeded on the
+	// server, the reward and its end (not yet cleared: its end; a refused finish: the error). The first training
+	// tutorial: the check of the first horse's training, then the wait for its touch.
+	static void QuestPrefabs()
+	{
+		QuestPrefab(typeof(QUEST_NORMAL),
+			new string[] { "comment_00", "ok", "QuestCheck" },
+			new string[] { "QuestCheck", "ok", "ProceedQuest", "not_yet", "ExitSequence" },
+			new string[] { "ProceedQuest", "ok", "ReceiveReward", "error", "Error" },
+			new string[] { "ReceiveReward", "ok", "RemoveSequence" },
+			new string[] { "RemoveSequence" },
+			new string[] { "ExitSequence" },
+			new string[] { "Error" });
+		QuestPrefab(typeof(QUEST_TUTORIAL_01),
+			new string[] { "TrainingCheck", "ok", "Trained", "notTraining", "TrainingHorseTouchWait" },
+			new string[] { "Trained" },
+			new string[] { "TrainingHorseTouchWait" });
+	}
+
+	static void QuestPrefab(Type script, params string[][] states)
+	{
+		GameObject prefab = new GameObject(script.Name, -1);
+		prefab.AddComponent(script);
+		Fsm(prefab, script.Name, states);
+		Resources.sLoaded["UnityEngine.Object:Quest/" + script.Name] = prefab;
+	}
+
+	// A PlayMaker FSM that the object holds, each state reaching its script through ActionProxy (State_Enter,
+	// _Update and _Exit); a state: its name, then each event and the state it leads to. The first state starts.
+	static PlayMakerFSM Fsm(GameObject owner, string script, params string[][] states)
+	{
+		PlayMakerFSM fsm = owner.AddComponent<PlayMakerFSM>();
 		fsm.Fsm.States = new HutongGames.PlayMaker.FsmState[states.Length];
 		for (int i = 0; i < states.Length; i++) {
 			HutongGames.PlayMaker.FsmTransition[] to = new HutongGames.PlayMaker.FsmTransition[states[i].Length / 2];
@@ -666,10 +700,10 @@ public static class Program
 				to[t] = new HutongGames.PlayMaker.FsmTransition(states[i][t * 2 + 1], states[i][t * 2 + 2]);
 			}
 			fsm.Fsm.States[i] = new HutongGames.PlayMaker.FsmState(states[i][0],
-				new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.ActionProxy { componentName_ = "FeedSceneScript" } }, to);
+				new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.ActionProxy { componentName_ = script } }, to);
 		}
 		fsm.Fsm.StartState = states[0][0];
-		feed.m_fsm = fsm;
+		return fsm;
 	}
 
 	// Makes the objects of the scene that scripts find by path (sSceneObjects' rows of the level) beside its roots.

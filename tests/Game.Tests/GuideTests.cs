@@ -57,10 +57,6 @@ public class GuideTests
 	{
 		using (GameRun run = new GameRun()) {
 			GiveQuestInfo(QUEST_ID.QUEST_TUTORIAL_01, QUEST_TYPE.QUEST_TYPE_TUTORIAL, "QUEST_TUTORIAL_01");
-			GiveQuestPrefab<QUEST_TUTORIAL_01>("QUEST_TUTORIAL_01",
-				new string[] { "TrainingCheck", "ok>Trained", "notTraining>TrainingHorseTouchWait" },
-				new string[] { "Trained" },
-				new string[] { "TrainingHorseTouchWait" });
 			Serve(run, new QuestData[] { new QuestData { mQuestID = QUEST_ID.QUEST_TUTORIAL_01 } }, (req, rep) => {
 				if (rep is GetUserDataRepPacket) {
 					((GetUserDataRepPacket)rep).mUserData.mHorseDataLen = 1;	// the first horse, not yet trained
@@ -96,33 +92,11 @@ public class GuideTests
 		}
 	}
 
-	// A quest's prefab as the game's assets hold it, given as the asset Quest/<name>: its script and its PlayMaker
-	// FSM, whose states the script runs through ActionProxy; each state: its name, then its transitions "event>state".
-	static void GiveQuestPrefab<T>(string name, params string[][] states) where T : QuestBase
-	{
-		GameObject prefab = new GameObject(name, -1);
-		prefab.AddComponent<T>();
-		PlayMakerFSM fsm = prefab.AddComponent<PlayMakerFSM>();
-		fsm.Fsm.States = System.Array.ConvertAll(states, state => new FsmState(state[0],
-			new FsmStateAction[] { new ActionProxy { componentName_ = typeof(T).Name } },
-			System.Array.ConvertAll(state[1..], t => new FsmTransition(t.Split('>')[0], t.Split('>')[1]))));
-		fsm.Fsm.StartState = states[0][0];
-		Resources.sLoaded["UnityEngine.Object:Quest/" + name] = prefab;
-	}
-
-	// The quest of the menu's first button, its prefab run by its FSM: its first comment, the check of its clear,
+	// The quest of the menu's first button, its prefab (as the player holds it) run by its FSM: its first comment, the check of its clear,
 	// the finish proceeded on the server, the reward, and its end; or the error.
 	static PlayMakerFSM StartClearedQuest(GameRun run, System.Func<PacketBase, PacketBase, bool> answer)
 	{
 		GiveQuestInfo(QUEST_ID.QUEST_NORMAL_100, QUEST_TYPE.QUEST_TYPE_NORMAL_0, "QUEST_NORMAL");
-		GiveQuestPrefab<QUEST_NORMAL>("QUEST_NORMAL",
-			new string[] { "comment_00", "ok>QuestCheck" },
-			new string[] { "QuestCheck", "ok>ProceedQuest", "not_yet>ExitSequence" },
-			new string[] { "ProceedQuest", "ok>ReceiveReward", "error>Error" },
-			new string[] { "ReceiveReward", "ok>RemoveSequence" },
-			new string[] { "RemoveSequence" },
-			new string[] { "ExitSequence" },
-			new string[] { "Error" });
 		Serve(run, new QuestData[] { new QuestData { mQuestID = QUEST_ID.QUEST_NORMAL_100, mCleared = 1 } }, answer);
 		run.ToMainMenu();
 		Assert.True(GameRun.RunUntil(() => GameRun.Find<MainMenuQuestMenu>() != null));
