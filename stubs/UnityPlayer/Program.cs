@@ -425,7 +425,18 @@ public static class Program
 		Placeholder.sValues["MapFieldBuyScript.mPanelCancelButton"] = (Func<GameObject, object>)(buyer => ((UIButton)Button("mPanelCancelButton", typeof(MapFieldBuyScript), "isCANCELButton")(buyer)).gameObject);
 		Placeholder.sValues["FacilityUI.mActionPanelObj"] = null;	// its tap panel, made when it is tapped
 		Placeholder.sValues["MapManagerScript.FriendPanelObject"] = null;	// the owner's map: a facility's own tap panel, not a friend's
-		Placeholder.sValues["DataCenterRaceRecord.parent_"] = null;	// the race list's scene holds no data center (it is loaded over one, or alone)
+		Placeholder.sValues["DataCenterRaceRecord.parent_"] = null;
+		// the data center's race records' and SRA's menu items (a tab a grade, a rarity): each a list item holding its button
+		foreach (string items in new string[] { "DataCenterRaceRecord.menuItems_", "DataCenterSRA.menuItems_" }) {
+			string field = items;
+			Placeholder.sValues[field] = (Func<GameObject, object>)(owner => {
+				GameObject[] made = new GameObject[Placeholder.sArrayLengths[field]];
+				for (int m = 0; m < made.Length; m++) {
+					made[m] = ListItem("menuItems_" + m, owner.transform);
+				}
+				return made;
+			});
+		}	// the race list's scene holds no data center (it is loaded over one, or alone)
 		// the feeding menu's food card holds its FeedFoodCard on a child (the menu lists the card, the child's parent),
 		// and the card itself no other script
 		GameObject foodCard = Placeholder.Asset("foodCardPrefab_");
@@ -756,7 +767,7 @@ public static class Program
 	// A list item as a scene or prefab (parent null) holds it: its sprite, its text, and a button that snaps the list to it.
 	static GameObject ListItem(string name, Transform parent)
 	{
-		GameObject item = parent != null ? new GameObject(name) : Placeholder.Asset(name);
+		GameObject item = parent != null ? new GameObject(name, parent.gameObject.mScene) : Placeholder.Asset(name);
 		item.mPlaceholder = false;
 		if (parent != null) {
 			item.transform.SetParent(parent, false);
