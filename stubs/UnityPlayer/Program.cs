@@ -443,7 +443,8 @@ public static class Program
 		Placeholder.Blank(Placeholder.Child(foodCard, "foodCard"), typeof(FeedFoodCard));
 		foodCard.mPlaceholder = false;
 		Placeholder.sValues["FeedMenu.foodCardPrefab_"] = foodCard;
-		Placeholder.sValues["RetireListEntry.sceneParent_"] = null;	// the retired list gives each row itself when it makes it
+		Placeholder.sValues["RetireListEntry.sceneParent_"] = null;
+		Placeholder.sValues["Scene_CommonMenu.mainVSBonusPrefab_"] = Prefab("mainVSBonusPrefab_", typeof(MainVSBonus));	// the main menu's VS win streak	// the retired list gives each row itself when it makes it
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
 		Placeholder.sClips["horse123_"] = Motions(typeof(HorseMove.HORSE_MOTION_ID), (int)HorseMove.HORSE_MOTION_ID.HID_MAX);
