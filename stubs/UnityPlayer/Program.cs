@@ -385,6 +385,13 @@ public static class Program
 		Placeholder.sValues["BAP_MoveBGObject.m_goalPos"] = new Vector3(200f, 0f, 0f);
 		Placeholder.sValues["RaceModeCtrl.ResultListEntryPrefab"] = Placeholder.Asset("result");	// the result list's row (a row finds the first as "result(Clone)")
 		Placeholder.sValues["AssistButtonGradation.m_assist_button_obj"] = (Func<GameObject, object>)(grad => grad.transform.parent.Find("AssistButtonPrefab").gameObject);	// the assist button beside it
+		// the club info's button panels (a match's, a replay's) and its time's frame, each shown or hidden as a whole
+		foreach (string panel in new[] { "0", "1" }) {
+			foreach (string name in new[] { "buttonChangeClub" + panel + "0_", "buttonChangeClub" + panel + "1_", "buttonGateIn" + panel + "_" }) {
+				Placeholder.sValues["RaceClubInfo." + name] = Framed("buttons" + panel, name, typeof(UIButton));
+			}
+		}
+		Placeholder.sValues["RaceClubInfo.textTime_"] = Framed("time", "textTime_", typeof(SpriteText));
 		Placeholder.sValues["UITextField.maxLength"] = GameStatic.MaxCommentLength;	// a text field's length (CustomTextField keeps no more of what is typed)
 		// the match race select's dialogs, which it finds by their prefabs' names
 		Placeholder.sValues["Scene_ClubRaceSelect.clubRoomIDDialogPrefab_"] = Placeholder.Asset("ClubIDDialogPrefab");
@@ -630,6 +637,12 @@ public static class Program
 			Placeholder.Child(prefab, "MoveFacilityUIPrefab");
 			return prefab;
 		};
+	}
+
+	// A control of a prefab (a field's value) in a frame of its own that the prefab holds.
+	static Func<GameObject, object> Framed(string frame, string name, Type type)
+	{
+		return owner => Placeholder.Blank(Placeholder.Child(owner.transform.Find(frame).gameObject, name), type);
 	}
 
 	// A button of a prefab (a field's value, or a child that it holds) that calls the method of the prefab's script.
