@@ -113,6 +113,9 @@ public static class Program
 		{ "Achievement", "Achievement/m_ObjAchieveScene", typeof(DataCenterAchieve) },	// the achievements' and the daily missions' panels with their scripts
 		{ "Achievement", "Achievement/m_ObjDailyMissionScene", typeof(DailyMission) },
 		{ "VsHorseEntry", "VsHorseEntry/scroll/Mover", typeof(Transform) },
+		{ "RaceReview", "RaceReviewFsm", typeof(RaceReviewCheckScript) },	// the review's FSM with the script that its states run, its checks and its horse
+		{ "RaceReview", "RaceReviewFsm/horse_high_Prefab", typeof(HiHorseTexAcce) },
+		{ "RaceReview", "RaceReviewFsm", typeof(RaceReviewScript) },
 		{ "VsSelect", "VS_RaceSelect/FINALButton", typeof(UIButton) },	// under the root: a root UIButton would stand for each of the scene's buttons
 		{ "Stable", "Main Camera", typeof(Camera) },
 		{ "Stable", "Feeding/horse_facial/horse_high_Prefab", typeof(HiHorseTexAcce) },
@@ -220,7 +223,8 @@ public static class Program
 		{ "TrainingResultPanel", "blueSubBars_", 6 },
 		{ "TrainingResultPanel", "effectBars_", 6 },
 		{ "TrainingResultPanel", "subBars_", 6 },
-		{ "Scene_RaceReview", "pm_tbl", 1 },	// the review's FSM (mScriptIndex 0)
+		{ "RaceReviewCheckScript", "welcomeComment", 10 },	// a welcome a ResultAction, each of one comment
+		{ "RaceReviewWelComment", "comment", 1 },
 		{ "LeagueInformation", "m_tris", 8 },	// a mark per league 1-6, then the triangle's two corners
 		{ "LeagueInformation", "bar_", 4 },
 		{ "LeagueInformation", "leagueRanks_", 3 },	// the league below, this one, the one above
@@ -476,6 +480,10 @@ public static class Program
 					if (feed != null) {
 						FeedFsm(feed);
 					}
+					RaceReviewScript review = r.GetComponentInChildren<RaceReviewScript>();
+					if (review != null) {
+						ReviewFsm(review);
+					}
 				}
 				if (script == null) {
 					return;
@@ -492,6 +500,9 @@ public static class Program
 				Component scene = go.AddComponent(script);
 				if (scene is Scene_Boot) {
 					((Scene_Boot)scene).m_ServerAddr = server;
+				}
+				if (scene is Scene_RaceReview) {
+					((Scene_RaceReview)scene).pm_tbl = new PlayMakerFSM[] { roots.Find(r => r.name == "RaceReviewFsm").GetComponent<PlayMakerFSM>() };
 				}
 				if (scene is Scene_ClubRaceSelect) {
 					// the panels of the club's, the open and the private matches
@@ -671,7 +682,34 @@ public static class Program
 			new string[] { "Comment_Taste", "TASTE_0", "End" },
 			new string[] { "End" },
 		};
-		PlayMakerFSM fsm = feed.gameObject.AddComponent<PlayMakerFSM>();
+		feed.m_fsm = Fsm(feed, states);
+	}
+
+	// The review scene's FSM: each state reaches RaceReviewScript through ActionProxy, from the horse's review
+	// fetched to the welcome that its result (RaceReviewScript.ResultAction) gives and that welcome's OK to the end;
+	// the questions that follow it in the scene are its comment table's keys, which no code holds. A server error
+	// goes to ERR and its OK to the end.
+	static void ReviewFsm(RaceReviewScript review)
+	{
+		List<string> init = new List<string> { "Init" };
+		foreach (string result in Enum.GetNames(typeof(RaceReviewScript.ResultAction))) {
+			init.Add(result);
+			init.Add("Comment_StateDisp");
+		}
+		Fsm(review, new string[][] {
+			new string[] { "GetHorseParam", "NETWORKACCESSFINISHED", "Init", "NETWORKACCESSERR", "ERR" },
+			init.ToArray(),
+			new string[] { "Comment_StateDisp", "ok", "End" },
+			new string[] { "ERR", "TAP_OK", "End" },
+			new string[] { "End" },
+		});
+	}
+
+	// An FSM on the script's object: a state a row (its name, then its events and the states they go to), each
+	// reaching the script through ActionProxy; it starts in the first.
+	static PlayMakerFSM Fsm(MonoBehaviour script, string[][] states)
+	{
+		PlayMakerFSM fsm = script.gameObject.AddComponent<PlayMakerFSM>();
 		fsm.Fsm.States = new HutongGames.PlayMaker.FsmState[states.Length];
 		for (int i = 0; i < states.Length; i++) {
 			HutongGames.PlayMaker.FsmTransition[] to = new HutongGames.PlayMaker.FsmTransition[states[i].Length / 2];
@@ -679,10 +717,10 @@ public static class Program
 				to[t] = new HutongGames.PlayMaker.FsmTransition(states[i][t * 2 + 1], states[i][t * 2 + 2]);
 			}
 			fsm.Fsm.States[i] = new HutongGames.PlayMaker.FsmState(states[i][0],
-				new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.ActionProxy { componentName_ = "FeedSceneScript" } }, to);
+				new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.ActionProxy { componentName_ = script.GetType().Name } }, to);
 		}
 		fsm.Fsm.StartState = states[0][0];
-		feed.m_fsm = fsm;
+		return fsm;
 	}
 
 	// Makes the objects of the scene that scripts find by path (sSceneObjects' rows of the level) beside its roots.
