@@ -113,6 +113,9 @@ public static class Program
 		{ "Achievement", "Achievement/m_ObjAchieveScene", typeof(DataCenterAchieve) },	// the achievements' and the daily missions' panels with their scripts
 		{ "Achievement", "Achievement/m_ObjDailyMissionScene", typeof(DailyMission) },
 		{ "VsHorseEntry", "VsHorseEntry/scroll/Mover", typeof(Transform) },
+		{ "RaceReview", "RaceReviewFsm", typeof(RaceReviewCheckScript) },	// the review's FSM with the script that its states run, its checks and its horse
+		{ "RaceReview", "RaceReviewFsm/horse_high_Prefab", typeof(HiHorseTexAcce) },
+		{ "RaceReview", "RaceReviewFsm", typeof(RaceReviewScript) },
 		{ "VsSelect", "VS_RaceSelect/FINALButton", typeof(UIButton) },	// under the root: a root UIButton would stand for each of the scene's buttons
 		{ "Stable", "Main Camera", typeof(Camera) },
 		{ "Stable", "Feeding/horse_facial/horse_high_Prefab", typeof(HiHorseTexAcce) },
@@ -220,7 +223,8 @@ public static class Program
 		{ "TrainingResultPanel", "blueSubBars_", 6 },
 		{ "TrainingResultPanel", "effectBars_", 6 },
 		{ "TrainingResultPanel", "subBars_", 6 },
-		{ "Scene_RaceReview", "pm_tbl", 1 },	// the review's FSM (mScriptIndex 0)
+		{ "RaceReviewCheckScript", "welcomeComment", 10 },	// a welcome a ResultAction, each of one comment
+		{ "RaceReviewWelComment", "comment", 1 },
 		{ "LeagueInformation", "m_tris", 8 },	// a mark per league 1-6, then the triangle's two corners
 		{ "LeagueInformation", "bar_", 4 },
 		{ "LeagueInformation", "leagueRanks_", 3 },	// the league below, this one, the one above
@@ -398,6 +402,13 @@ public static class Program
 		Placeholder.sValues["BAP_MoveBGObject.m_goalPos"] = new Vector3(200f, 0f, 0f);
 		Placeholder.sValues["RaceModeCtrl.ResultListEntryPrefab"] = Placeholder.Asset("result");	// the result list's row (a row finds the first as "result(Clone)")
 		Placeholder.sValues["AssistButtonGradation.m_assist_button_obj"] = (Func<GameObject, object>)(grad => grad.transform.parent.Find("AssistButtonPrefab").gameObject);	// the assist button beside it
+		// the club info's button panels (a match's, a replay's) and its time's frame, each shown or hidden as a whole
+		foreach (string panel in new[] { "0", "1" }) {
+			foreach (string name in new[] { "buttonChangeClub" + panel + "0_", "buttonChangeClub" + panel + "1_", "buttonGateIn" + panel + "_" }) {
+				Placeholder.sValues["RaceClubInfo." + name] = Framed("buttons" + panel, name, typeof(UIButton));
+			}
+		}
+		Placeholder.sValues["RaceClubInfo.textTime_"] = Framed("time", "textTime_", typeof(SpriteText));
 		Placeholder.sValues["UITextField.maxLength"] = GameStatic.MaxCommentLength;	// a text field's length (CustomTextField keeps no more of what is typed)
 		// the match race select's dialogs, which it finds by their prefabs' names
 		Placeholder.sValues["Scene_ClubRaceSelect.clubRoomIDDialogPrefab_"] = Placeholder.Asset("ClubIDDialogPrefab");
@@ -512,6 +523,10 @@ public static class Program
 					if (feed != null) {
 						FeedFsm(feed);
 					}
+					RaceReviewScript review = r.GetComponentInChildren<RaceReviewScript>();
+					if (review != null) {
+						ReviewFsm(review);
+					}
 				}
 				if (script == null) {
 					return;
@@ -528,6 +543,9 @@ public static class Program
 				Component scene = go.AddComponent(script);
 				if (scene is Scene_Boot) {
 					((Scene_Boot)scene).m_ServerAddr = server;
+				}
+				if (scene is Scene_RaceReview) {
+					((Scene_RaceReview)scene).pm_tbl = new PlayMakerFSM[] { roots.Find(r => r.name == "RaceReviewFsm").GetComponent<PlayMakerFSM>() };
 				}
 				if (scene is Scene_ClubRaceSelect) {
 					// the panels of the club's, the open and the private matches
@@ -675,6 +693,12 @@ public static class Program
 		};
 	}
 
+	// A control of a prefab (a field's value) in a frame of its own that the prefab holds.
+	static Func<GameObject, object> Framed(string frame, string name, Type type)
+	{
+		return owner => Placeholder.Blank(Placeholder.Child(owner.transform.Find(frame).gameObject, name), type);
+	}
+
 	// A button of a prefab (a field's value, or a child that it holds) that calls the method of the prefab's script.
 	static Func<GameObject, object> Button(string name, Type script, string method)
 	{
@@ -728,6 +752,25 @@ public static class Program
 		prefab.AddComponent(script);
 		Fsm(prefab, script.Name, states);
 		Resources.sLoaded["UnityEngine.Object:Quest/" + script.Name] = prefab;
+	}
+
+	// The review scene's FSM: each state reaches RaceReviewScript through ActionProxy, from the horse's review
+	// fetched to the welcome that its result (RaceReviewScript.ResultAction) gives and that welcome's OK to the end;
+	// the questions that follow it in the scene are its comment table's keys, which no code holds. A server error
+	// goes to ERR and its OK to the end.
+	static void ReviewFsm(RaceReviewScript review)
+	{
+		List<string> init = new List<string> { "Init" };
+		foreach (string result in Enum.GetNames(typeof(RaceReviewScript.ResultAction))) {
+			init.Add(result);
+			init.Add("Comment_StateDisp");
+		}
+		Fsm(review.gameObject, "RaceReviewScript",
+			new string[] { "GetHorseParam", "NETWORKACCESSFINISHED", "Init", "NETWORKACCESSERR", "ERR" },
+			init.ToArray(),
+			new string[] { "Comment_StateDisp", "ok", "End" },
+			new string[] { "ERR", "TAP_OK", "End" },
+			new string[] { "End" });
 	}
 
 	// A PlayMaker FSM that the object holds, each state reaching its script through ActionProxy (State_Enter,
