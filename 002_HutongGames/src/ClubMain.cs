@@ -858,7 +858,7 @@ public class ClubMain : MonoBehaviour {
 			if(null == parent_.getClubData()) {
 				return;
 			}
-			parent_.setState(Scene_Club.State_ChangeLeader, this.gameObject);
+			parent_.setState(Scene_Club.State_RemoveMember, this.gameObject);
 		} else {
 			CommonDialog.CommonDialogDB db = gameContext_.mCommonDialogDB;
 			CommonDialog.ID dialogID = (gameContext_.mUserData.mClubRoll == _NetTask.CLUB_ROLL.CLUB_ROLL_LEADER) ?

@@ -287,6 +287,23 @@ public class ClubTests
 		}
 	}
 
+	[Fact]
+	public void LeadersLeaveButtonExpelsAMember()
+	{
+		using (GameRun run = new GameRun()) {
+			List<PacketBase> requests = InClub(run, CLUB_ROLL.CLUB_ROLL_LEADER);
+			GameRun.Tap(ToClubMain(run).buttonLeave_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ClubChangeLeader>() != null), "the member choice");
+			Engine.Step(1f / 30f);
+			GameRun.Tap(GameRun.Find<ClubChangeLeader>().members_[1].object_.GetComponent<UIButton>());
+			Dialog(CommonDialog.ID.ClubManageConfirm).OnClickButton1();
+			Dialog(CommonDialog.ID.ClubManageSuccess);
+			ClubManagementReqPacket sent = Sent<ClubManagementReqPacket>(requests);
+			Assert.Equal(CLUB_MNG_REQ.CLUB_MNG_EXPEL, sent.mReqID);
+			Assert.Equal(77u, sent.mTgtUserID);
+		}
+	}
+
 	// The BBS of the main menu, opened on the club's board once its messages are fetched; a post waits for
 	// the board's frame count as the view's own send does.
 	static ClubBBSView OpenBbs(GameRun run)
