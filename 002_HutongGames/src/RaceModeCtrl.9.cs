@@ -86,6 +86,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			return;
 		}
 		m_race_result_rep = rep;
+		m_twitterMsg = CreateTweetMessage.checkHorse1stWin(mGameCtx.mUserData.mUserName, mGameCtx.mCurrRaceInfomation.mRaceName, mGameCtx.mCurrHorseData, mGameCtx.mCurrHorseData.mG1WinFlag, rep.mHorseData.mG1WinFlag);
 		DeleteRaceResultPacketFile();
 	}
 

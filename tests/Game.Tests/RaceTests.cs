@@ -321,6 +321,38 @@ public class RaceTests
 		}
 	}
 
+	// A first G1 win (the result's horse holds a G1 win that the raced horse had not): after the rewards the race
+	// offers its tweet (SeqTwitter with the game's text); an emptied text is not sent, and the text's OK posts to
+	// Twitter, whose stand-in answers not done: the game says so, and its OK goes on to the result list.
+	[Fact]
+	public void AFirstG1WinOffersItsTweetAndSaysWhenItIsNotSent()
+	{
+		using (GameRun run = new GameRun()) {
+			Record(run, (req, rep) => {
+				_NetTask.SendRaceResultRepPacket result = rep as _NetTask.SendRaceResultRepPacket;
+				if (result != null) {
+					result.mHorseData.mG1WinFlag[0] = 2;
+				}
+				return RaceData(req, rep);
+			});
+			EnterRace(run);
+			RaceModeCtrl race = RunToTheGoal();
+			Assert.True(TouchUntil(() => GameRun.Find<SeqTwitter>() != null), "the tweet");
+			SeqTwitter tweet = GameRun.Find<SeqTwitter>();
+			Engine.Step(1f / 30f);
+			Assert.Equal("Twt1stG1", tweet.textField_.Text);
+			tweet.textField_.textField_.Text = string.Empty;
+			GameRun.Tap(tweet.ok_);
+			Assert.False(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null, 1), "an empty text is not sent");
+			tweet.textField_.textField_.Text = "Umao won";
+			GameRun.Tap(tweet.ok_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text == "Twitterに送信できませんでした。"), "not sent");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(TouchUntil(() => race.getRSState() == RaceModeCtrl.RACE_STATE.RS_FINAL_RESULTLIST), "result list");
+			Assert.Null(GameRun.Find<SeqTwitter>());
+		}
+	}
+
 	// A result that the server refuses: the race data is invalid, no result list; the dialog's button ends the race
 	// for the main menu.
 	[Fact]
