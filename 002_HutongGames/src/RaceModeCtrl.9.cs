@@ -5,7 +5,8 @@
  * result (m_race_result_rep: sent before the winning run, or by setWinningRun after a quick start)
  * and fills the result board from it and the race engine, RS_FINAL_RESULTLIST shows it until the
  * screen is touched, and RS_TERM leaves the race for the main menu. A replay's winning run has no
- * record, earnings or rewards and ends the race at a touch. An auto race was run to its end before
+ * record, earnings or rewards and ends the race at a touch; a club match's replay first shows the two
+ * clubs' points (ClubMatchResult, from the replay's reply) and ends at its OK. An auto race was run to its end before
  * the race scene (Scene_RaceBefore), so RS_AUTORACE goes on after the goal; its reward items lead to
  * RS_CLUBLEAGUE_RESULT, which goes on to the result list, and an auto race's replay shows its
  * result board (RS_AUTORACE_RESULT) until the screen is touched.
@@ -44,8 +45,15 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	{
 		m_timer += Time.deltaTime;
 		winningRunUpdate();
-		if (1f < m_timer && isScreenTouch()) {
-			m_rs_state.Set(RACE_STATE.RS_TERM);
+		if (m_target_obj == null && 1f < m_timer && isScreenTouch()) {
+			if (mRaceBeforeSetting.cvcMatcingResult_ == null) {
+				m_rs_state.Set(RACE_STATE.RS_TERM);
+				return;
+			}
+			// クラブマッチのリプレイ：両クラブの獲得ポイント（OKで終了）
+			m_target_obj = Instantiate(replayResultPrefab_) as GameObject;
+			m_target_obj.GetComponent<ClubMatchResult>().set(m_plugin_import, () => m_rs_state.Set(RACE_STATE.RS_TERM),
+				mGameCtx.mRaceReplayRewardClubPoint, mGameCtx.mRaceReplayWinRewardClubPoint, mGameCtx.mRaceReplayWinClubID);
 		}
 	}
 
@@ -53,6 +61,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	{
 		m_winning_act.Term();
 		ObjectUtil.destroyGameObject(ref m_rank_obj);
+		ObjectUtil.destroyGameObject(ref m_target_obj);
 	}
 
 	// 自分の馬の勝ち走り（setWinningRunで始めたときだけ）
