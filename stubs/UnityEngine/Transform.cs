@@ -38,6 +38,13 @@ namespace UnityEngine
 			if (parent == mParent) {
 				return;
 			}
+			for (Transform t = parent; t != null; t = t.mParent) {
+				if (t == this) {
+					// as in Unity: a transform is not made a child of itself or of one of its children
+					Debug.LogError("Cannot make '" + name + "' a child of itself");
+					return;
+				}
+			}
 			Vector3 pos = position;
 			Quaternion rot = rotation;
 			Vector3 scale = lossyScale;
