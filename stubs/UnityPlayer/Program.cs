@@ -73,6 +73,7 @@ public static class Program
 		{ "Communication", "Communication", typeof(AudioSource) },
 		{ "Communication", "Communication", typeof(AudioSource) },
 		{ "Communication", "Main Camera", typeof(Camera) },
+		{ "Communication", "Communication/touchGameObj", typeof(CommTransSyncScript) },	// the touch game, there from the start (its Start runs when the how-to shows it)
 		{ "Friend", "Main Camera", typeof(Camera) },
 		{ "Friend", "MapManagerPrefab", typeof(MapManagerScript) },	// the friend's farm, built on the map as the main menu's
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
@@ -199,6 +200,8 @@ public static class Program
 		{ "Scene_InfoFriend", "scrolls_", 5 },	// one a panel, Panel.None aside
 		{ "CommCamScript", "mTgtTransform", 4 },	// a target a camera position (camID 0..3)
 		{ "CommSceneScript", "audioSE_", 2 },	// its two sound effects
+		{ "CommTransSyncScript", "collisionUnit", 28 },	// the touch game's chips (MODE_ACTION_Init's lists of chips reach 27)
+		{ "CommTransSyncScript", "HeartTouchObj", 3 },	// a heart to touch a difficulty (bronze, silver, gold)
 		{ "PlayDataBase", "ownerRankPrefabs_", DOCMParam.MaxOwnerRank + 1 },	// one a rank, 0 to MaxOwnerRank
 		{ "Scene_Item", "panelScrolls_", 10 },	// a panel a depot category (its title tables)
 		{ "Scene_Item", "menuItems_", 10 },
@@ -483,6 +486,9 @@ public static class Program
 					roots.Find(r => r.name == "MapManagerPrefab").Find("MapCollision").GetComponent<BoxCollider>().size = new Vector3(400f, 0f, 400f);
 				}
 				Component scene = go.AddComponent(script);
+				if (scene is CommSceneScript) {
+					CommFsm((CommSceneScript)scene);
+				}
 				if (scene is Scene_Boot) {
 					((Scene_Boot)scene).m_ServerAddr = server;
 				}
@@ -658,18 +664,75 @@ public static class Program
 			new string[] { "Comment_Taste", "TASTE_0", "End" },
 			new string[] { "End" },
 		};
-		PlayMakerFSM fsm = feed.gameObject.AddComponent<PlayMakerFSM>();
+		feed.m_fsm = ProxyFsm(feed, states);
+	}
+
+	// The communication scene's FSM: the states that CommSceneScript runs through ActionProxy, moved on by the
+	// events that it sends (ok from the comment's next button, EXIT from its return button). A state that the
+	// script only enters (the panel opening, the how-to, the hearts shown) passes on a second later (FINISHED).
+	static void CommFsm(CommSceneScript comm)
+	{
+		string[][] states = {
+			new string[] { "GetHorseParam", "NETWORKACCESSFINISHED", "Comment_Welcome", "NETWORKACCESSERR", "ERR", "NOT_ENOUGH", "End" },
+			new string[] { "ERR", "TAP_OK", "End" },
+			new string[] { "Comment_Welcome", "ok", "ReactionStart", "EXIT", "End" },
+			new string[] { "ReactionStart", "FINISHED", "HowToPlay" },
+			new string[] { "HowToPlay", "FINISHED", "ReactionDefault" },
+			new string[] { "ReactionDefault", "COMM_REACT_HOT_FRONT", "ReactionHotFront", "COMM_REACT_HOT_BACK", "ReactionHotBack",
+				"COMM_REACT_COOL_FRONT", "ReactionCoolFront", "COMM_REACT_COOL_BACK", "ReactionCoolBack", "COMM_LOOP_OUT", "SendHorseParam" },
+			new string[] { "ReactionHotFront", "FINISHED", "ReactionDefault" },
+			new string[] { "ReactionHotBack", "FINISHED", "ReactionDefault" },
+			new string[] { "ReactionCoolFront", "FINISHED", "ReactionDefault" },
+			new string[] { "ReactionCoolBack", "FINISHED", "ReactionDefault" },
+			new string[] { "SendHorseParam", "NETWORKACCESSFINISHED", "HeartMake" },
+			new string[] { "HeartMake", "FINISHED", "Comment_ItemGet", "ok", "HeartDispWait" },
+			new string[] { "HeartDispWait", "FINISHED", "HeartDeleteWait" },
+			new string[] { "HeartDeleteWait", "ok", "Comment_ItemGet" },
+			new string[] { "Comment_ItemGet", "ok", "RelianceCheck" },
+			new string[] { "RelianceCheck", "COMM_WAIT_0", "Comment_EndComm0", "COMM_WAIT_1", "Comment_EndComm1", "COMM_WAIT_2", "Comment_EndComm2" },
+			new string[] { "Comment_EndComm0", "ok", "End" },
+			new string[] { "Comment_EndComm1", "ok", "End" },
+			new string[] { "Comment_EndComm2", "ok", "End" },
+			new string[] { "End" },
+		};
+		comm.m_fsm = ProxyFsm(comm, states, "ReactionStart", "HowToPlay", "HeartDispWait");
+	}
+
+	// An FSM on the script's object: a row a state (its name, then event and next state pairs) whose action calls
+	// the script's methods of that state (ActionProxy); the states named last pass on a second after they entered.
+	static PlayMakerFSM ProxyFsm(Component script, string[][] states, params string[] passing)
+	{
+		PlayMakerFSM fsm = script.gameObject.AddComponent<PlayMakerFSM>();
 		fsm.Fsm.States = new HutongGames.PlayMaker.FsmState[states.Length];
 		for (int i = 0; i < states.Length; i++) {
 			HutongGames.PlayMaker.FsmTransition[] to = new HutongGames.PlayMaker.FsmTransition[states[i].Length / 2];
 			for (int t = 0; t < to.Length; t++) {
 				to[t] = new HutongGames.PlayMaker.FsmTransition(states[i][t * 2 + 1], states[i][t * 2 + 2]);
 			}
-			fsm.Fsm.States[i] = new HutongGames.PlayMaker.FsmState(states[i][0],
-				new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.ActionProxy { componentName_ = "FeedSceneScript" } }, to);
+			HutongGames.PlayMaker.FsmStateAction proxy = new HutongGames.PlayMaker.Actions.ActionProxy { componentName_ = script.GetType().Name };
+			fsm.Fsm.States[i] = new HutongGames.PlayMaker.FsmState(states[i][0], Array.IndexOf(passing, states[i][0]) < 0 ?
+				new HutongGames.PlayMaker.FsmStateAction[] { proxy } : new HutongGames.PlayMaker.FsmStateAction[] { proxy, new PassOn() }, to);
 		}
 		fsm.Fsm.StartState = states[0][0];
-		feed.m_fsm = fsm;
+		return fsm;
+	}
+
+	// A state's action that moves its FSM on (FINISHED) a second after the state entered.
+	class PassOn : HutongGames.PlayMaker.FsmStateAction
+	{
+		float mEntered;
+
+		public override void OnEnter()
+		{
+			mEntered = Time.time;
+		}
+
+		public override void OnUpdate()
+		{
+			if (Time.time - mEntered >= 1f) {
+				Fsm.Event(HutongGames.PlayMaker.FsmEvent.Finished);
+			}
+		}
 	}
 
 	// Makes the objects of the scene that scripts find by path (sSceneObjects' rows of the level) beside its roots.

@@ -157,14 +157,33 @@ public class SocialTests
 		}
 	}
 
+	// The communication scene's steps (its FSM as the player builds it): the horse's state fetched, the welcome's
+	// next button, the touch game until its time is up, its hearts sent for the horse, the end's next button back
+	// to the main menu.
 	[Fact]
-	public void CommunicationSceneLoads()
+	public void CommunicationSceneRunsItsStepsAndSendsTheHearts()
 	{
 		using (GameRun run = new GameRun()) {
 			run.ToMainMenu();
+			_NetTask.HorseCommunicationReqPacket sent = null;
+			run.Server.Answer = (req, rep) => {
+				if (req is _NetTask.HorseCommunicationReqPacket) {
+					sent = (_NetTask.HorseCommunicationReqPacket)req;
+				}
+				return true;
+			};
+			GameContext.instance.mCurrHorseData = new _NetTask.HorseData { mUniqueID = 77, mName = "Umao" };
 			GameContext.instance.ChangeScene(GameContext.Scene.Communication);
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Communication) && GameRun.Find<CommSceneScript>() != null), "communication");
 			Assert.True(GameContext.instance.m_block_reload_server_time);
+			CommSceneScript comm = GameRun.Find<CommSceneScript>();
+			Assert.True(GameRun.RunUntil(() => comm.commMenu_.nextButton_.gameObject.activeSelf), "the welcome");
+			GameRun.Tap(comm.commMenu_.nextButton_);
+			Assert.True(GameRun.RunUntil(() => sent != null, 20), "the hearts sent");
+			Assert.Equal(77ul, sent.mHorseID);
+			Assert.True(GameRun.RunUntil(() => comm.commMenu_.nextButton_.gameObject.activeSelf), "the end");
+			GameRun.Tap(comm.commMenu_.nextButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_MainMenu>() != null), "main menu");
 		}
 	}
 
