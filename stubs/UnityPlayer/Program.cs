@@ -17,6 +17,8 @@
  *                       (a path ending in [n]: the n-th of the objects at that path, 0 the first)
  *   type <text>         types the text into the open on-screen keyboard and closes it
  *   touch <object path> touches the screen where the main camera draws that object (its collider's middle; down one frame, up the next)
+ *   drag <path> <path>  a finger down where the first object is drawn, moved over frames to where the second is (or a
+ *                       screen point x,y), and up
  *   answer <n>          answers the open system dialog with its button n (0 is the first)
  *   wait <seconds>      waits before taking the next command
  *   quit
@@ -36,9 +38,9 @@ public static class Program
 	const float FrameTime = 1f / 30f;
 	const int PrintEvery = 10;
 	const string NoTap = "it takes no tap now";
-	// the phases of a touch still to come, one a frame
-	static readonly Queue<TouchPhase> sTouchPhases = new Queue<TouchPhase>();
-	static Vector2 sTouchAt;
+	// a finger's touches still to come (phase and place), one a frame
+	static readonly Queue<Touch> sTouches = new Queue<Touch>();
+	const int DragFrames = 10;
 
 	// Scenes whose script is not named after the scene or its root object.
 	static readonly Dictionary<string, string> sSceneClasses = new Dictionary<string, string> {
@@ -556,6 +558,8 @@ public static class Program
 					MapUnitReplaceScript mover = (MapUnitReplaceScript)Placeholder.Blank(replace, typeof(MapUnitReplaceScript));
 					mover.ok_.scriptWithMethodToInvoke = mover;
 					mover.ok_.methodToInvoke = "isOKButton";
+					// its decide panel, shown while a facility is picked and hidden while one is moved, is its decide button
+					mover.mUnitOkPanelPrefab = mover.ok_.gameObject;
 					((Scene_CommonMenu)scene).mapUnitReplacePrefab_ = replace;
 					((Scene_CommonMenu)scene).buttonClub_ = go.transform.Find("ScreenPlacementRight/ButtonClub").GetComponent<UIButton>();
 				}
@@ -781,23 +785,29 @@ public static class Program
 			keyboard.mDone = true;
 			return "typed";
 		case "touch":
-			GameObject touched = Find(arg);
-			if (touched == null) {
-				return "nothing there";
+			Vector2 at;
+			string missed = ScreenAt(arg, out at);
+			if (missed != null) {
+				return missed;
 			}
-			if (Camera.main == null) {
-				return "no main camera";
-			}
-			// a finger presses the middle of what is pressed there (its collider), else the object's place
-			Collider[] colliders = touched.GetComponents<Collider>();
-			Vector3 at = Camera.main.WorldToScreenPoint(colliders.Length > 0 ? colliders[0].bounds.center : touched.transform.position);
-			if (at.z < 0f) {
-				return "behind the camera";
-			}
-			sTouchAt = new Vector2(at.x, at.y);
-			sTouchPhases.Enqueue(TouchPhase.Began);
-			sTouchPhases.Enqueue(TouchPhase.Ended);
+			sTouches.Enqueue(new Touch { mPosition = at, mPhase = TouchPhase.Began, mTapCount = 1 });
+			sTouches.Enqueue(new Touch { mPosition = at, mPhase = TouchPhase.Ended, mTapCount = 1 });
 			return "touched at " + (int)at.x + "," + (int)at.y;
+		case "drag":
+			// a finger down where the first object is drawn, moved over frames to where the second is (or to x,y), lifted there
+			int split = arg.LastIndexOf(' ');
+			Vector2 from, to;
+			missed = ScreenAt(arg.Substring(0, Math.Max(split, 0)), out from);
+			string missedTo = ScreenAt(arg.Substring(split + 1), out to);
+			if (missed != null || missedTo != null) {
+				return missed ?? missedTo;
+			}
+			sTouches.Enqueue(new Touch { mPosition = from, mPhase = TouchPhase.Began, mTapCount = 1 });
+			for (int f = 1; f <= DragFrames; f++) {
+				sTouches.Enqueue(new Touch { mPosition = from + (to - from) * ((float)f / DragFrames), mPhase = TouchPhase.Moved, mTapCount = 1 });
+			}
+			sTouches.Enqueue(new Touch { mPosition = to, mPhase = TouchPhase.Ended, mTapCount = 1 });
+			return "dragged from " + (int)from.x + "," + (int)from.y + " to " + (int)to.x + "," + (int)to.y;
 		case "answer":
 			GameObject receiver = GameObject.Find("/" + NativeMsgReceiver.TARGET_OBJECT_NAME);
 			if (receiver == null) {
@@ -810,7 +820,7 @@ public static class Program
 			GameContext.instance.ChangeScene((GameContext.Scene)Enum.Parse(typeof(GameContext.Scene), arg));
 			return "changing scene";
 		}
-		return "commands: tap <object path>, type <text>, touch <object path>, answer <n>, scene <GameContext.Scene>, wait <seconds>, quit";
+		return "commands: tap <object path>, type <text>, touch <object path>, drag <object path> <object path>, answer <n>, scene <GameContext.Scene>, wait <seconds>, quit";
 	}
 
 	// The active object at a path, as GameObject.Find; a path whose objects share a name takes "[n]" after it
@@ -832,20 +842,45 @@ public static class Program
 		return null;
 	}
 
-	// A touch as the device gives it, a phase a frame: the finger and the mouse's left button down, then up.
+	// Where the main camera draws the object at a path (the middle of its collider, if it has one: what a finger
+	// presses there), or a screen point "x,y"; or why there is no such place.
+	static string ScreenAt(string path, out Vector2 at)
+	{
+		at = Vector2.zero;
+		string[] xy = path.Split(',');
+		if (xy.Length == 2 && float.TryParse(xy[0], out at.x) && float.TryParse(xy[1], out at.y)) {
+			return null;
+		}
+		GameObject go = Find(path);
+		if (go == null) {
+			return "nothing there";
+		}
+		if (Camera.main == null) {
+			return "no main camera";
+		}
+		Collider[] colliders = go.GetComponents<Collider>();
+		Vector3 point = Camera.main.WorldToScreenPoint(colliders.Length > 0 ? colliders[0].bounds.center : go.transform.position);
+		if (point.z < 0f) {
+			return "behind the camera";
+		}
+		at = new Vector2(point.x, point.y);
+		return null;
+	}
+
+	// A finger's touch as the device gives it, a phase a frame, with the mouse's left button as it goes.
 	static void TouchStep()
 	{
 		Input.sTouches.Clear();
 		Input.sMouseDown[0] = Input.sMouseUp[0] = false;
-		if (sTouchPhases.Count == 0) {
+		if (sTouches.Count == 0) {
 			return;
 		}
-		TouchPhase phase = sTouchPhases.Dequeue();
-		Input.sTouches.Add(new Touch { mPosition = sTouchAt, mPhase = phase, mTapCount = 1 });
-		Input.sMousePosition = new Vector3(sTouchAt.x, sTouchAt.y, 0f);
-		Input.sMouseDown[0] = phase == TouchPhase.Began;
-		Input.sMouseUp[0] = phase == TouchPhase.Ended;
-		Input.sMouseHeld[0] = phase == TouchPhase.Began;
+		Touch touch = sTouches.Dequeue();
+		Input.sTouches.Add(touch);
+		Input.sMousePosition = new Vector3(touch.mPosition.x, touch.mPosition.y, 0f);
+		Input.sMouseDown[0] = touch.mPhase == TouchPhase.Began;
+		Input.sMouseUp[0] = touch.mPhase == TouchPhase.Ended;
+		Input.sMouseHeld[0] = touch.mPhase != TouchPhase.Ended;
 	}
 
 	/// The active objects' texts and controls, one a line.

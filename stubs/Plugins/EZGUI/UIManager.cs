@@ -52,9 +52,11 @@ public class UIManager : MonoBehaviour
 	}
 
 	// A touch goes, as EZ GUI's input does, through the UI cameras in turn (each reaching its mask's layers) to the
-	// control whose collider the ray through the touch strikes first: PRESS when the finger comes down, TAP when it
-	// lifts on the same control. Nothing while the input is locked.
+	// control whose collider the ray through the touch strikes first: PRESS when the finger comes down, DRAG to the
+	// pressed control while it moves, TAP when it lifts on the same control unmoved (RELEASE once dragged). Nothing
+	// while the input is locked.
 	AutoSpriteControlBase mPressed;
+	bool mDragged;
 
 	void Update()
 	{
@@ -66,12 +68,18 @@ public class UIManager : MonoBehaviour
 		AutoSpriteControlBase control = Struck(touch.position, out ray);
 		if (touch.phase == TouchPhase.Began) {
 			mPressed = control;
+			mDragged = false;
 			if (control != null) {
 				control.Pointer(POINTER_INFO.INPUT_EVENT.PRESS, ray);
 			}
+		} else if (touch.phase == TouchPhase.Moved) {
+			mDragged = true;
+			if (mPressed != null) {
+				mPressed.Pointer(POINTER_INFO.INPUT_EVENT.DRAG, ray);
+			}
 		} else if (touch.phase == TouchPhase.Ended) {
 			if (control != null && control == mPressed) {
-				control.Pointer(POINTER_INFO.INPUT_EVENT.TAP, ray);
+				control.Pointer(mDragged ? POINTER_INFO.INPUT_EVENT.RELEASE : POINTER_INFO.INPUT_EVENT.TAP, ray);
 			}
 			mPressed = null;
 		}
