@@ -76,6 +76,7 @@ public static class Program
 		{ "Communication", "Communication", typeof(AudioSource) },
 		{ "Communication", "Main Camera", typeof(Camera) },
 		{ "Friend", "Main Camera", typeof(Camera) },
+		{ "MoveRetire", "MoveRetire/mainCamera_", typeof(Camera) },	// the farms' lists' camera, the UI's (pixel for pixel)
 		{ "Friend", "MapManagerPrefab", typeof(MapManagerScript) },	// the friend's farm, built on the map as the main menu's
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
 		{ "DataMatch", "DataMatch/infoHorse_", typeof(inforHorse) },
@@ -435,6 +436,14 @@ public static class Program
 		foodCard.mPlaceholder = false;
 		Placeholder.sValues["FeedMenu.foodCardPrefab_"] = foodCard;
 		Placeholder.sValues["RetireListEntry.sceneParent_"] = null;	// the retired list gives each row itself when it makes it
+		// a retired horse's card in the farms' lists: its content_ (as wide and high as the bar effect that the scene
+		// sets over it) is what a finger presses and drags
+		GameObject retiredCard = Placeholder.Asset("entryPrefab_");
+		UIButton content = ((InfoMoveRetireHorse)Placeholder.Blank(retiredCard, typeof(InfoMoveRetireHorse))).content_;
+		content.width = 423.36f;
+		content.height = 116f;
+		content.gameObject.AddComponent<BoxCollider>().size = new Vector3(content.width, content.height, 0f);
+		Placeholder.sValues["Scene_MoveRetire.entryPrefab_"] = retiredCard;
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
 		Placeholder.sClips["horse123_"] = Motions(typeof(HorseMove.HORSE_MOTION_ID), (int)HorseMove.HORSE_MOTION_ID.HID_MAX);
@@ -562,6 +571,18 @@ public static class Program
 					mover.mUnitOkPanelPrefab = mover.ok_.gameObject;
 					((Scene_CommonMenu)scene).mapUnitReplacePrefab_ = replace;
 					((Scene_CommonMenu)scene).buttonClub_ = go.transform.Find("ScreenPlacementRight/ButtonClub").GetComponent<UIButton>();
+				}
+				if (scene is Scene_MoveRetire) {
+					// the two farms' lists side by side, four cards high, under the scene's camera (the UI's, pixel for pixel)
+					Camera camera = go.transform.Find("mainCamera_").GetComponent<Camera>();
+					camera.orthographic = true;
+					camera.orthographicSize = UnityEngine.Screen.height * 0.5f;
+					camera.transform.position = new Vector3(0f, 0f, -100f);
+					for (int l = 0; l < 2; l++) {
+						UIScrollList list = Placeholder.Child(go, "scroll" + l + "_").AddComponent<UIScrollList>();
+						list.transform.localPosition = new Vector3(l == 0 ? -240f : 240f, 0f, 0f);
+						list.viewableArea = new Vector2(424f, 464f);
+					}
 				}
 			});
 		}

@@ -109,6 +109,21 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject, IEZDrag
 		OnInput(ref ptr);
 	}
 
+	// A drag of the control that ends along the ray: one with a drag-and-drop delegate is dropped there (Dropped; a
+	// drop that the delegate cancels, or handles, leaves it to the delegate). False when it is no drag-and-drop object.
+	internal bool Dragged(Ray ray)
+	{
+		if (dragDropDelegate == null) {
+			return false;
+		}
+		POINTER_INFO ptr = new POINTER_INFO();
+		ptr.ray = ray;
+		ptr.prevRay = ray;
+		ptr.evt = POINTER_INFO.INPUT_EVENT.RELEASE;
+		dragDropDelegate(new EZDragDropParams(EZDragDropEvent.Dropped, gameObject, ptr));
+		return true;
+	}
+
 	protected void OnInput(ref POINTER_INFO ptr)
 	{
 		if (inputDelegate != null) {

@@ -78,7 +78,9 @@ public class UIManager : MonoBehaviour
 				mPressed.Pointer(POINTER_INFO.INPUT_EVENT.DRAG, ray);
 			}
 		} else if (touch.phase == TouchPhase.Ended) {
-			if (control != null && control == mPressed) {
+			if (mDragged && mPressed != null && mPressed.Dragged(ray)) {
+				// a drag-and-drop object is dropped where the finger lifts
+			} else if (control != null && control == mPressed) {
 				control.Pointer(mDragged ? POINTER_INFO.INPUT_EVENT.RELEASE : POINTER_INFO.INPUT_EVENT.TAP, ray);
 			}
 			mPressed = null;

@@ -231,8 +231,8 @@ public class UIScrollList : MonoBehaviour, IUIObject
 		}
 	}
 
-	// Lays the items out one after another from the start of the viewable area, moved by the scroll position,
-	// and numbers them.
+	// Lays the items out one after another from the start of the viewable area, moved by the scroll position, on
+	// the list's middle line, and numbers them.
 	public void RepositionItems()
 	{
 		float range = Mathf.Max(0f, ContentExtents - ViewLength);
@@ -244,7 +244,9 @@ public class UIScrollList : MonoBehaviour, IUIObject
 			Vector3 pos = item.transform.localPosition;
 			if (orientation == ScrollOrientation.Horizontal) {
 				pos.x = -viewableArea.x * 0.5f + at + length * 0.5f;
+				pos.y = 0f;
 			} else {
+				pos.x = 0f;
 				pos.y = viewableArea.y * 0.5f - at - length * 0.5f;
 			}
 			item.transform.localPosition = pos;
