@@ -77,6 +77,7 @@ public static class Program
 		{ "Communication", "Main Camera", typeof(Camera) },
 		{ "Friend", "Main Camera", typeof(Camera) },
 		{ "MoveRetire", "MoveRetire/mainCamera_", typeof(Camera) },	// the farms' lists' camera, the UI's (pixel for pixel)
+		{ "DataCenter", "DataCenter/mainCamera_", typeof(Camera) },	// likewise the owner's data's
 		{ "Friend", "MapManagerPrefab", typeof(MapManagerScript) },	// the friend's farm, built on the map as the main menu's
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
 		{ "DataMatch", "DataMatch/infoHorse_", typeof(inforHorse) },
@@ -378,7 +379,10 @@ public static class Program
 			control.methodToInvoke = button.Split(':')[1];
 		}
 		Placeholder.sValues["RaceSEAudioManager.m_is_se"] = true;	// the race's SE prefab queues its sounds (an SE plays again while it sounds)
-		Placeholder.sValues["ShopPriceMenuBuilder.m_bg"] = new GameObject[] { ListItem("number0", null), ListItem("number1", null) };	// a number drum's items, in turn
+		Placeholder.sValues["ShopPriceMenuBuilder.m_bg"] = new GameObject[] { DrumItem("number0"), DrumItem("number1") };	// a number drum's items, in turn
+		// a drum dialog's two drums side by side, the right one builder0_, each showing one item
+		Placeholder.sValues["SellDialog.builder0_"] = (Func<GameObject, object>)(dialog => Drum(dialog, "builder0_", 100f));
+		Placeholder.sValues["SellDialog.builder1_"] = (Func<GameObject, object>)(dialog => Drum(dialog, "builder1_", -100f));
 		Placeholder.sValues["GatchaSet.parent_"] = null;	// a lottery's draw sets: the lottery sets itself as their parent
 		Placeholder.sValues["Lottery.buyButton_"] = null;	// a lottery's buy buttons are its draw sets'
 		// a goal board runs from left to right across the screen, passing the point where the horses slow and the goal
@@ -572,12 +576,15 @@ public static class Program
 					((Scene_CommonMenu)scene).mapUnitReplacePrefab_ = replace;
 					((Scene_CommonMenu)scene).buttonClub_ = go.transform.Find("ScreenPlacementRight/ButtonClub").GetComponent<UIButton>();
 				}
-				if (scene is Scene_MoveRetire) {
-					// the two farms' lists side by side, four cards high, under the scene's camera (the UI's, pixel for pixel)
+				if (scene is Scene_MoveRetire || scene is Scene_DataCenter) {
+					// the scene's camera, the UI's: orthographic, pixel for pixel, looking at the scene's plane
 					Camera camera = go.transform.Find("mainCamera_").GetComponent<Camera>();
 					camera.orthographic = true;
 					camera.orthographicSize = UnityEngine.Screen.height * 0.5f;
 					camera.transform.position = new Vector3(0f, 0f, -100f);
+				}
+				if (scene is Scene_MoveRetire) {
+					// the two farms' lists side by side, four cards high
 					for (int l = 0; l < 2; l++) {
 						UIScrollList list = Placeholder.Child(go, "scroll" + l + "_").AddComponent<UIScrollList>();
 						list.transform.localPosition = new Vector3(l == 0 ? -240f : 240f, 0f, 0f);
@@ -758,6 +765,26 @@ public static class Program
 		item.AddComponent<UIListItemContainer>().spriteText = text.AddComponent<SpriteText>();
 		Placeholder.Child(item, "button").AddComponent<UIButton>();
 		return item;
+	}
+
+	// A number drum's item: a list item whose button (160 by 60) a finger presses or swipes.
+	static GameObject DrumItem(string name)
+	{
+		GameObject item = ListItem(name, null);
+		UIButton button = item.transform.Find("button").GetComponent<UIButton>();
+		button.width = 160f;
+		button.height = 60f;
+		button.gameObject.AddComponent<BoxCollider>().size = new Vector3(button.width, button.height, 0f);
+		return item;
+	}
+
+	// A drum of a dialog, at x beside its middle: its list shows one item.
+	static ShopPriceMenuBuilder Drum(GameObject dialog, string name, float x)
+	{
+		GameObject drum = Placeholder.Child(dialog, name);
+		drum.transform.localPosition = new Vector3(x, 0f, 0f);
+		drum.GetComponent<UIScrollList>().viewableArea = new Vector2(160f, 60f);
+		return (ShopPriceMenuBuilder)Placeholder.Blank(drum, typeof(ShopPriceMenuBuilder));
 	}
 
 	static Type SceneClass(string level, string root)

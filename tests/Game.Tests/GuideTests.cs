@@ -289,6 +289,38 @@ public class GuideTests
 		}
 	}
 
+	// The owner's nickname: the data center's title picker lists the parts that the owner holds on its two drums
+	// (their names from the shipped object table), an item pressed on the first drum snaps it, and the OK sends
+	// the nickname chosen and shows it.
+	[Fact]
+	public void DataCenterNicknameChosenOnTheDrumIsSent()
+	{
+		using (GameRun run = new GameRun()) {
+			SetNickNameReqPacket sent = null;
+			Serve(run, new QuestData[0], (req, rep) => {
+				if (rep is GetUserDataRepPacket) {
+					PlayData play = ((GetUserDataRepPacket)rep).mUserData.mPlayData;
+					play.mNickNameFlag[9] = 3 << 12;	// first parts 300 and 301
+					play.mNickNameFlag[12] = 3 << 16;	// second parts 400 and 401
+					play.mNickName = new ushort[] { 300, 400 };
+				}
+				sent = req as SetNickNameReqPacket ?? sent;
+				return true;
+			});
+			run.ToMainMenu();
+			DataCenterMain main = Open<Scene_DataCenter>(GameContext.Scene.DataCenter).dataCenterMain_.GetComponent<DataCenterMain>();
+			GameRun.Tap(main.changeRankButton_);
+			SellDialog picker = GameRun.Find<SellDialog>();
+			UIScrollList first = picker.builder1_.GetComponent<UIScrollList>();
+			Assert.True(GameRun.RunUntil(() => first.Count == 2 && picker.builder0_.GetComponent<UIScrollList>().Count == 2));
+			GameRun.Tap(first.GetItem(1).gameObject.GetComponentInChildren<UIButton>());
+			Assert.Equal("【不屈の馬主】", picker.comment_.Text);
+			GameRun.Tap(picker.ok_);
+			Assert.True(GameRun.RunUntil(() => sent != null && main.textNickName_.Text == "不屈の馬主"));
+			Assert.Equal(new ushort[] { 301, 400 }, sent.mNickName);
+		}
+	}
+
 	// The data center's icon button: the clip image scene once the user holds the unlock, else the lock dialog.
 	static void TapIconUpload(GameRun run, ushort unlocks)
 	{

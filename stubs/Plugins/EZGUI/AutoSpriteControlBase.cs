@@ -124,6 +124,19 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject, IEZDrag
 		return true;
 	}
 
+	// A finger dragged over the control from one ray to the next (lifted at the last): a control of a list's item
+	// that is no drag-and-drop object scrolls its list with the finger, and the list snaps where it lifts.
+	internal void DragList(Ray from, Ray to, bool lifted)
+	{
+		Transform item = transform.parent;
+		if (dragDropDelegate != null || item == null || item.parent == null || item.gameObject.GetComponents<UIListItemContainer>().Length == 0) {
+			return;
+		}
+		foreach (UIScrollList list in item.parent.gameObject.GetComponents<UIScrollList>()) {
+			list.Dragged(to.origin - from.origin, lifted);
+		}
+	}
+
 	protected void OnInput(ref POINTER_INFO ptr)
 	{
 		if (inputDelegate != null) {

@@ -53,9 +53,12 @@ public class UIManager : MonoBehaviour
 
 	// A touch goes, as EZ GUI's input does, through the UI cameras in turn (each reaching its mask's layers) to the
 	// control whose collider the ray through the touch strikes first: PRESS when the finger comes down, DRAG to the
-	// pressed control while it moves, TAP when it lifts on the same control unmoved (RELEASE once dragged). Nothing
-	// while the input is locked.
+	// pressed control while it moves (along rays of the camera that it was pressed through), TAP when it lifts on the
+	// same control unmoved (RELEASE once dragged). A control of a list's item scrolls its list as it is dragged, and a
+	// drag-and-drop object is dropped where the finger lifts. Nothing while the input is locked.
 	AutoSpriteControlBase mPressed;
+	Camera mPressedThrough;
+	Ray mLastRay;
 	bool mDragged;
 
 	void Update()
@@ -65,9 +68,14 @@ public class UIManager : MonoBehaviour
 		}
 		Touch touch = Input.GetTouch(0);
 		Ray ray;
-		AutoSpriteControlBase control = Struck(touch.position, out ray);
+		Camera camera;
+		AutoSpriteControlBase control = Struck(touch.position, out ray, out camera);
+		if (touch.phase != TouchPhase.Began && mPressed != null && mPressedThrough != null) {
+			ray = mPressedThrough.ScreenPointToRay(touch.position);
+		}
 		if (touch.phase == TouchPhase.Began) {
 			mPressed = control;
+			mPressedThrough = camera;
 			mDragged = false;
 			if (control != null) {
 				control.Pointer(POINTER_INFO.INPUT_EVENT.PRESS, ray);
@@ -76,20 +84,26 @@ public class UIManager : MonoBehaviour
 			mDragged = true;
 			if (mPressed != null) {
 				mPressed.Pointer(POINTER_INFO.INPUT_EVENT.DRAG, ray);
+				mPressed.DragList(mLastRay, ray, false);
 			}
 		} else if (touch.phase == TouchPhase.Ended) {
 			if (mDragged && mPressed != null && mPressed.Dragged(ray)) {
-				// a drag-and-drop object is dropped where the finger lifts
+				// dropped
 			} else if (control != null && control == mPressed) {
 				control.Pointer(mDragged ? POINTER_INFO.INPUT_EVENT.RELEASE : POINTER_INFO.INPUT_EVENT.TAP, ray);
 			}
+			if (mDragged && mPressed != null) {
+				mPressed.DragList(mLastRay, ray, true);
+			}
 			mPressed = null;
 		}
+		mLastRay = ray;
 	}
 
-	AutoSpriteControlBase Struck(Vector2 position, out Ray ray)
+	AutoSpriteControlBase Struck(Vector2 position, out Ray ray, out Camera camera)
 	{
 		ray = new Ray();
+		camera = null;
 		foreach (EZCameraSettings settings in uiCameras) {
 			RaycastHit hit;
 			if (settings == null || settings.camera == null || !settings.camera.gameObject.activeInHierarchy) {
@@ -98,6 +112,7 @@ public class UIManager : MonoBehaviour
 			ray = settings.camera.ScreenPointToRay(position);
 			if (Physics.Raycast(ray, out hit, settings.camera.farClipPlane, settings.mask)) {
 				AutoSpriteControlBase control = hit.collider.GetComponent<AutoSpriteControlBase>();
+				camera = settings.camera;
 				return control != null && control.controlIsEnabled ? control : null;
 			}
 		}

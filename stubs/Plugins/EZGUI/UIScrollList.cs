@@ -2,7 +2,7 @@
 // when Horizontal) under the list's object and scrolled through its viewable area. Each item takes the length of
 // its widest (or tallest) sprite plus itemSpacing. ScrollPosition runs from 0 (first item at the start) to 1 (the
 // end of the content at the end of the area). Scrolling to an item snaps it: it becomes SnappedItem and the
-// item-snapped delegates are told. Scrolling moves at once.
+// item-snapped delegates are told. Scrolling moves at once; a finger drags the items, and snaps one where it lifts.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -229,6 +229,29 @@ public class UIScrollList : MonoBehaviour, IUIObject
 				mSnapping = false;
 			}
 		}
+	}
+
+	// A finger dragged over an item by a distance (in the world): the items move with it as far as the list
+	// scrolls (touchScroll); where it lifts, the list snaps to the item whose start is nearest the area's start.
+	internal void Dragged(Vector3 moved, bool lifted)
+	{
+		float range = ContentExtents - ViewLength;
+		if (touchScroll && range > 0f) {
+			ScrollPosition += (orientation == ScrollOrientation.Horizontal ? -moved.x : moved.y) / range;
+		}
+		if (!lifted || mItems.Count == 0) {
+			return;
+		}
+		float at = mScrollPos * Mathf.Max(0f, range), start = 0f, nearest = float.MaxValue;
+		IUIListObject snapped = null;
+		foreach (IUIListObject item in mItems) {
+			if (Mathf.Abs(start - at) < nearest) {
+				nearest = Mathf.Abs(start - at);
+				snapped = item;
+			}
+			start += ItemLength(item);
+		}
+		ScrollToItem(snapped, 0f);
 	}
 
 	// Lays the items out one after another from the start of the viewable area, moved by the scroll position, on
