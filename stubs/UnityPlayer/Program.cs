@@ -76,9 +76,9 @@ public static class Program
 		{ "Communication", "Communication", typeof(AudioSource) },
 		{ "Communication", "Main Camera", typeof(Camera) },
 		{ "Friend", "Main Camera", typeof(Camera) },
+		{ "Friend", "MapManagerPrefab", typeof(MapManagerScript) },	// the friend's farm, built on the map as the main menu's
 		{ "MoveRetire", "MoveRetire/mainCamera_", typeof(Camera) },	// the farms' lists' camera, the UI's (pixel for pixel)
 		{ "DataCenter", "DataCenter/mainCamera_", typeof(Camera) },	// likewise the owner's data's
-		{ "Friend", "MapManagerPrefab", typeof(MapManagerScript) },	// the friend's farm, built on the map as the main menu's
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
 		{ "DataMatch", "DataMatch/infoHorse_", typeof(inforHorse) },
 		{ "DataMatch", "DataMatch/infoHorse_/aptitude_", typeof(InformationAbilityBar) },

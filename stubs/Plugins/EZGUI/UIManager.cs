@@ -87,13 +87,14 @@ public class UIManager : MonoBehaviour
 				mPressed.DragList(mLastRay, ray, false);
 			}
 		} else if (touch.phase == TouchPhase.Ended) {
-			if (mDragged && mPressed != null && mPressed.Dragged(ray)) {
-				// dropped
-			} else if (control != null && control == mPressed) {
-				control.Pointer(mDragged ? POINTER_INFO.INPUT_EVENT.RELEASE : POINTER_INFO.INPUT_EVENT.TAP, ray);
-			}
 			if (mDragged && mPressed != null) {
+				// a drag-and-drop object is dropped, any other released over itself; a list's item snaps its list
+				if (!mPressed.Dragged(ray) && control == mPressed) {
+					control.Pointer(POINTER_INFO.INPUT_EVENT.RELEASE, ray);
+				}
 				mPressed.DragList(mLastRay, ray, true);
+			} else if (control != null && control == mPressed) {
+				control.Pointer(POINTER_INFO.INPUT_EVENT.TAP, ray);
 			}
 			mPressed = null;
 		}
