@@ -102,9 +102,16 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject, IEZDrag
 	// A pointer's event on the control, along the pointer's ray (the UI manager's touches come here too).
 	internal void Pointer(POINTER_INFO.INPUT_EVENT evt, Ray ray)
 	{
+		Pointer(evt, ray, ray, Vector3.zero);
+	}
+
+	// The same, with the pointer's ray at the last event and how far (on the screen) it moved since then.
+	internal void Pointer(POINTER_INFO.INPUT_EVENT evt, Ray ray, Ray prevRay, Vector3 inputDelta)
+	{
 		POINTER_INFO ptr = new POINTER_INFO();
 		ptr.ray = ray;
-		ptr.prevRay = ray;
+		ptr.prevRay = prevRay;
+		ptr.inputDelta = inputDelta;
 		ptr.evt = evt;
 		OnInput(ref ptr);
 	}

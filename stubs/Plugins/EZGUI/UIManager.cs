@@ -53,12 +53,14 @@ public class UIManager : MonoBehaviour
 
 	// A touch goes, as EZ GUI's input does, through the UI cameras in turn (each reaching its mask's layers) to the
 	// control whose collider the ray through the touch strikes first: PRESS when the finger comes down, DRAG to the
-	// pressed control while it moves (along rays of the camera that it was pressed through), TAP when it lifts on the
-	// same control unmoved (RELEASE once dragged). A control of a list's item scrolls its list as it is dragged, and a
-	// drag-and-drop object is dropped where the finger lifts. Nothing while the input is locked.
+	// pressed control while it moves (along rays of the camera that it was pressed through, with the last frame's ray
+	// and the move on the screen since), TAP when it lifts on the same control unmoved (RELEASE once dragged). A
+	// control of a list's item scrolls its list as it is dragged, and a drag-and-drop object is dropped where the
+	// finger lifts. Nothing while the input is locked.
 	AutoSpriteControlBase mPressed;
 	Camera mPressedThrough;
 	Ray mLastRay;
+	Vector2 mLastAt;
 	bool mDragged;
 
 	void Update()
@@ -83,7 +85,7 @@ public class UIManager : MonoBehaviour
 		} else if (touch.phase == TouchPhase.Moved) {
 			mDragged = true;
 			if (mPressed != null) {
-				mPressed.Pointer(POINTER_INFO.INPUT_EVENT.DRAG, ray);
+				mPressed.Pointer(POINTER_INFO.INPUT_EVENT.DRAG, ray, mLastRay, touch.position - mLastAt);
 				mPressed.DragList(mLastRay, ray, false);
 			}
 		} else if (touch.phase == TouchPhase.Ended) {
@@ -99,6 +101,7 @@ public class UIManager : MonoBehaviour
 			mPressed = null;
 		}
 		mLastRay = ray;
+		mLastAt = touch.position;
 	}
 
 	AutoSpriteControlBase Struck(Vector2 position, out Ray ray, out Camera camera)
