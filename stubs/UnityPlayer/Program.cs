@@ -17,6 +17,8 @@
  *                       (a path ending in [n]: the n-th of the objects at that path, 0 the first)
  *   type <text>         types the text into the open on-screen keyboard and closes it
  *   touch <object path> touches the screen where the main camera draws that object (its collider's middle; down one frame, up the next)
+ *   drag <path> <path>  a finger down where the first object is drawn, moved over frames to where the second is (or a
+ *                       screen point x,y), and up
  *   answer <n>          answers the open system dialog with its button n (0 is the first)
  *   wait <seconds>      waits before taking the next command
  *   quit
@@ -36,9 +38,9 @@ public static class Program
 	const float FrameTime = 1f / 30f;
 	const int PrintEvery = 10;
 	const string NoTap = "it takes no tap now";
-	// the phases of a touch still to come, one a frame
-	static readonly Queue<TouchPhase> sTouchPhases = new Queue<TouchPhase>();
-	static Vector2 sTouchAt;
+	// a finger's touches still to come (phase and place), one a frame
+	static readonly Queue<Touch> sTouches = new Queue<Touch>();
+	const int DragFrames = 10;
 
 	// Scenes whose script is not named after the scene or its root object.
 	static readonly Dictionary<string, string> sSceneClasses = new Dictionary<string, string> {
@@ -76,6 +78,8 @@ public static class Program
 		{ "Communication", "Communication/touchGameObj", typeof(CommTransSyncScript) },	// the touch game, there from the start (its Start runs when the how-to shows it)
 		{ "Friend", "Main Camera", typeof(Camera) },
 		{ "Friend", "MapManagerPrefab", typeof(MapManagerScript) },	// the friend's farm, built on the map as the main menu's
+		{ "MoveRetire", "MoveRetire/mainCamera_", typeof(Camera) },	// the farms' lists' camera, the UI's (pixel for pixel)
+		{ "DataCenter", "DataCenter/mainCamera_", typeof(Camera) },	// likewise the owner's data's
 		{ "CommonMenu", "CommonMenu/ScreenPlacementLeft/QuestInfo", typeof(MainMenuQuestMenu) },
 		{ "DataMatch", "DataMatch/infoHorse_", typeof(inforHorse) },
 		{ "DataMatch", "DataMatch/infoHorse_/aptitude_", typeof(InformationAbilityBar) },
@@ -395,7 +399,10 @@ public static class Program
 			control.methodToInvoke = button.Split(':')[1];
 		}
 		Placeholder.sValues["RaceSEAudioManager.m_is_se"] = true;	// the race's SE prefab queues its sounds (an SE plays again while it sounds)
-		Placeholder.sValues["ShopPriceMenuBuilder.m_bg"] = new GameObject[] { ListItem("number0", null), ListItem("number1", null) };	// a number drum's items, in turn
+		Placeholder.sValues["ShopPriceMenuBuilder.m_bg"] = new GameObject[] { DrumItem("number0"), DrumItem("number1") };	// a number drum's items, in turn
+		// a drum dialog's two drums side by side, the right one builder0_, each showing one item
+		Placeholder.sValues["SellDialog.builder0_"] = (Func<GameObject, object>)(dialog => Drum(dialog, "builder0_", 100f));
+		Placeholder.sValues["SellDialog.builder1_"] = (Func<GameObject, object>)(dialog => Drum(dialog, "builder1_", -100f));
 		Placeholder.sValues["GatchaSet.parent_"] = null;	// a lottery's draw sets: the lottery sets itself as their parent
 		Placeholder.sValues["Lottery.buyButton_"] = null;	// a lottery's buy buttons are its draw sets'
 		// a goal board runs from left to right across the screen, passing the point where the horses slow and the goal
@@ -489,6 +496,14 @@ public static class Program
 			}
 		}
 		Placeholder.sValues["Scene_CommonMenu.mainVSBonusPrefab_"] = Prefab("mainVSBonusPrefab_", typeof(MainVSBonus));	// the main menu's VS win streak
+		// a retired horse's card in the farms' lists: its content_ (as wide and high as the bar effect that the scene
+		// sets over it) is what a finger presses and drags
+		GameObject retiredCard = Placeholder.Asset("entryPrefab_");
+		UIButton content = ((InfoMoveRetireHorse)Placeholder.Blank(retiredCard, typeof(InfoMoveRetireHorse))).content_;
+		content.width = 423.36f;
+		content.height = 116f;
+		content.gameObject.AddComponent<BoxCollider>().size = new Vector3(content.width, content.height, 0f);
+		Placeholder.sValues["Scene_MoveRetire.entryPrefab_"] = retiredCard;
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
 		Placeholder.sClips["horse123_"] = Motions(typeof(HorseMove.HORSE_MOTION_ID), (int)HorseMove.HORSE_MOTION_ID.HID_MAX);
@@ -623,8 +638,25 @@ public static class Program
 					MapUnitReplaceScript mover = (MapUnitReplaceScript)Placeholder.Blank(replace, typeof(MapUnitReplaceScript));
 					mover.ok_.scriptWithMethodToInvoke = mover;
 					mover.ok_.methodToInvoke = "isOKButton";
+					// its decide panel, shown while a facility is picked and hidden while one is moved, is its decide button
+					mover.mUnitOkPanelPrefab = mover.ok_.gameObject;
 					((Scene_CommonMenu)scene).mapUnitReplacePrefab_ = replace;
 					((Scene_CommonMenu)scene).buttonClub_ = go.transform.Find("ScreenPlacementRight/ButtonClub").GetComponent<UIButton>();
+				}
+				if (scene is Scene_MoveRetire || scene is Scene_DataCenter) {
+					// the scene's camera, the UI's: orthographic, pixel for pixel, looking at the scene's plane
+					Camera camera = go.transform.Find("mainCamera_").GetComponent<Camera>();
+					camera.orthographic = true;
+					camera.orthographicSize = UnityEngine.Screen.height * 0.5f;
+					camera.transform.position = new Vector3(0f, 0f, -100f);
+				}
+				if (scene is Scene_MoveRetire) {
+					// the two farms' lists side by side, four cards high
+					for (int l = 0; l < 2; l++) {
+						UIScrollList list = Placeholder.Child(go, "scroll" + l + "_").AddComponent<UIScrollList>();
+						list.transform.localPosition = new Vector3(l == 0 ? -240f : 240f, 0f, 0f);
+						list.viewableArea = new Vector2(424f, 464f);
+					}
 				}
 			});
 		}
@@ -914,6 +946,26 @@ public static class Program
 		return item;
 	}
 
+	// A number drum's item: a list item whose button (160 by 60) a finger presses or swipes.
+	static GameObject DrumItem(string name)
+	{
+		GameObject item = ListItem(name, null);
+		UIButton button = item.transform.Find("button").GetComponent<UIButton>();
+		button.width = 160f;
+		button.height = 60f;
+		button.gameObject.AddComponent<BoxCollider>().size = new Vector3(button.width, button.height, 0f);
+		return item;
+	}
+
+	// A drum of a dialog, at x beside its middle: its list shows one item.
+	static ShopPriceMenuBuilder Drum(GameObject dialog, string name, float x)
+	{
+		GameObject drum = Placeholder.Child(dialog, name);
+		drum.transform.localPosition = new Vector3(x, 0f, 0f);
+		drum.GetComponent<UIScrollList>().viewableArea = new Vector2(160f, 60f);
+		return (ShopPriceMenuBuilder)Placeholder.Blank(drum, typeof(ShopPriceMenuBuilder));
+	}
+
 	static Type SceneClass(string level, string root)
 	{
 		string name;
@@ -960,23 +1012,29 @@ public static class Program
 			keyboard.mDone = true;
 			return "typed";
 		case "touch":
-			GameObject touched = Find(arg);
-			if (touched == null) {
-				return "nothing there";
+			Vector2 at;
+			string missed = ScreenAt(arg, out at);
+			if (missed != null) {
+				return missed;
 			}
-			if (Camera.main == null) {
-				return "no main camera";
-			}
-			// a finger presses the middle of what is pressed there (its collider), else the object's place
-			Collider[] colliders = touched.GetComponents<Collider>();
-			Vector3 at = Camera.main.WorldToScreenPoint(colliders.Length > 0 ? colliders[0].bounds.center : touched.transform.position);
-			if (at.z < 0f) {
-				return "behind the camera";
-			}
-			sTouchAt = new Vector2(at.x, at.y);
-			sTouchPhases.Enqueue(TouchPhase.Began);
-			sTouchPhases.Enqueue(TouchPhase.Ended);
+			sTouches.Enqueue(new Touch { mPosition = at, mPhase = TouchPhase.Began, mTapCount = 1 });
+			sTouches.Enqueue(new Touch { mPosition = at, mPhase = TouchPhase.Ended, mTapCount = 1 });
 			return "touched at " + (int)at.x + "," + (int)at.y;
+		case "drag":
+			// a finger down where the first object is drawn, moved over frames to where the second is (or to x,y), lifted there
+			int split = arg.LastIndexOf(' ');
+			Vector2 from, to;
+			missed = ScreenAt(arg.Substring(0, Math.Max(split, 0)), out from);
+			string missedTo = ScreenAt(arg.Substring(split + 1), out to);
+			if (missed != null || missedTo != null) {
+				return missed ?? missedTo;
+			}
+			sTouches.Enqueue(new Touch { mPosition = from, mPhase = TouchPhase.Began, mTapCount = 1 });
+			for (int f = 1; f <= DragFrames; f++) {
+				sTouches.Enqueue(new Touch { mPosition = from + (to - from) * ((float)f / DragFrames), mPhase = TouchPhase.Moved, mTapCount = 1 });
+			}
+			sTouches.Enqueue(new Touch { mPosition = to, mPhase = TouchPhase.Ended, mTapCount = 1 });
+			return "dragged from " + (int)from.x + "," + (int)from.y + " to " + (int)to.x + "," + (int)to.y;
 		case "answer":
 			GameObject receiver = GameObject.Find("/" + NativeMsgReceiver.TARGET_OBJECT_NAME);
 			if (receiver == null) {
@@ -989,7 +1047,7 @@ public static class Program
 			GameContext.instance.ChangeScene((GameContext.Scene)Enum.Parse(typeof(GameContext.Scene), arg));
 			return "changing scene";
 		}
-		return "commands: tap <object path>, type <text>, touch <object path>, answer <n>, scene <GameContext.Scene>, wait <seconds>, quit";
+		return "commands: tap <object path>, type <text>, touch <object path>, drag <object path> <object path>, answer <n>, scene <GameContext.Scene>, wait <seconds>, quit";
 	}
 
 	// The active object at a path, as GameObject.Find; a path whose objects share a name takes "[n]" after it
@@ -1011,20 +1069,45 @@ public static class Program
 		return null;
 	}
 
-	// A touch as the device gives it, a phase a frame: the finger and the mouse's left button down, then up.
+	// Where the main camera draws the object at a path (the middle of its collider, if it has one: what a finger
+	// presses there), or a screen point "x,y"; or why there is no such place.
+	static string ScreenAt(string path, out Vector2 at)
+	{
+		at = Vector2.zero;
+		string[] xy = path.Split(',');
+		if (xy.Length == 2 && float.TryParse(xy[0], out at.x) && float.TryParse(xy[1], out at.y)) {
+			return null;
+		}
+		GameObject go = Find(path);
+		if (go == null) {
+			return "nothing there";
+		}
+		if (Camera.main == null) {
+			return "no main camera";
+		}
+		Collider[] colliders = go.GetComponents<Collider>();
+		Vector3 point = Camera.main.WorldToScreenPoint(colliders.Length > 0 ? colliders[0].bounds.center : go.transform.position);
+		if (point.z < 0f) {
+			return "behind the camera";
+		}
+		at = new Vector2(point.x, point.y);
+		return null;
+	}
+
+	// A finger's touch as the device gives it, a phase a frame, with the mouse's left button as it goes.
 	static void TouchStep()
 	{
 		Input.sTouches.Clear();
 		Input.sMouseDown[0] = Input.sMouseUp[0] = false;
-		if (sTouchPhases.Count == 0) {
+		if (sTouches.Count == 0) {
 			return;
 		}
-		TouchPhase phase = sTouchPhases.Dequeue();
-		Input.sTouches.Add(new Touch { mPosition = sTouchAt, mPhase = phase, mTapCount = 1 });
-		Input.sMousePosition = new Vector3(sTouchAt.x, sTouchAt.y, 0f);
-		Input.sMouseDown[0] = phase == TouchPhase.Began;
-		Input.sMouseUp[0] = phase == TouchPhase.Ended;
-		Input.sMouseHeld[0] = phase == TouchPhase.Began;
+		Touch touch = sTouches.Dequeue();
+		Input.sTouches.Add(touch);
+		Input.sMousePosition = new Vector3(touch.mPosition.x, touch.mPosition.y, 0f);
+		Input.sMouseDown[0] = touch.mPhase == TouchPhase.Began;
+		Input.sMouseUp[0] = touch.mPhase == TouchPhase.Ended;
+		Input.sMouseHeld[0] = touch.mPhase != TouchPhase.Ended;
 	}
 
 	/// The active objects' texts and controls, one a line.

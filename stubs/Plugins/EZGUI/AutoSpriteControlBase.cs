@@ -102,11 +102,46 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject, IEZDrag
 	// A pointer's event on the control, along the pointer's ray (the UI manager's touches come here too).
 	internal void Pointer(POINTER_INFO.INPUT_EVENT evt, Ray ray)
 	{
+		Pointer(evt, ray, ray, Vector3.zero);
+	}
+
+	// The same, with the pointer's ray at the last event and how far (on the screen) it moved since then.
+	internal void Pointer(POINTER_INFO.INPUT_EVENT evt, Ray ray, Ray prevRay, Vector3 inputDelta)
+	{
+		POINTER_INFO ptr = new POINTER_INFO();
+		ptr.ray = ray;
+		ptr.prevRay = prevRay;
+		ptr.inputDelta = inputDelta;
+		ptr.evt = evt;
+		OnInput(ref ptr);
+	}
+
+	// A drag of the control that ends along the ray: one with a drag-and-drop delegate is dropped there (Dropped; a
+	// drop that the delegate cancels, or handles, leaves it to the delegate). False when it is no drag-and-drop object.
+	internal bool Dragged(Ray ray)
+	{
+		if (dragDropDelegate == null) {
+			return false;
+		}
 		POINTER_INFO ptr = new POINTER_INFO();
 		ptr.ray = ray;
 		ptr.prevRay = ray;
-		ptr.evt = evt;
-		OnInput(ref ptr);
+		ptr.evt = POINTER_INFO.INPUT_EVENT.RELEASE;
+		dragDropDelegate(new EZDragDropParams(EZDragDropEvent.Dropped, gameObject, ptr));
+		return true;
+	}
+
+	// A finger dragged over the control from one ray to the next (lifted at the last): a control of a list's item
+	// that is no drag-and-drop object scrolls its list with the finger, and the list snaps where it lifts.
+	internal void DragList(Ray from, Ray to, bool lifted)
+	{
+		Transform item = transform.parent;
+		if (dragDropDelegate != null || item == null || item.parent == null || item.gameObject.GetComponents<UIListItemContainer>().Length == 0) {
+			return;
+		}
+		foreach (UIScrollList list in item.parent.gameObject.GetComponents<UIScrollList>()) {
+			list.Dragged(to.origin - from.origin, lifted);
+		}
 	}
 
 	protected void OnInput(ref POINTER_INFO ptr)
