@@ -230,6 +230,9 @@ public static class Program
 		{ "TrainingResultPanel", "blueSubBars_", 6 },
 		{ "TrainingResultPanel", "effectBars_", 6 },
 		{ "TrainingResultPanel", "subBars_", 6 },
+		{ "TrainingSelect", "abilities_", 6 },	// the map's training: start, corner, box, compe, tenac, agility
+		{ "TrainingSelect", "subBars_", 6 },
+		{ "TrainingResult", "resultLogoPrefabs_", 3 },	// a logo a result, up to MaxTrainResult
 		{ "RaceReviewCheckScript", "welcomeComment", 10 },	// a welcome a ResultAction, each of one comment
 		{ "RaceReviewWelComment", "comment", 1 },
 		{ "LeagueInformation", "m_tris", 8 },	// a mark per league 1-6, then the triangle's two corners
@@ -304,6 +307,7 @@ public static class Program
 		{ "Scene_InfoTrain2", "facilityTexts_", 9 },
 		{ "Scene_InfoTrain2", "facilityRates_", 9 },
 		{ "TrainingLevelUpEffect", "kirakiraObj", 2 },	// the expanding rectangle and text panels, in turn
+		{ "TrainXPUp", "kirakiraObj", 2 },	// the XP gain's sparkles, likewise
 		{ "Scene_InfoUseItemForHorse", "useItemForHorseListEntryPrefabs_", typeof(Scene_InfoUseItemForHorse.USE_ITEM_TYPE) },	// a list row a use-item type
 	};
 
@@ -459,6 +463,9 @@ public static class Program
 		Placeholder.sValues["MapFieldBuyScript.mPanelCancelButton"] = (Func<GameObject, object>)(buyer => ((UIButton)Button("mPanelCancelButton", typeof(MapFieldBuyScript), "isCANCELButton")(buyer)).gameObject);
 		Placeholder.sValues["FacilityUI.mActionPanelObj"] = null;	// its tap panel, made when it is tapped
 		Placeholder.sValues["MapManagerScript.FriendPanelObject"] = null;	// the owner's map: a facility's own tap panel, not a friend's
+		Placeholder.sValues["SeqTraining.facility_"] = null;	// the training's prefab holds no facility: the map sets the one dropped on
+		Placeholder.sValues["TrainXPUp.totalTime_"] = 2f;	// the XP gain shows as long as SeqXPUp waits (TrainXPUpTime)
+		Placeholder.sValues["Scene_MainMenu.mainCamera_"] = (Func<GameObject, object>)(menu => menu.transform.Find("MainCameraPrefab").GetComponent<Camera>());	// the main menu's camera over the map
 		Placeholder.sValues["DataCenterRaceRecord.parent_"] = null;	// the race list's scene holds no data center (it is loaded over one, or alone)
 		Placeholder.sValues["OuenHorseInfoPopup.parent_"] = null;	// the yells' horse popup is a prefab: it holds no scene's common menu
 		// the yells' dancing table, which its betting panel's parts find as "/DancingTable(Clone)/PurchaseABettingTicket": the panel
