@@ -169,6 +169,35 @@ public class MenuTests : IDisposable
 		}
 	}
 
+	// Training at a facility: a horse ready to train dropped on the pool, the training select's OK sends the
+	// training for the horse at the facility, and the owner's XP gain of the answer is shown.
+	[Fact]
+	public void TrainingAtAFacilitySendsItAndShowsTheXPGain()
+	{
+		using (GameRun run = new GameRun()) {
+			HorseTrainingReqPacket sent = null;
+			GiveFacilities(run, (req, rep) => {
+				if (req is HorseTrainingReqPacket) {
+					sent = (HorseTrainingReqPacket)req;
+					((HorseTrainingRepPacket)rep).mHorseData.mUniqueID = sent.mHorseID;
+					((HorseTrainingRepPacket)rep).mGamePoint.mEXP = GameContext.instance.mUserData.mGamePoint.mEXP + 5;
+				}
+				return true;
+			}, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 0));
+			FacilityUI facility = ToFacility(run, 1);
+			HorseData horse = new HorseData { mUniqueID = 7 };
+			GameContext.instance.CurrentHorse = horse;
+			GameContext.instance.mUserData.mGamePoint.mAP = 1;
+			Assert.True(facility.OnCustomDragDrop(horse, null));
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<TrainingSelect>() != null, 2), "select");
+			GameRun.Find<TrainingSelect>().OnClickOKButton(null);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<TrainXPUp>() != null), "XP gain");
+			Assert.Equal(7ul, sent.mHorseID);
+			Assert.Equal(1u, sent.mFacilityID);
+			Assert.Equal("+5", GameRun.Find<TrainXPUp>().text_.Text);
+		}
+	}
+
 	// A facility's action: its panel's right button does what the facility is for; the data center opens the
 	// data center's scene.
 	[Fact]
