@@ -1,6 +1,7 @@
 // Stands in for the EZ GUI plug-in: UIManager, the UI's one manager: its cameras and the input lock. LockInput
 // blocks the UI's input until the next UnlockInput, however many locks came before it (a scene locks at its start
-// and its first task's indicator lets go; blockInput tells whether it is blocked; a control's Tap does nothing then). It is made when first asked for and lives through scene changes.
+// and its first task's indicator lets go; blockInput tells whether it is blocked; a control's Tap does nothing then). It is made when first asked for
+// and, as the object that a scene holds, goes with its scene (Exists() tells whether it is there): the next scene's starts unlocked.
 using UnityEngine;
 
 public class UIManager : MonoBehaviour
@@ -19,9 +20,7 @@ public class UIManager : MonoBehaviour
 	public static UIManager instance {
 		get {
 			if (sInstance == null) {
-				GameObject go = new GameObject("UIManager");
-				DontDestroyOnLoad(go);
-				sInstance = go.AddComponent<UIManager>();
+				sInstance = new GameObject("UIManager").AddComponent<UIManager>();
 			}
 			return sInstance;
 		}
@@ -41,6 +40,12 @@ public class UIManager : MonoBehaviour
 		if (sInstance == null) {
 			sInstance = this;
 		}
+		OnLevelWasLoaded(0);
+	}
+
+	// made while its scene was built, its slots take the scene's main camera once the scene is there
+	void Start()
+	{
 		OnLevelWasLoaded(0);
 	}
 
