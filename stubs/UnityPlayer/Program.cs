@@ -451,7 +451,6 @@ public static class Program
 		Placeholder.sValues["MapFieldBuyScript.mPanelOkButton"] = (Func<GameObject, object>)(buyer => ((UIButton)Button("mPanelOkButton", typeof(MapFieldBuyScript), "isOKButton")(buyer)).gameObject);
 		Placeholder.sValues["MapFieldBuyScript.mPanelCancelButton"] = (Func<GameObject, object>)(buyer => ((UIButton)Button("mPanelCancelButton", typeof(MapFieldBuyScript), "isCANCELButton")(buyer)).gameObject);
 		Placeholder.sValues["FacilityUI.mActionPanelObj"] = null;	// its tap panel, made when it is tapped
-		Placeholder.sValues["GameContext.mUIManager"] = null;	// the context finds the scene's UI manager (UIManager.instance) itself
 		Placeholder.sValues["MapManagerScript.FriendPanelObject"] = null;	// the owner's map: a facility's own tap panel, not a friend's
 		Placeholder.sValues["DataCenterRaceRecord.parent_"] = null;	// the race list's scene holds no data center (it is loaded over one, or alone)
 		Placeholder.sValues["OuenHorseInfoPopup.parent_"] = null;	// the yells' horse popup is a prefab: it holds no scene's common menu

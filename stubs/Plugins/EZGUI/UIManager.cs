@@ -1,7 +1,6 @@
 // Stands in for the EZ GUI plug-in: UIManager, the UI's one manager: its cameras and the input lock. LockInput
 // blocks the UI's input until the next UnlockInput, however many locks came before it (a scene locks at its start
-// and its first task's indicator lets go; blockInput tells whether it is blocked; a control's Tap does nothing then). It is made when first asked for
-// and, as the object that a scene holds, goes with its scene (Exists() tells whether it is there): the next scene's starts unlocked.
+// and its first task's indicator lets go; blockInput tells whether it is blocked; a control's Tap does nothing then). It is made when first asked for and lives through scene changes.
 using UnityEngine;
 
 public class UIManager : MonoBehaviour
@@ -20,7 +19,9 @@ public class UIManager : MonoBehaviour
 	public static UIManager instance {
 		get {
 			if (sInstance == null) {
-				sInstance = new GameObject("UIManager").AddComponent<UIManager>();
+				GameObject go = new GameObject("UIManager");
+				DontDestroyOnLoad(go);
+				sInstance = go.AddComponent<UIManager>();
 			}
 			return sInstance;
 		}
@@ -40,12 +41,6 @@ public class UIManager : MonoBehaviour
 		if (sInstance == null) {
 			sInstance = this;
 		}
-		OnLevelWasLoaded(0);
-	}
-
-	// made while its scene was built, its slots take the scene's main camera once the scene is there
-	void Start()
-	{
 		OnLevelWasLoaded(0);
 	}
 
