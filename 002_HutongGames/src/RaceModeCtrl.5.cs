@@ -280,8 +280,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 				DebugLog.Log("SendRaceResultError_reply_code:_"+rep.mServerResult.reply_code, true);
 				GotoDialoDisplay(DIALOG_MODE.RACE_DATA_IS_INVALID);
 			} else {
-				m_race_result_rep = rep;
-				m_twitterMsg = CreateTweetMessage.checkHorse1stWin(mGameCtx.mUserData.mUserName, mGameCtx.mCurrRaceInfomation.mRaceName, mGameCtx.mCurrHorseData, mGameCtx.mCurrHorseData.mG1WinFlag, rep.mHorseData.mG1WinFlag);
+				takeRaceResult(rep);
 				//桜勲章の所持数が0じゃない
 				if (rep.mMatchRewardRemain != 0 && mGameCtx != null) {
 					mGameCtx.mMatchRewardRemain = rep.mMatchRewardRemain;

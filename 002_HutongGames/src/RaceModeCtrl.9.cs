@@ -94,9 +94,15 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			GotoDialoDisplay(DIALOG_MODE.RACE_DATA_IS_INVALID);
 			return;
 		}
+		takeRaceResult(rep);
+		DeleteRaceResultPacketFile();
+	}
+
+	// 結果の返信を受け取る（初めてのG1勝ちならツイートの文）
+	private void takeRaceResult(_NetTask.SendRaceResultRepPacket rep)
+	{
 		m_race_result_rep = rep;
 		m_twitterMsg = CreateTweetMessage.checkHorse1stWin(mGameCtx.mUserData.mUserName, mGameCtx.mCurrRaceInfomation.mRaceName, mGameCtx.mCurrHorseData, mGameCtx.mCurrHorseData.mG1WinFlag, rep.mHorseData.mG1WinFlag);
-		DeleteRaceResultPacketFile();
 	}
 
 	// レース結果：結果の返信を待って結果一覧を作る（チュートリアルでは一覧なし、オートレースは各行が待つ）
