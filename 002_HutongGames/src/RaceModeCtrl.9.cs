@@ -98,11 +98,12 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		DeleteRaceResultPacketFile();
 	}
 
-	// 結果の返信を受け取る（初めてのG1勝ちならツイートの文）
+	// 結果の返信を受け取る（初めてのG1勝ちならツイートの文）、ユーザーデータに反映する
 	private void takeRaceResult(_NetTask.SendRaceResultRepPacket rep)
 	{
 		m_race_result_rep = rep;
 		m_twitterMsg = CreateTweetMessage.checkHorse1stWin(mGameCtx.mUserData.mUserName, mGameCtx.mCurrRaceInfomation.mRaceName, mGameCtx.mCurrHorseData, mGameCtx.mCurrHorseData.mG1WinFlag, rep.mHorseData.mG1WinFlag);
+		new _NetTask.DataSyncHelper(mGameCtx.mUserData).Update(mTask.GetRequest() as _NetTask.SendRaceResultReqPacket, rep);
 	}
 
 	// レース結果：結果の返信を待って結果一覧を作る（チュートリアルでは一覧なし、オートレースは各行が待つ）

@@ -297,6 +297,7 @@ public class RaceTests
 				_NetTask.SendRaceResultRepPacket paid = rep as _NetTask.SendRaceResultRepPacket;
 				if (paid != null) {
 					paid.mRewardMoney[0] = 5000000;	// the winner's prize
+					paid.mGamePoint.mEXP = 5;	// the owner's experience after the race
 				}
 				return RaceData(req, rep);
 			});
@@ -316,6 +317,7 @@ public class RaceTests
 			Assert.Equal(RaceID, result.mRaceResult.mRaceID);
 			RaceProgramListEntry first = GameObject.Find("ResultProgram").transform.Find("result(Clone)").GetComponent<RaceProgramListEntry>();
 			Assert.Equal(DOCMStringUtil.getEarningStr(5000000, true, DOCMStringUtil.EARNING_KERNING_TYPE.EARNING_KERNING_TYPE_NONE), first.prize_.Text);
+			Assert.Equal(5u, GameContext.instance.mUserData.mGamePoint.mEXP);	// the reply applied to the user data
 			// a touch ends the race: the main menu
 			Assert.True(TouchUntil(() => GameRun.Find<Scene_MainMenu>() != null), "main menu");
 		}
