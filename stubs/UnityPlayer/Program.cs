@@ -502,6 +502,7 @@ public static class Program
 				Placeholder.sValues[popup + "." + icon] = (Func<GameObject, object>)(info => Placeholder.Blank(Placeholder.Child(info, icon), typeof(LimitBreakManager)).gameObject);
 			}
 		}
+		Placeholder.sValues["ReviewButtonScript.reviewMenu_"] = (Func<GameObject, object>)(question => question.transform.parent.GetComponent<RaceReviewScript>().reviewMenu_);	// the review's menu, where the question shows
 		Placeholder.sValues["Scene_CommonMenu.mainVSBonusPrefab_"] = Prefab("mainVSBonusPrefab_", typeof(MainVSBonus));	// the main menu's VS win streak
 		// a retired horse's card in the farms' lists: its content_ (as wide and high as the bar effect that the scene
 		// sets over it) is what a finger presses and drags
@@ -800,9 +801,11 @@ public static class Program
 	}
 
 	// The review scene's FSM: each state reaches RaceReviewScript through ActionProxy, from the horse's review
-	// fetched to the welcome that its result (RaceReviewScript.ResultAction) gives and that welcome's OK to the end;
-	// the questions that follow it in the scene are its comment table's keys, which no code holds. A server error
-	// goes to ERR and its OK to the end.
+	// fetched to the welcome that its result (RaceReviewScript.ResultAction) gives, that welcome's OK to the
+	// question, the answer sent (RACE_REVIEW), the answer's reaction (a state that the script only enters, passing
+	// on a second later) and its hearts to the end. With no question (advice mode) the review ends after its send:
+	// the advice's own FSM, whose states are comment table keys, is not built. A server error goes to ERR and its
+	// OK to the end.
 	static void ReviewFsm(RaceReviewScript review)
 	{
 		List<string> init = new List<string> { "Init" };
@@ -810,12 +813,104 @@ public static class Program
 			init.Add(result);
 			init.Add("Comment_StateDisp");
 		}
-		Fsm(review.gameObject, "RaceReviewScript",
+		List<string> answer = new List<string> { "Answer" };
+		List<string[]> reactions = new List<string[]>();
+		foreach (string reaction in Reactions) {
+			answer.Add(reaction);
+			answer.Add(reaction + "_Loop");
+			reactions.Add(new string[] { reaction + "_Loop", "FINISHED", "HeartDispWait" });
+		}
+		List<string[]> states = new List<string[]> {
 			new string[] { "GetHorseParam", "NETWORKACCESSFINISHED", "Init", "NETWORKACCESSERR", "ERR" },
 			init.ToArray(),
-			new string[] { "Comment_StateDisp", "ok", "End" },
-			new string[] { "ERR", "TAP_OK", "End" },
-			new string[] { "End" });
+			new string[] { "Comment_StateDisp", "ok", "Comment_Question" },
+			new string[] { "Comment_Question", "RaceReviewMode", "SendHorseParam", "AdviceMode", "SendHorseParam" },
+			new string[] { "SendHorseParam", "NETWORKACCESSFINISHED", "AdviceModeReBranch", "NETWORKACCESSERR", "ERR" },
+			new string[] { "AdviceModeReBranch", "RaceReviewMode", "Answer", "AdviceMode", "End" },
+			answer.ToArray(),
+		};
+		states.AddRange(reactions);
+		states.Add(new string[] { "HeartDispWait", "ok", "End" });
+		states.Add(new string[] { "ERR", "TAP_OK", "End" });
+		states.Add(new string[] { "End" });
+		PlayMakerFSM fsm = Fsm(review.gameObject, "RaceReviewScript", states.ToArray());
+		foreach (HutongGames.PlayMaker.FsmState state in fsm.Fsm.States) {
+			if (state.Name.EndsWith("_Loop")) {
+				state.Actions = new HutongGames.PlayMaker.FsmStateAction[] { state.Actions[0], new PassOn() };
+			}
+		}
+		ReviewButtons(review);
+	}
+
+	// The review's reactions (RaceReviewScript's ReactionA_Loop..ReactionE_Loop), by the events that lead to them.
+	static readonly string[] Reactions = { "ReactionA", "ReactionB", "ReactionC", "ReactionD", "ReactionE" };
+
+	// The review's question (RaceReviewScript.mButtonObj): ReviewButtonScript with its four answer buttons and its
+	// FSM, whose states reach the script through ActionProxy. Its checks (the horse's first race, then its rank
+	// there) lead to a question, whose state sets the answers' reliance (RaceReviewSeqScript) and whose events are
+	// its answers; an answer's state gives the script the review's event of its reaction (setAnimationBranchID).
+	// A horse past those checks, or whose last race is not to be reviewed, goes to the end (advice mode). Question
+	// and answers are named by the comment table's keys (no code holds them, so they are named here by their check).
+	static void ReviewButtons(RaceReviewScript review)
+	{
+		GameObject owner = new GameObject("mButtonObj");
+		owner.transform.SetParent(review.transform, false);
+		ReviewButtonScript script = owner.AddComponent<ReviewButtonScript>();
+		script.RaceReviewObj = review.gameObject;
+		script.mButtonObj = new GameObject[4];
+		script.mText = new GameObject[4];
+		for (int i = 0; i < 4; i++) {
+			GameObject button = Placeholder.Child(owner, "mButtonObj" + i);
+			UIButton control = button.AddComponent<UIButton>();
+			control.scriptWithMethodToInvoke = script;
+			control.methodToInvoke = "ClickID_" + i;
+			script.mButtonObj[i] = button;
+			script.mText[i] = Placeholder.Blank(Placeholder.Child(button, "mText" + i), typeof(SpriteText)).gameObject;
+		}
+		List<string[]> states = new List<string[]> {
+			new string[] { "Init", "FINISHED", "End", "no", "IsLastRace" },
+			new string[] { "IsLastRace", "yes", "End", "no", "Is1stRace" },
+			new string[] { "Is1stRace", "yes", "Is1st_win_check", "no", "End" },
+		};
+		List<string> ranks = new List<string> { "Is1st_win_check" };
+		List<string[]> questions = new List<string[]>();
+		for (int b = 0; b < 4; b++) {
+			string question = "Is1st_win_check_Branch_" + b;
+			ranks.Add("Branch_" + b);
+			ranks.Add(question);
+			List<string> answers = new List<string> { question };
+			for (int a = 1; a <= 4; a++) {
+				answers.Add(question + "_answer" + a);
+				answers.Add(question + "_answer" + a);
+				questions.Add(new string[] { question + "_answer" + a });
+			}
+			questions.Add(answers.ToArray());
+		}
+		states.Add(ranks.ToArray());
+		states.AddRange(questions);
+		states.Add(new string[] { "End" });
+		script.m_fsm = Fsm(owner, "ReviewButtonScript", states.ToArray());
+		foreach (HutongGames.PlayMaker.FsmState state in script.m_fsm.Fsm.States) {
+			int a = state.Name.IndexOf("_answer");
+			if (state.Name.StartsWith("Is1st_win_check_Branch_") && a < 0) {
+				// an answer's reliance: the first the most
+				state.Actions = new HutongGames.PlayMaker.FsmStateAction[] { state.Actions[0], new HutongGames.PlayMaker.Actions.RaceReviewSeqScript { mReliance = new int[] { 3, 2, 1, 0 } } };
+			} else if (a >= 0) {
+				state.Actions = new HutongGames.PlayMaker.FsmStateAction[] { state.Actions[0], new ReviewBranch { branch = Reactions[int.Parse(state.Name.Substring(a + "_answer".Length)) - 1] } };
+			}
+		}
+	}
+
+	// An answer's action: gives the review's question the event of the answer's reaction, as the scene's FSM calls
+	// ReviewButtonScript.setAnimationBranchID.
+	class ReviewBranch : HutongGames.PlayMaker.FsmStateAction
+	{
+		public string branch;
+
+		public override void OnEnter()
+		{
+			Owner.GetComponent<ReviewButtonScript>().setAnimationBranchID(branch);
+		}
 	}
 
 	// The communication scene's FSM: the states that CommSceneScript runs through ActionProxy, moved on by the
