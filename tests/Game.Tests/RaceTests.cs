@@ -400,7 +400,8 @@ public class RaceTests
 	}
 
 	// The race review (the menu's review of a horse after its race): the review's FSM asks the server for the
-	// horse's review, through its RaceReviewScript, and goes on when the answer came.
+	// horse's review, through its RaceReviewScript, sends the review (its answer's reliance) and goes on when the
+	// answer came.
 	[Fact]
 	public void TheReviewFetchesTheHorsesReviewAndItsFsmGoesOn()
 	{
@@ -417,14 +418,18 @@ public class RaceTests
 				new HutongGames.PlayMaker.FsmState("GetHorseParam",
 					new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.ActionProxy { componentName_ = "RaceReviewScript" } },
 					new HutongGames.PlayMaker.FsmTransition[] {
-						new HutongGames.PlayMaker.FsmTransition("NETWORKACCESSFINISHED", "Init"),
+						new HutongGames.PlayMaker.FsmTransition("NETWORKACCESSFINISHED", "SendHorseParam"),
 						new HutongGames.PlayMaker.FsmTransition("NETWORKACCESSERR", "ERR") }),
+				new HutongGames.PlayMaker.FsmState("SendHorseParam",
+					new HutongGames.PlayMaker.FsmStateAction[] { new HutongGames.PlayMaker.Actions.ActionProxy { componentName_ = "RaceReviewScript" } },
+					new HutongGames.PlayMaker.FsmTransition[] { new HutongGames.PlayMaker.FsmTransition("NETWORKACCESSFINISHED", "Init") }),
 				new HutongGames.PlayMaker.FsmState("Init", new HutongGames.PlayMaker.FsmStateAction[0], new HutongGames.PlayMaker.FsmTransition[0]),
 				new HutongGames.PlayMaker.FsmState("ERR", new HutongGames.PlayMaker.FsmStateAction[0], new HutongGames.PlayMaker.FsmTransition[0]) };
 			fsm.Fsm.StartState = "GetHorseParam";
 			fsm.Fsm.Start();
 			Assert.True(GameRun.RunUntil(() => fsm.ActiveStateName == "Init"), "answered");
 			Assert.Equal(77ul, Sent<_NetTask.FetchRaceReviewParamReqPacket>(requests).mHorseID);
+			Assert.Equal(77ul, Sent<_NetTask.RaceReviewReqPacket>(requests).mHorseID);
 		}
 	}
 
