@@ -849,8 +849,9 @@ public static class Program
 	// FSM, whose states reach the script through ActionProxy. Its checks (the horse's first race, then its rank
 	// there) lead to a question, whose state sets the answers' reliance (RaceReviewSeqScript) and whose events are
 	// its answers; an answer's state gives the script the review's event of its reaction (setAnimationBranchID).
-	// A horse past those checks, or whose last race is not to be reviewed, goes to the end (advice mode). Question
-	// and answers are named by the comment table's keys (no code holds them, so they are named here by their check).
+	// A horse that Init passes by (FINISHED), at its last chance (IsLastRace) or past its first race goes to the end
+	// (advice mode). Question and answers are named by the comment table's keys (no code holds them, so they are
+	// named here by their check).
 	static void ReviewButtons(RaceReviewScript review)
 	{
 		GameObject owner = new GameObject("mButtonObj");
