@@ -13,6 +13,8 @@
  * reply holds (a test's lists or error code) or keep it back (a server that doesn't answer).
  * With --data <file> (JSON), each reply of a packet that the file names (by its PACKET_ID name) gets the
  * values that the file gives its fields, by their names in the packet class, after the echoed IDs.
+ * A key that is a path (/doc_banner_fetch.php) is a page of the web server (the event server's banner
+ * list): its text, served over HTTP on the next port (55002) to a GET of that path, whatever its query.
  */
 using System;
 using System.Collections.Generic;
@@ -34,6 +36,7 @@ public class GameServer
 	private Random mRandom = new Random();
 	private static Dictionary<int, Type> sPacketTypes;
 	private Dictionary<int, JsonElement> mData = new Dictionary<int, JsonElement>();
+	private Dictionary<string, string> mPages = new Dictionary<string, string>();
 
 	/// <summary>
 	/// Called with each request and the reply built for it; false sends no reply.
@@ -64,6 +67,9 @@ public class GameServer
 		}
 		server.Start();
 		Console.WriteLine("GameServer listening on 127.0.0.1:" + server.Port);
+		if (server.mPages.Count > 0) {
+			server.StartWeb(port + 1);
+		}
 		Thread.Sleep(Timeout.Infinite);
 	}
 
@@ -84,6 +90,10 @@ public class GameServer
 	{
 		using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file))) {
 			foreach (JsonProperty entry in doc.RootElement.EnumerateObject()) {
+				if (entry.Name.StartsWith("/")) {
+					mPages[entry.Name] = entry.Value.GetString();
+					continue;
+				}
 				PACKET_ID id;
 				Type type;
 				if (!Enum.TryParse(entry.Name, out id) || !PacketTypes().TryGetValue((int)id, out type)) {
@@ -126,7 +136,7 @@ public class GameServer
 			}
 			Type element = f.FieldType.GetElementType();
 			Array array = (Array)f.GetValue(target);
-			FieldInfo len = target.GetType().GetField(v.Name + "Len", BindingFlags.Public | BindingFlags.Instance);
+			FieldInfo len = LenField(target.GetType(), f);
 			int n = v.Value.GetArrayLength();
 			if (len != null || array == null || array.Length == 0) {
 				array = Array.CreateInstance(element, n);
@@ -424,7 +434,7 @@ public class GameServer
 	/// </summary>
 	private static int Count(object target, FieldInfo list)
 	{
-		FieldInfo len = target.GetType().GetField(list.Name + "Len");
+		FieldInfo len = LenField(target.GetType(), list);
 		Array array = (Array)list.GetValue(target);
 		if (len != null) {
 			return Convert.ToInt32(len.GetValue(target));
@@ -434,6 +444,44 @@ public class GameServer
 			n++;
 		}
 		return n;
+	}
+
+	/// <summary>
+	/// A list's length field: named after the list (mFooLen), or else after its element's class
+	/// (mFooDataLen or FooDataLen for a list of FooData) where no list of that name holds it.
+	/// </summary>
+	private static FieldInfo LenField(Type type, FieldInfo list)
+	{
+		BindingFlags fields = BindingFlags.Public | BindingFlags.Instance;
+		FieldInfo len = type.GetField(list.Name + "Len", fields);
+		foreach (string name in new string[] { "m" + list.FieldType.GetElementType().Name, list.FieldType.GetElementType().Name }) {
+			if (len == null && type.GetField(name, fields) == null) {
+				len = type.GetField(name + "Len", fields);
+			}
+		}
+		return len;
+	}
+
+	/// <summary>
+	/// The web server: each GET of a page that the data file gives gets its text, any other a 404.
+	/// </summary>
+	private void StartWeb(int port)
+	{
+		HttpListener web = new HttpListener();
+		web.Prefixes.Add("http://127.0.0.1:" + port + "/");
+		web.Start();
+		Console.WriteLine("GameServer's web pages on http://127.0.0.1:" + port + "/");
+		new Thread(() => {
+			while (true) {
+				HttpListenerContext c = web.GetContext();
+				string page;
+				byte[] body = mPages.TryGetValue(c.Request.Url.AbsolutePath, out page) ? System.Text.Encoding.UTF8.GetBytes(page) : new byte[0];
+				c.Response.StatusCode = mPages.ContainsKey(c.Request.Url.AbsolutePath) ? 200 : 404;
+				c.Response.OutputStream.Write(body, 0, body.Length);
+				c.Response.Close();
+				Console.WriteLine("web GET " + c.Request.Url.PathAndQuery + " -> " + c.Response.StatusCode);
+			}
+		}) { IsBackground = true }.Start();
 	}
 
 	private static MethodInfo VlaReader(PacketBase rep, out object arg)
