@@ -90,7 +90,7 @@ namespace _NetTask {
 		UNDER_COURSE				= 88,
 		TURN_COURSE					= 89,
 		TRAINING_CENTER				= 91,
-		TRAIN_RACE					= 92,
+		TRAIN_RACE					= 100,	// 本場 (SCHOOL_OF_STILLATWHITE): the map lets a horse ready to race drop on it
 		TRAIN_GROW					= 94,
 		BREEDING					= 95,
 		STORAGE						= 96,

@@ -168,6 +168,7 @@ public static class Program
 		{ _NetTask.OBJECT_TYPE.BUILD_EXTRA_FAC, FacilityUI.UNIT_ACTION_TYPE.UAT_GRADEUP },
 		{ _NetTask.OBJECT_TYPE.SCHOOL_OF_STILLATWHITE, FacilityUI.UNIT_ACTION_TYPE.UAT_RACE_LINEUP },	// a horse dropped on it goes racing; its button shows the race line-up
 		{ (_NetTask.OBJECT_TYPE)120, FacilityUI.UNIT_ACTION_TYPE.UAT_DATACENTER },	// the example's data center (its table row's category)
+		{ (_NetTask.OBJECT_TYPE)113, FacilityUI.UNIT_ACTION_TYPE.UAT_COMMUNICATION },	// the example's communication facility (likewise): the horse last picked goes there
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
