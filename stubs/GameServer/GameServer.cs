@@ -475,8 +475,9 @@ public class GameServer
 			while (true) {
 				HttpListenerContext c = web.GetContext();
 				string page;
-				byte[] body = mPages.TryGetValue(c.Request.Url.AbsolutePath, out page) ? System.Text.Encoding.UTF8.GetBytes(page) : new byte[0];
-				c.Response.StatusCode = mPages.ContainsKey(c.Request.Url.AbsolutePath) ? 200 : 404;
+				bool found = mPages.TryGetValue(c.Request.Url.AbsolutePath, out page);
+				byte[] body = found ? System.Text.Encoding.UTF8.GetBytes(page) : new byte[0];
+				c.Response.StatusCode = found ? 200 : 404;
 				c.Response.OutputStream.Write(body, 0, body.Length);
 				c.Response.Close();
 				Console.WriteLine("web GET " + c.Request.Url.PathAndQuery + " -> " + c.Response.StatusCode);
