@@ -79,6 +79,7 @@ public class MapUnitCommunicationScript : MonoBehaviour {
 		{
 			var context = GameContext.instance;
 			context.ChangeScene (mScene);
+			mScene = GameContext.Scene.Num;
 			UIManager.instance.UnlockInput();
 			FacilityUI facility = GetComponent<FacilityUI> ();
 			if (null != facility) {
