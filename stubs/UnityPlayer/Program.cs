@@ -295,6 +295,27 @@ public static class Program
 		{ "HorseInfoPopup", "sharpShoes_", 4 },
 		{ "HorseInfoPopup", "gutShoes_", 4 },
 		{ "HorseInfoPopup", "arousal_material", 5 },	// AT, CP, bomb, medal, niboshi (the evolution bonuses' ids 0..4)
+		{ "HorseInfoPopup", "abilityHelps_", 7 },	// a help an ability (HorseAbilityHelp.onClickAbility's 0..5, then its last)
+		{ "HorseInfoPopup", "potentialHelps_", 5 },	// a help a potential (onClickPotential's 0..3, then its last)
+		{ "RetireInfoBase", "abilityHelps_", 7 },	// as HorseInfoPopup's
+		{ "RetireInfoBase", "potentialHelps_", 5 },
+		{ "MainMenuSRARetirePopup", "abilityHelps_", 7 },
+		{ "MainMenuSRARetirePopup", "potentialHelps_", 5 },
+		{ "HorseAbilityHelp", "textureAbilities_", 7 },	// a picture a help, as the helps above
+		{ "HorseAbilityHelp", "texturePotential_", 5 },
+		{ "HorseAbilityHelp", "textureFrontRunner_", 6 },	// a picture a page of a leg type's help (LegTypeHelpMaxCount)
+		{ "HorseAbilityHelp", "textureStartDash_", 6 },
+		{ "HorseAbilityHelp", "textureLastSpurt_", 6 },
+		{ "HorseAbilityHelp", "textureStretchRunner_", 7 },	// its seven pages
+		{ "HorseAbilityHelp", "textureAlmighty_", 2 },	// its two pages
+		{ "HorseHistory", "names_", 30 },	// an entry an ancestor, four generations (PedigreeData.mData)
+		{ "HorseHistory", "levels_", 30 },
+		{ "HorseHistory", "rarities_", 30 },
+		{ "HorseHistory", "groundLegTypes_", 30 },
+		{ "MainMenuSRAPopupBase", "CardTextures_", 8 },	// as HorseCardBase's: a frame a rarity
+		{ "MainMenuSRAPopupBase", "Card2HTextures_", 8 },
+		{ "MainMenuSRAPopupBase", "CardRealTextures_", 9 },	// a frame an item rarity
+		{ "MainMenuSRAPopupBase", "CardRetireTextures_", 8 },
 		{ "OuenHorseInfoPopup", "statusBackground", 16 },	// a background a gate (mGateNo 1..16)
 		{ "OuenHorseInfoPopup", "abilities_", 6 },	// as HorseInfoPopup's
 		{ "OuenHorseInfoPopup", "speedShoes_", 4 },
@@ -496,6 +517,11 @@ public static class Program
 		foodCard.mPlaceholder = false;
 		Placeholder.sValues["FeedMenu.foodCardPrefab_"] = foodCard;
 		Placeholder.sValues["RetireListEntry.sceneParent_"] = null;	// the retired list gives each row itself when it makes it
+		// the pedigree's prefab (a horse info's, a retired horse's) holds its script and an entry an ancestor that a finger
+		// presses: a collider on the GUI's layer tagged History, named by the ancestor's index after six letters (as
+		// HorseHistory reads them), in columns by generation before the UI manager's first camera (the main menu's)
+		Placeholder.sValues["HorseInfoPopup.historyPrefab_"] = (Func<GameObject, object>)Pedigree;
+		Placeholder.sValues["RetireInfoPopup.historyPrefab_"] = (Func<GameObject, object>)Pedigree;
 		// a horse's limit level icons (the horse info's and the yell's horse info's limit_lv1..3) each hold LimitBreakManager, which blinks their sprite
 		foreach (string popup in new string[] { "HorseInfoPopup", "OuenHorseInfoPopup" }) {
 			for (int lv = 1; lv <= 3; lv++) {
@@ -718,6 +744,26 @@ public static class Program
 		Button("buttonL", typeof(UnitTapPanelScript), "tapLeft")(panel);
 		Button("buttonR", typeof(UnitTapPanelScript), "tapRight")(panel);
 		return panel;
+	}
+
+	// The pedigree's prefab: HorseHistory and its 30 entries, the parents' column first, each generation's entries
+	// one under another (the main menu's camera looks down: its screen's up is the world's z).
+	static object Pedigree(GameObject owner)
+	{
+		GameObject prefab = (GameObject)Prefab("historyPrefab_", typeof(HorseHistory))(owner);
+		for (int i = 0, generation = 0, first = 0; i < 30; i++) {
+			if (i - first == 2 << generation) {
+				first = i;
+				generation++;
+			}
+			float height = 32f / (2 << generation);
+			GameObject entry = Placeholder.Child(prefab, "entry_" + i.ToString("D2"));
+			entry.tag = "History";
+			entry.layer = 8;
+			entry.transform.localPosition = new Vector3(-24f + 12f * generation, 0f, 16f - (i - first + 0.5f) * height);
+			entry.AddComponent<BoxCollider>().size = new Vector3(10f, 1f, height);
+		}
+		return prefab;
 	}
 
 	// A prefab (a field's value) that holds the script.
