@@ -720,4 +720,76 @@ public class CareTests
 			Assert.True(GameRun.Loaded(GameContext.Scene.Stable));
 		}
 	}
+
+	// The horse info from the horse list, of a horse that the server gives at the start.
+	static HorseInfoPopup OpenInfo(GameRun run, _NetTask.HorseData horse)
+	{
+		GiveAtStart(run, new[] { horse }, new _NetTask.ObjectData[0]);
+		run.ToMainMenu();
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null));
+		GameRun.Tap(GameRun.Find<Scene_CommonMenu>().buttonHorseList_);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<HorseListEntry>() != null && GameRun.Find<HorseListEntry>().Data != null));
+		Engine.Step(1f / 30f);
+		GameRun.Tap(GameRun.Find<HorseListEntry>().iconButton_);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<HorseInfoPopup>() != null && GameRun.Find<HorseInfoPopup>().Data != null));
+		Engine.Step(1f / 30f);
+		return GameRun.Find<HorseInfoPopup>();
+	}
+
+	// A front runner's leg-type help is six pages, one a dialog, the last one's button OK; its OK ends the help.
+	[Fact]
+	public void TheLegTypeHelpShowsAFrontRunnersSixPages()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.HorseData horse = Horse(77, "Umao");
+			horse.mLegType = (byte)DOCMParam.LEG_TYPE.LEG_TYPE_FRONT_RUNNER;
+			HorseInfoPopup info = OpenInfo(run, horse);
+			GameRun.Tap(info.buttonLegType_);
+			for (int page = 1; page <= 6; page++) {
+				Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().title_.Text.EndsWith(page.ToString("D3"))), "page " + page);
+				Assert.Equal(page == 6 ? "OK" : "次へ", GameRun.Find<CommonDialog>().button1_.Text);
+				GameRun.Find<CommonDialog>().OnClickButton1();
+			}
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() == null), "help ended");
+		}
+	}
+
+	// The pedigree from a horse's info lists the ancestors of the server's reply; the dam touched asks the server
+	// for her and shows her retired horse's info.
+	[Fact]
+	public void ThePedigreeListsTheAncestorsAndTouchedOneShowsItsInfo()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.HorseData horse = Horse(77, "Umao");
+			HorseInfoPopup info = OpenInfo(run, horse);
+			ulong asked = 0;
+			run.Server.Answer = (req, rep) => {
+				_NetTask.FetchPedigreeDataRepPacket pedigree = rep as _NetTask.FetchPedigreeDataRepPacket;
+				if (pedigree != null) {
+					asked = ((_NetTask.FetchPedigreeDataReqPacket)req).mHorseID;
+					pedigree.mPedigreeData.mData[0].mUniqueID = 201;
+					pedigree.mPedigreeData.mData[0].mHorseName = "Sire";
+					pedigree.mPedigreeData.mData[1].mUniqueID = 202;
+					pedigree.mPedigreeData.mData[1].mHorseName = "Dam";
+					pedigree.mPedigreeData.mIsAlive[1] = 1;
+					pedigree.mHorseData = Horse(202, "Dam");
+					pedigree.mHorseData.mRetired = 1;
+				}
+				return true;
+			};
+			GameRun.Tap(info.buttonHistory_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<HorseHistory>() != null && GameRun.Find<HorseHistory>().names_[1].Text.StartsWith("Dam")), "pedigree");
+			HorseHistory history = GameRun.Find<HorseHistory>();
+			Assert.Equal(77UL, asked);
+			Assert.EndsWith("放牧", history.names_[0].Text);
+			Camera camera = UIManager.instance.uiCameras[0].camera;
+			Vector3 at = camera.WorldToScreenPoint(history.transform.Find("entry_01").GetComponent<Collider>().bounds.center);
+			Input.sTouches.Add(new Touch { mPosition = new Vector2(at.x, at.y), mPhase = TouchPhase.Ended, mTapCount = 1 });
+			Engine.Step(1f / 30f);
+			Input.sTouches.Clear();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<RetireInfoPopup>() != null && GameRun.Find<RetireInfoPopup>().Data != null), "dam's info");
+			Assert.Equal(202UL, asked);
+			Assert.Equal("Dam", GameRun.Find<RetireInfoPopup>().name_.Text);
+		}
+	}
 }

@@ -796,4 +796,74 @@ public class ShopTests
 			Assert.Equal(1u, info.mUserDrawCount);
 		}
 	}
+
+	// An item horse's row in the depot shows its info (MainMenuSRAActivePopup); the same row again closes it.
+	[Fact]
+	public void AnItemHorsesRowShowsItsInfo()
+	{
+		using (GameRun run = new GameRun()) {
+			Depot(run, 12, 2, 1);
+			ToDepot("Carrot");
+			GameRun.Find<Scene_Item>().menuScroll_.ScrollToItem(1, 0.3f);
+			DepotItem umao = Shown("Umao");
+			GameRun.Tap(umao.GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MainMenuSRAActivePopup>() != null), "info");
+			Assert.Equal("Umao", GameRun.Find<MainMenuSRAActivePopup>().Data.mName);
+			Assert.Equal("Umao", GameRun.Find<MainMenuSRAActivePopup>().cardName_.Text);
+			GameRun.Tap(umao.GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MainMenuSRAActivePopup>() == null), "closed");
+		}
+	}
+
+	// A present of a gacha race horse (item horse 2, of no item rarity) offers its sale: the price confirmed
+	// sells it on the server (SELL_HORSE with its box id) and it leaves the box.
+	[Fact]
+	public void AGachaHorsePresentIsSoldFromTheBox()
+	{
+		using (GameRun run = new GameRun()) {
+			ToMainMenu(run);
+			MemoryStream objects = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(objects);
+			w.Write((uint)5002); w.Write((uint)ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_HORSE);
+			w.Write("Hayate"); w.Write("text"); w.Write("icon");
+			w.Write(0); w.Write(0); w.Write(0); w.Write(0);
+			GameContext.instance.mObjectParam.ObjectInfoInit(objects.ToArray());
+			MemoryStream table = new MemoryStream();
+			w = new BinaryWriter(table);
+			w.Write(2);
+			w.Write(new HorseData { mName = "Umao", mItemHorseID = 1, mItemRarity = 3 }.ToArray());
+			w.Write(new HorseData { mName = "Hayate", mItemHorseID = 2 }.ToArray());
+			GameContext.instance.mItemHorseDataParam.ItemHorseDataInit(table.ToArray());
+			SellHorseReqPacket sold = null;
+			run.Server.Answer = (req, rep) => {
+				FetchPresentBoxRepPacket box = rep as FetchPresentBoxRepPacket;
+				if (box != null) {
+					PresentBox present = new PresentBox { mBoxID = 13, mSellDP = 200, mSellMileage = 5 };
+					present.mObject.mObjectType = 5002;
+					present.mObject.mNum = 1;
+					box.mPresentBoxNum = 1;
+					box.mPresentBoxLen = 1;
+					box.mPresentBox = new PresentBox[] { present };
+				}
+				if (req is SellHorseReqPacket) {
+					sold = (SellHorseReqPacket)req;
+					((SellHorseRepPacket)rep).mGamePoint.mDP = 500;
+				}
+				return true;
+			};
+			GameContext.instance.ChangeScene(GameContext.Scene.Box);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<PresentBoxEntry>() != null && GameRun.Find<PresentBoxEntry>().presentBox_ != null), "box");
+			Engine.Step(1f / 30f);
+			GameRun.Tap(GameRun.Find<PresentBoxEntry>().button_);
+			Transform sell = GameRun.Find<CampaignCommon>().transform.Find("Button2");
+			Assert.Equal("売却", sell.GetComponent<UIButton>().Text);
+			GameRun.Tap(sell.GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "price");
+			Assert.Contains("DP : 200", GameRun.Find<CommonDialog>().text_.Text);
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => sold != null && GameRun.Find<PresentBoxEntry>() == null), "sold");
+			Assert.Equal(13UL, sold.mBoxID[0]);
+			Assert.Equal(500u, GameContext.instance.mUserData.mGamePoint.mDP);
+		}
+	}
 }
