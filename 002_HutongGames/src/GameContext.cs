@@ -85,7 +85,7 @@ public class GameContext : MonoBehaviour
 	public static readonly string[] SceneRootName = {
 		"/Boot", "/MainMenu", "/RaceMain", "/RaceSelect", "/Shop", "/Scene_GatchaPrefab", "/Item",
 		"/Stable", "/SpeedTrain", "/InfoTrainScene2Prefab", "/Farm", "/CommonMenu", "/InfoHorse",
-		"/InfoFriend", "/Friend", "/Communication", "/DataCenter", "/Achievement", "/TutorialRoom",
+		"/InfoFriend", "/Friend", "/Communication", "/DataCenter", "/Achievement", "/RaceSelect",
 		"/Harness", "/InfoUseItemForHorse", "/MoveRetire", "/Box", "/ClipImage", "/Profile", "/Invite",
 		"/RaceList", "/Ranking", "/RaceReview", "/AutoTrain", "/MixHorseSelect", "/DataMatch",
 		"/MixHorse", "/VsChoice", "/VS_RaceSelect", "/VsHorseEntry", "/VsData", "/Ouen", "/Club",

@@ -58,6 +58,7 @@ public static class Program
 		{ "MatchRaceSelect", "Scene_ClubRaceSelect" },
 		{ "RaceList", "DataCenterRaceRecord" },
 		{ "ClipImage", "ImageTest" },
+		{ "TutorialRoom", "Scene_RaceSelect" },	// race select in its tutorial-room mode
 	};
 
 	// Objects of a scene, besides its root, that the game's scripts find by path or tag: level, path, script.
@@ -200,7 +201,7 @@ public static class Program
 		{ "RaceClubInfo", "memberInfoes_", 8 },	// a row a horse of the club shown (RaceClubInfo.MaxHorse)
 		{ "RaceClubMemberInfo", "abilities_", 6 },	// start, corner, box, compe, tenac, agility
 		{ "Scene_RaceSelect", "panels_", 14 },	// a panel per menu item: the top, five grades and the promotion, maiden, allowance, friend, special, event, beginner, gathering
-		{ "Scene_RaceSelect", "m_ticket_prefab", 4 },	// turf, dirt, special turf, special dirt
+		{ "Scene_RaceSelect", "m_ticket_prefab", 5 },	// turf, dirt, special turf, special dirt, the tutorial room's ticket
 		{ "ClubMain", "tabs_", 3 },	// league, members, the leader's management
 		{ "ClubMain", "panels_", 3 },
 		{ "ClubMain", "members_", 8 },	// a club's 8 members (ClubData.mMember)
@@ -518,6 +519,7 @@ public static class Program
 		Placeholder.sClips["horse123_"] = Motions(typeof(HorseMove.HORSE_MOTION_ID), (int)HorseMove.HORSE_MOTION_ID.HID_MAX);
 		Placeholder.sClips["jockey123_"] = Motions(typeof(HorseMove.JOCKEY_MOTION_ID), (int)HorseMove.JOCKEY_MOTION_ID.JID_MAX);
 		QuestPrefabs();
+		TutorialPrefabs();
 		SceneManager.Register(FirstScene, () => new GameObject(FirstScene).AddComponent<BootLoad>());
 		for (int i = 0; i < GameContext.LevelName.Length; i++) {
 			string root = GameContext.SceneRootName[i].Substring(1);
@@ -800,6 +802,34 @@ public static class Program
 		prefab.AddComponent(script);
 		Fsm(prefab, script.Name, states);
 		Resources.sLoaded["UnityEngine.Object:Quest/" + script.Name] = prefab;
+	}
+
+	// The tutorial room's prefabs (the assets Tutorial/<ticket> that Scene_RaceSelect instantiates for a ticket):
+	// the race tutorial TUTORIAL_03_1 holds Tutorial_03 and its FSM, the states that the script names and the
+	// transitions that its events name (init_wait's ok to the description selector, which leads to the description
+	// or the start that it names); the read tutorials hold TutorialReadBase, whose graph no script names.
+	static void TutorialPrefabs()
+	{
+		GameObject race = TutorialPrefab("TUTORIAL_03_1", typeof(Tutorial_03));
+		Fsm(race, "Tutorial_03",
+			new string[] { "InitWait", "ok", "BeforeDescriptionSelector" },
+			new string[] { "BeforeDescriptionSelector", "toBD1", "BeforeDescription1", "toBD2", "BeforeDescription2", "toBD3", "BeforeDescription3",
+				"toBD4", "BeforeDescription4", "toStartInit", "StartInit" },
+			new string[] { "BeforeDescription1" },
+			new string[] { "BeforeDescription2" },
+			new string[] { "BeforeDescription3" },
+			new string[] { "BeforeDescription4" },
+			new string[] { "StartInit" });
+		TutorialPrefab("TUTORIAL_04_1", typeof(TutorialReadBase));
+		TutorialPrefab("TUTORIAL_14_1", typeof(TutorialReadBase));
+	}
+
+	static GameObject TutorialPrefab(string name, Type script)
+	{
+		GameObject prefab = new GameObject(name, -1);
+		prefab.AddComponent(script);
+		Resources.sLoaded["UnityEngine.Object:Tutorial/" + name] = prefab;
+		return prefab;
 	}
 
 	// The review scene's FSM: each state reaches RaceReviewScript through ActionProxy, from the horse's review
