@@ -170,6 +170,7 @@ public static class Program
 		{ _NetTask.OBJECT_TYPE.SCHOOL_OF_STILLATWHITE, FacilityUI.UNIT_ACTION_TYPE.UAT_RACE_LINEUP },	// a horse dropped on it goes racing; its button shows the race line-up
 		{ (_NetTask.OBJECT_TYPE)120, FacilityUI.UNIT_ACTION_TYPE.UAT_DATACENTER },	// the example's data center (its table row's category)
 		{ (_NetTask.OBJECT_TYPE)113, FacilityUI.UNIT_ACTION_TYPE.UAT_COMMUNICATION },	// the example's communication facility (likewise): the horse last picked goes there
+		{ _NetTask.OBJECT_TYPE.TRAINING_CENTER, FacilityUI.UNIT_ACTION_TYPE.UAT_TRAINING_CENTER },	// the training center: the tutorial room
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
@@ -515,6 +516,7 @@ public static class Program
 		content.gameObject.AddComponent<BoxCollider>().size = new Vector3(content.width, content.height, 0f);
 		Placeholder.sValues["Scene_MoveRetire.entryPrefab_"] = retiredCard;
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
+		Resources.sFolderTypes["Tutorial/Textures/"] = typeof(Texture2D);	// the tutorial tickets' icons
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
 		Placeholder.sClips["horse123_"] = Motions(typeof(HorseMove.HORSE_MOTION_ID), (int)HorseMove.HORSE_MOTION_ID.HID_MAX);
 		Placeholder.sClips["jockey123_"] = Motions(typeof(HorseMove.JOCKEY_MOTION_ID), (int)HorseMove.JOCKEY_MOTION_ID.JID_MAX);
@@ -1043,7 +1045,6 @@ public static class Program
 		}
 	}
 
-	// A prefab of race select's menu items: a list item of a sprite with its texture and its text.
 	// The names of a motion enum's first count values.
 	static string[] Motions(Type motion, int count)
 	{
@@ -1054,14 +1055,18 @@ public static class Program
 		return names;
 	}
 
+	// A prefab of race select's menu items: a list item of a sprite with its texture, its text and its button.
 	static GameObject MenuItem(string texture)
 	{
 		GameObject item = Placeholder.Asset("menuItem");
+		item.mPlaceholder = false;
 		Texture2D tex = new Texture2D(64, 64, TextureFormat.RGBA32, false);
 		tex.name = texture;
 		item.AddComponent<MeshRenderer>().sharedMaterial.mainTexture = tex;
+		item.AddComponent<SimpleSprite>();
 		GameObject text = Placeholder.Child(item, "text");
 		item.AddComponent<UIListItemContainer>().spriteText = text.AddComponent<SpriteText>();
+		Placeholder.Child(item, "button").AddComponent<UIButton>();	// the button that snaps the menu to its item
 		return item;
 	}
 
