@@ -136,6 +136,29 @@ public class RaceTests
 		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_RaceBefore>() != null), "before the race");
 	}
 
+	// The tutorial room (race select in its tutorial mode, from the menu panel or the map's training center): its
+	// first tab lists the TRY tickets of the achievement table's tutorial rows (the shipped table's TUTORIAL_03_1),
+	// and a ticket starts its tutorial race from its race data and the program 1000 + its id / 2.
+	[Fact]
+	public void TheTutorialRoomListsItsTicketsAndATicketStartsItsRace()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			int done = (int)_NetTask.ACHIEVEMENT_ID.TUTORIAL_00_2;
+			GameContext.instance.mUserData.mPlayData.mAchievementFlag[done / 32] |= 1 << (done % 32);
+			GameContext.instance.ChangeScene(GameContext.Scene.TutorialRoom);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<tutorialTicketItem>() != null), "ticket");
+			tutorialTicketItem item = GameRun.Find<tutorialTicketItem>();
+			Assert.Equal("スタミナとムチ", item.transform.Find("Text_menu").GetComponent<SpriteText>().Text);
+			Assert.Equal("トライ", item.transform.Find("select_btn/control_text").GetComponent<SpriteText>().Text);
+			GameRun.Tap(item.m_select_bt);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.RaceMain)), "before the race");
+			Assert.Equal(3, GameContext.instance.m_curr_tutorial_id);
+			Assert.Equal(1003u, GameContext.instance.mCurrRaceProgram.mRaceID);
+			Assert.NotNull(GameObject.Find("TUTORIAL_03_1(Clone)").GetComponent<Tutorial_03>());
+		}
+	}
+
 	// Race select lists the server's programs as tickets; a ticket's button fetches the race's init data
 	// for the horse and goes on to the race.
 	[Fact]
