@@ -58,7 +58,6 @@ public static class Program
 		{ "MatchRaceSelect", "Scene_ClubRaceSelect" },
 		{ "RaceList", "DataCenterRaceRecord" },
 		{ "ClipImage", "ImageTest" },
-		{ "TutorialRoom", "Scene_RaceSelect" },	// race select in its tutorial-room mode
 	};
 
 	// Objects of a scene, besides its root, that the game's scripts find by path or tag: level, path, script.
