@@ -7,7 +7,7 @@
  * tag (the main camera, the map manager, the quest menu) are made beside it. The boot scene also holds the object
  * "GameContext" with its sound table (a pack per category, holding a sound object per name) and the UI's camera "GUICamera", and Scene_Boot's server address
  * is the --server setting (default 127.0.0.1), its web server that host's port 55002 (the server stand-in's web pages); the common menu holds its movable parts (mover_), the match race select its three match panels,
- * the race select its race-mode list's three items and its menu list (the list its builder fills, items of a textured sprite and a text). The game's data files are read from 002_HutongGames/Resources,
+ * the race select its race-mode list's three items and its menu list (the list its builder fills, items of a textured sprite, a text and a button). The game's data files are read from 002_HutongGames/Resources,
  * copied beside the program; missing OBB files and other assets load blank, but the prefab
  * NetworkStateSyncPrefab holds its PhotonView and NetworkStateSync. The serialized arrays that a job
  * needs filled are as long as sSceneArrays says, with a blank placeholder in each slot.
@@ -169,6 +169,7 @@ public static class Program
 		{ _NetTask.OBJECT_TYPE.SCHOOL_OF_STILLATWHITE, FacilityUI.UNIT_ACTION_TYPE.UAT_RACE_LINEUP },	// a horse dropped on it goes racing; its button shows the race line-up
 		{ (_NetTask.OBJECT_TYPE)120, FacilityUI.UNIT_ACTION_TYPE.UAT_DATACENTER },	// the example's data center (its table row's category)
 		{ (_NetTask.OBJECT_TYPE)113, FacilityUI.UNIT_ACTION_TYPE.UAT_COMMUNICATION },	// the example's communication facility (likewise): the horse last picked goes there
+		{ _NetTask.OBJECT_TYPE.TRAINING_CENTER, FacilityUI.UNIT_ACTION_TYPE.UAT_TRAINING_CENTER },	// the training center: the tutorial room
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
@@ -200,7 +201,7 @@ public static class Program
 		{ "RaceClubInfo", "memberInfoes_", 8 },	// a row a horse of the club shown (RaceClubInfo.MaxHorse)
 		{ "RaceClubMemberInfo", "abilities_", 6 },	// start, corner, box, compe, tenac, agility
 		{ "Scene_RaceSelect", "panels_", 14 },	// a panel per menu item: the top, five grades and the promotion, maiden, allowance, friend, special, event, beginner, gathering
-		{ "Scene_RaceSelect", "m_ticket_prefab", 4 },	// turf, dirt, special turf, special dirt
+		{ "Scene_RaceSelect", "m_ticket_prefab", 5 },	// turf, dirt, special turf, special dirt, the tutorial room's ticket
 		{ "ClubMain", "tabs_", 3 },	// league, members, the leader's management
 		{ "ClubMain", "panels_", 3 },
 		{ "ClubMain", "members_", 8 },	// a club's 8 members (ClubData.mMember)
@@ -540,10 +541,12 @@ public static class Program
 		content.gameObject.AddComponent<BoxCollider>().size = new Vector3(content.width, content.height, 0f);
 		Placeholder.sValues["Scene_MoveRetire.entryPrefab_"] = retiredCard;
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
+		Resources.sFolderTypes["Tutorial/Textures/"] = typeof(Texture2D);	// the tutorial tickets' icons
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
 		Placeholder.sClips["horse123_"] = Motions(typeof(HorseMove.HORSE_MOTION_ID), (int)HorseMove.HORSE_MOTION_ID.HID_MAX);
 		Placeholder.sClips["jockey123_"] = Motions(typeof(HorseMove.JOCKEY_MOTION_ID), (int)HorseMove.JOCKEY_MOTION_ID.JID_MAX);
 		QuestPrefabs();
+		TutorialPrefabs();
 		SceneManager.Register(FirstScene, () => new GameObject(FirstScene).AddComponent<BootLoad>());
 		for (int i = 0; i < GameContext.LevelName.Length; i++) {
 			string root = GameContext.SceneRootName[i].Substring(1);
@@ -848,6 +851,34 @@ public static class Program
 		Resources.sLoaded["UnityEngine.Object:Quest/" + script.Name] = prefab;
 	}
 
+	// The tutorial room's prefabs (the assets Tutorial/<ticket> that Scene_RaceSelect instantiates for a ticket):
+	// the race tutorial TUTORIAL_03_1 holds Tutorial_03 and its FSM, the states that the script names and the
+	// transitions that its events name (init_wait's ok to the description selector, which leads to the description
+	// or the start that it names); the read tutorials hold TutorialReadBase, whose graph no script names.
+	static void TutorialPrefabs()
+	{
+		GameObject race = TutorialPrefab("TUTORIAL_03_1", typeof(Tutorial_03));
+		Fsm(race, "Tutorial_03",
+			new string[] { "InitWait", "ok", "BeforeDescriptionSelector" },
+			new string[] { "BeforeDescriptionSelector", "toBD1", "BeforeDescription1", "toBD2", "BeforeDescription2", "toBD3", "BeforeDescription3",
+				"toBD4", "BeforeDescription4", "toStartInit", "StartInit" },
+			new string[] { "BeforeDescription1" },
+			new string[] { "BeforeDescription2" },
+			new string[] { "BeforeDescription3" },
+			new string[] { "BeforeDescription4" },
+			new string[] { "StartInit" });
+		TutorialPrefab("TUTORIAL_04_1", typeof(TutorialReadBase));
+		TutorialPrefab("TUTORIAL_14_1", typeof(TutorialReadBase));
+	}
+
+	static GameObject TutorialPrefab(string name, Type script)
+	{
+		GameObject prefab = new GameObject(name, -1);
+		prefab.AddComponent(script);
+		Resources.sLoaded["UnityEngine.Object:Tutorial/" + name] = prefab;
+		return prefab;
+	}
+
 	// The review scene's FSM: each state reaches RaceReviewScript through ActionProxy, from the horse's review
 	// fetched to the welcome that its result (RaceReviewScript.ResultAction) gives, that welcome's OK to the
 	// question, the answer sent (RACE_REVIEW), the answer's reaction (a state that the script only enters, passing
@@ -1059,7 +1090,6 @@ public static class Program
 		}
 	}
 
-	// A prefab of race select's menu items: a list item of a sprite with its texture and its text.
 	// The names of a motion enum's first count values.
 	static string[] Motions(Type motion, int count)
 	{
@@ -1070,14 +1100,18 @@ public static class Program
 		return names;
 	}
 
+	// A prefab of race select's menu items: a list item of a sprite with its texture, its text and its button.
 	static GameObject MenuItem(string texture)
 	{
 		GameObject item = Placeholder.Asset("menuItem");
+		item.mPlaceholder = false;
 		Texture2D tex = new Texture2D(64, 64, TextureFormat.RGBA32, false);
 		tex.name = texture;
 		item.AddComponent<MeshRenderer>().sharedMaterial.mainTexture = tex;
+		item.AddComponent<SimpleSprite>();
 		GameObject text = Placeholder.Child(item, "text");
 		item.AddComponent<UIListItemContainer>().spriteText = text.AddComponent<SpriteText>();
+		Placeholder.Child(item, "button").AddComponent<UIButton>();	// the button that snaps the menu to its item
 		return item;
 	}
 
