@@ -92,6 +92,7 @@ public static class Program
 		{ "DataMatch", "DataMatch/infoHorse_/text/Category", typeof(SpriteText) },
 		{ "RaceMain", "Main Camera", typeof(Camera) },
 		{ "RaceMain", "RaceBeforeSettingPrefab", typeof(RaceBeforeSetting) },
+		{ "RaceSelect", "RaceSelect/m_main_camera_obj", typeof(Camera) },	// the race modes' drum's camera, the UI's
 		{ "RaceSelect", "RaceSelect/m_infor_horse_obj", typeof(inforHorse) },
 		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_", typeof(InformationAbilityBar) },
 		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_/Bar0", typeof(UIAutoSprite) },
@@ -583,11 +584,16 @@ public static class Program
 					((Scene_ClubRaceSelect)scene).matches_ = new Scene_ClubRaceSelect.Match[3];
 				}
 				if (scene is Scene_RaceSelect) {
-					// the race-mode list's items, one per RaceUtil.Mode
+					// the race-mode list's items, one per RaceUtil.Mode, a drum's (one shown) under the scene's camera (the UI's, pixel for pixel)
+					Camera camera = go.transform.Find("m_main_camera_obj").GetComponent<Camera>();
+					camera.orthographic = true;
+					camera.orthographicSize = UnityEngine.Screen.height * 0.5f;
+					camera.transform.position = new Vector3(0f, 0f, -100f);
 					UIScrollList modes = new GameObject("raceModeScroll_").AddComponent<UIScrollList>();
 					modes.transform.SetParent(go.transform, false);
+					modes.viewableArea = new Vector2(160f, 60f);
 					foreach (string mode in Enum.GetNames(typeof(RaceUtil.Mode))) {
-						GameObject item = new GameObject(mode);
+						GameObject item = DrumItem(mode, modes.transform);
 						item.AddComponent<UIAutoSprite>();
 						modes.AddItem(item);
 					}
@@ -1013,7 +1019,7 @@ public static class Program
 		}
 	}
 
-	// A prefab of race select's menu items: a list item of a sprite with its texture and its text.
+	// A prefab of race select's menu items: a list item of a sprite with its texture and its text, its button in a child.
 	// The names of a motion enum's first count values.
 	static string[] Motions(Type motion, int count)
 	{
@@ -1027,11 +1033,14 @@ public static class Program
 	static GameObject MenuItem(string texture)
 	{
 		GameObject item = Placeholder.Asset("menuItem");
+		item.mPlaceholder = false;
+		item.AddComponent<SimpleSprite>();
 		Texture2D tex = new Texture2D(64, 64, TextureFormat.RGBA32, false);
 		tex.name = texture;
 		item.AddComponent<MeshRenderer>().sharedMaterial.mainTexture = tex;
 		GameObject text = Placeholder.Child(item, "text");
 		item.AddComponent<UIListItemContainer>().spriteText = text.AddComponent<SpriteText>();
+		Placeholder.Child(item, "button").AddComponent<UIButton>();
 		return item;
 	}
 
@@ -1051,10 +1060,10 @@ public static class Program
 		return item;
 	}
 
-	// A number drum's item: a list item whose button (160 by 60) a finger presses or swipes.
-	static GameObject DrumItem(string name)
+	// A number drum's item: a list item whose button (160 by 60) a finger presses or swipes (parent null: a prefab's).
+	static GameObject DrumItem(string name, Transform parent = null)
 	{
-		GameObject item = ListItem(name, null);
+		GameObject item = ListItem(name, parent);
 		UIButton button = item.transform.Find("button").GetComponent<UIButton>();
 		button.width = 160f;
 		button.height = 60f;
