@@ -162,6 +162,38 @@ public class RaceTests
 		}
 	}
 
+	// A category of race select's menu (the event races): its item's button snaps the menu to it and its panel lists
+	// its banner (RaceBanar, the category's detail) and its race, whose ticket asks for the race in that category.
+	[Fact]
+	public void AMenuCategoryListsItsBannerAndRaces()
+	{
+		using (GameRun run = new GameRun()) {
+			List<_NetTask.PacketBase> requests = Record(run, (req, rep) => {
+				Programs(req, rep);
+				_NetTask.FetchRaceProgramsRepPacket programs = rep as _NetTask.FetchRaceProgramsRepPacket;
+				if (programs != null) {
+					_NetTask.RaceInformation race = new _NetTask.RaceInformation();
+					race.mCategory = (ushort)_NetTask.RaceCategory.RACE_CATEGORY_HIGH_ROLLER;
+					race.mRaceID = RaceID;
+					race.mNeedObject.mObjectType = (ushort)_NetTask.OBJECT_TYPE.OBJ_TYPE_AP;
+					programs.mRacePrograms = new _NetTask.RaceInformation[] { programs.mRacePrograms[0], race };
+					programs.mRaceProgramsLen = 2;
+				}
+				return true;
+			});
+			Scene_RaceSelect select = ToRaceSelect(run);
+			const int events = 10;	// the top, five grades, the maiden and allowance races, friend and special races before it
+			GameRun.Tap(select.menuScroll_.GetItem(events).gameObject.GetComponentInChildren<UIButton>());
+			UIScrollList panel = select.panels_[events].GetComponent<UIScrollList>();
+			Assert.True(GameRun.RunUntil(() => panel.Count == 2), "the event races' panel");
+			Assert.Equal(events, select.menuScroll_.SnappedItem.Index);
+			Assert.Equal(_NetTask.RaceCategory.RACE_CATEGORY_HIGH_ROLLER, panel.GetItem(0).gameObject.GetComponent<RaceBanar>().category_);
+			GameRun.Tap(panel.GetItem(1).gameObject.GetComponent<ticket>().m_select_bt);
+			Assert.True(GameRun.RunUntil(() => Sent<_NetTask.FetchRaceInitDataReqPacket>(requests) != null), "the race's data");
+			Assert.Equal(_NetTask.RaceCategory.RACE_CATEGORY_HIGH_ROLLER, Sent<_NetTask.FetchRaceInitDataReqPacket>(requests).mCategory);
+		}
+	}
+
 	// Race select's close button, once the programs are listed, goes back to the main menu.
 	[Fact]
 	public void TheCloseButtonGoesBackToTheMainMenu()
@@ -271,6 +303,12 @@ public class RaceTests
 	// the screen, to the gate-in; the start, then the race engine runs the sixteen to the goal and the result is due.
 	static RaceModeCtrl RunToTheGoal()
 	{
+		return RunToTheGoal(RaceModeCtrl.RACE_STATE.RS_PRE_WINRUN);
+	}
+
+	// ... to the state that the race's end goes on to (a lost race with a retry: its offer)
+	static RaceModeCtrl RunToTheGoal(RaceModeCtrl.RACE_STATE end)
+	{
 		Scene_RaceBefore before = GameRun.Find<Scene_RaceBefore>();
 		Assert.True(GameRun.RunUntil(() => before.m_race_start_bt.gameObject.activeSelf), "start button");
 		GameRun.Tap(before.m_race_start_bt);
@@ -281,7 +319,7 @@ public class RaceTests
 		Assert.True(GameRun.RunUntil(() => race.getRSState() == RaceModeCtrl.RACE_STATE.RS_RACE_MAIN), "start");
 		Assert.True(GameRun.RunUntil(() => race.getRSState() >= RaceModeCtrl.RACE_STATE.RS_GOAL, 90), "goal");
 		Assert.True(PluginImport.instance.isAllGoaled());
-		Assert.True(GameRun.RunUntil(() => race.getRSState() == RaceModeCtrl.RACE_STATE.RS_PRE_WINRUN), "result");
+		Assert.True(GameRun.RunUntil(() => race.getRSState() == end), "result");
 		return race;
 	}
 
@@ -320,6 +358,53 @@ public class RaceTests
 			Assert.Equal(5u, GameContext.instance.mUserData.mGamePoint.mEXP);	// the reply applied to the user data
 			// a touch ends the race: the main menu
 			Assert.True(TouchUntil(() => GameRun.Find<Scene_MainMenu>() != null), "main menu");
+		}
+	}
+
+	// A lost race's retry: the horse beaten (another horse of the race is faster), the race offers its retry for its
+	// cost (the program's retry object, CP); taken, the race starts again: before the race the start button pays the
+	// retry's cost (the server's ConsumeAP marked as a retry) and the race scene comes again.
+	[Fact]
+	public void ALostRaceOffersItsRetryAndRunsAgain()
+	{
+		using (GameRun run = new GameRun()) {
+			List<_NetTask.PacketBase> requests = Record(run, (req, rep) => {
+				RaceData(req, rep);
+				_NetTask.FetchRaceProgramsRepPacket programs = rep as _NetTask.FetchRaceProgramsRepPacket;
+				if (programs != null) {
+					programs.mRacePrograms[0].mRetryObject.mObjectType = (ushort)_NetTask.OBJECT_TYPE.CP;
+					programs.mRacePrograms[0].mRetryObject.mNum = 100;
+				}
+				_NetTask.ConsumeAPRepPacket paid = rep as _NetTask.ConsumeAPRepPacket;
+				if (paid != null) {
+					paid.mGamePoint.mCP = 500;	// the owner's CP, enough for the retry
+				}
+				_NetTask.FetchRaceInitDataRepPacket init = rep as _NetTask.FetchRaceInitDataRepPacket;
+				if (init != null) {
+					DOCMINIT_CS_RESULT race = new DOCMINIT_CS_RESULT();
+					race.FromArray(init.mRaceInitData);
+					race.entries[1].horse.speed = 127;	// the second horse outruns the player's
+					byte[] data = race.ToArray();
+					Array.Resize(ref data, init.mRaceInitData.Length);
+					init.mRaceInitData = data;
+				}
+				return true;
+			});
+			EnterRace(run);
+			RaceModeCtrl race = RunToTheGoal(RaceModeCtrl.RACE_STATE.RS_PRE_RETRY);
+			Assert.True(PluginImport.instance.GetRaceHorseResult(race.m_my_id).result > 0);
+			Assert.True(TouchUntil(() => Shows(CommonDialog.ID.RaceRetry)), "the retry offered");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_RaceBefore>() != null && GameRun.Find<Scene_RaceBefore>().m_race_start_bt.gameObject.activeSelf), "before the race again");
+			GameRun.Tap(GameRun.Find<Scene_RaceBefore>().m_race_start_bt);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<RaceModeCtrl>() != null), "the race again");
+			_NetTask.ConsumeAPReqPacket retry;
+			lock (requests) {
+				retry = (_NetTask.ConsumeAPReqPacket)requests.FindLast(r => r is _NetTask.ConsumeAPReqPacket);
+			}
+			Assert.Equal(1, retry.mIsRetry);
+			Assert.Equal((ushort)_NetTask.OBJECT_TYPE.CP, retry.mNeedObj.mObjectType);
+			Assert.Equal(100u, retry.mNeedObj.mNum);
 		}
 	}
 
