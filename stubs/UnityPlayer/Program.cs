@@ -92,6 +92,7 @@ public static class Program
 		{ "DataMatch", "DataMatch/infoHorse_/text/Category", typeof(SpriteText) },
 		{ "RaceMain", "Main Camera", typeof(Camera) },
 		{ "RaceMain", "RaceBeforeSettingPrefab", typeof(RaceBeforeSetting) },
+		{ "RaceSelect", "RaceSelect/m_main_camera_obj", typeof(Camera) },	// the race modes' drum's camera, the UI's
 		{ "RaceSelect", "RaceSelect/m_infor_horse_obj", typeof(inforHorse) },
 		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_", typeof(InformationAbilityBar) },
 		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_/Bar0", typeof(UIAutoSprite) },
@@ -612,11 +613,16 @@ public static class Program
 					((Scene_ClubRaceSelect)scene).matches_ = new Scene_ClubRaceSelect.Match[3];
 				}
 				if (scene is Scene_RaceSelect) {
-					// the race-mode list's items, one per RaceUtil.Mode
+					// the race-mode list's items, one per RaceUtil.Mode, a drum's (one shown) under the scene's camera (the UI's, pixel for pixel)
+					Camera camera = go.transform.Find("m_main_camera_obj").GetComponent<Camera>();
+					camera.orthographic = true;
+					camera.orthographicSize = UnityEngine.Screen.height * 0.5f;
+					camera.transform.position = new Vector3(0f, 0f, -100f);
 					UIScrollList modes = new GameObject("raceModeScroll_").AddComponent<UIScrollList>();
 					modes.transform.SetParent(go.transform, false);
+					modes.viewableArea = new Vector2(160f, 60f);
 					foreach (string mode in Enum.GetNames(typeof(RaceUtil.Mode))) {
-						GameObject item = new GameObject(mode);
+						GameObject item = DrumItem(mode, modes.transform);
 						item.AddComponent<UIAutoSprite>();
 						modes.AddItem(item);
 					}
@@ -1131,10 +1137,10 @@ public static class Program
 		return item;
 	}
 
-	// A number drum's item: a list item whose button (160 by 60) a finger presses or swipes.
-	static GameObject DrumItem(string name)
+	// A number drum's item: a list item whose button (160 by 60) a finger presses or swipes (parent null: a prefab's).
+	static GameObject DrumItem(string name, Transform parent = null)
 	{
-		GameObject item = ListItem(name, null);
+		GameObject item = ListItem(name, parent);
 		UIButton button = item.transform.Find("button").GetComponent<UIButton>();
 		button.width = 160f;
 		button.height = 60f;
