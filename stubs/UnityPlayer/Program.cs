@@ -93,6 +93,7 @@ public static class Program
 		{ "RaceMain", "Main Camera", typeof(Camera) },
 		{ "RaceMain", "RaceBeforeSettingPrefab", typeof(RaceBeforeSetting) },
 		{ "RaceSelect", "RaceSelect/m_main_camera_obj", typeof(Camera) },	// the race modes' drum's camera, the UI's
+		{ "TutorialRoom", "RaceSelect/m_main_camera_obj", typeof(Camera) },	// the tutorial room holds the race select, its camera likewise
 		{ "RaceSelect", "RaceSelect/m_infor_horse_obj", typeof(inforHorse) },
 		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_", typeof(InformationAbilityBar) },
 		{ "RaceSelect", "RaceSelect/m_infor_horse_obj/aptitude_/Bar0", typeof(UIAutoSprite) },
