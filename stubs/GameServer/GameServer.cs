@@ -14,7 +14,8 @@
  * With --data <file> (JSON), each reply of a packet that the file names (by its PACKET_ID name) gets the
  * values that the file gives its fields, by their names in the packet class, after the echoed IDs.
  * A key that is a path (/doc_banner_fetch.php) is a page of the web server (the event server's banner
- * list): its text, served over HTTP on the next port (55002) to a GET of that path, whatever its query.
+ * list): its text, served over HTTP on the next port (55002) to a GET or POST (an upload: its body read) of
+ * that path, whatever its query.
  */
 using System;
 using System.Collections.Generic;
@@ -463,7 +464,7 @@ public class GameServer
 	}
 
 	/// <summary>
-	/// The web server: each GET of a page that the data file gives gets its text, any other a 404.
+	/// The web server: each GET or POST of a page that the data file gives gets its text, any other a 404.
 	/// </summary>
 	private void StartWeb(int port)
 	{
@@ -474,13 +475,14 @@ public class GameServer
 		new Thread(() => {
 			while (true) {
 				HttpListenerContext c = web.GetContext();
+				c.Request.InputStream.CopyTo(Stream.Null);
 				string page;
 				bool found = mPages.TryGetValue(c.Request.Url.AbsolutePath, out page);
 				byte[] body = found ? System.Text.Encoding.UTF8.GetBytes(page) : new byte[0];
 				c.Response.StatusCode = found ? 200 : 404;
 				c.Response.OutputStream.Write(body, 0, body.Length);
 				c.Response.Close();
-				Console.WriteLine("web GET " + c.Request.Url.PathAndQuery + " -> " + c.Response.StatusCode);
+				Console.WriteLine("web " + c.Request.HttpMethod + " " + c.Request.Url.PathAndQuery + " -> " + c.Response.StatusCode);
 			}
 		}) { IsBackground = true }.Start();
 	}

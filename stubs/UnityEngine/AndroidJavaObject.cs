@@ -1,6 +1,10 @@
 // Stands in for the Unity engine: UnityEngine.AndroidJavaObject, a Java object of the Android device. There
 // is no Java here: each call is logged and gives an empty value (0, false, "", an empty array, or a new blank
-// Java object standing for the returned one).
+// Java object standing for the returned one). Two of the device's services answer: the image picker
+// (openPluginImagePicker) picks a blank picture, PickedSize pixels square, and tells the game as UnitySendMessage
+// does ("handle" with "pick", to the root objects that take it: no code names the object), getImage* give it; the
+// push service's (un)registerInBackground answers the object and method given with "" (done), getRegistrationId
+// gives the device's id.
 using System;
 
 namespace UnityEngine
@@ -8,6 +12,7 @@ namespace UnityEngine
 	public class AndroidJavaObject : IDisposable
 	{
 		readonly string mClassName;
+		const int PickedSize = 128;
 
 		public AndroidJavaObject(string className, params object[] args) : this(className)
 		{
@@ -23,23 +28,36 @@ namespace UnityEngine
 		public void Call(string methodName, params object[] args)
 		{
 			Log(methodName, args);
+			if (methodName == "registerInBackground" || methodName == "unregisterInBackground") {
+				GameObject receiver = GameObject.Find((string)args[0]);
+				if (receiver != null) {
+					receiver.SendMessage((string)args[1], "");
+				}
+			}
 		}
 
 		public T Call<T>(string methodName, params object[] args)
 		{
 			Log(methodName, args);
-			return Empty<T>(methodName);
+			return Answer<T>(methodName);
 		}
 
 		public void CallStatic(string methodName, params object[] args)
 		{
 			Log(methodName, args);
+			if (methodName == "openPluginImagePicker") {
+				foreach (GameObject go in Engine.sObjects.ToArray()) {
+					if (!go.mDestroyed && go.activeInHierarchy && go.transform.parent == null) {
+						Engine.Message(go, "handle", "pick");
+					}
+				}
+			}
 		}
 
 		public T CallStatic<T>(string methodName, params object[] args)
 		{
 			Log(methodName, args);
-			return Empty<T>(methodName);
+			return Answer<T>(methodName);
 		}
 
 		public T Get<T>(string fieldName)
@@ -61,6 +79,22 @@ namespace UnityEngine
 		void Log(string member, object[] args)
 		{
 			Debug.Log("Android: " + mClassName + "." + member + (args != null ? "(" + string.Join(", ", args) + ")" : ""));
+		}
+
+		static T Answer<T>(string member)
+		{
+			switch (member) {
+			case "getImageWidth":
+			case "getImageHeight":
+				return (T)(object)PickedSize;
+			case "getImageRowBytes":
+				return (T)(object)(PickedSize * 4);
+			case "getImageRawBytes":
+				return (T)(object)new byte[PickedSize * PickedSize * 4];
+			case "getRegistrationId":
+				return (T)(object)"device-registration-id";
+			}
+			return Empty<T>(member);
 		}
 
 		static T Empty<T>(string member)

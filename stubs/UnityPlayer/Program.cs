@@ -310,6 +310,8 @@ public static class Program
 		{ "TrainingLevelUpEffect", "kirakiraObj", 2 },	// the expanding rectangle and text panels, in turn
 		{ "TrainXPUp", "kirakiraObj", 2 },	// the XP gain's sparkles, likewise
 		{ "Scene_InfoUseItemForHorse", "useItemForHorseListEntryPrefabs_", typeof(Scene_InfoUseItemForHorse.USE_ITEM_TYPE) },	// a list row a use-item type
+		{ "ImageTest", "selectFrames_", 4 },	// the icon's clip: its masks left, right, above, below and their outline bars
+		{ "ImageTest", "frameLines_", 4 },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
@@ -513,6 +515,12 @@ public static class Program
 		content.height = 116f;
 		content.gameObject.AddComponent<BoxCollider>().size = new Vector3(content.width, content.height, 0f);
 		Placeholder.sValues["Scene_MoveRetire.entryPrefab_"] = retiredCard;
+		// the title's debug menu and its three panels (server addresses, info URL, additional resources' URL)
+		Placeholder.sValues["BootTitle.debugPrefab_"] = Prefab("debugPrefab_", typeof(BootDebug));
+		Placeholder.sValues["BootDebug.mainPrefab_"] = Prefab("mainPrefab_", typeof(BootDebugMain));
+		Placeholder.sValues["BootDebug.wisPrefab_"] = Prefab("wisPrefab_", typeof(BootDebugWis));
+		Placeholder.sValues["BootDebug.cdnPrefab_"] = Prefab("cdnPrefab_", typeof(BootDebugCdn));
+		Placeholder.sValues["BootTitle.maintenanceButton_"] = Framed("maintenanceDialog_", "maintenanceButton_", typeof(UIButton));	// the title's maintenance button, in its panel
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
 		Placeholder.sClips["horse123_"] = Motions(typeof(HorseMove.HORSE_MOTION_ID), (int)HorseMove.HORSE_MOTION_ID.HID_MAX);
@@ -574,6 +582,7 @@ public static class Program
 				if (scene is Scene_Boot) {
 					((Scene_Boot)scene).m_ServerAddr = server;
 					((Scene_Boot)scene).webServerURL_ = "http://" + server + ":55002";
+					((Scene_Boot)scene).iconServerURL_ = "http://" + server + ":55002";
 				}
 				if (scene is Scene_RaceReview) {
 					((Scene_RaceReview)scene).pm_tbl = new PlayMakerFSM[] { roots.Find(r => r.name == "RaceReviewFsm").GetComponent<PlayMakerFSM>() };
