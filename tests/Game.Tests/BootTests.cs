@@ -1,3 +1,7 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -16,6 +20,65 @@ public class BootTests
 			Assert.NotEqual(0u, boot.mUserID);
 			Assert.Equal(boot.mUserID, context.mUserData.mUserID);
 			Assert.Equal("owner", Binding.GetUserName());
+		}
+	}
+
+	// The title's debug menu: its server panel's OK saves the addresses typed, the menu's close boots the game
+	// again, and the boot scene reads them (an empty field keeps its own); a new account then works against them.
+	[Fact]
+	public void DebugMenuSavesTheAddressesThatTheNextBootReads()
+	{
+		using (GameRun run = new GameRun()) {
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<BootTitle>() != null && GameRun.Find<BootTitle>().parent_ != null), "title");
+			Engine.Step(1f / 30f);
+			GameRun.Tap(GameRun.Find<BootTitle>().debugButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<BootDebug>() != null), "debug menu");
+			Engine.Step(1f / 30f);
+			BootDebug menu = GameRun.Find<BootDebug>();
+			GameRun.Tap(menu.mainButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<BootDebugMain>() != null), "server panel");
+			Engine.Step(1f / 30f);
+			BootDebugMain main = GameRun.Find<BootDebugMain>();
+			main.serverAddrText_.Text = "127.0.0.1";
+			main.webServerURLText_.Text = "http://127.0.0.1:55002/debug";
+			GameRun.Tap(main.okButton_);
+			GameRun.Tap(menu.closeButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<BootDebug>() == null), "boots again");
+			Scene_Boot boot = run.ToMainMenu();
+			Assert.Equal("127.0.0.1", boot.m_ServerAddr);
+			Assert.Equal("http://127.0.0.1:55002/debug", GameContext.instance.mWebServerURL);
+			Assert.Equal("http://127.0.0.1:55002", GameContext.instance.mIconServerURL);
+		}
+	}
+
+	// The title's maintenance button shows with its panel once the move-account server's maintenance page
+	// answers (a listener on this machine stands for that server).
+	[Fact]
+	public void TitleShowsTheMaintenancePanelWhenItsPageAnswers()
+	{
+		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		int port = ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		using (HttpListener pages = new HttpListener())
+		using (GameRun run = new GameRun()) {
+			pages.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			pages.Start();
+			new Thread(() => {
+				try {
+					while (true) {
+						HttpListenerContext c = pages.GetContext();
+						c.Response.StatusCode = c.Request.Url.AbsolutePath == "/maintebtn/index.php" ? 200 : 404;
+						c.Response.Close();
+					}
+				} catch (Exception) {
+				}
+			}) { IsBackground = true }.Start();
+			GameStatic.setPrefString(GameStatic.PrefKey.DebugMoveAccountURL, "http://127.0.0.1:" + port);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<BootTitle>() != null && GameRun.Find<BootTitle>().parent_ != null), "title");
+			BootTitle title = GameRun.Find<BootTitle>();
+			Assert.True(GameRun.RunUntil(() => title.maintenanceDialog_.activeSelf, 5), "maintenance");
+			Assert.True(title.maintenanceButton_.gameObject.activeInHierarchy);
 		}
 	}
 }

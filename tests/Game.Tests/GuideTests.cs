@@ -320,6 +320,48 @@ public class GuideTests
 		}
 	}
 
+	// The owner's icon: a picture from the device's picker, clipped to 64 by 64, is posted to the icon server (a
+	// listener on this machine stands for it), whose answer shows the success dialog.
+	[Fact]
+	public void ClippedOwnerIconUploadsToTheIconServer()
+	{
+		System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		free.Start();
+		int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		string posted = null;
+		using (System.Net.HttpListener icons = new System.Net.HttpListener())
+		using (GameRun run = new GameRun()) {
+			icons.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			icons.Start();
+			new System.Threading.Thread(() => {
+				try {
+					while (true) {
+						System.Net.HttpListenerContext c = icons.GetContext();
+						c.Request.InputStream.CopyTo(Stream.Null);
+						posted = c.Request.HttpMethod + " " + c.Request.Url.AbsolutePath;
+						c.Response.Close();
+					}
+				} catch (System.Exception) {
+				}
+			}) { IsBackground = true }.Start();
+			TapIconUpload(run, 1);
+			GameContext.instance.mIconServerURL = "http://127.0.0.1:" + port;
+			ImageTest clip = null;
+			Assert.True(GameRun.RunUntil(() => (clip = GameRun.Find<ImageTest>()) != null && GameRun.Find<CommonDialog>() != null), "clip image");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Engine.Step(1f / 30f);
+			Assert.False(clip.upload_.controlIsEnabled);
+			GameRun.Tap(clip.buttonPhotoLibrary_);
+			GameRun.Tap(clip.clipImage_);
+			Assert.True(GameRun.RunUntil(() => clip.upload_.controlIsEnabled, 5), "clipped");
+			GameRun.Tap(clip.upload_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null, 5), "uploaded");
+			Assert.Equal("POST /icon/up.php", posted);
+			Assert.Contains("OwnerIconSuccess", GameRun.Find<CommonDialog>().text_.Text);
+		}
+	}
+
 	[Fact]
 	public void DataCenterIconButtonStaysLockedWithoutTheUnlock()
 	{

@@ -404,6 +404,26 @@ public class MenuTests : IDisposable
 		}
 	}
 
+	// The push notification: the main menu's first entry registers a device not yet registered (REGISTER_DEVICE_ID
+	// with the push service's id) and keeps it, so no further registration is needed.
+	[Fact]
+	public void MainMenuRegistersTheDeviceForPushNotifications()
+	{
+		using (GameRun run = new GameRun()) {
+			RegisterDeviceIDReqPacket sent = null;
+			run.Server.Answer = (req, rep) => {
+				if (req is RegisterDeviceIDReqPacket) {
+					sent = (RegisterDeviceIDReqPacket)req;
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => sent != null && Notification.needRegistration() == Notification.NeedNone, 5), "registered");
+			Assert.Equal(0u, sent.mRequestDelete);
+			Assert.NotEqual(0u, sent.mDeviceIDLen);
+		}
+	}
+
 	// The banners: the scroll reads the event server's list (a listener on this machine stands for the event
 	// server, whose address the build holds), shows the first by its order, and its button opens the banner's
 	// page: a shop banner the shop.
