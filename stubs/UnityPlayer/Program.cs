@@ -6,7 +6,7 @@
  * reference that the scene would fill a blank placeholder; the few scene objects that scripts find by path or
  * tag (the main camera, the map manager, the quest menu) are made beside it. The boot scene also holds the object
  * "GameContext" with its sound table (a pack per category, holding a sound object per name) and the UI's camera "GUICamera", and Scene_Boot's server address
- * is the --server setting (default 127.0.0.1), its web server that host's port 55002 (the server stand-in's web pages); the common menu holds its movable parts (mover_), the match race select its three match panels,
+ * is the --server setting (default 127.0.0.1), its web and icon servers that host's port 55002 (the server stand-in's web pages); the common menu holds its movable parts (mover_), the match race select its three match panels,
  * the race select its race-mode list's three items and its menu list (the list its builder fills, items of a textured sprite, a text and a button). The game's data files are read from 002_HutongGames/Resources,
  * copied beside the program; missing OBB files and other assets load blank, but the prefab
  * NetworkStateSyncPrefab holds its PhotonView and NetworkStateSync. The serialized arrays that a job
@@ -334,6 +334,8 @@ public static class Program
 		{ "TrainingLevelUpEffect", "kirakiraObj", 2 },	// the expanding rectangle and text panels, in turn
 		{ "TrainXPUp", "kirakiraObj", 2 },	// the XP gain's sparkles, likewise
 		{ "Scene_InfoUseItemForHorse", "useItemForHorseListEntryPrefabs_", typeof(Scene_InfoUseItemForHorse.USE_ITEM_TYPE) },	// a list row a use-item type
+		{ "ImageTest", "selectFrames_", 4 },	// the icon's clip: its masks left, right, above, below and their outline bars
+		{ "ImageTest", "frameLines_", 4 },
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
@@ -542,6 +544,12 @@ public static class Program
 		content.height = 116f;
 		content.gameObject.AddComponent<BoxCollider>().size = new Vector3(content.width, content.height, 0f);
 		Placeholder.sValues["Scene_MoveRetire.entryPrefab_"] = retiredCard;
+		// the title's debug menu and its three panels (server addresses, info URL, additional resources' URL)
+		Placeholder.sValues["BootTitle.debugPrefab_"] = Prefab("debugPrefab_", typeof(BootDebug));
+		Placeholder.sValues["BootDebug.mainPrefab_"] = Prefab("mainPrefab_", typeof(BootDebugMain));
+		Placeholder.sValues["BootDebug.wisPrefab_"] = Prefab("wisPrefab_", typeof(BootDebugWis));
+		Placeholder.sValues["BootDebug.cdnPrefab_"] = Prefab("cdnPrefab_", typeof(BootDebugCdn));
+		Placeholder.sValues["BootTitle.maintenanceButton_"] = Framed("maintenanceDialog_", "maintenanceButton_", typeof(UIButton));	// the title's maintenance button, in its panel
 		Resources.sFolderTypes["Skins/"] = typeof(Texture2D);	// the horses' and jockeys' textures
 		Resources.sFolderTypes["Tutorial/Textures/"] = typeof(Texture2D);	// the tutorial tickets' icons
 		// the race horse's prefab: its horse and jockey each hold a clip a motion, in the motions' order
@@ -605,6 +613,7 @@ public static class Program
 				if (scene is Scene_Boot) {
 					((Scene_Boot)scene).m_ServerAddr = server;
 					((Scene_Boot)scene).webServerURL_ = "http://" + server + ":55002";
+					((Scene_Boot)scene).iconServerURL_ = "http://" + server + ":55002";
 				}
 				if (scene is Scene_RaceReview) {
 					((Scene_RaceReview)scene).pm_tbl = new PlayMakerFSM[] { roots.Find(r => r.name == "RaceReviewFsm").GetComponent<PlayMakerFSM>() };
