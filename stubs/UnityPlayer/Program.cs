@@ -206,6 +206,7 @@ public static class Program
 		{ "ClubMain", "members_", 8 },	// a club's 8 members (ClubData.mMember)
 		{ "ClubChangeLeader", "members_", 8 },
 		{ "Scene_InfoFriend", "scrolls_", 5 },	// one a panel, Panel.None aside
+		{ "InfoLastRaceResultEntry", "colorPrefab_", typeof(InfoLastRaceResultEntry.Type) },	// a last race's row's colour a Type: mine, friend, rival, CPU
 		{ "CommCamScript", "mTgtTransform", 4 },	// a target a camera position (camID 0..3)
 		{ "CommSceneScript", "audioSE_", 2 },	// its two sound effects
 		{ "CommTransSyncScript", "collisionUnit", 28 },	// the touch game's chips (MODE_ACTION_Init's lists of chips reach 27)
@@ -424,6 +425,11 @@ public static class Program
 			}
 		}
 		Placeholder.sValues["RaceClubInfo.textTime_"] = Framed("time", "textTime_", typeof(SpriteText));
+		Placeholder.sValues["TicketDataMatch.lockText_"] = Framed("lockMask_", "lockText_", typeof(SpriteText));	// a data match ticket's race conditions, shown with its mask (onClickLockShow)
+		for (int i = 1; i <= 5; i++) {
+			string slot = "entryHorse" + i;	// the VS data horse entry's slot shows its horse: horseN is entryHorseN's (allCancelOnclick hides them)
+			Placeholder.sValues["Scene_VsDataHorseEntry.horse" + i] = (Func<GameObject, object>)(entry => Placeholder.Blank((GameObject)typeof(Scene_VsDataHorseEntry).GetField(slot).GetValue(entry.GetComponent<Scene_VsDataHorseEntry>()), typeof(MatchHorseInfo)));
+		}
 		Placeholder.sValues["UITextField.maxLength"] = GameStatic.MaxCommentLength;	// a text field's length (CustomTextField keeps no more of what is typed)
 		// the match race select's dialogs, which it finds by their prefabs' names
 		Placeholder.sValues["Scene_ClubRaceSelect.clubRoomIDDialogPrefab_"] = Placeholder.Asset("ClubIDDialogPrefab");
