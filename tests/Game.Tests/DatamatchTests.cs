@@ -630,4 +630,50 @@ public class DatamatchTests
 			Assert.Empty(GameStatic.instance.vsDataParam.MDeck);
 		}
 	}
+
+	// Horses picked into the deck's slots are all taken out by the cancel-all button: the deck and its slots
+	// emptied, the average power back to none.
+	[Fact]
+	public void HorseEntryCancelAllEmptiesTheDeck()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.HorseData first = new _NetTask.HorseData();
+			first.mUniqueID = 7;
+			_NetTask.HorseData second = new _NetTask.HorseData();
+			second.mUniqueID = 8;
+			Scene_VsDataHorseEntry entry = ToHorseEntry(run, first, second);
+			GameRun.Tap(entry.VsDataHorseSelect_.horseList_.GetItem(0).gameObject.GetComponent<MatchHorseInfo>().button_);
+			GameRun.Tap(entry.VsDataHorseSelect_.horseList_.GetItem(1).gameObject.GetComponent<MatchHorseInfo>().button_);
+			Assert.Equal(2, entry.entryHorseList.Count);
+			Assert.True(entry.entryHorse2.activeSelf);
+			GameRun.Tap(entry.allCancelBtn_);
+			Assert.Empty(entry.entryHorseList);
+			Assert.False(entry.entryHorse1.activeSelf);
+			Assert.False(entry.entryHorse2.activeSelf);
+			Assert.Equal(0, entry.averagePower);
+		}
+	}
+
+	// A ticket whose race is held for a while shows its rival with the held period hidden under the mask; the
+	// conditions' button shows the mask and hides the rival, and shows the rival again.
+	[Fact]
+	public void DataMatchTicketShowsItsConditionsByItsButton()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.MatchInfo rival = Rival();
+			rival.mRaceInfo.mSpRaceID = 1;
+			rival.mOpenFrom = 1700000000;
+			rival.mOpenTwrd = 4102444800;
+			TicketDataMatch ticket = ToTicket(run, rival, _NetTask.SERVER_RESULT.SERVER_RESULT_OK);
+			Assert.Contains("【開催期間】", ticket.lockText_.Text);
+			Assert.False(ticket.lockMask_.activeSelf);
+			Assert.True(ticket.rivalInfo_.activeSelf);
+			GameRun.Tap(ticket.buttonLockShow_);
+			Assert.True(ticket.lockMask_.activeSelf);
+			Assert.False(ticket.rivalInfo_.activeSelf);
+			GameRun.Tap(ticket.buttonLockShow_);
+			Assert.False(ticket.lockMask_.activeSelf);
+			Assert.True(ticket.rivalInfo_.activeSelf);
+		}
+	}
 }

@@ -705,4 +705,68 @@ public class SocialTests
 			Assert.Null(GameRun.Find<Scene_InfoFriend>());
 		}
 	}
+
+	// The owner's last race on the friends' race tab: its rows in their order, and a rival's row asks the rival
+	// to be a friend (the owner's own row offers no request).
+	[Fact]
+	public void LastRaceRivalIsAskedToBeAFriend()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				_NetTask.GetUserDataRepPacket login = rep as _NetTask.GetUserDataRepPacket;
+				if (login != null) {
+					_NetTask.LastRaceResult race = login.mUserData.mLastRaceResult;
+					race.mRaceID = 1;
+					for (int i = 0; i < race.mResult.Length; i++) {
+						race.mResult[i].mRank = (byte)i;
+					}
+					race.mResult[0].mUserID = ((_NetTask.GetUserDataReqPacket)req).mUserID;
+					race.mResult[1].mUserID = 88;
+					race.mResult[1].mUserName = "rival";
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			TapTab(friends, Scene_InfoFriend.Panel.Race);
+			UIScrollList list = friends.scrolls_[(int)Scene_InfoFriend.Panel.Race];
+			Assert.True(GameRun.RunUntil(() => list.Count == 16), "last race");
+			InfoLastRaceResultEntry rival = list.GetItem(1).gameObject.GetComponent<InfoLastRaceResultEntry>();
+			Assert.Equal("2着", rival.order_.Text);
+			Engine.Step(1f / 30f);
+			GameRun.Tap(rival.apply_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => System.Array.Exists(GameContext.instance.mUserData.mFriendData, f => f != null && f.mUserID == 88 && f.mFriendStatus == _NetTask.FRIEND_STATUS.FRIEND_STATUS_REQUEST)), "request sent");
+			GameRun.RunUntil(() => !IconCacheUpdater.exist(), 3);
+		}
+	}
+
+	// A visited farm of someone not among the owner's friends asks them to be a friend from its button, which
+	// then goes away.
+	[Fact]
+	public void VisitedFarmsOwnerIsAskedToBeAFriend()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			// the farm's data as the friend's info fetched it: no facilities, helpers or horses
+			_NetTask.VisitingData visit = new _NetTask.VisitingData();
+			visit.mFriendID = 77;
+			visit.mFriendName = "rider";
+			visit.mFacilities = new _NetTask.FacilityData[0];
+			visit.mHelpingHand = new _NetTask.HelpingHand[0];
+			visit.mHorseData = new _NetTask.HorseData[0];
+			GameContext.instance.sendMessage(GameContext.MessageID.VisitingData, visit);
+			GameContext.instance.ChangeScene(GameContext.Scene.Friend);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_Friend>() != null && GameRun.Find<Scene_Friend>().name_.Text == "rider"), "friend's farm");
+			Scene_Friend farm = GameRun.Find<Scene_Friend>();
+			GameRun.Tap(farm.buttonFriend_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.StartsWith("DoneBeFriend")), "sent");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => !farm.buttonFriend_.gameObject.activeSelf), "button gone");
+			Assert.Equal("InFriendRequest", farm.friendStatus_.Text);
+		}
+	}
 }
