@@ -471,6 +471,34 @@ public class MenuTests : IDisposable
 		}
 	}
 
+	// The daily reload: once the first entry's chain has ended, an entry after the reload moment (the clock
+	// moved past it, as a match's server time moves it) renews the user data from the reply.
+	[Fact]
+	public void EntryAfterTheReloadMomentRenewsTheUserData()
+	{
+		using (GameRun run = new GameRun()) {
+			bool ended = false;
+			bool renewed = false;
+			run.Server.Answer = (req, rep) => {
+				ended |= req is FetchFriendDataReqPacket;
+				if (rep is RenewUserDataRepPacket) {
+					renewed = true;
+					RenewData data = ((RenewUserDataRepPacket)rep).mRenewData;
+					data.mFriendDataLen = 1;
+					data.mFriendData = new FriendData[] { new FriendData { mUserID = 66, mUserName = "renewed", mFriendStatus = FRIEND_STATUS.FRIEND_STATUS_CONFIRMED } };
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => ended), "first entry ended");
+			Assert.False(renewed);
+			DOCMTimeUtil.setServerTime((ulong)DateTimeOffset.UtcNow.AddDays(2).ToUnixTimeSeconds());
+			GameContext.instance.ChangeScene(GameContext.Scene.Main);
+			Assert.True(GameRun.RunUntil(() => renewed), "reload");
+			Assert.True(GameRun.RunUntil(() => Array.Exists(GameContext.instance.mUserData.mFriendData, f => f != null && f.mUserID == 66), 5), "renewed");
+		}
+	}
+
 	// The login bonus: a daily login whose reward waits opens the stamp sheet, which stamps the day, gives the
 	// reward and takes it as received; its OK closes the sheet and the menu goes on.
 	[Fact]
