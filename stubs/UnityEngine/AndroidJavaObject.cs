@@ -1,17 +1,27 @@
 // Stands in for the Unity engine: UnityEngine.AndroidJavaObject, a Java object of the Android device. There
 // is no Java here: each call is logged and gives an empty value (0, false, "", an empty array, or a new blank
-// Java object standing for the returned one).
+// Java object standing for the returned one); a Java class that a plug-in stand-in stands for (a class of the same
+// full name) takes the calls that it has a method for.
 using System;
+using System.Reflection;
 
 namespace UnityEngine
 {
 	public class AndroidJavaObject : IDisposable
 	{
 		readonly string mClassName;
+		readonly object mStandIn;
 
 		public AndroidJavaObject(string className, params object[] args) : this(className)
 		{
 			Debug.Log("Android: new " + className + "(" + string.Join(", ", args) + ")");
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
+				Type standIn = a.GetType(className);
+				if (standIn != null) {
+					mStandIn = Activator.CreateInstance(standIn);
+					break;
+				}
+			}
 		}
 
 		// A class, or an object that a call returned.
@@ -23,12 +33,17 @@ namespace UnityEngine
 		public void Call(string methodName, params object[] args)
 		{
 			Log(methodName, args);
+			MethodInfo m = mStandIn != null ? mStandIn.GetType().GetMethod(methodName) : null;
+			if (m != null) {
+				m.Invoke(mStandIn, args);
+			}
 		}
 
 		public T Call<T>(string methodName, params object[] args)
 		{
 			Log(methodName, args);
-			return Empty<T>(methodName);
+			MethodInfo m = mStandIn != null ? mStandIn.GetType().GetMethod(methodName) : null;
+			return m != null ? (T)m.Invoke(mStandIn, args) : Empty<T>(methodName);
 		}
 
 		public void CallStatic(string methodName, params object[] args)

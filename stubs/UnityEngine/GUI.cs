@@ -1,10 +1,18 @@
-// Stands in for the Unity engine: UnityEngine.GUI, the immediate-mode GUI of OnGUI: the tint is kept, nothing is drawn,
-// and no GUI control is ever pressed (the player presses buttons of the game's own UI instead).
+// Stands in for the Unity engine: UnityEngine.GUI, the immediate-mode GUI of OnGUI: the tint is kept, nothing is drawn.
+// The buttons that the last frame's OnGUI drew are kept with the script that drew them (the player lists them at its
+// object's path); one that the player presses returns true the next time it is drawn.
+using System.Collections.Generic;
+using System.Diagnostics;
+
 namespace UnityEngine
 {
 	public static class GUI
 	{
 		public static Color color = Color.white;
+
+		internal static readonly List<KeyValuePair<MonoBehaviour, string>> sButtons = new List<KeyValuePair<MonoBehaviour, string>>();
+		internal static KeyValuePair<MonoBehaviour, string> sPressed;
+		static int sFrame = -1;
 
 		public static void Label(Rect position, string text)
 		{
@@ -24,7 +32,24 @@ namespace UnityEngine
 
 		public static bool Button(Rect position, string text)
 		{
-			return false;
+			if (sFrame != Time.frameCount) {
+				sFrame = Time.frameCount;
+				sButtons.Clear();
+			}
+			// the script whose OnGUI draws it (the first of its type)
+			MonoBehaviour owner = null;
+			foreach (StackFrame frame in new StackTrace().GetFrames()) {
+				if (frame.GetMethod() != null && frame.GetMethod().Name == "OnGUI") {
+					owner = Object.FindObjectOfType(frame.GetMethod().DeclaringType) as MonoBehaviour;
+					break;
+				}
+			}
+			sButtons.Add(new KeyValuePair<MonoBehaviour, string>(owner, text));
+			if (owner == null || sPressed.Key != owner || sPressed.Value != text) {
+				return false;
+			}
+			sPressed = default(KeyValuePair<MonoBehaviour, string>);
+			return true;
 		}
 
 		public static bool RepeatButton(Rect position, string text)

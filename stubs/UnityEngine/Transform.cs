@@ -108,8 +108,11 @@ namespace UnityEngine
 			}
 		}
 
+		// The names of the children that scripts make themselves at run time (the player fills it): no prefab holds one.
+		internal static readonly HashSet<string> sMadeNames = new HashSet<string>();
+
 		// "A/B" finds child A, then its child B (inactive ones too). A placeholder holds the child asked for,
-		// unless it is one that Instantiate makes at run time (a copy's name ends in "(Clone)").
+		// unless it is one made at run time: by Instantiate (a copy's name ends in "(Clone)") or by a script (sMadeNames).
 		public Transform Find(string name)
 		{
 			Transform t = this;
@@ -121,7 +124,7 @@ namespace UnityEngine
 						break;
 					}
 				}
-				if (found == null && !part.EndsWith("(Clone)")) {
+				if (found == null && !part.EndsWith("(Clone)") && !sMadeNames.Contains(part)) {
 					found = t.BlankChild(part);
 				}
 				if (found == null) {

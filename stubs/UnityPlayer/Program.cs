@@ -310,6 +310,7 @@ public static class Program
 		{ "TrainingLevelUpEffect", "kirakiraObj", 2 },	// the expanding rectangle and text panels, in turn
 		{ "TrainXPUp", "kirakiraObj", 2 },	// the XP gain's sparkles, likewise
 		{ "Scene_InfoUseItemForHorse", "useItemForHorseListEntryPrefabs_", typeof(Scene_InfoUseItemForHorse.USE_ITEM_TYPE) },	// a list row a use-item type
+		{ "ClubHelp", "icons_", ClubHelp.NumSeq },	// an icon a page of the club's help
 	};
 
 	// Scenes that the game loads by their own file name (Scene_Farm's sequences, Scene_RaceBefore's race):
@@ -505,6 +506,8 @@ public static class Program
 		}
 		Placeholder.sValues["ReviewButtonScript.reviewMenu_"] = (Func<GameObject, object>)(question => question.transform.parent.GetComponent<RaceReviewScript>().reviewMenu_);	// the review's menu, where the question shows
 		Placeholder.sValues["Scene_CommonMenu.mainVSBonusPrefab_"] = Prefab("mainVSBonusPrefab_", typeof(MainVSBonus));	// the main menu's VS win streak
+		Transform.sMadeNames.Add("Bus");	// the horse panel's bus, which MapUnitTrainingScript makes when a banner is tapped
+		((GameObject)Resources.Load("ClubHelpPrefab")).GetComponent<ClubHelp>();	// the club's first-visit help holds its script
 		// a retired horse's card in the farms' lists: its content_ (as wide and high as the bar effect that the scene
 		// sets over it) is what a finger presses and drags
 		GameObject retiredCard = Placeholder.Asset("entryPrefab_");
@@ -1099,7 +1102,7 @@ public static class Program
 				return "tapped";
 			}
 			if (control == null) {
-				return "no control there";
+				return TapGUI(arg) ? "tapped" : "no control there";
 			}
 			try {
 				return control.Tap() ? "tapped" : NoTap;
@@ -1174,6 +1177,23 @@ public static class Program
 		return null;
 	}
 
+	// An OnGUI button drawn by a script of the object at a path (the n-th of them with "[n]"), pressed: its next draw returns true.
+	static bool TapGUI(string path)
+	{
+		int open = path.LastIndexOf('[');
+		int n = 0;
+		if (open >= 0 && path.EndsWith("]") && int.TryParse(path.Substring(open + 1, path.Length - open - 2), out n)) {
+			path = path.Substring(0, open);
+		}
+		foreach (KeyValuePair<MonoBehaviour, string> drawn in GUI.sButtons) {
+			if (drawn.Key != null && drawn.Key.gameObject.activeInHierarchy && (path.StartsWith("/") ? PathOf(drawn.Key.transform) == path : PathOf(drawn.Key.transform).EndsWith("/" + path)) && n-- == 0) {
+				GUI.sPressed = drawn;
+				return true;
+			}
+		}
+		return false;
+	}
+
 	// Where the main camera draws the object at a path (the middle of its collider, if it has one: what a finger
 	// presses there), or a screen point "x,y"; or why there is no such place.
 	static string ScreenAt(string path, out Vector2 at)
@@ -1246,6 +1266,12 @@ public static class Program
 			foreach (UnityEngine.UI.Button button in go.GetComponents<UnityEngine.UI.Button>()) {
 				// a button of the UI's canvas (the gacha effect's)
 				sb.Append("[Button] ").Append(PathOf(go.transform)).Append(button.interactable ? "\n" : " (disabled)\n");
+			}
+		}
+		foreach (KeyValuePair<MonoBehaviour, string> drawn in GUI.sButtons) {
+			// a button that a script's OnGUI drew
+			if (drawn.Key != null && drawn.Key.gameObject.activeInHierarchy) {
+				sb.Append("[GUI.Button] ").Append(PathOf(drawn.Key.transform)).Append(" \"").Append(drawn.Value.Replace("\n", "\\n")).Append("\"\n");
 			}
 		}
 		return sb.ToString();
