@@ -40,6 +40,7 @@ public static class Program
 	const string NoTap = "it takes no tap now";
 	// a finger's touches still to come (phase and place), one a frame
 	static readonly Queue<Touch> sTouches = new Queue<Touch>();
+	const int UILayer = 8;	// the UI's layer (MainMenuPopupUtil.HitGUI's mask), which the UI's camera draws
 	const int DragFrames = 10;
 
 	// Scenes whose script is not named after the scene or its root object.
@@ -508,6 +509,18 @@ public static class Program
 		Placeholder.sValues["Scene_CommonMenu.mainVSBonusPrefab_"] = Prefab("mainVSBonusPrefab_", typeof(MainVSBonus));	// the main menu's VS win streak
 		Transform.sMadeNames.Add("Bus");	// the horse panel's bus, which MapUnitTrainingScript makes when a banner is tapped
 		((GameObject)Resources.Load("ClubHelpPrefab")).GetComponent<ClubHelp>();	// the club's first-visit help holds its script
+		// the scene's UI manager takes a touch through the UI's camera first, reaching the UI's layer, then through the main camera
+		Placeholder.sValues["UIManager.uiCameras"] = (Func<GameObject, object>)(manager => new EZCameraSettings[] {
+			new EZCameraSettings { camera = GameObject.Find("GUICamera").GetComponent<Camera>(), mask = 1 << UILayer }, new EZCameraSettings() });
+		// the BBS's thread list: a thread a list item holding its button on the UI's layer, the list one item high
+		GameObject thread = DrumItem("entry0_");
+		thread.transform.Find("button").gameObject.layer = UILayer;
+		Placeholder.sValues["ClubBBSThread.entry0_"] = thread;
+		Placeholder.sValues["ClubBBSThread.scroll_"] = (Func<GameObject, object>)(select => {
+			UIScrollList list = Placeholder.Child(select, "scroll_").GetComponent<UIScrollList>();
+			list.viewableArea = new Vector2(160f, 60f);
+			return list;
+		});
 		// a retired horse's card in the farms' lists: its content_ (as wide and high as the bar effect that the scene
 		// sets over it) is what a finger presses and drags
 		GameObject retiredCard = Placeholder.Asset("entryPrefab_");
@@ -542,8 +555,12 @@ public static class Program
 						}
 					}
 					context.AddComponent<GameContext>().mAudioDB = audioDB;
-					// the UI's camera, kept with the context through the scenes (found by its name)
-					new GameObject("GUICamera").AddComponent<Camera>().transform.SetParent(context.transform, false);
+					// the UI's camera, kept with the context through the scenes (found by its name): orthographic, pixel for pixel
+					Camera gui = new GameObject("GUICamera").AddComponent<Camera>();
+					gui.transform.SetParent(context.transform, false);
+					gui.orthographic = true;
+					gui.orthographicSize = UnityEngine.Screen.height * 0.5f;
+					gui.transform.position = new Vector3(0f, 0f, -100f);
 				}
 				GameObject go = new GameObject(root);
 				List<Transform> roots = new List<Transform> { go.transform };
@@ -1194,7 +1211,7 @@ public static class Program
 		return false;
 	}
 
-	// Where the main camera draws the object at a path (the middle of its collider, if it has one: what a finger
+	// Where its camera (the UI's for the UI's layer, else the main one) draws the object at a path (the middle of its collider, if it has one: what a finger
 	// presses there), or a screen point "x,y"; or why there is no such place.
 	static string ScreenAt(string path, out Vector2 at)
 	{
@@ -1207,11 +1224,14 @@ public static class Program
 		if (go == null) {
 			return "nothing there";
 		}
-		if (Camera.main == null) {
+		// what lies on the UI's layer the UI's camera draws, the rest the main camera
+		GameObject gui = go.layer == UILayer ? GameObject.Find("GUICamera") : null;
+		Camera camera = gui != null ? gui.GetComponent<Camera>() : Camera.main;
+		if (camera == null) {
 			return "no main camera";
 		}
 		Collider[] colliders = go.GetComponents<Collider>();
-		Vector3 point = Camera.main.WorldToScreenPoint(colliders.Length > 0 ? colliders[0].bounds.center : go.transform.position);
+		Vector3 point = camera.WorldToScreenPoint(colliders.Length > 0 ? colliders[0].bounds.center : go.transform.position);
 		if (point.z < 0f) {
 			return "behind the camera";
 		}
