@@ -509,9 +509,10 @@ public static class Program
 		Placeholder.sValues["Scene_CommonMenu.mainVSBonusPrefab_"] = Prefab("mainVSBonusPrefab_", typeof(MainVSBonus));	// the main menu's VS win streak
 		Transform.sMadeNames.Add("Bus");	// the horse panel's bus, which MapUnitTrainingScript makes when a banner is tapped
 		((GameObject)Resources.Load("ClubHelpPrefab")).GetComponent<ClubHelp>();	// the club's first-visit help holds its script
-		// the scene's UI manager takes a touch through the UI's camera first, reaching the UI's layer, then through the main camera
+		// the UI manager takes a touch through the UI's camera first (reaching the UI's layer), then the event camera (the
+		// scene's main one, as GameContext sets it), then a slot that takes the main camera (the scenes' objects off that layer)
 		Placeholder.sValues["UIManager.uiCameras"] = (Func<GameObject, object>)(manager => new EZCameraSettings[] {
-			new EZCameraSettings { camera = GameObject.Find("GUICamera").GetComponent<Camera>(), mask = 1 << UILayer }, new EZCameraSettings() });
+			new EZCameraSettings { camera = GameObject.Find("GUICamera").GetComponent<Camera>(), mask = 1 << UILayer }, new EZCameraSettings(), new EZCameraSettings() });
 		// the BBS's thread list: a thread a list item holding its button on the UI's layer, the list one item high
 		GameObject thread = DrumItem("entry0_");
 		thread.transform.Find("button").gameObject.layer = UILayer;

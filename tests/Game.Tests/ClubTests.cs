@@ -486,4 +486,49 @@ public class ClubTests
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.PrivateMatch)), "the private match");
 		}
 	}
+
+	// The match race select's first visit shows the club's help, six pages; the last one's OK keeps it from showing again.
+	[Fact]
+	public void ClubHelpShowsItsSixPagesOnTheFirstVisit()
+	{
+		using (GameRun run = new GameRun()) {
+			ToRaceSelect(run);
+			for (int page = 0; page < ClubHelp.NumSeq; page++) {
+				Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text == "help" + page), "page " + page);
+				GameRun.Tap(GameRun.Find<CommonDialog>().button1_);
+			}
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ClubHelp>() == null));
+			Assert.True(GameStatic.getPrefBool(GameStatic.PrefKey.ClubHelpShown));
+		}
+	}
+
+	// The global board's thread list: another thread snapped and its OK show that thread.
+	[Fact]
+	public void BbsThreadListChoosesAnotherThread()
+	{
+		using (GameRun run = new GameRun()) {
+			InClub(run, CLUB_ROLL.CLUB_ROLL_MEMBER);
+			ClubBBSView bbs = OpenBbs(run);
+			GameRun.Tap(bbs.tabs_[1]);
+			GameRun.Tap(bbs.buttonThreadList_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ClubBBSThread>() != null && GameRun.Find<ClubBBSThread>().scroll_.Count == ClubBBSView.ThreadTitle.Length), "the thread list");
+			ClubBBSThread list = GameRun.Find<ClubBBSThread>();
+			list.scroll_.ScrollToItem(2, 0f);
+			GameRun.Tap(list.buttonOK_);
+			Assert.Equal(ClubBBSView.ThreadTitle[2], bbs.textThreadTitle_.Text);
+		}
+	}
+
+	// The club match ranking's web page locks the club's screen until the page closes (here at once: it can't be shown).
+	[Fact]
+	public void ClosedRankingPageFreesTheClubScreen()
+	{
+		using (GameRun run = new GameRun()) {
+			InClub(run, CLUB_ROLL.CLUB_ROLL_LEADER);
+			ClubMain main = ToClubMain(run);
+			GameRun.Tap(main.buttonMatchRanking_);
+			Assert.True(UIManager.instance.blockInput);
+			Assert.True(GameRun.RunUntil(() => !UIManager.instance.blockInput));
+		}
+	}
 }

@@ -295,4 +295,38 @@ public class MatchTests
 			Assert.Equal(string.Empty, bbs.chatEdit_.Text);
 		}
 	}
+
+	// The ghost match lists the server's ghost matches; the one pressed fetches its race as a ghost match, into the race.
+	[Fact]
+	public void GhostMatchStartsThePressedRace()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.FetchRaceInitDataReqPacket fetched = null;
+			run.Server.Answer = (req, rep) => {
+				_NetTask.FetchGhostMatchInfoRepPacket ghosts = rep as _NetTask.FetchGhostMatchInfoRepPacket;
+				if (ghosts != null) {
+					_NetTask.MatchInfo match = new _NetTask.MatchInfo();
+					match.mRaceInfo.mRaceID = 101;
+					match.mRaceDataID = 72;
+					ghosts.mMatchInfoLen = 1;
+					ghosts.mMatchInfo = new _NetTask.MatchInfo[] { match };
+				}
+				if (req is _NetTask.FetchRaceInitDataReqPacket) {
+					fetched = (_NetTask.FetchRaceInitDataReqPacket)req;
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			GameContext context = GameContext.instance;
+			context.mCurrHorseData = new _NetTask.HorseData();
+			context.mCurrHorseData.mUniqueID = 1;
+			context.ChangeScene(GameContext.Scene.Match);
+			Assert.True(GameRun.RunUntil(() => GUI.sButtons.Count == 1 && GUI.sButtons[0].Key is Scene_Match), "the ghost matches");
+			GUI.sPressed = GUI.sButtons[0];
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.RaceMain)), "the race");
+			Assert.Equal(_NetTask.RaceCategory.RACE_CATEGORY_GHOST_MATCH, fetched.mCategory);
+			Assert.Equal(72ul, fetched.mRaceDataID);
+			Assert.True(context.mIsGhostMatch);
+		}
+	}
 }

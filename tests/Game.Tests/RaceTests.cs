@@ -566,4 +566,38 @@ public class RaceTests
 			Assert.True(TouchUntil(() => GameRun.Find<Scene_MainMenu>() != null), "main menu");
 		}
 	}
+
+	// The horse panel's banner of a running event (the quick auto race's) takes a horse ready to race on the bus to the race select, as an auto race.
+	[Fact]
+	public void EventBannerTakesTheBusToTheRaceSelect()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				_NetTask.GetUserDataRepPacket data = rep as _NetTask.GetUserDataRepPacket;
+				if (data != null) {
+					_NetTask.HorseData horse = new _NetTask.HorseData();
+					horse.mUniqueID = 77;
+					horse.mTrainingCount = 1;
+					horse.mFeedCount = 1;
+					data.mUserData.mHorseDataLen = 1;
+					data.mUserData.mHorseData = new _NetTask.HorseData[] { horse };
+					_NetTask.AdvertiseInfo banner = new _NetTask.AdvertiseInfo();
+					banner.mAdvType = _NetTask.ADVERTISE_TYPE.ADV_TYPE_SAKUSAKU_EVENT;
+					banner.mInfoEnd = 4102444800;
+					data.mUserData.mAdvertiseInfoLen = 1;
+					data.mUserData.mAdvertiseInfo = new _NetTask.AdvertiseInfo[] { banner };
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			GameContext context = GameContext.instance;
+			context.CurrentHorse = context.mUserData.mHorseData[0];
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null));
+			GameRun.Find<Scene_CommonMenu>().startHorseAction(Vector3.zero);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MapUnitTrainingScript>() != null && GameRun.Find<MapUnitTrainingScript>().bannerSakusakuEvent_.gameObject.activeSelf), "the banner");
+			GameRun.Tap(GameRun.Find<MapUnitTrainingScript>().bannerSakusakuEvent_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.RaceSelect), 30), "the race select");
+			Assert.True(context.isAutoRace);
+		}
+	}
 }
