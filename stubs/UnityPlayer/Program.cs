@@ -1212,8 +1212,8 @@ public static class Program
 		return false;
 	}
 
-	// Where its camera (the UI's for the UI's layer, else the main one) draws the object at a path (the middle of its collider, if it has one: what a finger
-	// presses there), or a screen point "x,y"; or why there is no such place.
+	// Where its camera (the UI's for the UI's layer, else the main one) draws the object at a path (the middle of its
+	// collider, if it has one: what a finger presses there), or a screen point "x,y"; or why there is no such place.
 	static string ScreenAt(string path, out Vector2 at)
 	{
 		at = Vector2.zero;
