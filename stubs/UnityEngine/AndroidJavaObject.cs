@@ -4,8 +4,10 @@
 // (openPluginImagePicker) picks a blank picture, PickedSize pixels square, and tells the game as UnitySendMessage
 // does ("handle" with "pick", to the root objects that take it: no code names the object), getImage* give it; the
 // push service's (un)registerInBackground answers the object and method given with "" (done), getRegistrationId
-// gives the device's id.
+// gives the device's id. A Java class that a plug-in stand-in stands for (a class of the same full name) takes
+// the calls that it has a method for.
 using System;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -13,10 +15,18 @@ namespace UnityEngine
 	{
 		readonly string mClassName;
 		const int PickedSize = 128;
+		readonly object mStandIn;
 
 		public AndroidJavaObject(string className, params object[] args) : this(className)
 		{
 			Debug.Log("Android: new " + className + "(" + string.Join(", ", args) + ")");
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
+				Type standIn = a.GetType(className);
+				if (standIn != null) {
+					mStandIn = Activator.CreateInstance(standIn);
+					break;
+				}
+			}
 		}
 
 		// A class, or an object that a call returned.
@@ -28,7 +38,10 @@ namespace UnityEngine
 		public void Call(string methodName, params object[] args)
 		{
 			Log(methodName, args);
-			if (methodName == "registerInBackground" || methodName == "unregisterInBackground") {
+			MethodInfo m = mStandIn != null ? mStandIn.GetType().GetMethod(methodName) : null;
+			if (m != null) {
+				m.Invoke(mStandIn, args);
+			} else if (methodName == "registerInBackground" || methodName == "unregisterInBackground") {
 				GameObject receiver = GameObject.Find((string)args[0]);
 				if (receiver != null) {
 					receiver.SendMessage((string)args[1], "");
@@ -39,7 +52,8 @@ namespace UnityEngine
 		public T Call<T>(string methodName, params object[] args)
 		{
 			Log(methodName, args);
-			return Answer<T>(methodName);
+			MethodInfo m = mStandIn != null ? mStandIn.GetType().GetMethod(methodName) : null;
+			return m != null ? (T)m.Invoke(mStandIn, args) : Answer<T>(methodName);
 		}
 
 		public void CallStatic(string methodName, params object[] args)
