@@ -793,7 +793,7 @@ public static class Program
 	}
 
 	// The pedigree's prefab: HorseHistory and its 30 entries, the parents' column first, each generation's entries
-	// one under another (the main menu's camera looks down: its screen's up is the world's z).
+	// one under another, in pixels before the UI's camera (the UI manager's first).
 	static object Pedigree(GameObject owner)
 	{
 		GameObject prefab = (GameObject)Prefab("historyPrefab_", typeof(HorseHistory))(owner);
@@ -802,12 +802,12 @@ public static class Program
 				first = i;
 				generation++;
 			}
-			float height = 32f / (2 << generation);
+			float height = 320f / (2 << generation);
 			GameObject entry = Placeholder.Child(prefab, "entry_" + i.ToString("D2"));
 			entry.tag = "History";
 			entry.layer = 8;
-			entry.transform.localPosition = new Vector3(-24f + 12f * generation, 0f, 16f - (i - first + 0.5f) * height);
-			entry.AddComponent<BoxCollider>().size = new Vector3(10f, 1f, height);
+			entry.transform.localPosition = new Vector3(-240f + 120f * generation, 160f - (i - first + 0.5f) * height, 0f);
+			entry.AddComponent<BoxCollider>().size = new Vector3(100f, height, 1f);
 		}
 		return prefab;
 	}
