@@ -489,6 +489,15 @@ public static class Program
 				return made;
 			});
 		}
+		// the shops and gachas inside other screens (prefabs of Scene_Shop's subclasses) hold a page a title of theirs:
+		// a menu item (a list item holding its button), a panel and its list a page
+		foreach (string shop in new string[] { "SpeedTrainShop:4", "FeedShopDialog:3", "FarmShopDialog:3", "FeedGatchaDialog:2", "FarmGatchaDialog:2" }) {
+			string name = shop.Split(':')[0];
+			int pages = int.Parse(shop.Split(':')[1]);
+			Placeholder.sValues[name + ".menuItems_"] = (Func<GameObject, object>)(owner => Pages(pages, p => ListItem("menuItems_" + p, owner.transform)));
+			Placeholder.sValues[name + ".panels_"] = (Func<GameObject, object>)(owner => Pages(pages, p => Placeholder.Child(owner, "panels_" + p)));
+			Placeholder.sValues[name + ".panelScrolls_"] = (Func<GameObject, object>)(owner => Pages(pages, p => (UIScrollList)Placeholder.Blank(Placeholder.Child(owner, "panelScrolls_" + p), typeof(UIScrollList))));
+		}
 		// the feeding menu's food card holds its FeedFoodCard on a child (the menu lists the card, the child's parent),
 		// and the card itself no other script
 		GameObject foodCard = Placeholder.Asset("foodCardPrefab_");
@@ -626,7 +635,7 @@ public static class Program
 					((DepotItem)Placeholder.Blank(item, typeof(DepotItem))).buttonPrefab_ = button;
 					((Scene_Item)scene).itemPrefab_ = item;
 				}
-				if (scene is Scene_Shop || scene is Scene_Gatcha || scene is Scene_Item) {
+				if (scene is Scene_Shop || scene is Scene_Gatcha || scene is Scene_Item || scene is Scene_Harness) {
 					// the menu's items: each a list item (its sprite and text) that holds its button
 					System.Reflection.FieldInfo items = script.GetField("menuItems_");
 					GameObject[] made = new GameObject[Placeholder.sArrayLengths[script.Name + ".menuItems_"]];
@@ -1049,6 +1058,16 @@ public static class Program
 		item.AddComponent<UIListItemContainer>().spriteText = text.AddComponent<SpriteText>();
 		Placeholder.Child(item, "button").AddComponent<UIButton>();
 		return item;
+	}
+
+	// A prefab's pages, each made by its index.
+	static T[] Pages<T>(int count, Func<int, T> make)
+	{
+		T[] pages = new T[count];
+		for (int p = 0; p < count; p++) {
+			pages[p] = make(p);
+		}
+		return pages;
 	}
 
 	// A number drum's item: a list item whose button (160 by 60) a finger presses or swipes.

@@ -347,6 +347,27 @@ public class CareTests
 		}
 	}
 
+	// The harness's bandage tab: its menu item brings in the owner's bandage, and putting it on asks the server.
+	[Fact]
+	public void PuttingABandageOnFromItsTabAsksTheServer()
+	{
+		using (GameRun run = new GameRun()) {
+			GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { Item(19001, 1) });
+			run.ToMainMenu();
+			Objects(19001, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_BANDAGE);
+			GameContext.instance.CurrentHorse = GameContext.instance.mUserData.mHorseData[0];
+			GameContext.loadSceneAdditive(GameContext.Scene.Harness);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_Harness>() != null && GameRun.Find<Scene_Harness>().menuScroll_.Count == 3));
+			GameRun.Tap(GameRun.Find<Scene_Harness>().menuItems_[1].GetComponentInChildren<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<HarnessItem>() != null));
+			HarnessItem item = GameRun.Find<HarnessItem>();
+			Assert.Equal("Object19001", item.name_.Text);
+			GameRun.Tap(item.button_);
+			Assert.True(GameRun.RunUntil(() => GameContext.instance.mUserData.mHorseData[0].mHorseBandage == 19001));
+			Assert.True(GameRun.RunUntil(() => item.number_.Text == "0/1"));
+		}
+	}
+
 	// Moving retired horses: each farm's horses come from the server; a horse dropped into the other
 	// farm is sent to the server when the scene closes, and the farm shows again.
 	[Fact]

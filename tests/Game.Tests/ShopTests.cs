@@ -131,6 +131,42 @@ public class ShopTests
 		}
 	}
 
+	// The shops inside other screens (prefabs of Scene_Shop's subclasses: speed training's, the feeding menu's and the
+	// breeding drink's): their items' page, brought in by its menu item, holds the server's menu, and its price button
+	// buys it with DP (SHOPPING_BUY).
+	[Theory]
+	[InlineData(typeof(SpeedTrainShop), ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD)]
+	[InlineData(typeof(FeedShopDialog), ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD)]
+	[InlineData(typeof(FarmShopDialog), ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_BREEDING_ITEM)]
+	public void AShopInAnotherScreenBuysFromItsItemsPage(Type type, ObjectParam.OBJECT_CATEGORY category)
+	{
+		using (GameRun run = new GameRun()) {
+			bool bought = false;
+			run.Server.Answer = (req, rep) => { bought |= req is ShoppingBuyReqPacket; return true; };
+			run.ToMainMenu();
+			MemoryStream objects = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(objects);
+			w.Write(3000u); w.Write((uint)category); w.Write("Charm"); w.Write("text"); w.Write("icon");
+			w.Write(0); w.Write(0); w.Write(0); w.Write(0);
+			GameContext.instance.mObjectParam.ObjectInfoInit(objects.ToArray());
+			UserData user = GameContext.instance.mUserData;
+			ShoppingMenu menu = GpForDp(user);
+			menu.mCategory = 3;
+			menu.mBuy.mObjectType = 3000;
+			user.mGamePoint.mDP = 100;
+			GameContext.instance.mShopUpdateTime = DOCMTimeUtil.getLocalNow();
+			Scene_Shop shop = (Scene_Shop)((GameObject)UnityEngine.Object.Instantiate(Resources.Load("shopPrefab_"))).GetComponent(type);
+			Assert.True(GameRun.RunUntil(() => shop.menuScroll_.Count == shop.menuItems_.Length && shop.menuItems_.Length > 1), "menu items");
+			GameRun.Tap(shop.menuItems_[1].GetComponentInChildren<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Item>() != null), "items page");
+			Assert.Equal("Charm", GameRun.Find<Item>().nameText_.Text);
+			GameRun.Tap(GameRun.Find<Item>().priceButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm dialog");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => bought), "bought");
+		}
+	}
+
 	// Carrots (CP) are bought with real money: the purchase limit is asked of the server, then the billing,
 	// which answers unpaid (no inventory), so nothing is bought and no carrot is added.
 	[Fact]
