@@ -123,6 +123,8 @@ public static class Program
 		{ "RaceReview", "RaceReviewFsm", typeof(RaceReviewScript) },
 		{ "VsSelect", "VS_RaceSelect/FINALButton", typeof(UIButton) },	// under the root: a root UIButton would stand for each of the scene's buttons
 		{ "Stable", "Main Camera", typeof(Camera) },
+		{ "SpeedTrain", "SpeedTrain/mainCamera_", typeof(Camera) },	// its camera and the farm's, the UI's (the feed and farm gachas' effect masks its layers)
+		{ "Farm", "Farm/mainCamera_", typeof(Camera) },
 		{ "Stable", "Feeding/horse_facial/horse_high_Prefab", typeof(HiHorseTexAcce) },
 		{ "Stable", "Feeding/horse_facial", typeof(FeedSceneScript) },
 		{ "Gatcha", "banner_gacha_noah", typeof(Transform) },	// the partner's banner, which Scene_Gatcha hides by name
@@ -498,6 +500,10 @@ public static class Program
 			Placeholder.sValues[name + ".panels_"] = (Func<GameObject, object>)(owner => Pages(pages, p => Placeholder.Child(owner, "panels_" + p)));
 			Placeholder.sValues[name + ".panelScrolls_"] = (Func<GameObject, object>)(owner => Pages(pages, p => (UIScrollList)Placeholder.Blank(Placeholder.Child(owner, "panelScrolls_" + p), typeof(UIScrollList))));
 		}
+		// the feed and the farm's gachas draw through the gacha scene's draw sequence; its effect holds its own horse camera
+		Placeholder.sValues["FeedGatchaDialog.seqGatchaPrefab_"] = (Func<GameObject, object>)(owner => GatchaSeq());
+		Placeholder.sValues["FarmGatchaDialog.seqGatchaPrefab_"] = (Func<GameObject, object>)(owner => GatchaSeq());
+		Placeholder.sValues["BAP_GachaEffectManager.m_horseCamera"] = (Func<GameObject, object>)(effect => Placeholder.Blank(Placeholder.Child(effect, "m_horseCamera"), typeof(Camera)));
 		// the feeding menu's food card holds its FeedFoodCard on a child (the menu lists the card, the child's parent),
 		// and the card itself no other script
 		GameObject foodCard = Placeholder.Asset("foodCardPrefab_");
@@ -696,9 +702,15 @@ public static class Program
 		SceneManager.LoadNow(FirstScene, LoadSceneMode.Single);
 	}
 
+	// The gacha scene's draw sequence (GatchaSeq).
+	public static void GatchaEffect(Scene_Gatcha scene)
+	{
+		scene.seqGatchaPrefab_ = GatchaSeq();
+	}
+
 	// The draw sequence's prefab holds the gacha effect, whose intro texts and open button hold the animation nodes
 	// that its script looks up by id (the top text's second colour node, the bottom text's first, the button's slide).
-	public static void GatchaEffect(Scene_Gatcha scene)
+	static GameObject GatchaSeq()
 	{
 		GameObject seq = Placeholder.Asset("seqGatchaPrefab_");
 		BAP_GachaEffectManager effect = ((SeqGatcha)Placeholder.Blank(seq, typeof(SeqGatcha))).gachaEffectPrefab_.GetComponent<BAP_GachaEffectManager>();
@@ -709,7 +721,7 @@ public static class Program
 			Component anim = go.AddComponent(typeof(GameContext).Assembly.GetType(n[1]));
 			typeof(AnimNode).GetField("m_id", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(anim, int.Parse(n[2]));
 		}
-		scene.seqGatchaPrefab_ = seq;
+		return seq;
 	}
 
 	// The tap panel of a facility's prefab (the map's trainPrefabs_ slot of its type): its script with the

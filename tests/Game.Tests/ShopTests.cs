@@ -832,4 +832,46 @@ public class ShopTests
 			Assert.Equal(1u, info.mUserDrawCount);
 		}
 	}
+
+	// The gachas inside other screens (prefabs of FeedGatchaDialog: speed training's and the feeding menu's feed gacha,
+	// the farm's horse gacha) list their kind of the server's gachas and draw through the player's draw sequence: its
+	// effect plays its intro, and the Go button opens the gates.
+	[Theory]
+	[InlineData(typeof(FeedGatchaDialog), GATCHA_TYPE.GATCHA_TYPE_FOOD)]
+	[InlineData(typeof(FarmGatchaDialog), GATCHA_TYPE.GATCHA_TYPE_HORSE)]
+	public void AGachaInAnotherScreenDrawsThroughTheEffect(Type type, GATCHA_TYPE kind)
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				DrawGatchaRepPacket draw = rep as DrawGatchaRepPacket;
+				if (draw != null) {
+					draw.mItemHorse[0].mItemHorseID = 1;
+					draw.mItemHorse[0].mUniqueID = 70;
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			Table();
+			UserData user = GameContext.instance.mUserData;
+			GatchaInfo info = new GatchaInfo { mCategory = 12, mBulkNum = 1, mGatchaType = kind };
+			info.mPay.mObjectType = (ushort)OBJECT_TYPE.DP;
+			info.mPay.mNum = 10;
+			user.mGatchaInfo = new GatchaInfo[] { info };
+			user.mGatchaObjMenu = new GatchaObjMenu[] { new GatchaObjMenu { mCategory = 12 } };
+			user.mGatchaHorseMenu = new GatchaHorseMenu[] { new GatchaHorseMenu { mCategory = 12, mItemHorseID = 1 } };
+			user.mGamePoint.mDP = 100;
+			GameContext.instance.mShopUpdateTime = DOCMTimeUtil.getLocalNow();
+			IScene_Gatcha dialog = (IScene_Gatcha)((GameObject)UnityEngine.Object.Instantiate(Resources.Load("gatchaPrefab_"))).GetComponent(type);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Lottery>() != null), "lottery");
+			dialog.OnClickGatchaButton(GameRun.Find<Lottery>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm dialog");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<BAP_GachaEffectManager>() != null), "effect");
+			BAP_GachaEffectManager effect = GameRun.Find<BAP_GachaEffectManager>();
+			Button skip = Field<Button>(effect, "m_skipButton");
+			Assert.True(GameRun.RunUntil(() => skip.interactable), "intro played");
+			Field<Button>(effect, "m_goButton").onClick.Invoke();
+			Assert.True(GameRun.RunUntil(() => Field<GameObject>(effect, "m_openUIObject").activeSelf), "gates open");
+		}
+	}
 }
