@@ -125,6 +125,7 @@ public static class Program
 		{ "Stable", "Main Camera", typeof(Camera) },
 		{ "SpeedTrain", "SpeedTrain/mainCamera_", typeof(Camera) },	// its camera and the farm's, the UI's (the feed and farm gachas' effect masks its layers)
 		{ "Farm", "Farm/mainCamera_", typeof(Camera) },
+		{ "MixHorseSelect", "MixHorseSelect/m_main_camera_obj", typeof(Camera) },	// its camera, whose ray finds the scene's collider (the help's talk steps by a touch on it)
 		{ "Stable", "Feeding/horse_facial/horse_high_Prefab", typeof(HiHorseTexAcce) },
 		{ "Stable", "Feeding/horse_facial", typeof(FeedSceneScript) },
 		{ "Gatcha", "banner_gacha_noah", typeof(Transform) },	// the partner's banner, which Scene_Gatcha hides by name
@@ -671,6 +672,14 @@ public static class Program
 				if (scene is Scene_MoveRetire || scene is Scene_DataCenter) {
 					// the scene's camera, the UI's: orthographic, pixel for pixel, looking at the scene's plane
 					Camera camera = go.transform.Find("mainCamera_").GetComponent<Camera>();
+					camera.orthographic = true;
+					camera.orthographicSize = UnityEngine.Screen.height * 0.5f;
+					camera.transform.position = new Vector3(0f, 0f, -100f);
+				}
+				if (scene is MixHorseSelect) {
+					// the scene's collider over the screen, under its camera (the UI's, as above)
+					go.AddComponent<BoxCollider>().size = new Vector3(UnityEngine.Screen.width, UnityEngine.Screen.height, 0f);
+					Camera camera = go.transform.Find("m_main_camera_obj").GetComponent<Camera>();
 					camera.orthographic = true;
 					camera.orthographicSize = UnityEngine.Screen.height * 0.5f;
 					camera.transform.position = new Vector3(0f, 0f, -100f);

@@ -156,6 +156,26 @@ public class FarmTests
 		}
 	}
 
+	// The mix select's help talk (shown on the first visit) steps by a touch on the screen: the ray from the scene's
+	// camera strikes the scene's collider.
+	[Fact]
+	public void MixSelectsHelpTalkStepsByATouch()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			GameContext.instance.ChangeScene(GameContext.Scene.MixHorseSelect);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MixHorseSelect>() != null && GameRun.Find<MixHorseSelect>().help.activeSelf), "help");
+			MixHorseSelect select = GameRun.Find<MixHorseSelect>();
+			for (int t = 0; t < 2; t++) {
+				Input.sTouches.Add(new Touch { mPhase = TouchPhase.Began, mPosition = new Vector2(Screen.width / 2, Screen.height / 2) });
+				Engine.Step(1f / 30f);
+				Input.sTouches.Clear();
+				Engine.Step(1f / 30f);
+			}
+			Assert.Equal("フォッフォッフォ！\n競馬の殿堂にようこそ\n", select.versiontext_.Text);
+		}
+	}
+
 	// The object table rows of the two materials and the three helper cards (this machine's table is empty).
 	static void MixObjects()
 	{
