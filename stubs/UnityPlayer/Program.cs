@@ -126,6 +126,9 @@ public static class Program
 		{ "RaceReview", "RaceReviewFsm", typeof(RaceReviewScript) },
 		{ "VsSelect", "VS_RaceSelect/FINALButton", typeof(UIButton) },	// under the root: a root UIButton would stand for each of the scene's buttons
 		{ "Stable", "Main Camera", typeof(Camera) },
+		{ "SpeedTrain", "SpeedTrain/mainCamera_", typeof(Camera) },	// its camera and the farm's, the UI's (the feed and farm gachas' effect masks its layers)
+		{ "Farm", "Farm/mainCamera_", typeof(Camera) },
+		{ "MixHorseSelect", "MixHorseSelect/m_main_camera_obj", typeof(Camera) },	// its camera, whose ray finds the scene's collider (the help's talk steps by a touch on it)
 		{ "Stable", "Feeding/horse_facial/horse_high_Prefab", typeof(HiHorseTexAcce) },
 		{ "Stable", "Feeding/horse_facial", typeof(FeedSceneScript) },
 		{ "Gatcha", "banner_gacha_noah", typeof(Transform) },	// the partner's banner, which Scene_Gatcha hides by name
@@ -523,6 +526,19 @@ public static class Program
 				return made;
 			});
 		}
+		// the shops and gachas inside other screens (prefabs of Scene_Shop's subclasses) hold a page a title of theirs:
+		// a menu item (a list item holding its button), a panel and its list a page
+		foreach (string shop in new string[] { "SpeedTrainShop:4", "FeedShopDialog:3", "FarmShopDialog:3", "FeedGatchaDialog:2", "FarmGatchaDialog:2" }) {
+			string name = shop.Split(':')[0];
+			int pages = int.Parse(shop.Split(':')[1]);
+			Placeholder.sValues[name + ".menuItems_"] = (Func<GameObject, object>)(owner => Pages(pages, p => ListItem("menuItems_" + p, owner.transform)));
+			Placeholder.sValues[name + ".panels_"] = (Func<GameObject, object>)(owner => Pages(pages, p => Placeholder.Child(owner, "panels_" + p)));
+			Placeholder.sValues[name + ".panelScrolls_"] = (Func<GameObject, object>)(owner => Pages(pages, p => (UIScrollList)Placeholder.Blank(Placeholder.Child(owner, "panelScrolls_" + p), typeof(UIScrollList))));
+		}
+		// the feed and the farm's gachas draw through the gacha scene's draw sequence; its effect holds its own horse camera
+		Placeholder.sValues["FeedGatchaDialog.seqGatchaPrefab_"] = (Func<GameObject, object>)(owner => GatchaSeq());
+		Placeholder.sValues["FarmGatchaDialog.seqGatchaPrefab_"] = (Func<GameObject, object>)(owner => GatchaSeq());
+		Placeholder.sValues["BAP_GachaEffectManager.m_horseCamera"] = (Func<GameObject, object>)(effect => Placeholder.Blank(Placeholder.Child(effect, "m_horseCamera"), typeof(Camera)));
 		// the feeding menu's food card holds its FeedFoodCard on a child (the menu lists the card, the child's parent),
 		// and the card itself no other script
 		GameObject foodCard = Placeholder.Asset("foodCardPrefab_");
@@ -698,7 +714,7 @@ public static class Program
 					((DepotItem)Placeholder.Blank(item, typeof(DepotItem))).buttonPrefab_ = button;
 					((Scene_Item)scene).itemPrefab_ = item;
 				}
-				if (scene is Scene_Shop || scene is Scene_Gatcha || scene is Scene_Item) {
+				if (scene is Scene_Shop || scene is Scene_Gatcha || scene is Scene_Item || scene is Scene_Harness) {
 					// the menu's items: each a list item (its sprite and text) that holds its button
 					System.Reflection.FieldInfo items = script.GetField("menuItems_");
 					GameObject[] made = new GameObject[Placeholder.sArrayLengths[script.Name + ".menuItems_"]];
@@ -732,6 +748,14 @@ public static class Program
 					camera.orthographicSize = UnityEngine.Screen.height * 0.5f;
 					camera.transform.position = new Vector3(0f, 0f, -100f);
 				}
+				if (scene is MixHorseSelect) {
+					// the scene's collider over the screen, under its camera (the UI's, as above)
+					go.AddComponent<BoxCollider>().size = new Vector3(UnityEngine.Screen.width, UnityEngine.Screen.height, 0f);
+					Camera camera = go.transform.Find("m_main_camera_obj").GetComponent<Camera>();
+					camera.orthographic = true;
+					camera.orthographicSize = UnityEngine.Screen.height * 0.5f;
+					camera.transform.position = new Vector3(0f, 0f, -100f);
+				}
 				if (scene is Scene_MoveRetire) {
 					// the two farms' lists side by side, four cards high
 					for (int l = 0; l < 2; l++) {
@@ -759,9 +783,15 @@ public static class Program
 		SceneManager.LoadNow(FirstScene, LoadSceneMode.Single);
 	}
 
+	// The gacha scene's draw sequence (GatchaSeq).
+	public static void GatchaEffect(Scene_Gatcha scene)
+	{
+		scene.seqGatchaPrefab_ = GatchaSeq();
+	}
+
 	// The draw sequence's prefab holds the gacha effect, whose intro texts and open button hold the animation nodes
 	// that its script looks up by id (the top text's second colour node, the bottom text's first, the button's slide).
-	public static void GatchaEffect(Scene_Gatcha scene)
+	static GameObject GatchaSeq()
 	{
 		GameObject seq = Placeholder.Asset("seqGatchaPrefab_");
 		BAP_GachaEffectManager effect = ((SeqGatcha)Placeholder.Blank(seq, typeof(SeqGatcha))).gachaEffectPrefab_.GetComponent<BAP_GachaEffectManager>();
@@ -772,7 +802,7 @@ public static class Program
 			Component anim = go.AddComponent(typeof(GameContext).Assembly.GetType(n[1]));
 			typeof(AnimNode).GetField("m_id", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(anim, int.Parse(n[2]));
 		}
-		scene.seqGatchaPrefab_ = seq;
+		return seq;
 	}
 
 	// The tap panel of a facility's prefab (the map's trainPrefabs_ slot of its type): its script with the
@@ -1172,6 +1202,16 @@ public static class Program
 		item.AddComponent<UIListItemContainer>().spriteText = text.AddComponent<SpriteText>();
 		Placeholder.Child(item, "button").AddComponent<UIButton>();
 		return item;
+	}
+
+	// A prefab's pages, each made by its index.
+	static T[] Pages<T>(int count, Func<int, T> make)
+	{
+		T[] pages = new T[count];
+		for (int p = 0; p < count; p++) {
+			pages[p] = make(p);
+		}
+		return pages;
 	}
 
 	// A number drum's item: a list item whose button (160 by 60) a finger presses or swipes (parent null: a prefab's).
