@@ -472,15 +472,7 @@ public class CareTests
 			_NetTask.HorseData horse = Horse(77, "Umao");
 			horse.mEvoFuncFlag = 1;
 			horse.mLimitLv = 2;
-			GiveAtStart(run, new[] { horse }, new _NetTask.ObjectData[0]);
-			run.ToMainMenu();
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null));
-			GameRun.Tap(GameRun.Find<Scene_CommonMenu>().buttonHorseList_);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<HorseListEntry>() != null && GameRun.Find<HorseListEntry>().Data != null));
-			Engine.Step(1f / 30f);
-			GameRun.Tap(GameRun.Find<HorseListEntry>().iconButton_);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<HorseInfoPopup>() != null && GameRun.Find<HorseInfoPopup>().Data != null && GameRun.Find<HorseInfoPopup>().Data.mUniqueID == 77));
-			HorseInfoPopup info = GameRun.Find<HorseInfoPopup>();
+			HorseInfoPopup info = OpenInfo(run, horse);
 			Assert.True(info.limit_lv1.activeSelf && info.limit_lv2.activeSelf);
 			Assert.False(info.limit_lv3.activeSelf);
 			Assert.Single(info.limit_lv2.GetComponents<LimitBreakManager>());
