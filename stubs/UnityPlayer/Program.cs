@@ -77,6 +77,7 @@ public static class Program
 		{ "Communication", "Main Camera", typeof(Camera) },
 		{ "Communication", "Communication/touchGameObj", typeof(CommTransSyncScript) },	// the touch game, there from the start (its Start runs when the how-to shows it)
 		{ "Friend", "Main Camera", typeof(Camera) },
+		{ "MatchRaceSelect", "Main Camera", typeof(Camera) },	// the match race select's camera (the parking's facility, back on the map, finds it as the main one)
 		{ "Friend", "MapManagerPrefab", typeof(MapManagerScript) },	// the friend's farm, built on the map as the main menu's
 		{ "MoveRetire", "MoveRetire/mainCamera_", typeof(Camera) },	// the farms' lists' camera, the UI's (pixel for pixel)
 		{ "DataCenter", "DataCenter/mainCamera_", typeof(Camera) },	// likewise the owner's data's
@@ -169,6 +170,15 @@ public static class Program
 		{ _NetTask.OBJECT_TYPE.SCHOOL_OF_STILLATWHITE, FacilityUI.UNIT_ACTION_TYPE.UAT_RACE_LINEUP },	// a horse dropped on it goes racing; its button shows the race line-up
 		{ (_NetTask.OBJECT_TYPE)120, FacilityUI.UNIT_ACTION_TYPE.UAT_DATACENTER },	// the example's data center (its table row's category)
 		{ (_NetTask.OBJECT_TYPE)113, FacilityUI.UNIT_ACTION_TYPE.UAT_COMMUNICATION },	// the example's communication facility (likewise): the horse last picked goes there
+		{ (_NetTask.OBJECT_TYPE)114, FacilityUI.UNIT_ACTION_TYPE.UAT_WORSHIP },	// the example's other facilities (their table rows' categories), each with its action
+		{ (_NetTask.OBJECT_TYPE)115, FacilityUI.UNIT_ACTION_TYPE.UAT_FARM },
+		{ (_NetTask.OBJECT_TYPE)116, FacilityUI.UNIT_ACTION_TYPE.UAT_SHOP },
+		{ (_NetTask.OBJECT_TYPE)117, FacilityUI.UNIT_ACTION_TYPE.UAT_BUS },
+		{ (_NetTask.OBJECT_TYPE)118, FacilityUI.UNIT_ACTION_TYPE.UAT_PARKING },
+		{ (_NetTask.OBJECT_TYPE)119, FacilityUI.UNIT_ACTION_TYPE.UAT_AROUSAL },
+		{ (_NetTask.OBJECT_TYPE)121, FacilityUI.UNIT_ACTION_TYPE.UAT_MEMORIAL_CENTER },
+		{ _NetTask.OBJECT_TYPE.TRAIN_FOREST, FacilityUI.UNIT_ACTION_TYPE.UAT_FOREST },
+		{ _NetTask.OBJECT_TYPE.VS_CUP_RACE_COURSE, FacilityUI.UNIT_ACTION_TYPE.UAT_VSCUP },
 	};
 
 	// Serialized arrays as long as the scenes and prefabs hold them (a number, or an enum's count): class, field,
@@ -462,6 +472,12 @@ public static class Program
 		Placeholder.sValues["MapUnitBuildScript.cancel_"] = Button("cancel_", typeof(MapUnitBuildScript), "isCANCELButton");
 		Placeholder.sValues["MapFieldBuyScript.mPanelOkButton"] = (Func<GameObject, object>)(buyer => ((UIButton)Button("mPanelOkButton", typeof(MapFieldBuyScript), "isOKButton")(buyer)).gameObject);
 		Placeholder.sValues["MapFieldBuyScript.mPanelCancelButton"] = (Func<GameObject, object>)(buyer => ((UIButton)Button("mPanelCancelButton", typeof(MapFieldBuyScript), "isCANCELButton")(buyer)).gameObject);
+		// a facility's details hold their to-depot button in the frame that they show for a facility that can go to the depot (a decoration)
+		Placeholder.sValues["MainMenuFacilityPopup.toDepot_"] = Framed("DepotButtonObj", "toDepot_", typeof(UIButton));
+		Placeholder.sValues["MainMenuFacilityPopup.DepotButtonObj"] = (Func<GameObject, object>)(popup => popup.transform.Find("DepotButtonObj").gameObject);
+		Placeholder.sValues["MainMenuFacilityPopup.canRemoveCategory"] = new ObjectParam.OBJECT_CATEGORY[] {
+			ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_AP_EFF, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_FLOWER,
+			ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_TREE, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_OTHER };
 		Placeholder.sValues["FacilityUI.mActionPanelObj"] = null;	// its tap panel, made when it is tapped
 		Placeholder.sValues["MapManagerScript.FriendPanelObject"] = null;	// the owner's map: a facility's own tap panel, not a friend's
 		Placeholder.sValues["SeqTraining.facility_"] = null;	// the training's prefab holds no facility: the map sets the one dropped on
