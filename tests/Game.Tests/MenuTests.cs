@@ -552,4 +552,111 @@ public class MenuTests : IDisposable
 			Assert.False(menu.buttonVsDataMode_.gameObject.activeSelf);
 		}
 	}
+
+	// Worship at a facility: its panel's right button asks for the helping hand (RECEIVE_HELPING_HAND) and shows
+	// what the server gives.
+	[Fact]
+	public void WorshipShowsTheHelpingHandReceived()
+	{
+		using (GameRun run = new GameRun()) {
+			bool sent = false;
+			GiveFacilities(run, (req, rep) => {
+				if (req is ReceiveHelpingHandReqPacket) {
+					sent = true;
+					((ReceiveHelpingHandRepPacket)rep).mObject = new ObjectData { mObjectType = (ushort)OBJECT_TYPE.CP, mNum = 1 };
+				}
+				return true;
+			}, Facility(1, OBJECT_TYPE.TRAIN_POOL, 0, 0));
+			FacilityUI facility = ToFacility(run, 1);
+			ObjectRow((uint)OBJECT_TYPE.CP, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_POINT);
+			facility.setTapAction(FacilityUI.UNIT_ACTION_TYPE.UAT_WORSHIP, FacilityUI.UNIT_ACTION_TYPE.BUTTON_R);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<ItemGetDialog>() != null, 5), "item");
+			Assert.True(sent);
+		}
+	}
+
+	// A decoration's details offer "to depot" (the land for sale's don't): its confirmation's OK sends the
+	// facility's removal (REMOVE_FACILITY).
+	[Fact]
+	public void DecorationGoesToTheDepotFromItsDetails()
+	{
+		using (GameRun run = new GameRun()) {
+			RemoveFacilityReqPacket sent = null;
+			GiveFacilities(run, (req, rep) => {
+				sent = req as RemoveFacilityReqPacket ?? sent;
+				return true;
+			}, Facility(1, (OBJECT_TYPE)140, 0, 0), Facility(2, (OBJECT_TYPE)127, 10, 0));
+			ObjectRow(140, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DECORATION_TREE);
+			ObjectRow(127, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_SELL_LAND);
+			FacilityUI land = ToFacility(run, 2);
+			MainMenuFacilityPopup popup = MapManagerScript.getInstance().mMainFacilityPopupPrefab.GetComponent<MainMenuFacilityPopup>();
+			land.setTapAction(FacilityUI.UNIT_ACTION_TYPE.UAT_NO_ACTION, FacilityUI.UNIT_ACTION_TYPE.BUTTON_L);
+			Assert.True(GameRun.RunUntil(() => popup.gameObject.activeSelf, 2), "land's details");
+			Assert.False(popup.DepotButtonObj.activeSelf);
+			GameRun.Tap(popup.close_);
+			Assert.True(GameRun.RunUntil(() => land.mIsWaitMode, 2), "closed");
+			FacilityUI tree = MapManagerScript.getInstance().getUnitObject(1).GetComponent<FacilityUI>();
+			tree.setTapAction(FacilityUI.UNIT_ACTION_TYPE.UAT_NO_ACTION, FacilityUI.UNIT_ACTION_TYPE.BUTTON_L);
+			Assert.True(GameRun.RunUntil(() => popup.gameObject.activeSelf && popup.DepotButtonObj.activeSelf, 2), "tree's details");
+			GameRun.Tap(popup.toDepot_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null, 2), "confirm");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => sent != null, 5), "sent");
+			Assert.Equal(1u, sent.mFacID);
+		}
+	}
+
+	// A facility kept in the depot is set down on the map: the depot's use starts the placing (its prefab's
+	// MapUnitBuildScript), whose OK sends the placing of the depot's object (PLACE_DECORATION).
+	[Fact]
+	public void DepotFacilityIsSetDownOnTheMap()
+	{
+		using (GameRun run = new GameRun()) {
+			PlaceDecorationReqPacket sent = null;
+			GiveFacilities(run, (req, rep) => {
+				sent = req as PlaceDecorationReqPacket ?? sent;
+				return true;
+			}, Facility(1, OBJECT_TYPE.TRAIN_POOL, 20, 20));
+			ObjectRow((uint)OBJECT_TYPE.OBJECT_RANKING_CENTER, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_RANKING_CENTER);
+			ToFacility(run, 1);
+			GameRun.Tap(OpenMenuPanel(Scene_CommonMenu.find()).buttonDepo_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_Item>() != null, 3), "depot");
+			Engine.Step(1f / 30f);
+			((MenuUserItemInterface)GameRun.Find<Scene_Item>()).useItem(new ObjectData { mObjectType = (ushort)OBJECT_TYPE.OBJECT_RANKING_CENTER, mNum = 1 });
+			MapUnitBuildScript build = null;
+			Assert.True(GameRun.RunUntil(() => (build = GameRun.Find<MapUnitBuildScript>()) != null, 2), "placing");
+			Engine.Step(1f / 30f);
+			Engine.Step(1f / 30f);
+			build.isOKButton();
+			Assert.True(GameRun.RunUntil(() => sent != null, 5), "sent");
+			Assert.Equal((ushort)OBJECT_TYPE.OBJECT_RANKING_CENTER, sent.mItem);
+		}
+	}
+
+	// The AT: with AP under its maximum and its recover time passed, the AT's bar asks the server (RECOVER_AP) and
+	// counts down to the next recovery that it answers; with no AP left its "to shop" opens the shop.
+	[Fact]
+	public void ATRecoversAndItsToShopOpensTheShop()
+	{
+		using (GameRun run = new GameRun()) {
+			bool recovered = false;
+			run.Server.Answer = (req, rep) => {
+				GetUserDataRepPacket user = rep as GetUserDataRepPacket;
+				if (user != null) {
+					user.mUserData.mGamePoint = new GamePoint { mAP = 0, mAPMax = 10, mAPRecoverCount = 600, mAPRecoverTime = 1 };
+				}
+				RecoverAPRepPacket recover = rep as RecoverAPRepPacket;
+				if (recover != null) {
+					recovered = true;
+					recover.mGamePoint = new GamePoint { mAP = 0, mAPMax = 10, mAPRecoverCount = 600, mAPRecoverTime = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 300 };
+				}
+				return true;
+			};
+			MainMenuATProgress progress = ToCommonMenu(run).mainMenuATProgress_;
+			Assert.True(GameRun.RunUntil(() => recovered && progress.progress_.Text.Length > 0, 5), "recovered");
+			Assert.True(progress.toShop_.gameObject.activeSelf);
+			GameRun.Tap(progress.toShop_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Shop), 3), "shop");
+		}
+	}
 }
