@@ -98,6 +98,25 @@ public class FarmTests
 		}
 	}
 
+	// The name entry's auto name puts a name of the horse name table (horse_name) in the field.
+	[Fact]
+	public void FoalGetsAnAutoName()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			_NetTask.HorseData foal = new _NetTask.HorseData();
+			foal.mUniqueID = 77;
+			foal.mName = "-";
+			GameContext.instance.mUserData.mHorseData = new _NetTask.HorseData[] { foal };
+			GameContext.instance.ChangeScene(GameContext.Scene.Farm);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<BreedingNameEntry>() != null), "name entry");
+			BreedingNameEntry entry = GameRun.Find<BreedingNameEntry>();
+			entry.setName("ミライ");
+			TapWhenReady(entry.autoName_);
+			Assert.Equal("ホシカゼ", entry.getName());
+		}
+	}
+
 	// A recipe of a hall-of-fame horse: its two frames of materials, the horse it awakens and the rewards.
 	static _NetTask.MixHorseReceipe Recipe(uint id, string name)
 	{
