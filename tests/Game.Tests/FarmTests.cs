@@ -359,6 +359,33 @@ public class FarmTests
 		}
 	}
 
+	// The drink screen's reset puts the chosen charms back, and its return goes back to the parent selection.
+	[Fact]
+	public void DrinkResetAndReturn()
+	{
+		using (GameRun run = new GameRun()) {
+			ToBreeding(run);
+			_NetTask.ObjectData charm = new _NetTask.ObjectData();
+			charm.mObjectType = 3000;
+			charm.mNum = 2;
+			GameContext.instance.mUserData.mInventories = new _NetTask.ObjectData[] { charm };
+			TapWhenReady(GameRun.Find<BreedingSelectParent>().buttonNext_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<BreedingDrinkCard>() != null && GameRun.Find<BreedingDrinkCard>().gameObject.activeInHierarchy), "drink");
+			BreedingSelectDrink drink = GameRun.Find<BreedingSelectDrink>();
+			BreedingDrinkCard card = GameRun.Find<BreedingDrinkCard>();
+			Engine.Step(1f / 30f);
+			TapWhenReady(card.background_);
+			TapWhenReady(card.background_);
+			Assert.Equal(2, drink.getNumSelected());
+			Assert.Equal("x0", card.num_.Text);
+			TapWhenReady(drink.resetButton_);
+			Assert.Equal(0, drink.getNumSelected());
+			Assert.Equal("x2", card.num_.Text);
+			TapWhenReady(drink.returnButton_);
+			Assert.True(GameRun.RunUntil(() => drink == null && GameRun.Find<BreedingSelectParent>().buttonNext_.gameObject.activeInHierarchy), "parents");
+		}
+	}
+
 	// A full stable's reply to the breeding ends in the game's error dialog, no foal, and its button
 	// closes the breeding.
 	[Fact]
