@@ -598,6 +598,33 @@ public class CareTests
 		}
 	}
 
+	// Auto training's horse tab lists the owner's item horses (a row of entries), its feed tab goes back to the feeds.
+	[Fact]
+	public void AutoTrainingTabsListTheItemHorses()
+	{
+		using (GameRun run = new GameRun()) {
+			GiveAtStart(run, new[] { Horse(77, "Umao") }, new _NetTask.ObjectData[0]);
+			run.ToMainMenu();
+			GameContext context = GameContext.instance;
+			_NetTask.ItemHorseData helper = new _NetTask.ItemHorseData();
+			helper.mUniqueID = 500;
+			helper.mItemHorseID = 1;
+			context.mUserData.mItemHorse = new _NetTask.ItemHorseData[] { helper };
+			context.m_grow_center_used = true;
+			context.CurrentHorse = context.mUserData.mHorseData[0];
+			context.ChangeScene(GameContext.Scene.AutoTrain);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_AutoTrain>() != null && GameRun.Find<Scene_AutoTrain>().tabHorse_.controlIsEnabled));
+			Scene_AutoTrain scene = GameRun.Find<Scene_AutoTrain>();
+			// the feeds' list is made first, then the tabs take a tap
+			GameRun.RunUntil(() => false, 0.5);
+			Assert.Equal(0, scene.horseScrollList_.Count);
+			GameRun.Tap(scene.tabHorse_);
+			Assert.True(GameRun.RunUntil(() => scene.horseScrollList_.Count == 1 && scene.tabFeed_.controlIsEnabled), "item horses");
+			GameRun.Tap(scene.tabFeed_);
+			Assert.True(scene.tabFeed_.Value);
+		}
+	}
+
 	// Speed training up to its food chosen: the owner's horse, a turf facility and a food, and these tickets.
 	static Scene_SpeedTrain ChooseSpeedTraining(GameRun run, uint tickets, Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> answer)
 	{
