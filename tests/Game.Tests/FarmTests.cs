@@ -98,6 +98,25 @@ public class FarmTests
 		}
 	}
 
+	// The name entry's auto name puts a name of the horse name table (horse_name) in the field.
+	[Fact]
+	public void FoalGetsAnAutoName()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			_NetTask.HorseData foal = new _NetTask.HorseData();
+			foal.mUniqueID = 77;
+			foal.mName = "-";
+			GameContext.instance.mUserData.mHorseData = new _NetTask.HorseData[] { foal };
+			GameContext.instance.ChangeScene(GameContext.Scene.Farm);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<BreedingNameEntry>() != null), "name entry");
+			BreedingNameEntry entry = GameRun.Find<BreedingNameEntry>();
+			entry.setName("ミライ");
+			TapWhenReady(entry.autoName_);
+			Assert.Equal("ホシカゼ", entry.getName());
+		}
+	}
+
 	// A recipe of a hall-of-fame horse: its two frames of materials, the horse it awakens and the rewards.
 	static _NetTask.MixHorseReceipe Recipe(uint id, string name)
 	{
@@ -337,6 +356,33 @@ public class FarmTests
 			GameRun.Find<CommonDialog>().OnClickButton0();
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqBreeding>() == null), "breeding ends");
 			Assert.NotNull(GameRun.Find<Scene_Farm>());
+		}
+	}
+
+	// The drink screen's reset puts the chosen charms back, and its return goes back to the parent selection.
+	[Fact]
+	public void DrinkResetAndReturn()
+	{
+		using (GameRun run = new GameRun()) {
+			ToBreeding(run);
+			_NetTask.ObjectData charm = new _NetTask.ObjectData();
+			charm.mObjectType = 3000;
+			charm.mNum = 2;
+			GameContext.instance.mUserData.mInventories = new _NetTask.ObjectData[] { charm };
+			TapWhenReady(GameRun.Find<BreedingSelectParent>().buttonNext_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<BreedingDrinkCard>() != null && GameRun.Find<BreedingDrinkCard>().gameObject.activeInHierarchy), "drink");
+			BreedingSelectDrink drink = GameRun.Find<BreedingSelectDrink>();
+			BreedingDrinkCard card = GameRun.Find<BreedingDrinkCard>();
+			Engine.Step(1f / 30f);
+			TapWhenReady(card.background_);
+			TapWhenReady(card.background_);
+			Assert.Equal(2, drink.getNumSelected());
+			Assert.Equal("x0", card.num_.Text);
+			TapWhenReady(drink.resetButton_);
+			Assert.Equal(0, drink.getNumSelected());
+			Assert.Equal("x2", card.num_.Text);
+			TapWhenReady(drink.returnButton_);
+			Assert.True(GameRun.RunUntil(() => drink == null && GameRun.Find<BreedingSelectParent>().buttonNext_.gameObject.activeInHierarchy), "parents");
 		}
 	}
 
