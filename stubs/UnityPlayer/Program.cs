@@ -564,7 +564,7 @@ public static class Program
 		Placeholder.sValues["RetireListEntry.sceneParent_"] = null;	// the retired list gives each row itself when it makes it
 		// the pedigree's prefab (a horse info's, a retired horse's) holds its script and an entry an ancestor that a finger
 		// presses: a collider on the GUI's layer tagged History, named by the ancestor's index after six letters (as
-		// HorseHistory reads them), in columns by generation before the UI manager's first camera (the main menu's)
+		// HorseHistory reads them), in columns by generation before the UI's camera (the UI manager's first)
 		Placeholder.sValues["HorseInfoPopup.historyPrefab_"] = (Func<GameObject, object>)Pedigree;
 		Placeholder.sValues["RetireInfoPopup.historyPrefab_"] = (Func<GameObject, object>)Pedigree;
 		// a horse's limit level icons (the horse info's and the yell's horse info's limit_lv1..3) each hold LimitBreakManager, which blinks their sprite
@@ -636,9 +636,7 @@ public static class Program
 					// the UI's camera, kept with the context through the scenes (found by its name): orthographic, pixel for pixel
 					Camera gui = new GameObject("GUICamera").AddComponent<Camera>();
 					gui.transform.SetParent(context.transform, false);
-					gui.orthographic = true;
-					gui.orthographicSize = UnityEngine.Screen.height * 0.5f;
-					gui.transform.position = new Vector3(0f, 0f, -100f);
+					UICamera(gui);
 				}
 				GameObject go = new GameObject(root);
 				List<Transform> roots = new List<Transform> { go.transform };
@@ -683,10 +681,7 @@ public static class Program
 				}
 				if (scene is Scene_RaceSelect) {
 					// the race-mode list's items, one per RaceUtil.Mode, a drum's (one shown) under the scene's camera (the UI's, pixel for pixel)
-					Camera camera = go.transform.Find("m_main_camera_obj").GetComponent<Camera>();
-					camera.orthographic = true;
-					camera.orthographicSize = UnityEngine.Screen.height * 0.5f;
-					camera.transform.position = new Vector3(0f, 0f, -100f);
+					UICamera(go.transform.Find("m_main_camera_obj").GetComponent<Camera>());
 					UIScrollList modes = new GameObject("raceModeScroll_").AddComponent<UIScrollList>();
 					modes.transform.SetParent(go.transform, false);
 					modes.viewableArea = new Vector2(160f, 60f);
@@ -759,18 +754,12 @@ public static class Program
 				}
 				if (scene is Scene_MoveRetire || scene is Scene_DataCenter) {
 					// the scene's camera, the UI's: orthographic, pixel for pixel, looking at the scene's plane
-					Camera camera = go.transform.Find("mainCamera_").GetComponent<Camera>();
-					camera.orthographic = true;
-					camera.orthographicSize = UnityEngine.Screen.height * 0.5f;
-					camera.transform.position = new Vector3(0f, 0f, -100f);
+					UICamera(go.transform.Find("mainCamera_").GetComponent<Camera>());
 				}
 				if (scene is MixHorseSelect) {
 					// the scene's collider over the screen, under its camera (the UI's, as above)
 					go.AddComponent<BoxCollider>().size = new Vector3(UnityEngine.Screen.width, UnityEngine.Screen.height, 0f);
-					Camera camera = go.transform.Find("m_main_camera_obj").GetComponent<Camera>();
-					camera.orthographic = true;
-					camera.orthographicSize = UnityEngine.Screen.height * 0.5f;
-					camera.transform.position = new Vector3(0f, 0f, -100f);
+					UICamera(go.transform.Find("m_main_camera_obj").GetComponent<Camera>());
 				}
 				if (scene is Scene_MoveRetire) {
 					// the two farms' lists side by side, four cards high
@@ -838,6 +827,14 @@ public static class Program
 		return panel;
 	}
 
+	// A camera as the UI's: orthographic, pixel for pixel, looking at the scene's plane.
+	static void UICamera(Camera camera)
+	{
+		camera.orthographic = true;
+		camera.orthographicSize = UnityEngine.Screen.height * 0.5f;
+		camera.transform.position = new Vector3(0f, 0f, -100f);
+	}
+
 	// The pedigree's prefab: HorseHistory and its 30 entries, the parents' column first, each generation's entries
 	// one under another, in pixels before the UI's camera (the UI manager's first).
 	static object Pedigree(GameObject owner)
@@ -851,7 +848,7 @@ public static class Program
 			float height = 320f / (2 << generation);
 			GameObject entry = Placeholder.Child(prefab, "entry_" + i.ToString("D2"));
 			entry.tag = "History";
-			entry.layer = 8;
+			entry.layer = UILayer;
 			entry.transform.localPosition = new Vector3(-240f + 120f * generation, 160f - (i - first + 0.5f) * height, 0f);
 			entry.AddComponent<BoxCollider>().size = new Vector3(100f, height, 1f);
 		}

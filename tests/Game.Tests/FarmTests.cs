@@ -72,19 +72,25 @@ public class FarmTests
 		}
 	}
 
+	// The farm's name entry, for a foal still named "-".
+	static BreedingNameEntry NameEntry(GameRun run)
+	{
+		run.ToMainMenu();
+		_NetTask.HorseData foal = new _NetTask.HorseData();
+		foal.mUniqueID = 77;
+		foal.mName = "-";
+		GameContext.instance.mUserData.mHorseData = new _NetTask.HorseData[] { foal };
+		GameContext.instance.ChangeScene(GameContext.Scene.Farm);
+		Assert.True(GameRun.RunUntil(() => GameRun.Find<BreedingNameEntry>() != null), "name entry");
+		return GameRun.Find<BreedingNameEntry>();
+	}
+
 	// A foal still named "-" gets the name entry on the farm; its name goes to the server and the reply closes it.
 	[Fact]
 	public void FoalIsNamedOnTheFarm()
 	{
 		using (GameRun run = new GameRun()) {
-			run.ToMainMenu();
-			_NetTask.HorseData foal = new _NetTask.HorseData();
-			foal.mUniqueID = 77;
-			foal.mName = "-";
-			GameContext.instance.mUserData.mHorseData = new _NetTask.HorseData[] { foal };
-			GameContext.instance.ChangeScene(GameContext.Scene.Farm);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<BreedingNameEntry>() != null), "name entry");
-			BreedingNameEntry entry = GameRun.Find<BreedingNameEntry>();
+			BreedingNameEntry entry = NameEntry(run);
 			// an empty name is refused with the game's dialog and sends nothing
 			entry.setName("");
 			TapWhenReady(entry.button_);
@@ -103,14 +109,7 @@ public class FarmTests
 	public void FoalGetsAnAutoName()
 	{
 		using (GameRun run = new GameRun()) {
-			run.ToMainMenu();
-			_NetTask.HorseData foal = new _NetTask.HorseData();
-			foal.mUniqueID = 77;
-			foal.mName = "-";
-			GameContext.instance.mUserData.mHorseData = new _NetTask.HorseData[] { foal };
-			GameContext.instance.ChangeScene(GameContext.Scene.Farm);
-			Assert.True(GameRun.RunUntil(() => GameRun.Find<BreedingNameEntry>() != null), "name entry");
-			BreedingNameEntry entry = GameRun.Find<BreedingNameEntry>();
+			BreedingNameEntry entry = NameEntry(run);
 			entry.setName("ミライ");
 			TapWhenReady(entry.autoName_);
 			Assert.Equal("ホシカゼ", entry.getName());

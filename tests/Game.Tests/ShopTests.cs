@@ -792,6 +792,19 @@ public class ShopTests
 		return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
 	}
 
+	// The server's draw gives item horse 1 (Umao) as horse 70.
+	static void DrawsUmao(GameRun run)
+	{
+		run.Server.Answer = (req, rep) => {
+			DrawGatchaRepPacket draw = rep as DrawGatchaRepPacket;
+			if (draw != null) {
+				draw.mItemHorse[0].mItemHorseID = 1;
+				draw.mItemHorse[0].mUniqueID = 70;
+			}
+			return true;
+		};
+	}
+
 	// A draw that gives a horse plays the gacha effect: after its intro the owner sends the horses off (its Go
 	// button) and skips the rest; the effect ends, the draw's result shows the horse drawn, and its OK ends the
 	// draw, counted.
@@ -799,14 +812,7 @@ public class ShopTests
 	public void GachaDrawPlaysTheEffectAndShowsTheDrawnHorse()
 	{
 		using (GameRun run = new GameRun()) {
-			run.Server.Answer = (req, rep) => {
-				DrawGatchaRepPacket draw = rep as DrawGatchaRepPacket;
-				if (draw != null) {
-					draw.mItemHorse[0].mItemHorseID = 1;
-					draw.mItemHorse[0].mUniqueID = 70;
-				}
-				return true;
-			};
+			DrawsUmao(run);
 			GatchaInfo info = ToGacha(run);
 			Table();
 			HorseData umao;
@@ -912,14 +918,7 @@ public class ShopTests
 	public void AGachaInAnotherScreenDrawsThroughTheEffect(Type type, GATCHA_TYPE kind)
 	{
 		using (GameRun run = new GameRun()) {
-			run.Server.Answer = (req, rep) => {
-				DrawGatchaRepPacket draw = rep as DrawGatchaRepPacket;
-				if (draw != null) {
-					draw.mItemHorse[0].mItemHorseID = 1;
-					draw.mItemHorse[0].mUniqueID = 70;
-				}
-				return true;
-			};
+			DrawsUmao(run);
 			run.ToMainMenu();
 			Table();
 			UserData user = GameContext.instance.mUserData;
