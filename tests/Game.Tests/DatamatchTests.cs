@@ -411,6 +411,40 @@ public class DatamatchTests
 		}
 	}
 
+	// An entered race whose start has passed shows its ticket aggregating; every three minutes the ticket asks
+	// the entry status (ENTRYSTATUS), and once the server has run the race it shows the result.
+	[Fact]
+	public void RaceSelectTicketAggregatesAfterTheRaceAndAsksItsStatus()
+	{
+		using (GameRun run = new GameRun()) {
+			EnterRace(ToRaceSelect(run, _NetTask.SERVER_RESULT.SERVER_RESULT_OK));
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.Contains("受付完了")), "entered");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<vs_ticket>() != null && GameRun.Find<vs_ticket>().button_text_.Text == "受付済"), "entered ticket");
+			vs_ticket ticket = GameRun.Find<vs_ticket>();
+			bool asked = false;
+			System.Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> open = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.EntrystatusRepPacket) {
+					asked = true;
+					((_NetTask.EntrystatusRepPacket)rep).mProgramStatus[0].mDMatchProgramID = 1;
+					((_NetTask.EntrystatusRepPacket)rep).mProgramStatus[0].mRaceStatus = 1;
+				}
+				return open(req, rep);
+			};
+			DOCMTimeUtil.setServerTime(DOCMTimeUtil.UTCToSecNow() + 3 * 3600);	// the race's start (in two hours and ten minutes) passed
+			Engine.Step(1f);
+			Assert.Equal("集計中", ticket.button_text_.Text);
+			Assert.Equal("集計中です。しばらくお待ちください。", ticket.aggregating_.Text);
+			Assert.False(asked);
+			for (int i = 0; i < 400; i++) {
+				Engine.Step(0.5f);
+			}
+			Assert.True(GameRun.RunUntil(() => ticket.button_text_.Text == "結果"), "result");
+			Assert.True(asked);
+		}
+	}
+
 	// An entry the server refuses (its time is over) tells why and keeps no entry.
 	[Fact]
 	public void RaceSelectEntryRefusedByTheServerTellsWhy()
