@@ -1323,12 +1323,17 @@ public static class Program
 			}
 			receiver.SendMessage("OnClick", arg);
 			return "answered";
+		case "launch":
+			// the app opened by a link (the launch intent's data): the device's activity keeps it in PlayerPrefs under
+			// URLScheme, which the game reads (GameStatic.getAtomBootCode) and deletes, and no script writes
+			PlayerPrefs.SetString("URLScheme", arg);
+			return "launched by the link";
 		case "scene":
 			// what a facility on the main menu's map does when it is pressed (the map is not drawn)
 			GameContext.instance.ChangeScene((GameContext.Scene)Enum.Parse(typeof(GameContext.Scene), arg));
 			return "changing scene";
 		}
-		return "commands: tap <object path>, type <text>, touch <object path>, drag <object path> <object path>, answer <n>, scene <GameContext.Scene>, wait <seconds>, quit";
+		return "commands: tap <object path>, type <text>, touch <object path>, drag <object path> <object path>, answer <n>, launch <link>, scene <GameContext.Scene>, wait <seconds>, quit";
 	}
 
 	// The active object at a path, as GameObject.Find; a path whose objects share a name takes "[n]" after it

@@ -23,6 +23,51 @@ public class BootTests
 		}
 	}
 
+	// A new account on a device opened by an invitation's link (its launch link, which the device keeps under
+	// URLScheme): the create request carries the link's campaign and boot codes; the server refusing the code
+	// shows the game's error and keeps the form; accepted at the second create, the link is deleted.
+	[Fact]
+	public void NewAccountByAnInviteLinkSendsItsCodes()
+	{
+		using (GameRun run = new GameRun()) {
+			PlayerPrefs.SetString("URLScheme", "com.dorbetor.derbyoc.atom://invite?cid=INVITE&serial=7F3A9C21");
+			System.Collections.Concurrent.ConcurrentQueue<string> sent = new System.Collections.Concurrent.ConcurrentQueue<string>();
+			run.Server.Answer = (req, rep) => {
+				_NetTask.CreateUserIDReqPacket create = req as _NetTask.CreateUserIDReqPacket;
+				if (create != null) {
+					sent.Enqueue(create.mCampaignCode + " " + create.mBootCode);
+					_NetTask.CreateUserIDRepPacket reply = (_NetTask.CreateUserIDRepPacket)rep;
+					if (sent.Count == 1) {
+						reply.mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_WRONG_CODE;
+					} else {
+						reply.mBootCodeAccepted = 1;
+					}
+				}
+				return true;
+			};
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<BootTitle>() != null && GameRun.Find<BootTitle>().parent_ != null), "title");
+			Engine.Step(1f / 30f);
+			GameRun.Tap(GameRun.Find<BootTitle>().accountButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqBootAccount>() != null), "account");
+			Engine.Step(1f / 30f);
+			GameRun.Tap(GameRun.Find<SeqBootAccount>().newAccount_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqBootNew>() != null && GameRun.Find<SeqBootNew>().getState() == SeqBootNew.State.Proc), "new account");
+			SeqBootNew seq = GameRun.Find<SeqBootNew>();
+			seq.name_.Text = "owner";
+			seq.password_.Text = "pass1234";
+			GameRun.Tap(seq.create_);
+			Assert.True(GameRun.RunUntil(() => seq.getState() == SeqBootNew.State.Error), "refused");
+			CommonDialog dialog = GameRun.Find<CommonDialog>();
+			Assert.Equal("ErrorWrongInvite" + (int)CommonDialog.ID.ErrorWrongInvite + " cannot be found", dialog.text_.Text);
+			GameRun.Tap(dialog.button1_);
+			Assert.Equal(SeqBootNew.State.Proc, seq.getState());
+			GameRun.Tap(seq.create_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Main)), "main menu");
+			Assert.Equal(new[] { "INVITE 7F3A9C21", "INVITE 7F3A9C21" }, sent.ToArray());
+			Assert.False(PlayerPrefs.HasKey("URLScheme"));
+		}
+	}
+
 	// The title's debug menu: its server panel's OK saves the addresses typed, the menu's close boots the game
 	// again, and the boot scene reads them (an empty field keeps its own); a new account then works against them.
 	[Fact]
