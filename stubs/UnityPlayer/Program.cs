@@ -599,6 +599,15 @@ public static class Program
 		content.height = 116f;
 		content.gameObject.AddComponent<BoxCollider>().size = new Vector3(content.width, content.height, 0f);
 		Placeholder.sValues["Scene_MoveRetire.entryPrefab_"] = retiredCard;
+		// a breeding horse's card in the parents' lists: its button, a card's size on the UI's layer, is what a finger
+		// presses and drags (a drag snaps the list to the next card)
+		GameObject parentCard = Placeholder.Asset("horseCardPrefab_");
+		UIButton cardButton = ((BreedingHorseCard)Placeholder.Blank(parentCard, typeof(BreedingHorseCard))).button_;
+		cardButton.width = 120f;
+		cardButton.height = 150f;
+		cardButton.gameObject.layer = UILayer;
+		cardButton.gameObject.AddComponent<BoxCollider>().size = new Vector3(cardButton.width, cardButton.height, 0f);
+		Placeholder.sValues["BreedingSelectParent.horseCardPrefab_"] = parentCard;
 		// the title's debug menu and its three panels (server addresses, info URL, additional resources' URL)
 		Placeholder.sValues["BootTitle.debugPrefab_"] = Prefab("debugPrefab_", typeof(BootDebug));
 		Placeholder.sValues["BootDebug.mainPrefab_"] = Prefab("mainPrefab_", typeof(BootDebugMain));
