@@ -294,7 +294,7 @@ public class FarmTests
 
 	// The farm whose breeding horses are a sire and a dam, with the parent selection open; the owner has a
 	// stall free for the foal.
-	static SeqBreeding ToBreeding(GameRun run)
+	static SeqBreeding ToBreeding(GameRun run, _NetTask.HorseData sire = null, _NetTask.HorseData dam = null)
 	{
 		run.ToMainMenu();
 		_NetTask.FacilityData stall = new _NetTask.FacilityData();
@@ -303,7 +303,7 @@ public class FarmTests
 		run.Server.Answer = (req, rep) => {
 			if (rep is _NetTask.FetchBreedingHorseRepPacket) {
 				((_NetTask.FetchBreedingHorseRepPacket)rep).mHorseDataLen = 2;
-				((_NetTask.FetchBreedingHorseRepPacket)rep).mHorseData = new _NetTask.HorseData[] { Horse(11, "チチ", 1), Horse(12, "ハハ", 2) };
+				((_NetTask.FetchBreedingHorseRepPacket)rep).mHorseData = new _NetTask.HorseData[] { sire ?? Horse(11, "チチ", 1), dam ?? Horse(12, "ハハ", 2) };
 			}
 			return true;
 		};
@@ -355,6 +355,43 @@ public class FarmTests
 			GameRun.Find<CommonDialog>().OnClickButton0();
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqBreeding>() == null), "breeding ends");
 			Assert.NotNull(GameRun.Find<Scene_Farm>());
+		}
+	}
+
+	// Parents that both have the evolution flag are bred by the evolution mix: the drink screen's abilities
+	// (the dam's AT and CP; the bomb, which neither has, takes no tap) go with the breeding.
+	[Fact]
+	public void EvolutionMixSendsTheChosenAbilities()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.HorseData sire = Horse(11, "チチ", 1);
+			_NetTask.HorseData dam = Horse(12, "ハハ", 2);
+			sire.mEvoFuncFlag = dam.mEvoFuncFlag = 1;
+			dam.mEvoBonusAt = dam.mEvoBonusCp = 1;
+			ToBreeding(run, sire, dam);
+			_NetTask.CreateHorseReqPacket sent = null;
+			run.Server.Answer = (req, rep) => {
+				if (req is _NetTask.CreateHorseReqPacket) {
+					sent = (_NetTask.CreateHorseReqPacket)req;
+					((_NetTask.CreateHorseRepPacket)rep).mHorseData = Horse(99, "-", 1);
+				}
+				return true;
+			};
+			BreedingSelectParent parents = GameRun.Find<BreedingSelectParent>();
+			Assert.False(parents.buttonNext_.gameObject.activeSelf);
+			TapWhenReady(parents.evoMixtureButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<BreedingSelectDrink>() != null), "drink");
+			BreedingSelectDrink drink = GameRun.Find<BreedingSelectDrink>();
+			Engine.Step(1f / 30f);
+			TapWhenReady(drink.evoMixButton_);
+			TapWhenReady(drink.buttons[2].arousalButton_);
+			Assert.False(drink.buttons[1].arousalButton_.Tap());
+			TapWhenReady(drink.buttons[3].arousalButton_);
+			TapWhenReady(drink.nextButton);
+			TapWhenReady(drink.lNextButton);
+			Assert.True(GameRun.RunUntil(() => sent != null), "breeding");
+			Assert.Equal(1, sent.mEvoMixture);
+			Assert.Equal(new byte[] { 2, 3 }, sent.mEvoBonusSelected);
 		}
 	}
 
