@@ -27,6 +27,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -471,6 +472,7 @@ public static class Program
 			string slot = "entryHorse" + i;	// the VS data horse entry's slot shows its horse: horseN is entryHorseN's (allCancelOnclick hides them)
 			Placeholder.sValues["Scene_VsDataHorseEntry.horse" + i] = (Func<GameObject, object>)(entry => Placeholder.Blank((GameObject)typeof(Scene_VsDataHorseEntry).GetField(slot).GetValue(entry.GetComponent<Scene_VsDataHorseEntry>()), typeof(MatchHorseInfo)));
 		}
+		Placeholder.sValues["UIStateToggleBtn.states"] = (Func<GameObject, object>)(toggle => new TextureAnim[toggle.name == "buttonSort_" ? (int)GameStatic.SortFoodType.Num : 0]);	// speed training's sort toggle holds a state an order (SortFoodType); others learn theirs by name
 		Placeholder.sValues["UITextField.maxLength"] = GameStatic.MaxCommentLength;	// a text field's length (CustomTextField keeps no more of what is typed)
 		// the match race select's dialogs, which it finds by their prefabs' names
 		Placeholder.sValues["Scene_ClubRaceSelect.clubRoomIDDialogPrefab_"] = Placeholder.Asset("ClubIDDialogPrefab");
@@ -1341,7 +1343,7 @@ public static class Program
 			return GameObject.Find(path);
 		}
 		string plain = path.Substring(0, open);
-		foreach (GameObject go in Engine.sObjects.ToArray()) {
+		foreach (GameObject go in Shown()) {
 			string at = PathOf(go.transform);
 			if (!go.mDestroyed && go.activeInHierarchy && (plain.StartsWith("/") ? at == plain : at.EndsWith("/" + plain)) && n-- == 0) {
 				return go;
@@ -1421,7 +1423,7 @@ public static class Program
 				labels.Add(control.spriteText);
 			}
 		}
-		foreach (GameObject go in Engine.sObjects.ToArray()) {
+		foreach (GameObject go in Shown()) {
 			if (!go.activeInHierarchy) {
 				continue;
 			}
@@ -1451,6 +1453,50 @@ public static class Program
 			}
 		}
 		return sb.ToString();
+	}
+
+	// The objects in the order the screen prints them: as they were made, but the items of a scroll list that holds
+	// them in another order (a sorted list), each with what it holds, in the list's order, where it lays them out.
+	static List<GameObject> Shown()
+	{
+		List<GameObject> objects = new List<GameObject>(Engine.sObjects);
+		Dictionary<GameObject, int> made = new Dictionary<GameObject, int>();
+		for (int o = 0; o < objects.Count; o++) {
+			made[objects[o]] = o;
+		}
+		foreach (GameObject go in Engine.sObjects) {
+			foreach (UIScrollList list in go.GetComponents<UIScrollList>()) {
+				Dictionary<Transform, int> items = new Dictionary<Transform, int>();
+				bool sorted = false;
+				int last = -1;
+				for (int i = 0; i < list.Count; i++) {
+					int at;
+					items[list.GetItem(i).transform] = i;
+					sorted |= made.TryGetValue(list.GetItem(i).gameObject, out at) && at < last;
+					last = Math.Max(last, at);
+				}
+				if (!sorted) {
+					continue;
+				}
+				List<int> places = new List<int>();
+				List<KeyValuePair<int, GameObject>> held = new List<KeyValuePair<int, GameObject>>();
+				for (int o = 0; o < objects.Count; o++) {
+					for (Transform t = objects[o].transform; t != null; t = t.mParent) {
+						int i;
+						if (items.TryGetValue(t, out i)) {
+							places.Add(o);
+							held.Add(new KeyValuePair<int, GameObject>(i, objects[o]));
+							break;
+						}
+					}
+				}
+				held = held.OrderBy(h => h.Key).ToList();
+				for (int p = 0; p < places.Count; p++) {
+					objects[places[p]] = held[p].Value;
+				}
+			}
+		}
+		return objects;
 	}
 
 	static string PathOf(Transform t)
