@@ -692,6 +692,37 @@ public class CareTests
 		}
 	}
 
+	// Speed training's sort: the food list in id order, each tap of the sort toggle the next order (rarity from
+	// high, where two foods that tie take the higher object type first; rarity from low; id again).
+	[Fact]
+	public void SpeedTrainingsSortReordersTheFoodList()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.FacilityData turf = new _NetTask.FacilityData();
+			turf.mFacID = 5;
+			turf.mType = (ushort)_NetTask.OBJECT_TYPE.UPDOWN_TURF;
+			GiveAtStart(run, new[] { Horse(77, "Umao") }, new[] { Item(2001, 3), Item(2002, 1) }, new[] { turf });
+			run.ToMainMenu();
+			Objects(2001, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD, 2002, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD);
+			GameContext context = GameContext.instance;
+			context.CurrentHorse = context.mUserData.mHorseData[0];
+			context.ChangeScene(GameContext.Scene.SpeedTrain);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_SpeedTrain>() != null && GameRun.Find<Scene_SpeedTrain>().foodScrollList_.Count == 2));
+			Scene_SpeedTrain scene = GameRun.Find<Scene_SpeedTrain>();
+			GameRun.Tap(scene.facilityButtons_[0]);
+			GameRun.Tap(scene.nextButton_);
+			Assert.True(GameRun.RunUntil(() => scene.buttonSort_.gameObject.activeInHierarchy));
+			Func<string> first = () => scene.foodScrollList_.GetItem(0).gameObject.GetComponent<SpeedTrainEntry>().name_.Text;
+			Assert.Equal("Object2001", first());
+			GameRun.Tap(scene.buttonSort_);
+			Assert.Equal("Object2002", first());
+			GameRun.Tap(scene.buttonSort_);
+			Assert.Equal("Object2002", first());
+			GameRun.Tap(scene.buttonSort_);
+			Assert.Equal("Object2001", first());
+		}
+	}
+
 	// The stable's feeding scene for the owner's horse, with three of a food, driven by the FSM that the
 	// scene holds.
 	static FeedSceneScript OpenFeeding(GameRun run, Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> answer)
