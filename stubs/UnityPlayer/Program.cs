@@ -11,7 +11,8 @@
  * copied beside the program; missing OBB files and other assets load blank, but the prefab
  * NetworkStateSyncPrefab holds its PhotonView and NetworkStateSync. The serialized arrays that a job
  * needs filled are as long as sSceneArrays says, with a blank placeholder in each slot.
- * When what is on screen changes it is printed: the active objects' texts and controls, by path.
+ * When what is on screen changes it is printed: the active objects' texts and controls, by path (a scroll list's
+ * items in the list's order).
  * Commands, one a line on stdin:
  *   tap <object path>   presses the control (button, toggle, text field) at that path, once the input takes it
  *                       (a path ending in [n]: the n-th of the objects at that path, 0 the first)
