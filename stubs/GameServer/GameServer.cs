@@ -12,7 +12,9 @@
  * ID and reply ID is logged. Answer, when set, sees each reply before it goes: it may change what the
  * reply holds (a test's lists or error code) or keep it back (a server that doesn't answer).
  * With --data <file> (JSON), each reply of a packet that the file names (by its PACKET_ID name) gets the
- * values that the file gives its fields, by their names in the packet class, after the echoed IDs.
+ * values that the file gives its fields, by their names in the packet class, after the echoed IDs;
+ * a key with a request's field and value after a space (PACKET_ID_FETCH_RACE_INIT_DATA_REP mRaceID=106)
+ * gives instead the replies to the requests whose field has that value (the log names that key).
  * A key that is a path (/doc_banner_fetch.php) is a page of the web server (the event server's banner
  * list): its text, served over HTTP on the next port (55002) to a GET or POST (an upload: its body read) of
  * that path, whatever its query.
@@ -36,7 +38,7 @@ public class GameServer
 	private Dictionary<uint, int[]> mAchievements = new Dictionary<uint, int[]>();
 	private Random mRandom = new Random();
 	private static Dictionary<int, Type> sPacketTypes;
-	private Dictionary<int, JsonElement> mData = new Dictionary<int, JsonElement>();
+	private Dictionary<string, JsonElement> mData = new Dictionary<string, JsonElement>();
 	private Dictionary<string, string> mPages = new Dictionary<string, string>();
 
 	/// <summary>
@@ -83,7 +85,8 @@ public class GameServer
 	}
 
 	/// <summary>
-	/// Reads the data file: an object whose keys are reply packets' PACKET_ID names, each an object of the
+	/// Reads the data file: an object whose keys are reply packets' PACKET_ID names (or such a name, a space and
+	/// a request's field=value: the replies to the requests whose field has that value), each an object of the
 	/// reply's fields by name (nested objects and lists as the classes nest them). Each entry is tried on a
 	/// blank reply here, so a name that no packet or field has stops the start with that name.
 	/// </summary>
@@ -97,11 +100,16 @@ public class GameServer
 				}
 				PACKET_ID id;
 				Type type;
-				if (!Enum.TryParse(entry.Name, out id) || !PacketTypes().TryGetValue((int)id, out type)) {
+				string[] key = entry.Name.Split(' ');
+				if (!Enum.TryParse(key[0], out id) || !PacketTypes().TryGetValue((int)id, out type)) {
 					throw new ArgumentException(entry.Name + ": no such packet");
 				}
+				Type request;
+				if (key.Length > 1 && (key.Length > 2 || !key[1].Contains("=") || !PacketTypes().TryGetValue((int)id - 1, out request) || request.GetField(key[1].Split('=')[0]) == null)) {
+					throw new ArgumentException(entry.Name + ": the request has no such field");
+				}
 				Set(Activator.CreateInstance(type), entry.Value, entry.Name);
-				mData[(int)id] = entry.Value.Clone();
+				mData[id + (key.Length > 1 ? " " + key[1] : "")] = entry.Value.Clone();
 			}
 		}
 	}
@@ -221,7 +229,7 @@ public class GameServer
 						continue;
 					}
 					Write(stream, ToWire(rep));
-					Console.WriteLine("request " + (PACKET_ID)req.mPacketID + " (" + req.mPacketID + ") -> reply " + (PACKET_ID)rep.mPacketID + " (" + rep.mPacketID + ")");
+					Console.WriteLine("request " + (PACKET_ID)req.mPacketID + " (" + req.mPacketID + ") -> reply " + DataKey(req, rep.mPacketID) + " (" + rep.mPacketID + ")");
 				}
 			} catch (IOException) {
 			} catch (Exception e) {
@@ -304,9 +312,10 @@ public class GameServer
 				login.mNewAccessToken = mRandom.Next(1, int.MaxValue);
 			}
 		}
+		string name = DataKey(req, rep.mPacketID);
 		JsonElement data;
-		if (mData.TryGetValue(rep.mPacketID, out data)) {
-			Set(rep, data, ((PACKET_ID)rep.mPacketID).ToString());
+		if (mData.TryGetValue(name, out data)) {
+			Set(rep, data, name);
 		}
 		if (login != null) {
 			// the user's achievements are those that the user data gives, then those claimed
@@ -317,6 +326,21 @@ public class GameServer
 			}
 		}
 		return rep;
+	}
+
+	/// <summary>
+	/// The data file's key of the reply to the request: the reply's name, with a field of the request and its
+	/// value where the file has that key.
+	/// </summary>
+	private string DataKey(PacketBase req, int replyID)
+	{
+		string name = ((PACKET_ID)replyID).ToString();
+		foreach (FieldInfo f in req.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
+			if (mData.ContainsKey(name + " " + f.Name + "=" + f.GetValue(req))) {
+				return name + " " + f.Name + "=" + f.GetValue(req);
+			}
+		}
+		return name;
 	}
 
 	/// <summary>

@@ -519,6 +519,50 @@ public class MenuTests : IDisposable
 		}
 	}
 
+	// A campaign link (the device opened by it): the main menu's next entry claims its present with the link's
+	// codes uppercased (RECEIVE_CAMPAIGN_REWARD) and shows it with the reply's title and body; the link is then
+	// deleted. A serial that the server calls wrong shows the game's refusal.
+	[Fact]
+	public void CampaignLinkIsClaimedOnTheNextEntry()
+	{
+		using (GameRun run = new GameRun()) {
+			bool ended = false;
+			System.Collections.Concurrent.ConcurrentQueue<string> sent = new System.Collections.Concurrent.ConcurrentQueue<string>();
+			run.Server.Answer = (req, rep) => {
+				ended |= req is FetchFriendDataReqPacket;
+				ReceiveCampaignRewardReqPacket claim = req as ReceiveCampaignRewardReqPacket;
+				if (claim != null) {
+					sent.Enqueue(claim.mCampaignCode + " " + claim.mPassword);
+					ReceiveCampaignRewardRepPacket reply = (ReceiveCampaignRewardRepPacket)rep;
+					if (claim.mPassword == "0000") {
+						reply.mServerResult.reply_code = SERVER_RESULT.SERVER_RESULT_NG_WRONG_CODE;
+					} else {
+						reply.mReward = new ObjectData { mObjectType = (ushort)OBJECT_TYPE.CP, mNum = 300 };
+						reply.mMessage = "<TITLE>Campaign</TITLE><BODY>300 CP</BODY>";
+					}
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => ended && !UIManager.instance.blockInput), "first entry ended");
+			ObjectRow((uint)OBJECT_TYPE.CP, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_POINT);
+			PlayerPrefs.SetString("URLScheme", "com.dorbetor.derbyoc.atom://campaign?cid=spring&serial=a1b2c3");
+			GameContext.instance.ChangeScene(GameContext.Scene.Main);
+			ItemGetDialog item = null;
+			Assert.True(GameRun.RunUntil(() => (item = GameRun.Find<ItemGetDialog>()) != null), "present");
+			Assert.Equal("Campaign", item.title_.Text);
+			Assert.Equal("300 CP", item.text_.Text);
+			Assert.False(PlayerPrefs.HasKey("URLScheme"));
+			GameRun.Tap(item.button1_);
+			PlayerPrefs.SetString("URLScheme", "com.dorbetor.derbyoc.atom://campaign?cid=spring&serial=0000");
+			GameContext.instance.ChangeScene(GameContext.Scene.Main);
+			CommonDialog dialog = null;
+			Assert.True(GameRun.RunUntil(() => (dialog = GameRun.Find<CommonDialog>()) != null), "refused");
+			Assert.Equal("ErrorWrongSerialNo" + (int)CommonDialog.ID.ErrorWrongSerialNo + " cannot be found", dialog.text_.Text);
+			Assert.Equal(new[] { "SPRING A1B2C3", "SPRING 0000" }, sent.ToArray());
+		}
+	}
+
 	// The login bonus: a daily login whose reward waits opens the stamp sheet, which stamps the day, gives the
 	// reward and takes it as received; its OK closes the sheet and the menu goes on.
 	[Fact]
