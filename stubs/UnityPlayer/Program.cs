@@ -591,6 +591,16 @@ public static class Program
 			list.viewableArea = new Vector2(160f, 60f);
 			return list;
 		});
+		// the mix select's banner: its button (the banner, 480 by 120, on the UI's layer) is what a finger drags
+		Placeholder.sValues["MixHorseSelect.MixHorsePrefab"] = (Func<GameObject, object>)(select => {
+			GameObject banner = (GameObject)Prefab("MixHorsePrefab", typeof(MixHorsePrefab))(select);
+			UIButton face = (UIButton)Placeholder.Blank(Placeholder.Child(banner, "button"), typeof(UIButton));
+			face.width = 480f;
+			face.height = 120f;
+			face.gameObject.layer = UILayer;
+			face.gameObject.AddComponent<BoxCollider>().size = new Vector3(face.width, face.height, 0f);
+			return banner;
+		});
 		// a retired horse's card in the farms' lists: its content_ (as wide and high as the bar effect that the scene
 		// sets over it) is what a finger presses and drags
 		GameObject retiredCard = Placeholder.Asset("entryPrefab_");
@@ -760,6 +770,7 @@ public static class Program
 					// the scene's collider over the screen, under its camera (the UI's, as above)
 					go.AddComponent<BoxCollider>().size = new Vector3(UnityEngine.Screen.width, UnityEngine.Screen.height, 0f);
 					UICamera(go.transform.Find("m_main_camera_obj").GetComponent<Camera>());
+					Placeholder.Child(go, "MixHorseScroll").AddComponent<UIScrollList>().viewableArea = new Vector2(480f, 120f);	// the banner list, one banner high
 				}
 				if (scene is Scene_MoveRetire) {
 					// the two farms' lists side by side, four cards high

@@ -174,6 +174,33 @@ public class FarmTests
 		}
 	}
 
+	// The banner list snapped to another group's banner (where a drag lifts) lists that group's recipes, and back.
+	[Fact]
+	public void MixHorseSelectsBannerSwitchesTheGroup()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			_NetTask.MixHorseReceipe second = Recipe(7, "ニバンメ");
+			second.mGroup = 2;
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.GetMixHorseReceipeRepPacket) {
+					((_NetTask.GetMixHorseReceipeRepPacket)rep).mReceipeLen = 2;
+					((_NetTask.GetMixHorseReceipeRepPacket)rep).mReceipe = new _NetTask.MixHorseReceipe[] { Recipe(5, "ミックス"), second };
+				}
+				return true;
+			};
+			GameContext.instance.mUserData.mInventories = new _NetTask.ObjectData[] { Material(0, 1), Material(1, 1) };
+			GameContext.instance.ChangeScene(GameContext.Scene.MixHorseSelect);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MixHorseSelect>() != null && GameRun.Find<MixHorseSelect>().MixHorseScroll.Count == 2), "banners");
+			MixHorseSelect select = GameRun.Find<MixHorseSelect>();
+			select.MixHorseScroll.ScrollToItem(1, 0f);
+			Assert.Equal(1, select.MixTicketScroll.Count);
+			Assert.Equal(7u, select.MixTicketScroll.GetItem(0).gameObject.GetComponent<MixPanelPrefab>().horse.mMixHorseID);
+			select.MixHorseScroll.ScrollToItem(0, 0f);
+			Assert.Equal(5u, select.MixTicketScroll.GetItem(0).gameObject.GetComponent<MixPanelPrefab>().horse.mMixHorseID);
+		}
+	}
+
 	// The mix select's help talk (shown on the first visit) steps by a touch on the screen: the ray from the scene's
 	// camera strikes the scene's collider.
 	[Fact]
