@@ -621,6 +621,15 @@ public static class Program
 		cardButton.gameObject.layer = UILayer;
 		cardButton.gameObject.AddComponent<BoxCollider>().size = new Vector3(cardButton.width, cardButton.height, 0f);
 		Placeholder.sValues["BreedingSelectParent.horseCardPrefab_"] = parentCard;
+		// a material's card in the mix's father and mother lists: its button, a card's size on the UI's layer, is
+		// what a finger drags (a drag snaps the list to the next card)
+		GameObject mixCard = Placeholder.Asset("cardItem");
+		UIButton mixButton = ((MixHorseCard)Placeholder.Blank(mixCard, typeof(MixHorseCard))).btn_;
+		mixButton.width = 120f;
+		mixButton.height = 150f;
+		mixButton.gameObject.layer = UILayer;
+		mixButton.gameObject.AddComponent<BoxCollider>().size = new Vector3(mixButton.width, mixButton.height, 0f);
+		Placeholder.sValues["MixHorse.cardItem"] = mixCard;
 		// the title's debug menu and its three panels (server addresses, info URL, additional resources' URL)
 		Placeholder.sValues["BootTitle.debugPrefab_"] = Prefab("debugPrefab_", typeof(BootDebug));
 		Placeholder.sValues["BootDebug.mainPrefab_"] = Prefab("mainPrefab_", typeof(BootDebugMain));
