@@ -221,12 +221,12 @@ public class FarmTests
 		}
 	}
 
-	// The object table rows of the two materials and the three helper cards (this machine's table is empty).
+	// The object table rows of the three materials and the three helper cards (this machine's table is empty).
 	static void MixObjects()
 	{
 		MemoryStream objects = new MemoryStream();
 		BinaryWriter w = new BinaryWriter(objects);
-		foreach (_NetTask.OBJECT_TYPE type in new[] { _NetTask.OBJECT_TYPE.HORSE_COMBINE_03, _NetTask.OBJECT_TYPE.HORSE_COMBINE_04,
+		foreach (_NetTask.OBJECT_TYPE type in new[] { _NetTask.OBJECT_TYPE.HORSE_COMBINE_03, _NetTask.OBJECT_TYPE.HORSE_COMBINE_04, _NetTask.OBJECT_TYPE.HORSE_COMBINE_05,
 				_NetTask.OBJECT_TYPE.ITEM_HORSE_1, _NetTask.OBJECT_TYPE.ITEM_HORSE_2, _NetTask.OBJECT_TYPE.ITEM_HORSE_3 }) {
 			w.Write((uint)type);
 			w.Write((uint)ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_PIECES);
@@ -276,6 +276,41 @@ public class FarmTests
 			Assert.Equal(1u, sent.mObj[0].mNum);
 			Assert.Equal((ushort)_NetTask.OBJECT_TYPE.HORSE_COMBINE_04, sent.mObj[1].mObjectType);
 			Assert.Equal(0u, GameContext.instance.mUserData.mInventories[1].mNum);
+		}
+	}
+
+	// A father frame of two materials lists two cards; the list snapped to the second (where a drag lifts) makes it
+	// the chosen card, whose All sets the count that awakening sends.
+	[Fact]
+	public void MixHorseFatherListsSecondCardIsSent()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			MixObjects();
+			GameContext.instance.mUserData.mInventories = new _NetTask.ObjectData[] { Material(0, 1), Material(1, 1), Material(2, 1) };
+			GameContext.instance.MixHorse = Recipe(5, "ミックス");
+			GameContext.instance.MixHorse.mFrame[0].mObjectType[1] = (ushort)_NetTask.OBJECT_TYPE.HORSE_COMBINE_05;
+			GameContext.instance.ChangeScene(GameContext.Scene.MixHorse);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MixHorse>() != null && !LevelLoader.exist()), "mix horse");
+			MixHorse mix = GameRun.Find<MixHorse>();
+			_NetTask.MixHorseReqPacket sent = null;
+			run.Server.Answer = (req, rep) => {
+				if (req is _NetTask.MixHorseReqPacket) {
+					sent = (_NetTask.MixHorseReqPacket)req;
+				}
+				return true;
+			};
+			Assert.Equal(2, mix.fatherList.Count);
+			mix.fatherList.ScrollToItem(1, 0f);
+			GameRun.Tap(mix.fatherButtonAll);
+			GameRun.Tap(mix.motherButtonAll);
+			Assert.True(GameRun.RunUntil(() => mix.nextButon.controlState == UIButton.CONTROL_STATE.NORMAL), "next");
+			GameRun.Tap(mix.nextButon);
+			GameRun.Tap(mix.kakuseiButton);
+			Assert.True(GameRun.RunUntil(() => sent != null), "sent");
+			Assert.Equal((ushort)_NetTask.OBJECT_TYPE.HORSE_COMBINE_05, sent.mObj[0].mObjectType);
+			Assert.Equal(1u, sent.mObj[0].mNum);
+			Assert.Equal((ushort)_NetTask.OBJECT_TYPE.HORSE_COMBINE_04, sent.mObj[1].mObjectType);
 		}
 	}
 
