@@ -598,10 +598,7 @@ public static class Program
 		Placeholder.sValues["MixHorseSelect.MixHorsePrefab"] = (Func<GameObject, object>)(select => {
 			GameObject banner = (GameObject)Prefab("MixHorsePrefab", typeof(MixHorsePrefab))(select);
 			UIButton face = (UIButton)Placeholder.Blank(Placeholder.Child(banner, "button"), typeof(UIButton));
-			face.width = 480f;
-			face.height = 120f;
-			face.gameObject.layer = UILayer;
-			face.gameObject.AddComponent<BoxCollider>().size = new Vector3(face.width, face.height, 0f);
+			CardButton(face, 480f, 120f);
 			return banner;
 		});
 		// a retired horse's card in the farms' lists: its content_ (as wide and high as the bar effect that the scene
@@ -616,19 +613,13 @@ public static class Program
 		// presses and drags (a drag snaps the list to the next card)
 		GameObject parentCard = Placeholder.Asset("horseCardPrefab_");
 		UIButton cardButton = ((BreedingHorseCard)Placeholder.Blank(parentCard, typeof(BreedingHorseCard))).button_;
-		cardButton.width = 120f;
-		cardButton.height = 150f;
-		cardButton.gameObject.layer = UILayer;
-		cardButton.gameObject.AddComponent<BoxCollider>().size = new Vector3(cardButton.width, cardButton.height, 0f);
+		CardButton(cardButton, 120f, 150f);
 		Placeholder.sValues["BreedingSelectParent.horseCardPrefab_"] = parentCard;
 		// a material's card in the mix's father and mother lists: its button, a card's size on the UI's layer, is
 		// what a finger drags (a drag snaps the list to the next card)
 		GameObject mixCard = Placeholder.Asset("cardItem");
 		UIButton mixButton = ((MixHorseCard)Placeholder.Blank(mixCard, typeof(MixHorseCard))).btn_;
-		mixButton.width = 120f;
-		mixButton.height = 150f;
-		mixButton.gameObject.layer = UILayer;
-		mixButton.gameObject.AddComponent<BoxCollider>().size = new Vector3(mixButton.width, mixButton.height, 0f);
+		CardButton(mixButton, 120f, 150f);
 		Placeholder.sValues["MixHorse.cardItem"] = mixCard;
 		// the title's debug menu and its three panels (server addresses, info URL, additional resources' URL)
 		Placeholder.sValues["BootTitle.debugPrefab_"] = Prefab("debugPrefab_", typeof(BootDebug));
@@ -1257,6 +1248,15 @@ public static class Program
 			pages[p] = make(p);
 		}
 		return pages;
+	}
+
+	// A card's or banner's button in a list on the UI's layer: its size, and a collider as large, that a finger presses and drags.
+	static void CardButton(UIButton button, float width, float height)
+	{
+		button.width = width;
+		button.height = height;
+		button.gameObject.layer = UILayer;
+		button.gameObject.AddComponent<BoxCollider>().size = new Vector3(width, height, 0f);
 	}
 
 	// A number drum's item: a list item whose button (160 by 60) a finger presses or swipes (parent null: a prefab's).

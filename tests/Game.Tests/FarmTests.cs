@@ -143,6 +143,18 @@ public class FarmTests
 		return material;
 	}
 
+	// The server's recipe list answers with these recipes.
+	static void AnswerRecipes(GameRun run, params _NetTask.MixHorseReceipe[] recipes)
+	{
+		run.Server.Answer = (req, rep) => {
+			if (rep is _NetTask.GetMixHorseReceipeRepPacket) {
+				((_NetTask.GetMixHorseReceipeRepPacket)rep).mReceipeLen = (uint)recipes.Length;
+				((_NetTask.GetMixHorseReceipeRepPacket)rep).mReceipe = recipes;
+			}
+			return true;
+		};
+	}
+
 	// The mix horse select asks the server for the recipes; each group gets a banner and its recipes a panel,
 	// which opens the recipe's mix when the owner holds its materials.
 	[Fact]
@@ -152,13 +164,7 @@ public class FarmTests
 			run.ToMainMenu();
 			_NetTask.MixHorseReceipe lacking = Recipe(6, "タリナイ");
 			lacking.mFrame[0].mObjectType[0] = (ushort)_NetTask.OBJECT_TYPE.HORSE_COMBINE_05;
-			run.Server.Answer = (req, rep) => {
-				if (rep is _NetTask.GetMixHorseReceipeRepPacket) {
-					((_NetTask.GetMixHorseReceipeRepPacket)rep).mReceipeLen = 2;
-					((_NetTask.GetMixHorseReceipeRepPacket)rep).mReceipe = new _NetTask.MixHorseReceipe[] { Recipe(5, "ミックス"), lacking };
-				}
-				return true;
-			};
+			AnswerRecipes(run, Recipe(5, "ミックス"), lacking);
 			GameContext.instance.mUserData.mInventories = new _NetTask.ObjectData[] { Material(0, 1), Material(1, 1) };
 			GameContext.instance.ChangeScene(GameContext.Scene.MixHorseSelect);
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<MixHorseSelect>() != null && GameRun.Find<MixHorseSelect>().MixTicketScroll.Count == 2), "recipes");
@@ -182,13 +188,7 @@ public class FarmTests
 			run.ToMainMenu();
 			_NetTask.MixHorseReceipe second = Recipe(7, "ニバンメ");
 			second.mGroup = 2;
-			run.Server.Answer = (req, rep) => {
-				if (rep is _NetTask.GetMixHorseReceipeRepPacket) {
-					((_NetTask.GetMixHorseReceipeRepPacket)rep).mReceipeLen = 2;
-					((_NetTask.GetMixHorseReceipeRepPacket)rep).mReceipe = new _NetTask.MixHorseReceipe[] { Recipe(5, "ミックス"), second };
-				}
-				return true;
-			};
+			AnswerRecipes(run, Recipe(5, "ミックス"), second);
 			GameContext.instance.mUserData.mInventories = new _NetTask.ObjectData[] { Material(0, 1), Material(1, 1) };
 			GameContext.instance.ChangeScene(GameContext.Scene.MixHorseSelect);
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<MixHorseSelect>() != null && GameRun.Find<MixHorseSelect>().MixHorseScroll.Count == 2), "banners");
