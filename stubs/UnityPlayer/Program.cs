@@ -121,6 +121,7 @@ public static class Program
 		{ "CvCMatch", "CvCMatch", typeof(PhotonView) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementTop/PassPort", typeof(PassPort) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementRight/ButtonClub", typeof(UIButton) },	// the club button, where the club tutorial finds it (QuestMng.maskList)
+		{ "CommonMenu", "CommonMenu/BoostDataUpdater", typeof(BoostDataUpdater) },	// the training boosts' re-fetch, under the screens that register with it
 		{ "Achievement", "Achievement/m_ObjAchieveScene", typeof(DataCenterAchieve) },	// the achievements' and the daily missions' panels with their scripts
 		{ "Achievement", "Achievement/m_ObjDailyMissionScene", typeof(DailyMission) },
 		{ "VsHorseEntry", "VsHorseEntry/scroll/Mover", typeof(Transform) },
