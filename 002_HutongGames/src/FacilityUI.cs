@@ -1032,6 +1032,9 @@ public class FacilityUI : MonoBehaviour {
 	//	ショップ
 	public	void	MODE_SHOP_Init()
 	{
+		MapUnitCommunicationScript scr = gameObject.AddComponent<MapUnitCommunicationScript>();
+		scr.chengeScene(GameContext.Scene.Shop, false);
+		mPanelScript = scr;
 	}
 	
 	public	void	MODE_SHOP_Proc()
@@ -1041,6 +1044,8 @@ public class FacilityUI : MonoBehaviour {
 	
 	public	void	MODE_SHOP_Term()
 	{
+		Destroy( mPanelScript );
+		mPanelScript = null;
 	}
 	
 	//	バス(レース)

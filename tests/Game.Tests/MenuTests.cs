@@ -199,7 +199,7 @@ public class MenuTests : IDisposable
 	}
 
 	// A facility's action: its panel's right button does what the facility is for; the data center opens the
-	// data center's scene.
+	// data center's scene and, back on the map, the shop the shop's.
 	[Fact]
 	public void FacilityActionOpensItsScene()
 	{
@@ -209,6 +209,10 @@ public class MenuTests : IDisposable
 			facility.setTapAction(FacilityUI.UNIT_ACTION_TYPE.UAT_DATACENTER, FacilityUI.UNIT_ACTION_TYPE.BUTTON_R);
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.DataCenter), 5), "data center");
 			Assert.Equal(GameContext.Scene.DataCenter, GameContext.instance.mCurrentScene);
+			GameContext.instance.ChangeScene(GameContext.Scene.Main);
+			Assert.True(GameRun.RunUntil(() => GameObject.Find("MainCameraPrefab") != null, 5), "map");
+			facility.setTapAction(FacilityUI.UNIT_ACTION_TYPE.UAT_SHOP, FacilityUI.UNIT_ACTION_TYPE.BUTTON_R);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Shop), 5), "shop");
 		}
 	}
 
