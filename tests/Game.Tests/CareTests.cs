@@ -126,15 +126,17 @@ public class CareTests
 	{
 		using (GameRun run = new GameRun()) {
 			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.CommonMenu)));
 			_NetTask.TrainingBoostData boost = new _NetTask.TrainingBoostData();
 			boost.mHorseUniqueID = 77;
 			boost.mHorseItemID = 1;
 			boost.mLimitTime = 1;
 			GameContext.instance.mUserData.mTrainingBoostData = new _NetTask.TrainingBoostData[] { boost };
-			new GameObject("BoostDataUpdater").AddComponent<BoostDataUpdater>();
+			BoostDataUpdater.ResetUpdateTime();
 			bool updated = false;
 			BoostDataUpdater.AddOnUpdateDelegate(() => updated = true);
-			Assert.True(GameRun.RunUntil(() => updated));
+			// the updater looks again each 9 s of game time: 270 of RunUntil's frames, well within 30 s
+			Assert.True(GameRun.RunUntil(() => updated, 30));
 			Assert.DoesNotContain(boost, GameContext.instance.mUserData.mTrainingBoostData);
 			Assert.Equal(DateTime.MaxValue, BoostDataUpdater.getUpdateTime());
 		}
