@@ -17,7 +17,8 @@
  * gives instead the replies to the requests whose field has that value (the log names that key).
  * A key that is a path (/doc_banner_fetch.php) is a page of the web server (the event server's banner
  * list): its text, served over HTTP on the next port (55002) to a GET or POST (an upload: its body read) of
- * that path, whatever its query.
+ * that path, whatever its query. A number given as "now+N" (or "now-N") is the server's now in unix seconds
+ * plus (minus) N, taken as each reply is built.
  */
 using System;
 using System.Collections.Generic;
@@ -174,6 +175,14 @@ public class GameServer
 			return e.ValueKind == JsonValueKind.Number ? e.GetInt32() != 0 : e.GetBoolean();
 		} else if (type == typeof(float) || type == typeof(double)) {
 			return Convert.ChangeType(e.GetDouble(), type);
+		} else if (type.IsPrimitive && e.ValueKind == JsonValueKind.String) {
+			// "now+N" or "now-N": the server's now in unix seconds plus or minus N, as the reply is built
+			string s = e.GetString();
+			long n;
+			if (!(s.StartsWith("now+") || s.StartsWith("now-")) || !long.TryParse(s.Substring(3), System.Globalization.NumberStyles.AllowLeadingSign, null, out n)) {
+				throw new ArgumentException(path + ": a number or now+N is expected");
+			}
+			return Convert.ChangeType(DateTimeOffset.UtcNow.ToUnixTimeSeconds() + n, type);
 		} else if (type.IsPrimitive) {
 			return Convert.ChangeType(e.GetDecimal(), type);
 		}
