@@ -231,14 +231,15 @@ public class GameServer
 					if (req == null) {
 						return;
 					}
-					PacketBase rep = BuildReply(req);
+					string key;
+					PacketBase rep = BuildReply(req, out key);
 					Func<PacketBase, PacketBase, bool> answer = Answer;
 					if (answer != null && !answer(req, rep)) {
 						Console.WriteLine("request " + (PACKET_ID)req.mPacketID + " (" + req.mPacketID + ") kept without a reply");
 						continue;
 					}
 					Write(stream, ToWire(rep));
-					Console.WriteLine("request " + (PACKET_ID)req.mPacketID + " (" + req.mPacketID + ") -> reply " + DataKey(req, rep.mPacketID) + " (" + rep.mPacketID + ")");
+					Console.WriteLine("request " + (PACKET_ID)req.mPacketID + " (" + req.mPacketID + ") -> reply " + key + " (" + rep.mPacketID + ")");
 				}
 			} catch (IOException) {
 			} catch (Exception e) {
@@ -287,7 +288,10 @@ public class GameServer
 		return req;
 	}
 
-	private PacketBase BuildReply(PacketBase req)
+	/// <summary>
+	/// The reply to the request; key tells the data file's key that it took (DataKey), for the log.
+	/// </summary>
+	private PacketBase BuildReply(PacketBase req, out string key)
 	{
 		PacketBase rep = (PacketBase)Activator.CreateInstance(PacketTypes()[req.mPacketID + 1]);
 		rep.mPacketID = req.mPacketID + 1;
@@ -321,10 +325,10 @@ public class GameServer
 				login.mNewAccessToken = mRandom.Next(1, int.MaxValue);
 			}
 		}
-		string name = DataKey(req, rep.mPacketID);
+		key = DataKey(req, rep.mPacketID);
 		JsonElement data;
-		if (mData.TryGetValue(name, out data)) {
-			Set(rep, data, name);
+		if (mData.TryGetValue(key, out data)) {
+			Set(rep, data, key);
 		}
 		if (login != null) {
 			// the user's achievements are those that the user data gives, then those claimed
@@ -345,8 +349,9 @@ public class GameServer
 	{
 		string name = ((PACKET_ID)replyID).ToString();
 		foreach (FieldInfo f in req.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
-			if (mData.ContainsKey(name + " " + f.Name + "=" + f.GetValue(req))) {
-				return name + " " + f.Name + "=" + f.GetValue(req);
+			string key = name + " " + f.Name + "=" + f.GetValue(req);
+			if (mData.ContainsKey(key)) {
+				return key;
 			}
 		}
 		return name;
