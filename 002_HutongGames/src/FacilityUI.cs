@@ -1032,9 +1032,8 @@ public class FacilityUI : MonoBehaviour {
 	//	ショップ
 	public	void	MODE_SHOP_Init()
 	{
-		MapUnitCommunicationScript scr = gameObject.AddComponent<MapUnitCommunicationScript>();
-		scr.chengeScene(GameContext.Scene.Shop, false);
-		mPanelScript = scr;
+		GameContext.loadSceneAdditive(GameContext.Scene.Shop);
+		scriptEnd();
 	}
 	
 	public	void	MODE_SHOP_Proc()
@@ -1044,8 +1043,6 @@ public class FacilityUI : MonoBehaviour {
 	
 	public	void	MODE_SHOP_Term()
 	{
-		Destroy( mPanelScript );
-		mPanelScript = null;
 	}
 	
 	//	バス(レース)

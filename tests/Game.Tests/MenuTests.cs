@@ -199,7 +199,7 @@ public class MenuTests : IDisposable
 	}
 
 	// A facility's action: its panel's right button does what the facility is for; the data center opens the
-	// data center's scene and, back on the map, the shop the shop's.
+	// data center's scene and, back on the map, the shop the shop's over the map.
 	[Fact]
 	public void FacilityActionOpensItsScene()
 	{
@@ -213,6 +213,7 @@ public class MenuTests : IDisposable
 			Assert.True(GameRun.RunUntil(() => GameObject.Find("MainCameraPrefab") != null, 5), "map");
 			facility.setTapAction(FacilityUI.UNIT_ACTION_TYPE.UAT_SHOP, FacilityUI.UNIT_ACTION_TYPE.BUTTON_R);
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Shop), 5), "shop");
+			Assert.True(GameRun.Loaded(GameContext.Scene.Main), "map under the shop");
 		}
 	}
 
