@@ -122,6 +122,7 @@ public static class Program
 		{ "CommonMenu", "CommonMenu/ScreenPlacementTop/PassPort", typeof(PassPort) },
 		{ "CommonMenu", "CommonMenu/ScreenPlacementRight/ButtonClub", typeof(UIButton) },	// the club button, where the club tutorial finds it (QuestMng.maskList)
 		{ "CommonMenu", "CommonMenu/BoostDataUpdater", typeof(BoostDataUpdater) },	// the training boosts' re-fetch, under the screens that register with it
+		{ "CommonMenu", "CommonMenu/MainMenu/NumTrainBoost", typeof(NumTrainBoost) },	// the count of boosted horses, under the main menu that setVisible hides and shows
 		{ "Achievement", "Achievement/m_ObjAchieveScene", typeof(DataCenterAchieve) },	// the achievements' and the daily missions' panels with their scripts
 		{ "Achievement", "Achievement/m_ObjDailyMissionScene", typeof(DailyMission) },
 		{ "VsHorseEntry", "VsHorseEntry/scroll/Mover", typeof(Transform) },
@@ -758,11 +759,11 @@ public static class Program
 					items.SetValue(scene, made);
 				}
 				if (scene is Scene_CommonMenu) {
-					// the menu's movable parts, one object per Mover as the scene holds them
+					// the menu's movable parts, one object per Mover as the scene holds them (one that a row of sSceneObjects made, taken)
 					string[] movers = Enum.GetNames(typeof(Scene_CommonMenu).GetNestedType("Mover", System.Reflection.BindingFlags.NonPublic));
 					((Scene_CommonMenu)scene).mover_ = new GameObject[movers.Length];
 					for (int m = 0; m < movers.Length; m++) {
-						((Scene_CommonMenu)scene).mover_[m] = new GameObject(movers[m]);
+						((Scene_CommonMenu)scene).mover_[m] = (go.transform.Find(movers[m]) ?? new GameObject(movers[m]).transform).gameObject;
 						((Scene_CommonMenu)scene).mover_[m].transform.SetParent(go.transform, false);
 					}
 					// the prefab of the facilities' mover holds its script, and its decide button calls it

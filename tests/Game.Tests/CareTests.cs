@@ -120,7 +120,8 @@ public class CareTests
 		}
 	}
 
-	// A training boost whose time is up makes the game fetch the boosts again and tell the screens.
+	// A training boost whose time is up makes the game fetch the boosts again and tell the screens: the common
+	// menu's count of boosted horses shows it until then and is hidden after.
 	[Fact]
 	public void AnEndedTrainingBoostIsFetchedAgain()
 	{
@@ -130,15 +131,20 @@ public class CareTests
 			_NetTask.TrainingBoostData boost = new _NetTask.TrainingBoostData();
 			boost.mHorseUniqueID = 77;
 			boost.mHorseItemID = 1;
-			boost.mLimitTime = 1;
+			boost.mLimitTime = DOCMTimeUtil.UTCToSecNow() + 3;
 			GameContext.instance.mUserData.mTrainingBoostData = new _NetTask.TrainingBoostData[] { boost };
 			BoostDataUpdater.ResetUpdateTime();
+			Scene_CommonMenu.SetVisible(false);
+			Scene_CommonMenu.SetVisible(true);
+			NumTrainBoost count = GameRun.Find<NumTrainBoost>();
+			Assert.Equal("1", count.text_.Text);
 			bool updated = false;
 			BoostDataUpdater.AddOnUpdateDelegate(() => updated = true);
 			// the updater looks again each 9 s of game time: 270 of RunUntil's frames, well within 30 s
 			Assert.True(GameRun.RunUntil(() => updated, 30));
 			Assert.DoesNotContain(boost, GameContext.instance.mUserData.mTrainingBoostData);
 			Assert.Equal(DateTime.MaxValue, BoostDataUpdater.getUpdateTime());
+			Assert.True(GameRun.RunUntil(() => !count.text_.gameObject.activeSelf));
 		}
 	}
 
