@@ -272,44 +272,44 @@ public class Binding
 	public static void StartIndicator(float frameSize)
 	{
 		// ひとまずframeSizeは未実装
-		utilClass_.CallStatic("showIndicator");
+		if (null != utilClass_) utilClass_.CallStatic("showIndicator");
 	}
 	public static void StopIndicator()
 	{
 		// くるくるを消す
-		utilClass_.CallStatic("stopIndicator");
+		if (null != utilClass_) utilClass_.CallStatic("stopIndicator");
 	}
 
 	// システムダイアログを出してみる
 	public static void ShowSystemDialog(string title, string message)
 	{
-		utilClass_.CallStatic("showDialog", title, message, "OK", string.Empty);
+		if (null != utilClass_) utilClass_.CallStatic("showDialog", title, message, "OK", string.Empty);
 	}
 
     // Webviewダイアログを出してみる
     public static void ShowWebViewDialog(string title, string url, string objectName)
     {
-        utilClass_.CallStatic("showDialogWebView", title, url, objectName);
+        if (null != utilClass_) utilClass_.CallStatic("showDialogWebView", title, url, objectName);
     }
 
 	// システムダイアログを出してみる。そしてappstoreを開く
 	public static void ShowSystemDialogAndOpenAppStore(string title, string message)
 	{
         // とりあえずOKボタンのみ
-		utilClass_.CallStatic("showDialogAndOpenAppStore", title, message, "OK", string.Empty);
+		if (null != utilClass_) utilClass_.CallStatic("showDialogAndOpenAppStore", title, message, "OK", string.Empty);
 	}
 
 
 	// ステータスステータスバーを表示
 	public static void ShowStatusBar (int status_bar_style) {
-		utilClass_.CallStatic("showStatusBar");
+		if (null != utilClass_) utilClass_.CallStatic("showStatusBar");
 	}
 
 	/// <summary>
 	/// ステータスバーを隠す
 	/// </summary>
 	public static void HiddenStatusBar () {
-		utilClass_.CallStatic("hideStatusBar");
+		if (null != utilClass_) utilClass_.CallStatic("hideStatusBar");
 	}
 
 	/// <summary>
@@ -1041,7 +1041,7 @@ public class Binding
 	public static void OpenMail(string sendTo, string subject, string body) {
 #if UNITY_IPHONE
 #elif UNITY_ANDROID
-        utilClass_.CallStatic("openMail", sendTo, subject, body);
+        if (null != utilClass_) utilClass_.CallStatic("openMail", sendTo, subject, body);
 #endif
 	}
 
@@ -1049,7 +1049,7 @@ public class Binding
 	public static void PasteString(string str) {
 #if UNITY_IPHONE
 #elif UNITY_ANDROID
-        utilClass_.CallStatic("pasteString", str);
+        if (null != utilClass_) utilClass_.CallStatic("pasteString", str);
 #endif
 	}
 
@@ -1057,7 +1057,7 @@ public class Binding
 	public static void SendToFacebook(string body, string url) {
 #if UNITY_IPHONE
 #elif UNITY_ANDROID
-        utilClass_.CallStatic("sendToFacebook", body, url);
+        if (null != utilClass_) utilClass_.CallStatic("sendToFacebook", body, url);
 #endif
 	}
 
@@ -1104,7 +1104,7 @@ public class Binding
         NativeMsgReceiver nmr = receiver.AddComponent<NativeMsgReceiver>();
         nmr.set(onClickDelegate);
         
-        utilClass_.CallStatic("showDialog", title, message, button, string.Empty);
+        if (null != utilClass_) utilClass_.CallStatic("showDialog", title, message, button, string.Empty);
     }
 
     /// <summary>
@@ -1121,6 +1121,6 @@ public class Binding
         NativeMsgReceiver nmr = receiver.AddComponent<NativeMsgReceiver>();
         nmr.set(onClickDelegate);
 
-        utilClass_.CallStatic("showDialog", title, message, btn1, btn2);
+        if (null != utilClass_) utilClass_.CallStatic("showDialog", title, message, btn1, btn2);
     }
 }
