@@ -184,7 +184,7 @@ public class DOCMParam
             if( horse.mEvoFuncFlag == 1 ){
                 mEvoBonusBomb = BOMB_1; 
             }else if( horse.mEvoFuncFlag == 2 ){
-                mEvoBonusBomb = BOMB_1;
+                mEvoBonusBomb = BOMB_2;
             }else if( horse.mEvoFuncFlag == 3 ){
                 mEvoBonusBomb = BOMB_3;
             } 
@@ -854,7 +854,7 @@ public class DOCMParam
 		
 		if(ret)
 		{
-			mEPBonusID_ = EventBonusConfiginfo[mEPBonusID_].mEPBonusID;
+			DOCMParam.mEPBonusID_ = EventBonusConfiginfo[mEPBonusID_].mEPBonusID;
 			mDateFrom_ = EventBonusConfiginfo[mEPBonusID_].mDateFrom;
 			mDateTwrd_ = EventBonusConfiginfo[mEPBonusID_].mDateTwrd;
 			mTime_ = EventBonusConfiginfo[mEPBonusID_].mTime;
