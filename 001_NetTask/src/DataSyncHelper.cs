@@ -169,15 +169,15 @@ namespace _NetTask
 				break;
 
 			case (ushort)OBJECT_TYPE.OBJ_TYPE_AP:		
-				mUserData.mGamePoint.mAP	+= (ushort)num;
+				mUserData.mGamePoint.mAP	+= (uint)num;
 				break;
 
 			case (ushort)OBJECT_TYPE.OBJ_TYPE_EX_AP:	// 特別AP
-				mUserData.mGamePoint.mExAP	+= (ushort)num;
+				mUserData.mGamePoint.mExAP	+= (uint)num;
 				break;
 			
 			case (ushort)OBJECT_TYPE.OBJ_TYPE_GP:   
-				mUserData.mGamePoint.mGP	+= (ushort)num;
+				mUserData.mGamePoint.mGP	+= (uint)num;
 				if (99999 < mUserData.mGamePoint.mGP){
 					mUserData.mGamePoint.mGP	= 99999 ;
 				}
