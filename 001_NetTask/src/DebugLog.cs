@@ -132,7 +132,7 @@ public class DebugLog
 
         if (sendflag)
         {
-            string data = System.DateTime.Now.ToString().Replace(" ", "_") + ",Time:" + Time.realtimeSinceStartup + "," + message;
+            string data = System.DateTime.Now.ToString().Replace(" ", "_") + ",Time:" + Time.realtimeSinceStartup + "," + (message == null ? string.Empty : System.Uri.EscapeDataString(message));
             if (user_id > 0)
             {
                 data += ",user_id=" + user_id + ",horse_id=" + horse_id + ",is_master(" + is_master + ")";
