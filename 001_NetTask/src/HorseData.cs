@@ -216,6 +216,11 @@ namespace _NetTask
 		public HorseData cloneWithID(ulong horseID)
 		{
 			HorseData obj = this.MemberwiseClone() as HorseData;
+			obj.mLegMarking = (byte[])mLegMarking.Clone();
+			obj.mG1WinFlag = (ulong[])mG1WinFlag.Clone();
+			obj.mMutation = (byte[])mMutation.Clone();
+			obj.mCondAptitudeTurf = (byte[])mCondAptitudeTurf.Clone();
+			obj.mCondAptitudeDirt = (byte[])mCondAptitudeDirt.Clone();
 			obj.mUniqueID = horseID;
 			return obj;
 		}
