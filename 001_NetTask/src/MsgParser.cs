@@ -30,9 +30,14 @@ public class MsgParser
 		n1 += tag_begin.Length;
 		
 		if (n2 < 0)
-			return msg.Substring(n1);
+			return unescapeXml(msg.Substring(n1));
 		
-		return msg.Substring(n1, n2 - n1);
+		return unescapeXml(msg.Substring(n1, n2 - n1));
+	}
+
+	private static string unescapeXml(string s)
+	{
+		return s.Replace("&lt;", "<").Replace("&gt;", ">").Replace("&quot;", "\"").Replace("&apos;", "'").Replace("&amp;", "&");
 	}
 
 	/**
