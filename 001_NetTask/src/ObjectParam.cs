@@ -109,7 +109,7 @@ public class ObjectParam
 	public class RelianceVal
 	{
 		private const int				food_num = 399;
-		private int[][]					mRelianceValues = new int[food_num][];
+		private int[][]					mRelianceValues = new int[food_num + 1][];
 		
 		public RelianceVal()
 		{}
