@@ -126,7 +126,7 @@ namespace _NetTask
 
 		public const int DATA_SIZE = 44;
 
-		public GetEventOverAllInfoRepPacket()
+		public GetEventOverAllInfoRepPacket() : base(PACKET_ID.PACKET_ID_GET_EVENT_OVER_ALL_INFO_REP, 44)
 		{
 		}
 
