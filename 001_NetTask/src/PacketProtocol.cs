@@ -58,7 +58,7 @@ namespace _NetTask
 
 		public const int VLA_OFFSET = 80;
 		
-		public PacketBase () : this ( PACKET_ID.PACKET_ID_BASE, BASE_SIZE ) {}
+		public PacketBase () : this ( PACKET_ID.PACKET_ID_BASE, DATA_SIZE ) {}
 		public PacketBase ( int id, int size ) : this ( (PACKET_ID)id, size ) {}
 		public PacketBase ( uint id, int size ) : this ( (PACKET_ID)id, size ) {}
 
