@@ -622,7 +622,7 @@ namespace _NetTask
                     }
                     break;
                 case PACKET_ID.PACKET_ID_GET_SPECIAL_GIFT_SETTING_REP:
-                    if (76 <= len) {
+                    if (packet.mPacketSize <= len) {
                         GetSpecialGiftSettingRepPacket specialPacket = new GetSpecialGiftSettingRepPacket();
                         specialPacket.FromArray(data);
 
@@ -635,11 +635,11 @@ namespace _NetTask
                         }
 
                         PacketTrigger(specialPacket);
-                        return 76;
+                        return packet.mPacketSize;
                     }
                     break;
                 case PACKET_ID.PACKET_ID_GET_KAKUHEN_INFO_REP:
-                    if (98 <= len) {
+                    if (packet.mPacketSize <= len) {
                         Get_Kakuhen_InfoRepPacket specialPacket = new Get_Kakuhen_InfoRepPacket();
                         specialPacket.FromArray(data);
 
@@ -652,7 +652,7 @@ namespace _NetTask
                         }
 
                         PacketTrigger(specialPacket);
-                        return 98;
+                        return packet.mPacketSize;
                     }
                     break;
                 case PACKET_ID.PACKET_ID_PLUGID_REP:
