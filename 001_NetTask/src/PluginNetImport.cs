@@ -202,6 +202,9 @@ public class PluginNetImport
 		// The size is stored first so that NetReadReply later copies the same length that was
 		// registered natively.
 		mDataSize = _size;
+		if(mDataHandle != IntPtr.Zero){
+			NetWrap_DeleteDataHandle(mDataHandle);
+		}
 		mDataHandle = NetWrap_CreateDataHandle(mDataSize);
 
 		int errCode = NetWrap_setReplyPointer(mMngHandle,mDataHandle,_size);
@@ -273,6 +276,7 @@ public class PluginNetImport
 
 		// The old buffer is freed before the new one of _size bytes is made and registered.
 		NetWrap_DeleteDataHandle(mDataHandle);
+		mDataSize = _size;
 		mDataHandle = NetWrap_CreateDataHandle(_size);
 
 		int errCode = NetWrap_resetReplyPointer(mMngHandle,mDataHandle,_size);
@@ -307,6 +311,9 @@ public class PluginNetImport
 
         // get reply packet size
 		mDataSize = NetWrap_getHeaderSize(mMngHandle);
+		if(mDataHandle != IntPtr.Zero){
+			NetWrap_DeleteDataHandle(mDataHandle);
+		}
 		mDataHandle = NetWrap_CreateDataHandle(mDataSize);
 		//makes room for IPMsgHeader data
         errCode = NetWrap_setReplyPointer(mMngHandle, mDataHandle, mDataSize);
