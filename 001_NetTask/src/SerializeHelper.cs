@@ -1045,7 +1045,7 @@ namespace _NetTask
 			packet.mMsg = new BBSMessage[packet.mMsgLen];
 			if(packet.mMsgLen == 0 && bIsServer)
 			{
-				MessageHeader packet2 = new MessageHeader();
+				BBSMessage packet2 = new BBSMessage();
 				packet2.FromBR(br);
 			}
 			else
