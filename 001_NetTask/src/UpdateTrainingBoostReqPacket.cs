@@ -49,7 +49,7 @@ namespace _NetTask
 		public uint					mTrainingBoostDataLen;							// 調教ブースト
 		public TrainingBoostData[]	mTrainingBoostData	= new TrainingBoostData[1];	// 調教ブースト
 		
-		public UpdateTrainingBoostRepPacket()
+		public UpdateTrainingBoostRepPacket() : base(PACKET_ID.PACKET_ID_UPDATE_TRAINING_BOOST_REP, DATA_SIZE)
 		{
 		}
 		
