@@ -244,7 +244,7 @@ public class ADLinerScript : MonoBehaviour {
                     }
                 }
             }
-            txt = txt.Substring(mend+headLen);
+            txt = txt.Substring(mend+endLen);
         }
 
         setString();
