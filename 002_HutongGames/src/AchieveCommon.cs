@@ -183,11 +183,11 @@ public class AchieveCommon : MonoBehaviour
 		{
 			if (array[i] == null)
 			{
-				return;
+				continue;
 			}
 			if (array[i].mMissionCore.mMissionID == 0u)
 			{
-				return;
+				continue;
 			}
 			if ((array[i].mMissionCore.mFlags & 4u) != 0u && (array[i].mMissionCore.mFlags & 8u) == 0u)
 			{
