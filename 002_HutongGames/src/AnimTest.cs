@@ -46,8 +46,8 @@ public class AnimTest : MonoBehaviour {
     void Update()
     {
         Matrix4x4 mat = transform.localToWorldMatrix;
-        Vector3 _from = mat.MultiplyPoint(m_from.transform.position - transform.position);
-        Vector3 _twrd = mat.MultiplyPoint(m_twrd.transform.position - transform.position);
+        Vector3 _from = m_from.transform.position;
+        Vector3 _twrd = m_twrd.transform.position;
         Vector3 _cam_pos = m_camera.transform.position;
 
         // 始点 -> 終点
