@@ -178,8 +178,6 @@ public class AssetBundleLoader : MonoBehaviour {
       count_ -= 0.25f;
       if( request_.state != RequestState.Waiting ){
         request_.response.takeBytes(buffer_);
-        buffer_.WriteTo( file_ );
-        buffer_.SetLength(0);
         if( WriteBlockSize <= buffer_.Length ){
           try{
             buffer_.WriteTo( file_ );
