@@ -292,6 +292,7 @@ public class Atom : MonoBehaviour
             }
 
         }
+        request.Dispose();
 
     }
 
@@ -371,6 +372,7 @@ public class Atom : MonoBehaviour
             DialogEntry(atomitem.head_text, atomitem.error_text);
             string uid = Noah.Instance.GetNoahID();
         }
+        request.Dispose();
 
     }
     
@@ -420,6 +422,7 @@ public class Atom : MonoBehaviour
             Debug.Log("atomitem.urlget()                " + atomitem.urlget());
 
         }
+        request.Dispose();
 
     }
     

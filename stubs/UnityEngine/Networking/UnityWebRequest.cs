@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-	public class UnityWebRequest
+	public class UnityWebRequest : IDisposable
 	{
 		static readonly HttpClient sClient = new HttpClient();
 
@@ -68,6 +68,11 @@ namespace UnityEngine.Networking
 
 		public DownloadHandler downloadHandler {
 			get { return mDownload; }
+		}
+
+		// Unity releases the request's native buffers here; the reply is held in managed memory.
+		public void Dispose()
+		{
 		}
 	}
 }
