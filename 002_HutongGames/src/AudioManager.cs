@@ -42,7 +42,11 @@ public class AudioManager : MonoBehaviour {
 
 			audio.name = audio_source.clip.name;
 
-			m_audio_table.Add( audio.name, audio );
+			GameObject prev_audio = null;
+			if( m_audio_table.TryGetValue( audio.name, out prev_audio ) ){
+				prev_audio.GetComponent<AudioCtrl>().stop();
+			}
+			m_audio_table[ audio.name ] = audio;
 		}else{
 			if( m_array_max <= m_audio_queue.Count ){
 				GameObject audio_obj = m_audio_queue.Dequeue();
