@@ -216,7 +216,7 @@ public class BAP_GachaCamera : MonoBehaviour {
 
             float dis = m_normalFOV - m_expandFOV;
             
-            float fov = m_expandFOV + (dis * m_expandFOVCurve.Evaluate(per));
+            float fov = m_expandFOV + (dis * m_collapseFOVCurve.Evaluate(per));
 
             m_target.fieldOfView = fov;
 
