@@ -1828,7 +1828,7 @@ public class BAP_GachaEffectManager : MonoBehaviour
             }
             if (leplusCount - rc - rr > 0)
             {
-                rb = Mathf.FloorToInt((float)leplusCount * ((float)leplusBlueRate / (float)leplusRateMax) + 0.5f);
+                rb = Mathf.Min(Mathf.FloorToInt((float)leplusCount * ((float)leplusBlueRate / (float)leplusRateMax) + 0.5f), leplusCount - rc - rr);
             }
 
             for (int i = 0; i < rc; i++)
@@ -2150,7 +2150,7 @@ public class BAP_GachaEffectManager : MonoBehaviour
         {
         }
 
-        m_horse = m_horses[0];
+        m_horse = m_horses.Count > 0 ? m_horses[0] : m_horse;
         m_openingIndex = 0;
         if (m_horses.Count > 0)
         {
