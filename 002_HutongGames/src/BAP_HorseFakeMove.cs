@@ -168,7 +168,7 @@ public class BAP_HorseFakeMove : MonoBehaviour
         bool isFinish = false;
         if(this.m_winTimeTick < this.m_winTime)
         {
-          this.m_winTimeTick += Time.deltaTime * Time.timeScale;
+          this.m_winTimeTick += Time.deltaTime;
         }
         else
         {
@@ -195,7 +195,7 @@ public class BAP_HorseFakeMove : MonoBehaviour
         bool isFinish = false;
         if (this.m_winTimeTick < this.m_winTime)
         {
-          this.m_winTimeTick += Time.deltaTime * Time.timeScale;
+          this.m_winTimeTick += Time.deltaTime;
         }
         else
         {
