@@ -224,6 +224,7 @@ public class BAP_MoveBGText : MonoBehaviour
       if (isFinish == true)
       {
         this.m_isFadingOut = false;
+        this.m_isGlowing = false;
 
         // fadeout 종료 호출
         if (this.m_fadeoutCallback != null)
