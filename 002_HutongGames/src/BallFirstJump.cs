@@ -26,7 +26,7 @@ public class BallFirstJump : MonoBehaviour
 
     private float m_timer;
     private bool m_playing;
-    public bool Playing { get { return m_playing; } set { m_playing = value; } }
+    public bool Playing { get { return m_playing; } set { if (value && m_timer >= m_animTime) m_timer = 0; m_playing = value; } }
 
     private Vector3 m_scale;
 
@@ -89,6 +89,7 @@ public class BallFirstJump : MonoBehaviour
         {
             m_debug = false;
 
+            m_timer = 0;
             m_playing = true;
 
             if (m_startTm)
