@@ -309,7 +309,7 @@ public class BannerScroll : MonoBehaviour
 				}
 				else {
 					if (Threshold < Mathf.Abs(dy)) {
-						if (0f <= dx) {
+						if (0f <= dy) {
 							hideBanner();
 						}
 						else {
@@ -459,6 +459,9 @@ public class BannerScroll : MonoBehaviour
 				ObjectUtil.setTextureToSprite(spriteNextBanner_, info.texture_);
 			}
 		}
+		else {
+			ObjectUtil.setTextureToSprite(spriteNextBanner_, defaultTexture_);
+		}
 
 		StartCoroutine(moveToNext(true));
 	}
@@ -508,6 +511,9 @@ public class BannerScroll : MonoBehaviour
 			if (null != info.texture_) {
 				ObjectUtil.setTextureToSprite(spriteNextBanner_, info.texture_);
 			}
+		}
+		else {
+			ObjectUtil.setTextureToSprite(spriteNextBanner_, defaultTexture_);
 		}
 
 		StartCoroutine(moveToNext(false));
