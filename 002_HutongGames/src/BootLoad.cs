@@ -54,7 +54,7 @@ public class BootLoad : MonoBehaviour
 		builder_.Append(msg);
 		message_.Text = builder_.ToString();
 		builder_.Length = 0;
-		builder_.AppendFormat("{0}%", Mathf.FloorToInt(progress));
+		builder_.AppendFormat("{0}%", Mathf.FloorToInt(100f * progress));
 		textProgress_.Text = builder_.ToString();
 		progressBar_.TruncateRight(progress);
 	}
