@@ -97,7 +97,7 @@ public class BreedingForecast : MonoBehaviour {
 		breedingParam_ = new BreedingParam();
 
 		percentTexts_ = new PercentText[3];
-		percentTexts_[0] = new PercentText( percentSexM_, percentSexF_ );
+		percentTexts_[0] = new PercentText( percentSexF_, percentSexM_ );
 		percentTexts_[1] = new PercentText( percentTransM_, percentTransF_ );
 		percentTexts_[2] = new PercentText( percentFurN_, percentFurS_ );
 	}
