@@ -89,7 +89,7 @@ public class BreedingHorseCard : HorseCardBase {
             if (specialCardHorse != null) {
                 specialCardHorse.SetActive(false);
             }
-            nomalCardHorse.SetActive(true);
+            nomalCardHorse.SetActive(hallOfFameCardHorse_ == null || !hallOfFameCardHorse_.activeSelf);
         }
 
         if ((arousal_textures == null) || (arousal_textures.Count <= 0)) {
