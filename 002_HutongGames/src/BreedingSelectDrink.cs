@@ -302,6 +302,7 @@ public class BreedingSelectDrink : BreedingInfoManage
 		} else {
 			TextTable table = GameStatic.instance.getTable(GameStatic.TableID.CommonText);
 			warn_.Text = table.get("WarnCharm");
+			warn_.gameObject.SetActive(true);
 		}
 	}
 	private void addItem(_NetTask.ObjectData obj)
