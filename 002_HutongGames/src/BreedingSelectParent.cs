@@ -166,9 +166,9 @@ public class BreedingSelectParent : BreedingInfoManage {
 			gameContext.sendMessage(
 					GameContext.MessageID.VisitingData,visitingCard.HorseData);
 			gameContext.sendMessage(
-					GameContext.MessageID.StartCallback,sirCard.HorseData);
+					GameContext.MessageID.StartCallback,sirCard!=null?sirCard.HorseData:null);
 			gameContext.sendMessage(
-					GameContext.MessageID.CloseCallback,damCard.HorseData);
+					GameContext.MessageID.CloseCallback,damCard!=null?damCard.HorseData:null);
 			this.parent_.sceneFarm_.startSeqStalking();
 		}else{
 			CommonDialog.CommonDialogDB dialogDB=gameContext.mCommonDialogDB;
@@ -872,8 +872,8 @@ public class BreedingSelectParent : BreedingInfoManage {
 				dialogDB.setString(
 					CommonDialog.ParamID.HorseName,horseCard.HorseData.mName);
 				dialogDB.createDialog(CommonDialog.ID.StalkSuccess,CommonDialog.onClickDefault);
-				ObjectUtil.destroyTask(ref task);
 			}
+			ObjectUtil.destroyTask(ref task);
 		}
 		UIManager.instance.UnlockInput();
 		GameContext.GC();
