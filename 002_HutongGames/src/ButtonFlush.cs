@@ -17,7 +17,7 @@ public class ButtonFlush : MonoBehaviour
     public void Invoke()
     {
         flashObj.transform.localScale = new Vector3(1, 1, 1);
-        iTween.ScaleTo(flashObj, iTween.Hash("x", 1.7, "y", 1.7, "looptype", "linear", "delay", 0.1f, "time", 0.5f));
+        iTween.ScaleTo(flashObj, iTween.Hash("x", 1.7, "y", 1.7, "easetype", "linear", "delay", 0.1f, "time", 0.5f));
         Invoke("FadeOut", 0);
     }
     private void FadeIn()
