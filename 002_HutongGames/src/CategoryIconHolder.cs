@@ -112,6 +112,7 @@ public class CategoryIconHolder : MonoBehaviour
 
 	private void createRealActiveInfo(_NetTask.HorseData horseData)
 	{
+		prevType_ = Type.Real_Active;
 		objectPopup_ = (GameObject)GameObject.Instantiate(horseInfoPrefab_);
 		HorseInfoPopup info = objectPopup_.GetComponent<HorseInfoPopup>();
 		info.set(horseData, false, false, true);
@@ -121,6 +122,7 @@ public class CategoryIconHolder : MonoBehaviour
 
 	private void createRealRetireInfo(_NetTask.HorseData horseData)
 	{
+		prevType_ = Type.Real_Retire;
 		objectPopup_ = (GameObject)GameObject.Instantiate(retireInfoPrefab_);
 		RetireInfoPopup	info = objectPopup_.GetComponent<RetireInfoPopup>();
 		info.set(horseData, null, null, closeInfo, true);
