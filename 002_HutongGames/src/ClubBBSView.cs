@@ -339,6 +339,7 @@ public class ClubBBSView : MonoBehaviour
 			if (clubDateStringCacher_ != null) {
 				if (clubDateStringCacher_.getClubID() != gameContext_.mUserData.mClubInfo.mClubID)
 				{
+					clubDateStringCacher_.save();
 					clubDateStringCacher_ = new DateStringCacher(ClubFileName, gameContext_.mUserData.mClubInfo.mClubID);
 					clubDateStringCacher_.load();
 				}
@@ -357,6 +358,8 @@ public class ClubBBSView : MonoBehaviour
 			clubEdit_.controlIsEnabled = false;
 			textClub_.SetActive(true);
 			ObjectUtil.setButtonColor( false, buttonSend_ );
+			if (clubDateStringCacher_ != null)
+				clubDateStringCacher_.save();
 			clubDateStringCacher_ = null;
 			bbsGameObjectCache_.push(clubScroll_);
 		}
@@ -938,6 +941,7 @@ public class ClubBBSView : MonoBehaviour
 			go = chatScroll_.GetItem( 0 ).gameObject;
 			chatScroll_.RemoveItem( 0, false );
 			chatGameObjectCache_.push(go);
+			go = chatGameObjectCache_.pop();
 		}
 		else
 		{
