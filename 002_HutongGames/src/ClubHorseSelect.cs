@@ -421,11 +421,11 @@ public class ClubHorseSelect : MonoBehaviour
 							{
 								cddb.setString(CommonDialog.ParamID.HorseName, tempStr);
 								context.mCommonDialogDB.createDialog(CommonDialog.ID.Limited_lamppost, CommonDialog.onClickDefault);
-								return !result;
+								return true;
 							}
 							if (!is_text)
 							{
-								return !result;
+								return true;
 							}
 						}
 						Debug.Log(tempStr);
@@ -451,11 +451,11 @@ public class ClubHorseSelect : MonoBehaviour
 						{
 							cddb.setString(CommonDialog.ParamID.HorseName, tempStr);
 							context.mCommonDialogDB.createDialog(CommonDialog.ID.Limited_lamppost, CommonDialog.onClickDefault);
-							return !result;
+							return true;
 						}
 						if (!is_text)
 						{
-							return !result;
+							return true;
 						}
 					}
 
@@ -490,11 +490,11 @@ public class ClubHorseSelect : MonoBehaviour
 							{
 								context.mCommonDialogDB.createDialog(CommonDialog.ID.ClubErrorSexLimit, CommonDialog.onClickDefault);
 							}
-							return !result;
+							return true;
 						}
 						if (!is_text)
 						{
-							return !result;
+							return true;
 						}
 					}
 
@@ -568,11 +568,11 @@ public class ClubHorseSelect : MonoBehaviour
 							{
 								cddb.setString(CommonDialog.ParamID.HorseName, horseStr);
 								context.mCommonDialogDB.createDialog(CommonDialog.ID.Limited_real_racehorse, CommonDialog.onClickDefault);
-								return !result;
+								return true;
 							}
 							if (!is_text)
 							{
-								return !result;
+								return true;
 							}
 						}
 						else
@@ -603,11 +603,11 @@ public class ClubHorseSelect : MonoBehaviour
 							{
 								cddb.setString(CommonDialog.ParamID.HorseName, tempStr);
 								context.mCommonDialogDB.createDialog(CommonDialog.ID.Limited_lamppost, CommonDialog.onClickDefault);
-								return !result;
+								return true;
 							}
 							if (!is_text)
 							{
-								return !result;
+								return true;
 							}
 						}
 					}
@@ -626,11 +626,11 @@ public class ClubHorseSelect : MonoBehaviour
 							{
 								cddb.setString(CommonDialog.ParamID.HorseName, tempStr);
 								context.mCommonDialogDB.createDialog(CommonDialog.ID.Limited_lamppost, CommonDialog.onClickDefault);
-								return !result;
+								return true;
 							}
 							if (!is_text)
 							{
-								return !result;
+								return true;
 							}
 						}
 					}
@@ -649,11 +649,11 @@ public class ClubHorseSelect : MonoBehaviour
 							{
 								cddb.setString(CommonDialog.ParamID.HorseName, tempStr);
 								context.mCommonDialogDB.createDialog(CommonDialog.ID.Limited_lamppost, CommonDialog.onClickDefault);
-								return !result;
+								return true;
 							}
 							if (!is_text)
 							{
-								return !result;
+								return true;
 							}
 						}
 					}
@@ -671,11 +671,11 @@ public class ClubHorseSelect : MonoBehaviour
 							{
 								cddb.setString(CommonDialog.ParamID.HorseName, tempStr);
 								context.mCommonDialogDB.createDialog(CommonDialog.ID.Limited_lamppost, CommonDialog.onClickDefault);
-								return !result;
+								return true;
 							}
 							if (!is_text)
 							{
-								return !result;
+								return true;
 							}
 						}
 					}
@@ -694,11 +694,11 @@ public class ClubHorseSelect : MonoBehaviour
 							{
 								cddb.setString(CommonDialog.ParamID.HorseName, tempStr);
 								context.mCommonDialogDB.createDialog(CommonDialog.ID.Limited_lamppost, CommonDialog.onClickDefault);
-								return !result;
+								return true;
 							}
 							if (!is_text)
 							{
-								return !result;
+								return true;
 							}
 						}
 					}
@@ -715,17 +715,16 @@ public class ClubHorseSelect : MonoBehaviour
 						{
 							cddb.setString(CommonDialog.ParamID.HorseName, tempStr);
 							context.mCommonDialogDB.createDialog(CommonDialog.ID.Limited_real_racehorse, CommonDialog.onClickDefault);
-							return !result;
+							return true;
 						}
 						if (!is_text)
 						{
-							return !result;
+							return true;
 						}
 					}
 					else
 					{
 						tempStr = "覚醒能力を持った競争馬専用";
-						event_text += tempStr;
 						result = true;
 					}
 					Debug.Log(tempStr);
@@ -748,11 +747,11 @@ public class ClubHorseSelect : MonoBehaviour
 						{
 							cddb.setString(CommonDialog.ParamID.HorseName, tempStr);
 							context.mCommonDialogDB.createDialog(CommonDialog.ID.Limited_real_racehorse, CommonDialog.onClickDefault);
-							return !result;
+							return true;
 						}
 						if (!is_text)
 						{
-							return !result;
+							return true;
 						}
 					}
 					Debug.Log(tempStr);
@@ -781,11 +780,11 @@ public class ClubHorseSelect : MonoBehaviour
 						{
 							cddb.setString(CommonDialog.ParamID.HorseName, tempStr);
 							context.mCommonDialogDB.createDialog(CommonDialog.ID.Limited_real_racehorse, CommonDialog.onClickDefault);
-							return !result;
+							return true;
 						}
 						if (!is_text)
 						{
-							return !result;
+							return true;
 						}
 					}
 					Debug.Log(tempStr);
