@@ -17,6 +17,7 @@ public class ClubMatchHistory : MonoBehaviour
     private _NetTask.ClubInfo      clubInfo_;
     private ObjectUtil.OnFinishDelegate onFinishDelegate_;
     private int                    page_;
+    private int                    prevPage_;
     private ObjectUtil.GameObjectCache gameObjectCache_;
     private _NetTask.TaskBase      task_;
     private IEnumerator            procIconUpdate_;
@@ -85,7 +86,11 @@ public class ClubMatchHistory : MonoBehaviour
 
     private void decPage()
     {
-        if( 0 < page_ )
+        if( page_ < prevPage_ )
+        {
+            page_ = prevPage_;
+        }
+        else if( 0 < page_ )
         {
             page_ --;
         }
@@ -160,6 +165,7 @@ public class ClubMatchHistory : MonoBehaviour
 
         if( null != procIconUpdate_ ){ return; }
 
+        prevPage_ = page_;
         page_ -- ;
 
         fetchCvCResult (onResultFetchCvCResult, clubInfo_.mClubID, page_);
@@ -169,6 +175,7 @@ public class ClubMatchHistory : MonoBehaviour
     {
         if( null != procIconUpdate_ ){ return; }
 
+        prevPage_ = page_;
         page_ ++;
 
         fetchCvCResult (onResultFetchCvCResult, clubInfo_.mClubID, page_);
@@ -201,9 +208,9 @@ public class ClubMatchHistory : MonoBehaviour
             GameObject                  obj;
             DOCMParam.RaceProgram       program;
 
-            obj = gameObjectCache_.pop();
             if( param.TryGetRaceProgram( (uint)results[i].mCvcInfo.mRaceID, out program ) )
             {
+                obj = gameObjectCache_.pop();
                 obj.GetComponent<CvCHistoryEntry>().set( ownClubID, results[i], program, this );
                 scroll_.AddItem(obj);
             }
