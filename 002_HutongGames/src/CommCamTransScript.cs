@@ -58,9 +58,9 @@ public class CommCamTransScript : MonoBehaviour {
 	void Update () {
 
 		statePos +=(stateTgtPos-statePos)*0.1f;
-		StatePanelObj.transform.position = new Vector3(statePanelPos.x,statePanelPos.y + statePos*1.0f,statePanelPos.y);
-		CommPanelObj.transform.position = new Vector3(menuPanelPos.x,menuPanelPos.y + statePos*-2.0f,menuPanelPos.y);
-		CommPanelTextObj.transform.position = new Vector3(menuTextPos.x,menuTextPos.y + statePos*1.0f,menuTextPos.y);
+		StatePanelObj.transform.position = new Vector3(statePanelPos.x,statePanelPos.y + statePos*1.0f,statePanelPos.z);
+		CommPanelObj.transform.position = new Vector3(menuPanelPos.x,menuPanelPos.y + statePos*-2.0f,menuPanelPos.z);
+		CommPanelTextObj.transform.position = new Vector3(menuTextPos.x,menuTextPos.y + statePos*1.0f,menuTextPos.z);
 
 		if (false == mIsDisp) {
 			if(mCount++ == 30)
@@ -110,6 +110,7 @@ public class CommCamTransScript : MonoBehaviour {
 		else {
 			IconObj.GetComponent<Animation>().Play("IconSlideOutAnimation");
 			stateTgtPos=130.0f;
+			mCount = 0;
 
 			var progress = StatePanelObj.GetComponentInChildren<MainMenuATProgress>();
 			if (null != progress) {
