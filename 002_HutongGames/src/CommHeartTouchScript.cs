@@ -204,6 +204,7 @@ public class CommHeartTouchScript : MonoBehaviour {
 		{
 			scale -= subScale*mHitPower;
 			powScale += subScale*mHitPower;
+			countMakeHeart -= subScale*mHitPower;
 
 			if( 0 > countMakeHeart )
 			{
