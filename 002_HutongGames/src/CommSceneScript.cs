@@ -71,6 +71,7 @@ public class CommSceneScript : PlayMakerCustom.ActionBase
 
 	//エラー表示用
 	private SERVER_RESULT _replayCode;
+	private bool mIsSendErr;
 
 	public GameObject mCountClockObj;		//カウントの時計オブジェクト
 
@@ -782,7 +783,13 @@ public class CommSceneScript : PlayMakerCustom.ActionBase
 
 	public void SendHorseParam_Update()
 	{
-		if (mTask == null) {
+		if (mIsSendErr) {
+			// SendHorseParam leaves only on NETWORKACCESSFINISHED, so a failed reply's error panel
+			// is shown here and its tap ends the scene, as ERR and End do.
+			if (getButton()) {
+				GameContext.instance.ChangeScene(GameContext.Scene.Main);
+			}
+		} else if (mTask == null) {
 			send ("NETWORKACCESSFINISHED");
 			// Without a task, the reply is empty and nXp is set to differ from pXp, so
 			// Comment_ItemGet_Enter takes the XP-effect path.
@@ -800,6 +807,12 @@ public class CommSceneScript : PlayMakerCustom.ActionBase
 				DeleteHorseCommPacketFile();
 				mRequest = (_NetTask.HorseCommunicationReqPacket)mTask.GetRequest ();
 				mResult = (_NetTask.HorseCommunicationRepPacket)mTask.GetResult ();
+				if (mResult.mServerResult.reply_code != SERVER_RESULT.SERVER_RESULT_OK) {
+					_replayCode = mResult.mServerResult.reply_code;
+					ERR_Enter ();
+					mIsSendErr = true;
+					return;
+				}
 				mGamePoint = mResult.mGamePoint;
 				// pXp is read before DataSyncHelper applies the reply in Comment_ItemGet_Enter, so
 				// it still holds the old EXP.
@@ -850,7 +863,7 @@ public class CommSceneScript : PlayMakerCustom.ActionBase
 
 	public void ERR_Enter()
 	{
-		// Shows the reply code saved when GetHorseParam failed.
+		// Shows the reply code saved when a network request failed.
 		MapManagerScript.setErrPanel(_replayCode);
 	}
 
