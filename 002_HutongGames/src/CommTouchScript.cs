@@ -166,6 +166,7 @@ public class CommTouchScript : MonoBehaviour {
         {
             scale -= subScale * mHitPower;
             powScale += subScale * mHitPower;
+            countMakeHeart -= subScale * mHitPower;
             if (0f > countMakeHeart)
             {
                 mIsHeartMake = true;
