@@ -1250,8 +1250,8 @@ public class CommonDialog : MonoBehaviour
 			center_text_.transform.localPosition = c;
 			 
 			Vector3 r = right_text_.transform.localPosition;
-			c.x = 60.4f;
-			right_text_.transform.localPosition = c; 
+			r.x = 60.4f;
+			right_text_.transform.localPosition = r; 
 		}
     }
 	
