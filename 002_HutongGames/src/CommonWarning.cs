@@ -64,6 +64,9 @@ public class CommonWarning : MonoBehaviour
 				ObjectUtil.destroyGameObject(ref button_);
 			}
 			buttonType_ = button;
+			if(null != button_) {
+				button_.SetActive(true);
+			}
 			if(null == button_) {
 				GameObject prefab = shopButtonPrefab_;
 				switch(button) {
