@@ -34,6 +34,8 @@ public class CourseMapBuilder : MonoBehaviour {
 
 	public	GameObject	m_race_before_plane_prefab;	
 
+	private	Mesh	m_mesh = null;
+
 
 	public GameObject RaceBeforeBuild(DOCMParam.LEG_TYPE leg)
 	{
@@ -163,8 +165,14 @@ public class CourseMapBuilder : MonoBehaviour {
 			}
 		}
 
+		if (meshFil.gameObject == gameObject && m_mesh != null) {
+			Destroy(m_mesh);
+		}
 		meshFil.mesh = new Mesh();
 		Mesh theMesh = meshFil.sharedMesh;
+		if (meshFil.gameObject == gameObject) {
+			m_mesh = theMesh;
+		}
 		theMesh.vertices = pnts;
 		theMesh.triangles = line_triangles;
 		theMesh.colors = color;
@@ -482,5 +490,9 @@ public class CourseMapBuilder : MonoBehaviour {
 	}
 
 	void OnDestroy() {
+		if (m_mesh != null) {
+			Destroy(m_mesh);
+			m_mesh = null;
+		}
 	}
 }
