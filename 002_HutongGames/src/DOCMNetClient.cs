@@ -599,6 +599,7 @@ public class DOCMNetClient : Photon.MonoBehaviour
 		while (true) {
 			if (PhotonNetwork.inRoom) {
 				onResult(Result_OK);
+				break;
 			}
 			yield return null;
 		}
@@ -1404,9 +1405,13 @@ public class DOCMNetClient : Photon.MonoBehaviour
 			var target = others[i];
 			int value = 0;
 			object obj = target.customProperties[KeyPingTime];
-			while (obj == null) {
+			DoubleType pingWaitTime = PhotonNetwork.time + getPingSkipWaitTime_;
+			while (obj == null && PhotonNetwork.time < pingWaitTime) {
 				yield return null;
 				obj = target.customProperties[KeyPingTime];
+			}
+			if (obj == null) {
+				continue;
 			}
 			int.TryParse(obj.ToString(), out value);
 			if (target != null && value != 0 && value < myping) {
@@ -1616,9 +1621,13 @@ public class DOCMNetClient : Photon.MonoBehaviour
 			var target = others[i];
 			int value = 0;
 			object obj = target.customProperties[KeyPingTime];
-			while (obj == null) {
+			DoubleType pingWaitTime = PhotonNetwork.time + getPingSkipWaitTime_;
+			while (obj == null && PhotonNetwork.time < pingWaitTime) {
 				yield return null;
 				obj = target.customProperties[KeyPingTime];
+			}
+			if (obj == null) {
+				continue;
 			}
 			int.TryParse(obj.ToString(), out value);
 			if (value != 0 && value < myping) {
