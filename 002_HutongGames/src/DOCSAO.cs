@@ -1,7 +1,7 @@
 /*
  * Adds depth-based ambient occlusion to the camera image: per frame, shader pass 0 renders
  * occlusion, pass 1 blurs it horizontally then vertically, and pass 2 blends it over the source.
- * createSize runs once, on the first frame, while width_ is still zero.
+ * createSize runs on the first frame and again whenever the source size changes.
  */
 using UnityEngine;
 
@@ -46,7 +46,7 @@ public class DOCSAO : MonoBehaviour
 	[ImageEffectOpaque]
 	void OnRenderImage (RenderTexture src, RenderTexture dst)
 	{
-		if(width_ <= 0)
+		if(width_ != src.width || height_ != src.height)
 		{
 			createSize(src.width , src.height);
 		}
