@@ -168,7 +168,7 @@ public class DailyMission : MonoBehaviour
 			{
 				if (GameContext.instance.mMissionInfo[num].mMissionCore.mMissionID == this.target_.mInfo_.mMissionCore.mMissionID)
 				{
-					GameContext.instance.mMissionInfo[num].mMissionCore.mFlags += 8u;
+					GameContext.instance.mMissionInfo[num].mMissionCore.mFlags |= 8u;
 				}
 			}
 		}

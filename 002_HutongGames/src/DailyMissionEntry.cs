@@ -111,7 +111,7 @@ public class DailyMissionEntry : MonoBehaviour
 
 	public void receieved()
 	{
-		this.mInfo_.mMissionCore.mFlags += 8u;
+		this.mInfo_.mMissionCore.mFlags |= 8u;
 		if (null != this.button_)
 		{
 			this.button_.transform.localPosition = DailyMissionEntry.ButtonHidePos;
