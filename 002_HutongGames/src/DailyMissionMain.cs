@@ -90,7 +90,7 @@ public class DailyMissionMain : PlayDataBase
 			return;
 		}
 
-		GameObject obj2 = Instantiate(seqProfilePrefab_) as GameObject;
+		GameObject obj2 = dialog_ = Instantiate(seqProfilePrefab_) as GameObject;
 		obj2.transform.parent = this.transform;
 		obj2.transform.localPosition = new Vector3(0f,0f, -15f);
 		obj2.GetComponent<SeqProfile>().set( textComment_ );
