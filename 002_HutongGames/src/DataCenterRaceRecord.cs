@@ -166,7 +166,9 @@ public class DataCenterRaceRecord : MonoBehaviour {
 
 	void FixedUpdate()
 	{
-		checkScrollDelegate_();
+		if (checkScrollDelegate_ != null) {
+			checkScrollDelegate_();
+		}
 	}
 
 	void MyMenuScrollSnappedDelegate(IUIListObject item)
