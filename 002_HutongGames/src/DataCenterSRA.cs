@@ -61,12 +61,12 @@ public class DataCenterSRA : HorseListBase {
 			menuScroll_.AddItem(go);
 		}
 		menuSlider_.setTick(menuItems_.Length);
+		closeButton_.SetValueChangedDelegate(OnClickClose);
 		if (GameContext.instance.mUserData == null) {
 			// なんかいやなので、リザルトからの表示をしない
 			return;
 		}
 		menuScroll_.AddItemSnappedDelegate(MyMenuScrollSnappedDelegate);
-		closeButton_.SetValueChangedDelegate(OnClickClose);
 		init();
 		AudioDB audio = GameContext.instance.mAudioDB;
 		closeButton_.soundOnClick = audio.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
@@ -74,7 +74,9 @@ public class DataCenterSRA : HorseListBase {
 
 	void FixedUpdate()
 	{
-		checkScrollDelegate_();
+		if (checkScrollDelegate_ != null) {
+			checkScrollDelegate_();
+		}
 	}
 
 	void MyMenuScrollSnappedDelegate(IUIListObject item)
