@@ -62,7 +62,7 @@ public class DateStringCacher
 
         if (num == -1)
         {
-            num = 0;
+            num = this.size_;
         }
 
         int num2;
