@@ -130,6 +130,7 @@ public class Downloader
     public void restart()
     {
         this.terminate();
+        this.dlPhase = 0;
         this.start();
     }
 
@@ -335,6 +336,7 @@ public class Downloader
                 catch
                 {
                     this.setError(Downloader.Status.Error_WriteBytes);
+                    return;
                 }
             }
 
@@ -458,7 +460,7 @@ public class Downloader
             }
 
             this.release(ref this.www_);
-            if (dlNo == 0)
+            if (dlNo == 0 && this.state_ != Downloader.State.Error)
             {
                 this.dlPhase++;
                 this.initLoadScene(1);
