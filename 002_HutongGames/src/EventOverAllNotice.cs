@@ -96,7 +96,7 @@ public class EventOverAllNotice : MonoBehaviour
 			this.EventOverAllNoticeBase.transform.position += vector;
 			return;
 		}
-		float x2 = (this.EventOverAllNoticeBase.transform.position + vector).x - (x - num);
+		float x2 = (x - num) - this.EventOverAllNoticeBase.transform.position.x;
 		vector.x = x2;
 		this.EventOverAllNoticeBase.transform.position += vector;
 		this.moveProccesCount++;
