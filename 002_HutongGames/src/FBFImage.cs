@@ -50,6 +50,10 @@ public class FBFImage : MonoBehaviour
     {
         if(m_renderer)
         {
+            if(m_sprites.Count == 0)
+            {
+                return;
+            }
             int index = frame % m_sprites.Count;
             m_renderer.sprite = m_sprites[index];
         }
@@ -79,10 +83,8 @@ public class FBFImage : MonoBehaviour
             {
                 m_time = m_timePerFrame;
 
-                m_index++;
-
                 bool complete = false;
-                // With three sprites and no loop, ticks show indices 1 and 2, then the index wraps
+                // With three sprites and no loop, ticks show indices 0, 1 and 2, then the index wraps
                 // to 0, the image is cleared and playback stops; with looping, the wrap shows
                 // sprite 0 and carries on.
                 if (m_index >= m_sprites.Count)
@@ -97,6 +99,7 @@ public class FBFImage : MonoBehaviour
                 if(complete == false)
                 {
                     UpdateSprite(m_index);
+                    m_index++;
                 }
                 else
                 {

@@ -54,6 +54,10 @@ public class FBFSprite : MonoBehaviour
     {
         if (m_spriteRenderer)
         {
+            if (m_sprites.Count == 0)
+            {
+                return;
+            }
             int index = frame % m_sprites.Count;
             m_spriteRenderer.sprite = m_sprites[index];
         }
@@ -83,8 +87,6 @@ public class FBFSprite : MonoBehaviour
                 // overshoot, so each sprite lasts at least m_timePerFrame.
                 m_time = m_timePerFrame;
 
-                m_index++;
-
                 bool complete = false;
                 if (m_index >= m_sprites.Count)
                 {
@@ -98,6 +100,7 @@ public class FBFSprite : MonoBehaviour
                 if (complete == false)
                 {
                     UpdateSprite(m_index);
+                    m_index++;
                 }
                 else
                 {
