@@ -219,6 +219,18 @@ public class FacilityUI : MonoBehaviour {
         }
     }
 
+    void OnDestroy()
+    {
+        if (null != m_coloredMaterial) {
+            Destroy(m_coloredMaterial);
+            m_coloredMaterial = null;
+        }
+        if (null != m_doubleMarkMaterial) {
+            Destroy(m_doubleMarkMaterial);
+            m_doubleMarkMaterial = null;
+        }
+    }
+
 	public void setFacilityName(string name)
 	{
 		mFacilityName = name;
@@ -905,7 +917,7 @@ public class FacilityUI : MonoBehaviour {
 			ObjectUtil.destroyGameObject(ref dialog_);
 		}
 		if (buttonNo == 1) {
-			int level = Mathf.Clamp(mFacilityData.mLevel + 1, 0, mBuildLevelMach.Length-1);
+			int level = Mathf.Clamp(mFacilityData.mLevel + 1, 0, mBuildLevelMach.Length);
 			uint needDP = (uint)DOCMParam.getLevelUpNeedDP(level);
 
 			uint dp = GameContext.instance.mUserData.mGamePoint.mDP;
