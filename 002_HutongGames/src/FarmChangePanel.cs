@@ -19,6 +19,7 @@ public class FarmChangePanel : MonoBehaviour
 	UIButton createEntry( int index )
 	{
 		GameObject go = Instantiate(entryPrefab_) as GameObject;
+		go.SetActive(true);
 		go.transform.parent = transform;
 
 		Vector3 pos = entryPrefab_.transform.localPosition;
