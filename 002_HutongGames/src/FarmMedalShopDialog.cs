@@ -100,13 +100,8 @@ public class FarmMedalShopDialog : Scene_Shop, IScene_Gatcha
 		
 		List<ShoppingMenu>.Enumerator enumerator = menuList.GetEnumerator();
 
-		enumerator.MoveNext();
-		
-		for(int i = 0; i < 5; i++)
+		while (enumerator.MoveNext())
 		{
-			enumerator.MoveNext();
-			
-			if (i == 4)
 			{
 				ObjectData omake = null;
 				
