@@ -347,7 +347,7 @@ public class FeedMenu : StableMenuBase
 			}
 		}
 		if (0 <= nextSelectedIndex) {
-			foodScrollList_.ScrollToItem(nextSelectedIndex, 0f);
+			foodScrollList_.ScrollToItem(nextSelectedIndex + ((null != pickableCard) ? 1 : 0), 0f);
 			GameObject obj = feedFoodCards_[nextSelectedIndex].transform.parent.gameObject;
 			setSelect(obj.GetComponent<UIListItemContainer>(), feedFoodCards_[nextSelectedIndex]);
 			select_.GetComponent<SimpleSprite>().Unclip();
@@ -415,7 +415,7 @@ public class FeedMenu : StableMenuBase
 	private void scrollTo(int index)
 	{
 		if (0 <= index) {
-			foodScrollList_.ScrollToItem(index, 0f);
+			foodScrollList_.ScrollToItem(index + 1, 0f);
 			feedFoodCards_[index].OnClick(null);
 			if (null != select_) {
 				select_.GetComponent<SimpleSprite>().Unclip();
