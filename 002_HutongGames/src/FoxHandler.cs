@@ -11,12 +11,20 @@ public class FoxHandler : MonoBehaviour
 	/// </summary>
 	private static bool foxSDKInit = false;
 
+	private static FoxHandler instance;
+
 	public FoxHandler ()
 	{
 	}
 
   	public void Awake()
   	{
+		if(instance != null && instance != this)
+		{
+			Destroy(this);
+			return;
+		}
+		instance = this;
 		DontDestroyOnLoad(transform.gameObject);
   	}
   
