@@ -242,7 +242,7 @@ public class GachaEffectManager : MonoBehaviour {
 		}
 
 		if ( (int)myhitHigh <= (int)Rarity.SR ) {
-			Destroy( gameObject );
+			Stop();
 			return;
 		}
 
