@@ -147,7 +147,7 @@ public class GatchaStepUp {
 			// (6-2)%3 = 1.
 			gatchaInfo_ = infoLoop_[(drawCount_ - infoFirst_.Size) % infoLoop_.Size];
 		}
-		else {
+		else if(loopCount_ > 0) {
 			gatchaInfo_ = infoFirst_[drawCount_ % loopCount_];
 		}
 	}
