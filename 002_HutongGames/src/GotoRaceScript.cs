@@ -87,6 +87,7 @@ public class GotoRaceScript : MonoBehaviour
     case MODE.MODE_FADE:
       Vector3 t = transform.position;
       t.x += (400f/60f);
+      transform.position = t;
       color_.a = Mathf.Lerp(0f,1f,count_ * 6f);
       if(0 > count_)
       {
