@@ -242,7 +242,7 @@ public class HorseAccessary2 : MonoBehaviour
                                 renderer.materials[0].mainTexture = value.facemark;
                                 break;
                             case 6:
-                                renderer.materials[0].mainTexture = value.shadowroll;
+                                renderer.materials[0].mainTexture = value.cheekpieces;
                                 break;
                         }
                     }

@@ -244,7 +244,7 @@ public class HorseAccessary3 : MonoBehaviour
                                 renderer.materials[0].mainTexture = value.facemark;
                                 break;
                             case 6:
-                                renderer.materials[0].mainTexture = value.shadowroll;
+                                renderer.materials[0].mainTexture = value.cheekpieces;
                                 break;
                         }
                     }
