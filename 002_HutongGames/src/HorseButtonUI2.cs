@@ -48,6 +48,7 @@ public class HorseButtonUI2 : MonoBehaviour {
 
     //牝系列線
     public GameObject femaleLinePrefab_;
+    private GameObject femaleLine_ = null;
     public static readonly Vector3 FemaleLinePos = new Vector3( 0.0f, 64.0f, -0.2f );
 
     //特別馬カード用のカードと差し替え
@@ -235,12 +236,18 @@ public class HorseButtonUI2 : MonoBehaviour {
 	{
 		if(mHorseData != null)
 		{
+            if (femaleLine_ != null)
+            {
+                UnityEngine.Object.Destroy(femaleLine_);
+                femaleLine_ = null;
+            }
             //牝系の場合は系統線を差し込む
             if (mHorseData.mSexType != 1)
             {
                 GameObject lineobj = UnityEngine.Object.Instantiate(femaleLinePrefab_) as GameObject;
                 lineobj.transform.parent = back_.transform;
                 lineobj.transform.localPosition = FemaleLinePos;
+                femaleLine_ = lineobj;
             }
 
             //カードアニメーションは一旦リセットしておく
@@ -391,9 +398,7 @@ public class HorseButtonUI2 : MonoBehaviour {
 
 			setConfidence();
 			
-			if(!GameStatic.isTrainAddLimit(mHorseData)){
-				paramAddLimit_.SetActive(false);
-			}
+			paramAddLimit_.SetActive(GameStatic.isTrainAddLimit(mHorseData));
         }
 
 		confidenceAnimTime_ = 1;
