@@ -104,6 +104,10 @@ public class HorseInfoPopup : MonoBehaviour
 			}
 		}
 		
+	}
+
+	private void OnDestroy()
+	{
 		ObjectUtil.destroyTask(ref task_);
 	}
 
@@ -158,7 +162,7 @@ public class HorseInfoPopup : MonoBehaviour
 		
 		if (null != buttonLock_)
 		{
-			buttonLock_.SetState(horseData_.mGrowLock != 0 ? 1 : 0);
+			buttonLock_.SetState(horseData_ != null && horseData_.mGrowLock != 0 ? 1 : 0);
 			buttonLock_.SetValueChangedDelegate(onClickLock);
 			
 			buttonLock_.soundToPlay = se2;
@@ -377,6 +381,22 @@ public class HorseInfoPopup : MonoBehaviour
 		raceRights_.TruncateRight(ratio);
 	}
 
+
+	// 前回生成したポテンシャルエフェクトを消す
+	private static void clearPotentialEffects(GameObject[] shoes)
+	{
+		if (shoes == null || shoes.Length == 0 || shoes[0].transform.parent == null)
+		{
+			return;
+		}
+		foreach (Transform child in shoes[0].transform.parent)
+		{
+			if (child.name.StartsWith("rainbow_crow") || child.name.StartsWith("gold_crow"))
+			{
+				Destroy(child.gameObject);
+			}
+		}
+	}
 
 	// ポテンシャルの設定
 	public static void setPotential(int value, GameObject[] shoes, bool mutation, int val)
@@ -613,6 +633,10 @@ public class HorseInfoPopup : MonoBehaviour
 			Debug.Log(@"horseData_ b_sharpness:" + b_sharpness);
 			Debug.Log(@"horseData_ b_guts:" + b_guts);
 			// ポテンシャル
+			clearPotentialEffects(speedShoes_);
+			clearPotentialEffects(staminaShoes_);
+			clearPotentialEffects(sharpShoes_);
+			clearPotentialEffects(gutShoes_);
 			setPotential(DOCMParam.GetPotentialDigital(horseData_, 0), speedShoes_, b_speed, DOCMParam.GetPotentialval(horseData_, 0));
 			setPotential(DOCMParam.GetPotentialDigital(horseData_, 1), staminaShoes_, b_stamina, DOCMParam.GetPotentialval(horseData_, 1));
 			setPotential(DOCMParam.GetPotentialDigital(horseData_, 2), sharpShoes_, b_sharpness, DOCMParam.GetPotentialval(horseData_, 2));
@@ -632,6 +656,8 @@ public class HorseInfoPopup : MonoBehaviour
 			// 限界値表示
 			if(horseData_.mEvoFuncFlag != 0){
 				setLimitLv(horseData_.mLimitLv);
+			}else{
+				setLimitLv(0);
 			}
 			
 			// テクスチャ変更
@@ -686,6 +712,7 @@ public class HorseInfoPopup : MonoBehaviour
 		showAlibity_ = true;
 		abilityPanel_.SetActive(true);
 		potentialPanel_.SetActive(false);
+		switch_.Text = "ポテンシャルに切替";
 
 		// historyやactiveの場合はボタンを無効にする
 		if (isHistory)
