@@ -1522,7 +1522,7 @@ public class HorseMove : MonoBehaviour
 	{
 		// 速度はランダム
 		float speed = UnityEngine.Random.Range(0.9f, 1.0f);
-		m_horse_anim_state_list[(int)HORSE_MOTION_ID.HID_GATE_00].state.speed = speed;
+		m_horse_anim_state_list[(int)HORSE_MOTION_ID.HID_GATE_01].state.speed = speed;
 		m_jocky_anim_state_list[(int)JOCKEY_MOTION_ID.JID_GATE_00].state.speed = speed;
 		m_motion_speed = speed;
 		
@@ -1566,7 +1566,7 @@ public class HorseMove : MonoBehaviour
 	{
 		// 速度はランダム
 		float speed = UnityEngine.Random.Range(0.9f, 1.0f);
-		m_horse_anim_state_list[(int)HORSE_MOTION_ID.HID_GATE_00].state.speed = speed;
+		m_horse_anim_state_list[(int)HORSE_MOTION_ID.HID_GATE_02].state.speed = speed;
 		m_jocky_anim_state_list[(int)JOCKEY_MOTION_ID.JID_GATE_00].state.speed = speed;
 		m_motion_speed = speed;
 
