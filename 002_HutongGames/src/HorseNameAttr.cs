@@ -79,7 +79,7 @@ public class HorseNameAttr : MonoBehaviour
         {
             ScreenOrderWork a = (ScreenOrderWork)x;
             ScreenOrderWork b = (ScreenOrderWork)y;
-            int ret = -1;
+            int ret = a.value < b.value ? -1 : 0;
             if (a.value > b.value)
             {
                 ret = 1;
@@ -388,7 +388,7 @@ public class HorseNameAttr : MonoBehaviour
                     int moveCount = 0;
 
                     {
-                        int dst_id = m_screen_order_work[i].id;
+                        int dst_id = i;
                         float homing_mul = homing_s;
                         if(m_race_scene_camera_comp.getMode() == RaceSceneCamera.MODE.MODE_GOALIN || m_race_scene_camera_comp.getMode() == RaceSceneCamera.MODE.MODE_STAY) {
                             PluginImport.RaceProcOut.Horse hp = m_plugin_import.GetRaceHorse(m_init_param.m_id_list[i]);
@@ -403,7 +403,7 @@ public class HorseNameAttr : MonoBehaviour
                         float w = RaceUtil.getPointFromLinearP(dist_x, new Vector2(0, 1), new Vector2(200, 6), true);
                         homing_mul *= w; 
                         float w2 = RaceUtil.getPointFromLinearP(m_data[dst_id].free_cnt, new Vector2(0, homing_s_mul), new Vector2(FREE_CNT_MAX, 1), true);
-                        homing_mul = homing_mul * (w2 * w);
+                        homing_mul = homing_mul * w2;
 
                         RaceUtil.limitMinMaxFloat(ref homing_mul, 0, 1);
                         m_data[dst_id].homing_pos.setRate(homing_mul, homing_i);
