@@ -76,8 +76,8 @@ public class HorsePatternAnim : MonoBehaviour
                   m_harness_obj[i][r].transform.parent = child_transform.transform;
                   foreach (Transform slave_transform in m_harness_obj[i][r].transform) {
                       Renderer[] child_r = slave_transform.GetComponentsInChildren<Renderer>();
-                      int c = 0;
-                      m_renderer_comp[i][r] = new Renderer[child_r.Length];
+                      int c = m_renderer_comp[i][r] == null ? 0 : m_renderer_comp[i][r].Length;
+                      System.Array.Resize(ref m_renderer_comp[i][r], c + child_r.Length);
                       foreach (var cr in child_r)
                       {
                           for (int j = 0; j < cr.materials.Length; ++j)
