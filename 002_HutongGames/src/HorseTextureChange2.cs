@@ -125,7 +125,7 @@ public class HorseTextureChange2 : MonoBehaviour
 		//--- サドル
 		if(m_random)
 		{
-			int	saddle_index= UnityEngine.Random.Range(0, 32-1);
+			int	saddle_index= UnityEngine.Random.Range(0, 32);
 			m_saddleIndex = m_beltIndex = saddle_index;
 		}
         sb.Length = 0;
