@@ -364,6 +364,7 @@ public class HorseTotal : MonoBehaviour
 		skipOne();
 		
 		GetComponent<Collider>().enabled	= false;
+		setHorsePowerGlyph();
 		state_		= State.PostWait;
 		count_		= 0;
 	}
