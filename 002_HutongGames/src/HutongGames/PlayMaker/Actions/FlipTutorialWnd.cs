@@ -54,8 +54,8 @@ namespace HutongGames.PlayMaker.Actions
 					
 					// comment is a key into the tutorial text table, and the string it finds goes
 					// through the dialog DB, which was given the user and horse data above.
-					comment = GameStatic.instance.getTable(GameStatic.TableID.TutorialText).get(comment);
-					text.Text = GameContext.instance.mCommonDialogDB.getText(comment);
+					string found = GameStatic.instance.getTable(GameStatic.TableID.TutorialText).get(comment);
+					text.Text = GameContext.instance.mCommonDialogDB.getText(found);
 				}
 			}
 		}
