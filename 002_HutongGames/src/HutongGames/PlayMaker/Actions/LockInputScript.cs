@@ -14,6 +14,7 @@ namespace HutongGames.PlayMaker.Actions
 	{		
 		public int delayCount;
 		public bool isLockInput = true;
+		private int remainingCount;
 		
 		public override void Reset()
 		{
@@ -21,7 +22,8 @@ namespace HutongGames.PlayMaker.Actions
 		
 		public override void OnEnter()
 		{
-			if (delayCount == 0)
+			remainingCount = delayCount;
+			if (remainingCount == 0)
 			{
 				doLock();
 			}
@@ -31,7 +33,7 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			bool isPrevLockInput = UIManager.instance.blockInput;
 			
-			if (delayCount == 0 && isPrevLockInput != isLockInput)
+			if (remainingCount == 0 && isPrevLockInput != isLockInput)
 			{
 				if (isLockInput)	UIManager.instance.LockInput();
 				else
@@ -50,14 +52,14 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			base.OnUpdate();
 			
-			if (delayCount <= 0) 
+			if (remainingCount <= 0) 
 			{
 				return;
 			}
 			
-			delayCount--;
+			remainingCount--;
 			
-			if (delayCount <= 0)
+			if (remainingCount <= 0)
 			{
 				doLock();
 			}
