@@ -72,6 +72,8 @@ namespace HutongGames.PlayMaker.Actions
 		
 		public override void OnEnter()
 		{
+			prevAnimTime = 0f;
+
 			// Passed as the speed argument, so both states play at normal speed 1.
 			FsmFloat blendTime = 1.0f;
             AnimationBlendMode blendMode = AnimationBlendMode.Blend;

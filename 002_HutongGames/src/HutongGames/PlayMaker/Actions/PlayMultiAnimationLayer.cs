@@ -76,6 +76,9 @@ namespace HutongGames.PlayMaker.Actions
 
         public override void OnEnter()
         {
+            prevAnimTimeFace = 0f;
+            prevAnimTimeBody = 0f;
+
             // Sent as the speed argument, so both states play at half speed. Blend mode Blend
             // mixes each clip with others playing by weight.
             FsmFloat blendTime = 0.5f;

@@ -50,6 +50,8 @@ namespace HutongGames.PlayMaker.Actions
 		
 		public override void OnEnter()
 		{
+			prevAnimTime = 0f;
+
 			// Passed as the speed argument, so the clip plays at normal speed; layer 0 is passed
 			// the same way.
 			FsmFloat blendTime = 1.0f;
