@@ -25,7 +25,7 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnUpdate ()
 		{
 			int len = this.branchEvent.Length;
-			int selectIndex = (int)(len * UnityEngine.Random.value);
+			int selectIndex = UnityEngine.Random.Range(0, len);
 			Fsm.Event( this.branchEvent[selectIndex] );
 		}
 
