@@ -361,6 +361,23 @@ public class IconCacheUpdater : MonoBehaviour {
 
       /***********/
 
+      // 途中で追加されたリクエスト
+      while (entries_.Count > 0) {
+        Entry target = entries_[0];
+        entries_.RemoveAt(0);
+
+        icon = caches.find(target.id_);
+
+        if (null != icon) {
+          continue;
+        }
+
+        itr = updateOne(target.id_, target.name_);
+        while (itr.MoveNext()) {
+          yield return itr.Current;
+        }
+      }
+
       if (onFinishDelegate_ != null) {
         onFinishDelegate_();
       }
