@@ -159,6 +159,10 @@ public class IconCaches {
     //! 追加する
     public void add(uint userID, Texture2D texture, byte[] bytes) {
       if (idToCache_.ContainsKey(userID)) {
+        Texture2D old = idToCache_[userID];
+        if (old != texture) {
+          destroyTexture(ref old);
+        }
         idToCache_[userID] = texture;
       } else {
         idToCache_.Add(userID, texture);
@@ -263,7 +267,7 @@ public class IconCaches {
             File.Delete(file.FullName); // キャッシュに関係ないので消す
           } catch {
           }
-          deleteTimeFile(transedID); // 日付も消す
+          deleteTimeFile(userID); // 日付も消す
           continue;
         }
         byte[] bytes = null;
@@ -340,7 +344,7 @@ public class IconCaches {
       string path = getImagePath(userID);
 
       int count = 0;
-      while (++count < 2) {
+      while (++count <= 2) {
         try {
           File.WriteAllBytes(path, bytes);
           return;
