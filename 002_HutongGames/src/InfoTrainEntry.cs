@@ -15,6 +15,12 @@ public class InfoTrainEntry : MonoBehaviour
 
 	GameObject rarityIcon_ = null;
 	int rarity_ = -1;
+	Color timeColor_;
+
+	void Awake()
+	{
+		this.timeColor_ = this.time_.color;
+	}
 
 	public void set(_NetTask.TrainingBoostData data, _NetTask.HorseData horseData, GameObject[] rariyIconPrefabs)
 	{
@@ -27,6 +33,7 @@ public class InfoTrainEntry : MonoBehaviour
 
 		setter.set(horseData);
 		this.time_.Text = DOCMStringUtil.getTrainTimeSpanString(span);
+		this.time_.SetColor(this.timeColor_);
 
 		if (span.TotalHours <= InfoTrainEntry.LimitHour)
 		{
@@ -47,6 +54,7 @@ public class InfoTrainEntry : MonoBehaviour
 
 		TimeSpan span = TimeSpan.FromSeconds(horseData.mTrainingEffTime);
 		this.time_.Text = DOCMStringUtil.getTrainTimeSpanString(span);
+		this.time_.SetColor(this.timeColor_);
 
 		
 		this.setRarityIcon(horseData.mItemRarity, rariyIconPrefabs);
