@@ -136,6 +136,10 @@ public class InfoTrainItemHorse : HorseCardBase
         {
             this.effect2_.gameObject.SetActive(false);
         }
+        else
+        {
+            this.effect2_.gameObject.SetActive(true);
+        }
 
         if (used)
         {
@@ -161,6 +165,7 @@ public class InfoTrainItemHorse : HorseCardBase
 
     public void reset(Scene_InfoTrain2.TmpEntry entry, bool used)
     {
+        bool wasUsed = this.used_;
         this.entry_ = entry;
         this.horseData_ = entry.horseData_;
         this.used_ = used;
@@ -176,6 +181,13 @@ public class InfoTrainItemHorse : HorseCardBase
             this.setHorseSubText(this.category_);
 
             this.setRarityIcon();
+        }
+
+        if (wasUsed != this.used_)
+        {
+            GameObject.Destroy(this.useIcon_);
+            this.useIcon_ = GameObject.Instantiate(this.used_ ? this.usedIconPrefab_ : this.useIconPrefab_) as GameObject;
+            this.useIcon_.transform.parent = this.transform;
         }
 
         if (this.used_)
