@@ -378,13 +378,14 @@ public class InputMng : Photon.MonoBehaviour {
 		float raceRange = 1.0f;
 		//2着との差算出
 		float maxDistance = 0f;
+		int goalCountAtFrameStart = GoalHorseCount;
 		//着順決定
 		for (int i=0; i<16; ++i) {
 			if (mHorseGoaled[i]) continue;
 
 			PluginImport.RaceProcOut.Horse horse = m_plugin_import.GetRaceHorse(i);
 			//２着馬の残り距離の算出が終わったら、着順を詰めにはいる
-			if (GoalHorseCount == 0) {
+			if (goalCountAtFrameStart == 0) {
 				if (firstRunDis < horse.run_dis) {
 					maxDistance = firstRunDis;
 					raceRange = horse.rem_dis;
@@ -743,7 +744,7 @@ public class InputMng : Photon.MonoBehaviour {
 			return;
 		}
 		//計算できない時は何もしない。
-		if (m_SyncTimeList.Count < 1 || m_SyncTimeList.Count == 0){
+		if (m_SyncTimeList.Count < 2){
 			return;
 		} else {
 			float checkTimeSum=0f;
