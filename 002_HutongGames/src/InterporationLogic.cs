@@ -128,6 +128,7 @@ public class InterporationLogic2 : InterporationLogic
 	{
 		float deltaT = (frame - mLastFrame) / 60.0f;
 		mLastFrame = frame;
+		calcT = frame / 60.0f;
 
 		// Delta diff_pos, inc = Fade(diff_pos, fadeRate);
 		// pos += vel * deltaTime + inc;
@@ -203,19 +204,19 @@ public class InterporationLogic2 : InterporationLogic
 			m_last_now_dis[i] = now_dis;
 			m_last_rem_dis[i] = rem_dis;
 
-			float diff_run_dis = run_dis + (calcT - time) * m_run_dis_vel[i] - m_run_dis[i];
+			float diff_run_dis = run_dis + (calcT - time) * m_run_dis_vel[i] - m_sync_horse[i].run_dis;
 			if(Mathf.Abs(diff_run_dis) > 30) {
-				m_run_dis[i] += diff_run_dis;
+				m_sync_horse[i].run_dis += diff_run_dis;
 				m_run_dis_vel[i] = 0;
 			}
-			float diff_now_dis = now_dis + (calcT - time) * m_now_dis_vel[i] - m_now_dis[i];
+			float diff_now_dis = now_dis + (calcT - time) * m_now_dis_vel[i] - m_sync_horse[i].now_dis;
 			if(Mathf.Abs(diff_now_dis) > 30) {
-				m_now_dis[i] += diff_now_dis;
+				m_sync_horse[i].now_dis += diff_now_dis;
 				m_now_dis_vel[i] = 0;
 			}
-			float diff_rem_dis = rem_dis + (calcT - time) * m_rem_dis_vel[i] - m_rem_dis[i];
+			float diff_rem_dis = rem_dis + (calcT - time) * m_rem_dis_vel[i] - m_sync_horse[i].rem_dis;
 			if(Mathf.Abs(diff_rem_dis) > 30) {
-				m_rem_dis[i] += diff_rem_dis;
+				m_sync_horse[i].rem_dis += diff_rem_dis;
 				m_rem_dis_vel[i] = 0;
 			}
 		}
@@ -244,9 +245,9 @@ public class InterporationLogic2 : InterporationLogic
 					m_vel[i] = Vector3.zero;
 				}
 			}
-			float diff_rem_dis = rem_dis + (calcT - time) * m_rem_dis_vel[i] - m_rem_dis[i];
+			float diff_rem_dis = rem_dis + (calcT - time) * m_rem_dis_vel[i] - m_sync_horse[i].rem_dis;
 			if(Mathf.Abs(diff_rem_dis) > 30) {
-				m_rem_dis[i] = rem_dis;
+				m_sync_horse[i].rem_dis = rem_dis;
 				m_rem_dis_vel[i] = 0;
 			}
 		}
