@@ -55,24 +55,24 @@ public class ItemColumnBase : MonoBehaviour
 		{
 			item1.SetActive(true);
 
-			numItems_++;
-			items_[1] = item1;
+			items_[numItems_] = item1;
 
-			pos.x += UnitWidth;
-			items_[1].transform.parent = transform;
-			items_[1].transform.localPosition = pos;
+			pos.x = -UnitWidth + numItems_ * UnitWidth;
+			items_[numItems_].transform.parent = transform;
+			items_[numItems_].transform.localPosition = pos;
+			numItems_++;
 		}
 
 		if (item2 != null)
 		{
 			item2.SetActive(true);
 
-			numItems_++;
-			items_[2] = item2;
+			items_[numItems_] = item2;
 
-			pos.x += UnitWidth;
-			items_[2].transform.parent = transform;
-			items_[2].transform.localPosition = pos;
+			pos.x = -UnitWidth + numItems_ * UnitWidth;
+			items_[numItems_].transform.parent = transform;
+			items_[numItems_].transform.localPosition = pos;
+			numItems_++;
 		}
 
 		GetComponent<UIListItemContainer>().ScanChildren();
