@@ -101,7 +101,9 @@ public class ItemGetAnimation : MonoBehaviour {
             this._audio.Play();
         }
 
-		initialize();
+		if(this.state_ != State.RotRare){
+			initialize();
+		}
 	}
 
 	void initRotRare(){
