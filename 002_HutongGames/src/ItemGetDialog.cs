@@ -330,6 +330,11 @@ public class ItemGetDialog : MonoBehaviour
         if (!GameContext.instance.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)obj.mObjectType, out info))
         {
             //しかたないのでDialogは出さないでNetWorkDialogに渡す
+            onClickButtonDelegate_ = onClickDelegate;
+            if (null != onClickDelegate)
+            {
+                StartCoroutine(delayClick((int)Return.Close));
+            }
             return;
         }
 
@@ -921,6 +926,11 @@ public class ItemGetDialog : MonoBehaviour
                         {
                             db.setString(CommonDialog.ParamID.ItemName, info.mName);
                             db.setString(CommonDialog.ParamID.ItemNum, obj.mNum);
+                        }
+                        else
+                        {
+                            dialog.GetComponent<ItemGetDialog>().set(obj, onClickDelegate, showMask, msgID, type);
+                            return dialog;
                         }
 
                         Texture2D texture = IconTextureLoader.loadIcon(obj, out uvRect, out width, out height, out material);
