@@ -148,9 +148,9 @@ public abstract class ItemGetMultiBase : HorseListBase
 
         for (int i = 0; i < MaxAnims; ++i) {
             if (animObj_[i] != null) {
-                animTime_[i] -= Time.deltaTime;
                 if (animTime_[i] >= 0.0f) {
-                    float per = animTime_[i] * InvAnimTime;
+                    animTime_[i] -= Time.deltaTime;
+                    float per = Mathf.Max(animTime_[i], 0.0f) * InvAnimTime;
 
                     tmp_.x = tmp_.y = scale_[i];
                     animObj_[i].transform.localScale = Vector3.Lerp(tmp_, ZeroScale, per);
