@@ -7,6 +7,7 @@ using UnityEngine.UI;
 public class JockeyTextureChange : MonoBehaviour
 {
 	Texture2D	m_tex_body;
+	Material[]	m_body_materials;
 	public int	m_capIndex;
 	public int	m_bodyColorIndexA;
 	public int	m_bodyColorIndexB;
@@ -19,6 +20,10 @@ public class JockeyTextureChange : MonoBehaviour
 	{
 		var tex_body	= (Texture2D)(AssetBundleManager.ResourcesLoad("jockey") as Texture2D);
 		
+		if (m_tex_body != null)
+		{
+			Destroy(m_tex_body);
+		}
 		m_tex_body		= GameObject.Instantiate(tex_body) as Texture2D;
 		//----
 		int width		= m_tex_body.width;
@@ -128,12 +133,31 @@ public class JockeyTextureChange : MonoBehaviour
         var body1				= transform.Find("jockey_lod0/jockey 1");
         Renderer body_renderer	= body1.GetComponent<Renderer>();
                
-		body_renderer.materials[0].mainTexture = m_tex_body;
+		m_body_materials = body_renderer.materials;
+		m_body_materials[0].mainTexture = m_tex_body;
 
         tex_pattern = null;
         tex_colorA = null;
         tex_colorB = null;
 
         tex_cap = null;
+	}
+
+	void OnDestroy()
+	{
+		if (m_body_materials != null)
+		{
+			foreach (var mat in m_body_materials)
+			{
+				if (mat != null)
+				{
+					Destroy(mat);
+				}
+			}
+		}
+		if (m_tex_body != null)
+		{
+			Destroy(m_tex_body);
+		}
 	}
 }
