@@ -60,7 +60,7 @@ public class JockeyTextureChangeEditor : MonoBehaviour
         TGA tex_colb = new TGA();
         // All three images must parse, or the body rows keep the base pixels; the && stops at the
         // first failure.
-        if (tex_body.init(tex_body_asset.bytes) && tex_col.init(tex_col_asset.bytes) && tex_colb.init(tex_colb_asset.bytes))
+        if (tex_body.init(tex_body_asset != null ? tex_body_asset.bytes : null) && tex_col.init(tex_col_asset != null ? tex_col_asset.bytes : null) && tex_colb.init(tex_colb_asset != null ? tex_colb_asset.bytes : null))
         {
             Color32 col = Color.clear;
             for (int y = 0; y < height_quarter; ++y)
@@ -128,7 +128,7 @@ public class JockeyTextureChangeEditor : MonoBehaviour
 
         // The same three readers are initialised again on the sleeve images, and if any of them
         // fails the whole sleeve step is skipped.
-        if (tex_body.init(tex_body_asset.bytes) && tex_col.init(tex_col_asset.bytes) && tex_colb.init(tex_colb_asset.bytes))
+        if (tex_body.init(tex_body_asset != null ? tex_body_asset.bytes : null) && tex_col.init(tex_col_asset != null ? tex_col_asset.bytes : null) && tex_colb.init(tex_colb_asset != null ? tex_colb_asset.bytes : null))
         {
             Color32 col = Color.clear;
             for (int x = 0; x < width_quarter; ++x)
@@ -160,6 +160,10 @@ public class JockeyTextureChangeEditor : MonoBehaviour
 
         // The last argument asks for a mipmap chain. Apply uploads the pixels and rebuilds the
         // mips, and SetPixels alone would not reach the screen.
+        if (m_tex_body != null)
+        {
+            DestroyImmediate(m_tex_body);
+        }
         m_tex_body = new Texture2D(tex_width, tex_height, TextureFormat.RGB24, true);
         m_tex_body.wrapMode = TextureWrapMode.Repeat;
         m_tex_body.filterMode = FilterMode.Bilinear;
