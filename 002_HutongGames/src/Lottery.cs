@@ -389,6 +389,9 @@ public class Lottery : MonoBehaviour, IGatchaInfo
 		{
 			gatchaSet0_.setActive(false);
 			gatchaSet1_.setActive(false);
+			gatchaSet0_.info_		=	null;
+			gatchaSet1_.info_		=	null;
+			selected_				=	0;
 			gatchaSet2_.parent_		=	this;
 			gatchaSet2_.info_		=	info0;
 			gatchaSet2_.updatePayNumText();
@@ -400,6 +403,7 @@ public class Lottery : MonoBehaviour, IGatchaInfo
 		{
 			if (0 < info.mMileageNum)
 			{
+				numMileage_.gameObject.SetActive(true);
 				StringBuilder builder = GameStatic.getTempStrBuilder();
 				if (info == info1)
 				{
