@@ -105,9 +105,10 @@ public class LotteryList : HorseListBase
 		{
 			bool noRandom = true;
 			int totalPer = 0;
+			if (GameContext.instance.mUserData.mGatchaOmakeMenu != null)
 			foreach (var menu in GameContext.instance.mUserData.mGatchaOmakeMenu)
 			{
-				if (menu.mCategory != info.mCategory)
+				if (menu == null || menu.mCategory != info.mCategory)
 				{
 					continue;
 				}
