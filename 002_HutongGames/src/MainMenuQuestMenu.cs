@@ -301,7 +301,7 @@ public class MainMenuQuestMenu : MonoBehaviour
 			}
 			for (index = 0; index < count; ++index)
 			{
-				scroll_.RemoveItem(indices[index], true, true);
+				scroll_.RemoveItem(indices[index] - index, true, true);
 				indices[index] = 0;
 				yield return new WaitForSeconds(1);
 			}
