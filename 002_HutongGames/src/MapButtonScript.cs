@@ -23,10 +23,14 @@ public class MapButtonScript : MonoBehaviour
   {
 
   }
-  void OnGUI()
+
+  void LateUpdate()
   {
     mIsClick = false;
+  }
 
+  void OnGUI()
+  {
     if (Camera.main != null)
     {
       Vector2 buttonPos = Camera.main.ViewportToScreenPoint(v);
