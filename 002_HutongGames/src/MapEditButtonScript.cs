@@ -29,6 +29,7 @@ public class MapEditButtonScript : MonoBehaviour
 
   void constructionMenu()
   {
+    GUI.BeginGroup(new Rect(0, 0, Screen.width, Screen.height));
     GUI.EndGroup();
   }
 
