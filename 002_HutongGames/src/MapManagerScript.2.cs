@@ -1325,9 +1325,10 @@ public class MapManagerScript : MonoBehaviour
 	public static void setErrPanel (_NetTask.SERVER_RESULT _replayCode)
 	{
 		string str = _replayCode.ToString ();
-		setMssPanel (
+		dialog_ = CommonDialog.createInstance (false, true, false, 
 			"＋＋\u3000サーバーエラー\u3000＋＋",
-			GameStatic.instance.getTable (GameStatic.TableID.CommonText).get (str));
+			GameStatic.instance.getTable (GameStatic.TableID.CommonText).get (str),
+			ErrorAP_OnClick, null, null, false, -10.0f, true);
 		_PanelClick = false; // クリックされてません
 	}
 	
