@@ -87,7 +87,7 @@ public class FacilityObjectEnumerator
 			if (objectParam.TryGetObjectInfo(
 				(_NetTask.OBJECT_TYPE)objects_[temp].mFacilityData.mType, out info) == false)
 			{
-				break;
+				continue;
 			}
 			if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY)
 			{
