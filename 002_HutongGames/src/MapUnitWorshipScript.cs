@@ -84,6 +84,7 @@ public class MapUnitWorshipScript : MonoBehaviour {
 			if (packet.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK) {
 				ObjectParam.ObjectInfo info;
 				if ( ! GameContext.instance.mObjectParam.TryGetObjectInfo( (_NetTask.OBJECT_TYPE)packet.mObject.mObjectType, out info ) ) {
+					m_st_mode.Set (MODE.MODE_CANCEL);
 					return;
 				}
 				GameContext.instance.mCommonDialogDB.setString ( CommonDialog.ParamID.ItemName, info.mName );
