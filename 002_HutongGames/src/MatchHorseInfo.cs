@@ -191,8 +191,8 @@ public class MatchHorseInfo : MonoBehaviour
 			if (this.arousal_ != null)
 			{
 				this.arousal_.SetActive(true);
+				this.arousal_.GetComponent<Renderer>().material.mainTexture = this.arousal_textures[(int)this.horseData_.mLimitLv];
 			}
-			this.arousal_.GetComponent<Renderer>().material.mainTexture = this.arousal_textures[(int)this.horseData_.mLimitLv];
 		}
 		else if (num > 0)
 		{
@@ -211,8 +211,8 @@ public class MatchHorseInfo : MonoBehaviour
 			if (this.arousal_ != null)
 			{
 				this.arousal_.SetActive(true);
+				this.arousal_.GetComponent<Renderer>().material.mainTexture = this.arousal_textures[(int)this.horseData_.mLimitLv];
 			}
-			this.arousal_.GetComponent<Renderer>().material.mainTexture = this.arousal_textures[(int)this.horseData_.mLimitLv];
 		}
 		else
 		{
@@ -257,9 +257,9 @@ public class MatchHorseInfo : MonoBehaviour
 		bool flag3 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SHARPNESS);
 		bool flag4 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_GUTS);
 		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 0), this.speedShoes_, flag, DOCMParam.GetPotentialval(this.horseData_, 0));
-		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 1), this.staminaShoes_, flag2, DOCMParam.GetPotentialval(this.horseData_, 0));
-		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 2), this.sharpShoes_, flag3, DOCMParam.GetPotentialval(this.horseData_, 0));
-		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 3), this.gutShoes_, flag4, DOCMParam.GetPotentialval(this.horseData_, 0));
+		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 1), this.staminaShoes_, flag2, DOCMParam.GetPotentialval(this.horseData_, 1));
+		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 2), this.sharpShoes_, flag3, DOCMParam.GetPotentialval(this.horseData_, 2));
+		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 3), this.gutShoes_, flag4, DOCMParam.GetPotentialval(this.horseData_, 3));
 	}
 	
 	public void init_vsData()
@@ -344,10 +344,13 @@ public class MatchHorseInfo : MonoBehaviour
 		}
 		if (this.horseData_.mSexType != 1)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.femaleLinePrefab_);
-			UIAutoSpriteAnim component = this.back_;
-			gameObject.transform.parent = component.transform;
-			gameObject.transform.localPosition = HorseButtonUI2.FemaleLinePos;
+			if (this.back_.transform.FindChild("HorseFemaleLinePrefab(Clone)") == null)
+			{
+				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.femaleLinePrefab_);
+				UIAutoSpriteAnim component = this.back_;
+				gameObject.transform.parent = component.transform;
+				gameObject.transform.localPosition = HorseButtonUI2.FemaleLinePos;
+			}
 		}
 		else
 		{
@@ -425,9 +428,9 @@ public class MatchHorseInfo : MonoBehaviour
 		bool flag3 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SHARPNESS);
 		bool flag4 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_GUTS);
 		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 0), this.speedShoes_, flag, DOCMParam.GetPotentialval(this.horseData_, 0));
-		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 1), this.staminaShoes_, flag2, DOCMParam.GetPotentialval(this.horseData_, 0));
-		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 2), this.sharpShoes_, flag3, DOCMParam.GetPotentialval(this.horseData_, 0));
-		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 3), this.gutShoes_, flag4, DOCMParam.GetPotentialval(this.horseData_, 0));
+		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 1), this.staminaShoes_, flag2, DOCMParam.GetPotentialval(this.horseData_, 1));
+		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 2), this.sharpShoes_, flag3, DOCMParam.GetPotentialval(this.horseData_, 2));
+		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 3), this.gutShoes_, flag4, DOCMParam.GetPotentialval(this.horseData_, 3));
 	}
 	
 	private void onclickRockHorse(IUIObject obj)
