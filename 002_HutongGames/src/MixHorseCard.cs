@@ -35,18 +35,18 @@ public class MixHorseCard : MonoBehaviour
 
 	public void onClickAllPlusButton(IUIObject obj)
 	{
-		if(itemNum > 0)
+		if(itemNum != useitem.mNum)
 		{
-			itemNum--;
+			int num = (int)useitem.mNum - itemNum;
+			itemNum += num;
 		}
 	}
 	
 	public void onClickMinusButton(IUIObject obj)
 	{		
-		if(itemNum != useitem.mNum)
+		if(itemNum > 0)
 		{			
-			int num = (int)useitem.mNum - itemNum;
-			itemNum += num;
+			itemNum--;
 		}
 	}
 	void Update()
