@@ -157,7 +157,7 @@ public class MixHorseSelect : CategoryIconHolder
 				selectnum = j;
 			}
 		}
-		List<_NetTask.MixHorseReceipe> templist1 = getMixHorseGroup (selectnum+1); 
+		List<_NetTask.MixHorseReceipe> templist1 = getMixHorseGroup (groupIdList.Count > 0 ? groupIdList [selectnum] : 0); 
 		creatHorsePanel ( templist1 ,true);
 
 		i = MixHorseScroll.GetItem(0); 
@@ -271,6 +271,9 @@ public class MixHorseSelect : CategoryIconHolder
 
 				initScroll (groupIdList.Count);
 
+			} else {
+				task.Term ();
+				task = null;
 			}
 			yield return null;
 		}
