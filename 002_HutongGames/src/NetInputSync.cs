@@ -148,7 +148,9 @@ public class NetInputSync : Photon.MonoBehaviour
 
     void OnPhotonPlayerDisconnected(PhotonPlayer player) {
         Debug.LogWarning("NetInputSync::OnPhotonPlayerDisconnected( " + player.ToString () + ")");
-        m_input_mng_comp.removeInput(m_entry_id);
+        if(photonView.ownerId == player.ID) {
+            m_input_mng_comp.removeInput(m_entry_id);
+        }
     }
     
     void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info) {
