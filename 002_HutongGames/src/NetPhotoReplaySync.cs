@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class NetPhotoReplaySync : Photon.MonoBehaviour
 {
@@ -63,7 +64,7 @@ public class NetPhotoReplaySync : Photon.MonoBehaviour
 							float y = m_input_mng_comp.GetSnapshotHorseList()[i][j].y;
 							float z = m_input_mng_comp.GetSnapshotHorseList()[i][j].z;
 							short ry = System.HalfHelper.SingleToShort(m_input_mng_comp.GetSnapshotHorseList()[i][j].ry);
-                            mFirstHorseLocStr += string.Format("{0:F},{1:F},{2:F},{3:D}/", x, y, z, ry);
+                            mFirstHorseLocStr += string.Format(CultureInfo.InvariantCulture, "{0:F},{1:F},{2:F},{3:D}/", x, y, z, ry);
                         }
                         mFirstHorseLocStr = mFirstHorseLocStr.Substring(0, mFirstHorseLocStr.Length - 1);
                         mFirstHorseLocStr += ";";
@@ -78,7 +79,7 @@ public class NetPhotoReplaySync : Photon.MonoBehaviour
 							float mHorseAnimTime = m_input_mng_comp.GetSnapshotHorseList()[i][j].horseAnimTime;
                             string mJockyAnimName = m_input_mng_comp.GetSnapshotHorseList()[i][j].jockyAnimName;
 							float mJockyAnimTime = m_input_mng_comp.GetSnapshotHorseList()[i][j].jockyAnimTime;
-							mFirstHorseLocStr += string.Format("{0},{1:F},{2},{3:F}/", mHorseAnimName, mHorseAnimTime, mJockyAnimName, mJockyAnimTime);
+							mFirstHorseLocStr += string.Format(CultureInfo.InvariantCulture, "{0},{1:F},{2},{3:F}/", mHorseAnimName, mHorseAnimTime, mJockyAnimName, mJockyAnimTime);
                         }
                         mFirstHorseLocStr = mFirstHorseLocStr.Substring(0, mFirstHorseLocStr.Length - 1);
                         mFirstHorseLocStr += ";";
@@ -109,9 +110,9 @@ public class NetPhotoReplaySync : Photon.MonoBehaviour
                         if(mSplit.Length < 4) {
                             continue;
                         }
-                        mSnapShotHorse[j].x = float.Parse(mSplit[0]);
-                        mSnapShotHorse[j].y = float.Parse(mSplit[1]);
-                        mSnapShotHorse[j].z = float.Parse(mSplit[2]);
+                        mSnapShotHorse[j].x = float.Parse(mSplit[0], CultureInfo.InvariantCulture);
+                        mSnapShotHorse[j].y = float.Parse(mSplit[1], CultureInfo.InvariantCulture);
+                        mSnapShotHorse[j].z = float.Parse(mSplit[2], CultureInfo.InvariantCulture);
                         mSnapShotHorse[j].ry = System.HalfHelper.ShortToSingle(short.Parse(mSplit[3]));
                     }
                     mSnapShotHorseList.Add(mSnapShotHorse);
@@ -129,9 +130,9 @@ public class NetPhotoReplaySync : Photon.MonoBehaviour
                             continue;
                         }
                         mSnapShotHorseList[i][j].horseAnimName = mSplit[0];
-                        mSnapShotHorseList[i][j].horseAnimTime = float.Parse(mSplit[1]);
+                        mSnapShotHorseList[i][j].horseAnimTime = float.Parse(mSplit[1], CultureInfo.InvariantCulture);
                         mSnapShotHorseList[i][j].jockyAnimName = mSplit[2];
-                        mSnapShotHorseList[i][j].jockyAnimTime = float.Parse(mSplit[3]);
+                        mSnapShotHorseList[i][j].jockyAnimTime = float.Parse(mSplit[3], CultureInfo.InvariantCulture);
                     }
                 }
 
