@@ -591,9 +591,10 @@ public class OuenBettingticket : MonoBehaviour
 			
 			for(int x = 1; x < SelectBettingticket.Length; x++){
 				if(SelectBettingticket[x] == 1){
-					if(x-1 >= 0 && button_all[x-1] != null){
+					int b = (mYellType == 2 ? 16 : 0) + x - 1;
+					if(b >= 0 && button_all[b] != null){
 						if(ID == x){
-							button_all[x-1].gameObject.GetComponent<Renderer>().material = _material[1];
+							button_all[b].gameObject.GetComponent<Renderer>().material = _material[1];
 							SelectBettingticketconst = 1;
 							supportPopular.Text = "【応援済み】";
 							supportSheet.Text = Betting_sheet + "枚";
