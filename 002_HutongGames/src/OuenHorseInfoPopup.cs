@@ -633,25 +633,25 @@ public class OuenHorseInfoPopup : MonoBehaviour
 		int arousal_first = -1;
 		int arousal_second = -1;
 
-		if (horseData_.mEvoBonusAt > 0)
+		if (null != horseData_ && horseData_.mEvoBonusAt > 0)
 		{
 			arousal_first = 0;
 		}
-		if (horseData_.mEvoBonusCp > 0)
+		if (null != horseData_ && horseData_.mEvoBonusCp > 0)
 		{
 			if (arousal_first == -1)
 				arousal_first = 1;
 			else
 				arousal_second = 1;
 		}
-		if (horseData_.mEvoBonusMedal > 0)
+		if (null != horseData_ && horseData_.mEvoBonusMedal > 0)
 		{
 			if (arousal_first == -1)
 				arousal_first = 3;
 			else
 				arousal_second = 3;
 		}
-		if (horseData_.mEvoBonusNiboshi > 0)
+		if (null != horseData_ && horseData_.mEvoBonusNiboshi > 0)
 		{
 			if (arousal_first == -1)
 				arousal_first = 4;
@@ -662,7 +662,7 @@ public class OuenHorseInfoPopup : MonoBehaviour
 		Arousal01_.SetActive(false);
 		Arousal02_.SetActive(false);
 
-		if (horseData_.mEvoBonusBomb > 0)
+		if (null != horseData_ && horseData_.mEvoBonusBomb > 0)
 		{
 			Arousal02_.SetActive(true);
 			Arousal02_.gameObject.GetComponent<Renderer>().material = arousal_material[2];
