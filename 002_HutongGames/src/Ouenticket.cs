@@ -370,7 +370,14 @@ public class Ouenticket : MonoBehaviour
         builder.Length = 0;
         builder.Append("[#F6ED29]");
         builder.Append(" ");
-        builder.Append(info.mRaceName);
+        if (info.mRaceName == null)
+        {
+            builder.Append(locprg.mRaceNameShort.ToString());
+        }
+        else
+        {
+            builder.Append(info.mRaceName);
+        }
         builder.Append(" ");
         builder.Append(locprg.mDistance);
         int extrasize = 0;
@@ -399,16 +406,6 @@ public class Ouenticket : MonoBehaviour
         builder.Append(condition_array[info.mCondition]);
         builder.Append(' ');
         builder.Append(weather_array[info.mWeather]);
-
-
-        if (info.mRaceName == null)
-        {
-            this._text_raceName.Text = locprg.mRaceNameShort.ToString();
-        }
-        else
-        {
-            this._text_raceName.Text = info.mRaceName;
-        }
 
         this._text_raceSub.Text = builder.ToString();
     }
