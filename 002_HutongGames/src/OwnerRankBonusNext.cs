@@ -54,9 +54,11 @@ public class OwnerRankBonusNext : CategoryIconHolderSimple
 		if (objectData != null && objectData.mObjectType != 0u && 0u < objectData.mNum)
 		{
 			ObjectParam.ObjectInfo objectInfo;
-			instance.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)objectData.mObjectType, out objectInfo);
-			tempStrBuilder.Length = 0;
-			tempStrBuilder.AppendFormat("{0}x{1}", objectInfo.mName, objectData.mNum);
+			if (instance.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)objectData.mObjectType, out objectInfo))
+			{
+				tempStrBuilder.Length = 0;
+				tempStrBuilder.AppendFormat("{0}x{1}", objectInfo.mName, objectData.mNum);
+			}
 			GameObject gameObject = this.createItemCard(objectData);
 			gameObject.transform.parent = base.transform;
 			gameObject.transform.localPosition = new Vector3(-212f, 20f, -0.6f);
