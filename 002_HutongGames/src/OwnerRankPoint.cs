@@ -112,12 +112,20 @@ public class OwnerRankPoint : MonoBehaviour
 		{
 			objectData = ownerGradeRewardInfo.mUnlock[ countUnlock ];
 			objectParam.TryGetObjectInfo( (_NetTask.OBJECT_TYPE)objectData.mObjectType, out objectInfo );
+			if( null == objectInfo )
+			{
+				return string.Empty;
+			}
 			sb.AppendFormat( "オーナーランクが{0}になると\n以下のアイテムをショップで\n追加購入できます！\n\n【{1}×{2}】", GameStatic.RankName[ rank ], objectInfo.mName, objectData.mNum );
 		}
 		else
 		{
 			objectData = ownerGradeRewardInfo.mReward[ countReward ];
 			objectParam.TryGetObjectInfo( (_NetTask.OBJECT_TYPE)objectData.mObjectType, out objectInfo );
+			if( null == objectInfo )
+			{
+				return string.Empty;
+			}
 			sb.AppendFormat( "オーナーランクが{0}に\nなると以下の報酬を実績画面で\n獲得できます！\n\n【{1}×{2}】", GameStatic.RankName[ rank ], objectInfo.mName, objectData.mNum );
 		}
 		if( null == objectInfo )
