@@ -115,7 +115,7 @@ public class PassPort : MonoBehaviour
         if (!string.IsNullOrEmpty(url))
         {
             //読みに行きます
-            texloader.transform.parent = parent;
+            texloader.transform.parent = g.transform;
             WebTexture wt = null;
             wt = texloader.AddComponent<WebTexture>();
             // Resetting the sprite forces the web texture to find the new one.
