@@ -48,6 +48,7 @@ public class PendingObjectPanel : MonoBehaviour {
 			while(itemdata.packetCheck){
 				yield return null;
 			}
+			itemdata.allGetFlag = false;
 			i++;
 		}
 
