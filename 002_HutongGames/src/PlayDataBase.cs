@@ -172,7 +172,7 @@ public class PlayDataBase : MonoBehaviour
 		uint numTermEarningsEasy = playData.mTermEarnings[0];
 		uint numTermEarningsRanking = playData.mTermEarningsRanking[0];
 		int termState = GameStatic.getTermRankingState(
-			playData.mTermEarnings[1], numTermEarningsRanking);
+			numTermEarningsEasy, numTermEarningsRanking);
 		if (termState == 1)
 		{
 			labelOrderThisWeek_.Text = "(          ランク外)";
