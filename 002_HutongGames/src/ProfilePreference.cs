@@ -311,7 +311,7 @@ public class ProfilePreference : MonoBehaviour
 	private void OnItemSnappedAtMove(IUIListObject item)
 	{
 		atmove_ = flip(item.Index);
-		GameStatic.setatmoveOn(atmove_ == 0);
+		GameStatic.setatmoveOn(atmove_ == 1);
 	}
 
 	private void OnClickatMoveOn(IUIObject obj)
@@ -327,7 +327,7 @@ public class ProfilePreference : MonoBehaviour
 	private void OnItemSnappedAssistAnim(IUIListObject item)
 	{
 		assistAnim_ = flip(item.Index);
-		GameStatic.setAssistAnimOn(assistAnim_ == 0);
+		GameStatic.setAssistAnimOn(assistAnim_ == 1);
 	}
 
 	private void OnClickAssistAnimOn(IUIObject obj)
@@ -343,7 +343,7 @@ public class ProfilePreference : MonoBehaviour
 	private void OnItemSnappedRader(IUIListObject item)
 	{
 		raderMoveY_ = flip(item.Index);
-		GameStatic.setRaderMoveY(raderMoveY_ == 0);
+		GameStatic.setRaderMoveY(raderMoveY_ == 1);
 	}
 
 	private void OnClickRaderOn(IUIObject obj)
@@ -359,7 +359,7 @@ public class ProfilePreference : MonoBehaviour
 	private void OnItemSnappedWarning(IUIListObject item)
 	{
 		warning_ = flip(item.Index);
-		GameStatic.setWarningRaceSelect(warning_ == 0);
+		GameStatic.setWarningRaceSelect(warning_ == 1);
 	}
 
 	private void OnClickWarningOn(IUIObject obj)
@@ -375,7 +375,7 @@ public class ProfilePreference : MonoBehaviour
 	private void OnItemSnappedFriend(IUIListObject item)
 	{
 		friend_ = flip(item.Index);
-		GameStatic.setFriendRecommend(friend_ == 0);
+		GameStatic.setFriendRecommend(friend_ == 1);
 	}
 
 	private void OnClickFriendOn(IUIObject obj)
@@ -391,7 +391,7 @@ public class ProfilePreference : MonoBehaviour
 	private void OnItemSnappedRetry(IUIListObject item)
 	{
 		retry_ = flip(item.Index);
-		GameStatic.setRetryDisp(retry_ == 0);
+		GameStatic.setRetryDisp(retry_ == 1);
 	}
 
 	private void OnClickRetryOn(IUIObject obj)
@@ -407,7 +407,7 @@ public class ProfilePreference : MonoBehaviour
 	private void OnItemSnappedRaceCamera(IUIListObject item)
 	{
 		raceCamera_ = flip(item.Index);
-		GameStatic.setRaceCamera(raceCamera_ == 0);
+		GameStatic.setRaceCamera(raceCamera_ == 1);
 	}
 
 	private void OnClickRaceCameraOn(IUIObject obj)
@@ -423,7 +423,7 @@ public class ProfilePreference : MonoBehaviour
 	private void OnItemSnappedRaceEffect(IUIListObject item)
 	{
 		raceEffect_ = flip(item.Index);
-		GameStatic.setRaceEffect(raceEffect_ == 0);
+		GameStatic.setRaceEffect(raceEffect_ == 1);
 	}
 
 	private void OnClickRaceEffectOn(IUIObject obj)
@@ -439,7 +439,7 @@ public class ProfilePreference : MonoBehaviour
 	private void OnItemSnappedClubMatchNortification(IUIListObject item)
 	{
 		clubMatchNortification_ = flip(item.Index);
-		GameStatic.setClubMatchNortification(clubMatchNortification_ == 0);
+		GameStatic.setClubMatchNortification(clubMatchNortification_ == 1);
 	}
 
 	private void OnClickClubMatchNortificationOn(IUIObject obj)
