@@ -195,7 +195,7 @@ public class QUEST_NORMAL_106 : QUEST_NORMAL
     var nameDialog = Instantiate(nameDialogPrefab_) as GameObject;
     Vector3 dialogPos = nameDialog.transform.position;
     dialogPos.z -= 2.0f;
-    nameDialog.transform.position -= dialogPos;
+    nameDialog.transform.position = dialogPos;
 
     // 名前付けダイアログ表示
     var nameEntry = nameDialog.GetComponent<BreedingNameEntry>();
