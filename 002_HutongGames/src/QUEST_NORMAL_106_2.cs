@@ -312,6 +312,10 @@ public class QUEST_NORMAL_106_2 : MonoBehaviour
 
 	private void Update()
 	{
+		if (mode_ == null)
+		{
+			return;
+		}
 		mode_.Proc();
 	}
 
