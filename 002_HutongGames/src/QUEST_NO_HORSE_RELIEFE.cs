@@ -173,7 +173,7 @@ public class QUEST_NO_HORSE_RELIEFE : QUEST_NORMAL
 		GameObject gameObject = UnityEngine.Object.Instantiate(nameDialogPrefab_) as GameObject;
 		Vector3 position = gameObject.transform.position;
 		position.z -= 2f;
-		gameObject.transform.position -= position;
+		gameObject.transform.position = position;
 		BreedingNameEntry component = gameObject.GetComponent<BreedingNameEntry>();
 		component.set(foalHorse_);
 		component.clickDelegate_ = Name_Click;
