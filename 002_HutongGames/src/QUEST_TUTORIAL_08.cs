@@ -49,6 +49,7 @@ public class QUEST_TUTORIAL_08 : FieldQuestBase
 	{
 		QuestMng.mask_FeildMenu(false);
 		allMask(false);
+		MainMenuCamera.LockCamera(false);
 	}
 
 	public void waitTrainUpButton_Enter()
@@ -327,7 +328,7 @@ public class QUEST_TUTORIAL_08 : FieldQuestBase
 			if (onoff) { alloff = false; }
 		}
 
-		if (alloff) { send("not_yet"); }
+		if (alloff && total != usedNum) { send("not_yet"); }
 
 		if (total == usedNum) {
 			send("ok");
@@ -413,6 +414,7 @@ public class QUEST_TUTORIAL_08 : FieldQuestBase
 					send("cancel");
 				}
 			} else {
+				ObjectUtil.destroyTask(ref task_);
 				send("cancel");
 			}
 		}
