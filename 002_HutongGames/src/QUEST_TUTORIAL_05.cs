@@ -180,7 +180,7 @@ public class QUEST_TUTORIAL_05 : FieldQuestBase
 				GameObject _go = (GameObject)Instantiate (nameDialogPrefab_);
 				Vector3 diff = _go.transform.position;
 				diff.z -= 2.0f;
-				_go.transform.position -= diff;
+				_go.transform.position = diff;
 		
 				BreedingNameEntry _entry = _go.GetComponent<BreedingNameEntry> ();
 				_entry.set (foalHorse_);

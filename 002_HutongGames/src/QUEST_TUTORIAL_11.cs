@@ -161,7 +161,7 @@ public class QUEST_TUTORIAL_11 : FieldQuestBase {
 		GameObject nameDialogObj = (GameObject)Instantiate(nameDialogPrefab_);
 		Vector3 v = nameDialogObj.transform.position ;
 		v.z -= 2 ;
-		nameDialogObj.transform.position -= v;
+		nameDialogObj.transform.position = v;
 		
 		BreedingNameEntry nameEntry = nameDialogObj.GetComponent<BreedingNameEntry>();
 		nameEntry.set(foalHorse_);
