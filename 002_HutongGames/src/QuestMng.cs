@@ -444,6 +444,11 @@ public class QuestMng : MonoBehaviour
 
 		try
 		{
+			byte[] nb = File.ReadAllBytes(getFilePath());
+			using(MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider())
+			{
+				PlayerPrefs.SetString(getFilePath(), BitConverter.ToString(md5.ComputeHash(nb)).Replace("-", string.Empty));
+			}
 			File.Delete(getOldFilePath());
 		}
 		catch
