@@ -573,7 +573,7 @@ public class RaceBeforeSetting : MonoBehaviour {
 		else
 		{
 			uint checkUser_id = 0;
-			for(int j=0; j + i<16; j++)
+			for(int j=0; j<1 && j + i<16; j++)
 			{
 				checkUser_id = m_plugin_import.GetRaceInitOut().entries[j + i].owner.ownerID;
 				UnityEngine.Debug.Log("****checkUser_id=" + checkUser_id.ToString());
