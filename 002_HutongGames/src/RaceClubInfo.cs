@@ -383,9 +383,9 @@ public class RaceClubInfo : MonoBehaviour
 			}
 			else
 			{
-				// Without a matching result, switching is offered only when the first group is
-				// full, since only then can any entry have spilled into the second group.
-				active = MaxHorse <= numClub0Members_;
+				// Without a matching result, switching is offered only when some entry has spilled
+				// into the second group.
+				active = 0 < numClub1Members_;
 			}
 			setOnClickChangeClub(active, onClickChangeClub, onClickChangeClub);
 
