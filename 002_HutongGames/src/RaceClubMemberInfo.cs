@@ -45,6 +45,10 @@ public class RaceClubMemberInfo : MonoBehaviour
 		if (lvWho.Contains("pow"))
 		{
 			string strPath = "Rarity/" + lvWho;
+			if (powIcon != null)
+			{
+				Destroy(powIcon);
+			}
 			powIcon = (GameObject)Instantiate(Resources.Load(strPath));
 			powIcon.transform.parent = level_.transform.parent;
 			powIcon.transform.localPosition = new Vector3(26.5f, 225f, -0.1f);
