@@ -356,9 +356,6 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		if( m_is_p2p == true ){
-			LagIngegatorInit();
-		}
 
 
 		mGameCtx = GameContext.instance;
@@ -534,6 +531,9 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			else {
 				m_is_p2p = false;
 			}
+		}
+		if( m_is_p2p == true ){
+			LagIngegatorInit();
 		}
 		//---------------------------------------------------------
 		//デバッグログ
@@ -744,7 +744,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			//チュートリアル
 			GameStatic.TempStrBuilder.Length = 0;
 			GameStatic.TempStrBuilder.AppendFormat("TUTORIAL_{0:00}_1(Clone)",mGameCtx.m_curr_tutorial_id);
-			GameObject tutorial_obj = GameObject.Find( GameStatic.TempStrBuilder.ToString() ).gameObject;
+			GameObject tutorial_obj = GameObject.Find( GameStatic.TempStrBuilder.ToString() );
 			if( tutorial_obj ){
 				m_tutorial_race_base_obj = tutorial_obj.GetComponent<TutorialRaceBase>();
 				m_tutorial_race_base_obj.m_race_mode_ctrl_obj = this.gameObject;
