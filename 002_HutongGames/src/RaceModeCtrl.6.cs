@@ -942,7 +942,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				//--------------------------
 				// 今回、負けか引き分けか。
 				int target_entry_num = m_plugin_import.getUserId2HorseId(mGameCtx.m_raceInitData.mTargetUserID);
-				if(m_plugin_import.GetRaceHorseResult(target_entry_num).result > horse_data.result)
+				if(m_plugin_import.GetRaceHorseResult(target_entry_num).result < horse_data.result)
 				{
 					//--------------------------
 					// 勝負負け
