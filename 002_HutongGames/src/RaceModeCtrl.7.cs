@@ -654,7 +654,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
 	private void rotateRankObj()
 	{
-		float y = Mathf.Lerp(0f, 40f, Mathf.Clamp01((Time.time - this.m_timer) / 5f));
+		float y = Mathf.Lerp(0f, 40f, Mathf.Clamp01(this.m_timer / 5f));
 		UnityEngine.Quaternion rotation = UnityEngine.Quaternion.Euler(0f, -220f + y, 0f);
 		if (this.m_rank_obj)
 		{
