@@ -889,7 +889,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			{
 				ObjectUtil.setTextureToSprite(raceProgramListEntry.twitterIcon_,mRaceBeforeSetting.m_icons[id]);
 			}else{
-				UnityEngine.GameObject.Destroy(raceProgramListEntry.twitterIcon_);
+				UnityEngine.GameObject.Destroy(raceProgramListEntry.twitterIcon_.gameObject);
 				raceProgramListEntry.twitterIcon_ = null;
 			}
 
