@@ -306,6 +306,7 @@ public class RaceRader : MonoBehaviour
 				}
 			}
 			if( flg_goal ){
+				fcnt_g++;
 				m_goal_bar_obj.transform.position = m_bar[ i ].pos;	
 			}
 
