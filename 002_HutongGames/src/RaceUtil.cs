@@ -217,7 +217,7 @@ public class RaceUtil
 		
 				float ofs = -Mathf.PI / 2.0f + ofs_phase;
 				float val = getRate1 (cnt, cycle, false);
-				float stp = 2.0f * Mathf.PI * val + val;
+				float stp = 2.0f * Mathf.PI * val;
 	
 				float ang = stp + ofs;
 				float scl3 = Mathf.Sin (ang);
