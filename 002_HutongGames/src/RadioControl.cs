@@ -39,7 +39,7 @@ public class RadioControl : MonoBehaviour
         if( index < 0 )
         {
             // unselect
-            foreach( UIRadioBtn btn in radioButtons_ )
+            foreach( UIRadioBtn btn in radioButtons_ ?? new UIRadioBtn[0] )
             {
                 btn.Value = false;
             }
@@ -169,7 +169,7 @@ public class RadioControl : MonoBehaviour
 	{
 		checkedIndex_ = -1;
 		// The first checked button wins, so if several are set the lowest index is reported.
-		for( int i = 0; i < radioButtons_.Length; i++ )
+		for( int i = 0; radioButtons_ != null && i < radioButtons_.Length; i++ )
 		{
 			if( radioButtons_[ i ].Value == true )
 			{
