@@ -168,6 +168,7 @@ public class RankingView : MonoBehaviour {
     void OnClickReplay( GameObject dialog, int buttonNo )
     {
         GameObject.Destroy(dialog.gameObject);
+        setVisibleWebView(true);
     }
 
     IEnumerator fetchRaceReplay_vs(ulong raceDataID)
@@ -191,6 +192,7 @@ public class RankingView : MonoBehaviour {
                     case _NetTask.SERVER_RESULT.SERVER_RESULT_NG_AP_NOT_ENOUGH:
                         showed = true;
                         GameContext ctx = GameContext.instance;
+                        createErrorDialog(ctx.mCommonDialogDB.getText(CommonDialog.ID.NotEnoughAT));
                         break;
                     case _NetTask.SERVER_RESULT.SERVER_RESULT_DATAMATCH_NOT_AVAILABLE:
                         string titleROSUG = "お知らせ";
