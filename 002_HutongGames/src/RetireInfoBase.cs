@@ -60,7 +60,7 @@ public class RetireInfoBase : MonoBehaviour {
 
 	virtual protected Vector3 GetRarityIconPos(){ return RarityIconPos2; }
 	virtual protected Vector3 GetBreedIconPos(){ return BreedIconPos2; }
-	virtual protected Vector3 GetCheckIconPos(){ return CheckIconPos; }
+	virtual protected Vector3 GetCheckIconPos(){ Vector3 pos = GetBreedIconPos(); pos.z = CheckIconPos.z; return pos; }
 
 	virtual protected void Awake()
 	{
