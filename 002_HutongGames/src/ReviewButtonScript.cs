@@ -122,6 +122,7 @@ public class ReviewButtonScript: PlayMakerCustom.ActionBase
 			mRaceReviewScript.setRaceReviewComment(m_fsm.ActiveStateName);
 			setComment(m_fsm.ActiveStateName);
 
+			topAddReliance = -999;
 			FsmTransition[] trans = m_fsm.Fsm.ActiveState.Transitions;
 			for(int index=trans.Length,i=0;index>i; i++){
 				mButtonName[i] = trans[i].EventName;
