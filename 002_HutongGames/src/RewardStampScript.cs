@@ -31,7 +31,9 @@ public class RewardStampScript : MonoBehaviour {
 
     void Start() {
         string[] list = { "My", "Friend", "Japan" };
-        mButton.SetToggleState(list[(int)mState]);
+        if (mState != _RecordState._Err) {
+            mButton.SetToggleState(list[(int)mState]);
+        }
         mSpritePos = backGroundPrefab.transform.position;
         transform.localScale = new Vector3(0.0f, 0.0f, 1.0f);
     }
