@@ -33,7 +33,7 @@ public class RotateNode : AnimNode
         }
         if (Target && FreeAnim == false)
         {
-            EndRotation = Target.transform.eulerAngles;
+            EndRotation = Target.transform.localEulerAngles;
         }
     }
 
@@ -49,7 +49,7 @@ public class RotateNode : AnimNode
 	{
         if (Target)
         {
-            Target.transform.eulerAngles = EndRotation;
+            Target.transform.localEulerAngles = EndRotation;
         }
     }
 
