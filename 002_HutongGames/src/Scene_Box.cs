@@ -313,6 +313,7 @@ public class Scene_Box : CategoryIconHolder
 				task_ = null;
 				if(result == null)
 				{
+						UIManager.instance.UnlockInput();
 						setLock(false);
 						yield break;
 				}
@@ -752,7 +753,7 @@ public class Scene_Box : CategoryIconHolder
 				UIManager.instance.UnlockInput();
 
 				ObjectUtil.destroyTask(ref task_);
-				if(result != null)
+				if(result != null && result.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
 				{
 						entry.receieved();
 						setNumText();
@@ -816,7 +817,7 @@ public class Scene_Box : CategoryIconHolder
 						yield return (0);
 				} while (loop);
 				ObjectUtil.destroyTask(ref task_);
-				if(result != null)
+				if(result != null && result.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
 				{
 						for(int i=0; i< scrollList_.Count; ++i)
 						{
@@ -856,6 +857,12 @@ public class Scene_Box : CategoryIconHolder
 				if (stat == TaskBase.TASK_STAT.STAT_DONE)
 				{
 					SellHorseRepPacket result = testTask.GetResult() as SellHorseRepPacket;
+					if (result == null || result.mServerResult.reply_code != SERVER_RESULT.SERVER_RESULT_OK)
+					{
+						testTask.Term();
+						UIManager.instance.UnlockInput();
+						yield break;
+					}
 
 					// ダイアログの生成
 					string r_title = "確認";
