@@ -143,7 +143,7 @@ public class Scene_Choice : MonoBehaviour {
 
 				int nowWeek = mGameStc.vsDataParam.getmDayWeek();
 
-				if ( 0 < nowWeek && nowWeek < 6) {
+				if ( 0 < nowWeek && nowWeek < 6 && result.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK) {
 					DataVsRace_object.GetComponent<Renderer> ().material.mainTexture = mBaseWeekDay;
 					Debug.Log("mTotalPoin=" + result.mPointInfo[0].mTotalPoint.ToString() + ":mRanking=" + result.mPointInfo[0].mRanking.ToString() + ":nowTime=" + nowTime.ToString());
 					mDay.Text = nowTime.ToString("MM月dd日 tt hh:mm ") + "時点";
@@ -205,8 +205,8 @@ public class Scene_Choice : MonoBehaviour {
 						buttonReset.SetControlState (UIButton.CONTROL_STATE.DISABLED);
 					}
 					
-					Task.Term(); Task = null;
 				}
+				Task.Term(); Task = null;
 				yield return null;
 			}
 		}
@@ -328,8 +328,9 @@ public class Scene_Choice : MonoBehaviour {
 		request.mUserID	= GameContext.instance.mUserData.mUserID;
 		request.mDMatchDeckID = resetDeck [0].mDMatchDeckID;
 		ObjectData useobj = new ObjectData ();
-		useobj = useItemObj ();
-		if (useobj != null) {
+		ObjectData itemobj = useItemObj ();
+		if (itemobj != null) {
+			useobj.mObjectType = itemobj.mObjectType;
 			if (useobj.mObjectType == OBJECT_ID_DECKRESET) {
 				useobj.mNum = 1;
 			} else {
@@ -489,13 +490,12 @@ public class Scene_Choice : MonoBehaviour {
 						finalFg = true;
 					}
 					// 選出(第17回対応があるか無いか)
-					semiFinalFg = GameStatic.instance.vsDataParam.checkSemiFinalFlag((int)deck.mMatchDeck.mDMatchDeckID);
+					semiFinalFg = semiFinalFg || GameStatic.instance.vsDataParam.checkSemiFinalFlag((int)deck.mMatchDeck.mDMatchDeckID);
 				}
 			}
 			
 			mGameStc.vsDataParam.MMatchEntry.AddRange(result.mEntryInfo);
 			mGameStc.vsDataParam.MMatchEntryStatus.AddRange(result.mEntryStatus);
-			mGameStc.vsDataParam.MLockedHorseIDList.AddRange(result.mLockedHorseID);
 			if (result.mLockedHorseIDLen > 0) {
 				int key = 0;
 				foreach(DMatchLockedHorse horseId in result.mLockedHorseID)
