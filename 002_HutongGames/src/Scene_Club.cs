@@ -346,8 +346,11 @@ public class Scene_Club : MonoBehaviour
                     if (own)
                     {
                         clubData_ = response.mClubData;
-						iconCaches_.checkClubMemberIcon(clubData_.mMember);
-						clubIconUpdate_ = procClubIconUpdate();
+						if (clubData_ != null)
+						{
+							iconCaches_.checkClubMemberIcon(clubData_.mMember);
+							clubIconUpdate_ = procClubIconUpdate();
+						}
 						
 						gameContext_.SetPhotonServerSettings(response.mParamPhotonProtocol);
                     }
@@ -758,6 +761,10 @@ public class Scene_Club : MonoBehaviour
               int status = req.response.status;
               if (status == 304)
               {
+                if (null != icon)
+                {
+                  invokeOnResultLoadIcon(i, icon);
+                }
                 continue;
               }
               else if (200 <= status && status < 400)
