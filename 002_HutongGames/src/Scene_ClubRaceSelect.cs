@@ -1132,6 +1132,10 @@ public class Scene_ClubRaceSelect : MonoBehaviour
         // start, the panel shows a yellow countdown to the start with entry disabled. Inside its
         // window, it shows the remaining time in red plus the open banner, and setEntryButton
         // decides entry. Entries already over are passed by but kept in nowInfo.
+        if (netRaceParam_ == null)
+        {
+            return;
+        }
         RaceInformation[] clubRaceInfo = netRaceParam_.mCvCRace;
 
         // 内容を調べて表示内容更新
@@ -1586,6 +1590,10 @@ public class Scene_ClubRaceSelect : MonoBehaviour
     /// </summary>
     private void updateOpenRace()
     {
+        if (netRaceParam_ == null)
+        {
+            return;
+        }
         this.updateOpenSchedule();
 
         RaceInformation[] info = netRaceParam_.mRankRace;
@@ -1831,6 +1839,10 @@ public class Scene_ClubRaceSelect : MonoBehaviour
     /// </summary>
     private void updatePrivateRace()
     {
+        if (netRaceParam_ == null)
+        {
+            return;
+        }
         RaceInformation[] info = netRaceParam_.mPrivateRace;
 
         matches_[2].message_.gameObject.SetActive(false);
