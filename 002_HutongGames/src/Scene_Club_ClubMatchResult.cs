@@ -39,7 +39,7 @@ using _NetTask;
                 var data = gameContext.m_netRaceInitData.mRaceUserData[i];
                 if (data.mClubID == 0) continue;
                 var result = plugin.GetRaceHorseResult(i);
-                if(winPoint <= 0 && result.result < maxRank)
+                if(winClubID <= 0 && result.result < maxRank)
                 {
                     maxRank = result.result;
                     winPoint = data.mClubID;
@@ -165,8 +165,8 @@ public class ClubMatchTitle : MonoBehaviour
             }
             else
             {
-                clubRank0_.Text = clubRank1_.Text = string.Empty;
-                clubPoint0_.Text = clubPoint1_.Text = string.Empty;
+                clubRank1_.Text = string.Empty;
+                clubPoint1_.Text = string.Empty;
             }
         }
 
