@@ -649,6 +649,8 @@ public class Scene_CommonMenu : MonoBehaviour
             mGameStc.vsDataParam.DeckResetCount = result.mDeckResetCount;
             Debug.Log("mGameStc.vsDataParam.DeckResetCount =" + mGameStc.vsDataParam.DeckResetCount);
 
+            mGameStc.vsDataParam.MMatchEntry.Clear();
+            mGameStc.vsDataParam.MMatchEntryStatus.Clear();
             mGameStc.vsDataParam.MMatchEntry.AddRange(result.mEntryInfo);
             mGameStc.vsDataParam.MMatchEntryStatus.AddRange(result.mEntryStatus);
 
@@ -658,6 +660,7 @@ public class Scene_CommonMenu : MonoBehaviour
                 }
             }
             Debug.Log("mLockedHorseIDLen=" + result.mLockedHorseIDLen);
+            mGameStc.vsDataParam.MLockedHorseIDList.Clear();
             mGameStc.vsDataParam.MLockedHorseIDList.AddRange(result.mLockedHorseID);
             if (GameContext.instance.mCurrHorseData != null)
             {
