@@ -22,10 +22,16 @@ public class Scene_CvCMatch
 	public static void getSexLegType(SpriteText text, DOCMParam.SEX_TYPE sex, DOCMParam.LEG_TYPE leg)
 	{
 		text.Text = string.Empty;
-		text.Text += DOCMStringUtil.getSexTypeStrColor(sex);
+		text.Text += colorTag(DOCMStringUtil.getSexTypeStrColor(sex));
 		text.Text += DOCMStringUtil.getSexTypeStr(sex);
-		text.Text += DOCMStringUtil.getLegTypeStrColor(leg);
+		text.Text += colorTag(DOCMStringUtil.getLegTypeStrColor(leg));
 		text.Text += DOCMStringUtil.getLegTypeShortStr(leg);
+	}
+	
+	private static string colorTag(Color color)
+	{
+		Color32 c = color;
+		return string.Format("[#{0:X2}{1:X2}{2:X2}]", c.r, c.g, c.b);
 	}
 	
 	public static void getGroundType(SpriteText text, DOCMParam.GROUND_TYPE ground)
