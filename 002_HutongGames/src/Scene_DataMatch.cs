@@ -85,6 +85,7 @@ public class Scene_DataMatch : MonoBehaviour {
         public void clear() {
             entryCount_ = 0;
             next_ = 0;
+            request_ = null;
             for (int i = 0; i < MaxQueue; ++i) {
                 entries_[i].ownerID_ = 0;
                 entries_[i].horseID_ = 0;
@@ -161,6 +162,7 @@ public class Scene_DataMatch : MonoBehaviour {
     private IconDownloader iconDownloader_ = new IconDownloader();
 
     private int currentPanel_;
+    private int loadingPanel_ = -1;
 
     protected void bringIn(int index) {
         // clear inactive panels
@@ -267,7 +269,7 @@ public class Scene_DataMatch : MonoBehaviour {
             }
         }
 
-        int newSnapped = Mathf.Clamp(lastSnapped_, 0, menuScroll_.Count);
+        int newSnapped = Mathf.Clamp(lastSnapped_, 0, Mathf.Max(0, menuScroll_.Count - 1));
         lastSnapped_ = -1;
         menuScroll_.ScrollToItem(newSnapped, 0.0f);
         menuSlider_.setTick(menuScroll_.Count);
@@ -467,7 +469,11 @@ public class Scene_DataMatch : MonoBehaviour {
 
             UIScrollList uiList = panels_[target].GetComponent<UIScrollList>();
             if (uiList.Count <= 0) {
+                if (0 <= loadingPanel_ && loadingPanel_ != target) {
+                    panels_[loadingPanel_].GetComponent<UIScrollList>().ClearList(true);
+                }
                 StopAllCoroutines();
+                loadingPanel_ = target;
                 StartCoroutine(updateLoadProgramTicket(target));
             }
         } else {
@@ -607,6 +613,7 @@ public class Scene_DataMatch : MonoBehaviour {
 
             yield return 0;
         }
+        loadingPanel_ = -1;
         GameContext.unloadAssets();
     }
 
