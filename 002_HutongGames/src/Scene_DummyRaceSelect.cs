@@ -358,16 +358,17 @@ public class Scene_DummyRaceSelect : MonoBehaviour
                 mCategoryInfomation = repPacket.mCategoryInfo;
                 mRaceEventData = repPacket.mRaceEvent;
                 Debug.Log("FetchRacePrograms OK");
+                m_st_state.Set(STATE.STATE_SELECT);
             }
             else
             {
                 Debug.Log("FetchRacePrograms NG");
+                m_st_state.Set(STATE.STATE_NETWORK_ERROR);
                 WarningDisp.instance.ServerResult = repPacket.mServerResult.reply_code;
             }
             // レースプログラム要求パケットは1回の取得で破棄
             mTask.Term();
             mTask = null;
-            m_st_state.Set(STATE.STATE_SELECT);
         }
         return;
     }
@@ -384,6 +385,11 @@ public class Scene_DummyRaceSelect : MonoBehaviour
     /// レース選択モードの更新
     public void STATE_SELECT_Proc()
     {
+        if (mRaceInformation.Length == 0)
+        {
+            m_st_state.Set(STATE.STATE_NETWORK_ERROR);
+            return;
+        }
         while (true)
         {
             this.m_currRaceInformation = mRaceInformation[UnityEngine.Random.Range(0, mRaceInformation.Length)];
