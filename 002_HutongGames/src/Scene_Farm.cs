@@ -678,7 +678,7 @@ public class Scene_Farm : MonoBehaviour
 
     public void endSeqBleeding()
     {
-        GameContext.instance.mGUICamera.gameObject.SetActive(false);
+        GameContext.instance.mGUICamera.gameObject.SetActive(true);
         farmMain_.SetActive(true);
 
         enableCamera(true);
