@@ -49,6 +49,8 @@ public class Scene_Harness : CategoryIconHolder {
 
 	private bool lock_;
 
+	private Coroutine loadCoroutine_;
+
 	private int CompTypeIDInt(Entry v0, Entry v1) {
 		if (v0.type_ < v1.type_)
 		{
@@ -123,7 +125,7 @@ public class Scene_Harness : CategoryIconHolder {
 		bgm_ = (GameObject)Instantiate(bgmPrefab_);
 		bgm_.transform.parent = transform;
 		bgm_.GetComponent<AudioFadeEffect>().play();
-		StartCoroutine(updateLoad(0));
+		loadCoroutine_ = StartCoroutine(updateLoad(0));
 	}
 
 	private void createColumn(UIScrollList scroll, CustomSlider slider, Entry[] items, int start, int count) {
@@ -363,8 +365,11 @@ public class Scene_Harness : CategoryIconHolder {
 		{
 			// 動く時は変更する
 			bringIn(snappedItem.Index);
-			StopAllCoroutines();
-			StartCoroutine(updateLoad(lastSnapped_));
+			if (loadCoroutine_ != null)
+			{
+				StopCoroutine(loadCoroutine_);
+			}
+			loadCoroutine_ = StartCoroutine(updateLoad(lastSnapped_));
 		}
 	}
 
@@ -548,6 +553,22 @@ public class Scene_Harness : CategoryIconHolder {
 		{
 			// 装着に失敗
 			yield break;
+		}
+
+		Entry[] cached = entries_[category];
+		if (cached != null)
+		{
+			for (int i = 0; i < numEntries_[category]; i++)
+			{
+				if (cached[i].type_ == prevId)
+				{
+					cached[i].equiped_--;
+				}
+				else if (cached[i].type_ == newId)
+				{
+					cached[i].equiped_++;
+				}
+			}
 		}
 
 		UIScrollList scroll = panelScrolls_[category];

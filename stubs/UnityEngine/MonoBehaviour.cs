@@ -17,6 +17,13 @@ namespace UnityEngine
 			return co;
 		}
 
+		public void StopCoroutine(Coroutine routine)
+		{
+			if (routine != null && routine.mOwner == this) {
+				routine.mDone = true;
+			}
+		}
+
 		public void StopAllCoroutines()
 		{
 			Engine.StopCoroutines(this);
