@@ -194,6 +194,7 @@ public class Scene_InfoRetire : InfoListBase
 
 	private void setEntryMode(RetireListEntry.Mode mode)
 	{
+		this.entryMode_ = mode;
 		for (int i = 0; i < this.numHorses_; i++)
 		{
 			this.entries_[i].changeMode(mode);
