@@ -409,7 +409,6 @@ public class Scene_InfoTrain2 : MonoBehaviour
 		yield return 0;
 
 		scroll_.ClearList(true);
-		shop_ = null;
 		CustomSlider slider = scroll_.GetComponent<CustomSlider>();
 
 		for (uint i = 0; i < numActiveHorses_; i++)
