@@ -164,6 +164,10 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 		{
 			param0 = Mathf.Clamp(param0, 0, this.panelScrolls_.Length - 1);
 			this.menuScroll_.ScrollToItem(param0, 0.1f);
+			if (0 == param0)
+			{
+				this.StartCoroutine(this.updateLoad(0));
+			}
 		}
 		else
 		{
@@ -867,6 +871,7 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 		base.OnDestroy();
 		ObjectUtil.destroyGameObject(ref this.itemUse_);
 		ObjectUtil.destroyGameObject(ref this.dialog_);
+		ObjectUtil.destroyGameObject(ref this.horseInfo_);
 		this.StopAllCoroutines();
 	}
 
@@ -936,6 +941,10 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 				this.filterTabGroup_.SetActive(true);
 				this.filterTabs_[1].gameObject.SetActive(false);
 				this.filterTabs_[2].gameObject.SetActive(false);
+				if (1 == this.selectedFilterTab_ || 2 == this.selectedFilterTab_)
+				{
+					this.setFilterTab(0);
+				}
 				this.sellBulkDialog_.enableMileage(false);
 				this.StartCoroutine(this.updateLoadHorse(ActivePanel, numActiveHorses_, 0));
 			}
@@ -1481,6 +1490,7 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 				task.Term();
 				task = null;
 			}
+			yield return null;
 		}
 
 		yield return null;
@@ -1607,6 +1617,12 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 			}
 			else
 			{
+				if ((horse.mRetired == 1) != (target_.mRetired == 1))
+				{
+					closeHorseInfo();
+					((MenuUserItemInterface)this).showInfo(horse);
+					return;
+				}
 				if (horse.mRetired == 1)
 				{
 					this.horseInfo_.GetComponent<MainMenuSRARetirePopup>().set(horse, closeHorseInfo);
