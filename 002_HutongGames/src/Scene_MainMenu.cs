@@ -40,7 +40,7 @@ public class Scene_MainMenu : MonoBehaviour {
 		bootOnce_ = true;
 	}
 	/// <summary>
-	/// Counts PREPARE_SUCCESS callbacks. Only the first one sets is_PrepareSuccess, so repeated
+	/// Counts PREPARE_SUCCESS callbacks since the last retry. Only the first one sets is_PrepareSuccess, so repeated
 	/// ready reports from the SDK do not restart the play sequence.
 	/// </summary>
 	int count_adfurikun = 0;
@@ -235,14 +235,15 @@ public class Scene_MainMenu : MonoBehaviour {
 				if (is_ATVideoCheck_retry)
 				{
 					adfuritimeTrigger = 0.0f;
+					count_adfurikun = 0;
 					is_ATVideoCheck_retry = false;
 					is_ATVideoCheck_movebefore = false;
 					UnityEngine.Object.Destroy(obj);
 					UnityEngine.Object.Destroy(obj);
 					ret = CommonDialog.createInstance("広告", "\n\n" + "動画を取得しています。" + "\n\n" + " ", Entry_out, -26.0f, 0, 0, 400.0f, 270.0f, false);
-					// Adofurikun_init only does work until its first successful lookup. This extra
-					// call on even counts matters only when the SDK object was not found earlier.
-					if (!is_PrepareSuccess && AtVideoCheck_count % 2 == 0)
+					// Adofurikun_init only does work while adfuriinit is false. This call runs on
+					// even counts, and always when the SDK was disposed or not found earlier.
+					if (!adfuriinit || (!is_PrepareSuccess && AtVideoCheck_count % 2 == 0))
 					{
 						Adofurikun_init();
 					}
@@ -334,7 +335,7 @@ public class Scene_MainMenu : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Counts clicks on ad dialogs. Its parity decides whether a retry runs Adofurikun_init again.
+    /// Counts clicks on ad dialogs. Its parity is one condition for a retry to run Adofurikun_init again.
     /// </summary>
     private int AtVideoCheck_count = 0;
 	/// <summary>
@@ -681,6 +682,14 @@ public class Scene_MainMenu : MonoBehaviour {
 				result = (_NetTask.ReceiveAtvideoRepPacket)task_.GetResult();
 				loop = false;
 			}
+			else if (stat == _NetTask.TaskBase.TASK_STAT.STAT_ERROR)
+			{
+				loop = false;
+			}
+			if (loop)
+			{
+				yield return 0;
+			}
 		}
 		while (loop);
 		if (result == null)
@@ -719,8 +728,17 @@ public class Scene_MainMenu : MonoBehaviour {
 			{
 				loop = false;
 				adfuriRU.dispose();
+				adfuriinit = false;
 				result = (_NetTask.ReceiveAtvideoRepPacket)task_.GetResult();
 				loop = false;
+			}
+			else if (stat == _NetTask.TaskBase.TASK_STAT.STAT_ERROR)
+			{
+				loop = false;
+			}
+			if (loop)
+			{
+				yield return 0;
 			}
 		}
 		while (loop);
@@ -747,7 +765,7 @@ public class Scene_MainMenu : MonoBehaviour {
 		if (string.IsNullOrEmpty(id) || string.IsNullOrEmpty(serial))
 		{
 			clearATvideoID();
-			yield return 0;
+			yield break;
 		}
 		_NetTask.ReceiveAtvideoReqPacket packet = new _NetTask.ReceiveAtvideoReqPacket();
 		packet.mUserID = mGameCtx.mUserData.mUserID;
@@ -1566,6 +1584,11 @@ public class Scene_MainMenu : MonoBehaviour {
 	void MODE_SYSTEM_MESSAGE_Init()
 	{
 		messageEnd_ = false;
+		if (messageBody_ == null)
+		{
+			mode_.Set(MODE.MODE_SYSTEM_MESSAGE_SELECT);
+			return;
+		}
 		CreateMessageWindow (messageBody_.mHeader.mSubject, messageBody_.mBody);
 	}
 
@@ -1894,7 +1917,10 @@ public class Scene_MainMenu : MonoBehaviour {
 		GameStatic.deleteKey(GameStatic.PrefKey.atmovecid);
 		GameStatic.deleteKey(GameStatic.PrefKey.atmoveserial);
         GameStatic.savePrefs();
-		adfuriRU.disposeResource();
+		if (adfuriRU != null)
+		{
+			adfuriRU.disposeResource();
+		}
 		GC.Collect();
 	}
 
@@ -1940,6 +1966,11 @@ public class Scene_MainMenu : MonoBehaviour {
 					{
 						//広告
 						base.StartCoroutine(ATVideoPresent());
+						// A claimed reward clears the pending pair and has already chosen MODE_PRESENT_GETINIT.
+						if (string.IsNullOrEmpty(GameStatic.getPrefString(GameStatic.PrefKey.atmovecid)))
+						{
+							return;
+						}
 					}
 					mode_.Set(MODE.MODE_HEART_FETCH);
 					return;
@@ -3051,6 +3082,12 @@ public class Scene_MainMenu : MonoBehaviour {
 				task_ = null;
 				mode_.Set(MODE.MODE_GET_SYSTEM_MESSAGE);
 			}
+			else if (stat == _NetTask.TaskBase.TASK_STAT.STAT_ERROR)
+			{
+				task_.Term();
+				task_ = null;
+				mode_.Set(MODE.MODE_GET_SYSTEM_MESSAGE);
+			}
 		}
 	}
 	
@@ -3113,7 +3150,7 @@ public class Scene_MainMenu : MonoBehaviour {
 				rewardNum = long.Parse(rewardCheck);
 			}
 
-			bool flg = array[array.Length - 1].mBlockType == 4;
+			bool flg = array.Length > 0 && array[array.Length - 1].mBlockType == 4;
 			foreach (_NetTask.DMatchPointInfo listdat in array)
 			{
 				//報酬アニメーション
@@ -3692,6 +3729,13 @@ public class Scene_MainMenu : MonoBehaviour {
 		if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			_NetTask.UserMissionStatusRepPacket result = task_.GetResult() as _NetTask.UserMissionStatusRepPacket;
+			if (result.mMissionStatus == null)
+			{
+				task_.Term();
+				task_ = null;
+				mode_.Set(MODE.MODE_DAILYMISSION_FETCH);
+				return;
+			}
 			_NetTask.MissionInfoCore[] missionInfoCore = result.mMissionStatus;
 			missionInfoCore = new _NetTask.MissionInfoCore[result.mMissionInfoCoreLen];
 			result.mMissionStatus.CopyTo(missionInfoCore, 0);
@@ -3800,12 +3844,12 @@ public class Scene_MainMenu : MonoBehaviour {
 		if (stat == _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			_NetTask.UserMissionStatusRepPacket result = task_.GetResult() as _NetTask.UserMissionStatusRepPacket;
-			_NetTask.MissionInfo[] missionInfo = new _NetTask.MissionInfo[result.mMissionStatus.Length];
 			if (result.mMissionStatus == null)
 			{
 				GoToEventOverAllCheck();
 				return;
 			}
+			_NetTask.MissionInfo[] missionInfo = new _NetTask.MissionInfo[result.mMissionStatus.Length];
 			if (result.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 			{
 				for (int i = 0; i < result.mMissionInfoCoreLen; i++)
