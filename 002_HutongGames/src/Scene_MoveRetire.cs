@@ -369,6 +369,11 @@ public class Scene_MoveRetire : MonoBehaviour
 					// 止めます
 					ObjectUtil.destroyTask(ref task);
 				}
+				else
+				{
+					// 止めます
+					ObjectUtil.destroyTask(ref task);
+				}
 			}
 			yield return 0;
 		}
@@ -527,6 +532,14 @@ public class Scene_MoveRetire : MonoBehaviour
 		
 							// 止めます
 							ObjectUtil.destroyTask(ref task);
+						}
+						else
+						{
+							// 止めます
+							ObjectUtil.destroyTask(ref task);
+							// ロック解除
+							unlockUI();
+							yield break;
 						}
 					}
 					yield return 0;
