@@ -523,13 +523,18 @@ public class Scene_PrivateMatch : DOCMNetClient
 		nextRaceInformation_ = null;
 		DateTime now = DOCMTimeUtil.getLocalNow();
 
+		_NetTask.RaceInformation followingRaceInformation = null;
 		foreach (_NetTask.RaceInformation raceInformation in nextRaceParam_.mPrivateRace)
 		{
+			if (null != nextRaceInformation_)
+			{
+				followingRaceInformation = raceInformation;
+				break;
+			}
 			if (now <= DOCMTimeUtil.fromUTC(raceInformation.mDateTwrd))
 			{
 				// 現時刻よりも未来のレースを見つけたら、表示対象のレース
 				nextRaceInformation_ = raceInformation;
-				break;
 			}
 		}
 		// マッチング開始の時点ではサーバから情報を受け取れていない可能性があるので、nullのケースがある
@@ -537,7 +542,14 @@ public class Scene_PrivateMatch : DOCMNetClient
 		if (null != nextRaceInformation_)
 		{
 			raceProgram = setRaceInformation(nextRaceInformation_);
-			setNextRaceInformation(nextRaceParam_.mPrivateRace[1]);
+			if (null != followingRaceInformation)
+			{
+				setNextRaceInformation(followingRaceInformation);
+			}
+			else
+			{
+				textRaceNameNext_.Text = string.Empty;
+			}
 		}
 		else
 		{
@@ -927,7 +939,7 @@ public class Scene_PrivateMatch : DOCMNetClient
 			ushort current_race_id = ushort.Parse(properties[KeyRaceID].ToString());
 			DOCMParam.RaceProgram current_race;
 			gameContext_.mRaceParam.TryGetRaceProgram(current_race_id, out current_race);
-			if (true == current_race.mSexLimit)
+			if (null != current_race && true == current_race.mSexLimit)
 			{
 				uint data = uint.Parse(player.customProperties[KeyHorseSexLeg].ToString());
 				int sex_data = ((byte)((data >> 4) & 15));
