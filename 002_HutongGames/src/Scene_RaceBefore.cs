@@ -452,7 +452,7 @@ public class Scene_RaceBefore : MonoBehaviour
 				// 自動レースの場合、操作ボタンはやたら強制 
 				if (GameStatic.modeAutoConvertFlag == 0)
 				{
-					mGameCtx.m_race_control = 0; // 強制的に自動で上書き
+					mGameCtx.m_race_control = 1; // 強制的に自動で上書き
 				}
 
 				setState(mGameCtx.m_race_control);
@@ -1228,6 +1228,15 @@ public class Scene_RaceBefore : MonoBehaviour
 					ObjectUtil.destroyTask(ref task_);
 
 					Binding.ShowSystemDialog("CAUTION", "エラーが発生しました。ログインが無効になりました。トップ画面に戻ります");
+
+					mGameCtx.Reboot();
+				}
+				else
+				{
+					mGameCtx.mUIManager.UnlockInput();
+					ObjectUtil.destroyTask(ref task_);
+
+					Binding.ShowSystemDialog("CAUTION", "エラーが発生しました。トップ画面に戻ります");
 
 					mGameCtx.Reboot();
 				}
