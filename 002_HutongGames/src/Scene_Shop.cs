@@ -127,9 +127,9 @@ public class Scene_Shop : CategoryIconHolder
                 if (kakuhenPacket.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK)
                 {
                     GameContext.instance.setKakuhenGachaInfo(kakuhenPacket.mGatchaKakuhenInfo, kakuhenPacket.mKakuhenOmakeInfo, kakuhenPacket.mUserKakuhenInfo);
-                    kakuhenTask.Term();
-                    kakuhenTask = null;
                 }
+                kakuhenTask.Term();
+                kakuhenTask = null;
             }
             yield return null;
         }
@@ -439,6 +439,7 @@ public class Scene_Shop : CategoryIconHolder
         {
             foreach (GameObject obj4 in this.itemSps_)
             {
+                obj4.SetActive(true);
                 c.AddItem(obj4);
             }
         }
