@@ -228,6 +228,7 @@ public class Scene_Shop3 : HorseListBase
             }
 
             yield return new WaitForSeconds(0.5f);
+            yield return new WaitForEndOfFrame();
 
             Texture2D texture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
             texture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
@@ -237,6 +238,7 @@ public class Scene_Shop3 : HorseListBase
 
             byte[] bytes = texture.EncodeToPNG();
             File.WriteAllBytes(Application.dataPath + "/../" + itemHorseID + ".png",bytes);
+            UnityEngine.Object.Destroy(texture);
             ObjectUtil.destroyGameObject(ref obj);
 
             itemHorseID += 1;
@@ -346,7 +348,7 @@ public class Scene_Shop3 : HorseListBase
             yield return 0;
 
             byte[] bytes = texture.EncodeToPNG();
-            File.WriteAllBytes(Application.dataPath + "/../" + i.ToString() + ".png", bytes);
+            File.WriteAllBytes(directoryPath + i.ToString() + ".png", bytes);
             ObjectUtil.destroyGameObject(ref obj);
         }
     }
