@@ -475,6 +475,42 @@ public class GuideTests
 	}
 
 	[Fact]
+	public void DailyMissionRewardReceivedMarksTheMissionReceivedOnce()
+	{
+		using (GameRun run = new GameRun()) {
+			GiveObjectInfo(OBJECT_TYPE.OBJ_TYPE_CP, ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_POINT, "CP");
+			Serve(run, new QuestData[0], (req, rep) => {
+				GetMissionInfoRepPacket missions = rep as GetMissionInfoRepPacket;
+				if (missions != null) {
+					MissionInfo cleared = new MissionInfo { mMissionTitle = "毎日レース", mMissionString = "レースに出よう" };
+					cleared.mMissionCore.mMissionID = 7;
+					cleared.mMissionCore.mFlags = 1 | 4;
+					cleared.mReward[0].mObjectType = (ushort)OBJECT_TYPE.OBJ_TYPE_CP;
+					cleared.mReward[0].mNum = 100;
+					missions.mMissionInfosLen = 1;
+					missions.mMissionInfos = new MissionInfo[] { cleared };
+				}
+				return true;
+			});
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => GameContext.instance.mMissionInfo[0] != null && GameContext.instance.mMissionInfo[0].mMissionCore.mMissionID == 7));
+			AchieveCommon achieve = Open<AchieveCommon>(GameContext.Scene.Achievement);
+			Assert.True(GameRun.RunUntil(() => !LevelLoader.exist()));
+			Engine.Step(1f / 30f);
+			GameRun.Tap(achieve.m_ButtonDailyMission);
+			DailyMission list = achieve.m_ObjDailyMissionScene.GetComponent<DailyMission>();
+			Assert.True(GameRun.RunUntil(() => list.scroll_.Count == 1));
+			DailyMissionEntry entry = list.scroll_.GetItem(0).gameObject.GetComponent<DailyMissionEntry>();
+			GameRun.Tap(entry.transform.Find("buttonPrefab_(Clone)").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CampaignCommon>() != null));
+			Engine.Step(1f / 30f);
+			GameRun.Tap(GameRun.Find<CampaignCommon>().button_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqDailyMission>() == null));
+			Assert.Equal(1u | 4u | 8u, GameContext.instance.mMissionInfo[0].mMissionCore.mFlags);	// received, nothing else
+		}
+	}
+
+	[Fact]
 	public void EventNoticeRunsOverTheMainMenuOnceARegionIsReachedAndItsBannersAreIn()
 	{
 		using (GameRun run = new GameRun())
