@@ -469,6 +469,22 @@ public class ClubTests
 		}
 	}
 
+	// The open match takes a horse only under all of its rules: one rule met, the next one not, refuses it.
+	[Fact]
+	public void OpenMatchRefusesAHorseThatMissesOneOfItsRules()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_ClubRaceSelect select = ToRaceSelect(run);
+			RaceInformation race = (RaceInformation)select.matches_[1].buttonEntry_.Data;
+			race.mRaceRegID[0] = (uint)RaceRegulation.RACE_REG_LEG_TYPE_EQUAL;	// met: the horse's leg type 0
+			race.mRaceRegID[1] = (uint)RaceRegulation.RACE_REG_SEX_TYPE;
+			race.mRegVal[1] = 1;	// missed: the horse's sex type is 0
+			GameRun.Tap(select.matches_[1].buttonEntry_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "the refusal");
+			Assert.False(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.OpenMatch), 3), "entered");
+		}
+	}
+
 	// The private match's invite shows the owner's room code of the day; its OK goes to the private match.
 	[Fact]
 	public void PrivateInviteShowsTheRoomCodeAndOpensThePrivateMatch()
