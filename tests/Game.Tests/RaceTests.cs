@@ -485,6 +485,26 @@ public class RaceTests
 		}
 	}
 
+	// A fee that the server refuses (the AP held too few): no race; the error's dialog and the reboot to the title.
+	[Fact]
+	public void ARefusedFeeEndsInTheRebootToTheTitle()
+	{
+		using (GameRun run = new GameRun()) {
+			Record(run, (req, rep) => {
+				if (rep is _NetTask.ConsumeAPRepPacket) {
+					((_NetTask.ConsumeAPRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_AP_NOT_ENOUGH;
+				}
+				return RaceData(req, rep);
+			});
+			EnterRace(run);
+			Scene_RaceBefore before = GameRun.Find<Scene_RaceBefore>();
+			Assert.True(GameRun.RunUntil(() => before.m_race_start_bt.gameObject.activeSelf), "start button");
+			GameRun.Tap(before.m_race_start_bt);
+			Assert.True(GameRun.RunUntil(() => GameContext.instance.mCurrentScene == GameContext.Scene.Boot && GameRun.Loaded(GameContext.Scene.Boot)), "rebooted");
+			Assert.Null(GameRun.Find<RaceModeCtrl>());
+		}
+	}
+
 	// The rocket start is offered for the rockets held (object 2422): its button shows their count, and
 	// pressing it pays the fee and starts the race with the rocket.
 	[Fact]
