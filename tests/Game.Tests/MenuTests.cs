@@ -496,6 +496,29 @@ public class MenuTests : IDisposable
 		}
 	}
 
+	// A message the server no longer gives (its body refused) is passed over, and the entry goes on to its end.
+	[Fact]
+	public void SystemMessageRefusedByTheServerIsPassedOver()
+	{
+		using (GameRun run = new GameRun()) {
+			bool ended = false;
+			run.Server.Answer = (req, rep) => {
+				ended |= req is FetchFriendDataReqPacket;
+				if (rep is GetUserDataRepPacket) {
+					UserData user = ((GetUserDataRepPacket)rep).mUserData;
+					user.mMessageHeadersLen = 1;
+					user.mMessageHeaders = new MessageHeader[] { new MessageHeader { mMessageID = 42, mMessageType = MESSAGE_TYPE.MESSAGE_TYPE_SYSTEM_DEFAULT, mSubject = "Notice" } };
+				} else if (rep is GetMessageBodyRepPacket) {
+					((GetMessageBodyRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_RESULT_NG_USER_NOT_FOUND;
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => ended), "entry ended");
+			Assert.Null(GameRun.Find<CampaignCommon>());
+		}
+	}
+
 	// The daily reload: once the first entry's chain has ended, an entry after the reload moment (the clock
 	// moved past it, as a match's server time moves it) renews the user data from the reply.
 	[Fact]
@@ -756,4 +779,5 @@ public class MenuTests : IDisposable
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Shop), 3), "shop");
 		}
 	}
+
 }
