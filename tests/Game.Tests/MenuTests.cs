@@ -780,4 +780,27 @@ public class MenuTests : IDisposable
 		}
 	}
 
+	// The preferences (the menu panel's option, the profile's preference button) take the setting chosen at once:
+	// the race camera's list (its on, then its off; the scene's items stand in as two blank ones) snapped to on
+	// turns it on, to off turns it off.
+	[Fact]
+	public void PreferencesTakeTheSettingChosen()
+	{
+		using (GameRun run = new GameRun()) {
+			CommonMenuPanel panel = OpenMenuPanel(ToCommonMenu(run));
+			GameRun.Tap(panel.buttonOption_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Profile) && GameRun.Find<Scene_Profile>() != null), "profile");
+			Scene_Profile profile = GameRun.Find<Scene_Profile>();
+			Assert.True(GameRun.RunUntil(() => profile.buttonPreference_.Tap(), 5), "preference button");
+			ProfilePreference preference = null;
+			Assert.True(GameRun.RunUntil(() => (preference = GameRun.Find<ProfilePreference>()) != null), "preferences");
+			Engine.Step(1f / 30f);
+			preference.raceCameraScroll_.AddItem(new GameObject("on"));
+			preference.raceCameraScroll_.AddItem(new GameObject("off"));
+			preference.raceCameraScroll_.ScrollToItem(0, 0f);
+			Assert.True(GameStatic.isRaceCamera());
+			preference.raceCameraScroll_.ScrollToItem(1, 0f);
+			Assert.False(GameStatic.isRaceCamera());
+		}
+	}
 }
