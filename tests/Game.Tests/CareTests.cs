@@ -413,6 +413,48 @@ public class CareTests
 		}
 	}
 
+	// A move of a retired horse that the server refuses on close (too few stalls): the screen stays, and its
+	// farm pull-down loads the farm picked.
+	[Fact]
+	public void AFarmIsPickedAfterARefusedMove()
+	{
+		using (GameRun run = new GameRun()) {
+			GiveAtStart(run, new _NetTask.HorseData[0], new[] { Item(_NetTask.OBJECT_TYPE.EXTRA_FARM, 1) });
+			_NetTask.HorseData retired = Horse(77, "Umao");
+			retired.mRetired = 1;
+			bool asked = false;
+			bool reloaded = false;
+			Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> start = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				_NetTask.FetchBreedingHorseRepPacket horses = rep as _NetTask.FetchBreedingHorseRepPacket;
+				if (horses != null && ((_NetTask.FetchBreedingHorseReqPacket)req).mFarmID == 0) {
+					horses.mHorseNum[0] = 1;
+					horses.mHorseDataLen = 1;
+					horses.mHorseData = new[] { retired };
+				}
+				if (horses != null && asked) {
+					reloaded = ((_NetTask.FetchBreedingHorseReqPacket)req).mFarmID == 1;
+				}
+				if (rep is _NetTask.SetHorseFarmIDRepPacket) {
+					asked = true;
+					((_NetTask.SetHorseFarmIDRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_STABLE_NUM_NOT_ENOUGH;
+				}
+				return start(req, rep);
+			};
+			run.ToMainMenu();
+			GameContext.instance.ChangeScene(GameContext.Scene.MoveRetire);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<InfoMoveRetireHorse>() != null));
+			Scene_MoveRetire scene = GameRun.Find<Scene_MoveRetire>();
+			scene.dropTo(0, 0, 0);
+			GameRun.Tap(scene.closeButton_);
+			Assert.True(GameRun.RunUntil(() => asked), "asked");
+			Assert.True(GameRun.Loaded(GameContext.Scene.MoveRetire));
+			GameRun.Tap(scene.leftFarmPullDown_.button_);
+			GameRun.Tap(scene.leftFarmPullDown_.menuButtons_[1]);
+			Assert.True(GameRun.RunUntil(() => reloaded), "farm picked");
+		}
+	}
+
 	// An extra farm holds fifty horses: with one more the close is refused with the farm's error dialog,
 	// and nothing is sent.
 	[Fact]
