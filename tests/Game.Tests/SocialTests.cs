@@ -187,6 +187,30 @@ public class SocialTests
 		}
 	}
 
+	// The server refuses the hearts: its error panel, and its tap back to the main menu.
+	[Fact]
+	public void CommunicationRefusedByTheServerShowsTheErrorPanel()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.HorseCommunicationRepPacket) {
+					((_NetTask.HorseCommunicationRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_USER_ID_NOT_FOUND;
+				}
+				return true;
+			};
+			GameContext.instance.mCurrHorseData = new _NetTask.HorseData { mUniqueID = 77, mName = "Umao" };
+			GameContext.instance.ChangeScene(GameContext.Scene.Communication);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Communication) && GameRun.Find<CommSceneScript>() != null), "communication");
+			CommSceneScript comm = GameRun.Find<CommSceneScript>();
+			Assert.True(GameRun.RunUntil(() => comm.commMenu_.nextButton_.gameObject.activeSelf), "the welcome");
+			GameRun.Tap(comm.commMenu_.nextButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().title_.Text.Contains("サーバーエラー"), 20), "server error");
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_MainMenu>() != null), "main menu");
+		}
+	}
+
 	static _NetTask.FriendData Rival(_NetTask.FRIEND_STATUS status)
 	{
 		_NetTask.FriendData rival = new _NetTask.FriendData();
@@ -769,4 +793,5 @@ public class SocialTests
 			Assert.Equal("InFriendRequest", farm.friendStatus_.Text);
 		}
 	}
+
 }
