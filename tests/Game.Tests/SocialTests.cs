@@ -794,4 +794,22 @@ public class SocialTests
 		}
 	}
 
+	// The board's message cache keeps the newest first: a message older than all goes last, and a full cache
+	// drops it.
+	[Fact]
+	public void BoardCacheKeepsTheNewestMessagesFirst()
+	{
+		DateStringCacher cacher = new DateStringCacher("bbs_order", 5);
+		cacher.push_front(300, 1, "a", "third");
+		cacher.push_front(200, 1, "a", "second");
+		cacher.push_front(100, 1, "a", "first");
+		Assert.Equal(new ulong[] { 300, 200, 100 }, new ulong[] { cacher.getDate(0), cacher.getDate(1), cacher.getDate(2) });
+		for (uint i = 3; i < DateStringCacher.MaxEntries; i++) {
+			cacher.push_front(100 - i, 1, "a", "older");
+		}
+		cacher.push_front(0, 2, "b", "oldest");
+		Assert.Equal(DateStringCacher.MaxEntries, cacher.getSize());
+		Assert.Equal(300ul, cacher.getDate(0));
+		Assert.Equal(1ul, cacher.getDate(DateStringCacher.MaxEntries - 1));
+	}
 }
