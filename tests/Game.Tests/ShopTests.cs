@@ -766,6 +766,43 @@ public class ShopTests
 		}
 	}
 
+	// A lottery of a one-draw and a ten-draw whose ten-draw turns the group to kakuhen becomes the kakuhen gacha:
+	// its selected draw is the kakuhen gacha, not the ten-draw it no longer shows.
+	[Fact]
+	public void TenDrawKakuhenTurnsTheLotteryToTheKakuhenGacha()
+	{
+		using (GameRun run = new GameRun()) {
+			GatchaInfo one = Gacha(3, 10), ten = Gacha(5, 100), kakuhen = Gacha(4, 10);
+			ten.mBulkNum = 10;
+			one.mGroupID = ten.mGroupID = kakuhen.mGroupID = 9;
+			kakuhen.mGatchaType = GATCHA_TYPE.GATCHA_TYPE_KAKUHEN_ON;
+			bool drawn = false;
+			run.Server.Answer = (req, rep) => {
+				DrawGatchaRepPacket draw = rep as DrawGatchaRepPacket;
+				if (draw != null) {
+					drawn = true;
+					draw.mUserKakuhenInfo.mGroupID = 9;
+					draw.mUserKakuhenInfo.mStatus = 1;
+				}
+				Get_Kakuhen_InfoRepPacket info = rep as Get_Kakuhen_InfoRepPacket;
+				if (info != null && drawn) {
+					info.mGatchaKakuhenInfo[0] = new GatchaKakuhenInfo { mGroupID = 9, mNormalGatchaID = 5, mKakuhenGatchaID = 4 };
+					info.mGatchaKakuhenInfoLen = 1;
+					info.mUserKakuhenInfo[0] = new UserKakuhenInfo { mGroupID = 9, mStatus = 1 };
+					info.mUserKakuhenInfoLen = 1;
+				}
+				return true;
+			};
+			ToGacha(run, one, ten, kakuhen);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Lottery>() != null), "lottery shown");
+			Lottery lottery = GameRun.Find<Lottery>();
+			typeof(Lottery).GetMethod("onBuy1", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(lottery, new object[] { null });
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm dialog");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => ((IGatchaInfo)lottery).getGatchaInfo() == kakuhen), "kakuhen gacha");
+		}
+	}
+
 	// A draw the server refuses for want of DP (its reply code) shows the game's dialog, and no draw counts.
 	[Fact]
 	public void DrawRefusedByTheServerShowsNotEnoughDp()
