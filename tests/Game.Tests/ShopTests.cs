@@ -946,6 +946,59 @@ public class ShopTests
 		}
 	}
 
+	// A sale of a present's horse that the server refuses (its reply code) keeps the present and the DP, and shows no
+	// sale dialog.
+	[Fact]
+	public void AHorsePresentSaleRefusedKeepsThePresent()
+	{
+		using (GameRun run = new GameRun()) {
+			ToMainMenu(run);
+			MemoryStream objects = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(objects);
+			w.Write((uint)5002); w.Write((uint)ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_HORSE);
+			w.Write("Hayate"); w.Write("text"); w.Write("icon");
+			w.Write(0); w.Write(0); w.Write(0); w.Write(0);
+			GameContext.instance.mObjectParam.ObjectInfoInit(objects.ToArray());
+			MemoryStream table = new MemoryStream();
+			w = new BinaryWriter(table);
+			w.Write(2);
+			w.Write(new HorseData { mName = "Umao", mItemHorseID = 1, mItemRarity = 3 }.ToArray());
+			w.Write(new HorseData { mName = "Hayate", mItemHorseID = 2 }.ToArray());
+			GameContext.instance.mItemHorseDataParam.ItemHorseDataInit(table.ToArray());
+			bool asked = false;
+			run.Server.Answer = (req, rep) => {
+				FetchPresentBoxRepPacket box = rep as FetchPresentBoxRepPacket;
+				if (box != null) {
+					PresentBox present = new PresentBox { mBoxID = 13, mSellDP = 200, mSellMileage = 5 };
+					present.mObject.mObjectType = 5002;
+					present.mObject.mNum = 1;
+					box.mPresentBoxNum = 1;
+					box.mPresentBoxLen = 1;
+					box.mPresentBox = new PresentBox[] { present };
+				}
+				if (rep is SellHorseRepPacket) {
+					asked = true;
+					((SellHorseRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_RESULT_NG_INVENTORY_NOT_ENOUGH;
+				}
+				return true;
+			};
+			GameContext.instance.ChangeScene(GameContext.Scene.Box);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<PresentBoxEntry>() != null && GameRun.Find<PresentBoxEntry>().presentBox_ != null), "box");
+			uint dp = GameContext.instance.mUserData.mGamePoint.mDP;
+			PresentBoxEntry entry = GameRun.Find<PresentBoxEntry>();
+			Engine.Step(1f / 30f);
+			GameRun.Tap(entry.button_);
+			GameRun.Tap(GameRun.Find<CampaignCommon>().transform.Find("Button2").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "price");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => asked && GameRun.Find<CommonDialog>() == null && !UIManager.instance.blockInput), "refused");
+			Engine.Step(1f / 30f);
+			Assert.Null(GameRun.Find<CommonDialog>());
+			Assert.True(entry != null, "present kept");
+			Assert.Equal(dp, GameContext.instance.mUserData.mGamePoint.mDP);
+		}
+	}
+
 	// The gachas inside other screens (prefabs of FeedGatchaDialog: speed training's and the feeding menu's feed gacha,
 	// the farm's horse gacha) list their kind of the server's gachas and draw through the player's draw sequence: its
 	// effect plays its intro, and the Go button opens the gates.
