@@ -25,6 +25,13 @@ public class NetTaskTests
 		{
 			mHeaders = packet;
 		}
+
+		public Get_Kakuhen_InfoRepPacket mKakuhen;
+
+		public override void PacketTrigger(Get_Kakuhen_InfoRepPacket packet)
+		{
+			mKakuhen = packet;
+		}
 	}
 
 	[Fact]
@@ -111,6 +118,39 @@ public class NetTaskTests
 			Assert.Equal(headers[i].ToArray(), back.mHeaders[i].ToArray());
 			Assert.Equal("件名" + i, back.mHeaders[i].mSubject);
 		}
+	}
+
+	// A reply whose records make it longer than its class's DATA_SIZE is taken whole, by the size its
+	// header declares, so the next reply starts where this one ends.
+	[Fact]
+	public void KakuhenReplyLongerThanItsDataSizeIsTakenWhole()
+	{
+		Get_Kakuhen_InfoRepPacket rep = new Get_Kakuhen_InfoRepPacket();
+		rep.mPacketID = (int)PACKET_ID.PACKET_ID_GET_KAKUHEN_INFO_REP;
+		rep.mServerResult.reply_code = SERVER_RESULT.SERVER_RESULT_OK;
+		rep.mGatchaKakuhenInfoLen = 5;
+		rep.mKakuhenOmakeInfoLen = 1;
+		rep.mUserKakuhenInfoLen = 1;
+		MemoryStream variable = new MemoryStream();
+		for (int i = 0; i < rep.mGatchaKakuhenInfoLen; ++i) {
+			GatchaKakuhenInfo info = new GatchaKakuhenInfo();
+			info.mKakuhenGatchaID = 300u + (uint)i;
+			byte[] bytes = info.ToArray();
+			variable.Write(bytes, 0, bytes.Length);
+		}
+		byte[] omake = new KakuhenOmakeInfo().ToArray();
+		byte[] user = new UserKakuhenInfo().ToArray();
+		variable.Write(omake, 0, omake.Length);
+		variable.Write(user, 0, user.Length);
+		rep.mVlaOffset = rep.ToArray().Length;
+		rep.mPacketSize = rep.mVlaOffset + (int)variable.Length;
+		byte[] data = rep.ToArray().Concat(variable.ToArray()).ToArray();
+		Assert.True(Get_Kakuhen_InfoRepPacket.DATA_SIZE < data.Length);
+
+		Receiver plug = new Receiver();
+		Assert.Equal(data.Length, plug.Pull(data));
+		Assert.Equal(5, plug.mKakuhen.mGatchaKakuhenInfo.Length);
+		Assert.Equal(304u, plug.mKakuhen.mGatchaKakuhenInfo[4].mKakuhenGatchaID);
 	}
 
 	[Fact]
