@@ -153,6 +153,25 @@ public class NetTaskTests
 		Assert.Equal(304u, plug.mKakuhen.mGatchaKakuhenInfo[4].mKakuhenGatchaID);
 	}
 
+	// Points spent (a negative amount) fall by that amount instead of wrapping to the cap.
+	[Fact]
+	public void PointsSpentFallByTheAmount()
+	{
+		UserData user = new UserData();
+		user.mGamePoint.mGP = 100;
+		user.mGamePoint.mAP = 5;
+		DataSyncHelper sync = new DataSyncHelper(user);
+		SendMessageRepPacket rep = new SendMessageRepPacket();
+		rep.mObjectData.mObjectType = (ushort)OBJECT_TYPE.OBJ_TYPE_GP;
+		rep.mObjectData.mNum = 30;
+		sync.Update(new SendMessageReqPacket(), rep);
+		Assert.Equal(70u, user.mGamePoint.mGP);
+		rep.mObjectData.mObjectType = (ushort)OBJECT_TYPE.OBJ_TYPE_AP;
+		rep.mObjectData.mNum = 2;
+		sync.Update(new SendMessageReqPacket(), rep);
+		Assert.Equal(3u, user.mGamePoint.mAP);
+	}
+
 	[Fact]
 	public void FixedWidthStringsPadAndCutToTheirField()
 	{
