@@ -321,6 +321,31 @@ public class DatamatchTests
 		GameRun.Tap(ToChoice().DataVsRace);
 	}
 
+	// The choice scene's points and decks that the server refuses end their requests: the scene goes on to
+	// its reward view.
+	[Fact]
+	public void ChoiceGoesOnAfterRefusedPointsAndDecks()
+	{
+		using (GameRun run = new GameRun()) {
+			OpenDataMatch(run);
+			System.Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> answer = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				answer(req, rep);
+				if (rep is _NetTask.GetDatamatchPointRepPacket) {
+					((_NetTask.GetDatamatchPointRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_USER_ID_NOT_FOUND;
+				}
+				if (rep is _NetTask.GetDatamatchDeckRepPacket) {
+					((_NetTask.GetDatamatchDeckRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_USER_ID_NOT_FOUND;
+				}
+				return true;
+			};
+			Scene_Choice choice = ToChoice();
+			// The reward view shows its first tab alone once the scene has gone on.
+			Assert.True(GameRun.RunUntil(() => !choice.rewardView.panels_[1].activeSelf), "reward view");
+			Assert.Equal(choice.rewardView.rank1Scroll_, choice.rewardView.currentScroll_);
+		}
+	}
+
 	// With the data match open the main menu keeps its setting and its program, sorted by time.
 	[Fact]
 	public void MainMenuFetchesTheDataMatchProgram()
