@@ -496,6 +496,29 @@ public class MenuTests : IDisposable
 		}
 	}
 
+	// A message the server no longer gives (its body refused) is passed over, and the entry goes on to its end.
+	[Fact]
+	public void SystemMessageRefusedByTheServerIsPassedOver()
+	{
+		using (GameRun run = new GameRun()) {
+			bool ended = false;
+			run.Server.Answer = (req, rep) => {
+				ended |= req is FetchFriendDataReqPacket;
+				if (rep is GetUserDataRepPacket) {
+					UserData user = ((GetUserDataRepPacket)rep).mUserData;
+					user.mMessageHeadersLen = 1;
+					user.mMessageHeaders = new MessageHeader[] { new MessageHeader { mMessageID = 42, mMessageType = MESSAGE_TYPE.MESSAGE_TYPE_SYSTEM_DEFAULT, mSubject = "Notice" } };
+				} else if (rep is GetMessageBodyRepPacket) {
+					((GetMessageBodyRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_RESULT_NG_USER_NOT_FOUND;
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => ended), "entry ended");
+			Assert.Null(GameRun.Find<CampaignCommon>());
+		}
+	}
+
 	// The daily reload: once the first entry's chain has ended, an entry after the reload moment (the clock
 	// moved past it, as a match's server time moves it) renews the user data from the reply.
 	[Fact]
@@ -754,6 +777,30 @@ public class MenuTests : IDisposable
 			Assert.True(progress.toShop_.gameObject.activeSelf);
 			GameRun.Tap(progress.toShop_);
 			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Shop), 3), "shop");
+		}
+	}
+
+	// The preferences (the menu panel's option, the profile's preference button) take the setting chosen at once:
+	// the race camera's list (its on, then its off; the scene's items stand in as two blank ones) snapped to on
+	// turns it on, to off turns it off.
+	[Fact]
+	public void PreferencesTakeTheSettingChosen()
+	{
+		using (GameRun run = new GameRun()) {
+			CommonMenuPanel panel = OpenMenuPanel(ToCommonMenu(run));
+			GameRun.Tap(panel.buttonOption_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Profile) && GameRun.Find<Scene_Profile>() != null), "profile");
+			Scene_Profile profile = GameRun.Find<Scene_Profile>();
+			Assert.True(GameRun.RunUntil(() => profile.buttonPreference_.Tap(), 5), "preference button");
+			ProfilePreference preference = null;
+			Assert.True(GameRun.RunUntil(() => (preference = GameRun.Find<ProfilePreference>()) != null), "preferences");
+			Engine.Step(1f / 30f);
+			preference.raceCameraScroll_.AddItem(new GameObject("on"));
+			preference.raceCameraScroll_.AddItem(new GameObject("off"));
+			preference.raceCameraScroll_.ScrollToItem(0, 0f);
+			Assert.True(GameStatic.isRaceCamera());
+			preference.raceCameraScroll_.ScrollToItem(1, 0f);
+			Assert.False(GameStatic.isRaceCamera());
 		}
 	}
 }

@@ -766,6 +766,43 @@ public class ShopTests
 		}
 	}
 
+	// A lottery of a one-draw and a ten-draw whose ten-draw turns the group to kakuhen becomes the kakuhen gacha:
+	// its selected draw is the kakuhen gacha, not the ten-draw it no longer shows.
+	[Fact]
+	public void TenDrawKakuhenTurnsTheLotteryToTheKakuhenGacha()
+	{
+		using (GameRun run = new GameRun()) {
+			GatchaInfo one = Gacha(3, 10), ten = Gacha(5, 100), kakuhen = Gacha(4, 10);
+			ten.mBulkNum = 10;
+			one.mGroupID = ten.mGroupID = kakuhen.mGroupID = 9;
+			kakuhen.mGatchaType = GATCHA_TYPE.GATCHA_TYPE_KAKUHEN_ON;
+			bool drawn = false;
+			run.Server.Answer = (req, rep) => {
+				DrawGatchaRepPacket draw = rep as DrawGatchaRepPacket;
+				if (draw != null) {
+					drawn = true;
+					draw.mUserKakuhenInfo.mGroupID = 9;
+					draw.mUserKakuhenInfo.mStatus = 1;
+				}
+				Get_Kakuhen_InfoRepPacket info = rep as Get_Kakuhen_InfoRepPacket;
+				if (info != null && drawn) {
+					info.mGatchaKakuhenInfo[0] = new GatchaKakuhenInfo { mGroupID = 9, mNormalGatchaID = 5, mKakuhenGatchaID = 4 };
+					info.mGatchaKakuhenInfoLen = 1;
+					info.mUserKakuhenInfo[0] = new UserKakuhenInfo { mGroupID = 9, mStatus = 1 };
+					info.mUserKakuhenInfoLen = 1;
+				}
+				return true;
+			};
+			ToGacha(run, one, ten, kakuhen);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Lottery>() != null), "lottery shown");
+			Lottery lottery = GameRun.Find<Lottery>();
+			typeof(Lottery).GetMethod("onBuy1", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(lottery, new object[] { null });
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "confirm dialog");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => ((IGatchaInfo)lottery).getGatchaInfo() == kakuhen), "kakuhen gacha");
+		}
+	}
+
 	// A draw the server refuses for want of DP (its reply code) shows the game's dialog, and no draw counts.
 	[Fact]
 	public void DrawRefusedByTheServerShowsNotEnoughDp()
@@ -906,6 +943,59 @@ public class ShopTests
 			Assert.True(GameRun.RunUntil(() => sold != null && GameRun.Find<PresentBoxEntry>() == null), "sold");
 			Assert.Equal(13UL, sold.mBoxID[0]);
 			Assert.Equal(500u, GameContext.instance.mUserData.mGamePoint.mDP);
+		}
+	}
+
+	// A sale of a present's horse that the server refuses (its reply code) keeps the present and the DP, and shows no
+	// sale dialog.
+	[Fact]
+	public void AHorsePresentSaleRefusedKeepsThePresent()
+	{
+		using (GameRun run = new GameRun()) {
+			ToMainMenu(run);
+			MemoryStream objects = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(objects);
+			w.Write((uint)5002); w.Write((uint)ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_HORSE);
+			w.Write("Hayate"); w.Write("text"); w.Write("icon");
+			w.Write(0); w.Write(0); w.Write(0); w.Write(0);
+			GameContext.instance.mObjectParam.ObjectInfoInit(objects.ToArray());
+			MemoryStream table = new MemoryStream();
+			w = new BinaryWriter(table);
+			w.Write(2);
+			w.Write(new HorseData { mName = "Umao", mItemHorseID = 1, mItemRarity = 3 }.ToArray());
+			w.Write(new HorseData { mName = "Hayate", mItemHorseID = 2 }.ToArray());
+			GameContext.instance.mItemHorseDataParam.ItemHorseDataInit(table.ToArray());
+			bool asked = false;
+			run.Server.Answer = (req, rep) => {
+				FetchPresentBoxRepPacket box = rep as FetchPresentBoxRepPacket;
+				if (box != null) {
+					PresentBox present = new PresentBox { mBoxID = 13, mSellDP = 200, mSellMileage = 5 };
+					present.mObject.mObjectType = 5002;
+					present.mObject.mNum = 1;
+					box.mPresentBoxNum = 1;
+					box.mPresentBoxLen = 1;
+					box.mPresentBox = new PresentBox[] { present };
+				}
+				if (rep is SellHorseRepPacket) {
+					asked = true;
+					((SellHorseRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_RESULT_NG_INVENTORY_NOT_ENOUGH;
+				}
+				return true;
+			};
+			GameContext.instance.ChangeScene(GameContext.Scene.Box);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<PresentBoxEntry>() != null && GameRun.Find<PresentBoxEntry>().presentBox_ != null), "box");
+			uint dp = GameContext.instance.mUserData.mGamePoint.mDP;
+			PresentBoxEntry entry = GameRun.Find<PresentBoxEntry>();
+			Engine.Step(1f / 30f);
+			GameRun.Tap(entry.button_);
+			GameRun.Tap(GameRun.Find<CampaignCommon>().transform.Find("Button2").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "price");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => asked && GameRun.Find<CommonDialog>() == null && !UIManager.instance.blockInput), "refused");
+			Engine.Step(1f / 30f);
+			Assert.Null(GameRun.Find<CommonDialog>());
+			Assert.True(entry != null, "present kept");
+			Assert.Equal(dp, GameContext.instance.mUserData.mGamePoint.mDP);
 		}
 	}
 

@@ -187,6 +187,30 @@ public class SocialTests
 		}
 	}
 
+	// The server refuses the hearts: its error panel, and its tap back to the main menu.
+	[Fact]
+	public void CommunicationRefusedByTheServerShowsTheErrorPanel()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.HorseCommunicationRepPacket) {
+					((_NetTask.HorseCommunicationRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_USER_ID_NOT_FOUND;
+				}
+				return true;
+			};
+			GameContext.instance.mCurrHorseData = new _NetTask.HorseData { mUniqueID = 77, mName = "Umao" };
+			GameContext.instance.ChangeScene(GameContext.Scene.Communication);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Communication) && GameRun.Find<CommSceneScript>() != null), "communication");
+			CommSceneScript comm = GameRun.Find<CommSceneScript>();
+			Assert.True(GameRun.RunUntil(() => comm.commMenu_.nextButton_.gameObject.activeSelf), "the welcome");
+			GameRun.Tap(comm.commMenu_.nextButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().title_.Text.Contains("サーバーエラー"), 20), "server error");
+			GameRun.Find<CommonDialog>().OnClickButton0();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_MainMenu>() != null), "main menu");
+		}
+	}
+
 	static _NetTask.FriendData Rival(_NetTask.FRIEND_STATUS status)
 	{
 		_NetTask.FriendData rival = new _NetTask.FriendData();
@@ -768,5 +792,24 @@ public class SocialTests
 			Assert.True(GameRun.RunUntil(() => !farm.buttonFriend_.gameObject.activeSelf), "button gone");
 			Assert.Equal("InFriendRequest", farm.friendStatus_.Text);
 		}
+	}
+
+	// The board's message cache keeps the newest first: a message older than all goes last, and a full cache
+	// drops it.
+	[Fact]
+	public void BoardCacheKeepsTheNewestMessagesFirst()
+	{
+		DateStringCacher cacher = new DateStringCacher("bbs_order", 5);
+		cacher.push_front(300, 1, "a", "third");
+		cacher.push_front(200, 1, "a", "second");
+		cacher.push_front(100, 1, "a", "first");
+		Assert.Equal(new ulong[] { 300, 200, 100 }, new ulong[] { cacher.getDate(0), cacher.getDate(1), cacher.getDate(2) });
+		for (uint i = 3; i < DateStringCacher.MaxEntries; i++) {
+			cacher.push_front(100 - i, 1, "a", "older");
+		}
+		cacher.push_front(0, 2, "b", "oldest");
+		Assert.Equal(DateStringCacher.MaxEntries, cacher.getSize());
+		Assert.Equal(300ul, cacher.getDate(0));
+		Assert.Equal(1ul, cacher.getDate(DateStringCacher.MaxEntries - 1));
 	}
 }
