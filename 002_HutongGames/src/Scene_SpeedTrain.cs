@@ -1353,7 +1353,9 @@ public class Scene_SpeedTrain : MonoBehaviour {
 				this.mode_.Set(Scene_SpeedTrain.State.ResultParam);
 				
 			} else {
+				this.StartCoroutine(this.scrollComponents(-2000.0f, TrainCenterLeftPos, TrainCenterLeftPos, FoodScrollLeftPos, MoveTime));
 				this.mode_.Set(Scene_SpeedTrain.State.SelectFood);
+				ObjectUtil.enableButton(true, this.helpButton_);
 				ObjectUtil.enableButton(true, this.nextButton_);
 				ObjectUtil.enableButton(true, this.returnButton_);
                 ObjectUtil.enableButton(true, this.shopButton_);
@@ -1561,7 +1563,7 @@ public class Scene_SpeedTrain : MonoBehaviour {
         if (result_.mRaceHorseData.mRaceCount < 28 && 6 <= diff)
         {
             float prevHorsePower01 = DOCMParam.GetHorsePower01((uint)horsePower);
-            float horsePower01 = DOCMParam.GetHorsePower(prevHorsePower);
+            float horsePower01 = DOCMParam.GetHorsePower01((uint)prevHorsePower);
             startHorseTotalUp(prevHorsePower01, horsePower01, horsePower, result_.mRaceHorseData, onFinishHorseTotal);
         }
         else
