@@ -343,7 +343,7 @@ public class Scene_VsData : MonoBehaviour {
 
   public Texture getRankTexture( int rank ){
 
-    if (rank > 3)
+    if (rank >= 3)
     {
         return rankTextures[0];
     }
