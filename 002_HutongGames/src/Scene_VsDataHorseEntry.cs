@@ -420,7 +420,7 @@ public class Scene_VsDataHorseEntry : MonoBehaviour
 	/// </summary>
 	private void entryOnclickFinal(IUIObject obj){
 		nameDialog.gameObject.SetActive(false);
-		if (entryHorseList.Count > 0 && deckName_ != string.Empty) {
+		if (entryHorseList.Count > 0 && deckName_ != string.Empty && deckName_ != " " && deckName_ != "　") {
 			DialogEntryHorse ("注意！", "\n一度登録すると変更できません。\n後から追加で登録することもできません。\n\nこのデッキでエントリーしますか？");
 		} else if (entryHorseList.Count <= 0 && deckName_ != string.Empty) {
 			DialogNotHorse ("エラー", "\n最低でも一頭はエントリーが必要です。");
@@ -613,6 +613,7 @@ public class Scene_VsDataHorseEntry : MonoBehaviour
 	{
 		entryHorseList.Clear ();
 		horsePowerAverage = 0;
+		averageObj.SetActive (true);
 
 
 		averagePower = 0;
