@@ -288,6 +288,8 @@ public class SellDialog : MonoBehaviour
 	void OnClickClose(IUIObject obj)
 	{
 		builder1_.removeSnappedDelegate(OnTenthItemSnappedDelegate);
+		builder0_.removeSnappedDelegate(OnSafixSnappedDelegate);
+		builder1_.removeSnappedDelegate(OnPrefixSnappedDelegate);
 
 		if (null != onFinishDelegate_)
 		{
