@@ -164,6 +164,9 @@ public class SeqBootReissue : MonoBehaviour
                 dialog_ = CommonDialog.createInstance(false, true, false, null, "登録されたオーナー名とメールアドレスが\n一致しませんでした。", OnClickError, null, null, true, -22f, true);
                 mode_.Set(State.Error);
                 break;
+			default :
+				setToError(CommonError.Error.Connect);
+				break;
 			}
 		}
 	}
