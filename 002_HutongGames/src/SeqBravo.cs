@@ -53,7 +53,7 @@ public class SeqBravo : MonoBehaviour
 	
 	private void hide() {
 		for (int i = 0; i < transform.childCount; ++i) {
-			transform.GetChild(i).gameObject.SetActive(true);
+			transform.GetChild(i).gameObject.SetActive(false);
 		}
 	}
 	
@@ -256,6 +256,7 @@ public class SeqBravo : MonoBehaviour
 				break;
 			case SERVER_RESULT.SERVER_RESULT_NG_BADWORD:
 				CommonError.createDialog(CommonError.Error.InvalidChar, this.OnClickCheck);
+				textField_.textField_.controlIsEnabled = true;
 				nextState = warn;
 				break;
 			default:
