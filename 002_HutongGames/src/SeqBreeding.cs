@@ -495,6 +495,8 @@ public class SeqBreeding : MonoBehaviour
 			//ボーナスが選ばれていない場合にはエラー
 			if( this.mEvoBonusSelected[0] == 99 && this.mEvoBonusSelected[1] == 99 )
 			{
+				this.mEvoBonusSelected[0] = 1;
+				this.mEvoBonusSelected[1] = 1;
 				Debug.Log ("ERROR!! BonusSelected{1,1}");
 			}
 			//片方のボーナスが選ばれていない場合、デフォルト値を代入
