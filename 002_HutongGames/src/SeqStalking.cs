@@ -351,8 +351,11 @@ public class SeqStalking : BreedingInfoManage
 		this.startButton_.gameObject.SetActive(true);
 
 		IUIListObject item = this.horseList_.SnappedItem;
-		BreedingHorseCard choiceCard = item.gameObject.GetComponent<BreedingHorseCard>();
-		evoCheck(choiceCard.HorseData);
+		if(null != item)
+		{
+			BreedingHorseCard choiceCard = item.gameObject.GetComponent<BreedingHorseCard>();
+			evoCheck(choiceCard.HorseData);
+		}
 		this.gatchaButton_.SetValueChangedDelegate(onClickGatcha);
 	}
 	
@@ -548,7 +551,8 @@ public class SeqStalking : BreedingInfoManage
 	{
 		_SceneNetTask.HorseData selectHorse = getBreedHorse();
 		_SceneNetTask.HorseData selectSRA = getItemHorse();
-		evoCheck(selectHorse);
+		if(null != selectHorse)
+			evoCheck(selectHorse);
 		if(null != selectHorse && null != selectSRA )
 		{
 			int affinity = BreedingParam.GetAffinity(
