@@ -198,7 +198,7 @@ public class Sort
     public static int insertion(uint[] v, int n, uint t)
     {
         v[n] = t;
-        for (int i = n - 1; 0 <= i; --i)
+        for (int i = 0; i < n; ++i)
         {
             if (t <= v[i])
             {
