@@ -179,7 +179,7 @@ public class SpecialHorses : MonoBehaviour
 			Debug.Log("false");
 		}
 
-		is_SpecialHorses = DOCMParam.checkEventBonusConfig_mEventID (eventSchedule.mEventID);
+		is_SpecialHorses = is_SpecialHorses && DOCMParam.checkEventBonusConfig_mEventID (eventSchedule.mEventID);
 		if (is_SpecialHorses)
 		{
 			Debug.Log("SPevent true");
@@ -213,6 +213,7 @@ public class SpecialHorses : MonoBehaviour
 	public bool SpecialHorses_EventHorses_Check(_NetTask.HorseData horseData)
 	{
 		sp_example_text = string.Empty;
+		sp_item_text = string.Empty;
 		//イベント開催要チェック　EP　競馬場切り替え
 		if (!is_SpecialHorses)
 		{
