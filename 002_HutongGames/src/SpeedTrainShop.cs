@@ -96,6 +96,11 @@ public class SpeedTrainShop : Scene_Shop , IScene_Gatcha {
 			}
 		}
 
+		// The shared tables start from their initial values every time the window is opened.
+		CategoryTitleSpeedTable = new int[] {0, 1, 3, 5};
+		CategorySpeedSubtitleTable = new int[] {0, 3, 2, 5};
+		CategoryIndexTable = new int[] {0, 1, 2, 4};
+
 		// Entries 2 and 3 of each table move to 1 and 2, and slot 3 keeps its old value; for
 		// example, the title table {0,1,3,5} becomes {0,3,5,5}.
 		if (!existFood_) {
