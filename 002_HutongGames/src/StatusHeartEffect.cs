@@ -156,12 +156,13 @@ public class StatusHeartEffect : MonoBehaviour
 
 		float time = 0;
 		ObjectUtil.PlayOneShot(se);
-		for (uint i = 1; i < count; i++)
+		for (uint i = 1; i < count; )
 		{
 			if (time > 0.4F)
 			{
 				time = 0;
 				ObjectUtil.PlayOneShot(se);
+				i++;
 			}
 			time += Time.deltaTime;
 			yield return 0;
