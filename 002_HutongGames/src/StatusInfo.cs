@@ -232,7 +232,7 @@ public class StatusInfo : MonoBehaviour {
 					flash_.setAcitve(true);
 				}
 				textClubMatchDate_.Text = GameStatic.getTempStrBuilder()
-					.AppendFormat("クラブ対戦 {0:D2}:{1:D2}:{2:D2}", span.Hours, span.Minutes, span.Seconds).ToString();
+					.AppendFormat("クラブ対戦 {0:D2}:{1:D2}:{2:D2}", (int)span.TotalHours, span.Minutes, span.Seconds).ToString();
 				return;		// さっさと帰ろう
 			}
 		}
