@@ -180,7 +180,10 @@ public class StatusStringSetter
 			res.transform.parent = trans;
 			res.transform.localPosition = pos;
 			res.transform.localScale = scl;
-			power.Text = string.Empty;
+			if (power)
+			{
+				power.Text = string.Empty;
+			}
 		}
 		
 		else if(power)
@@ -245,6 +248,17 @@ public class StatusStringSetter
 		string levelGlyph;
 		DOCMParam.GetHorsePower01(out level, out levelGlyph, horse);
 		bar.TruncateRight(level);
+		if (levelGlyph.Contains("pow"))
+		{
+			for (int i = 1; i <= 3; ++i)
+			{
+				Transform old = trans.FindChild("pow2" + i + "(Clone)");
+				if (old != null)
+				{
+					GameObject.Destroy(old.gameObject);
+				}
+			}
+		}
 		
 		if (levelGlyph.Contains("pow"))
 		{
