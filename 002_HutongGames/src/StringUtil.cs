@@ -22,7 +22,7 @@ public class StringUtil {
 
 		public void set(int v) { type_=Type.INT; int_=v;}
 		public void set(float v) { type_=Type.FLOAT; float_=v;}
-		public void set(string str) { str_=str;}
+		public void set(string str) { type_=Type.STRING; str_=str;}
 
 		public Type type { get { return type_; } }
 
