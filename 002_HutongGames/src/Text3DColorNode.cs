@@ -44,7 +44,7 @@ public class Text3DColorNode : AnimNode {
     {
         if(Target)
         {
-            Tween t = DOVirtual.Float(0f, 1f, 0.35f, (value)=>{
+            Tween t = DOVirtual.Float(0f, 1f, Duration, (value)=>{
                 
                 Color c = StartColor;
 
