@@ -369,7 +369,7 @@ public class TrainingResultPanel : MonoBehaviour {
             diff = values_[index_] - val;
             values_[index_] = val;
             subs_[index_] -= diff;
-			if (subs_ [index_] <= 0f)
+			if (subs_ [index_] < 0f)
 			{
 				//桁を一つ戻す
 				subs_ [index_] += SubBarResolution;
