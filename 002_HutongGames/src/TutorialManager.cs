@@ -28,10 +28,11 @@ public class TutorialManager : MonoBehaviour
 
     private Util.Mode<TutorialManager, TutorialID> mode_;
 
-    TutorialManager instance_ = new TutorialManager();
+    TutorialManager instance_;
 
     public TutorialManager instance()
     {
+        if (instance_ == null) instance_ = this;
         return instance_;
     }
 
