@@ -429,6 +429,9 @@ public class Tutorial_03 : TutorialRaceBase
 								GameContext.instance.m_raceResultPacket = null;
 								send (PlayMakerCustom.ActionBase.Event.ok);
 
+						} else {
+								Debug.LogError ("sendRaceResult failed: " + rep.mServerResult.reply_code);
+								send (PlayMakerCustom.ActionBase.Event.ok);
 						}
 				} else {
 						send ("ok");
