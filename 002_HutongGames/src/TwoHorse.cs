@@ -48,11 +48,11 @@ public class TwoHorse : MonoBehaviour {
 			horseTwo.SetActive(false);
 			if(changeTime <= 0.5f)
 			{	
-				x += changeObject;
+				x = changeTiming;
 			}
 			else
 			{	
-				x -= changeObject;
+				x = changeObject - changeTiming;
 			}
 			horseOne.transform.localScale = new Vector3(x,0.8f,1.0f);
 		}
@@ -62,11 +62,11 @@ public class TwoHorse : MonoBehaviour {
 			horseTwo.SetActive(true);
 			if(changeTime <= 0.5f)
 			{	
-				x += changeObject;
+				x = changeTiming;
 			}
 			else
 			{	
-				x -= changeObject;
+				x = changeObject - changeTiming;
 			}
 			horseTwo.transform.localScale = new Vector3(x,0.8f,1.0f);
 		}
