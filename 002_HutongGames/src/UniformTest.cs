@@ -3,8 +3,8 @@
  * rider rows from the CpuUserData text resource into a hash keyed by id, steps to the previous or
  * next id present, and shows that row's six pattern and colour indices. Mode 1 steps each index
  * directly, with wrap-around. Both modes hold the indices in the m_ fields and push them to the
- * horse's JockeyTextureChange2 through init. That push only happens when m_changed is set during
- * the current OnGUI pass.
+ * horse's JockeyTextureChange2 through init. That push happens when m_changed is set during the
+ * current OnGUI pass, and in mode 0 once more after a reload or a mode switch.
  */
 using UnityEngine;
 using System.Collections;
@@ -48,7 +48,8 @@ public class UniformTest : MonoBehaviour {
 	private int m_prev_id;
 	private int m_next_id;
 	/// <summary>
-	/// Makes mode 0 apply the first row once, even if the user never navigates.
+	/// Makes mode 0 apply its row once, even if the user never navigates; cleared by Reload and by
+	/// the mode button.
 	/// </summary>
 	private bool m_init_flag;
 
@@ -157,6 +158,7 @@ public class UniformTest : MonoBehaviour {
 		if (GUI.Button(new Rect(10f, y, 90f, 40f), "MODE " + m_check_mode)) {
 			// 1 - mode flips between 0 and 1.
 			m_check_mode = 1 - m_check_mode;
+			m_init_flag = false;
 		}
 
 		switch (m_check_mode) {
@@ -164,6 +166,7 @@ public class UniformTest : MonoBehaviour {
 			if (GUI.Button(new Rect(110f, y, 80f, 50f), "Reload")) {
 				LoadCSV();
 				m_changed = true;
+				m_init_flag = false;
 			}
 			y += 80f;
 
