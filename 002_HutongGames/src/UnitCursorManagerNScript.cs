@@ -108,13 +108,13 @@ public class UnitCursorManagerNScript : MonoBehaviour {
 				if (GreenObj == null) {
 					GreenObj = Instantiate (CursorGreen [mIndex]) as GameObject;
 					GreenObj.transform.parent = transform;
-					GreenObj.transform.position = mPosition;
+					GreenObj.transform.localPosition = mPosition;
 				}
 			} else {
 				if (RedObj == null) {
 					RedObj = Instantiate (CursorRed [mIndex]) as GameObject;
 					RedObj.transform.parent = transform;
-					RedObj.transform.position = mPosition;
+					RedObj.transform.localPosition = mPosition;
 				}
 			}
 		}
