@@ -54,7 +54,7 @@ public class VsDataHorseSelect : MonoBehaviour {
     state_ = state;
     switch( state_ ) {
     case State_Close:
-      transform.localPosition = PositionOpen;
+      transform.localPosition = PositionClose;
       GetComponent<Animation>().Play();
       break;
       
