@@ -478,7 +478,7 @@ public class VsDataParam : MonoBehaviour
     
     public DateTime FromUnixTime (ulong unixTime)
     {
-        return new DateTime (1970, 1, 1, 0, 0, 0, DateTimeKind.Local).AddSeconds (unixTime);
+        return UNIX_EPOCH.AddSeconds (unixTime).ToLocalTime ();
     }
 
     // デュアルマッチのブロックタイプを比較するルーチン
@@ -600,6 +600,7 @@ public class VsDataParam : MonoBehaviour
 
     public bool checkSemiFinalFlag(int mDMatchDeckID)
     {
+        semiFinalFlag = false;
         if (GameStatic.instance.vsDataParam.MDeck.Count != 0 && GameStatic.instance.vsDataParam.MDeck.ContainsKey(mDMatchDeckID))
         {
             VsDataParam.DeckData deckInfo = GameStatic.instance.vsDataParam.MDeck[mDMatchDeckID];
