@@ -188,7 +188,7 @@ public class WarmUpPanelScript : MonoBehaviour
 		case DOCMStringUtil.PLAYER_USER_TYPE_COLOR.PUTCOLOR_SRA_RIVAL:
 			rivalEffect_ = GameObject.Instantiate( rivalEffectPrefab_ ) as GameObject;
 			rivalEffect_.transform.parent = transform;
-			rivalEffect_.GetComponent<Animation>().Play("warmUpSRARival ");
+			rivalEffect_.GetComponent<Animation>().Play("warmUpSRARival");
 			break;
 		case DOCMStringUtil.PLAYER_USER_TYPE_COLOR.PUTCOLOR_USER_RIVAL:
 			rivalEffect_ = GameObject.Instantiate( rivalEffectPrefab_ ) as GameObject;
