@@ -45,7 +45,10 @@ public class heartEffectScript : MonoBehaviour {
         Vector3 vt = mTgtPos - mScreen;
         float p = 1.0f / baseCount * (baseCount - mCount);
         mVec = Vector3.Slerp(mVec, vt, p);
-        mScreen += mVec / mCount;
+        if (mCount > 0)
+        {
+            mScreen += mVec / mCount;
+        }
         mScreen.z = -10f;
         transform.position = mScreen;
 
