@@ -39,7 +39,7 @@ public class maskPanel
 			float	_alpha = mCount;
 			UIAutoSprite _mask = mMaskPanel.GetComponent<UIAutoSprite>();
 			UnityEngine.Color	_maskColor = _mask.Color;
-			_maskColor.b = _alpha;
+			_maskColor.a = _alpha;
 			_mask.SetColor(_maskColor);
 			//글자들 사라지도록
 			SpriteText _maskScript = maskScript.GetComponent<SpriteText>();
