@@ -128,7 +128,7 @@ public class CommTransSyncScript : MonoBehaviour {
                 bool lp = true;
                 while (lp)
                 {
-                    int ii = (int)(Random.value * leng);
+                    int ii = Random.Range(0, leng);
                     if (HeartObj[ii] == null)
                     {
                         makeHeart(ii,0);
@@ -183,7 +183,7 @@ public class CommTransSyncScript : MonoBehaviour {
 		for(int i =0; 20 > i; i++)
 		{
 			int r1 = (int)(Random.value*5.0f);
-			int r2 = (int)(Random.value*cmxx_leging);
+			int r2 = Random.Range(0, cmxx_leging);
 			int tt = cmx[r1];
 			cmx[r1] = cmx[r2];
 			cmx[r2] = tt;

@@ -19,7 +19,7 @@ public class FarmHorseBehaviour : MonoBehaviour
 		hiHorseObj.GetComponent<Animation>().Stop();
 		
 		HiHorseTexAcce hiHorseTex = hiHorseObj.GetComponent("HiHorseTexAcce") as HiHorseTexAcce;
-		hiHorseTex.setHorseColor((int)(Random.value * 13), (int)(Random.value * 4), 1);
+		hiHorseTex.setHorseColor(Random.Range(0, 13), Random.Range(0, 4), 1);
 		
 		hiHorseObj.GetComponent<Animation>()["commu_eat_grass"].wrapMode = WrapMode.ClampForever;
 		hiHorseObj.GetComponent<Animation>()["commu_eat_grass"].layer = 1;
@@ -51,7 +51,7 @@ public class FarmHorseBehaviour : MonoBehaviour
 					"commu_reaction_default"
 				};
 				int size = 6;
-				int index = (int)(Random.value * size);
+				int index = Random.Range(0, size);
 				
 				GameObject horse = this.gameObject.transform.Find("horse_high_Prefab").gameObject;
 				

@@ -65,7 +65,7 @@ public class horseToeSEScript : MonoBehaviour
 			case toeList.SOUNDTYPE._SE_NONE:
 				break;
 			case toeList.SOUNDTYPE._SE_PLAY:
-				int num = (int)(Random.value * 2);
+				int num = Random.Range(0, 2);
 				audio_[num].Play();
 				break;
 			case toeList.SOUNDTYPE._SE_HEAVY:

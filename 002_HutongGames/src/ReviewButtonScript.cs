@@ -179,8 +179,8 @@ public class ReviewButtonScript: PlayMakerCustom.ActionBase
 	public void Init_Enter()
 	{
 		for(int loop=0;loop!=20;++loop){
-			int rnd1 = (int)(UnityEngine.Random.value*4);
-			int rnd2 = (int)(UnityEngine.Random.value*4);
+			int rnd1 = UnityEngine.Random.Range(0, 4);
+			int rnd2 = UnityEngine.Random.Range(0, 4);
 			int tmp = mRnd[rnd1];
 			mRnd[rnd1]=mRnd[rnd2];
 			mRnd[rnd2]=tmp; 

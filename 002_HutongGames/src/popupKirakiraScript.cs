@@ -38,7 +38,7 @@ public class popupKirakiraScript : MonoBehaviour
         mPos += mVec * r;
         mSp *= Random.value * 0.5f + 0.5f;
         lerpCount = Random.value;
-        gold = (int)(Random.value * lerpedColorList.Length);
+        gold = Random.Range (0, lerpedColorList.Length);
         Update ();
     }
 
