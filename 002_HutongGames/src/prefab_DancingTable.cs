@@ -202,13 +202,13 @@ public class prefab_DancingTable : MonoBehaviour{
 		}
 
 		mHorseInfo_gameObject.GetComponent< OuenHorseInfoPopup > ().set (mHorseInfo,mHorseInfo.mHorseData,false,true, false);
-		horseInfo.GetComponent<OuenHorseInfoPopup>().closeDelegate_ = new OuenHorseInfoPopup.OnCloseDelegate(OnHoseInfoClose);
+		mHorseInfo_gameObject.GetComponent<OuenHorseInfoPopup>().closeDelegate_ = new OuenHorseInfoPopup.OnCloseDelegate(OnHoseInfoClose);
 	}
 	
 	// コールバック: 馬情報ダイアログ閉じた
 	private void OnHoseInfoClose()
 	{
-		ObjectUtil.destroyGameObject( ref horseInfo );
+		ObjectUtil.destroyGameObject( ref mHorseInfo_gameObject );
 	}
     // 走行時間を計算して表示
 	private string runTime(int runtime){
