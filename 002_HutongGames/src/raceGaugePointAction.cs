@@ -105,7 +105,7 @@ public class raceGaugePointAction : MonoBehaviour {
 		m_stamina_direct_buff = sta;
 
 		for(int ii=0; ii< GAUGE_REVISE_MAX; ii++) {
-			m_twrd[ii] = m_stamina_direct_buff;
+			m_twrd[ii] = m_stamina_direct_buff/STAMINA_MAX;
 		}
 	}
 
@@ -184,7 +184,7 @@ public class raceGaugePointAction : MonoBehaviour {
 		}
 		if( f_legval > 0.1f )
 		{
-			m_time += (int)(3.0f*Time.deltaTime);
+			m_time = (int)(3.0f*Time.time);
 			bool fn_flag = false;
 			if( f_legval > 0.8f )
 			{
