@@ -794,7 +794,7 @@ public class ticket : MonoBehaviour
 			return;
 		}
 		System.Text.StringBuilder builder = GameStatic.getTempStrBuilder();
-		builder.AppendFormat( "{0}{1}", data_.mEP1st, parent_.timeBonus_.getRatioString() );
+		builder.AppendFormat( "{0}{1}", data_.mEP1st, ( parent_ != null ) ? parent_.timeBonus_.getRatioString() : string.Empty );
 		numEP_.Text = builder.ToString();
 	}
 
