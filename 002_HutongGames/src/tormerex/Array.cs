@@ -82,19 +82,20 @@ namespace tormerex {
         // resize
         public void resize(int size)
         {
-            // On the growing path only capacity changes; size_ is set only when the requested size
-            // already fits.
+            // On the growing path capacity grows to the requested size; size_ is set on both paths.
             if (capacity_ < size)
             {
                 if (elements_ == null)
                 {
                     capacity_ = size;
                     elements_ = new T[capacity_];
+                    size_ = size;
                     return;
                 }
 
                 capacity_ = size;
                 System.Array.Resize(ref elements_, capacity_);
+                size_ = size;
             }
             else
             {
