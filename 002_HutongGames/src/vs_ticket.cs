@@ -98,6 +98,10 @@ public class vs_ticket : MonoBehaviour
         }
         if (localNow < vs_ticket.FromUnixTime(Convert.ToUInt32(this._vs_data_.mEntryTwrd)))
         {
+            if (this.status_class.statusCheck(1) && !this.status_class.Is_DeckCheck())
+            {
+                this.setUnLock();
+            }
             this.status_class.Status = 2;
             this.timeTitle_.Text = "【受付:" + DOCMStringUtil.getRaceTimestring_datetime(vs_ticket.FromUnixTime(Convert.ToUInt32(this._vs_data_.mEntryTwrd)), 2) + "まで】";
             TimeSpan timeSpan = vs_ticket.FromUnixTime(Convert.ToUInt32(this._vs_data_.mEntryTwrd)) - localNow;
@@ -289,8 +293,8 @@ public class vs_ticket : MonoBehaviour
             this.PointRatio.gameObject.SetActive(false);
         }
         this.horceID = this.status_class.Horce_id;
-        this.setLockTimeText();
         this.setUnLock();
+        this.setLockTimeText();
         if (this.status_class.Is_DeckCheck())
         {
             this.setLock();
@@ -578,7 +582,7 @@ public class vs_ticket : MonoBehaviour
             else if (bonusPointType == 2)
             {
                 Debug.Log("固定値増加");
-                bonusPoint = (float)this._vs_data_.mPointNum[i] + (float)this._vs_data_.mBonusPointNum;
+                bonusPoint = (float)this._vs_data_.mPointNum[i] * ((float)this._vs_data_.mPointRatio / 100f) + (float)this._vs_data_.mBonusPointNum;
                 basePoint = (float)this._vs_data_.mPointNum[i] * ((float)this._vs_data_.mPointRatio / 100f);
             }
             rankText = rankText + string.Concat(new object[]
@@ -971,6 +975,11 @@ public class vs_ticket : MonoBehaviour
                         break;
                     }
                 }
+                testTask.Term();
+                testTask = null;
+            }
+            else if (stat == _NetTask.TaskBase.TASK_STAT.STAT_ERROR)
+            {
                 testTask.Term();
                 testTask = null;
             }
