@@ -371,8 +371,9 @@ public class DatamatchTests
 	}
 
 	// The race select of the final block's deck (horse 7), once its race tickets are shown; the server's
-	// entries are kept in entries_, its answer to them is the code given.
-	static Scene_RaseSelectVsData ToRaceSelect(GameRun run, _NetTask.SERVER_RESULT entryReply)
+	// entries are kept in entries_, its answer to them is the code given. The races' entries open at
+	// entryFrom (unix seconds; 0: open).
+	static Scene_RaseSelectVsData ToRaceSelect(GameRun run, _NetTask.SERVER_RESULT entryReply, ulong entryFrom = 0)
 	{
 		_NetTask.DMatchDeck deck = new _NetTask.DMatchDeck();
 		deck.mDMatchDeckID = 5;
@@ -381,6 +382,9 @@ public class DatamatchTests
 		deck.mHorseID0 = 7;
 		OpenDataMatch(run, deck);
 		RaceAndHorse();
+		foreach (_NetTask.DMatchProgram program in GameStatic.instance.vsDataParam.MProgram) {
+			program.mEntryFrom = entryFrom;
+		}
 		_NetTask.HorseData horse = GameContext.instance.mCurrHorseData;
 		GameContext.instance.mUserData.mGamePoint.mAP = 10;
 		entries_.Clear();
@@ -467,6 +471,26 @@ public class DatamatchTests
 			}
 			Assert.True(GameRun.RunUntil(() => ticket.button_text_.Text == "結果"), "result");
 			Assert.True(asked);
+		}
+	}
+
+	// A race whose entries open in a minute shows its ticket locked until then (開催前); once they open, the
+	// ticket's select picks the race.
+	[Fact]
+	public void RaceSelectTicketIsLockedUntilItsEntriesOpen()
+	{
+		using (GameRun run = new GameRun()) {
+			ToRaceSelect(run, _NetTask.SERVER_RESULT.SERVER_RESULT_OK, DOCMTimeUtil.UTCToSecNow() + 60);
+			vs_ticket ticket = GameRun.Find<vs_ticket>();
+			Engine.Step(1f);
+			Assert.True(ticket.lockMask_.activeSelf, "locked before the entries open");
+			Assert.False(ticket.m_select_bt.controlIsEnabled);
+			DOCMTimeUtil.setServerTime(DOCMTimeUtil.UTCToSecNow() + 120);
+			Engine.Step(1f);
+			Engine.Step(1f);
+			Assert.False(ticket.lockMask_.activeSelf, "open");
+			GameRun.Tap(ticket.m_select_bt);
+			Assert.Equal("仮受付", ticket.button_text_.Text);
 		}
 	}
 
