@@ -742,6 +742,30 @@ public class CareTests
 		}
 	}
 
+	// Speed training that the server refuses goes back to the food choice: the food list slides back in
+	// place and the help button takes a tap again.
+	[Fact]
+	public void SpeedTrainingTheServerRefusesShowsTheFoodListAgain()
+	{
+		using (GameRun run = new GameRun()) {
+			bool refused = false;
+			Scene_SpeedTrain scene = ChooseSpeedTraining(run, 2, (req, rep) => {
+				if (rep is _NetTask.HastenGrowthRepPacket) {
+					((_NetTask.HastenGrowthRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_USER_ID_NOT_FOUND;
+					refused = true;
+				}
+				return true;
+			});
+			Assert.True(GameRun.RunUntil(() => { scene.nextButton_.Tap(); return GameObject.Find("speedTrainDialog_(Clone)") != null; }));
+			GameRun.Tap(GameObject.Find("speedTrainDialog_(Clone)").transform.Find("ButtonCP").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => refused && scene.nextButton_.controlIsEnabled));
+			// the slide's time
+			GameRun.RunUntil(() => false, 0.5);
+			Assert.Equal(0f, scene.foodScrollList_.transform.localPosition.x);
+			Assert.True(scene.helpButton_.controlIsEnabled);
+		}
+	}
+
 	// Speed training's sort: the food list in id order, each tap of the sort toggle the next order (rarity from
 	// high, where two foods that tie take the higher object type first; rarity from low; id again).
 	[Fact]
