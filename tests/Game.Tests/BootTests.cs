@@ -68,6 +68,40 @@ public class BootTests
 		}
 	}
 
+	// The password reissue that the server refuses with a code that the form has no own message for: the
+	// connection error shows, its OK gives the form back, and the form's close goes back to the account screen.
+	[Fact]
+	public void ReissueRefusedByTheServerShowsTheErrorAndGivesTheFormBack()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.ResetPasswordRepPacket) {
+					((_NetTask.ResetPasswordRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_USER_ID_NOT_FOUND;
+				}
+				return true;
+			};
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<BootTitle>() != null && GameRun.Find<BootTitle>().parent_ != null), "title");
+			Engine.Step(1f / 30f);
+			GameRun.Tap(GameRun.Find<BootTitle>().accountButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqBootAccount>() != null), "account");
+			Engine.Step(1f / 30f);
+			GameRun.Tap(GameRun.Find<SeqBootAccount>().reissuePass_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqBootReissue>() != null), "reissue");
+			Engine.Step(1f / 30f);
+			SeqBootReissue seq = GameRun.Find<SeqBootReissue>();
+			seq.name_.Text = "owner";
+			seq.mail_.Text = "owner@example.com";
+			GameRun.Tap(seq.reissue_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "error");
+			CommonDialog dialog = GameRun.Find<CommonDialog>();
+			Assert.Equal("ErrorConnection" + (int)CommonDialog.ID.ErrorConnection + " cannot be found", dialog.text_.Text);
+			GameRun.Tap(dialog.button1_);
+			Engine.Step(1f / 30f);
+			GameRun.Tap(seq.close_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqBootReissue>() == null && GameRun.Find<SeqBootAccount>() != null), "account again");
+		}
+	}
+
 	// The title's debug menu: its server panel's OK saves the addresses typed, the menu's close boots the game
 	// again, and the boot scene reads them (an empty field keeps its own); a new account then works against them.
 	[Fact]
