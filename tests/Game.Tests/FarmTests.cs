@@ -55,6 +55,49 @@ public class FarmTests
 		}
 	}
 
+	// Stalking on a farm whose only breeding horse is a gacha race horse (which stalking leaves out) and an
+	// item horse: the empty horse list loads to its end, and the gacha button draws a horse.
+	[Fact]
+	public void StalkingWithOnlyAGachaRaceHorseOffersTheGacha()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			GameContext context = GameContext.instance;
+			MemoryStream table = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(table);
+			w.Write(1);
+			_NetTask.HorseData kind = new _NetTask.HorseData();
+			kind.mName = "Umao";
+			kind.mRetired = 1;
+			w.Write(kind.ToArray());
+			context.mItemHorseDataParam.ItemHorseDataInit(table.ToArray());
+			_NetTask.ItemHorseData item = new _NetTask.ItemHorseData();
+			item.mUniqueID = 77;
+			item.mItemHorseID = 1;
+			context.mUserData.mItemHorse = new _NetTask.ItemHorseData[] { item };
+			_NetTask.HorseData gacha = Horse(11, "チチ", 1);
+			gacha.mItemHorseID = 1;
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.FetchBreedingHorseRepPacket) {
+					((_NetTask.FetchBreedingHorseRepPacket)rep).mHorseDataLen = 1;
+					((_NetTask.FetchBreedingHorseRepPacket)rep).mHorseData = new _NetTask.HorseData[] { gacha };
+				}
+				return true;
+			};
+			context.ChangeScene(GameContext.Scene.Farm);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_Farm>() != null && GameRun.Find<Scene_Farm>().getBreedingHorseData_ && !LevelLoader.exist()), "farm");
+			TapWhenReady(GameRun.Find<Scene_Farm>().buttonStalking_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "explanation");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			SeqStalking stalking = GameRun.Find<SeqStalking>();
+			Assert.True(GameRun.RunUntil(() => stalking.startButton_.gameObject.activeSelf), "loaded");
+			Assert.Equal(0, stalking.horseList_.Count);
+			Assert.Equal(1, stalking.sraList_.Count);
+			TapWhenReady(stalking.gatchaButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<FarmGatchaDialog>() != null), "gacha");
+		}
+	}
+
 	// The farm's menu takes no tap until its breeding horses came from the server.
 	[Fact]
 	public void FarmMenuWaitsForTheBreedingHorses()
