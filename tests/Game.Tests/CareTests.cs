@@ -937,4 +937,46 @@ public class CareTests
 			Assert.Equal("Dam", GameRun.Find<RetireInfoPopup>().name_.Text);
 		}
 	}
+
+	// An item horse strong enough for a rarity mark (a power over 1480 with its importances over 118): its info
+	// from the depot (MainMenuSRAActivePopup, which has no power label) shows its card.
+	[Fact]
+	public void AStrongItemHorsesInfoFromTheDepotShowsItsCard()
+	{
+		using (GameRun run = new GameRun()) {
+			_NetTask.ItemHorseData item = new _NetTask.ItemHorseData();
+			item.mUniqueID = 70;
+			item.mItemHorseID = 1;
+			run.Server.Answer = (req, rep) => {
+				_NetTask.GetUserDataRepPacket data = rep as _NetTask.GetUserDataRepPacket;
+				if (data != null) {
+					data.mUserData.mItemHorseLen = 1;
+					data.mUserData.mItemHorse = new[] { item };
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			// the item horse table (the data file ItemHorseData): its one horse
+			MemoryStream table = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(table);
+			w.Write(1);
+			_NetTask.HorseData kind = new _NetTask.HorseData();
+			kind.mName = "Umao";
+			kind.mSpeed = kind.mStamina = kind.mSharpness = kind.mGut = 200;
+			kind.mStartImp = kind.mCornerImp = kind.mBoxImp = kind.mCompeImp = kind.mTenacImp = kind.mAgilityImp = 20;
+			w.Write(kind.ToArray());
+			GameContext.instance.mItemHorseDataParam.ItemHorseDataInit(table.ToArray());
+			Assert.True(GameRun.RunUntil(() => GameObject.Find("/buttonMenuPanel_") != null), "main menu");
+			GameRun.Tap(GameObject.Find("/buttonMenuPanel_").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonMenuPanel>() != null), "menu panel");
+			GameRun.Tap(GameRun.Find<CommonMenuPanel>().buttonDepo_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_Item>() != null), "depot");
+			GameRun.Find<Scene_Item>().menuScroll_.ScrollToItem(1, 0.3f);
+			DepotItem umao = null;
+			Assert.True(GameRun.RunUntil(() => (umao = Array.Find(Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(DepotItem)), o => (DepotItem)o), d => d.name_.Text == "Umao" && d.gameObject.activeInHierarchy)) != null), "Umao's row");
+			GameRun.Tap(umao.GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<MainMenuSRAActivePopup>() != null), "info");
+			Assert.Equal("Umao", GameRun.Find<MainMenuSRAActivePopup>().cardName_.Text);
+		}
+	}
 }
