@@ -665,6 +665,37 @@ public class GuideTests
 		}
 	}
 
+	// The race tutorial's end (Tutorial_03's sendRaceResult, the auto tutorial's result that the race left in
+	// GameContext): a refused result still lets its FSM go on.
+	[Fact]
+	public void RaceTutorialGoesOnWhenTheServerRefusesItsResult()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				if (rep is SendRaceResultRepPacket) {
+					((SendRaceResultRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_RESULT_NG_USER_ID_NOT_FOUND;
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			GameContext.instance.mUserData.mHorseData = new HorseData[] { new HorseData { mUniqueID = 77, mName = "first" } };
+			GameContext.instance.m_raceResultPacket = new SendRaceResultReqPacket();
+			GameObject go = new GameObject("TUTORIAL_03_1");
+			go.SetActive(false);
+			go.AddComponent<Tutorial_03>();
+			PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
+			fsm.Fsm.States = new FsmState[] {
+				new FsmState("sendRaceResult",
+					new FsmStateAction[] { new ActionProxy { componentName_ = "Tutorial_03" } },
+					new FsmTransition[] { new FsmTransition("ok", "End") }),
+				new FsmState("End", new FsmStateAction[0], new FsmTransition[0]) };
+			fsm.Fsm.StartState = "sendRaceResult";
+			go.SetActive(true);
+			Assert.True(GameRun.RunUntil(() => fsm.ActiveStateName == "End"));
+			Assert.Null(go.GetComponent<Tutorial_03>().resultTask_);
+		}
+	}
+
 	[Fact]
 	public void OwnerRankRewardsAreFetchedFromTheServerAndTheSequenceFinishes()
 	{
