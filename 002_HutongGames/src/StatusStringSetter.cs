@@ -258,10 +258,6 @@ public class StatusStringSetter
 					GameObject.Destroy(old.gameObject);
 				}
 			}
-		}
-		
-		if (levelGlyph.Contains("pow"))
-		{
 			string buf = "Rarity/" + levelGlyph;
 			GameObject res = GameObject.Instantiate(Resources.Load(buf)) as GameObject;
 			res.transform.parent = trans;
