@@ -38,7 +38,7 @@ public class SetHorseShadowRollRepPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -94,7 +94,7 @@ public class FetchPedigreeDataReqPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -156,7 +156,7 @@ public class FetchPedigreeDataRepPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -239,7 +239,7 @@ public class ChangeUserIDReqPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -304,7 +304,7 @@ public class ChangeUserIDRepPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -362,7 +362,7 @@ public class StartMiniGameReqPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -419,7 +419,7 @@ public class StartMiniGameRepPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -475,7 +475,7 @@ public class EndMiniGameReqPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -530,7 +530,7 @@ public class EndMiniGameRepPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -594,7 +594,7 @@ public class SetHorseFarmIDReqPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -653,7 +653,7 @@ public class SetHorseFarmIDRepPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -716,7 +716,7 @@ public class CvCEntryReqPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -772,7 +772,7 @@ public class CvCEntryRepPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -830,7 +830,7 @@ public class CvCMatchingReqPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -898,7 +898,7 @@ public class CvCMatchingRepPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -961,7 +961,7 @@ public class FetchClubDataReqPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -1025,7 +1025,7 @@ public class FetchClubDataRepPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -1089,7 +1089,7 @@ public class FetchJoinReqUsersReqPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -1152,7 +1152,7 @@ public class FetchJoinReqUsersRepPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -1225,7 +1225,7 @@ public class SearchClubReqPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -1292,7 +1292,7 @@ public class SearchClubRepPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -1369,7 +1369,7 @@ public class ClubManagementReqPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
@@ -1440,7 +1440,7 @@ public class ClubManagementRepPacket : PacketBase
      */
     public override void FromArray(byte[] data)
     {
-        using (var binRead = new BinaryReader((Stream)new MemoryStream((byte[])data)))
+        using (var binRead = new BinaryReader(new MemoryStream(data)))
         {
             this.FromBR(binRead);
         }
