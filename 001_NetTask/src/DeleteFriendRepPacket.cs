@@ -7,13 +7,13 @@ namespace _NetTask
 
 		public PacketResult mServerResult = new PacketResult();
 
-		public DeleteFriendRepPacket() : base(PACKET_ID.PACKET_ID_DELETE_FRIEND_REP, 32)
+		public DeleteFriendRepPacket() : base(PACKET_ID.PACKET_ID_DELETE_FRIEND_REP, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(32);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(base.ToArray());
 			binaryWriter.Write(this.mServerResult.ToArray());

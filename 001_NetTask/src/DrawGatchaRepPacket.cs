@@ -29,7 +29,7 @@ namespace _NetTask
 
 		public byte[] mKakuhenDrawInfo = new byte[16];
 
-		public DrawGatchaRepPacket() : base(PACKET_ID.PACKET_ID_DRAW_GATCHA_REP, 4713)
+		public DrawGatchaRepPacket() : base(PACKET_ID.PACKET_ID_DRAW_GATCHA_REP, DATA_SIZE)
 		{
 			for (int i = 0; i < 16; i++)
 			{
@@ -59,7 +59,7 @@ namespace _NetTask
 
 		public override byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(4713);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(base.ToArray());
 			binaryWriter.Write(this.mServerResult.ToArray());

@@ -19,13 +19,13 @@ namespace _NetTask
 
 		public int mRelianceAdd;
 
-		public FeedRepPacket() : base(PACKET_ID.PACKET_ID_FEED_REP, 337)
+		public FeedRepPacket() : base(PACKET_ID.PACKET_ID_FEED_REP, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(337);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(base.ToArray());
 			binaryWriter.Write(this.mServerResult.ToArray());

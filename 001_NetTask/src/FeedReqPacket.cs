@@ -11,13 +11,13 @@ namespace _NetTask
 
 		public ushort mFeedID;
 
-		public FeedReqPacket() : base(PACKET_ID.PACKET_ID_FEED_REQ, 38)
+		public FeedReqPacket() : base(PACKET_ID.PACKET_ID_FEED_REQ, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(38);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(base.ToArray());
 			binaryWriter.Write(this.mUserID);

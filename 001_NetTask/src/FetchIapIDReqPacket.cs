@@ -19,7 +19,7 @@ namespace _NetTask
 		// パケットをデータに書き込む
 		public override byte[] ToArray()
 		{
-			MemoryStream		ms			= new MemoryStream(24);
+			MemoryStream		ms			= new MemoryStream(DATA_SIZE);
 			BinaryWriter		bw			= new BinaryWriter(ms);
 
 			bw.Write(base.ToArray());

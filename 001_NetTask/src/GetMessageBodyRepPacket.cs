@@ -15,13 +15,13 @@ namespace _NetTask
 
 		public ItemHorseData mItemHorse = new ItemHorseData();
 
-		public GetMessageBodyRepPacket() : base(PACKET_ID.PACKET_ID_GET_MESSAGE_BODY_REP, 713)
+		public GetMessageBodyRepPacket() : base(PACKET_ID.PACKET_ID_GET_MESSAGE_BODY_REP, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(713);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(base.ToArray());
 			binaryWriter.Write(this.mServerResult.ToArray());

@@ -7,13 +7,13 @@ namespace _NetTask
 
 		public ulong mMessageID;
 
-		public GetMessageBodyReqPacket() : base(PACKET_ID.PACKET_ID_GET_MESSAGE_BODY_REQ, 32)
+		public GetMessageBodyReqPacket() : base(PACKET_ID.PACKET_ID_GET_MESSAGE_BODY_REQ, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(32);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(base.ToArray());
 			binaryWriter.Write(this.mMessageID);

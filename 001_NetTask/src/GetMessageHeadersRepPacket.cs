@@ -19,7 +19,7 @@ namespace _NetTask
 
 		public override byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(222);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(base.ToArray());
 			binaryWriter.Write(this.mServerResult.ToArray());

@@ -7,13 +7,13 @@ namespace _NetTask
 
 		public uint mUserID;
 
-		public GetMessageHeadersReqPacket() : base(PACKET_ID.PACKET_ID_GET_MESSAGE_HEADERS_REQ, 28)
+		public GetMessageHeadersReqPacket() : base(PACKET_ID.PACKET_ID_GET_MESSAGE_HEADERS_REQ, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(28);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(base.ToArray());
 			binaryWriter.Write(this.mUserID);

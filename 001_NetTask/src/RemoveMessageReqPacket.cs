@@ -7,13 +7,13 @@ namespace _NetTask
 
 		public ulong mMessageID;
 
-		public RemoveMessageReqPacket() : base(PACKET_ID.PACKET_ID_REMOVE_MESSAGE_REQ, 32)
+		public RemoveMessageReqPacket() : base(PACKET_ID.PACKET_ID_REMOVE_MESSAGE_REQ, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(32);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(base.ToArray());
 			binaryWriter.Write(this.mMessageID);

@@ -9,13 +9,13 @@ namespace _NetTask
 
 		public uint mReply;
 
-		public ReplyToRequestReqPacket() : base(PACKET_ID.PACKET_ID_REPLY_TO_REQUEST_REQ, 36)
+		public ReplyToRequestReqPacket() : base(PACKET_ID.PACKET_ID_REPLY_TO_REQUEST_REQ, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(36);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(base.ToArray());
 			binaryWriter.Write(this.mMessageID);

@@ -9,13 +9,13 @@ namespace _NetTask
 
 		public HorseData mHorseData = new HorseData();
 
-		public RetireHorseRepPacket() : base(PACKET_ID.PACKET_ID_RETIRE_HORSE_REP, 277)
+		public RetireHorseRepPacket() : base(PACKET_ID.PACKET_ID_RETIRE_HORSE_REP, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(277);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(base.ToArray());
 			binaryWriter.Write(this.mServerResult.ToArray());

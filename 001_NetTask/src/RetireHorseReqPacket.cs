@@ -11,13 +11,13 @@ namespace _NetTask
 
 		public int mIsRelease;
 
-		public RetireHorseReqPacket() : base(PACKET_ID.PACKET_ID_RETIRE_HORSE_REQ, 40)
+		public RetireHorseReqPacket() : base(PACKET_ID.PACKET_ID_RETIRE_HORSE_REQ, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(40);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(base.ToArray());
 			binaryWriter.Write(this.mUserID);

@@ -11,13 +11,13 @@ namespace _NetTask
 
 		public ItemHorseData mItemHorse = new ItemHorseData();
 
-		public SendMessageRepPacket() : base(PACKET_ID.PACKET_ID_SEND_MESSAGE_REP, 50)
+		public SendMessageRepPacket() : base(PACKET_ID.PACKET_ID_SEND_MESSAGE_REP, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(50);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(base.ToArray());
 			binaryWriter.Write(this.mServerResult.ToArray());

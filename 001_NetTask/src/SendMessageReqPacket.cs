@@ -9,13 +9,13 @@ namespace _NetTask
 
 		public MessageBody mMessageBody = new MessageBody();
 
-		public SendMessageReqPacket() : base(PACKET_ID.PACKET_ID_SEND_MESSAGE_REQ, 690)
+		public SendMessageReqPacket() : base(PACKET_ID.PACKET_ID_SEND_MESSAGE_REQ, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(690);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(base.ToArray());
 			binaryWriter.Write(this.mMessageBody.ToArray());

@@ -49,7 +49,7 @@ namespace _NetTask
 
 		public ushort mMatchRewardRemain;
 
-		public SendRaceResultRepPacket() : base(PACKET_ID.PACKET_ID_SEND_RACE_RESULT_REP, 10442)
+		public SendRaceResultRepPacket() : base(PACKET_ID.PACKET_ID_SEND_RACE_RESULT_REP, DATA_SIZE)
 		{
 			for (int i = 0; i < 2; i++)
 			{
@@ -59,7 +59,7 @@ namespace _NetTask
 
 		public override byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(10442);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(base.ToArray());
 			binaryWriter.Write(this.mServerResult.ToArray());

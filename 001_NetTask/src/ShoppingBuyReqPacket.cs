@@ -9,13 +9,13 @@ namespace _NetTask
 
 		public uint mShoppingMenuID;
 
-		public ShoppingBuyReqPacket() : base(PACKET_ID.PACKET_ID_SHOPPING_BUY_REQ, 32)
+		public ShoppingBuyReqPacket() : base(PACKET_ID.PACKET_ID_SHOPPING_BUY_REQ, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(32);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(base.ToArray());
 			binaryWriter.Write(this.mUserID);
