@@ -18,7 +18,7 @@ namespace _NetTask
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(870);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mServerResult.ToArray());
@@ -50,13 +50,13 @@ namespace _NetTask
 
 		public const int DATA_SIZE = 32;
 
-		public ReceiveMissionRewardReqPacket() : base(PACKET_ID.PACKET_ID_RECEIVE_MISSION_REWARD_REQ, 32)
+		public ReceiveMissionRewardReqPacket() : base(PACKET_ID.PACKET_ID_RECEIVE_MISSION_REWARD_REQ, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(32);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mUserID);
@@ -88,7 +88,7 @@ namespace _NetTask
 
 		public const int DATA_SIZE = 62;
 
-		public ReceiveMissionRewardRepPacket() : base(PACKET_ID.PACKET_ID_RECEIVE_MISSION_REWARD_REP, 62)
+		public ReceiveMissionRewardRepPacket() : base(PACKET_ID.PACKET_ID_RECEIVE_MISSION_REWARD_REP, DATA_SIZE)
 		{
 			for (int i = 0; i < 5; i++)
 			{
@@ -98,7 +98,7 @@ namespace _NetTask
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(62);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mServerResult.ToArray());
@@ -134,13 +134,13 @@ namespace _NetTask
 
 		public const int DATA_SIZE = 28;
 
-		public UserMissionStatusReqPacket() : base(PACKET_ID.PACKET_ID_USER_MISSION_STATUS_REQ, 28)
+		public UserMissionStatusReqPacket() : base(PACKET_ID.PACKET_ID_USER_MISSION_STATUS_REQ, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(28);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mUserID);
@@ -178,7 +178,7 @@ namespace _NetTask
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(69);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mServerResult.ToArray());

@@ -8,13 +8,13 @@ namespace _NetTask
 
 		public uint mUserID;
 
-		public GetEventOverAllPointReqPacket() : base(PACKET_ID.PACKET_ID_GET_EVENT_OVER_ALL_POINT_REQ, 28)
+		public GetEventOverAllPointReqPacket() : base(PACKET_ID.PACKET_ID_GET_EVENT_OVER_ALL_POINT_REQ, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(28);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mUserID);
@@ -46,13 +46,13 @@ namespace _NetTask
 
 		public ulong mOverAllPoint;
 
-		public GetEventOverAllPointRepPacket() : base(PACKET_ID.PACKET_ID_GET_EVENT_OVER_ALL_POINT_REP, 44)
+		public GetEventOverAllPointRepPacket() : base(PACKET_ID.PACKET_ID_GET_EVENT_OVER_ALL_POINT_REP, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(44);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mServerResult.ToArray());
@@ -86,13 +86,13 @@ namespace _NetTask
 
 		public uint mEventID;
 
-		public GetEventOverAllInfoReqPacket() : base(PACKET_ID.PACKET_ID_GET_EVENT_OVER_ALL_INFO_REQ, 32)
+		public GetEventOverAllInfoReqPacket() : base(PACKET_ID.PACKET_ID_GET_EVENT_OVER_ALL_INFO_REQ, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(32);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mUserID);
@@ -126,13 +126,13 @@ namespace _NetTask
 
 		public const int DATA_SIZE = 44;
 
-		public GetEventOverAllInfoRepPacket() : base(PACKET_ID.PACKET_ID_GET_EVENT_OVER_ALL_INFO_REP, 44)
+		public GetEventOverAllInfoRepPacket() : base(PACKET_ID.PACKET_ID_GET_EVENT_OVER_ALL_INFO_REP, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(44);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mServerResult.ToArray());

@@ -13,13 +13,13 @@ namespace _NetTask
 
 		public uint mShoppingMenuID;
 
-		public CheckPurchaseLimitReqPacket() : base(PACKET_ID.PACKET_ID_CHECK_PURCHASE_LIMIT_REQ, 36)
+		public CheckPurchaseLimitReqPacket() : base(PACKET_ID.PACKET_ID_CHECK_PURCHASE_LIMIT_REQ, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(36);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mUserID);
@@ -61,13 +61,13 @@ namespace _NetTask
 
 		public string mTitle = string.Empty;
 
-		public CheckPurchaseLimitRepPacket() : base(PACKET_ID.PACKET_ID_CHECK_PURCHASE_LIMIT_REP, 612)
+		public CheckPurchaseLimitRepPacket() : base(PACKET_ID.PACKET_ID_CHECK_PURCHASE_LIMIT_REP, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(612);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mServerResult.ToArray());

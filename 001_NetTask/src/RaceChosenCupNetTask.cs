@@ -22,7 +22,7 @@ namespace _NetTask
 
 		public const int DATA_SIZE = 4479;
 
-		public CvcRaceDataReqPacket() : base(PACKET_ID.PACKET_ID_CVC_RACE_DATA_REQ, 4479)
+		public CvcRaceDataReqPacket() : base(PACKET_ID.PACKET_ID_CVC_RACE_DATA_REQ, DATA_SIZE)
 		{
 			for (int i = 0; i < 4; i++)
 			{
@@ -36,7 +36,7 @@ namespace _NetTask
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(4479);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mRaceResult.ToArray());
@@ -90,13 +90,13 @@ namespace _NetTask
 
 		public PacketResult mServerResult = new PacketResult();
 
-		public CvcRaceDataRepPacket() : base(PACKET_ID.PACKET_ID_CVC_RACE_DATA_REP, 32)
+		public CvcRaceDataRepPacket() : base(PACKET_ID.PACKET_ID_CVC_RACE_DATA_REP, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(32);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mServerResult.ToArray());
@@ -126,13 +126,13 @@ namespace _NetTask
 
 		public ulong mUniqueRaceNumber;
 
-		public CvcRaceResultReqPacket() : base(PACKET_ID.PACKET_ID_CVC_RACE_RESULT_REQ, 36)
+		public CvcRaceResultReqPacket() : base(PACKET_ID.PACKET_ID_CVC_RACE_RESULT_REQ, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(36);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mUserID);
@@ -200,13 +200,13 @@ namespace _NetTask
 
 		public const int DATA_SIZE = 10421;
 
-		public CvcRaceResultRepPacket() : base(PACKET_ID.PACKET_ID_CVC_RACE_RESULT_REP, 10421)
+		public CvcRaceResultRepPacket() : base(PACKET_ID.PACKET_ID_CVC_RACE_RESULT_REP, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(10421);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mServerResult.ToArray());

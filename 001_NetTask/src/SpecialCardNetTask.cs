@@ -8,13 +8,13 @@ namespace _NetTask
 
 		public uint mUserID;
 
-		public specialCardReqPacket() : base(PACKET_ID.PACKET_ID_SPECIAL_CARD_REQ, 28)
+		public specialCardReqPacket() : base(PACKET_ID.PACKET_ID_SPECIAL_CARD_REQ, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(28);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mUserID);
@@ -52,7 +52,7 @@ namespace _NetTask
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(42);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mServerResult.ToArray());

@@ -21,13 +21,13 @@ namespace _NetTask
 
 		public string mVideoeventCheck = string.Empty;
 
-		public ReceiveAtvideoReqPacket() : base(PACKET_ID.PACKET_ID_RECEIVE_ATVIDEO_REQ, 166)
+		public ReceiveAtvideoReqPacket() : base(PACKET_ID.PACKET_ID_RECEIVE_ATVIDEO_REQ, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(166);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mUserID);
@@ -73,13 +73,13 @@ namespace _NetTask
 
 		public string mVideoeventResult = string.Empty;
 
-		public ReceiveAtvideoRepPacket() : base(PACKET_ID.PACKET_ID_RECEIVE_ATVIDEO_REP, 564)
+		public ReceiveAtvideoRepPacket() : base(PACKET_ID.PACKET_ID_RECEIVE_ATVIDEO_REP, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(564);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mServerResult.ToArray());

@@ -8,13 +8,13 @@ namespace _NetTask
 
 		public uint mUserID;
 
-		public systemFlagReqPacket() : base(PACKET_ID.PACKET_ID_SYSTEM_FLAG_REQ, 28)
+		public systemFlagReqPacket() : base(PACKET_ID.PACKET_ID_SYSTEM_FLAG_REQ, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(28);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mUserID);
@@ -52,13 +52,13 @@ namespace _NetTask
 
 		public uint mFreeplayLimitExp;
 
-		public systemFlagRepPacket() : base(PACKET_ID.PACKET_ID_SYSTEM_FLAG_REP, 40)
+		public systemFlagRepPacket() : base(PACKET_ID.PACKET_ID_SYSTEM_FLAG_REP, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(40);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mServerResult.ToArray());
@@ -98,13 +98,13 @@ namespace _NetTask
 
 		public ulong mDay;
 
-		public FetchVsDataResultReqPacket() : base(PACKET_ID.PACKET_ID_FETCH_VS_DATA_RESULT_REQ, 36)
+		public FetchVsDataResultReqPacket() : base(PACKET_ID.PACKET_ID_FETCH_VS_DATA_RESULT_REQ, DATA_SIZE)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(36);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mUserID);
@@ -150,7 +150,7 @@ namespace _NetTask
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(385);
+			MemoryStream ms = new MemoryStream(DATA_SIZE);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mServerResult.ToArray());
