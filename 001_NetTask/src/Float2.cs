@@ -10,7 +10,7 @@ public class Float2
 
 	public virtual byte[] ToArray()
 	{
-		MemoryStream memoryStream = new MemoryStream(8);
+		MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 		BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 		binaryWriter.Write(this.x);
 		binaryWriter.Write(this.y);

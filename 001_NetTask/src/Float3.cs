@@ -12,7 +12,7 @@ public class Float3
 
 	public virtual byte[] ToArray()
 	{
-		MemoryStream memoryStream = new MemoryStream(12);
+		MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 		BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 		binaryWriter.Write(this.x);
 		binaryWriter.Write(this.y);

@@ -14,7 +14,7 @@ namespace _NetTask
 		// MemoryStreamに書き出して配列に変換
 		public virtual byte[] ToArray()
 		{
-			using(MemoryStream ms = new MemoryStream(8)) {
+			using(MemoryStream ms = new MemoryStream(DATA_SIZE)) {
 				using(BinaryWriter bw = new BinaryWriter(ms)) {
 					bw.Write(this.mHelperID);
 					bw.Write(this.mFacID);

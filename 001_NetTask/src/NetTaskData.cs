@@ -28,7 +28,7 @@ namespace _NetTask
 
 		public virtual byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(60);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write((int)this.mQuestID);
 			for (int i = 0; i < 4; i++)
@@ -94,7 +94,7 @@ namespace _NetTask
 
 		public virtual byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(262);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write((int)this.mQuestID);
 			binaryWriter.Write((int)this.mQuestType);
@@ -150,7 +150,7 @@ namespace _NetTask
 
 		public virtual byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(33);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(this.mMissionID);
 			binaryWriter.Write(this.mDateFrom);
@@ -210,7 +210,7 @@ namespace _NetTask
 
 		public virtual byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(834);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(this.mMissionCore.ToArray());
 			binaryWriter.Write(this.mMissionType);
@@ -254,7 +254,7 @@ namespace _NetTask
 
 		public virtual byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(37);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(this.mMissionCore.ToArray());
 			binaryWriter.Write(this.mDate);
@@ -348,7 +348,7 @@ namespace _NetTask
 
 		public virtual byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(225);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(this.mCategory);
 			binaryWriter.Write(this.mRaceID);
@@ -460,7 +460,7 @@ namespace _NetTask
 
 		public virtual byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(514);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(this.mRaceInformation.ToArray());
 			binaryWriter.Write(this.mDate);
@@ -504,7 +504,7 @@ namespace _NetTask
 
 		public virtual byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(1154);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(this.mCategory);
 			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mComment, 1024));
@@ -550,7 +550,7 @@ namespace _NetTask
 
 		public virtual byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(81);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(this.mHorseID);
 			binaryWriter.Write(this.mUserID);
@@ -626,7 +626,7 @@ namespace _NetTask
 
 		public virtual byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(70);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(this.mUniqueRaceNumber);
 			binaryWriter.Write(this.mUserID);
@@ -710,7 +710,7 @@ namespace _NetTask
 
 		public virtual byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(172);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(this.mMoney);
 			binaryWriter.Write(this.mDP);
@@ -788,7 +788,7 @@ namespace _NetTask
 
 		public virtual byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(15);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(this.mReviewCommentID);
 			binaryWriter.Write(this.mRaceID);
@@ -838,7 +838,7 @@ namespace _NetTask
 
 		public virtual byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(15);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(this.mVsUserID);
 			binaryWriter.Write(this.mVsHorseID);
@@ -892,7 +892,7 @@ namespace _NetTask
 
 		public virtual byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(252);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(this.mRaceID);
 			binaryWriter.Write(this.mTime1st);
@@ -956,7 +956,7 @@ namespace _NetTask
 
 		public virtual byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(104);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mHorseName, 32));
 			binaryWriter.Write(this.mRank);
@@ -1022,7 +1022,7 @@ namespace _NetTask
 
 		public virtual byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(1750);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(this.mRaceNumber);
 			binaryWriter.Write(this.mRaceID);

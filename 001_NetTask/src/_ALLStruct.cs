@@ -22,7 +22,7 @@ namespace _NetTask
 
 		public virtual byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(24);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(this.mEntryStart);
 			binaryWriter.Write(this.mEntryEnd);
@@ -72,7 +72,7 @@ namespace _NetTask
 
 		public virtual byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(94);
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(this.mEntryStart);
 			binaryWriter.Write(this.mEntryEnd);
