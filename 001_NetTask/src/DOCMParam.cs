@@ -414,7 +414,7 @@ public class DOCMParam
 	*/
 	public static void GetHorsePower01( out float power, out string levelGlyph, _NetTask.HorseData horse ){
 		float raw     = GetHorsePower( horse );
-        power = calcHorsePower01((float)raw);
+        power = calcHorsePower01(raw);
 		int impsum = horse.GetImpSum();
         levelGlyph = getHorseLevelGlyph(raw , impsum,horse.mEvoBonusBomb);
 	}
@@ -427,7 +427,7 @@ public class DOCMParam
 		
 		int impsum = horse.impSum;
         
-        power = calcHorsePower01((float)raw);
+        power = calcHorsePower01(raw);
         
         levelGlyph = getHorseLevelGlyph(raw , impsum,(4 & horse.padding[0]) == 4 ? (byte)1 : (byte)0);
 	}

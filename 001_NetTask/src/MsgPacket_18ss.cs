@@ -1014,8 +1014,8 @@ public class FetchClubDataRepPacket : PacketBase
 
         binWriter.Write(this.mClubData.ToArray());
         binWriter.Write((int)this.mRoll);
-        binWriter.Write((UInt64)this.mServerTime);
-        binWriter.Write((byte)this.mParamPhotonProtocol);
+        binWriter.Write(this.mServerTime);
+        binWriter.Write(this.mParamPhotonProtocol);
 
         return memStream.ToArray();
     }
@@ -1043,7 +1043,7 @@ public class FetchClubDataRepPacket : PacketBase
 
         this.mClubData.FromBR(br);
         this.mRoll = (CLUB_ROLL)br.ReadInt32();
-        this.mServerTime = (UInt64)br.ReadUInt64();
+        this.mServerTime = br.ReadUInt64();
         this.mParamPhotonProtocol = br.ReadByte();
     }
 }
