@@ -391,8 +391,7 @@ public class DOCMParam
 		float raceCoefG = (float)cp.growth_val / (float)cp.running_val;
 		float raceCoef = raceCoefG * (float)rating;
 		float H = (float)rating;
-		int power = (int)((raceCoef * 6f) + (H * 4f * 2.2f));
-		return power;
+		return (int)((raceCoef * 6f) + (H * 4f * 2.2f));
 	}
 	
 	// パワー値の取得（基礎能力値　＋　成長上昇値：生の値）
@@ -441,8 +440,7 @@ public class DOCMParam
 			raw = HorsePowerMax;
 		}
 
-		float val0to1 = ( raw - HorsePowerMin ) * HorsePowerInv;
-        return val0to1;
+		return ( raw - HorsePowerMin ) * HorsePowerInv;
     }
 	
 	public static float GetHorsePower01( uint value ){

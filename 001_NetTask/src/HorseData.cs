@@ -258,8 +258,7 @@ namespace _NetTask
 
 		public int GetImpSum()
 		{
-			int impSum = ( mStartImp + mCornerImp + mBoxImp + mCompeImp + mTenacImp + mAgilityImp );
-			return impSum;
+			return ( mStartImp + mCornerImp + mBoxImp + mCompeImp + mTenacImp + mAgilityImp );
 		}
 		
 		public byte GetmEvoBonusBomb() {

@@ -152,9 +152,7 @@ public class PluginNetImport
 			return -1;
 		}
 
-		int errCode = NetWrap_startConnect(mMngHandle,_sendID,_svrName,_port);
-		
-		return errCode;
+		return NetWrap_startConnect(mMngHandle,_sendID,_svrName,_port);
 	}	
 	
 	public int NetIsConnectDone()
@@ -207,9 +205,7 @@ public class PluginNetImport
 		}
 		mDataHandle = NetWrap_CreateDataHandle(mDataSize);
 
-		int errCode = NetWrap_setReplyPointer(mMngHandle,mDataHandle,_size);
-		
-		return errCode;		
+		return NetWrap_setReplyPointer(mMngHandle,mDataHandle,_size);
 	}
 	
 	public int NetSendRequest(byte[] _packetPtr)
@@ -220,9 +216,7 @@ public class PluginNetImport
 		
 		// GetLength(0) is the whole array length, so the entire packet is sent; a null array
 		// throws before any native call.
-		int errCode = NetWrap_sendRequest(mMngHandle,_packetPtr,_packetPtr.GetLength(0));
-		
-		return errCode;
+		return NetWrap_sendRequest(mMngHandle,_packetPtr,_packetPtr.GetLength(0));
 	}	
 	
 	
@@ -279,9 +273,7 @@ public class PluginNetImport
 		mDataSize = _size;
 		mDataHandle = NetWrap_CreateDataHandle(_size);
 
-		int errCode = NetWrap_resetReplyPointer(mMngHandle,mDataHandle,_size);
-		
-		return errCode;		
+		return NetWrap_resetReplyPointer(mMngHandle,mDataHandle,_size);
 	}
 	
 	public int NetGetHeaderSize()
@@ -358,7 +350,6 @@ public class PluginNetImport
 			}
         }
 
-        int errCode = NetWrap_getRepSize(mMngHandle, 1);
-        return errCode;
+        return NetWrap_getRepSize(mMngHandle, 1);
     }
 }
