@@ -91,9 +91,9 @@ namespace _NetTask
 				binaryWriter.Write(this.mKakuhenOmake[n].ToArray());
 			}
 			binaryWriter.Write(this.mUserKakuhenInfo.ToArray());
-			for (int num = 0; num < 16; num++)
+			for (int i = 0; i < 16; i++)
 			{
-				binaryWriter.Write(this.mKakuhenDrawInfo[num]);
+				binaryWriter.Write(this.mKakuhenDrawInfo[i]);
 			}
 			return memoryStream.ToArray();
 		}
@@ -138,9 +138,9 @@ namespace _NetTask
 				this.mKakuhenOmake[n].FromBR(br);
 			}
 			this.mUserKakuhenInfo.FromBR(br);
-			for (int num = 0; num < 16; num++)
+			for (int i = 0; i < 16; i++)
 			{
-				this.mKakuhenDrawInfo[num] = br.ReadByte();
+				this.mKakuhenDrawInfo[i] = br.ReadByte();
 			}
 		}
 	}

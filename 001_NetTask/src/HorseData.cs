@@ -215,14 +215,14 @@ namespace _NetTask
 
 		public HorseData cloneWithID(ulong horseID)
 		{
-			HorseData obj = this.MemberwiseClone() as HorseData;
-			obj.mLegMarking = (byte[])mLegMarking.Clone();
-			obj.mG1WinFlag = (ulong[])mG1WinFlag.Clone();
-			obj.mMutation = (byte[])mMutation.Clone();
-			obj.mCondAptitudeTurf = (byte[])mCondAptitudeTurf.Clone();
-			obj.mCondAptitudeDirt = (byte[])mCondAptitudeDirt.Clone();
-			obj.mUniqueID = horseID;
-			return obj;
+			HorseData clone = this.MemberwiseClone() as HorseData;
+			clone.mLegMarking = (byte[])mLegMarking.Clone();
+			clone.mG1WinFlag = (ulong[])mG1WinFlag.Clone();
+			clone.mMutation = (byte[])mMutation.Clone();
+			clone.mCondAptitudeTurf = (byte[])mCondAptitudeTurf.Clone();
+			clone.mCondAptitudeDirt = (byte[])mCondAptitudeDirt.Clone();
+			clone.mUniqueID = horseID;
+			return clone;
 		}
 
 		public bool IsUserHorse() {

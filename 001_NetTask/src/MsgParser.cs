@@ -20,19 +20,19 @@ public class MsgParser
 	public static string getString(string msg, string key)
 	{
 		string tag_begin = '<' + key + '>';
-		int n1 = msg.IndexOf(tag_begin);
+		int start = msg.IndexOf(tag_begin);
 		string tag_end = "</" + key + '>';
-		int n2 = msg.IndexOf(tag_end);
+		int end = msg.IndexOf(tag_end);
 		
-		if (n1 < 0)
+		if (start < 0)
 			return string.Empty;
 		
-		n1 += tag_begin.Length;
+		start += tag_begin.Length;
 		
-		if (n2 < 0)
-			return unescapeXml(msg.Substring(n1));
+		if (end < 0)
+			return unescapeXml(msg.Substring(start));
 		
-		return unescapeXml(msg.Substring(n1, n2 - n1));
+		return unescapeXml(msg.Substring(start, end - start));
 	}
 
 	private static string unescapeXml(string s)
@@ -49,19 +49,19 @@ public class MsgParser
 	public static int getInt(string msg, string key)
 	{
 		string tag_begin = '<' + key + '>';
-		int n1 = msg.IndexOf(tag_begin);
+		int start = msg.IndexOf(tag_begin);
 		string tag_end = "</" + key + '>';
-		int n2 = msg.IndexOf(tag_end);
+		int end = msg.IndexOf(tag_end);
 		
-		if (n1 < 0)
+		if (start < 0)
 			return 0;
 		
-		n1 += tag_begin.Length;
+		start += tag_begin.Length;
 		int result = 0;
-		if (n2 < 0)
-			int.TryParse(msg.Substring(n1), out result);
+		if (end < 0)
+			int.TryParse(msg.Substring(start), out result);
 		else
-			int.TryParse(msg.Substring(n1, n2 - n1), out result);
+			int.TryParse(msg.Substring(start, end - start), out result);
 		
 		return result;
 	}
