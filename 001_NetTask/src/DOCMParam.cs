@@ -906,13 +906,13 @@ public class DOCMParam
 						//ポイント獲得可能数を配列に生成
 						pointData[pair.Value.mRule[i].mRegVal] = pair.Value.mRule[i].mPointRatio; 
 						uint erroridx = 0;
-						foreach(uint hensuu in mPointRatio){
-							if(hensuu < pointData[pair.Value.mRule[i].mRegVal])
+						foreach(uint ratio in mPointRatio){
+							if(ratio < pointData[pair.Value.mRule[i].mRegVal])
 							{
 								is_pointexists = true;
 								erroridx = pointData[pair.Value.mRule[i].mRegVal];
 							}else{
-								pointData[pair.Value.mRule[i].mRegVal] = hensuu;
+								pointData[pair.Value.mRule[i].mRegVal] = ratio;
 							}
 							is_pointexists =false;
 						}
@@ -938,16 +938,16 @@ public class DOCMParam
 				
 			}
 		}
-		bool flag =false;
+		bool isFound =false;
 		//記録情報がない場合は落とされる
-		foreach(uint num in mRegid)
+		foreach(uint regID in mRegid)
 		{
-			if(num == 3 || num == 26){
-				flag = true;
+			if(regID == 3 || regID == 26){
+				isFound = true;
 				break;
 			}
 		}
-		if(!flag){
+		if(!isFound){
 			return false;
 		}
 		

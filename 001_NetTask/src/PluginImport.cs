@@ -141,13 +141,13 @@ public class PluginImport : MonoBehaviour
 
         public byte[] ToArray()
         {
-            System.IO.MemoryStream stram = new System.IO.MemoryStream(DATA_SIZE);
-            System.IO.BinaryWriter writer = new System.IO.BinaryWriter(stram);
+            System.IO.MemoryStream stream = new System.IO.MemoryStream(DATA_SIZE);
+            System.IO.BinaryWriter writer = new System.IO.BinaryWriter(stream);
 
 			writer.Write(StringToByte(mAppDataPath, PATH_LENGTH));
             writer.Write(mSomeValue);
 
-            return stram.ToArray();
+            return stream.ToArray();
         }
     }
 
@@ -520,9 +520,9 @@ public class PluginImport : MonoBehaviour
         return horse;
     }
 
-	public	RaceProcOut.Horse	getRnkHorse( int rnk, bool flag )
+	public	RaceProcOut.Horse	getRnkHorse( int rnk, bool clamp )
 	{
-		if (flag)
+		if (clamp)
 		{
 			if ( rnk < 0 )
 			{
@@ -542,15 +542,15 @@ public class PluginImport : MonoBehaviour
         return GetRaceHorse(m_rnk_order[rnk]);
 	}
 
-	public RaceProcOut.Horse getUnumHorse(int unum, bool flag)
+	public RaceProcOut.Horse getUnumHorse(int unum, bool clamp)
     {
 		unum = Mathf.Clamp( unum, 0, mHorseNum-1 ) ;
         return GetRaceHorse(m_unum_order[unum]);
     }
 
-	public	RaceProcOut.Horse	getFavHorse( int fav, bool flag )
+	public	RaceProcOut.Horse	getFavHorse( int fav, bool clamp )
 	{
-		if (flag)
+		if (clamp)
 		{
 			if ( fav < 0 )
 			{
@@ -762,13 +762,13 @@ public class PluginImport : MonoBehaviour
     public float m_straight_per=0;
     public void  GetSplinePoint(ref Vector3[] pnts, ref float[] dist_per, ref float straight_per)
     {
-		int num = DOCM_GetSplinePointNum();
-		float[] temp_data    = new float[num*2*3] ;
-		dist_per = new float[num*2] ;
+		int pointCount = DOCM_GetSplinePointNum();
+		float[] temp_data    = new float[pointCount*2*3] ;
+		dist_per = new float[pointCount*2] ;
 		
 		DOCM_GetSpline( temp_data, dist_per, ref straight_per );
 		
-		pnts = new Vector3[num*2] ;
+		pnts = new Vector3[pointCount*2] ;
 		int	cnt = 0 ;
 		for( int i = 0; i < pnts.Length; i++ )
 		{

@@ -1027,8 +1027,8 @@ namespace _NetTask
 			packet.mRacePrograms = new RaceInformation[packet.mRaceProgramsLen];
 			if(packet.mRaceProgramsLen == 0 && bIsServer)
 			{
-				RaceInformation packet2 = new RaceInformation();
-				packet2.FromBR(br);
+				RaceInformation raceProgram = new RaceInformation();
+				raceProgram.FromBR(br);
 			}
 			else
 			{
@@ -1045,8 +1045,8 @@ namespace _NetTask
 			packet.mMsg = new BBSMessage[packet.mMsgLen];
 			if(packet.mMsgLen == 0 && bIsServer)
 			{
-				BBSMessage packet2 = new BBSMessage();
-				packet2.FromBR(br);
+				BBSMessage message = new BBSMessage();
+				message.FromBR(br);
 			}
 			else
 			{
