@@ -27,9 +27,9 @@ namespace _NetTask
 		private void UpdateHorseData(HorseData horse)
 		{
 			for (int i = 0; i < mUserData.mHorseData.Length; ++i) {
-				HorseData tmp = mUserData.mHorseData [i];
-				if (tmp.mUniqueID == horse.mUniqueID) {
-					tmp.FromArray(horse.ToArray());			// 一度バイトデータに書き出してからメンバを設定する。ポインタで持っている箇所に反映させるため
+				HorseData ownHorse = mUserData.mHorseData [i];
+				if (ownHorse.mUniqueID == horse.mUniqueID) {
+					ownHorse.FromArray(horse.ToArray());			// 一度バイトデータに書き出してからメンバを設定する。ポインタで持っている箇所に反映させるため
 					return;
 				}
 			}
@@ -109,9 +109,9 @@ namespace _NetTask
 		private void UpdateFacility( FacilityData facility )
 		{
 			for (int i = 0; i < mUserData.mFacilities.Length; ++i) {
-				FacilityData tmp = mUserData.mFacilities [i];
-				if (tmp.mFacID == facility.mFacID) {
-					tmp.FromArray(facility.ToArray());				// 一度バイトデータに書き出してからメンバを設定する。ポインタで持っている箇所に反映させるため
+				FacilityData ownFacility = mUserData.mFacilities [i];
+				if (ownFacility.mFacID == facility.mFacID) {
+					ownFacility.FromArray(facility.ToArray());				// 一度バイトデータに書き出してからメンバを設定する。ポインタで持っている箇所に反映させるため
 					return;
 				}
 			}
@@ -287,9 +287,9 @@ namespace _NetTask
 		public void UpdateHorseReliance(HorseData horse) 
 		{
 			for (int i = 0; i < mUserData.mHorseData.Length; ++i) {
-				HorseData tmp = mUserData.mHorseData [i];
-				if (tmp.mUniqueID == horse.mUniqueID) {
-					tmp.mReliance = horse.mReliance;		// relianceだけ更新すればOK
+				HorseData ownHorse = mUserData.mHorseData [i];
+				if (ownHorse.mUniqueID == horse.mUniqueID) {
+					ownHorse.mReliance = horse.mReliance;		// relianceだけ更新すればOK
 					return;
 				}
 			}
@@ -900,15 +900,15 @@ namespace _NetTask
 				// ----共通項目----
 				// アイテム(置物)を更新
 				for (int i = 0; i < rep.mGatchaObj.Length; ++i ) {
-					GatchaObjMenu tmp = rep.mGatchaObj [i];
-					if (tmp.mObjectData.mObjectType != (ushort)OBJECT_TYPE.OBJ_TYPE_NONE) {
-						UpdateInventoryItem ( tmp.mObjectData.mObjectType, (int)tmp.mObjectData.mNum ) ;
+					GatchaObjMenu gatchaObj = rep.mGatchaObj [i];
+					if (gatchaObj.mObjectData.mObjectType != (ushort)OBJECT_TYPE.OBJ_TYPE_NONE) {
+						UpdateInventoryItem ( gatchaObj.mObjectData.mObjectType, (int)gatchaObj.mObjectData.mNum ) ;
 					}
 				}
 				for (int i = 0; i < rep.mOmakeObj.Length; ++i ) {
-					ObjectData tmp = rep.mOmakeObj [i].mObjectData;
-					if (tmp.mObjectType != (ushort)OBJECT_TYPE.OBJ_TYPE_NONE) {
-						UpdateInventoryItem ( tmp.mObjectType, (int)tmp.mNum ) ;
+					ObjectData omakeObj = rep.mOmakeObj [i].mObjectData;
+					if (omakeObj.mObjectType != (ushort)OBJECT_TYPE.OBJ_TYPE_NONE) {
+						UpdateInventoryItem ( omakeObj.mObjectType, (int)omakeObj.mNum ) ;
 					}
 				}
 
@@ -1536,10 +1536,10 @@ namespace _NetTask
 			if (rep.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK) {
 				System.UInt64 old_mask_id = 0;
 				for (int i = 0; i < mUserData.mHorseData.Length; ++i) {
-					HorseData tmp = mUserData.mHorseData[i];
-					if (tmp.mUniqueID == req.mHorseID) {
-						old_mask_id = tmp.mHorseMaskID;				// 前のマスクがあればおいておく
-						tmp.mHorseMaskID = req.mMenkoObjID;
+					HorseData ownHorse = mUserData.mHorseData[i];
+					if (ownHorse.mUniqueID == req.mHorseID) {
+						old_mask_id = ownHorse.mHorseMaskID;				// 前のマスクがあればおいておく
+						ownHorse.mHorseMaskID = req.mMenkoObjID;
 						break;
 					}
 				}
