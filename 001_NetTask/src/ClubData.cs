@@ -678,8 +678,8 @@ namespace _NetTask
 			System.IO.BinaryWriter bw = new System.IO.BinaryWriter(ms);
 
 			bw.Write(mFriendID);
-			bw.Write(ConvUtil.Conv.StringToByte(mFriendName,32));
-			bw.Write(ConvUtil.Conv.StringToByte(mTwitterID,32));
+			bw.Write(ConvUtil.Conv.StringToByte(mFriendName,mFriendNameLen));
+			bw.Write(ConvUtil.Conv.StringToByte(mTwitterID,mTwitterIDLen));
 			bw.Write(mHelpMaxCount);
 			bw.Write(mRecoverTime);
 			bw.Write(ConvUtil.Conv.StringToByte(mUserComment,mUserCommentLen));
@@ -710,8 +710,8 @@ namespace _NetTask
 		public virtual void FromBR(System.IO.BinaryReader br)
 		{
 			mFriendID = br.ReadUInt32();
-			mFriendName = ConvUtil.Conv.GetString(br, 32);
-			mTwitterID = ConvUtil.Conv.GetString(br, 32);
+			mFriendName = ConvUtil.Conv.GetString(br, mFriendNameLen);
+			mTwitterID = ConvUtil.Conv.GetString(br, mTwitterIDLen);
 			mHelpMaxCount = br.ReadUInt32();
 			mRecoverTime = br.ReadUInt64();
 			mUserComment = ConvUtil.Conv.GetString(br, mUserCommentLen);

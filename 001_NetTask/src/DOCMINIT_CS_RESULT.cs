@@ -84,7 +84,7 @@ public class DOCMINIT_CS_RESULT
 				MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 				BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 				binaryWriter.Write(this.uniqueID);
-				binaryWriter.Write(ConvUtil.Conv.StringToByte(this.name_s, 40));
+				binaryWriter.Write(ConvUtil.Conv.StringToByte(this.name_s, name_sLen));
 				binaryWriter.Write(this.sexType);
 				binaryWriter.Write(this.furColor);
 				binaryWriter.Write(this.menkoID);
@@ -112,8 +112,8 @@ public class DOCMINIT_CS_RESULT
 				binaryWriter.Write(this.favorite);
 				binaryWriter.Write(this.unum);
 				binaryWriter.Write(this.reliance);
-				binaryWriter.Write(ConvUtil.Conv.StringToByte(this.sire_name_s, 40));
-				binaryWriter.Write(ConvUtil.Conv.StringToByte(this.dam_name_s, 40));
+				binaryWriter.Write(ConvUtil.Conv.StringToByte(this.sire_name_s, sire_name_sLen));
+				binaryWriter.Write(ConvUtil.Conv.StringToByte(this.dam_name_s, dam_name_sLen));
 				binaryWriter.Write(this.bandageID);
 				binaryWriter.Write(this.shadowRollID);
 				binaryWriter.Write(this.impSum);
@@ -204,7 +204,7 @@ public class DOCMINIT_CS_RESULT
 				MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 				BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 				binaryWriter.Write(this.ownerID);
-				binaryWriter.Write(ConvUtil.Conv.StringToByte(this.name_s, 40));
+				binaryWriter.Write(ConvUtil.Conv.StringToByte(this.name_s, name_sLen));
 				binaryWriter.Write(this.mUniformBodyPattern);
 				binaryWriter.Write(this.mUniformBodyPatternCol);
 				binaryWriter.Write(this.mUniformBodyBaseCol);

@@ -98,9 +98,9 @@ namespace _NetTask
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write((int)this.mQuestID);
 			binaryWriter.Write((int)this.mQuestType);
-			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mName, 48));
-			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mText, 150));
-			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mPrefab, 16));
+			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mName, mNameLen));
+			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mText, mTextLen));
+			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mPrefab, mPrefabLen));
 			for (int i = 0; i < 10; i++)
 			{
 				binaryWriter.Write(this.mParam[i]);
@@ -120,9 +120,9 @@ namespace _NetTask
 		{
 			this.mQuestID = (QUEST_ID)br.ReadInt32();
 			this.mQuestType = (QUEST_TYPE)br.ReadInt32();
-			this.mName = ConvUtil.Conv.GetString(br, 48);
-			this.mText = ConvUtil.Conv.GetString(br, 150);
-			this.mPrefab = ConvUtil.Conv.GetString(br, 16);
+			this.mName = ConvUtil.Conv.GetString(br, mNameLen);
+			this.mText = ConvUtil.Conv.GetString(br, mTextLen);
+			this.mPrefab = ConvUtil.Conv.GetString(br, mPrefabLen);
 			for (int i = 0; i < 10; i++)
 			{
 				this.mParam[i] = br.ReadUInt32();
@@ -214,8 +214,8 @@ namespace _NetTask
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(this.mMissionCore.ToArray());
 			binaryWriter.Write(this.mMissionType);
-			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mMissionTitle, 255));
-			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mMissionString, 512));
+			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mMissionTitle, mMissionTitleLen));
+			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mMissionString, mMissionStringLen));
 			for (int i = 0; i < 5; i++)
 			{
 				binaryWriter.Write(this.mReward[i].ToArray());
@@ -235,8 +235,8 @@ namespace _NetTask
 		{
 			this.mMissionCore.FromBR(br);
 			this.mMissionType = br.ReadUInt32();
-			this.mMissionTitle = ConvUtil.Conv.GetString(br, 255);
-			this.mMissionString = ConvUtil.Conv.GetString(br, 512);
+			this.mMissionTitle = ConvUtil.Conv.GetString(br, mMissionTitleLen);
+			this.mMissionString = ConvUtil.Conv.GetString(br, mMissionStringLen);
 			for (int i = 0; i < 5; i++)
 			{
 				this.mReward[i].FromBR(br);
@@ -363,7 +363,7 @@ namespace _NetTask
 			binaryWriter.Write(this.mNeedObject.ToArray());
 			binaryWriter.Write((int)this.mLocked);
 			binaryWriter.Write((int)this.mWinFlag);
-			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mRaceName, 64));
+			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mRaceName, mRaceNameLen));
 			binaryWriter.Write(this.mRivalWinItemID.ToArray());
 			binaryWriter.Write(this.mRunRewardItemID.ToArray());
 			for (int i = 0; i < 8; i++)
@@ -414,7 +414,7 @@ namespace _NetTask
 			this.mNeedObject.FromBR(br);
 			this.mLocked = (_NetTask.LockReason)br.ReadInt32();
 			this.mWinFlag = (RacePlayFlag)br.ReadInt32();
-			this.mRaceName = ConvUtil.Conv.GetString(br, 64);
+			this.mRaceName = ConvUtil.Conv.GetString(br, mRaceNameLen);
 			this.mRivalWinItemID.FromBR(br);
 			this.mRunRewardItemID.FromBR(br);
 			for (int i = 0; i < 8; i++)
@@ -465,7 +465,7 @@ namespace _NetTask
 			binaryWriter.Write(this.mRaceInformation.ToArray());
 			binaryWriter.Write(this.mDate);
 			binaryWriter.Write(this.mUserID);
-			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mUserName, 32));
+			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mUserName, mUserNameLen));
 			binaryWriter.Write(this.mHorseData.ToArray());
 			return memoryStream.ToArray();
 		}
@@ -483,7 +483,7 @@ namespace _NetTask
 			this.mRaceInformation.FromBR(br);
 			this.mDate = br.ReadUInt64();
 			this.mUserID = br.ReadUInt32();
-			this.mUserName = ConvUtil.Conv.GetString(br, 32);
+			this.mUserName = ConvUtil.Conv.GetString(br, mUserNameLen);
 			this.mHorseData.FromBR(br);
 		}
 	}
@@ -507,8 +507,8 @@ namespace _NetTask
 			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(this.mCategory);
-			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mComment, 1024));
-			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mBannerURL, 128));
+			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mComment, mCommentLen));
+			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mBannerURL, mBannerURLLen));
 			return memoryStream.ToArray();
 		}
 
@@ -523,8 +523,8 @@ namespace _NetTask
 		public virtual void FromBR(BinaryReader br)
 		{
 			this.mCategory = br.ReadUInt16();
-			this.mComment = ConvUtil.Conv.GetString(br, 1024);
-			this.mBannerURL = ConvUtil.Conv.GetString(br, 128);
+			this.mComment = ConvUtil.Conv.GetString(br, mCommentLen);
+			this.mBannerURL = ConvUtil.Conv.GetString(br, mBannerURLLen);
 		}
 	}
 
@@ -555,8 +555,8 @@ namespace _NetTask
 			binaryWriter.Write(this.mHorseID);
 			binaryWriter.Write(this.mUserID);
 			binaryWriter.Write(this.mTime);
-			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mUserName, 32));
-			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mHorseName, 32));
+			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mUserName, mUserNameLen));
+			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mHorseName, mHorseNameLen));
 			binaryWriter.Write(this.mGroundType);
 			return memoryStream.ToArray();
 		}
@@ -574,8 +574,8 @@ namespace _NetTask
 			this.mHorseID = br.ReadUInt64();
 			this.mUserID = br.ReadUInt32();
 			this.mTime = br.ReadUInt32();
-			this.mUserName = ConvUtil.Conv.GetString(br, 32);
-			this.mHorseName = ConvUtil.Conv.GetString(br, 32);
+			this.mUserName = ConvUtil.Conv.GetString(br, mUserNameLen);
+			this.mHorseName = ConvUtil.Conv.GetString(br, mHorseNameLen);
 			this.mGroundType = br.ReadByte();
 		}
 	}
@@ -958,14 +958,14 @@ namespace _NetTask
 		{
 			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
-			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mHorseName, 32));
+			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mHorseName, mHorseNameLen));
 			binaryWriter.Write(this.mRank);
 			binaryWriter.Write(this.mSexType);
 			binaryWriter.Write(this.mDiff);
 			binaryWriter.Write(this.mFavorite);
 			binaryWriter.Write(this.mUserID);
-			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mUserName, 32));
-			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mTwitterID, 32));
+			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mUserName, mUserNameLen));
+			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mTwitterID, mTwitterIDLen));
 			return memoryStream.ToArray();
 		}
 
@@ -979,14 +979,14 @@ namespace _NetTask
 
 		public virtual void FromBR(BinaryReader br)
 		{
-			this.mHorseName = ConvUtil.Conv.GetString(br, 32);
+			this.mHorseName = ConvUtil.Conv.GetString(br, mHorseNameLen);
 			this.mRank = br.ReadByte();
 			this.mSexType = br.ReadByte();
 			this.mDiff = br.ReadByte();
 			this.mFavorite = br.ReadByte();
 			this.mUserID = br.ReadUInt32();
-			this.mUserName = ConvUtil.Conv.GetString(br, 32);
-			this.mTwitterID = ConvUtil.Conv.GetString(br, 32);
+			this.mUserName = ConvUtil.Conv.GetString(br, mUserNameLen);
+			this.mTwitterID = ConvUtil.Conv.GetString(br, mTwitterIDLen);
 		}
 	}
 
@@ -1034,7 +1034,7 @@ namespace _NetTask
 				binaryWriter.Write(this.mResult[i].ToArray());
 			}
 			binaryWriter.Write((int)this.mDifficulty);
-			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mRaceName, 64));
+			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mRaceName, mRaceNameLen));
 			return memoryStream.ToArray();
 		}
 
@@ -1058,7 +1058,7 @@ namespace _NetTask
 				this.mResult[i].FromBR(br);
 			}
 			this.mDifficulty = (RACE_DIFFICULTY_TYPE)br.ReadInt32();
-			this.mRaceName = ConvUtil.Conv.GetString(br, 64);
+			this.mRaceName = ConvUtil.Conv.GetString(br, mRaceNameLen);
 		}
 	}
 }

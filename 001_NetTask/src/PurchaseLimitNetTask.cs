@@ -71,8 +71,8 @@ namespace _NetTask
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mServerResult.ToArray());
-			bw.Write(Conv.StringToByte(this.mMessage, 512));
-			bw.Write(Conv.StringToByte(this.mTitle, 64));
+			bw.Write(Conv.StringToByte(this.mMessage, mMessageLen));
+			bw.Write(Conv.StringToByte(this.mTitle, mTitleLen));
 			bw.Write(this.mCurrentYYYYMM);
 			return ms.ToArray();
 		}
@@ -89,8 +89,8 @@ namespace _NetTask
 		{
 			base.FromBR(br);
 			this.mServerResult.FromBR(br);
-			this.mMessage = Conv.GetString(br, 512);
-			this.mTitle = Conv.GetString(br, 64);
+			this.mMessage = Conv.GetString(br, mMessageLen);
+			this.mTitle = Conv.GetString(br, mTitleLen);
 			this.mCurrentYYYYMM = br.ReadUInt32();
 		}
 	}

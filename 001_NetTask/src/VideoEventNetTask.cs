@@ -31,9 +31,9 @@ namespace _NetTask
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mUserID);
-			bw.Write(Conv.StringToByte(this.mPassword, 64));
-			bw.Write(Conv.StringToByte(this.mCampaignCode, 64));
-			bw.Write(Conv.StringToByte(this.mVideoeventCheck, 10));
+			bw.Write(Conv.StringToByte(this.mPassword, mPasswordLen));
+			bw.Write(Conv.StringToByte(this.mCampaignCode, mCampaignCodeLen));
+			bw.Write(Conv.StringToByte(this.mVideoeventCheck, mVideoeventCheckLen));
 			return ms.ToArray();
 		}
 
@@ -49,9 +49,9 @@ namespace _NetTask
 		{
 			base.FromBR(br);
 			this.mUserID = br.ReadUInt32();
-			this.mPassword = Conv.GetString(br, 64);
-			this.mCampaignCode = Conv.GetString(br, 64);
-			this.mVideoeventCheck = Conv.GetString(br, 10);
+			this.mPassword = Conv.GetString(br, mPasswordLen);
+			this.mCampaignCode = Conv.GetString(br, mCampaignCodeLen);
+			this.mVideoeventCheck = Conv.GetString(br, mVideoeventCheckLen);
 		}
 	}
 
@@ -84,9 +84,9 @@ namespace _NetTask
 			bw.Write(base.ToArray());
 			bw.Write(this.mServerResult.ToArray());
 			bw.Write(this.mReward.ToArray());
-			bw.Write(Conv.StringToByte(this.mMessage, 512));
+			bw.Write(Conv.StringToByte(this.mMessage, mMessageLen));
 			bw.Write(this.mPresentBoxNum);
-			bw.Write(Conv.StringToByte(this.mVideoeventResult, 10));
+			bw.Write(Conv.StringToByte(this.mVideoeventResult, mVideoeventResultLen));
 			return ms.ToArray();
 		}
 
@@ -103,9 +103,9 @@ namespace _NetTask
 			base.FromBR(br);
 			this.mServerResult.FromBR(br);
 			this.mReward.FromBR(br);
-			this.mMessage = Conv.GetString(br, 512);
+			this.mMessage = Conv.GetString(br, mMessageLen);
 			this.mPresentBoxNum = br.ReadUInt32();
-			this.mVideoeventResult = Conv.GetString(br, 10);
+			this.mVideoeventResult = Conv.GetString(br, mVideoeventResultLen);
 		}
 	}
 }

@@ -78,7 +78,7 @@ namespace _NetTask
 			binaryWriter.Write(this.mEntryEnd);
 			binaryWriter.Write(this.mFinalDateTime);
 			binaryWriter.Write(this.mWRCount);
-			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mName, 64));
+			binaryWriter.Write(ConvUtil.Conv.StringToByte(this.mName, mNameLen));
 			binaryWriter.Write(this.mRaceID);
 			return memoryStream.ToArray();
 		}
@@ -97,7 +97,7 @@ namespace _NetTask
 			this.mEntryEnd = br.ReadUInt64();
 			this.mFinalDateTime = br.ReadUInt64();
 			this.mWRCount = br.ReadUInt32();
-			this.mName = ConvUtil.Conv.GetString(br, 64);
+			this.mName = ConvUtil.Conv.GetString(br, mNameLen);
 			this.mRaceID = br.ReadUInt16();
 		}
 	}
