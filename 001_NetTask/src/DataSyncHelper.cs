@@ -1484,8 +1484,8 @@ namespace _NetTask
 				// アイテムを消費
 				for (int i = 0; i < rep.mDecObject.Length; i++) {
 					ushort type = rep.mDecObject[i].mObjectType;
-					Int32 num = (Int32)rep.mDecObject[i].mNum;
-					UpdateInventoryItem(type, -num);
+					Int32 count = (Int32)rep.mDecObject[i].mNum;
+					UpdateInventoryItem(type, -count);
 				}
 
 				// 馬データの更新
@@ -1602,8 +1602,8 @@ namespace _NetTask
 				UpdateHorseData(rep.mRaceHorseData);
 				UpdateInventoryItem ( req.mFeedID, -1 ) ;
 				ushort type = req.mNeedObj[0].mObjectType;
-				Int32 num = (Int32)req.mNeedObj[0].mNum;
-				UpdateInventoryItem(type, -num);
+				Int32 count = (Int32)req.mNeedObj[0].mNum;
+				UpdateInventoryItem(type, -count);
 				UpdateGamePoint ( rep.mGamePoint ) ;
 			}
 		}
@@ -1756,8 +1756,8 @@ namespace _NetTask
 			if (rep.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_OK) {
 				// ゲームポイント更新
 				UpdateGamePoint ( rep.mGamePoint ) ;
-				Int32 num = (Int32)rep.mItemNum;
-				UpdateInventoryItem(rep.mItem, -num);
+				Int32 count = (Int32)rep.mItemNum;
+				UpdateInventoryItem(rep.mItem, -count);
 			}
 		}
 
