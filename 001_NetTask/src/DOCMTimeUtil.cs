@@ -70,14 +70,14 @@ public class DOCMTimeUtil
 	{
 		DateTime dateTime = UTCNow();
 		DateTime result;
-		if (dateTime.Hour < 20)
+		if (dateTime.Hour < ReloadHour)
 		{
-			result = new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, 20, UnityEngine.Random.Range(0, 10), UnityEngine.Random.Range(0, 50));
+			result = new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, ReloadHour, UnityEngine.Random.Range(0, 10), UnityEngine.Random.Range(0, 50));
 		}
 		else
 		{
 			dateTime = dateTime.AddDays(1.0);
-			result = new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, 20, UnityEngine.Random.Range(0, 10), UnityEngine.Random.Range(0, 50));
+			result = new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, ReloadHour, UnityEngine.Random.Range(0, 10), UnityEngine.Random.Range(0, 50));
 		}
 		return result;
 	}
@@ -86,14 +86,14 @@ public class DOCMTimeUtil
 	{
 		DateTime dateTime = UTCNow();
 		DateTime result;
-		if (dateTime.Hour < 15)
+		if (dateTime.Hour < ReloadVsDataHour)
 		{
-			result = new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, 15, 0, 0);
+			result = new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, ReloadVsDataHour, 0, 0);
 		}
 		else
 		{
 			dateTime = dateTime.AddDays(1.0);
-			result = new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, 15, 5, 0);
+			result = new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, ReloadVsDataHour, 5, 0);
 		}
 		return result;
 	}
