@@ -116,8 +116,7 @@ public class DOCMTimeUtil
 
 	public static ulong FromDateTime(DateTime dateTime)
 	{
-		double totalSeconds = (dateTime.ToUniversalTime() - UNIX_EPOCH).TotalSeconds;
-		return (ulong)totalSeconds;
+		return (ulong)(dateTime.ToUniversalTime() - UNIX_EPOCH).TotalSeconds;
 	}
 
 	public static DateTime FromUnixTime(ulong unixTime)
