@@ -132,8 +132,8 @@ public class DOCMParam
 		case 2: value = horse.mSharpness; break;
 		case 3: value = horse.mGut; break;
 		}
-		if( 127 < value ){	// 127超えた場合は127。32ビット整数で作成しているので、入力時でも130などになることある
-			value = 127;
+		if( MaxAbility < value ){	// 127超えた場合は127。32ビット整数で作成しているので、入力時でも130などになることある
+			value = MaxAbility;
 		}
 		int[] buf = new int[]{ 0,18,36,49,64,75,85,97 };
 		for( int i=buf.Length-1; i>=0; i-- ){
@@ -195,8 +195,8 @@ public class DOCMParam
 			case 2: value = horse.mSharpness	- horse.mMutation[2] + Convert.ToInt32((double)horse.mMutation[2] * mEvoBonusBomb); break;
 			case 3: value = horse.mGut			- horse.mMutation[3] + Convert.ToInt32((double)horse.mMutation[3] * mEvoBonusBomb); break;
 		}
-		if( 127 < value ){	// 127超えた場合は127。32ビット整数で作成しているので、入力時でも130などになることある
-			value = 127;
+		if( MaxAbility < value ){	// 127超えた場合は127。32ビット整数で作成しているので、入力時でも130などになることある
+			value = MaxAbility;
 		}else if( value < 0 ){	// データ作成時のために下限も定義
             value = 0;
 		}
@@ -773,7 +773,7 @@ public class DOCMParam
 	public static Dictionary<uint,_NetTask.ArousalCardData> arousalCardInfo = new Dictionary<uint,_NetTask.ArousalCardData>();
 	public static _NetTask.SpecialGiftSetting[] mSetting = null;
 	public static _NetTask.SpecialGiftTarget[] mTarget = null;
-	public static readonly float InvMaxAbility = 1.0f / 127.0f;
+	public static readonly float InvMaxAbility = 1.0f / MaxAbility;
 
 	/**
 	*特効カードに登録されている馬からチェックを行う
