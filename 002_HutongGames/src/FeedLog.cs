@@ -5,14 +5,14 @@ public class FeedLog
 {
     public uint find(ulong horseId)
     {
-        int num = this.binarySearch(horseId);
-        return (uint)((num >= 0) ? ((uint)this.entries_[num].itemId_) : 0);
+        int index = this.binarySearch(horseId);
+        return (uint)((index >= 0) ? ((uint)this.entries_[index].itemId_) : 0);
     }
 
     public bool update(ulong horseId, uint itemId)
     {
-        int num = this.binarySearch(horseId);
-        if (num < 0)
+        int index = this.binarySearch(horseId);
+        if (index < 0)
         {
             if (this.entries_ == null)
             {
@@ -30,19 +30,19 @@ public class FeedLog
             return true;
         }
 
-        if (this.entries_[num].itemId_ == itemId)
+        if (this.entries_[index].itemId_ == itemId)
         {
             return false;
         }
 
-        this.entries_[num].itemId_ = itemId;
+        this.entries_[index].itemId_ = itemId;
         return true;
     }
 
     public void load(uint userId)
     {
         this.num_ = 0;
-        byte[] array = null;
+        byte[] fileBytes = null;
         try
         {
             string path = FeedLog.getPath(userId);
@@ -51,7 +51,7 @@ public class FeedLog
                 return;
             }
 
-            array = System.IO.File.ReadAllBytes(path);
+            fileBytes = System.IO.File.ReadAllBytes(path);
         }
         catch
         {
@@ -60,27 +60,27 @@ public class FeedLog
 
         System.IO.MemoryStream memoryStream = null;
         System.IO.BinaryReader binaryReader = null;
-        int num = 0;
+        int count = 0;
         try
         {
-            memoryStream = new System.IO.MemoryStream(array);
+            memoryStream = new System.IO.MemoryStream(fileBytes);
             binaryReader = new System.IO.BinaryReader(memoryStream);
-            num = binaryReader.ReadInt32();
-            this.entries_ = new FeedLog.Entry[num];
-            for (num = 0; binaryReader.PeekChar() >= 0; num++)
+            count = binaryReader.ReadInt32();
+            this.entries_ = new FeedLog.Entry[count];
+            for (count = 0; binaryReader.PeekChar() >= 0; count++)
             {
-                this.entries_[num] = new FeedLog.Entry();
-                this.entries_[num].horseId_ = binaryReader.ReadUInt64();
-                this.entries_[num].itemId_ = binaryReader.ReadUInt32();
+                this.entries_[count] = new FeedLog.Entry();
+                this.entries_[count].horseId_ = binaryReader.ReadUInt64();
+                this.entries_[count].itemId_ = binaryReader.ReadUInt32();
             }
         }
         catch
         {
-            num = 0;
+            count = 0;
         }
         finally
         {
-            this.num_ = num;
+            this.num_ = count;
             if (binaryReader != null)
             {
                 binaryReader.Close();
@@ -175,21 +175,21 @@ public class FeedLog
             return;
         }
 
-        FeedLog.Entry[] array = new FeedLog.Entry[this.num_];
-        int num = 0;
+        FeedLog.Entry[] kept = new FeedLog.Entry[this.num_];
+        int count = 0;
         _NetTask.HorseData[] mHorseData = GameContext.instance.mUserData.mHorseData;
         foreach (_NetTask.HorseData horseData in mHorseData)
         {
-            int num2 = this.binarySearch(horseData.mUniqueID);
-            if (0 <= num2)
+            int index = this.binarySearch(horseData.mUniqueID);
+            if (0 <= index)
             {
-                array[num] = this.entries_[num2];
-                num++;
+                kept[count] = this.entries_[index];
+                count++;
             }
         }
 
-        this.num_ = num;
-        this.entries_ = array;
+        this.num_ = count;
+        this.entries_ = kept;
     }
 
     private static bool CmpFunc(FeedLog.Entry v0, FeedLog.Entry v1)

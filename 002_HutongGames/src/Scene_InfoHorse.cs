@@ -49,11 +49,11 @@ public class Scene_InfoHorse : InfoListBase
 		{
 			this.onCloseDelegate_ = (obj as ObjectUtil.OnFinishDelegate);
 		}
-		object obj2 = null;
+		object visitingObj = null;
 		this.visitingData_ = null;
-		if (GameContext.instance.receiveMessage(GameContext.MessageID.VisitingData, ref obj2))
+		if (GameContext.instance.receiveMessage(GameContext.MessageID.VisitingData, ref visitingObj))
 		{
-			this.visitingData_ = (obj2 as _NetTask.VisitingData);
+			this.visitingData_ = (visitingObj as _NetTask.VisitingData);
 			LogObject.addEnterLog(LogObject.LogPrefKey.LogHorsesFriend);
 		}
 		this.horseInfo_ = null;
@@ -79,29 +79,29 @@ public class Scene_InfoHorse : InfoListBase
 		_NetTask.UserData userData = GameContext.instance.mUserData;
 		Listing.ActiveHorse activeHorse = new Listing.ActiveHorse(userData.mHorseData);
 		this.stallMax_ = 0;
-		_NetTask.FacilityData[] array = GameContext.instance.mUserData.mFacilities;
-		for (int j = 0; j < array.Length; j++)
+		_NetTask.FacilityData[] facilities = GameContext.instance.mUserData.mFacilities;
+		for (int j = 0; j < facilities.Length; j++)
 		{
-			_NetTask.FacilityData facilityData = array[j];
+			_NetTask.FacilityData facilityData = facilities[j];
 			if (facilityData != null && facilityData.mType == 0x6F)
 			{
 				this.stallMax_++;
 			}
 		}
 		yield return 0;
-		int num = activeHorse.Count;
-		this.setHorseNumText(num);
-		this.createWarnMessage(num);
-		_NetTask.HorseData[] array2 = new _NetTask.HorseData[num];
-		uint num2 = 0u;
+		int horseCount = activeHorse.Count;
+		this.setHorseNumText(horseCount);
+		this.createWarnMessage(horseCount);
+		_NetTask.HorseData[] horses = new _NetTask.HorseData[horseCount];
+		uint horseIndex = 0u;
 		_NetTask.HorseData horseData = activeHorse.getNext();
 		while (horseData != null)
 		{
-			array2[num2++] = horseData;
+			horses[horseIndex++] = horseData;
 			horseData = activeHorse.getNext();
 		}
 		OrderLog activeOrderLog = GameContext.instance.mActiveOrderLog;
-		_NetTask.HorseData[] ret = activeOrderLog.order<_NetTask.HorseData>(array2, num);
+		_NetTask.HorseData[] ret = activeOrderLog.order<_NetTask.HorseData>(horses, horseCount);
 		yield return 0;
 		GameObject refItem = null;
 		CustomScroll cs = this.scroll_.gameObject.GetComponent<CustomScroll>();
@@ -137,8 +137,8 @@ public class Scene_InfoHorse : InfoListBase
 				this.stallMax_++;
 			}
 		}
-		int num = activeHorse.Count;
-		this.setHorseNumText(num);
+		int horseCount = activeHorse.Count;
+		this.setHorseNumText(horseCount);
 		yield return 0;
 		GameObject refItem = null;
 		CustomScroll cs = this.scroll_.gameObject.GetComponent<CustomScroll>();
@@ -201,37 +201,37 @@ public class Scene_InfoHorse : InfoListBase
 
 	public void saveOrder(OrderLog orderLog)
 	{
-		uint num = orderLog.num_;
-		ulong[] array = orderLog.entries_;
-		if (num < this.scroll_.Count)
+		uint entryCount = orderLog.num_;
+		ulong[] horseIDs = orderLog.entries_;
+		if (entryCount < this.scroll_.Count)
 		{
-			num = (uint)this.scroll_.Count;
-			array = new ulong[num];
+			entryCount = (uint)this.scroll_.Count;
+			horseIDs = new ulong[entryCount];
 		}
 		for (int i = 0; i < this.scroll_.Count; i++)
 		{
-			GameObject gameObject = this.scroll_.GetItem(i).gameObject;
-			gameObject.SetActive(true);
-			array[i] = gameObject.GetComponent<HorseListEntry>().Data.mUniqueID;
+			GameObject item = this.scroll_.GetItem(i).gameObject;
+			item.SetActive(true);
+			horseIDs[i] = item.GetComponent<HorseListEntry>().Data.mUniqueID;
 		}
 		orderLog.num_ = (uint)this.scroll_.Count;
-		orderLog.entries_ = array;
+		orderLog.entries_ = horseIDs;
 	}
 
 	public void showInfo(_NetTask.HorseData horse)
 	{
-		bool flag = null != this.visitingData_;
+		bool isVisiting = null != this.visitingData_;
 		if (this.horseInfo_ == null)
 		{
 			this.horseInfo_ = UnityEngine.Object.Instantiate<GameObject>(this.horseInfoPrefab_);
 			this.horseInfo_.transform.localPosition = Scene_InfoHorse.InfoPos;
 			this.horseInfo_.transform.parent = base.transform;
-			HorseInfoPopup component = this.horseInfo_.GetComponent<HorseInfoPopup>();
-			component.set(horse, flag, true, false);
-			component.closeDelegate_ = new HorseInfoPopup.OnCloseDelegate(this.closeInfo);
+			HorseInfoPopup popup = this.horseInfo_.GetComponent<HorseInfoPopup>();
+			popup.set(horse, isVisiting, true, false);
+			popup.closeDelegate_ = new HorseInfoPopup.OnCloseDelegate(this.closeInfo);
 			if (this.visitingData_ != null)
 			{
-				component.switch_.gameObject.SetActive(false);
+				popup.switch_.gameObject.SetActive(false);
 			}
 		}
 		else if (horse == this.horseInfo_.GetComponent<HorseInfoPopup>().Data)
@@ -240,12 +240,12 @@ public class Scene_InfoHorse : InfoListBase
 		}
 		else
 		{
-			HorseInfoPopup component = this.horseInfo_.GetComponent<HorseInfoPopup>();
-			component.set(horse, flag, true, false);
-			component.closeDelegate_ = new HorseInfoPopup.OnCloseDelegate(this.closeInfo);
+			HorseInfoPopup popup = this.horseInfo_.GetComponent<HorseInfoPopup>();
+			popup.set(horse, isVisiting, true, false);
+			popup.closeDelegate_ = new HorseInfoPopup.OnCloseDelegate(this.closeInfo);
 			if (this.visitingData_ != null)
 			{
-				component.switch_.gameObject.SetActive(false);
+				popup.switch_.gameObject.SetActive(false);
 			}
 		}
 	}
@@ -257,13 +257,13 @@ public class Scene_InfoHorse : InfoListBase
 
 	public void resetHorseGrowLock(ulong id)
 	{
-		HorseListEntry component;
+		HorseListEntry entry;
 		for (int i = 0; i < this.scroll_.Count; i++)
 		{
-			component = this.scroll_.GetItem(i).gameObject.GetComponent<HorseListEntry>();
-			if (null != component && component.Data.mUniqueID == id)
+			entry = this.scroll_.GetItem(i).gameObject.GetComponent<HorseListEntry>();
+			if (null != entry && entry.Data.mUniqueID == id)
 			{
-				component.resetGrowLock();
+				entry.resetGrowLock();
 				break;
 			}
 		}

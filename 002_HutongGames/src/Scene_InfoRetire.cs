@@ -121,11 +121,11 @@ public class Scene_InfoRetire : InfoListBase
 		return horseData.mUniqueID < horseData2.mUniqueID;
 	}
 
-	public static int binarySearch(int num, RetireListEntry[] elements, ulong value)
+	public static int binarySearch(int count, RetireListEntry[] elements, ulong value)
 	{
 		int i = 0;
 		int j = 0;
-		int k = num;
+		int k = count;
 		while (j < k)
 		{
 			i = (j + k >> 1);
@@ -263,23 +263,23 @@ public class Scene_InfoRetire : InfoListBase
 
 	public void saveOrder(OrderLog orderLog)
 	{
-		uint num = orderLog.num_;
-		ulong[] array = orderLog.entries_;
-		if (num < this.scroll_.Count)
+		uint entryCount = orderLog.num_;
+		ulong[] horseIDs = orderLog.entries_;
+		if (entryCount < this.scroll_.Count)
 		{
-			num = (uint)this.scroll_.Count;
-			array = new ulong[num];
+			entryCount = (uint)this.scroll_.Count;
+			horseIDs = new ulong[entryCount];
 		}
 		for (int i = 0; i < this.scroll_.Count; i++)
 		{
-			GameObject gameObject = this.scroll_.GetItem(i).gameObject;
-			bool activeSelf = gameObject.activeSelf;
-			gameObject.SetActive(true);
-			array[i] = gameObject.GetComponent<RetireListEntry>().Data.mUniqueID;
-			gameObject.SetActive(activeSelf);
+			GameObject item = this.scroll_.GetItem(i).gameObject;
+			bool activeSelf = item.activeSelf;
+			item.SetActive(true);
+			horseIDs[i] = item.GetComponent<RetireListEntry>().Data.mUniqueID;
+			item.SetActive(activeSelf);
 		}
 		orderLog.num_ = (uint)this.scroll_.Count;
-		orderLog.entries_ = array;
+		orderLog.entries_ = horseIDs;
 		orderLog.saveRetire(this.parent_.currentFarmId_);
 	}
 
@@ -345,9 +345,9 @@ public class Scene_InfoRetire : InfoListBase
 			this.retireHorseInfo_ = UnityEngine.Object.Instantiate<GameObject>(this.retireHorseInfoPrefab_);
 			this.retireHorseInfo_.transform.parent = base.transform;
 		}
-		RetireInfoPopup component = this.retireHorseInfo_.GetComponent<RetireInfoPopup>();
-		component.set(horse, null, null, new ObjectUtil.OnFinishDelegate(this.closeInfo), false);
-		component.onChangeDelegate_ = new RetireInfoBase.OnChange(this.onChangeActive);
+		RetireInfoPopup popup = this.retireHorseInfo_.GetComponent<RetireInfoPopup>();
+		popup.set(horse, null, null, new ObjectUtil.OnFinishDelegate(this.closeInfo), false);
+		popup.onChangeDelegate_ = new RetireInfoBase.OnChange(this.onChangeActive);
 	}
 
 	private void createActiveInfoPopup(_NetTask.HorseData horse)
@@ -357,11 +357,11 @@ public class Scene_InfoRetire : InfoListBase
 			this.retireHorseInfo_ = UnityEngine.Object.Instantiate<GameObject>(this.activeHorseInfoPrefab_);
 			this.retireHorseInfo_.transform.parent = base.transform;
 		}
-		HorseInfoPopup component = this.retireHorseInfo_.GetComponent<HorseInfoPopup>();
-		component.buttonLock_.gameObject.SetActive(false);
-		component.set(horse, false, false, false);
-		component.closeDelegate_ = new HorseInfoPopup.OnCloseDelegate(this.closeInfo);
-		component.onChangeDelegate_ = new HorseInfoPopup.OnChange(this.onChangeRetire);
+		HorseInfoPopup popup = this.retireHorseInfo_.GetComponent<HorseInfoPopup>();
+		popup.buttonLock_.gameObject.SetActive(false);
+		popup.set(horse, false, false, false);
+		popup.closeDelegate_ = new HorseInfoPopup.OnCloseDelegate(this.closeInfo);
+		popup.onChangeDelegate_ = new HorseInfoPopup.OnChange(this.onChangeRetire);
 	}
 
 	public void showInfo(_NetTask.HorseData data)
