@@ -6,7 +6,7 @@ public class FeedLog
     public uint find(ulong horseId)
     {
         int index = this.binarySearch(horseId);
-        return (uint)((index >= 0) ? ((uint)this.entries_[index].itemId_) : 0);
+        return (index >= 0) ? this.entries_[index].itemId_ : 0;
     }
 
     public bool update(ulong horseId, uint itemId)
