@@ -52,8 +52,7 @@ public class Scene_InfoRetire : InfoListBase
 		this.closeButton_.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClickClose));
 		this.manageButton_.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClickManage));
 		this.sortButton_.SetValueChangedDelegate(new EZValueChangedDelegate(this.onClickSort));
-		int num = GameStatic.clampSortRetireHorseType(GameStatic.getPrefInt(GameStatic.PrefKey.SortRetireHorse, 0));
-		this.sortButton_.SetToggleState(num);
+		this.sortButton_.SetToggleState(GameStatic.clampSortRetireHorseType(GameStatic.getPrefInt(GameStatic.PrefKey.SortRetireHorse, 0)));
 		AudioDB mAudioDB = GameContext.instance.mAudioDB;
 		UnityEngine.AudioSource audioSource = mAudioDB.get(AudioDB.Category.System, 3);
 		this.manageButton_.soundToPlay = audioSource;
@@ -208,8 +207,7 @@ public class Scene_InfoRetire : InfoListBase
 		{
 			this.scroll_.AddItem(this.entries_[i].gameObject);
 		}
-		CustomSlider component = this.scroll_.GetComponent<CustomSlider>();
-		component.setSliderSize();
+		this.scroll_.GetComponent<CustomSlider>().setSliderSize();
 	}
 
 	private IEnumerator updateLoad()
@@ -254,8 +252,7 @@ public class Scene_InfoRetire : InfoListBase
 			this.parent_.endRetireList();
 			ObjectUtil.destroyGameObject(ref this.retireHorseInfo_);
 			this.OnClose();
-			int num = GameStatic.clampSortRetireHorseType(this.sortButton_.StateNum);
-			GameStatic.setPrefInt(GameStatic.PrefKey.SortRetireHorse, num);
+			GameStatic.setPrefInt(GameStatic.PrefKey.SortRetireHorse, GameStatic.clampSortRetireHorseType(this.sortButton_.StateNum));
 			UnityEngine.Object.Destroy(this.gameObject);
 			GameContext.unloadAssets();
 		}
@@ -304,8 +301,7 @@ public class Scene_InfoRetire : InfoListBase
 
 	public void OnClickManage(IUIObject uiObj)
 	{
-		bool flag = this.manageButton_.StateNum != 0;
-		if (flag)
+		if (this.manageButton_.StateNum != 0)
 		{
 			this.setEntryMode(RetireListEntry.Mode.Retire);
 		}
@@ -429,8 +425,7 @@ public class Scene_InfoRetire : InfoListBase
 		{
 			this.removeEntry(horseIndex);
 			this.scroll_.RemoveItem(this.selectIndex, true, true);
-			CustomSlider component = this.scroll_.GetComponent<CustomSlider>();
-			component.setSliderSize();
+			this.scroll_.GetComponent<CustomSlider>().setSliderSize();
 			if (this.numHorses_ > 0)
 			{
 				this.numHorses_--;
