@@ -137,7 +137,7 @@ public class AchieveCommon : MonoBehaviour
 
 	public void IsAchievementFlag()
 	{
-		int num = 0;
+		int unclaimedCount = 0;
 		System.Collections.BitArray bitArray = new System.Collections.BitArray(GameContext.instance.mUserData.mPlayData.mAchievementFlag);
 		AchievementParam mAchievementParam = GameContext.instance.mAchievementParam;
 		for (int i = 62; i <= 252; i += 2)
@@ -146,7 +146,7 @@ public class AchieveCommon : MonoBehaviour
 			{
 				if (!bitArray.Get(i + 1))
 				{
-					num++;
+					unclaimedCount++;
 				}
 			}
 		}
@@ -159,15 +159,15 @@ public class AchieveCommon : MonoBehaviour
 					AchievementParam.AchievementInfo achievementInfo;
 					if (mAchievementParam.TryGetAchievementInfo((_NetTask.ACHIEVEMENT_ID)j, out achievementInfo))
 					{
-						num++;
+						unclaimedCount++;
 					}
 				}
 			}
 		}
-		if (num > 0)
+		if (unclaimedCount > 0)
 		{
 			this.achievementClearIcon_.SetActive(true);
-			num = 0;
+			unclaimedCount = 0;
 		}
 		else
 		{
@@ -177,27 +177,27 @@ public class AchieveCommon : MonoBehaviour
 
 	public void IsDailyMissionFlag()
 	{
-		int num = 0;
-		_NetTask.MissionInfo[] array = GameContext.instance.mMissionInfo;
+		int unclaimedCount = 0;
+		_NetTask.MissionInfo[] missions = GameContext.instance.mMissionInfo;
 		for (int i = 0; i < DailyMissionParam.m_MissionMax; i++)
 		{
-			if (array[i] == null)
+			if (missions[i] == null)
 			{
 				continue;
 			}
-			if (array[i].mMissionCore.mMissionID == 0u)
+			if (missions[i].mMissionCore.mMissionID == 0u)
 			{
 				continue;
 			}
-			if ((array[i].mMissionCore.mFlags & 4u) != 0u && (array[i].mMissionCore.mFlags & 8u) == 0u)
+			if ((missions[i].mMissionCore.mFlags & 4u) != 0u && (missions[i].mMissionCore.mFlags & 8u) == 0u)
 			{
-				num++;
+				unclaimedCount++;
 			}
 		}
-		if (num > 0)
+		if (unclaimedCount > 0)
 		{
 			this.missionClearIcon_.SetActive(true);
-			num = 0;
+			unclaimedCount = 0;
 		}
 		else
 		{

@@ -434,30 +434,30 @@ public class BreedingSelectDrink : BreedingInfoManage
 	}
 
 	// 覚醒遺伝能力の抽選確認を表示
-	private void OnClickArousal(byte num)
+	private void OnClickArousal(byte buttonIndex)
 	{
-		if(num > 0 && arousalCnt < 2){	// 選択数0か1なら行う
-			if(!buttons[num].checkArousalBtn){	// 能力ボタンが押されていない
+		if(buttonIndex > 0 && arousalCnt < 2){	// 選択数0か1なら行う
+			if(!buttons[buttonIndex].checkArousalBtn){	// 能力ボタンが押されていない
 				// 赤わくを表示
-				buttons[num].finger_.gameObject.SetActive(true);
-				buttons[num].checkArousalBtn = true;
+				buttons[buttonIndex].finger_.gameObject.SetActive(true);
+				buttons[buttonIndex].checkArousalBtn = true;
 				// 抽選する遺伝能力に追加する
-				selectedArousal[arousalCnt] = num;
+				selectedArousal[arousalCnt] = buttonIndex;
 				if(arousalCnt == 0){
-					texture_main00.material.mainTexture = buttons[num].texture_ArousalBtn;
+					texture_main00.material.mainTexture = buttons[buttonIndex].texture_ArousalBtn;
 				} else if(arousalCnt == 1)	{
-					texture_main01.material.mainTexture = buttons[num].texture_ArousalBtn;
+					texture_main01.material.mainTexture = buttons[buttonIndex].texture_ArousalBtn;
 				}
 				arousalCnt = (byte)(arousalCnt + 1);
 			} else {	// 能力ボタンが押されている || 未選択
 				// 赤わくを消す
-				buttons[num].finger_.gameObject.SetActive(false);
-				buttons[num].checkArousalBtn = false;
+				buttons[buttonIndex].finger_.gameObject.SetActive(false);
+				buttons[buttonIndex].checkArousalBtn = false;
 				// 選択数を-1
 				arousalCnt = (byte)(arousalCnt - 1);
 				for(int i=0; i < 2; i++)
 				{
-					if(selectedArousal[i] == num) {
+					if(selectedArousal[i] == buttonIndex) {
 						if(i == 0) {
 							selectedArousal[0] = selectedArousal[1];
 						}
@@ -466,12 +466,12 @@ public class BreedingSelectDrink : BreedingInfoManage
 				}
 				selectedArousal[arousalCnt] = 1;
 			}
-		} else if (num > 0 && arousalCnt == 2) {	// 選択数が2以上
-			if(buttons[num].checkArousalBtn){	// 能力ボタンが押されている
-				buttons[num].finger_.gameObject.SetActive(false);
-				buttons[num].checkArousalBtn = false;
+		} else if (buttonIndex > 0 && arousalCnt == 2) {	// 選択数が2以上
+			if(buttons[buttonIndex].checkArousalBtn){	// 能力ボタンが押されている
+				buttons[buttonIndex].finger_.gameObject.SetActive(false);
+				buttons[buttonIndex].checkArousalBtn = false;
 				for(int i = 0; i < 2; i++) {
-					if(selectedArousal[i] == num) {
+					if(selectedArousal[i] == buttonIndex) {
 						if(i == 0) {
 							selectedArousal[0] = selectedArousal[1];
 							texture_main00.material.mainTexture = texture_main01.material.mainTexture;
@@ -481,23 +481,23 @@ public class BreedingSelectDrink : BreedingInfoManage
 				}
 				arousalCnt = (byte)(arousalCnt - 1);
 			}
-		} else if (num == 0) {	// 治癒ボタンが選択された時
-			if(!buttons[num].checkArousalBtn){	// 治癒ボタンが押されていない
+		} else if (buttonIndex == 0) {	// 治癒ボタンが選択された時
+			if(!buttons[buttonIndex].checkArousalBtn){	// 治癒ボタンが押されていない
 				for(int i = 1; i < 6; i++)	{
 					buttons[i].finger_.gameObject.SetActive(false);
 					buttons[i].checkArousalBtn = false;
 				}
 				// 赤わくを表示。その他の能力ボタンの赤わくを削除
-				buttons[num].checkArousalBtn = true;
-				buttons[num].finger_.gameObject.SetActive(true);
+				buttons[buttonIndex].checkArousalBtn = true;
+				buttons[buttonIndex].finger_.gameObject.SetActive(true);
 				// arousalCounterを強制的に3にし、抽選能力を"治癒"に変更
 				arousalCnt = 3;
 				selectedArousal[0] = 0;
 				selectedArousal[1] = 0;
-				texture_main00.material.mainTexture = buttons[num].texture_ArousalBtn;
-			} else if(arousalCnt == 3 && buttons[num].checkArousalBtn){	// 治癒ボタンが押されている
-				buttons[num].checkArousalBtn = false;
-				buttons[num].finger_.gameObject.SetActive(false);
+				texture_main00.material.mainTexture = buttons[buttonIndex].texture_ArousalBtn;
+			} else if(arousalCnt == 3 && buttons[buttonIndex].checkArousalBtn){	// 治癒ボタンが押されている
+				buttons[buttonIndex].checkArousalBtn = false;
+				buttons[buttonIndex].finger_.gameObject.SetActive(false);
 				arousalCnt = 0;
 				selectedArousal[0] = 99;
 				selectedArousal[1] = 99;

@@ -90,10 +90,10 @@ public class DailyMissionMain : PlayDataBase
 			return;
 		}
 
-		GameObject obj2 = dialog_ = Instantiate(seqProfilePrefab_) as GameObject;
-		obj2.transform.parent = this.transform;
-		obj2.transform.localPosition = new Vector3(0f,0f, -15f);
-		obj2.GetComponent<SeqProfile>().set( textComment_ );
+		GameObject profile = dialog_ = Instantiate(seqProfilePrefab_) as GameObject;
+		profile.transform.parent = this.transform;
+		profile.transform.localPosition = new Vector3(0f,0f, -15f);
+		profile.GetComponent<SeqProfile>().set( textComment_ );
 
 	}
 

@@ -69,51 +69,51 @@ public class EventOverAllNotice : MonoBehaviour
 	{
 		this.textEventOverAllPoint.Text = "次の" + GameContext.instance.mEventOverAllRegionRewardNext.mRegionName + "突破報酬まで";
 		this.textEventNextNum.Text = GameContext.instance.mRemainingNum.ToString() + "km";
-		ulong num = 0UL;
+		ulong pointDiff = 0UL;
 		for (int i = 0; i < eventOverAllRewardDatas.Length; i++)
 		{
 			if (eventOverAllRewardDatas[i].mOverAllRewardPoint > overAllPoint)
 			{
 				ulong mOverAllRewardPoint = eventOverAllRewardDatas[i].mOverAllRewardPoint;
-				num = mOverAllRewardPoint - overAllPoint;
+				pointDiff = mOverAllRewardPoint - overAllPoint;
 				break;
 			}
 		}
 		SpriteText expr_A9 = this.textEventOverAllNextRewardPointDiff;
-		expr_A9.Text = expr_A9.Text + num + "km";
+		expr_A9.Text = expr_A9.Text + pointDiff + "km";
 	}
 
 	private void Move(float velx, float x, bool isCenter)
 	{
-		Vector3 vector = new Vector3(velx, 0f);
-		float num = 0f;
+		Vector3 step = new Vector3(velx, 0f);
+		float offset = 0f;
 		if (isCenter)
 		{
-			num = this.banner.width / 2f;
+			offset = this.banner.width / 2f;
 		}
-		if ((velx < 0f && (this.EventOverAllNoticeBase.transform.position + vector).x > x - num) || (velx > 0f && (this.EventOverAllNoticeBase.transform.position + vector).x < x - num))
+		if ((velx < 0f && (this.EventOverAllNoticeBase.transform.position + step).x > x - offset) || (velx > 0f && (this.EventOverAllNoticeBase.transform.position + step).x < x - offset))
 		{
-			this.EventOverAllNoticeBase.transform.position += vector;
+			this.EventOverAllNoticeBase.transform.position += step;
 			return;
 		}
-		float x2 = (x - num) - this.EventOverAllNoticeBase.transform.position.x;
-		vector.x = x2;
-		this.EventOverAllNoticeBase.transform.position += vector;
+		float x2 = (x - offset) - this.EventOverAllNoticeBase.transform.position.x;
+		step.x = x2;
+		this.EventOverAllNoticeBase.transform.position += step;
 		this.moveProccesCount++;
 	}
 
 	private void LeftMoveEnd()
 	{
-		float num = this.banner.width;
-		if (this.textEventOverAllPoint.TotalWidth > num)
+		float maxWidth = this.banner.width;
+		if (this.textEventOverAllPoint.TotalWidth > maxWidth)
 		{
-			num = this.textEventOverAllPoint.TotalWidth;
+			maxWidth = this.textEventOverAllPoint.TotalWidth;
 		}
-		if (this.textEventOverAllNextRewardPointDiff.TotalWidth > num)
+		if (this.textEventOverAllNextRewardPointDiff.TotalWidth > maxWidth)
 		{
-			num = this.textEventOverAllNextRewardPointDiff.TotalWidth;
+			maxWidth = this.textEventOverAllNextRewardPointDiff.TotalWidth;
 		}
-		this.Move(-25f, -num - (float)(Screen.width / 2), false);
+		this.Move(-25f, -maxWidth - (float)(Screen.width / 2), false);
 	}
 
 	private void Wailt(int count)
@@ -163,10 +163,10 @@ public class EventOverAllNotice : MonoBehaviour
 	{
 		if (this.moveProccesCount == 1)
 		{
-			float num = this.banner.width / 2f;
-			float num2 = 0f;
+			float halfWidth = this.banner.width / 2f;
+			float centerX = 0f;
 			Vector3 position = this.EventOverAllNoticeBase.transform.position;
-			position.x = num2 - num;
+			position.x = centerX - halfWidth;
 			this.EventOverAllNoticeBase.transform.position = position;
 			return;
 		}

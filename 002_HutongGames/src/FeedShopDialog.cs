@@ -101,13 +101,13 @@ public class FeedShopDialog : Scene_Shop, IScene_Gatcha
 			CategoryTitleFeedTable[1] = 4;
 			CategoryFeedSubtitleTable[1] = 4;
 			CategoryIndexTable[1] = 3;
-			GameObject gameObject = panels_[1];
-			GameObject gameObject2 = menuItems_[1];
-			int num = panels_.Length - 1;
-			while (1 < num)
+			GameObject removedPanel = panels_[1];
+			GameObject removedMenuItem = menuItems_[1];
+			int index = panels_.Length - 1;
+			while (1 < index)
 			{
-				menuItems_[num].GetComponent<Renderer>().material.mainTexture = menuItems_[num - 1].GetComponent<Renderer>().material.mainTexture;
-				num--;
+				menuItems_[index].GetComponent<Renderer>().material.mainTexture = menuItems_[index - 1].GetComponent<Renderer>().material.mainTexture;
+				index--;
 			}
 			for (int k = 2; k < panels_.Length; k++)
 			{
@@ -118,8 +118,8 @@ public class FeedShopDialog : Scene_Shop, IScene_Gatcha
 			Array.Resize(ref panels_, panels_.Length - 1);
 			Array.Resize(ref panelScrolls_, panelScrolls_.Length - 1);
 			Array.Resize(ref menuItems_, menuItems_.Length - 1);
-			UnityEngine.Object.Destroy(gameObject);
-			UnityEngine.Object.Destroy(gameObject2);
+			UnityEngine.Object.Destroy(removedPanel);
+			UnityEngine.Object.Destroy(removedMenuItem);
 		}
 		else
 		{
@@ -133,11 +133,11 @@ public class FeedShopDialog : Scene_Shop, IScene_Gatcha
 			CategoryFeedSubtitleTable[2] = 4;
 			CategoryIndexTable[2] = 4;
 		}
-		foreach (GameObject gameObject3 in menuItems_)
+		foreach (GameObject menuItem in menuItems_)
 		{
-			gameObject3.SetActive(true);
-			gameObject3.GetComponentInChildren<UIButton>().SetValueChangedDelegate(OnClickMenu);
-			menuScroll_.AddItem(gameObject3);
+			menuItem.SetActive(true);
+			menuItem.GetComponentInChildren<UIButton>().SetValueChangedDelegate(OnClickMenu);
+			menuScroll_.AddItem(menuItem);
 		}
 		menuSlider_.setTick(menuItems_.Length);
 		init();
@@ -147,17 +147,17 @@ public class FeedShopDialog : Scene_Shop, IScene_Gatcha
 	private void loadSpecial()
 	{
 		loadFlags_.set(0, true);
-		GameObject gameObject = null;
+		GameObject column = null;
 		List<ShoppingMenu> list = menuLists_[0];
-		CustomSlider component = panelScrolls_[0].GetComponent<CustomSlider>();
-		int num = 0;
+		CustomSlider slider = panelScrolls_[0].GetComponent<CustomSlider>();
+		int setCount = 0;
 		MenuSet[] buys = null;
-		createMenuSets(ref num, ref buys, list);
+		createMenuSets(ref setCount, ref buys, list);
 		ObjectParam mObjectParam = GameContext.instance.mObjectParam;
 		ObjectParam.ObjectInfo info;
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < setCount; i++)
 		{
-			bool flag = false;
+			bool hasTargetItem = false;
 			MenuSet[] array = buys;
 			foreach (ShoppingMenu p in array[i].menus_)
 			{
@@ -167,21 +167,21 @@ public class FeedShopDialog : Scene_Shop, IScene_Gatcha
 				}
 				if (targetItemCategory_ == info.mObjectCategory)
 				{
-					flag = true;
+					hasTargetItem = true;
 					break;
 				}
 			}
-			if (flag)
+			if (hasTargetItem)
 			{
-				gameObject = UnityEngine.Object.Instantiate(itemColumnPrefab_);
+				column = UnityEngine.Object.Instantiate(itemColumnPrefab_);
 				ObjectData omake = null;
 				omakeMap_.TryGetValue(buys[i].menus_[0].mShoppingMenuID, out omake);
-				ItemSP itemSP = gameObject.GetComponentInChildren<ItemColumn>().setupSP(buys[i].menus_, itemSPPrefab_, shopLevelBreedingItem_, shopLevelFeed_, shopLevelLand_, inTutorial_, this, OnClickBuy, OnClickBuySet, showInfo, showInfoSet, trainFacilityDoublesIcon_, omake);
+				ItemSP itemSP = column.GetComponentInChildren<ItemColumn>().setupSP(buys[i].menus_, itemSPPrefab_, shopLevelBreedingItem_, shopLevelFeed_, shopLevelLand_, inTutorial_, this, OnClickBuy, OnClickBuySet, showInfo, showInfoSet, trainFacilityDoublesIcon_, omake);
 				addItemToTicketList(itemSP, buys[i].menus_[0]);
-				panelScrolls_[0].AddItem(gameObject);
+				panelScrolls_[0].AddItem(column);
 			}
 		}
-		component.setSliderSize();
+		slider.setSliderSize();
 	}
 
 	private IEnumerator updateFeedLoad(int category)
@@ -295,13 +295,13 @@ public class FeedShopDialog : Scene_Shop, IScene_Gatcha
 			menuLists_[i] = new List<ShoppingMenu>();
 		}
 		ShoppingInfo[] mShoppingInfo = mUserData.mShoppingInfo;
-		int num = 0;
+		int subtitleIndex = 0;
 		ShoppingInfo[] array = mShoppingInfo;
 		foreach (ShoppingInfo shoppingInfo in array)
 		{
-			CategorySubtitleTable[num] = shoppingInfo.mComment;
-			num++;
-			if (num >= CategorySubtitleTable.Length)
+			CategorySubtitleTable[subtitleIndex] = shoppingInfo.mComment;
+			subtitleIndex++;
+			if (subtitleIndex >= CategorySubtitleTable.Length)
 			{
 				break;
 			}
@@ -311,18 +311,18 @@ public class FeedShopDialog : Scene_Shop, IScene_Gatcha
 		MakePayments makePayments = new MakePayments();
 		int num2 = (existFood_ ? 2 : 1);
 		ShoppingMenu[] array2 = mShoppingMenu;
-		foreach (ShoppingMenu mShoppingMenu2 in array2)
+		foreach (ShoppingMenu shoppingMenu in array2)
 		{
-			if (!mObjectParam.TryGetObjectInfo((OBJECT_TYPE)mShoppingMenu2.mBuy.mObjectType, out info) || (mShoppingMenu2.mUserLimitNum <= 0 && 4102412400uL <= mShoppingMenu2.mTimeTwrd))
+			if (!mObjectParam.TryGetObjectInfo((OBJECT_TYPE)shoppingMenu.mBuy.mObjectType, out info) || (shoppingMenu.mUserLimitNum <= 0 && 4102412400uL <= shoppingMenu.mTimeTwrd))
 			{
 				continue;
 			}
-			ShoppingMenu sendInfo = mShoppingMenu2;
+			ShoppingMenu sendInfo = shoppingMenu;
 			if (!makePayments.convert(ref sendInfo, omakeMap_))
 			{
 				continue;
 			}
-			switch (mShoppingMenu2.mCategory)
+			switch (shoppingMenu.mCategory)
 			{
 			case 0:
 				menuLists_[0].Add(sendInfo);
@@ -339,15 +339,15 @@ public class FeedShopDialog : Scene_Shop, IScene_Gatcha
 			}
 		}
 		loadSpecial();
-		int num3 = 0;
-		IUIListObject item = menuScroll_.GetItem(num3);
-		lastSnapped_ = num3;
+		int firstIndex = 0;
+		IUIListObject item = menuScroll_.GetItem(firstIndex);
+		lastSnapped_ = firstIndex;
 		lastSnappedTexture_ = item.gameObject.GetComponent<Renderer>().material.mainTexture;
 		item.gameObject.GetComponent<Renderer>().material.mainTexture = snappedTexture_;
 		SpriteText spriteText = item.gameObject.GetComponent<UIListItemContainer>().spriteText;
 		spriteText.Color = Color.white;
-		setTitleText(num3);
-		menuScroll_.ScrollToItem(num3, 0.1f);
+		setTitleText(firstIndex);
+		menuScroll_.ScrollToItem(firstIndex, 0.1f);
 	}
 
 	protected override void snapped()
@@ -359,9 +359,9 @@ public class FeedShopDialog : Scene_Shop, IScene_Gatcha
 		}
 		if (lastSnapped_ >= 0 && lastSnappedTexture_ != null)
 		{
-			GameObject gameObject = menuScroll_.GetItem(lastSnapped_).gameObject;
-			gameObject.GetComponent<Renderer>().material.mainTexture = lastSnappedTexture_;
-			SpriteText spriteText = gameObject.GetComponent<UIListItemContainer>().spriteText;
+			GameObject lastItem = menuScroll_.GetItem(lastSnapped_).gameObject;
+			lastItem.GetComponent<Renderer>().material.mainTexture = lastSnappedTexture_;
+			SpriteText spriteText = lastItem.GetComponent<UIListItemContainer>().spriteText;
 			spriteText.Color = Color.black;
 		}
 		lastSnapped_ = snappedItem.Index;

@@ -401,11 +401,11 @@ public class HorseInfoPopup : MonoBehaviour
 	// ポテンシャルの設定
 	public static void setPotential(int value, GameObject[] shoes, bool mutation, int val)
 	{
-		int num = value >> 1;
+		int fullShoes = value >> 1;
 		
 		GameObject[] subobj = new GameObject[4];
 		
-		for(int i = 0; i < num; i++)
+		for(int i = 0; i < fullShoes; i++)
 		{
 			shoes[i].SetActive(true);
 			shoes[i].transform.localScale = Vector3.one;
@@ -460,55 +460,55 @@ public class HorseInfoPopup : MonoBehaviour
 				}
 			}
 		}
-		for (int i = num; i < shoes.Length; i++)
+		for (int i = fullShoes; i < shoes.Length; i++)
 		{
 			shoes[i].SetActive(false);
 		}
-		int num2 = (value & 1) + num;
+		int halfShoe = (value & 1) + fullShoes;
 		
-		if(num != num2 && num2 <= shoes.Length)
+		if(fullShoes != halfShoe && halfShoe <= shoes.Length)
 		{
-			num2 -= 1;
-			shoes[num2].SetActive(true);
-			shoes[num2].transform.localScale = HorseShoeScale;
+			halfShoe -= 1;
+			shoes[halfShoe].SetActive(true);
+			shoes[halfShoe].transform.localScale = HorseShoeScale;
 
 			// 調子UP中なら新Effect
 			if(mutation)
 			{
-				shoes[num2].SetActive(false);
-				if((val > 187 && num == 3)||
-				   (val > 167 && num == 2)||
-				   (val > 132 && num == 1)||
-				   (val > 127 && num == 0)
+				shoes[halfShoe].SetActive(false);
+				if((val > 187 && fullShoes == 3)||
+				   (val > 167 && fullShoes == 2)||
+				   (val > 132 && fullShoes == 1)||
+				   (val > 127 && fullShoes == 0)
 					)
 				{
-					subobj[num2] = Instantiate(Resources.Load("Rarity/rainbow_crow")) as GameObject;
-					subobj[num2].transform.parent = shoes[num2].transform.parent;
-					subobj[num2].transform.localPosition = shoes[num2].transform.localPosition;
-					subobj[num2].transform.localScale = shoes[num2].transform.localScale;
+					subobj[halfShoe] = Instantiate(Resources.Load("Rarity/rainbow_crow")) as GameObject;
+					subobj[halfShoe].transform.parent = shoes[halfShoe].transform.parent;
+					subobj[halfShoe].transform.localPosition = shoes[halfShoe].transform.localPosition;
+					subobj[halfShoe].transform.localScale = shoes[halfShoe].transform.localScale;
 				}
 				else
 				{
-					subobj[num2] = Instantiate(Resources.Load("Rarity/gold_crow")) as GameObject;
-					subobj[num2].transform.parent = shoes[num2].transform.parent;
-					subobj[num2].transform.localPosition = shoes[num2].transform.localPosition;
-					subobj[num2].transform.localScale = shoes[num2].transform.localScale;
+					subobj[halfShoe] = Instantiate(Resources.Load("Rarity/gold_crow")) as GameObject;
+					subobj[halfShoe].transform.parent = shoes[halfShoe].transform.parent;
+					subobj[halfShoe].transform.localPosition = shoes[halfShoe].transform.localPosition;
+					subobj[halfShoe].transform.localScale = shoes[halfShoe].transform.localScale;
 				}
 			}
 			// そうでないなら旧Effect
 			else
 			{
-				if((val > 187 && num == 3)||
-				   (val > 167 && num == 2)||
-				   (val > 132 && num == 1)||
-				   (val > 120 && num == 0)
+				if((val > 187 && fullShoes == 3)||
+				   (val > 167 && fullShoes == 2)||
+				   (val > 132 && fullShoes == 1)||
+				   (val > 120 && fullShoes == 0)
 				)
 				{
-					shoes[num2].SetActive(false);
-					subobj[num2] = Instantiate(Resources.Load("Rarity/rainbow_crow")) as GameObject;
-					subobj[num2].transform.parent = shoes[num2].transform.parent;
-					subobj[num2].transform.localPosition = shoes[num2].transform.localPosition;
-					subobj[num2].transform.localScale = shoes[num2].transform.localScale;
+					shoes[halfShoe].SetActive(false);
+					subobj[halfShoe] = Instantiate(Resources.Load("Rarity/rainbow_crow")) as GameObject;
+					subobj[halfShoe].transform.parent = shoes[halfShoe].transform.parent;
+					subobj[halfShoe].transform.localPosition = shoes[halfShoe].transform.localPosition;
+					subobj[halfShoe].transform.localScale = shoes[halfShoe].transform.localScale;
 				}
 			}
 		}

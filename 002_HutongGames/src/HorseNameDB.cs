@@ -17,16 +17,16 @@ public class HorseNameDB
         {
             System.IO.MemoryStream input = new System.IO.MemoryStream(bytes);
             System.IO.BinaryReader binaryReader = new System.IO.BinaryReader(input);
-            uint num = binaryReader.ReadUInt32();
+            uint nameCount = binaryReader.ReadUInt32();
             binaryReader.ReadUInt32();
             binaryReader.ReadUInt32();
-            string[] array = new string[num];
-            for (uint num2 = 0u; num2 < num; num2 += 1u)
+            string[] names = new string[nameCount];
+            for (uint i = 0u; i < nameCount; i += 1u)
             {
-                array[num2] = HorseNameDB.checkString(binaryReader.ReadString());
+                names[i] = HorseNameDB.checkString(binaryReader.ReadString());
             }
 
-            this.prefix_ = array;
+            this.prefix_ = names;
             return true;
         }
         catch
@@ -43,18 +43,18 @@ public class HorseNameDB
             return string.Empty;
         }
 
-        int num = 0;
+        int index = 0;
         for (int i = 0; i < 3; i++)
         {
-            num = UnityEngine.Random.Range(0, this.prefix_.Length);
-            if (num != this.prevIndex_)
+            index = UnityEngine.Random.Range(0, this.prefix_.Length);
+            if (index != this.prevIndex_)
             {
                 break;
             }
         }
 
-        this.prevIndex_ = num;
-        return this.prefix_[num];
+        this.prevIndex_ = index;
+        return this.prefix_[index];
     }
 
     private int prevIndex_;

@@ -1097,17 +1097,17 @@ public class MixHorse : CategoryIconHolderSimple
 	/// リストの現在の使用量
 	/// </summary>
 	private int getSendNum(int type){
-		int num = 0;
+		int total = 0;
 		if(type == FATHER){
-			foreach(_NetTask.ObjectData nums in sendObjectFather){
-				num += (int)nums.mNum;
+			foreach(_NetTask.ObjectData item in sendObjectFather){
+				total += (int)item.mNum;
 			}
 		} else if (type == MOTHER) {
-			foreach(_NetTask.ObjectData nums in sendObjectMother){
-				num += (int)nums.mNum;
+			foreach(_NetTask.ObjectData item in sendObjectMother){
+				total += (int)item.mNum;
 			}
 		}
-		return num;
+		return total;
 	}
 
 	/// <summary>
@@ -1318,15 +1318,15 @@ public class MixHorse : CategoryIconHolderSimple
 	/// ItemType から _NetTask.ObjectData を見つける
 	/// </summary>
 	public _NetTask.ObjectData getItemData(int ObjectId){
-		_NetTask.ObjectData num = new _NetTask.ObjectData();
-		num.mObjectType = (ushort)ObjectId;
+		_NetTask.ObjectData itemData = new _NetTask.ObjectData();
+		itemData.mObjectType = (ushort)ObjectId;
 		foreach(_NetTask.ObjectData data in GameContext.instance.mUserData.mInventories){
 			if(ObjectId == data.mObjectType){
-				num.mNum = data.mNum;
+				itemData.mNum = data.mNum;
 				break;
 			}
 		}
-		return num;
+		return itemData;
 	}
 
 	/// <summary>
@@ -1335,14 +1335,14 @@ public class MixHorse : CategoryIconHolderSimple
 	/// <returns>The horse data.</returns>
 	/// <param name="ObjectId">Object identifier.</param>
 	public _NetTask.ObjectData getHorseData(int ObjectId){
-		_NetTask.ObjectData num = new _NetTask.ObjectData();
-		num.mObjectType = (ushort)ObjectId;
+		_NetTask.ObjectData horseCount = new _NetTask.ObjectData();
+		horseCount.mObjectType = (ushort)ObjectId;
 		foreach(_NetTask.ItemHorseData data in GameContext.instance.mUserData.mItemHorse){
 			if(data.mItemHorseID == ObjectId){
-				num.mNum++;
+				horseCount.mNum++;
 			}
 		}
-		return num;
+		return horseCount;
 	}
 
 	/// <summary>
@@ -1404,10 +1404,10 @@ public class MixHorse : CategoryIconHolderSimple
 	private void useItem( _NetTask.ObjectData[] HelperItem){
 		if(GameContext.instance != null){
 			_NetTask.ObjectData[] objectdata = GameContext.instance.mUserData.mInventories;
-			foreach(_NetTask.ObjectData num in HelperItem){
+			foreach(_NetTask.ObjectData used in HelperItem){
 				foreach(_NetTask.ObjectData set in objectdata){
-					if(set.mObjectType == num.mObjectType){
-						set.mNum = set.mNum - num.mNum;
+					if(set.mObjectType == used.mObjectType){
+						set.mNum = set.mNum - used.mNum;
 						break;
 					}
 				}
@@ -1423,10 +1423,10 @@ public class MixHorse : CategoryIconHolderSimple
 		_NetTask.ItemHorseData[] objdata = GameContext.instance.mUserData.mItemHorse;
 		List<_NetTask.ItemHorseData> data = new List<_NetTask.ItemHorseData>();
 		data.AddRange(objdata);
-		foreach(_NetTask.ItemHorseData num in mItemHorse){
+		foreach(_NetTask.ItemHorseData used in mItemHorse){
 			for(int i = data.Count - 1; i >= 0; i--){
 				_NetTask.ItemHorseData set = data[i];
-				if(set.mUniqueID == num.mUniqueID && num.mItemHorseID == set.mItemHorseID){
+				if(set.mUniqueID == used.mUniqueID && used.mItemHorseID == set.mItemHorseID){
 					data.Remove(data[i]);
 					break;
 				}

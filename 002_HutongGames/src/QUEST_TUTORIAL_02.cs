@@ -41,9 +41,9 @@ public class QUEST_TUTORIAL_02 : FieldQuestBase
 
 	public void TrainingWindowCheck_Update()
 	{
-		GameObject x = GameObject.Find("MainMenuTrainEndPopupPrefab(Clone)");
-		GameObject x2 = GameObject.Find("SceneRoot/TrainingResultPrefab(Clone)");
-		if (x == null && x2 == null)
+		GameObject endPopup = GameObject.Find("MainMenuTrainEndPopupPrefab(Clone)");
+		GameObject trainingResult = GameObject.Find("SceneRoot/TrainingResultPrefab(Clone)");
+		if (endPopup == null && trainingResult == null)
 		{
 			send(ActionBase.Event.cancel);
 		}
@@ -84,11 +84,11 @@ public class QUEST_TUTORIAL_02 : FieldQuestBase
 	public void isPanelShowing_Update()
 	{
 		string scenePath = "/Feeding/horse_facial";
-		GameObject gameObject = findObjectInterval(scenePath);
-		if (gameObject != null)
+		GameObject facial = findObjectInterval(scenePath);
+		if (facial != null)
 		{
-			FeedSceneScript component = gameObject.GetComponent<FeedSceneScript>();
-			if (component != null && !component.isPannelHidden())
+			FeedSceneScript feedScene = facial.GetComponent<FeedSceneScript>();
+			if (feedScene != null && !feedScene.isPannelHidden())
 			{
 				send(ActionBase.Event.ok);
 			}
@@ -98,8 +98,8 @@ public class QUEST_TUTORIAL_02 : FieldQuestBase
 	public void FeedItemDispWait_Update()
 	{
 		string scenePath = "/Feeding/GUI/FeedAbilityBarPrefab";
-		GameObject gameObject = findObjectInterval(scenePath);
-		if (gameObject != null && gameObject.activeSelf)
+		GameObject abilityBar = findObjectInterval(scenePath);
+		if (abilityBar != null && abilityBar.activeSelf)
 		{
 			send(ActionBase.Event.ok);
 		}

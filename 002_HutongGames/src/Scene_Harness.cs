@@ -188,7 +188,7 @@ public class Scene_Harness : CategoryIconHolder {
 			entries = entries_[category];
 
 
-			int num = 0;
+			int entryCount = 0;
 			ObjectParam.ObjectInfo info;
 
 			// 装着している馬の
@@ -200,7 +200,7 @@ public class Scene_Harness : CategoryIconHolder {
 				}
 
 				bool cont = false;
-				for (int i = 0; i < num; i++)
+				for (int i = 0; i < entryCount; i++)
 				{
 					if (entries[i].type_ == getTypeId(horse))
 					{
@@ -215,15 +215,15 @@ public class Scene_Harness : CategoryIconHolder {
 					continue;
 				}
 
-				entries[num].type_ = (ushort)getTypeId(horse);
-				entries[num].total_ = 1;
-				entries[num].equiped_ = 1;
-				num++;
+				entries[entryCount].type_ = (ushort)getTypeId(horse);
+				entries[entryCount].total_ = 1;
+				entries[entryCount].equiped_ = 1;
+				entryCount++;
 			}
-			Sort.introsort<Entry>(entries, num, CompTypeID);
+			Sort.introsort<Entry>(entries, entryCount, CompTypeID);
 
 			// 未装着のアイテムの
-			int j = numEntries_[category] = num;
+			int j = numEntries_[category] = entryCount;
 			Entry key = new Entry();
 			foreach (_NetTask.ObjectData data in depot)
 			{
@@ -244,7 +244,7 @@ public class Scene_Harness : CategoryIconHolder {
 
 				key.type_ = (ushort)data.mObjectType;
 
-				int k = Search.binarySearchIndex<Entry>(num, entries, key, CompTypeIDInt);
+				int k = Search.binarySearchIndex<Entry>(entryCount, entries, key, CompTypeIDInt);
 				if (0 <= k)
 				{
 					entries[k].total_ += data.mNum;

@@ -181,9 +181,9 @@ public class SeqOwnerRankUp : CategoryIconHolderSimple
 	{
 		mode_ = new Util.Mode<SeqOwnerRankUp, State>(this);
 		maxVolumeUp_ = owner_rank_up_.GetComponent<AudioSource>().volume;
-		GameObject gameObject = UnityEngine.Object.Instantiate(owner_rank_up_) as GameObject;
-		gameObject.transform.parent = base.transform;
-		seUp_ = gameObject.AddComponent<AudioFadeEffect>();
+		GameObject upSound = UnityEngine.Object.Instantiate(owner_rank_up_) as GameObject;
+		upSound.transform.parent = base.transform;
+		seUp_ = upSound.AddComponent<AudioFadeEffect>();
 		seDown_ = owner_rank_down_.GetComponent<AudioSource>();
 	}
 
@@ -265,12 +265,12 @@ public class SeqOwnerRankUp : CategoryIconHolderSimple
 		{
 			fetchInventoriesRankCurr_ = fetchInventoriesRankStart_;
 		}
-		int num = fetchInventoriesRankCurr_;
-		int num2 = fetchInventoriesRankMax_;
-		if (num <= num2)
+		int firstRank = fetchInventoriesRankCurr_;
+		int maxRank = fetchInventoriesRankMax_;
+		if (firstRank <= maxRank)
 		{
 			BitArray bitArray = new BitArray(GameContext.instance.mUserData.mPlayData.mAchievementFlag);
-			for (int j = num; j <= num2; j++)
+			for (int j = firstRank; j <= maxRank; j++)
 			{
 				if (!bitArray.Get(354 + j))
 				{
@@ -471,19 +471,19 @@ public class SeqOwnerRankUp : CategoryIconHolderSimple
 
 	protected GameObject createItemCard(_NetTask.ObjectData objData)
 	{
-		GameObject gameObject;
+		GameObject card;
 		if (ObjectUtil.isItemHorse(objData.mObjectType))
 		{
-			gameObject = (UnityEngine.Object.Instantiate(horseCardPrefab_) as GameObject);
+			card = (UnityEngine.Object.Instantiate(horseCardPrefab_) as GameObject);
 			_NetTask.HorseData horseDataFromItemID = ObjectUtil.getHorseDataFromItemID(objData.mObjectType);
-			gameObject.GetComponent<DepotItem>().set(horseDataFromItemID, this, false);
+			card.GetComponent<DepotItem>().set(horseDataFromItemID, this, false);
 		}
 		else
 		{
-			gameObject = (UnityEngine.Object.Instantiate(itemCardPrefab_) as GameObject);
-			gameObject.GetComponent<DepotItem>().set(objData, this);
+			card = (UnityEngine.Object.Instantiate(itemCardPrefab_) as GameObject);
+			card.GetComponent<DepotItem>().set(objData, this);
 		}
-		return gameObject;
+		return card;
 	}
 
 	private void Second01_Init()
@@ -492,32 +492,32 @@ public class SeqOwnerRankUp : CategoryIconHolderSimple
 		nextState_ = State.Second02;
 		_NetTask.PlayData mPlayData = GameContext.instance.mUserData.mPlayData;
 		dialog_ = UnityEngine.Object.Instantiate(ownerRankBonusPrefab_) as GameObject;
-		SpriteText component = dialog_.transform.FindChild("text_ownerrank").GetComponent<SpriteText>();
-		SpriteText component2 = dialog_.transform.FindChild("text_moeny").GetComponent<SpriteText>();
-		SpriteText component3 = dialog_.transform.FindChild("text_rank").GetComponent<SpriteText>();
+		SpriteText rankText = dialog_.transform.FindChild("text_ownerrank").GetComponent<SpriteText>();
+		SpriteText earningsText = dialog_.transform.FindChild("text_moeny").GetComponent<SpriteText>();
+		SpriteText rankingText = dialog_.transform.FindChild("text_rank").GetComponent<SpriteText>();
 		TextTable textTable = GameStatic.instance.getTable(GameStatic.TableID.CommonText);
-		component.Text = textTable.get(GameStatic.RankExpKey[nextRank_]);
-		component2.Text = DOCMStringUtil.getEarningStr(mPlayData.mTermEarnings[1], false, DOCMStringUtil.EARNING_KERNING_TYPE.EARNING_KERNING_TYPE_NONE);
-		uint num = mPlayData.mTermEarningsRanking[1];
-		int termRankingState = GameStatic.getTermRankingState(mPlayData.mTermEarnings[1], num);
+		rankText.Text = textTable.get(GameStatic.RankExpKey[nextRank_]);
+		earningsText.Text = DOCMStringUtil.getEarningStr(mPlayData.mTermEarnings[1], false, DOCMStringUtil.EARNING_KERNING_TYPE.EARNING_KERNING_TYPE_NONE);
+		uint earningsRanking = mPlayData.mTermEarningsRanking[1];
+		int termRankingState = GameStatic.getTermRankingState(mPlayData.mTermEarnings[1], earningsRanking);
 		if (termRankingState != 1)
 		{
 			if (termRankingState == 2)
 			{
-				component3.Text = "集計中";
+				rankingText.Text = "集計中";
 			}
 			else
 			{
-				component3.Text = DOCMStringUtil.getSeparatedNumString(num) + "位";
+				rankingText.Text = DOCMStringUtil.getSeparatedNumString(earningsRanking) + "位";
 			}
 		}
 		else
 		{
-			component3.Text = "ランク外";
+			rankingText.Text = "ランク外";
 		}
-		UIButton component4 = dialog_.transform.FindChild("button").GetComponent<UIButton>();
-		component4.SetValueChangedDelegate(OnClickNextSecond);
-		setOKButtonSE(component4);
+		UIButton okButton = dialog_.transform.FindChild("button").GetComponent<UIButton>();
+		okButton.SetValueChangedDelegate(OnClickNextSecond);
+		setOKButtonSE(okButton);
 	}
 
 	private void Second02_Init()
@@ -539,18 +539,18 @@ public class SeqOwnerRankUp : CategoryIconHolderSimple
 			return;
 		}
 		dialog_ = (UnityEngine.Object.Instantiate(ownerRankBonusDialogPrefab_) as GameObject);
-		SpriteText component = dialog_.transform.FindChild("text_item").GetComponent<SpriteText>();
-		UIButton component2 = dialog_.transform.FindChild("button").GetComponent<UIButton>();
-		component2.SetValueChangedDelegate(OnClickNextSecond);
-		setOKButtonSE(component2);
+		SpriteText itemText = dialog_.transform.FindChild("text_item").GetComponent<SpriteText>();
+		UIButton okButton = dialog_.transform.FindChild("button").GetComponent<UIButton>();
+		okButton.SetValueChangedDelegate(OnClickNextSecond);
+		setOKButtonSE(okButton);
 		ObjectParam.ObjectInfo objinfo;
 		if (GameContext.instance.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)mOwnerClassRewardReceived.mObjectType, out objinfo))
 		{
-			component.Text = string.Format("{0}x{1}", objinfo.mName, mOwnerClassRewardReceived.mNum);
+			itemText.Text = string.Format("{0}x{1}", objinfo.mName, mOwnerClassRewardReceived.mNum);
 		}
-		GameObject gameObject = createItemCard(mOwnerClassRewardReceived);
-		gameObject.transform.parent = dialog_.transform;
-		gameObject.transform.localPosition = new Vector3(-140f, 0f, -0.4f);
+		GameObject card = createItemCard(mOwnerClassRewardReceived);
+		card.transform.parent = dialog_.transform;
+		card.transform.localPosition = new Vector3(-140f, 0f, -0.4f);
 	}
 
 	private void Second03_Init()
@@ -604,19 +604,19 @@ public class SeqOwnerRankUp : CategoryIconHolderSimple
 		}
 		else if (image == Image.NextRank)
 		{
-			UIButton component = ownerRankPrefabs_[nextRank_].GetComponent<UIButton>();
-			texture2D = (component.GetComponent<Renderer>().sharedMaterial.mainTexture as Texture2D);
-			iconUVRect = component.DefaultFrame.uvs;
+			UIButton rankIcon = ownerRankPrefabs_[nextRank_].GetComponent<UIButton>();
+			texture2D = (rankIcon.GetComponent<Renderer>().sharedMaterial.mainTexture as Texture2D);
+			iconUVRect = rankIcon.DefaultFrame.uvs;
 		}
-		GameObject gameObject = CommonDialog.createInstance(false, true, false, message, text, null, closeBtnText, OnClickNext, texture2D, iconUVRect, null, true, -22f, centering, rich);
+		GameObject dialog = CommonDialog.createInstance(false, true, false, message, text, null, closeBtnText, OnClickNext, texture2D, iconUVRect, null, true, -22f, centering, rich);
 		if (image == Image.NextRank)
 		{
-			GameObject gameObject2 = createRankButton(nextRank_);
-			SimpleSprite icon_ = gameObject.GetComponent<CommonDialog>().icon_;
+			GameObject rankButton = createRankButton(nextRank_);
+			SimpleSprite icon_ = dialog.GetComponent<CommonDialog>().icon_;
 			Vector3 localPosition = icon_.transform.localPosition;
 			localPosition.z -= 0.2f;
-			gameObject2.transform.parent = gameObject.transform;
-			gameObject2.transform.localPosition = localPosition;
+			rankButton.transform.parent = dialog.transform;
+			rankButton.transform.localPosition = localPosition;
 			icon_.gameObject.SetActive(false);
 		}
 	}

@@ -207,14 +207,14 @@ public class SeqStalking : BreedingInfoManage
 
 	private void countHorses()
 	{
-		int num = this.parent_.breedHorses_.Size;
-		int num2 = this.parent_.itemHorses_.Size;
+		int breedHorseCount = this.parent_.breedHorses_.Size;
+		int itemHorseCount = this.parent_.itemHorses_.Size;
 		if (this.fromBreeding_ && this.fromBreedingHorse_ != null)
 		{
-			num = 1;
+			breedHorseCount = 1;
 		}
-		this.horseCards_ = new Array<HorseCardBase>(num, num);
-		this.sraCards_ = new Array<HorseCardBase>(num2, num2);
+		this.horseCards_ = new Array<HorseCardBase>(breedHorseCount, breedHorseCount);
+		this.sraCards_ = new Array<HorseCardBase>(itemHorseCount, itemHorseCount);
 	}
 
 	private void checkError()
@@ -365,10 +365,10 @@ public class SeqStalking : BreedingInfoManage
 	
 	private void onClickGatcha(IUIObject obj)
 	{
-		GameObject obj2 = (GameObject)Instantiate(farmGatchaPrefab_);
-		FarmGatchaDialog component = obj2.GetComponent<FarmGatchaDialog>();
-		component.setOnFinishDelegate(this.onFinishGatcha);
-		component.setOnSuccessGatcha(this.onSuccessGatcha);
+		GameObject dialogObj = (GameObject)Instantiate(farmGatchaPrefab_);
+		FarmGatchaDialog dialog = dialogObj.GetComponent<FarmGatchaDialog>();
+		dialog.setOnFinishDelegate(this.onFinishGatcha);
+		dialog.setOnSuccessGatcha(this.onSuccessGatcha);
 		gameObject.SetActive(false);
 	}
 	
@@ -379,12 +379,12 @@ public class SeqStalking : BreedingInfoManage
 
 	private void addSRA(_SceneNetTask.HorseData horse)
 	{
-		GameObject obj = GameObject.Instantiate(this.sraHorseCardPrefab_) as GameObject;
-		BreedingSRACard component = obj.GetComponent<BreedingSRACard>();
-		component.set(horse, OnClickSRAItem);
-		obj.SetActive(false);
+		GameObject cardObj = GameObject.Instantiate(this.sraHorseCardPrefab_) as GameObject;
+		BreedingSRACard card = cardObj.GetComponent<BreedingSRACard>();
+		card.set(horse, OnClickSRAItem);
+		cardObj.SetActive(false);
 
-		this.sraCards_.pushBack(component);
+		this.sraCards_.pushBack(card);
 	}
 
 	private void pushHorseData(_SceneNetTask.ItemHorseData[] itemHorses, ref bool add)

@@ -95,13 +95,13 @@ public class StatusStringSetter
 
 	string toCapital()
 	{
-		int num;
+		int digit;
 		for (int i = 0; i < builder_.Length; ++i)
 		{
 			if (char.IsDigit(builder_[i]))
 			{
-				num = builder_[i] - '0';
-				builder_[i] = ToCapitalTable[num];
+				digit = builder_[i] - '0';
+				builder_[i] = ToCapitalTable[digit];
 			}
 		}
 
@@ -445,10 +445,10 @@ public class StatusStringSetter
 
 	void setBreedMax(SpriteText str)
 	{
-		int num;
+		int breedingMax;
 		int frac;
-		BreedingParam.GetBreedingMax(out num, out frac, horse_.mBreedPoint);
-		str.Text = num.ToString();
+		BreedingParam.GetBreedingMax(out breedingMax, out frac, horse_.mBreedPoint);
+		str.Text = breedingMax.ToString();
 	}
 
 	void setTrainEffect(SpriteText str)
