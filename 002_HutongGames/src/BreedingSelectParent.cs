@@ -664,14 +664,14 @@ public class BreedingSelectParent : BreedingInfoManage {
 		}
 	}
 	bool checkEvoHorse(_NetTask.HorseData horse){
-		bool flag=false;
+		bool isFound=false;
 		for(int i=0;i<this.compEvoList.Length;i++){
 			if(horse.mItemHorseID==this.compEvoList[i]){
-				flag=true;
+				isFound=true;
 				break;
 			}
 		}
-		return flag;
+		return isFound;
 	}
 	private MessageID evoCheck(){
 		MessageID flg=MessageID.BreedOK;

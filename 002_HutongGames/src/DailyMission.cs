@@ -164,11 +164,11 @@ public class DailyMission : MonoBehaviour
 				}
 			}
 			AchieveCommon.SetMissionAndAchieveClearFlag(true);
-			for (int num = 0; num < DailyMissionParam.m_MissionMax; num++)
+			for (int i = 0; i < DailyMissionParam.m_MissionMax; i++)
 			{
-				if (GameContext.instance.mMissionInfo[num].mMissionCore.mMissionID == this.target_.mInfo_.mMissionCore.mMissionID)
+				if (GameContext.instance.mMissionInfo[i].mMissionCore.mMissionID == this.target_.mInfo_.mMissionCore.mMissionID)
 				{
-					GameContext.instance.mMissionInfo[num].mMissionCore.mFlags |= 8u;
+					GameContext.instance.mMissionInfo[i].mMissionCore.mFlags |= 8u;
 				}
 			}
 		}
@@ -194,15 +194,15 @@ public class DailyMission : MonoBehaviour
 		}
 		else
 		{
-			MainMenuObjectPopup component = this.objectPopup_.GetComponent<MainMenuObjectPopup>();
-			ObjectParam.ObjectInfo info2 = component.Info;
+			MainMenuObjectPopup popup = this.objectPopup_.GetComponent<MainMenuObjectPopup>();
+			ObjectParam.ObjectInfo info2 = popup.Info;
 			if (objectInfo == info2)
 			{
 				this.closeInfo();
 			}
 			else
 			{
-				component.set(objectInfo, new MainMenuObjectPopup.OnCloseDelegate(this.closeInfo), info.mReward.mNum);
+				popup.set(objectInfo, new MainMenuObjectPopup.OnCloseDelegate(this.closeInfo), info.mReward.mNum);
 			}
 		}
 	}

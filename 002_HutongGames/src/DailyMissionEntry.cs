@@ -128,19 +128,19 @@ public class DailyMissionEntry : MonoBehaviour
 
 	private GameObject createObject(GameObject prefab, Vector3 pos)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(prefab) as GameObject;
-		gameObject.transform.parent = base.transform;
-		gameObject.transform.localPosition = pos;
-		return gameObject;
+		GameObject instance = UnityEngine.Object.Instantiate(prefab) as GameObject;
+		instance.transform.parent = base.transform;
+		instance.transform.localPosition = pos;
+		return instance;
 	}
 
 	private void createButton(Vector3 pos)
 	{
 		this.button_ = this.createObject(this.buttonPrefab_, pos);
-		UIButton component = this.button_.GetComponent<UIButton>();
-		component.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClick));
-		AudioDB instance = GameContext.instance.mAudioDB;
-		component.soundOnClick = instance.get(AudioDB.Category.System, 3);
+		UIButton button = this.button_.GetComponent<UIButton>();
+		button.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClick));
+		AudioDB audioDB = GameContext.instance.mAudioDB;
+		button.soundOnClick = audioDB.get(AudioDB.Category.System, 3);
 	}
 
 	private void OnClick(IUIObject obj)

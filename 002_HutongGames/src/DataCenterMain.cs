@@ -66,10 +66,10 @@ public class DataCenterMain : PlayDataBase{
 		if(null != dialog_){
 			return;
 		}
-		GameObject gameObject = GameObject.Instantiate(seqProfilePrefab_) as GameObject;
-		gameObject.transform.parent = this.transform;
-		gameObject.transform.localPosition = new Vector3(0, 0, -15);
-		gameObject.GetComponent<SeqProfile>().set(textComment_);
+		GameObject profile = GameObject.Instantiate(seqProfilePrefab_) as GameObject;
+		profile.transform.parent = this.transform;
+		profile.transform.localPosition = new Vector3(0, 0, -15);
+		profile.GetComponent<SeqProfile>().set(textComment_);
 	}
 
 	private void OnClickIconUpLoad(IUIObject obj)

@@ -56,8 +56,8 @@ public class FarmChangePanel : MonoBehaviour
 		farms_[0].spriteText.Text = Scene_Farm.getFarmNameWithPrefix( 0 );
 
 		// ファーム内の馬の数.
-		var num = farms_[0].transform.FindChild( "num" ).GetComponent<SpriteText>();
-		num.Text = string.Format( "{0,2}/{1,2}", numHorsesInFarm[0], numMaxHorsesInDefault );
+		var numText = farms_[0].transform.FindChild( "num" ).GetComponent<SpriteText>();
+		numText.Text = string.Format( "{0,2}/{1,2}", numHorsesInFarm[0], numMaxHorsesInDefault );
 
 		// 牧場.
 		int i = 1;
@@ -73,8 +73,8 @@ public class FarmChangePanel : MonoBehaviour
 			farms_[i].spriteText.Text = Scene_Farm.getFarmNameWithPrefix( i );
 
 			// 牧場内の馬の数.
-			num = farms_[i].transform.FindChild("num").GetComponent<SpriteText>();
-			num.Text = string.Format( "{0,2}/{1,2}", numHorsesInFarm[i], MaxNumHorsesInExtraFarm );
+			numText = farms_[i].transform.FindChild("num").GetComponent<SpriteText>();
+			numText.Text = string.Format( "{0,2}/{1,2}", numHorsesInFarm[i], MaxNumHorsesInExtraFarm );
 		}
 
 		// 余った分は破棄.

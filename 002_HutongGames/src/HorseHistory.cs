@@ -495,13 +495,13 @@ public class HorseHistory : MonoBehaviour
 			{
 				continue;
 			}
-			int num = 0;
-			int num2 = 0;
+			int rarity = 0;
+			int nextRarity = 0;
 			if (i % 2 == 0)
 			{
-				num = data_.mData[i].mHorseRarity / 10;
-				num2 = data_.mData[i + 1].mHorseRarity / 10;
-				if (num == num2 && data_.mData[i + 1].mUniqueID < 370044376uL)
+				rarity = data_.mData[i].mHorseRarity / 10;
+				nextRarity = data_.mData[i + 1].mHorseRarity / 10;
+				if (rarity == nextRarity && data_.mData[i + 1].mUniqueID < 370044376uL)
 				{
 					data_.mData[i + 1].mHorseRarity = System.Convert.ToByte(data_.mData[i + 1].mHorseRarity % 10);
 				}

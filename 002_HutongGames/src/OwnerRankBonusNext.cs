@@ -27,21 +27,21 @@ public class OwnerRankBonusNext : CategoryIconHolderSimple
 
 	private GameObject createItemCard(_NetTask.ObjectData objData)
 	{
-		GameObject gameObject;
+		GameObject card;
 		if (ObjectUtil.isItemHorse(objData.mObjectType))
 		{
-			gameObject = UnityEngine.Object.Instantiate<GameObject>(this.horseCardPrefab_);
+			card = UnityEngine.Object.Instantiate<GameObject>(this.horseCardPrefab_);
 			_NetTask.HorseData horseDataFromItemID = ObjectUtil.getHorseDataFromItemID(objData.mObjectType);
-			DepotItem component = gameObject.GetComponent<DepotItem>();
-			component.set(horseDataFromItemID, this, false);
+			DepotItem horseCard = card.GetComponent<DepotItem>();
+			horseCard.set(horseDataFromItemID, this, false);
 		}
 		else
 		{
-			gameObject = UnityEngine.Object.Instantiate<GameObject>(this.itemCardPrefab_);
-			DepotItem component2 = gameObject.GetComponent<DepotItem>();
-			component2.set(objData, this);
+			card = UnityEngine.Object.Instantiate<GameObject>(this.itemCardPrefab_);
+			DepotItem itemCard = card.GetComponent<DepotItem>();
+			itemCard.set(objData, this);
 		}
-		return gameObject;
+		return card;
 	}
 
 	private void Start()
@@ -59,9 +59,9 @@ public class OwnerRankBonusNext : CategoryIconHolderSimple
 				tempStrBuilder.Length = 0;
 				tempStrBuilder.AppendFormat("{0}x{1}", objectInfo.mName, objectData.mNum);
 			}
-			GameObject gameObject = this.createItemCard(objectData);
-			gameObject.transform.parent = base.transform;
-			gameObject.transform.localPosition = new Vector3(-212f, 20f, -0.6f);
+			GameObject card = this.createItemCard(objectData);
+			card.transform.parent = base.transform;
+			card.transform.localPosition = new Vector3(-212f, 20f, -0.6f);
 		}
 		for (int i = 0; i < 5; i++)
 		{

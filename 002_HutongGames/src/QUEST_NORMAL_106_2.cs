@@ -235,9 +235,9 @@ public class QUEST_NORMAL_106_2 : MonoBehaviour
 
 	private void setMask()
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(mapUnitMaskPrefab_) as GameObject;
-		gameObject.transform.parent = base.transform;
-		mapUnitMask_ = gameObject.GetComponent<MapUnitMaskScript>();
+		GameObject mapUnitMask = UnityEngine.Object.Instantiate(mapUnitMaskPrefab_) as GameObject;
+		mapUnitMask.transform.parent = base.transform;
+		mapUnitMask_ = mapUnitMask.GetComponent<MapUnitMaskScript>();
 		setUnitMask(true);
 		setMask2d(true);
 		QuestMng.mask_FeildMenu(true);
@@ -282,11 +282,11 @@ public class QUEST_NORMAL_106_2 : MonoBehaviour
 		}
 		object obj = null;
 		GameContext.instance.receiveMessage(GameContext.MessageID.HorseID, ref obj);
-		ulong num = (ulong)((obj != null) ? ((long)(ulong)obj) : 0);
+		ulong horseID = (ulong)((obj != null) ? ((long)(ulong)obj) : 0);
 		_NetTask.HorseData[] mHorseData = GameContext.instance.mUserData.mHorseData;
 		foreach (_NetTask.HorseData horseData in mHorseData)
 		{
-			if (horseData != null && num == horseData.mUniqueID)
+			if (horseData != null && horseID == horseData.mUniqueID)
 			{
 				target_ = horseData;
 				break;
@@ -299,10 +299,10 @@ public class QUEST_NORMAL_106_2 : MonoBehaviour
 		}
 		mode_ = new Util.Mode<QUEST_NORMAL_106_2, State>(this);
 		mode_.Init(State.Init);
-		GameObject gameObject = AssetBundleManager.ResourcesLoad("Tutorial/GUI/PointPrefab") as GameObject;
-		if (null != gameObject)
+		GameObject pointPrefab = AssetBundleManager.ResourcesLoad("Tutorial/GUI/PointPrefab") as GameObject;
+		if (null != pointPrefab)
 		{
-			point_ = UnityEngine.Object.Instantiate(gameObject) as GameObject;
+			point_ = UnityEngine.Object.Instantiate(pointPrefab) as GameObject;
 			point_.transform.parent = base.transform;
 			point_.SetActive(false);
 		}
@@ -324,10 +324,10 @@ public class QUEST_NORMAL_106_2 : MonoBehaviour
 		Scene_CommonMenu scene_CommonMenu = Scene_CommonMenu.findInstance();
 		if ((bool)scene_CommonMenu && (bool)scene_CommonMenu.m_HorseScroll)
 		{
-			GameObject gameObject = GameObject.Find(GameContext.SceneRootName[1]);
-			if (null != gameObject)
+			GameObject mainMenuRoot = GameObject.Find(GameContext.SceneRootName[1]);
+			if (null != mainMenuRoot)
 			{
-				mainMenu_ = gameObject.GetComponent<Scene_MainMenu>();
+				mainMenu_ = mainMenuRoot.GetComponent<Scene_MainMenu>();
 				mode_.Set(State.WaitOther);
 			}
 		}

@@ -170,25 +170,25 @@ public class QUEST_NO_HORSE_RELIEFE : QUEST_NORMAL
 		GameContext.instance.mGUICamera.gameObject.SetActive(true);
 		UIManager.instance.ReplaceCamera(0, GameContext.instance.mGUICamera);
 		ObjectUtil.destroyGameObject(ref birthScene_);
-		GameObject gameObject = UnityEngine.Object.Instantiate(nameDialogPrefab_) as GameObject;
-		Vector3 position = gameObject.transform.position;
+		GameObject nameDialog = UnityEngine.Object.Instantiate(nameDialogPrefab_) as GameObject;
+		Vector3 position = nameDialog.transform.position;
 		position.z -= 2f;
-		gameObject.transform.position = position;
-		BreedingNameEntry component = gameObject.GetComponent<BreedingNameEntry>();
-		component.set(foalHorse_);
-		component.clickDelegate_ = Name_Click;
-		component.setImage(foalTexture_);
-		gameObject.transform.parent = base.transform;
+		nameDialog.transform.position = position;
+		BreedingNameEntry nameEntry = nameDialog.GetComponent<BreedingNameEntry>();
+		nameEntry.set(foalHorse_);
+		nameEntry.clickDelegate_ = Name_Click;
+		nameEntry.setImage(foalTexture_);
+		nameDialog.transform.parent = base.transform;
 		send(ActionBase.Event.ok);
 	}
 
 	public void Name_Click(BreedingNameEntry nameEntry)
 	{
 		nameEntry.clickDelegate_ = null;
-		GameObject gameObject = GameObject.Find("FarmCamera");
-		if (null != gameObject)
+		GameObject farmCamera = GameObject.Find("FarmCamera");
+		if (null != farmCamera)
 		{
-			gameObject.GetComponent<Camera>().cullingMask = 47;
+			farmCamera.GetComponent<Camera>().cullingMask = 47;
 		}
 		if (null != farmMain_)
 		{

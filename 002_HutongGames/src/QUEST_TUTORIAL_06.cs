@@ -78,9 +78,9 @@ public class QUEST_TUTORIAL_06 : FieldQuestBase
 	
 		private void onFinishNameEntry ()
 		{
-				GameObject gameObject = GameObject.Find ("/CommonMenu/ScreenPlacementLeft/QuestInfo/ButtonWeb");
-				if (null != gameObject) {
-						ObjectUtil.enableButton (true, gameObject.GetComponent<UIButton> ());
+				GameObject webButton = GameObject.Find ("/CommonMenu/ScreenPlacementLeft/QuestInfo/ButtonWeb");
+				if (null != webButton) {
+						ObjectUtil.enableButton (true, webButton.GetComponent<UIButton> ());
 				}
 
 				//招待文言

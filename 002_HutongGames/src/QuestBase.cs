@@ -272,8 +272,8 @@ public class QuestBase : ActionBase
 			else
 			{
 				// それ以外
-				UInt32 num = objData.mNum;
-				if( num != 0 )
+				UInt32 itemNum = objData.mNum;
+				if( itemNum != 0 )
 				{
 					if( objData.mObjectType == (UInt32)OBJECT_TYPE.OBJ_FIREWALL_KEY )
 					{

@@ -301,12 +301,12 @@ public class RetireInfoBase : MonoBehaviour {
 			return;
 		}
 
-		GameObject obj2 = Instantiate(historyPrefab_) as GameObject;
-		obj2.name = "HorseHistory";
-		SceneRoot.addChild(obj2);
-		obj2.transform.localPosition = new Vector3(0.0f, -320.0f, -15.0f); // center
+		GameObject history = Instantiate(historyPrefab_) as GameObject;
+		history.name = "HorseHistory";
+		SceneRoot.addChild(history);
+		history.transform.localPosition = new Vector3(0.0f, -320.0f, -15.0f); // center
 		
-		HorseHistory hh = obj2.GetComponent<HorseHistory>();
+		HorseHistory hh = history.GetComponent<HorseHistory>();
 		hh.initialize(horseData_, onFinishHistory);
 
 		gameObject.SetActive(false);

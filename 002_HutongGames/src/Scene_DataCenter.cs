@@ -64,9 +64,9 @@ public class Scene_DataCenter : HorseListBase
 		this.putFlags_ = new System.Collections.BitArray(mUserData.mPlayData.mGatchaHorsePutFlag);
 		this.currentScene_ = Scene_DataCenter.Scene.Main;
 		this.dataCenterMain_.GetComponent<DataCenterMain>().parent_ = this;
-		GameObject gameObject = UnityEngine.Object.Instantiate(this.bgmPrefab_) as GameObject;
-		gameObject.transform.parent = base.transform;
-		this.bgm_ = gameObject.GetComponent<AudioFadeEffect>();
+		GameObject bgm = UnityEngine.Object.Instantiate(this.bgmPrefab_) as GameObject;
+		bgm.transform.parent = base.transform;
+		this.bgm_ = bgm.GetComponent<AudioFadeEffect>();
 		this.bgm_.play();
 		this.updateLoad();
 		base.StartCoroutine(this.setCamera());
@@ -130,26 +130,26 @@ public class Scene_DataCenter : HorseListBase
 		this.currentHorses_ = 0;
 		for (byte b = 0; b <= 7; b += 1)
 		{
-			int num = 1;
-			while ((long)num < (long)this.putFlags_.Count)
+			int itemHorseID = 1;
+			while ((long)itemHorseID < (long)this.putFlags_.Count)
 			{
-				if (this.putFlags_.Get(num))
+				if (this.putFlags_.Get(itemHorseID))
 				{
-					bool flag = this.getFlags_.Get(num);
+					bool isOwned = this.getFlags_.Get(itemHorseID);
 					_NetTask.HorseData horseData;
-					if (mItemHorseDataParam.TryGetItemHorseData((uint)num, out horseData))
+					if (mItemHorseDataParam.TryGetItemHorseData((uint)itemHorseID, out horseData))
 					{
 						if (horseData.mItemRarity == b + 1)
 						{
 							this.totalHorses_++;
-							if (flag)
+							if (isOwned)
 							{
 								this.currentHorses_++;
 							}
 						}
 					}
 				}
-				num++;
+				itemHorseID++;
 			}
 		}
 	}

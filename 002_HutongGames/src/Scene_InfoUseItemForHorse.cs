@@ -184,15 +184,15 @@ public class Scene_InfoUseItemForHorse : InfoListBase
 			}
 		}
 		yield return 0;
-		int num = list.Count;
+		int horseCount = list.Count;
 		//馬の数
-		setHorseNumText(num);
+		setHorseNumText(horseCount);
 
 		// 0の時飛ばしていたけど常に見せる
-		createWarnMessage(num);
+		createWarnMessage(horseCount);
 
 		// ソートを掛けなければならない
-		HorseData[] data = new HorseData[num];
+		HorseData[] data = new HorseData[horseCount];
 		List<HorseData> dataList = new List<HorseData>();      //リスト化
 
 		uint index = 0;
@@ -205,7 +205,7 @@ public class Scene_InfoUseItemForHorse : InfoListBase
 		}
 
 		OrderLog orderLog = gameContext.mActiveOrderLog;
-		HorseData[] orderedHorseData = orderLog.order(data, num);
+		HorseData[] orderedHorseData = orderLog.order(data, horseCount);
 
 		for(int i = 0; i < orderedHorseData.Length; i++)
 		{

@@ -188,22 +188,22 @@ public class SeqBreeding : MonoBehaviour
 		mode_.Set(State.Create);
 	}
 
-	void add( ref _NetTask.HorseData[] horses, _NetTask.HorseData horse, ref int num )
+	void add( ref _NetTask.HorseData[] horses, _NetTask.HorseData horse, ref int count )
 	{
 		if (horses == null)
 		{
 			horses = new _NetTask.HorseData[16];
 			horses[0] = horse;
-			num = 1;
+			count = 1;
 		}
 		else
 		{
-			if (horses.Length <= num)
+			if (horses.Length <= count)
 			{
 				System.Array.Resize(ref horses, horses.Length + 16);
 			}
-			horses[num] = horse;
-			num++;
+			horses[count] = horse;
+			count++;
 		}
 	}
 
