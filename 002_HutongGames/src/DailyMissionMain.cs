@@ -132,7 +132,7 @@ public class DailyMissionMain : PlayDataBase
 
 		GameContext gameContext = GameContext.instance;
 		int max = gameContext.getMaxFriends();
-		setFriendMax((int)max);
+		setFriendMax(max);
 
 
 			// プロフィール情報およびフレンド数を取得

@@ -68,7 +68,7 @@ public class DataCenterSeqAchieve : MonoBehaviour
 		var packet = new AchievementReqPacket();
 
 		packet.mUserID = GameContext.instance.mUserData.mUserID;
-		packet.mAchievementID = (ACHIEVEMENT_ID)(info_.mAchievementID + 1);
+		packet.mAchievementID = info_.mAchievementID + 1;
 
 		task_ = new TaskBase(packet);
 	}

@@ -39,9 +39,9 @@ public class DataCenterTicket : MonoBehaviour
 			// 競馬場順で付与
 			if (program.mRaceGrade == DOCMParam.GRADE.RACE_GRADE_G1)
 			{
-				if ((int)index < trophyTextures.Length)
+				if (index < trophyTextures.Length)
 				{
-					ObjectUtil.setTextureToSprite(trophy_, trophyTextures[(int)index]);
+					ObjectUtil.setTextureToSprite(trophy_, trophyTextures[index]);
 				}
 			}
 		}

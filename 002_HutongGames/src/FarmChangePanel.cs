@@ -49,7 +49,7 @@ public class FarmChangePanel : MonoBehaviour
 		if( null == farms_[0] )
 		{
 			farms_[0] = createEntry(0);
-			farms_[0].Data = (int)0;	// ファームID.
+			farms_[0].Data = 0;	// ファームID.
 			farms_[0].SetValueChangedDelegate( onClickFarm );
 			farms_[0].soundOnClick = se;
 		}
@@ -66,7 +66,7 @@ public class FarmChangePanel : MonoBehaviour
 			if( null == farms_[i] )
 			{
 				farms_[i] = createEntry(i);
-				farms_[i].Data = (int)i;	// ファームID.
+				farms_[i].Data = i;	// ファームID.
 				farms_[i].SetValueChangedDelegate( onClickFarm );
 				farms_[i].soundOnClick = se;
 			}

@@ -76,7 +76,7 @@ public class FarmStalkBreedIcon : MonoBehaviour
 	{
 		time = Mathf.Clamp01(time);
 		float period = 0.3f;
-		return amplitude * Mathf.Pow( 2.0f, (float)-10.0f * time ) * Mathf.Sin( time * 2.0f * Mathf.PI / period );
+		return amplitude * Mathf.Pow( 2.0f, -10.0f * time ) * Mathf.Sin( time * 2.0f * Mathf.PI / period );
 	}
 
 	void createEffect()

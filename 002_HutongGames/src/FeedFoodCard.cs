@@ -54,7 +54,7 @@ public class FeedFoodCard : MonoBehaviour {
 	
 	void setDecNum() {
 		if(null!=food_){
-			number_.Text = DOCMStringUtil.getItemNumString((uint)(food_.mNum - 1), true);
+			number_.Text = DOCMStringUtil.getItemNumString(food_.mNum - 1, true);
 		}
 	}
 	

@@ -57,7 +57,7 @@ public class OwnerRankDrum : MonoBehaviour
 		buttonOK_.soundOnClick = GameContext.instance.mAudioDB.get( AudioDB.Category.System, 3 ); // 基本ボタン
 		buttonOK_.gameObject.SetActive( false );
 
-		animClipName_ = ( (_NetTask.OWNER_GRADE)prev_ < (_NetTask.OWNER_GRADE)next_ ? "AnimDrumUp" : "AnimDrumDown" );
+		animClipName_ = ( prev_ < next_ ? "AnimDrumUp" : "AnimDrumDown" );
 		float seDrumMoveDelay;
 		if( prev_ < next_ )
 		{
@@ -91,7 +91,7 @@ public class OwnerRankDrum : MonoBehaviour
 			seDrumMove_.Stop();
 		}
 		// ランクアップSE
-		if( (_NetTask.OWNER_GRADE)prev_ < (_NetTask.OWNER_GRADE)next_ )
+		if( prev_ < next_ )
 		{
 			if( ! seRankUpPlayed_ && effect2_.activeSelf )
 			{

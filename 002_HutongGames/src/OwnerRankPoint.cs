@@ -188,7 +188,7 @@ public class OwnerRankPoint : MonoBehaviour
 			return;
 		}
 
-		ownerGradeRewardInfo_ = loadOwnerGradeRewardInfo( (_NetTask.OWNER_GRADE)ownerGradeInfo_.mOwnerGrade + 1 );
+		ownerGradeRewardInfo_ = loadOwnerGradeRewardInfo( ownerGradeInfo_.mOwnerGrade + 1 );
 		if( null != ownerGradeRewardInfo_ )
 		{
 			buttonReward_.SetValueChangedDelegate( onClickRewardButton );

@@ -469,7 +469,7 @@ public class OwnerRankResult : MonoBehaviour
 
 	void setRewardButton()
 	{
-		_NetTask.ACHIEVEMENT_ID	achievementID = (_NetTask.ACHIEVEMENT_ID)(_NetTask.ACHIEVEMENT_ID.ACHIEVEMENT_OWNER_GRADE_01 + (int)gradeInfo_.mOwnerGrade + 1);
+		_NetTask.ACHIEVEMENT_ID	achievementID = _NetTask.ACHIEVEMENT_ID.ACHIEVEMENT_OWNER_GRADE_01 + (int)gradeInfo_.mOwnerGrade + 1;
 
 		GameContext	gameContext = GameContext.instance;
 		int[]	flags = gameContext.mUserData.mPlayData.mAchievementFlag;

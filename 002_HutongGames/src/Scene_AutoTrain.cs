@@ -1148,7 +1148,7 @@ public class Scene_AutoTrain : MonoBehaviour
 			p.y += Mathf.Sin(angle) * range;
 			s.points_[1] = p;
 			s.dir_ = (s.points_[1] - s.points_[0]).normalized;
-			s.points_[2] = (Vector3)s.dir_ * UnityEngine.Random.Range(200f, 400f);
+			s.points_[2] = s.dir_ * UnityEngine.Random.Range(200f, 400f);
 			s.points_[3] = heartPos;
 			s.points_[4] = (Vector3)(UnityEngine.Random.insideUnitCircle * 100f);
 			this.heartAnims_.Add(

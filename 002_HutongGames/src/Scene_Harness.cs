@@ -242,7 +242,7 @@ public class Scene_Harness : CategoryIconHolder {
 					continue;
 				}
 
-				key.type_ = (ushort)data.mObjectType;
+				key.type_ = data.mObjectType;
 
 				int k = Search.binarySearchIndex<Entry>(entryCount, entries, key, CompTypeIDInt);
 				if (0 <= k)
@@ -251,7 +251,7 @@ public class Scene_Harness : CategoryIconHolder {
 				}
 				else
 				{
-					entries[j].type_ = (ushort)data.mObjectType;
+					entries[j].type_ = data.mObjectType;
 					entries[j].total_ = data.mNum;
 					entries[j].equiped_ = 0;
 					j++;

@@ -98,7 +98,7 @@ public class Scene_MoveRetire : MonoBehaviour
 				numExtraFarms_	= Mathf.Min(10, (int)data.mNum);
 			}
 		}
-		leftId_		= (int)Mathf.Min(GameStatic.getLastSelectedFarm(), numExtraFarms_);
+		leftId_		= Mathf.Min(GameStatic.getLastSelectedFarm(), numExtraFarms_);
 		rightId_	= leftId_ + 1;
 		if(numExtraFarms_ < rightId_)
 		{
@@ -114,7 +114,7 @@ public class Scene_MoveRetire : MonoBehaviour
 		leftFarmPullDown_.setSelect(leftId_);
 		rightFarmPullDown_.setSelect(rightId_);
 
-		maxHorsesDefaultFarm_ = (int)gameContext.getMaxRetireHorses();
+		maxHorsesDefaultFarm_ = gameContext.getMaxRetireHorses();
 
 		closeButton_.SetValueChangedDelegate(onClickClose);
 
@@ -250,8 +250,8 @@ public class Scene_MoveRetire : MonoBehaviour
 		SimpleSprite s = effect.GetComponent<SimpleSprite>();
 
 		Vector3 scale = Vector3.zero;
-		scale.x = 423.36002f / (float)s.width;
-		scale.y = 116f / (float)s.height;
+		scale.x = 423.36002f / s.width;
+		scale.y = 116f / s.height;
 
 		effect.transform.localScale		= scale;
 		

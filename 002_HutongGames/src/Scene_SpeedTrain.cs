@@ -299,7 +299,7 @@ public class Scene_SpeedTrain : MonoBehaviour {
 		this.setHorseParam();
 
 		// Yields one frame before reading the reliance cap and handing control to Load.
-		yield return (object) 0;
+		yield return 0;
 
 		// The hearts display is scaled against the owner's reliance cap.
 		uint relmax = (uint) OwnerRankExpTable.GetRelianceMax(context_.mUserData);
@@ -577,7 +577,7 @@ public class Scene_SpeedTrain : MonoBehaviour {
 		AnimationCurve curve1 = AnimationCurve.EaseInOut(0.0f, start1, time, end1);
 		
 		while (t < time) {
-			yield return (object) 0;
+			yield return 0;
 
 			t += Time.deltaTime;
 
@@ -1065,7 +1065,7 @@ public class Scene_SpeedTrain : MonoBehaviour {
 		ObjectParam objParam = context_.mObjectParam;
 		numFoods_ = countFood();
 		
-		yield return (object) 0;
+		yield return 0;
 		
 		AudioDB audioDB = context_.mAudioDB;
 		AudioSource ok = audioDB.get(AudioDB.Category.System, 3);
@@ -1092,12 +1092,12 @@ public class Scene_SpeedTrain : MonoBehaviour {
 				// one-frame pause.
 				if (20 <= ++count) {
 					count = 0;
-					yield return (object) 0;
+					yield return 0;
 				}
 		    }
 		}
 		
-		yield return (object) 0;
+		yield return 0;
 		
 		this.sort(this.numFoods_, this.foods_);
         foreach (SpeedTrainEntry entry in this.foods_)
@@ -1108,7 +1108,7 @@ public class Scene_SpeedTrain : MonoBehaviour {
         CustomSlider slider = scroll.gameObject.GetComponent<CustomSlider>();
 		slider.setSliderSize();
 		
-		yield return (object) 0;
+		yield return 0;
 		
 		UIManager.instance.UnlockInput();
 

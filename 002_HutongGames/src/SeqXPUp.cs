@@ -141,7 +141,7 @@ public class SeqXPUp : MonoBehaviour {
 
 		se_ = Instantiate( owner_rank_up_ ) as GameObject;
 		se_.transform.parent = this.transform;
-		AudioFadeEffect afe = (AudioFadeEffect)se_.AddComponent<AudioFadeEffect>();
+		AudioFadeEffect afe = se_.AddComponent<AudioFadeEffect>();
 		afe.play();
 		count_ = 0;
 		NativeObserver.instance.LeaderboardSendOwnerEXP( (int)GameContext.instance.mUserData.mGamePoint.mEXP );

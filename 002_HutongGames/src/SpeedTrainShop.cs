@@ -183,7 +183,7 @@ public class SpeedTrainShop : Scene_Shop , IScene_Gatcha {
 					// ないカテゴリーへ
 					isSpecial = true;
 					break;
-				} else if (objectInfo.mObjectType == (_NetTask.OBJECT_TYPE)_NetTask.OBJECT_TYPE.FEED) {
+				} else if (objectInfo.mObjectType == _NetTask.OBJECT_TYPE.FEED) {
 					//////////////////////////////////////////////////
 					// 餌はあるカテゴリーへ
 					isSpecial = true;
@@ -401,7 +401,7 @@ public class SpeedTrainShop : Scene_Shop , IScene_Gatcha {
 						menuLists_[PANEL_INDEX_1].Add(menu);
 						break;
 					}
-					else if ((_NetTask.OBJECT_TYPE)_NetTask.OBJECT_TYPE.FEED == objectInfo.mObjectType) {
+					else if (_NetTask.OBJECT_TYPE.FEED == objectInfo.mObjectType) {
 						//////////////////////////////////////////////////
 						// 餌はあるカテゴリー
 						menuLists_[SPECIAL].Add(menu);

@@ -87,7 +87,7 @@ public class StableMenuBase : MonoBehaviour
 
 		if (type >= legTypes_.Length)
 		{
-			type = (int)legTypes_.Length - 1;
+			type = legTypes_.Length - 1;
 		}
 
 		GameObject legType = legTypes_[type];

@@ -100,7 +100,7 @@ public class horseParamPanel
 		//記念称号
 		int _id = _horse.menkoID;
 		string	_strRarity = string.Empty;
-		if ( _horse.menkoID != (int)0 )
+		if ( _horse.menkoID != 0 )
 		{
 			_id += 4000;
 			ObjectParam.ObjectInfo _menko;

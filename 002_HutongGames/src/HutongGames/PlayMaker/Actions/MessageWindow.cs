@@ -66,7 +66,7 @@ namespace HutongGames.PlayMaker.Actions {
 			
 			db.setParam(GameContext.instance.mUserData);
 
-			TextTable tb = GameStatic.instance.getTable((GameStatic.TableID)textTableID);
+			TextTable tb = GameStatic.instance.getTable(textTableID);
 
 			bool isNotIconText = false;	//IconTextが無い場合はtrue
 			// The icon-text flag depends only on whether an icon texture is set.
