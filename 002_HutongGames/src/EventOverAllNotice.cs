@@ -79,8 +79,7 @@ public class EventOverAllNotice : MonoBehaviour
 				break;
 			}
 		}
-		SpriteText expr_A9 = this.textEventOverAllNextRewardPointDiff;
-		expr_A9.Text = expr_A9.Text + pointDiff + "km";
+		this.textEventOverAllNextRewardPointDiff.Text = this.textEventOverAllNextRewardPointDiff.Text + pointDiff + "km";
 	}
 
 	private void Move(float velx, float x, bool isCenter)
@@ -96,8 +95,7 @@ public class EventOverAllNotice : MonoBehaviour
 			this.EventOverAllNoticeBase.transform.position += step;
 			return;
 		}
-		float x2 = (x - offset) - this.EventOverAllNoticeBase.transform.position.x;
-		step.x = x2;
+		step.x = (x - offset) - this.EventOverAllNoticeBase.transform.position.x;
 		this.EventOverAllNoticeBase.transform.position += step;
 		this.moveProccesCount++;
 	}

@@ -306,8 +306,7 @@ public class FarmMedalShopDialog : Scene_Shop, IScene_Gatcha
 
 	bool IScene_Gatcha.canMoveToDepot()
 	{
-		bool stat = false;
-		return stat;
+		return false;
 	}
 
 	void IScene_Gatcha.toDepot()

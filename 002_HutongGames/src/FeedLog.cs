@@ -177,8 +177,7 @@ public class FeedLog
 
         FeedLog.Entry[] kept = new FeedLog.Entry[this.num_];
         int count = 0;
-        _NetTask.HorseData[] mHorseData = GameContext.instance.mUserData.mHorseData;
-        foreach (_NetTask.HorseData horseData in mHorseData)
+        foreach (_NetTask.HorseData horseData in GameContext.instance.mUserData.mHorseData)
         {
             int index = this.binarySearch(horseData.mUniqueID);
             if (0 <= index)

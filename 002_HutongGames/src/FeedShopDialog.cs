@@ -158,8 +158,7 @@ public class FeedShopDialog : Scene_Shop, IScene_Gatcha
 		for (int i = 0; i < setCount; i++)
 		{
 			bool hasTargetItem = false;
-			MenuSet[] array = buys;
-			foreach (ShoppingMenu p in array[i].menus_)
+			foreach (ShoppingMenu p in buys[i].menus_)
 			{
 				if (!mObjectParam.TryGetObjectInfo((OBJECT_TYPE)p.mBuy.mObjectType, out info))
 				{
@@ -296,8 +295,7 @@ public class FeedShopDialog : Scene_Shop, IScene_Gatcha
 		}
 		ShoppingInfo[] mShoppingInfo = mUserData.mShoppingInfo;
 		int subtitleIndex = 0;
-		ShoppingInfo[] array = mShoppingInfo;
-		foreach (ShoppingInfo shoppingInfo in array)
+		foreach (ShoppingInfo shoppingInfo in mShoppingInfo)
 		{
 			CategorySubtitleTable[subtitleIndex] = shoppingInfo.mComment;
 			subtitleIndex++;
@@ -310,8 +308,7 @@ public class FeedShopDialog : Scene_Shop, IScene_Gatcha
 		ObjectParam.ObjectInfo info;
 		MakePayments makePayments = new MakePayments();
 		int num2 = (existFood_ ? 2 : 1);
-		ShoppingMenu[] array2 = mShoppingMenu;
-		foreach (ShoppingMenu shoppingMenu in array2)
+		foreach (ShoppingMenu shoppingMenu in mShoppingMenu)
 		{
 			if (!mObjectParam.TryGetObjectInfo((OBJECT_TYPE)shoppingMenu.mBuy.mObjectType, out info) || (shoppingMenu.mUserLimitNum <= 0 && 4102412400uL <= shoppingMenu.mTimeTwrd))
 			{

@@ -156,7 +156,6 @@ public class HorseListBase : MonoBehaviour
 
 	public CategoryIconHolder getShopComponent()
 	{
-		CategoryIconHolder shop = ((null != categoryIconObject_) ? categoryIconObject_.GetComponent<CategoryIconHolder>() : null);
-		return shop;
+		return ((null != categoryIconObject_) ? categoryIconObject_.GetComponent<CategoryIconHolder>() : null);
 	}
 }

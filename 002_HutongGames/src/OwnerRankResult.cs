@@ -747,8 +747,7 @@ public class OwnerRankResult : MonoBehaviour
 	//---
 	private int initMoveUp()
 	{
-		int	count = setUpPoint();
-		return count;
+		return setUpPoint();
 	}
 
 	private void MoveUp_Init()
@@ -768,8 +767,7 @@ public class OwnerRankResult : MonoBehaviour
 	//---
 	private int initMoveDown()
 	{
-		int	count = setDownPoint();
-		return count;
+		return setDownPoint();
 	}
 
 	private void MoveDown_Init()

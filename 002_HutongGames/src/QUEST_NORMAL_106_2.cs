@@ -283,8 +283,7 @@ public class QUEST_NORMAL_106_2 : MonoBehaviour
 		object obj = null;
 		GameContext.instance.receiveMessage(GameContext.MessageID.HorseID, ref obj);
 		ulong horseID = (ulong)((obj != null) ? ((long)(ulong)obj) : 0);
-		_NetTask.HorseData[] mHorseData = GameContext.instance.mUserData.mHorseData;
-		foreach (_NetTask.HorseData horseData in mHorseData)
+		foreach (_NetTask.HorseData horseData in GameContext.instance.mUserData.mHorseData)
 		{
 			if (horseData != null && horseID == horseData.mUniqueID)
 			{
@@ -357,8 +356,7 @@ public class QUEST_NORMAL_106_2 : MonoBehaviour
 	{
 		_NetTask.HorseData[] mHorseData = GameContext.instance.mUserData.mHorseData;
 		numActives_ = 0;
-		_NetTask.HorseData[] array = mHorseData;
-		foreach (_NetTask.HorseData horseData in array)
+		foreach (_NetTask.HorseData horseData in mHorseData)
 		{
 			if (horseData != null && horseData.mRetired == 0)
 			{
@@ -469,8 +467,7 @@ public class QUEST_NORMAL_106_2 : MonoBehaviour
 
 	private void WaitPanelTouch_Init()
 	{
-		UIButton[] componentsInChildren = selectPanel_.GetComponentsInChildren<UIButton>();
-		foreach (UIButton uIButton in componentsInChildren)
+		foreach (UIButton uIButton in selectPanel_.GetComponentsInChildren<UIButton>())
 		{
 			if (uIButton.name == "ButtonAutoTrain")
 			{

@@ -28,8 +28,7 @@ public class QUEST_TUTORIAL_02 : FieldQuestBase
 	public void TrainingHorseTouchWait_Update()
 	{
 		string scenePath = "/SceneRoot/MapUnitTrainingPrefab(Clone)";
-		bool flag = isFindObjectInterval_True(scenePath);
-		if (flag)
+		if (isFindObjectInterval_True(scenePath))
 		{
 			send(ActionBase.Event.ok);
 		}
@@ -57,15 +56,13 @@ public class QUEST_TUTORIAL_02 : FieldQuestBase
 	public void FeedHorseTouchWait_Update()
 	{
 		string scenePath = "/InfoHorse";
-		bool flag = isFindObjectInterval_True(scenePath);
-		if (flag)
+		if (isFindObjectInterval_True(scenePath))
 		{
 			send(ActionBase.Event.cancel);
 		}
 		mInterval--;
 		string scenePath2 = "/SceneRoot/MapUnitTrainingPrefab(Clone)";
-		bool flag2 = isFindObjectInterval_True(scenePath2);
-		if (flag2)
+		if (isFindObjectInterval_True(scenePath2))
 		{
 			send(ActionBase.Event.ok);
 		}
@@ -74,8 +71,7 @@ public class QUEST_TUTORIAL_02 : FieldQuestBase
 	public void waitTrainTouch_Update()
 	{
 		string scenePath = "/InfoHorse";
-		bool flag = isFindObjectInterval_NULL(scenePath);
-		if (flag)
+		if (isFindObjectInterval_NULL(scenePath))
 		{
 			send(ActionBase.Event.ok);
 		}
@@ -108,8 +104,7 @@ public class QUEST_TUTORIAL_02 : FieldQuestBase
 	public void FeedItemTouchWait_Update()
 	{
 		string scenePath = "/Feeding/GUI/FeedMenuPrefab/ScrollPanel/ButtonFeed";
-		bool flag = isFindObjectInterval_True(scenePath);
-		if (flag)
+		if (isFindObjectInterval_True(scenePath))
 		{
 			send(ActionBase.Event.ok);
 		}

@@ -58,8 +58,7 @@ public class QUEST_TUTORIAL_03 : FieldQuestBase
 		public void RaceHorseTouchWait_Update ()
 		{
 				String _string = "/InfoHorse";
-				bool _bool = isFindObjectInterval_True (_string);
-				if (_bool) {
+				if (isFindObjectInterval_True (_string)) {
 						send (ActionBase.Event.cancel);
 				}
 				mInterval--;
@@ -67,8 +66,7 @@ public class QUEST_TUTORIAL_03 : FieldQuestBase
 				//トレーニングオブジェクトがマウスクリックされ
 				//トレーニング牧場の画面が表示されたら終了
 				//===============================================
-				bool _bool2 = isFindObjectInterval_True ("/SceneRoot/MapUnitTrainingPrefab(Clone)");
-				if (_bool2) {
+				if (isFindObjectInterval_True ("/SceneRoot/MapUnitTrainingPrefab(Clone)")) {
 						send (ActionBase.Event.ok);
 				}
 		}
@@ -78,8 +76,7 @@ public class QUEST_TUTORIAL_03 : FieldQuestBase
 		public void waitTrainTouch_Update ()
 		{
 				String _string = "/InfoHorse";
-				bool _bool = isFindObjectInterval_NULL (_string);
-				if (_bool) {
+				if (isFindObjectInterval_NULL (_string)) {
 						send (ActionBase.Event.ok);
 				}
 		}
@@ -225,8 +222,7 @@ public class QUEST_TUTORIAL_03 : FieldQuestBase
 		public void ButtonCloseWait_Update ()
 		{
 				String _root = "/RaceReview/GUI/ReviewButton";
-				bool _bool = isFindObjectInterval_NULL (_root);
-				if (_bool) {
+				if (isFindObjectInterval_NULL (_root)) {
 						send (ActionBase.Event.ok);
 				}
 		}
@@ -271,8 +267,7 @@ public class QUEST_TUTORIAL_03 : FieldQuestBase
 		{
 				System.Collections.BitArray _bit = new System.Collections.BitArray (GameContext.instance.mUserData.mPlayData.mAchievementFlag);
 				_NetTask.ACHIEVEMENT_ID _id = _NetTask.ACHIEVEMENT_ID.TUTORIAL_03_2;
-				bool _bool = _bit.Get ((int)_id);
-				if (_bool) {
+				if (_bit.Get ((int)_id)) {
 						send (ActionBase.Event.ok);
 				} else {
 						send (ActionBase.Event.cancel);
@@ -292,8 +287,7 @@ public class QUEST_TUTORIAL_03 : FieldQuestBase
 		public void ReviewHorseTouchWait_Update ()
 		{
 				String _string = "/InfoHorse";
-				bool _bool = isFindObjectInterval_True (_string);
-				if (_bool) {
+				if (isFindObjectInterval_True (_string)) {
 						send (ActionBase.Event.cancel);
 				}
 				mInterval--;
@@ -301,8 +295,7 @@ public class QUEST_TUTORIAL_03 : FieldQuestBase
 				//トレーニングオブジェクトがマウスクリックされ
 				//トレーニング牧場の画面が表示されたら終了
 				//===============================================
-				bool _bool2 = isFindObjectInterval_True ("/SceneRoot/MapUnitTrainingPrefab(Clone)");
-				if (_bool2) {
+				if (isFindObjectInterval_True ("/SceneRoot/MapUnitTrainingPrefab(Clone)")) {
 						send (ActionBase.Event.ok);
 				}
 				makeMask ();
@@ -313,8 +306,7 @@ public class QUEST_TUTORIAL_03 : FieldQuestBase
 		public void waitReviewTouch_Update ()
 		{
 				String _string = "/InfoHorse";
-				bool _bool = isFindObjectInterval_NULL (_string);
-				if (_bool) {
+				if (isFindObjectInterval_NULL (_string)) {
 						send (ActionBase.Event.ok);
 				}
 		}

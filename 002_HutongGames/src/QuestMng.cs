@@ -243,8 +243,7 @@ public class QuestMng : MonoBehaviour
 
 	public bool isInvokeTutorial()
 	{
-		bool sts = (0 == getInvokedTutorial()) ? false : true;
-		return sts;
+		return (0 == getInvokedTutorial()) ? false : true;
 	} /* isInvokeTutorial() */
 
 
@@ -823,8 +822,7 @@ public class QuestMng : MonoBehaviour
 	 */
 	public bool IsQuestOrder(_NetTask.QUEST_ID quest)
 	{
-		bool sts = (Array.IndexOf(m_questID, quest) > 0) ? true : false;
-		return sts;
+		return (Array.IndexOf(m_questID, quest) > 0) ? true : false;
 	} /* IsQuestOrder() */
 
 	//レース手動ボタンを押した回数
@@ -1861,8 +1859,7 @@ public class QuestMng : MonoBehaviour
 		bool sts = false;
 		if (obj != null)
 		{
-			UIButton ub = obj.GetComponent<UIButton>();
-			return ub;
+			return obj.GetComponent<UIButton>();
 		}
 		return null;
 	} /* findButton() */

@@ -1042,8 +1042,7 @@ public class Scene_AutoTrain : MonoBehaviour
 		// paramはメッセージ受け取り側で取得することに
 
 		// 所持金とか
-		GameObject obj = GameObject.Instantiate(this.statusPrefab_) as GameObject;
-		return obj;
+		return GameObject.Instantiate(this.statusPrefab_) as GameObject;
 	}
 
 	/// <summary>

@@ -316,8 +316,7 @@ public class SeqOwnerRankUp : CategoryIconHolderSimple
 
 	private void InventoriesLoopSelect_Init()
 	{
-		bool flag = reflectionNewInventories();
-		if (flag)
+		if (reflectionNewInventories())
 		{
 			nextState_ = State.ShowInventories;
 			mode_.Set(nextState_);
@@ -367,8 +366,7 @@ public class SeqOwnerRankUp : CategoryIconHolderSimple
 			{
 				_NetTask.AchievementRepPacket achievementRepPacket = task_.GetResult() as _NetTask.AchievementRepPacket;
 				ObjectParam mObjectParam = GameContext.instance.mObjectParam;
-				_NetTask.ObjectData[] mReward = achievementRepPacket.mReward;
-				foreach (_NetTask.ObjectData objectData in mReward)
+				foreach (_NetTask.ObjectData objectData in achievementRepPacket.mReward)
 				{
 					if (objectData != null && objectData.mObjectType != 0)
 					{
@@ -623,8 +621,7 @@ public class SeqOwnerRankUp : CategoryIconHolderSimple
 
 	private GameObject createRankButton(uint rank)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(ownerRankPrefabs_[rank]) as GameObject;
-		return gameObject;
+		return UnityEngine.Object.Instantiate(ownerRankPrefabs_[rank]) as GameObject;
 	}
 
 	private void OnClickNext(GameObject dialog, int buttonNo)
@@ -646,8 +643,7 @@ public class SeqOwnerRankUp : CategoryIconHolderSimple
 		prevInventories[4] = true;
 		currInvCheck_ = 0;
 		ObjectParam mObjectParam = instance.mObjectParam;
-		_NetTask.ObjectData[] mReward = result.mReward;
-		foreach (_NetTask.ObjectData objectData in mReward)
+		foreach (_NetTask.ObjectData objectData in result.mReward)
 		{
 			if (objectData != null && objectData.mObjectType != 0)
 			{

@@ -686,8 +686,7 @@ public class SeqStalking : BreedingInfoManage
 		if(selectedHorse_ < 0 || horseList_.Count <= selectedHorse_)
 			return null;
 
-		var horse = (horseList_.GetItem(selectedHorse_).gameObject.GetComponent<BreedingHorseCard>()).HorseData;
-		return horse;
+		return (horseList_.GetItem(selectedHorse_).gameObject.GetComponent<BreedingHorseCard>()).HorseData;
 	}
 	
 	private _SceneNetTask.HorseData getItemHorse()
@@ -695,8 +694,7 @@ public class SeqStalking : BreedingInfoManage
 		if(selectedSRA_ < 0 || sraList_.Count <= selectedSRA_)
 			return null;
 
-		var horse = (sraList_.GetItem(selectedSRA_).gameObject.GetComponent<BreedingSRACard>()).HorseData;
-		return horse;
+		return (sraList_.GetItem(selectedSRA_).gameObject.GetComponent<BreedingSRACard>()).HorseData;
 	}
 
 	public void Init_Init()

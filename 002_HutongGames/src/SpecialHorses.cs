@@ -493,9 +493,8 @@ public class SpecialHorses : MonoBehaviour
 
 	private System.DateTime FromUnixTime(ulong unixTime)
 	{
-		System.DateTime unixDate = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Local).AddSeconds(unixTime);
 
-		return unixDate;
+		return new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Local).AddSeconds(unixTime);
 
 	}
 

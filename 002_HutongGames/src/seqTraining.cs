@@ -227,9 +227,8 @@ public class SeqTraining : MonoBehaviour
 	Vector3 calcFacilityPosition()
 	{
 		Camera guiCamera = GameContext.instance.mGUICamera;
-		Vector3 facilityPos = guiCamera.transform.position + new Vector3(0f, 20f, 20f);
 
-		return facilityPos;
+		return guiCamera.transform.position + new Vector3(0f, 20f, 20f);
 	}
 
 	//	********************

@@ -39,8 +39,7 @@ namespace HutongGames.PlayMaker.Actions {
 
 		public string setComment(string comment)
 		{
-			string text_tmp = GameContext.instance.mCommonDialogDB.getText(comment);
-			return text_tmp;
+			return GameContext.instance.mCommonDialogDB.getText(comment);
 		}
 
 		public override void OnEnter() {
