@@ -50,7 +50,7 @@ public class QUEST_NORMAL_106 : QUEST_NORMAL
 
     foreach (FacilityData facilityData in userData.mFacilities)
     {
-      if (facilityData.mType == 111)
+      if (facilityData.mType == (ushort)OBJECT_TYPE.BUILD_EXTRA_FAC)
         ++numStable;
     }
 

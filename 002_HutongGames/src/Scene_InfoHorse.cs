@@ -83,7 +83,7 @@ public class Scene_InfoHorse : InfoListBase
 		for (int j = 0; j < facilities.Length; j++)
 		{
 			_NetTask.FacilityData facilityData = facilities[j];
-			if (facilityData != null && facilityData.mType == 0x6F)
+			if (facilityData != null && facilityData.mType == (ushort)_NetTask.OBJECT_TYPE.BUILD_EXTRA_FAC)
 			{
 				this.stallMax_++;
 			}
@@ -132,7 +132,7 @@ public class Scene_InfoHorse : InfoListBase
 		for (int j = 0; j < mFacilities.Length; j++)
 		{
 			_NetTask.FacilityData facilityData = mFacilities[j];
-			if (facilityData != null && facilityData.mType == 0x6F)
+			if (facilityData != null && facilityData.mType == (ushort)_NetTask.OBJECT_TYPE.BUILD_EXTRA_FAC)
 			{
 				this.stallMax_++;
 			}
