@@ -272,16 +272,16 @@ public class DailyMissionMain : PlayDataBase
 
 
 	// 接頭辞と接尾辞を変更して
-	void OnFinishChangeRank(uint num0, uint num1)
+	void OnFinishChangeRank(uint prefixID, uint safixID)
 	{
 		ObjectUtil.destroyGameObject(ref dialog_);
 
-		if( num0 == uint.MaxValue || num1 == uint.MaxValue ){
+		if( prefixID == uint.MaxValue || safixID == uint.MaxValue ){
 			return;
 		}
 
-		ushort prefix = (ushort)num0;
-		ushort safix = (ushort)num1;
+		ushort prefix = (ushort)prefixID;
+		ushort safix = (ushort)safixID;
 		UserData userData = GameContext.instance.mUserData;
 
 		// 変更する？

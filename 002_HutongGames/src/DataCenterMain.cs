@@ -204,16 +204,16 @@ public class DataCenterMain : PlayDataBase{
 		}
 	}
 
-	void OnFinishChangeRank(uint num0, uint num1)
+	void OnFinishChangeRank(uint prefixID, uint safixID)
 	{
 		ObjectUtil.destroyGameObject(ref dialog_);
 
-		if (num0 == uint.MaxValue || num1 == uint.MaxValue) {
+		if (prefixID == uint.MaxValue || safixID == uint.MaxValue) {
 			return;
 		}
 
-		ushort prefix = (ushort)num0;
-		ushort safix = (ushort)num1;
+		ushort prefix = (ushort)prefixID;
+		ushort safix = (ushort)safixID;
 
 		UserData userData = GameContext.instance.mUserData; 
 

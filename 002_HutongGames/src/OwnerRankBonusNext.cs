@@ -21,8 +21,8 @@ public class OwnerRankBonusNext : CategoryIconHolderSimple
 	public void setOnClick(EZValueChangedDelegate buttonDelegate)
 	{
 		this.button_.SetValueChangedDelegate(buttonDelegate);
-		AudioDB expr_11 = GameContext.instance.mAudioDB;
-		this.button_.soundOnClick = expr_11.get(AudioDB.Category.System, 3);
+		AudioDB audioDB = GameContext.instance.mAudioDB;
+		this.button_.soundOnClick = audioDB.get(AudioDB.Category.System, 3);
 	}
 
 	private GameObject createItemCard(_NetTask.ObjectData objData)

@@ -71,53 +71,53 @@ public class Scene_InfoRetire : InfoListBase
 
 	private static bool HorseCmpRankAscend(RetireListEntry entry0, RetireListEntry entry1)
 	{
-		_NetTask.HorseData horseData = entry0.Data;
-		_NetTask.HorseData horseData2 = entry1.Data;
-		if (horseData.mHorseLevel == horseData2.mHorseLevel)
+		_NetTask.HorseData horse0 = entry0.Data;
+		_NetTask.HorseData horse1 = entry1.Data;
+		if (horse0.mHorseLevel == horse1.mHorseLevel)
 		{
-			return horseData2.mUniqueID < horseData.mUniqueID;
+			return horse1.mUniqueID < horse0.mUniqueID;
 		}
-		return horseData2.mHorseLevel > horseData.mHorseLevel;
+		return horse1.mHorseLevel > horse0.mHorseLevel;
 	}
 
 	private static bool HorseCmpRankDescend(RetireListEntry entry0, RetireListEntry entry1)
 	{
-		_NetTask.HorseData horseData = entry0.Data;
-		_NetTask.HorseData horseData2 = entry1.Data;
-		if (horseData.mHorseLevel == horseData2.mHorseLevel)
+		_NetTask.HorseData horse0 = entry0.Data;
+		_NetTask.HorseData horse1 = entry1.Data;
+		if (horse0.mHorseLevel == horse1.mHorseLevel)
 		{
-			return horseData2.mUniqueID < horseData.mUniqueID;
+			return horse1.mUniqueID < horse0.mUniqueID;
 		}
-		return horseData2.mHorseLevel < horseData.mHorseLevel;
+		return horse1.mHorseLevel < horse0.mHorseLevel;
 	}
 
 	private static bool HorseCmpRetireAscend(RetireListEntry entry0, RetireListEntry entry1)
 	{
-		_NetTask.HorseData horseData = entry0.Data;
-		_NetTask.HorseData horseData2 = entry1.Data;
-		if (horseData.mRetireDateTime == horseData2.mRetireDateTime)
+		_NetTask.HorseData horse0 = entry0.Data;
+		_NetTask.HorseData horse1 = entry1.Data;
+		if (horse0.mRetireDateTime == horse1.mRetireDateTime)
 		{
-			return horseData2.mUniqueID < horseData.mUniqueID;
+			return horse1.mUniqueID < horse0.mUniqueID;
 		}
-		return horseData2.mRetireDateTime > horseData.mRetireDateTime;
+		return horse1.mRetireDateTime > horse0.mRetireDateTime;
 	}
 
 	private static bool HorseCmpRetireDescend(RetireListEntry entry0, RetireListEntry entry1)
 	{
-		_NetTask.HorseData horseData = entry0.Data;
-		_NetTask.HorseData horseData2 = entry1.Data;
-		if (horseData.mRetireDateTime == horseData2.mRetireDateTime)
+		_NetTask.HorseData horse0 = entry0.Data;
+		_NetTask.HorseData horse1 = entry1.Data;
+		if (horse0.mRetireDateTime == horse1.mRetireDateTime)
 		{
-			return horseData2.mUniqueID < horseData.mUniqueID;
+			return horse1.mUniqueID < horse0.mUniqueID;
 		}
-		return horseData2.mRetireDateTime < horseData.mRetireDateTime;
+		return horse1.mRetireDateTime < horse0.mRetireDateTime;
 	}
 
 	private static bool HorseCmpUniqueID(RetireListEntry entry0, RetireListEntry entry1)
 	{
-		_NetTask.HorseData horseData = entry0.Data;
-		_NetTask.HorseData horseData2 = entry1.Data;
-		return horseData.mUniqueID < horseData2.mUniqueID;
+		_NetTask.HorseData horse0 = entry0.Data;
+		_NetTask.HorseData horse1 = entry1.Data;
+		return horse0.mUniqueID < horse1.mUniqueID;
 	}
 
 	public static int binarySearch(int count, RetireListEntry[] elements, ulong value)

@@ -730,12 +730,12 @@ public class Scene_SpeedTrain : MonoBehaviour {
 		if (null != this.foodCursor_.transform.parent)
         {
 			GameObject p = this.foodCursor_.transform.parent.gameObject;
-			bool flag = p.activeSelf;
-			if (!flag) p.SetActive(true);
+			bool wasActive = p.activeSelf;
+			if (!wasActive) p.SetActive(true);
 			UIListItemContainer container = p.GetComponent<UIListItemContainer>();
 			if (null != container) container.RemoveChild(this.foodCursor_);
 			this.foodCursor_.transform.parent = this.transform;
-			if (!flag) p.SetActive(false);
+			if (!wasActive) p.SetActive(false);
 		}
 	}
 	
