@@ -154,13 +154,13 @@ public class DailyMission : MonoBehaviour
 		if (success)
 		{
 			this.target_.receieved();
-			DailyMissionEntry[] componentsInChildren = this.scroll_.GetComponentsInChildren<DailyMissionEntry>(true);
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			DailyMissionEntry[] entries = this.scroll_.GetComponentsInChildren<DailyMissionEntry>(true);
+			for (int i = 0; i < entries.Length; i++)
 			{
-				if (this.target_.mInfo_.mMissionCore.mMissionID == componentsInChildren[i].mInfo_.mMissionCore.mMissionID)
+				if (this.target_.mInfo_.mMissionCore.mMissionID == entries[i].mInfo_.mMissionCore.mMissionID)
 				{
-					componentsInChildren[i].receieved();
-					componentsInChildren[i].m_ProgressNum.Text = string.Empty;
+					entries[i].receieved();
+					entries[i].m_ProgressNum.Text = string.Empty;
 				}
 			}
 			AchieveCommon.SetMissionAndAchieveClearFlag(true);

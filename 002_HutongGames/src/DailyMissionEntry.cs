@@ -61,12 +61,12 @@ public class DailyMissionEntry : MonoBehaviour
 			this.m_ProgressStr.Text = "達成状況";
 		}
 		this.comment_.Text = this.mInfo_.mMissionString.Replace("{$n}", "\n");
-		ObjectParam.ObjectInfo info2;
-		if (!GameContext.instance.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)this.mInfo_.mReward.mObjectType, out info2))
+		ObjectParam.ObjectInfo rewardInfo;
+		if (!GameContext.instance.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)this.mInfo_.mReward.mObjectType, out rewardInfo))
 		{
 			return null;
 		}
-		IconTextureLoader.setIconSizeLimited(this.icon_, info2, this.mInfo_.mReward.mNum);
+		IconTextureLoader.setIconSizeLimited(this.icon_, rewardInfo, this.mInfo_.mReward.mNum);
 		this.number_.Text = DOCMStringUtil.getItemNumString(this.mInfo_.mReward.mNum, true);
 		this.completePrefab_ = this.createObject(this.incompleteTextPrefab_, DailyMissionEntry.IncompTextPos);
 		this.completePrefab_.SetActive(false);
@@ -91,7 +91,7 @@ public class DailyMissionEntry : MonoBehaviour
 		}
 		else
 		{
-			this.reward_.Text = string.Format("報酬：【{0}】", info2.mName);
+			this.reward_.Text = string.Format("報酬：【{0}】", rewardInfo.mName);
 			this.numReward_.Text = DOCMStringUtil.getItemNumString(this.mInfo_.mReward.mNum, true);
 		}
 		this.iconClick_.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnIconClick));

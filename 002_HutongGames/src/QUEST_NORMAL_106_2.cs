@@ -450,10 +450,10 @@ public class QUEST_NORMAL_106_2 : MonoBehaviour
 	{
 		if (!(null != selectPanel_))
 		{
-			Transform transform = SceneRoot.getInstance().transform.FindChild("AutoTrainPanelPrefab(Clone)");
-			if ((bool)transform)
+			Transform autoTrainPanel = SceneRoot.getInstance().transform.FindChild("AutoTrainPanelPrefab(Clone)");
+			if ((bool)autoTrainPanel)
 			{
-				selectPanel_ = transform.gameObject;
+				selectPanel_ = autoTrainPanel.gameObject;
 				mode_.Set(State.WaitPanelTouch);
 			}
 		}
@@ -467,20 +467,20 @@ public class QUEST_NORMAL_106_2 : MonoBehaviour
 
 	private void WaitPanelTouch_Init()
 	{
-		foreach (UIButton uIButton in selectPanel_.GetComponentsInChildren<UIButton>())
+		foreach (UIButton button in selectPanel_.GetComponentsInChildren<UIButton>())
 		{
-			if (uIButton.name == "ButtonAutoTrain")
+			if (button.name == "ButtonAutoTrain")
 			{
-				setPoint(uIButton.gameObject);
-				uIButton.AddValueChangedDelegate(onClickAutoTrain);
+				setPoint(button.gameObject);
+				button.AddValueChangedDelegate(onClickAutoTrain);
 				continue;
 			}
-			if (uIButton.name == "Mask")
+			if (button.name == "Mask")
 			{
-				uIButton.controlIsEnabled = false;
+				button.controlIsEnabled = false;
 				continue;
 			}
-			ObjectUtil.enableButton(false, uIButton);
+			ObjectUtil.enableButton(false, button);
 		}
 	}
 
