@@ -11,11 +11,11 @@ public class Scene_Shop : CategoryIconHolder
     // Methods
     protected void bringIn(int index)
     {
-        foreach (GameObject obj2 in this.panels_)
+        foreach (GameObject panel in this.panels_)
         {
-            if (obj2.activeInHierarchy)
+            if (panel.activeInHierarchy)
             {
-                obj2.SetActive(false);
+                panel.SetActive(false);
             }
         }
         this.currentPanel_ = index;
@@ -184,8 +184,8 @@ public class Scene_Shop : CategoryIconHolder
             CategoryIndices[3] = 5;
             CategoryIndices[4] = 4;
             CategoryIndices[5] = 3;
-            GameObject obj2 = this.panels_[1];
-            GameObject gameObject = this.menuItems_[1];
+            GameObject removedPanel = this.panels_[1];
+            GameObject removedMenuItem = this.menuItems_[1];
             this.CategoryTitleTableImpl[0] = CategoryTitleTable[0];
             for (int k = this.panels_.Length - 1; 1 < k; k--)
             {
@@ -203,17 +203,17 @@ public class Scene_Shop : CategoryIconHolder
             Array.Resize<UIScrollList>(ref this.panelScrolls_, this.panelScrolls_.Length - 1);
             Array.Resize<GameObject>(ref this.menuItems_, this.menuItems_.Length - 1);
 
-            UnityEngine.Object.Destroy(obj2);
-            UnityEngine.Object.Destroy(gameObject);
+            UnityEngine.Object.Destroy(removedPanel);
+            UnityEngine.Object.Destroy(removedMenuItem);
         }
-        foreach (GameObject obj3 in this.menuItems_)
+        foreach (GameObject menuItem in this.menuItems_)
         {
-            obj3.SetActive(true);
+            menuItem.SetActive(true);
             if (this.callFromTrainingCenter_)
             {
-                obj3.GetComponentInChildren<UIButton>().SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClickMenu));
+                menuItem.GetComponentInChildren<UIButton>().SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClickMenu));
             }
-            this.menuScroll_.AddItem(obj3);
+            this.menuScroll_.AddItem(menuItem);
         }
         this.menuSlider_.setTick(this.menuItems_.Length);
         int subtitleIndex = 0;
@@ -254,18 +254,18 @@ public class Scene_Shop : CategoryIconHolder
 
     private bool callFromTrainingCenter()
     {
-        GameObject obj2 = GameObject.Find(GameContext.SceneRootName[3]);
-        if (obj2)
+        GameObject sceneRoot = GameObject.Find(GameContext.SceneRootName[3]);
+        if (sceneRoot)
         {
             return false;
         }
-        obj2 = GameObject.Find(GameContext.SceneRootName[31]);
-        if (obj2)
+        sceneRoot = GameObject.Find(GameContext.SceneRootName[31]);
+        if (sceneRoot)
         {
             return false;
         }
-        obj2 = GameObject.Find(GameContext.SceneRootName[0x1d]);
-        return !obj2;
+        sceneRoot = GameObject.Find(GameContext.SceneRootName[0x1d]);
+        return !sceneRoot;
     }
 
     public void calcSRAHorses()
@@ -411,10 +411,10 @@ public class Scene_Shop : CategoryIconHolder
     private void onClickFilterPanelTab(IUIObject obj)
     {
         UIStateToggleBtn btn = obj as UIStateToggleBtn;
-        int num = (int)btn.Data;
-        bool flag = num != this.selectedFilterTab_;
-        this.setFilterTab(num);
-        if (flag)
+        int tab = (int)btn.Data;
+        bool isTabChanged = tab != this.selectedFilterTab_;
+        this.setFilterTab(tab);
+        if (isTabChanged)
         {
             this.filterSpecial();
         }
@@ -437,45 +437,45 @@ public class Scene_Shop : CategoryIconHolder
         }
         if (this.selectedFilterTab_ == 0)
         {
-            foreach (GameObject obj4 in this.itemSps_)
+            foreach (GameObject itemSp in this.itemSps_)
             {
-                obj4.SetActive(true);
-                c.AddItem(obj4);
+                itemSp.SetActive(true);
+                c.AddItem(itemSp);
             }
         }
         else
         {
-            int num2;
+            int category;
             switch (this.selectedFilterTab_)
             {
                 case 1:
-                    num2 = 0;
+                    category = 0;
                     break;
 
                 case 2:
-                    num2 = 1;
+                    category = 1;
                     break;
 
                 case 3:
-                    num2 = 2;
+                    category = 2;
                     break;
 
                 default:
-                    num2 = 0;
+                    category = 0;
                     break;
             }
-            foreach (GameObject obj5 in this.itemSps_)
+            foreach (GameObject itemSp in this.itemSps_)
             {
-                obj5.SetActive(true);
-                ItemSP componentInChildren = obj5.GetComponentInChildren<ItemSP>();
-                if (componentInChildren.category_ == num2)
+                itemSp.SetActive(true);
+                ItemSP componentInChildren = itemSp.GetComponentInChildren<ItemSP>();
+                if (componentInChildren.category_ == category)
                 {
-                    c.AddItem(obj5);
+                    c.AddItem(itemSp);
                 }
                 else
                 {
-                    obj5.SetActive(false);
-                    obj5.transform.parent = base.transform;
+                    itemSp.SetActive(false);
+                    itemSp.transform.parent = base.transform;
                 }
             }
         }
@@ -624,9 +624,9 @@ public class Scene_Shop : CategoryIconHolder
                 this.addItemToTicketList(column1, menuList[count + 1]);
                 yield return 0;
             }
-            GameObject obj2 = UnityEngine.Object.Instantiate<GameObject>(this.itemColumnPrefab_);
-            obj2.GetComponent<ItemColumn>().set(column0, column1, column2);
-            scroll.AddItem(obj2);
+            GameObject columnObject = UnityEngine.Object.Instantiate<GameObject>(this.itemColumnPrefab_);
+            columnObject.GetComponent<ItemColumn>().set(column0, column1, column2);
+            scroll.AddItem(columnObject);
             slider.setSliderSize();
         }
         int cpIndex = this.existFood_ ? 4 : 3;
@@ -679,34 +679,34 @@ public class Scene_Shop : CategoryIconHolder
 
     private void restoreBGM()
     {
-        GameObject obj2 = GameObject.Find(GameContext.SceneRootName[3]);
-        if (obj2)
+        GameObject sceneRoot = GameObject.Find(GameContext.SceneRootName[3]);
+        if (sceneRoot)
         {
-            Scene_RaceSelect component = obj2.GetComponent<Scene_RaceSelect>();
+            Scene_RaceSelect component = sceneRoot.GetComponent<Scene_RaceSelect>();
             component.m_race_bgm_mng_obj.GetComponent<RaceBGMAudioManager>().play(RaceBGMAudioManager.BGM.RaceProgram);
             component.countRaceTicket();
         }
         else
         {
-            obj2 = GameObject.Find(GameContext.SceneRootName[0x1f]);
-            if (obj2)
+            sceneRoot = GameObject.Find(GameContext.SceneRootName[0x1f]);
+            if (sceneRoot)
             {
-                Scene_DataMatch match = obj2.GetComponent<Scene_DataMatch>();
+                Scene_DataMatch match = sceneRoot.GetComponent<Scene_DataMatch>();
                 match.raceBGMManager_.play(RaceBGMAudioManager.BGM.RaceProgram);
                 match.countRaceTicket();
             }
             else
             {
-                obj2 = GameObject.Find(GameContext.SceneRootName[0x1d]);
-                if (obj2)
+                sceneRoot = GameObject.Find(GameContext.SceneRootName[0x1d]);
+                if (sceneRoot)
                 {
-                    obj2.GetComponent<Scene_AutoTrain>().playBGM();
+                    sceneRoot.GetComponent<Scene_AutoTrain>().playBGM();
                     return;
                 }
-                obj2 = GameObject.Find(GameContext.SceneRootName[40]);
-                if (obj2)
+                sceneRoot = GameObject.Find(GameContext.SceneRootName[40]);
+                if (sceneRoot)
                 {
-                    obj2.GetComponent<Scene_ClubRaceSelect>().raceBGMManager_.play(RaceBGMAudioManager.BGM.RacingG1);
+                    sceneRoot.GetComponent<Scene_ClubRaceSelect>().raceBGMManager_.play(RaceBGMAudioManager.BGM.RacingG1);
                     return;
                 }
             }
@@ -722,24 +722,24 @@ public class Scene_Shop : CategoryIconHolder
                 this.bgm_.GetComponent<AudioFadeEffect>().stopOverScene();
                 this.bgm_ = null;
             }
-            GameObject obj2 = GameObject.Find(GameContext.SceneRootName[3]);
-            if (obj2)
+            GameObject raceSelectRoot = GameObject.Find(GameContext.SceneRootName[3]);
+            if (raceSelectRoot)
             {
-                Scene_RaceSelect component = obj2.GetComponent<Scene_RaceSelect>();
+                Scene_RaceSelect component = raceSelectRoot.GetComponent<Scene_RaceSelect>();
                 component.m_race_bgm_mng_obj.GetComponent<RaceBGMAudioManager>().play(RaceBGMAudioManager.BGM.RaceProgram);
                 component.countRaceTicket();
             }
-            GameObject obj3 = GameObject.Find(GameContext.SceneRootName[0x1f]);
-            if (obj3)
+            GameObject dataMatchRoot = GameObject.Find(GameContext.SceneRootName[0x1f]);
+            if (dataMatchRoot)
             {
-                Scene_DataMatch match2 = obj3.GetComponent<Scene_DataMatch>();
+                Scene_DataMatch match2 = dataMatchRoot.GetComponent<Scene_DataMatch>();
                 match2.raceBGMManager_.play(RaceBGMAudioManager.BGM.RaceProgram);
                 match2.countRaceTicket();
             }
-            GameObject obj4 = GameObject.Find(GameContext.SceneRootName[0x1d]);
-            if (obj4)
+            GameObject autoTrainRoot = GameObject.Find(GameContext.SceneRootName[0x1d]);
+            if (autoTrainRoot)
             {
-                obj4.GetComponent<Scene_AutoTrain>().playBGM();
+                autoTrainRoot.GetComponent<Scene_AutoTrain>().playBGM();
             }
             if (this.needReloadHorses_)
             {
@@ -788,10 +788,10 @@ public class Scene_Shop : CategoryIconHolder
 
     protected void checkScroll()
     {
-        float num = Mathf.Abs((float)(this.menuScroll_.ScrollPosition - this.prevScrollPosition_));
+        float scrollDelta = Mathf.Abs((float)(this.menuScroll_.ScrollPosition - this.prevScrollPosition_));
         this.prevScrollPosition_ = this.menuScroll_.ScrollPosition;
-        const float num2 = 0.0005f;
-        if (num < num2)
+        const float snapThreshold = 0.0005f;
+        if (scrollDelta < snapThreshold)
         {
             this.snapped();
         }
@@ -810,11 +810,11 @@ public class Scene_Shop : CategoryIconHolder
             }
             index = Mathf.Clamp(data, 0, this.menuScroll_.Count);
         }
-        GameObject obj2 = null;
-        if (instance.receiveMessageAsGameObject(GameContext.MessageID.VisitingData, ref obj2))
+        GameObject statusObject = null;
+        if (instance.receiveMessageAsGameObject(GameContext.MessageID.VisitingData, ref statusObject))
         {
-            obj2.transform.parent = base.transform;
-            obj2.transform.localPosition = StatusPosition;
+            statusObject.transform.parent = base.transform;
+            statusObject.transform.localPosition = StatusPosition;
         }
         this.checkScrollDelegate_ = new CheckScrollDelegate(this.checkScrollDummy);
         IUIListObject item = this.menuScroll_.GetItem(index);
@@ -865,8 +865,8 @@ public class Scene_Shop : CategoryIconHolder
             this.lastSnapped_ = snappedItem.Index;
             this.lastSnappedTexture_ = snappedItem.gameObject.GetComponent<Renderer>().material.mainTexture;
             snappedItem.gameObject.GetComponent<Renderer>().material.mainTexture = this.snappedTexture_;
-            SpriteText text2 = snappedItem.gameObject.GetComponent<UIListItemContainer>().spriteText;
-            text2.Color = Color.white;
+            SpriteText snappedText = snappedItem.gameObject.GetComponent<UIListItemContainer>().spriteText;
+            snappedText.Color = Color.white;
             this.bringIn(snappedItem.Index);
             this.setTitleText(this.lastSnapped_);
             this.createWarnMessage(this.lastSnapped_, this.menuLists_[this.lastSnapped_].Count);
@@ -1206,12 +1206,12 @@ public class Scene_Shop : CategoryIconHolder
                         ItemColumn column = component.GetItem(i).gameObject.GetComponent<ItemColumn>();
                         for (int j = 0; j < column.NumItems; j++)
                         {
-                            GameObject obj2 = column.get(j);
-                            if (null == obj2)
+                            GameObject itemObject = column.get(j);
+                            if (null == itemObject)
                             {
                                 continue;
                             }
-                            Item item = obj2.GetComponent<Item>();
+                            Item item = itemObject.GetComponent<Item>();
                             if ((item != null) && (item.data_.mBuy.mObjectType == 0x975))
                             {
                                 item.setSoldOut();
@@ -1221,18 +1221,18 @@ public class Scene_Shop : CategoryIconHolder
                 }
                 else if (data.mBuy.mObjectType == 0x3fc)
                 {
-                    bool flag = GameContext.instance.getMaxRetireHorses() >= 0xc7;
+                    bool isRetireFull = GameContext.instance.getMaxRetireHorses() >= 0xc7;
                     for (int k = 0; k < component.Count; k++)
                     {
                         ItemColumn column2 = component.GetItem(k).gameObject.GetComponent<ItemColumn>();
                         for (int m = 0; m < column2.NumItems; m++)
                         {
-                            GameObject obj3 = column2.get(m);
-                            if (null == obj3)
+                            GameObject itemObject = column2.get(m);
+                            if (null == itemObject)
                             {
                                 continue;
                             }
-                            Item item2 = obj3.GetComponent<Item>();
+                            Item item2 = itemObject.GetComponent<Item>();
                             if (null == item2)
                             {
                                 continue;
@@ -1241,7 +1241,7 @@ public class Scene_Shop : CategoryIconHolder
                             {
                                 continue;
                             }
-                            if (flag)
+                            if (isRetireFull)
                             {
                                 item2.setSoldOut();
                             }
@@ -1257,14 +1257,14 @@ public class Scene_Shop : CategoryIconHolder
                     for (int n = 0; n < component.Count; n++)
                     {
                         ItemColumn column3 = component.GetItem(n).gameObject.GetComponent<ItemColumn>();
-                        for (int num4 = 0; num4 < column3.NumItems; num4++)
+                        for (int j = 0; j < column3.NumItems; j++)
                         {
-                            GameObject obj4 = column3.get(num4);
-                            if (null == obj4)
+                            GameObject itemObject = column3.get(j);
+                            if (null == itemObject)
                             {
                                 continue;
                             }
-                            Item item3 = obj4.GetComponent<Item>();
+                            Item item3 = itemObject.GetComponent<Item>();
                             if ((item3 != null) && (item3.data_ == data))
                             {
                                 item3.checkSoldOut();
@@ -1276,10 +1276,10 @@ public class Scene_Shop : CategoryIconHolder
             }
             else
             {
-                UIScrollList list2 = this.panelScrolls_[data.mCategory];
-                for (int ii = 0; ii < list2.Count; ii++)
+                UIScrollList scroll = this.panelScrolls_[data.mCategory];
+                for (int ii = 0; ii < scroll.Count; ii++)
                 {
-                    IUIListObject item = list2.GetItem(ii);
+                    IUIListObject item = scroll.GetItem(ii);
                     ItemColumn component = item.gameObject.GetComponent<ItemColumn>();
                     if ((null != component) && (null != component.get(0)))
                     {
@@ -1317,10 +1317,10 @@ public class Scene_Shop : CategoryIconHolder
         }
         if ((data != null) && (data.mCategory == 0))
         {
-            UIScrollList list2 = this.panelScrolls_[data.mCategory];
-            for (int i = 0; i < list2.Count; i++)
+            UIScrollList scroll = this.panelScrolls_[data.mCategory];
+            for (int i = 0; i < scroll.Count; i++)
             {
-                IUIListObject item = list2.GetItem(i);
+                IUIListObject item = scroll.GetItem(i);
                 ItemColumn component = item.gameObject.GetComponent<ItemColumn>();
                 if ((null != component) && (null != component.get(0)))
                 {
@@ -1577,8 +1577,8 @@ public class Scene_Shop : CategoryIconHolder
         if (null != this.numMedals_)
         {
             GameContext instance = GameContext.instance;
-            uint num = instance.getNumMedals();
-            this.numMedals_.Text = num.ToString() + "枚";
+            uint numMedals = instance.getNumMedals();
+            this.numMedals_.Text = numMedals.ToString() + "枚";
         }
     }
 
