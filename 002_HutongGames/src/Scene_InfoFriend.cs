@@ -112,8 +112,8 @@ public class Scene_InfoFriend : MonoBehaviour
 		}
 		else
 		{
-			uint[] array = new uint[Scene_InfoFriend.visitingDataDictionary_.Count];
-			int num = 0;
+			uint[] expiredUserIDs = new uint[Scene_InfoFriend.visitingDataDictionary_.Count];
+			int expiredCount = 0;
 			DateTime d = DateTime.UtcNow;
 			foreach (KeyValuePair<uint, Scene_InfoFriend.FriendVisitingData> current in Scene_InfoFriend.visitingDataDictionary_)
 			{
@@ -122,13 +122,13 @@ public class Scene_InfoFriend : MonoBehaviour
 				TimeSpan timeSpan = d - date;
 				if (timeSpan.TotalSeconds > 600.0)
 				{
-					array[num] = current.Key;
-					num++;
+					expiredUserIDs[expiredCount] = current.Key;
+					expiredCount++;
 				}
 			}
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < expiredCount; i++)
 			{
-				Scene_InfoFriend.visitingDataDictionary_.Remove(array[i]);
+				Scene_InfoFriend.visitingDataDictionary_.Remove(expiredUserIDs[i]);
 			}
 		}
 	}
@@ -163,9 +163,9 @@ public class Scene_InfoFriend : MonoBehaviour
 		this.updateNumFriends();
 		int maxFriends = instance.getMaxFriends();
 		this.numFriendsMax_.Text = "/" + maxFriends.ToString();
-		GameObject gameObject = UnityEngine.Object.Instantiate(this.bgmPrefab_) as GameObject;
-		gameObject.transform.parent = base.transform;
-		this.bgm_ = gameObject.GetComponent<AudioFadeEffect>();
+		GameObject bgmObject = UnityEngine.Object.Instantiate(this.bgmPrefab_) as GameObject;
+		bgmObject.transform.parent = base.transform;
+		this.bgm_ = bgmObject.GetComponent<AudioFadeEffect>();
 		this.bgm_.play();
 		this.requestBeFriendUpdated_ = false;
 		this.postStart();
@@ -180,15 +180,15 @@ public class Scene_InfoFriend : MonoBehaviour
 	private void postStart()
 	{
 		_NetTask.UserData mUserData = GameContext.instance.mUserData;
-		int num = 0;
+		int requestCount = 0;
 		foreach (_NetTask.MessageHeader current in mUserData.mMessageHeaders)
 		{
 			if (current.mMessageType == _NetTask.MESSAGE_TYPE.REQUEST_BE_MY_FRIEND)
 			{
-				num++;
+				requestCount++;
 			}
 		}
-		this.hasFriendRequestFlag_.SetActive(num > 0);
+		this.hasFriendRequestFlag_.SetActive(requestCount > 0);
 		this.hasBravoFlag_.SetActive(mUserData.mBravoInfo.mMsgNum != 0u);
 		this.buttonClose_.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClickClose));
 		this.buttonSearch_.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClickSearch));
@@ -199,9 +199,9 @@ public class Scene_InfoFriend : MonoBehaviour
 		UIPanelTab[] array = this.panelTabs_;
 		for (int i = 0; i < array.Length; i++)
 		{
-			UIPanelTab uIPanelTab = array[i];
-			uIPanelTab.soundToPlay = audioSource;
-			uIPanelTab.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClickPanelTab));
+			UIPanelTab panelTab = array[i];
+			panelTab.soundToPlay = audioSource;
+			panelTab.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClickPanelTab));
 		}
 		this.buttonSearch_.soundOnClick = audioSource;
 		this.friendDictionary_ = new Dictionary<uint, _NetTask.FriendData>();
@@ -265,9 +265,9 @@ public class Scene_InfoFriend : MonoBehaviour
 				else
 				{
 					this.requestBeFriendUpdated_ = true;
-					GameObject gameObject = new GameObject("SeqGetMessage");
-					gameObject.transform.parent = base.transform;
-					SeqGetMessage seqGetMessage = gameObject.AddComponent<SeqGetMessage>();
+					GameObject seqObject = new GameObject("SeqGetMessage");
+					seqObject.transform.parent = base.transform;
+					SeqGetMessage seqGetMessage = seqObject.AddComponent<SeqGetMessage>();
 					seqGetMessage.set(new SeqGetMessage.OnFinishDelegate(this.OnFinishGetMessage));
 				}
 				break;
@@ -413,12 +413,12 @@ public class Scene_InfoFriend : MonoBehaviour
 
 	private void updateRequested(uint userID)
 	{
-		UIScrollList uIScrollList = this.scrolls_[2];
+		UIScrollList scroll = this.scrolls_[2];
 		_NetTask.UserData mUserData = GameContext.instance.mUserData;
 		uint mUserID = mUserData.mUserID;
-		for (int i = 0; i < uIScrollList.Count; i++)
+		for (int i = 0; i < scroll.Count; i++)
 		{
-			InfoLastRaceResultEntry component = uIScrollList.GetItem(i).gameObject.GetComponent<InfoLastRaceResultEntry>();
+			InfoLastRaceResultEntry component = scroll.GetItem(i).gameObject.GetComponent<InfoLastRaceResultEntry>();
 			if (component.Data.mUserID == userID)
 			{
 				InfoLastRaceResultEntry.Type type = InfoLastRaceResultEntry.Type.CPU;
@@ -440,13 +440,13 @@ public class Scene_InfoFriend : MonoBehaviour
 				component.updateType(type);
 			}
 		}
-		uIScrollList = this.scrolls_[3];
-		for (int i = 0; i < uIScrollList.Count; i++)
+		scroll = this.scrolls_[3];
+		for (int i = 0; i < scroll.Count; i++)
 		{
-			FriendListEntry component2 = uIScrollList.GetItem(i).gameObject.GetComponent<FriendListEntry>();
-			if (component2.FriendData.mUserID == userID)
+			FriendListEntry entry = scroll.GetItem(i).gameObject.GetComponent<FriendListEntry>();
+			if (entry.FriendData.mUserID == userID)
 			{
-				component2.setRequested();
+				entry.setRequested();
 				break;
 			}
 		}
@@ -483,12 +483,12 @@ public class Scene_InfoFriend : MonoBehaviour
 
 	private void OnClickPanelTab(IUIObject obj)
 	{
-		UIPanelTab uIPanelTab = obj as UIPanelTab;
-		if (null == uIPanelTab)
+		UIPanelTab panelTab = obj as UIPanelTab;
+		if (null == panelTab)
 		{
 			return;
 		}
-		Scene_InfoFriend.Panel panel = (Scene_InfoFriend.Panel)uIPanelTab.panel.index;
+		Scene_InfoFriend.Panel panel = (Scene_InfoFriend.Panel)panelTab.panel.index;
 		if (panel == Scene_InfoFriend.Panel.Race)
 		{
 			QuestMng.instance.SetQuestClearFlag(_NetTask.QUEST_ID.QUEST_NONE);
@@ -500,10 +500,10 @@ public class Scene_InfoFriend : MonoBehaviour
 	{
 		if (this.seq_ == null)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(this.friendInfoDialogPrefab_) as GameObject;
-			gameObject.transform.parent = base.transform;
-			gameObject.transform.localPosition = Scene_InfoFriend.FriendInfoDialogPos;
-			FriendInfoDialog component = gameObject.GetComponent<FriendInfoDialog>();
+			GameObject dialogObject = UnityEngine.Object.Instantiate(this.friendInfoDialogPrefab_) as GameObject;
+			dialogObject.transform.parent = base.transform;
+			dialogObject.transform.localPosition = Scene_InfoFriend.FriendInfoDialogPos;
+			FriendInfoDialog component = dialogObject.GetComponent<FriendInfoDialog>();
 			component.set(friendID, type, fromType, this);
 			return component;
 		}
@@ -548,14 +548,14 @@ public class Scene_InfoFriend : MonoBehaviour
 
 	private void removeFriendEntry(_NetTask.FriendData friend)
 	{
-		UIScrollList uIScrollList = this.scrolls_[0];
-		CustomSlider component = uIScrollList.GetComponent<CustomSlider>();
-		for (int i = 0; i < uIScrollList.Count; i++)
+		UIScrollList scroll = this.scrolls_[0];
+		CustomSlider component = scroll.GetComponent<CustomSlider>();
+		for (int i = 0; i < scroll.Count; i++)
 		{
-			FriendListEntry component2 = uIScrollList.GetItem(i).gameObject.GetComponent<FriendListEntry>();
-			if (component2.FriendData.mUserID == friend.mUserID)
+			FriendListEntry entry = scroll.GetItem(i).gameObject.GetComponent<FriendListEntry>();
+			if (entry.FriendData.mUserID == friend.mUserID)
 			{
-				uIScrollList.RemoveItem(i, true, true);
+				scroll.RemoveItem(i, true, true);
 				component.setSliderSize();
 				this.resetWarnMessage(Scene_InfoFriend.Panel.List);
 				break;
@@ -615,44 +615,44 @@ public class Scene_InfoFriend : MonoBehaviour
 		_NetTask.FriendData[] mFriendData = GameContext.instance.mUserData.mFriendData;
 		for (int i = 0; i < mFriendData.Length; i++)
 		{
-			_NetTask.FriendData friendData2 = mFriendData[i];
-			if (friendData2.mUserID != 0u)
+			_NetTask.FriendData friend = mFriendData[i];
+			if (friend.mUserID != 0u)
 			{
-				if (!this.friendDictionary_.ContainsKey(friendData2.mUserID))
+				if (!this.friendDictionary_.ContainsKey(friend.mUserID))
 				{
-					friendData = friendData2;
+					friendData = friend;
 				}
 			}
 		}
 		if (friendData != null)
 		{
 			this.friendDictionary_.Add(friendData.mUserID, friendData);
-			UIScrollList uIScrollList = this.scrolls_[0];
-			CustomSlider component = uIScrollList.GetComponent<CustomSlider>();
-			GameObject gameObject = null;
-			for (int i = 0; i < uIScrollList.Count; i++)
+			UIScrollList scroll = this.scrolls_[0];
+			CustomSlider component = scroll.GetComponent<CustomSlider>();
+			GameObject entryObject = null;
+			for (int i = 0; i < scroll.Count; i++)
 			{
-				FriendListEntry component2 = uIScrollList.GetItem(i).gameObject.GetComponent<FriendListEntry>();
-				if (component2.FriendData.mEXP <= friendData.mEXP)
+				FriendListEntry entry = scroll.GetItem(i).gameObject.GetComponent<FriendListEntry>();
+				if (entry.FriendData.mEXP <= friendData.mEXP)
 				{
-					gameObject = (UnityEngine.Object.Instantiate(this.friendEntryPrefab_) as GameObject);
-					FriendListEntry component3 = gameObject.GetComponent<FriendListEntry>();
-					component3.setFriendData(friendData, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_NONE, this);
+					entryObject = (UnityEngine.Object.Instantiate(this.friendEntryPrefab_) as GameObject);
+					FriendListEntry newEntry = entryObject.GetComponent<FriendListEntry>();
+					newEntry.setFriendData(friendData, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_NONE, this);
 					Texture2D texture = IconCaches.instance.find(friendData.mUserID);
-					component3.setIconTexture(texture);
-					uIScrollList.InsertItem(gameObject.GetComponent<UIListItemContainer>(), i);
+					newEntry.setIconTexture(texture);
+					scroll.InsertItem(entryObject.GetComponent<UIListItemContainer>(), i);
 					component.setSliderSize();
 					break;
 				}
 			}
-			if (null == gameObject)
+			if (null == entryObject)
 			{
-				gameObject = (UnityEngine.Object.Instantiate(this.friendEntryPrefab_) as GameObject);
-				FriendListEntry component4 = gameObject.GetComponent<FriendListEntry>();
-				component4.setFriendData(friendData, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_NONE, this);
+				entryObject = (UnityEngine.Object.Instantiate(this.friendEntryPrefab_) as GameObject);
+				FriendListEntry newEntry = entryObject.GetComponent<FriendListEntry>();
+				newEntry.setFriendData(friendData, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_NONE, this);
 				Texture2D texture2 = IconCaches.instance.find(friendData.mUserID);
-				component4.setIconTexture(texture2);
-				uIScrollList.AddItem(gameObject);
+				newEntry.setIconTexture(texture2);
+				scroll.AddItem(entryObject);
 				component.setSliderSize();
 			}
 			this.updateNumFriends();
@@ -661,14 +661,14 @@ public class Scene_InfoFriend : MonoBehaviour
 
 	private void OnResultReplyMessage(_NetTask.MessageHeader target, _NetTask.MESSAGE_TYPE type)
 	{
-		UIScrollList uIScrollList = this.scrolls_[1];
-		CustomSlider component = uIScrollList.GetComponent<CustomSlider>();
-		for (int i = 0; i < uIScrollList.Count; i++)
+		UIScrollList scroll = this.scrolls_[1];
+		CustomSlider component = scroll.GetComponent<CustomSlider>();
+		for (int i = 0; i < scroll.Count; i++)
 		{
-			MailListEntry component2 = uIScrollList.GetItem(i).gameObject.GetComponent<MailListEntry>();
-			if (component2.Message.mMessageID == target.mMessageID)
+			MailListEntry entry = scroll.GetItem(i).gameObject.GetComponent<MailListEntry>();
+			if (entry.Message.mMessageID == target.mMessageID)
 			{
-				uIScrollList.RemoveItem(i, true, true);
+				scroll.RemoveItem(i, true, true);
 				component.setSliderSize();
 				this.resetWarnMessage(Scene_InfoFriend.Panel.Message);
 				break;
@@ -684,11 +684,11 @@ public class Scene_InfoFriend : MonoBehaviour
 
 	private GameObject createBeFriendRequest(uint id, string name, string twitterID, uint exp, _NetTask.APOLLO_FRIEND_REQ_TYPE type, uint bravoSendPoint, ulong lastPlay, FriendRequestBeFriend.OnFinish onFinishDelegate)
 	{
-		GameObject gameObject = new GameObject("SeqRequest");
-		gameObject.transform.parent = base.transform;
-		FriendRequestBeFriend friendRequestBeFriend = gameObject.AddComponent<FriendRequestBeFriend>();
+		GameObject seqObject = new GameObject("SeqRequest");
+		seqObject.transform.parent = base.transform;
+		FriendRequestBeFriend friendRequestBeFriend = seqObject.AddComponent<FriendRequestBeFriend>();
 		friendRequestBeFriend.set(id, name, twitterID, exp, this.friendDictionary_.Count, type, bravoSendPoint, lastPlay, onFinishDelegate);
-		return gameObject;
+		return seqObject;
 	}
 
 	public void OnRequestBeFriend(_NetTask.LastRaceResultOne raceResult)
@@ -750,14 +750,14 @@ public class Scene_InfoFriend : MonoBehaviour
 		base.StartCoroutine(this.setMessages(mUserData.mMessageHeadersLen, mUserData.mMessageHeaders));
 	}
 
-	private IEnumerator setMessages(uint num, _NetTask.MessageHeader[] headers)
+	private IEnumerator setMessages(uint headerCount, _NetTask.MessageHeader[] headers)
 	{
-		Sort.introsort<_NetTask.MessageHeader>(headers, (int)num, new Sort.CmpFunc<_NetTask.MessageHeader>(this.MessageHeaderCmpFunc));
+		Sort.introsort<_NetTask.MessageHeader>(headers, (int)headerCount, new Sort.CmpFunc<_NetTask.MessageHeader>(this.MessageHeaderCmpFunc));
 		yield return 0;
 		UIScrollList scroll = this.scrolls_[1];
 		CustomSlider slider = scroll.GetComponent<CustomSlider>();
 		GameObject obj = null;
-		for (int i = 0; (long)i < (long)((ulong)num); i++)
+		for (int i = 0; (long)i < (long)((ulong)headerCount); i++)
 		{
 			if (headers[i].mMessageType == _NetTask.MESSAGE_TYPE.REQUEST_BE_MY_FRIEND)
 			{
@@ -839,10 +839,10 @@ public class Scene_InfoFriend : MonoBehaviour
 		int count = 0;
 		for (int i = 0; i < (mFriendData = userData.mFriendData).Length; i++)
 		{
-			_NetTask.FriendData friendData2 = mFriendData[i];
-			if (friendData2.mUserID != 0u)
+			_NetTask.FriendData friend = mFriendData[i];
+			if (friend.mUserID != 0u)
 			{
-				data[count] = friendData2;
+				data[count] = friend;
 				count++;
 			}
 		}
@@ -856,12 +856,12 @@ public class Scene_InfoFriend : MonoBehaviour
 		_NetTask.FriendData[] array = data;
 		for (int i = 0; i < array.Length; i++)
 		{
-			_NetTask.FriendData friendData3 = array[i];
+			_NetTask.FriendData friend = array[i];
 			GameObject obj = UnityEngine.Object.Instantiate(this.friendEntryPrefab_) as GameObject;
-			FriendListEntry etnry = obj.GetComponent<FriendListEntry>();
-			etnry.setFriendData(friendData3, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_NONE, this);
-			icon = iconCaches.find(friendData3.mUserID);
-			etnry.setIconTexture(icon);
+			FriendListEntry entry = obj.GetComponent<FriendListEntry>();
+			entry.setFriendData(friend, _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_NONE, this);
+			icon = iconCaches.find(friend.mUserID);
+			entry.setIconTexture(icon);
 			scroll.AddItem(obj);
 			slider.setSliderSize();
 			count++;
@@ -904,11 +904,11 @@ public class Scene_InfoFriend : MonoBehaviour
 
 	private void OnFinishSearchFriend(_NetTask.FriendData[] friends, _NetTask.APOLLO_FRIEND_REQ_TYPE type)
 	{
-		UIScrollList uIScrollList = this.scrolls_[3];
-		CustomSlider component = uIScrollList.GetComponent<CustomSlider>();
+		UIScrollList scroll = this.scrolls_[3];
+		CustomSlider component = scroll.GetComponent<CustomSlider>();
 		if (friends != null)
 		{
-			uIScrollList.ClearList(true);
+			scroll.ClearList(true);
 			Sort.introsort<_NetTask.FriendData>(friends, friends.Length, new Sort.CmpFunc<_NetTask.FriendData>(this.FriendDataCmpFunc));
 			uint mUserID = GameContext.instance.mUserData.mUserID;
 			for (int i = 0; i < friends.Length; i++)
@@ -920,10 +920,10 @@ public class Scene_InfoFriend : MonoBehaviour
 					{
 						if (!this.friendDictionary_.ContainsKey(friendData.mUserID))
 						{
-							GameObject gameObject = UnityEngine.Object.Instantiate(this.friendEntryPrefab_) as GameObject;
-							FriendListEntry component2 = gameObject.GetComponent<FriendListEntry>();
-							component2.setFriendDataOnSearch(friendData, type, this);
-							uIScrollList.AddItem(gameObject);
+							GameObject entryObject = UnityEngine.Object.Instantiate(this.friendEntryPrefab_) as GameObject;
+							FriendListEntry entry = entryObject.GetComponent<FriendListEntry>();
+							entry.setFriendDataOnSearch(friendData, type, this);
+							scroll.AddItem(entryObject);
 						}
 					}
 				}
@@ -931,7 +931,7 @@ public class Scene_InfoFriend : MonoBehaviour
 		}
 		else
 		{
-			uIScrollList.ClearList(true);
+			scroll.ClearList(true);
 		}
 		component.setSliderSize();
 		this.onceSearched_ = true;
@@ -949,10 +949,10 @@ public class Scene_InfoFriend : MonoBehaviour
 
 	public void setBravoStatus(uint id, uint fromID, Scene_InfoFriend.Panel panel)
 	{
-		UIScrollList uIScrollList = this.scrolls_[(int)panel];
-		for (int i = 0; i < uIScrollList.Count; i++)
+		UIScrollList scroll = this.scrolls_[(int)panel];
+		for (int i = 0; i < scroll.Count; i++)
 		{
-			FriendListEntry component = uIScrollList.GetItem(i).gameObject.GetComponent<FriendListEntry>();
+			FriendListEntry component = scroll.GetItem(i).gameObject.GetComponent<FriendListEntry>();
 			if (component.FriendData.mUserID == id)
 			{
 				component.FriendData.mBravoSendPoint = fromID;
