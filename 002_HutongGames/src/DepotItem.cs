@@ -142,7 +142,7 @@ public class DepotItem : HorseCardBase
 
 		if( showAdd )
 		{
-			GameObject paramObject = (GameObject)GameObject.Instantiate( paramObjectPrefab_ );
+			GameObject paramObject = GameObject.Instantiate( paramObjectPrefab_ );
 			paramObject.transform.parent        = this.transform;
 			paramObject.transform.localPosition = ParamPos;
 			
@@ -218,7 +218,7 @@ public class DepotItem : HorseCardBase
 		
 		if( showAdd )
 		{
-			GameObject paramObject = (GameObject)GameObject.Instantiate( paramObjectPrefab_ );
+			GameObject paramObject = GameObject.Instantiate( paramObjectPrefab_ );
 			paramObject.transform.parent        = this.transform;
 			paramObject.transform.localPosition = ParamPos;
 			
@@ -286,7 +286,7 @@ public class DepotItem : HorseCardBase
 
 		if( info.mObjectCategory == OBJECT_CATEGORY.OBJ_CATEGORY_FOOD )
 		{
-			GameObject paramObject = (GameObject)GameObject.Instantiate( paramObjectPrefab_ );
+			GameObject paramObject = GameObject.Instantiate( paramObjectPrefab_ );
 			paramObject.transform.parent        = this.transform;
 			paramObject.transform.localPosition = ParamPos;
 			
@@ -436,7 +436,7 @@ public class DepotItem : HorseCardBase
 	private	void	setButton( bool use, Vector3 buttonPos, string buttonName )
 	{
 		//ボタン追加
-		GameObject button = (GameObject)GameObject.Instantiate( buttonPrefab_ );
+		GameObject button = GameObject.Instantiate( buttonPrefab_ );
 		button.transform.parent        = this.transform;
 		button.transform.localPosition = buttonPos;
 		useButton_                     = button.GetComponent<UIButton>();

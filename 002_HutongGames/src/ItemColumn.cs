@@ -12,7 +12,7 @@ public class ItemColumn : ItemColumnBase
 		{
 			numItems_++;
 
-			items_[0] = (GameObject)Instantiate(itemPrefab);
+			items_[0] = Instantiate(itemPrefab);
 			sp = (ItemSP)items_[0].GetComponent<ItemSP>();
 			sp.setup(menuSet, shopLevelBreedingItem, shopLevelFeed, shopLevelLand, isInTutorial, iconHolder, onBuyDelegate, onBuySetDelegate, onShowInfoDelegate, onShowInfoSetDelegate, trainDoublesIconPrefab, omake);
 

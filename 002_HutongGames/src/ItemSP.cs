@@ -161,7 +161,7 @@ public class ItemSP : Item
 	/// <param name="pos"></param>
 	protected GameObject createObjectSP(GameObject prefab, Vector3 pos)
 	{
-		GameObject obj = (GameObject)Instantiate(prefab);
+		GameObject obj = Instantiate(prefab);
 		obj.transform.parent = priceButton_.transform;
 		obj.transform.localPosition = pos;
 
@@ -327,7 +327,7 @@ public class ItemSP : Item
                     imageIcon_.transform.localScale = HorseIconScale;
 
                     if (markTex) {
-                        GameObject tmpObj = (GameObject)Instantiate(imageIcon_.gameObject);
+                        GameObject tmpObj = Instantiate(imageIcon_.gameObject);
                         // オブジェクトの重なりがおかしくならないよう親を新しく作成したオブジェクトに
                         tmpObj.transform.parent = imageIcon_.transform;
                         tmpObj.transform.localPosition = new Vector3(0.0f, 0.0f, -0.1f);
@@ -369,7 +369,7 @@ public class ItemSP : Item
                 // 変更後パラメータの表示
                 if (objectParam.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD) {
                     // 変更後アイコン表示
-                    GameObject obj = (GameObject)Instantiate(paramObject_);
+                    GameObject obj = Instantiate(paramObject_);
                     obj.transform.parent = this.transform;
                     obj.transform.localPosition = ParamPosSP;
                     obj.transform.localScale = Vector3.one;
@@ -441,7 +441,7 @@ public class ItemSP : Item
 				
 					// チケット画像取得
 					Texture2D tex = IconTextureLoader.loadIcon(objectParam);
-					GameObject priceObj = (GameObject)Instantiate(ticketIconPrefab_);
+					GameObject priceObj = Instantiate(ticketIconPrefab_);
 					priceObj.transform.parent = priceButton_.transform;
 					priceObj.transform.localPosition = CPPos;
 

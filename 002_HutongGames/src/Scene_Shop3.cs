@@ -76,7 +76,7 @@ public class Scene_Shop3 : HorseListBase
         while (itemHorseID < 32)
         {
 
-            GameObject horse = (GameObject)GameObject.Instantiate(horsePrefab_);
+            GameObject horse = GameObject.Instantiate(horsePrefab_);
             horse.transform.parent = this.transform;
             horse.transform.localPosition=new Vector3(0f,0f,0f);
 
@@ -129,7 +129,7 @@ public class Scene_Shop3 : HorseListBase
         while (itemHorseID < 500)
         {
 
-            GameObject horse = (GameObject)GameObject.Instantiate(horsePrefab_);
+            GameObject horse = GameObject.Instantiate(horsePrefab_);
             horse.transform.parent = this.transform;
             horse.transform.localPosition = new Vector3(0f, 0f, 0f);
 
@@ -181,7 +181,7 @@ public class Scene_Shop3 : HorseListBase
         while (itemHorseID < 470)
         {
 
-            GameObject horse = (GameObject)GameObject.Instantiate(horsePrefab_);
+            GameObject horse = GameObject.Instantiate(horsePrefab_);
             horse.transform.parent = this.transform;
             horse.transform.localPosition = new Vector3(0f, 0f, 0f);
             HorseAccessary2 ha = horse.transform.FindChild("horse_123").GetComponent<HorseAccessary2>();

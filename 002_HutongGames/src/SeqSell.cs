@@ -86,7 +86,7 @@ public class SeqSell : MonoBehaviour
 		if (null != item_ && null != item_.Data)
 		{
 
-			dialog_ = (GameObject)Instantiate(sellDialogPrefab_);
+			dialog_ = Instantiate(sellDialogPrefab_);
 
 			dialog_.GetComponent<SellDialog>().set(item_.Data, OnFinishSelectNum);
 		}
