@@ -24,7 +24,7 @@ public class ClubLeagueResult : CategoryIconHolderSimple
 
   private void showChara(int index)
   {
-    if (!((Object) this.chara_[index] != (Object) null))
+    if (!(this.chara_[index] != null))
       return;
     GameObject gameObject = Object.Instantiate<GameObject>(this.chara_[index]);
     gameObject.transform.parent = this.scrollable_.transform;
@@ -38,13 +38,13 @@ public class ClubLeagueResult : CategoryIconHolderSimple
     StringBuilder strBuilder = GameStatic.getTempStrBuilder();
     System.DateTime dateTime = DOCMTimeUtil.fromUTC(rewardReceivedInfo.mDateStart);
     System.DateTime local = DOCMTimeUtil.fromUTC(rewardReceivedInfo.mDateEnd);
-    strBuilder.AppendFormat("集計期間：{0}～{1}", (object) dateTime.ToString("MM/dd"), (object) local.ToString("MM/dd"));
+    strBuilder.AppendFormat("集計期間：{0}～{1}", dateTime.ToString("MM/dd"), local.ToString("MM/dd"));
     this.textUpdateDate_.Text = strBuilder.ToString();
     strBuilder.Length = 0;
-    strBuilder.AppendFormat("リーグ内順位：{0}位", (object) rewardReceivedInfo.mLeagueRank);
+    strBuilder.AppendFormat("リーグ内順位：{0}位", rewardReceivedInfo.mLeagueRank);
     this.textRank_.Text = strBuilder.ToString();
     strBuilder.Length = 0;
-    strBuilder.AppendFormat("{0}リーグに", (object) GameStatic.ClubLeagueName[(int) rewardReceivedInfo.mLeagueNew]);
+    strBuilder.AppendFormat("{0}リーグに", GameStatic.ClubLeagueName[(int) rewardReceivedInfo.mLeagueNew]);
     if (rewardReceivedInfo.mLeague == rewardReceivedInfo.mLeagueNew)
     {
       strBuilder.Append("残留");
@@ -83,7 +83,7 @@ public class ClubLeagueResult : CategoryIconHolderSimple
     else
     {
       int index = (int) rewardReceivedInfo.mOwnerGrade + 6;
-      strBuilder.AppendFormat("オーナーランク{0}での賞品を獲得しました！", (object) GameStatic.RankName[index]);
+      strBuilder.AppendFormat("オーナーランク{0}での賞品を獲得しました！", GameStatic.RankName[index]);
       num1 = Mathf.Min((int) (rewardReceivedInfo.mOwnerGrade - 1) / 5 + 1, 4);
     }
     this.textRewardTitle_.Text = strBuilder.ToString();
@@ -108,7 +108,7 @@ public class ClubLeagueResult : CategoryIconHolderSimple
       {
         this.setItemCard(info, objectData1.mNum);
         strBuilder.Length = 0;
-        strBuilder.AppendFormat("「{0}」×{1}", (object) info.mName, (object) objectData1.mNum);
+        strBuilder.AppendFormat("「{0}」×{1}", info.mName, objectData1.mNum);
         this.textReward_.Text = strBuilder.ToString();
       }
       else
@@ -146,13 +146,13 @@ public class ClubLeagueResult : CategoryIconHolderSimple
 
   private void onClickOK(IUIObject obj)
   {
-    Object.Destroy((Object) this.gameObject);
+    Object.Destroy(this.gameObject);
   }
 
   private void setItemCard(ObjectParam.ObjectInfo info, uint num)
   {
     GameObject itemObject = Object.Instantiate<GameObject>(this.itemCardPrefab_);
-    itemObject.GetComponent<DepotItem>().set(info, (CategoryIconHolderSimple) this);
+    itemObject.GetComponent<DepotItem>().set(info, this);
     itemObject.GetComponent<DepotItem>().number_.Text = num <= 0U ? string.Empty : DOCMStringUtil.getItemNumString(num, true);
     itemObject.transform.parent = this.scrollable_.transform;
     itemObject.transform.localScale = new Vector3(0.8f, 0.8f, 1f);

@@ -1219,7 +1219,7 @@ public class ClubMain : MonoBehaviour {
 		if(isOwnClub() && null != parent_) {
 			parent_.setState(Scene_Club.State_MatchHistory, this.gameObject);
 		} else {
-			gameContext_.sendMessage(GameContext.MessageID.Param0, (object)clubInfo_);
+			gameContext_.sendMessage(GameContext.MessageID.Param0, clubInfo_);
 			GameObject container = Instantiate(matchHistoryPrefab_) as GameObject;
 			ObjectUtil.setLocalPosZ(container, -11.8f);
 			container.GetComponent<ClubMatchHistory>().set(null, new ObjectUtil.OnFinishDelegate(onFinishClubMatchHistory));

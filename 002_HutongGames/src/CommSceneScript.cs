@@ -1083,7 +1083,7 @@ public class CommSceneScript : PlayMakerCustom.ActionBase
 		// When EXP changed, the XP effect runs and its end callback advances; otherwise
 		// Comment_ItemGet_Update advances on the next frame.
 		if (nXp != pXp) {
-			GameObject obj = (GameObject)Instantiate (mXpUpObj);
+			GameObject obj = Instantiate (mXpUpObj);
 			SeqXPUp seq = obj.GetComponent<SeqXPUp> ();
 			seq.start (pXp, nXp, OnXpEffectEnd, null, null);
 		}

@@ -87,7 +87,7 @@ public class CommTouchScript : MonoBehaviour {
     {
         if (heartObj == null)
         {
-            heartObj = (GameObject)Instantiate(ballObj);
+            heartObj = Instantiate(ballObj);
         }
         heartObj.transform.parent = transform;
         heartObj.transform.localPosition = new Vector3(0,0,0);
@@ -171,7 +171,7 @@ public class CommTouchScript : MonoBehaviour {
             {
                 mIsHeartMake = true;
                 countMakeHeart = totalMakeHeart;
-                GameObject ho = (GameObject)Instantiate(EffectObj);
+                GameObject ho = Instantiate(EffectObj);
                 Vector3 hp = transform.position;
                 Vector3 ht = tgtObj.position;
                 float r = CommTransSyncScript.getRand();
@@ -241,7 +241,7 @@ public class CommTouchScript : MonoBehaviour {
     {
         if (particlePrefab != null)
         {
-            GameObject kko = (GameObject)Instantiate(particlePrefab);
+            GameObject kko = Instantiate(particlePrefab);
             kko.transform.position = transform.position;
             kko.transform.parent = transform.root;
         }
@@ -250,7 +250,7 @@ public class CommTouchScript : MonoBehaviour {
             for (int i = 0; i < 24; i++)
             {
                 int ii = i & 1;
-                GameObject ko = (GameObject)Instantiate(mCommSceneScript.kirakiraObj[ii]);
+                GameObject ko = Instantiate(mCommSceneScript.kirakiraObj[ii]);
                 ko.transform.parent = transform.parent;
                 ko.transform.position = mScreenPos;
 

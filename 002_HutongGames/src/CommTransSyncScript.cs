@@ -281,7 +281,7 @@ public class CommTransSyncScript : MonoBehaviour {
         {
             isF = true;
         }
-        GameObject obj = (GameObject)Instantiate(HeartTouchObj[diff]);
+        GameObject obj = Instantiate(HeartTouchObj[diff]);
         addHeartList(index,obj);
         obj.transform.parent = collisionUnit[index].collisionChipObj.transform;
         obj.transform.localPosition = Vector3.zero;

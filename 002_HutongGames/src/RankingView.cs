@@ -31,7 +31,7 @@ public class RankingView : MonoBehaviour {
         gameContext_ = GameContext.instance;
         LevelLoader.startWipeOut();
 
-        GameObject bgmObj = (GameObject)Instantiate(bgmPrefab_);
+        GameObject bgmObj = Instantiate(bgmPrefab_);
         bgmObj.transform.parent = this.transform;
         bgm_ = bgmObj.GetComponent<AudioFadeEffect>();
         bgm_.play();
@@ -381,7 +381,7 @@ public class RankingView : MonoBehaviour {
 
         if (uint.TryParse(msg, out userID) == true)
         {
-            GameObject dialog = (GameObject)Instantiate(friendInfoDialogPrefab_);
+            GameObject dialog = Instantiate(friendInfoDialogPrefab_);
             dialog.transform.parent = this.transform;
             dialog.transform.localPosition = Scene_InfoFriend.FriendInfoDialogPos;
             FriendInfoDialog script = dialog.GetComponent<FriendInfoDialog>();
@@ -491,7 +491,7 @@ public class RankingView : MonoBehaviour {
         background_.SetActive(true);
 
         // クラブメインを表示.
-        GameObject newObj = (GameObject)Instantiate(clubMainPrefab_);
+        GameObject newObj = Instantiate(clubMainPrefab_);
         newObj.transform.parent = this.transform;
         ObjectUtil.setLocalPosZ(newObj, -4.0f);
         newObj.name = "ClubMain";

@@ -124,7 +124,7 @@ public class Scene_Club : MonoBehaviour
     //--- 画面生成 ---
     GameObject create(GameObject prefab)
     {
-        GameObject go = (GameObject)GameObject.Instantiate(prefab);
+        GameObject go = GameObject.Instantiate(prefab);
         go.transform.parent = this.transform;
         ObjectUtil.setLocalPosZ(go, -4.0f);
         return go;
