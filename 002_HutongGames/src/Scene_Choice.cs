@@ -97,7 +97,7 @@ public class Scene_Choice : MonoBehaviour {
 		}else{
 			StringBuilder			builder = GameStatic.getTempStrBuilder();
 			builder.Append( stObjectInfo.mName );
-			useItemName = ((object)builder).ToString();
+			useItemName = builder.ToString();
 			Debug.Log(useItemName);
 		}
 

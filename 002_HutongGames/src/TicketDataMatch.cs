@@ -207,7 +207,7 @@ public class TicketDataMatch : MonoBehaviour
 		else
 		{
 			lockText_.Text = strBuilder.ToString();
-			((Component)buttonDetail_).gameObject.SetActive(false);
+			buttonDetail_.gameObject.SetActive(false);
 		}
 
 		// カレンダー
@@ -245,14 +245,14 @@ public class TicketDataMatch : MonoBehaviour
 				// 出走条件はもう見れないよ
 				if (openTwrd < nowTime)
 				{
-					((Component)buttonLockShow_).gameObject.SetActive(false);
+					buttonLockShow_.gameObject.SetActive(false);
 				}
 			}
 		}
 
 		if (string.IsNullOrEmpty(lockText_.Text))
 		{
-			((Component)buttonLockShow_).gameObject.SetActive(false);
+			buttonLockShow_.gameObject.SetActive(false);
 			rivalInfo_.SetActive(true);
 			lockMask_.SetActive(false);
 		}

@@ -57,7 +57,7 @@ public class VsRewardView : MonoBehaviour {
 		for (int i = 0; i < tabs_.Length; ++i) {
 			tabs_[i].soundOnClick = audioDecide; ;
 			tabs_[i].SetValueChangedDelegate(onClickTab);
-			tabs_[i].Data = (object)i;
+			tabs_[i].Data = i;
 		}
 
 		//報酬がない場合はは非表示
@@ -134,7 +134,7 @@ public class VsRewardView : MonoBehaviour {
 				//敗者が見込まれたら最後にList追加。
 				if(rankReward.mRewardType != (int)_MC_MasterDef.MatchType.TYPE_REVIVAL && rankReward.mRewardType != (int)_MC_MasterDef.MatchType.TYPE_SEMIFINAL){
 
-					GameObject go = (GameObject)GameObject.Instantiate (vsRewardObj);
+					GameObject go = GameObject.Instantiate (vsRewardObj);
 
 					VsReward vsReward = go.GetComponent<VsReward> ();
 
@@ -194,7 +194,7 @@ public class VsRewardView : MonoBehaviour {
 
 
 			foreach (_NetTask.DMatchReward rankReward in rankList_revival_semifinal) {
-				GameObject go = (GameObject)GameObject.Instantiate (vsRewardObj);
+				GameObject go = GameObject.Instantiate (vsRewardObj);
 
 				VsReward vsReward = go.GetComponent<VsReward> ();
 

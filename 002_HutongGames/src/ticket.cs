@@ -469,7 +469,7 @@ public class ticket : MonoBehaviour
 		// ライバルボーナス
 		if (info.mRivalWinItemID.mObjectType != (byte)_NetTask.OBJECT_TYPE.NULL) {
 			if (!recommend_) {
-				recommend_ = (GameObject)Instantiate(rivalPrefab_);
+				recommend_ = Instantiate(rivalPrefab_);
 				recommend_.transform.parent = transform;
 				recommend_.transform.localPosition = RecommendPosition;
 			}
@@ -533,7 +533,7 @@ public class ticket : MonoBehaviour
 		// ライバルボーナス
 		if (info.mRivalWinItemID.mObjectType != (byte)_NetTask.OBJECT_TYPE.NULL) {
 			if (!recommend_) {
-				recommend_ = (GameObject)Instantiate(rivalPrefab_);
+				recommend_ = Instantiate(rivalPrefab_);
 				recommend_.transform.parent = transform;
 				recommend_.transform.localPosition = RecommendPosition;
 			}
@@ -622,7 +622,7 @@ public class ticket : MonoBehaviour
 	protected GameObject setSRAIcon(GameObject parent, _NetTask.HorseData horseData)
 	{
 		GameObject iconObj = IconTextureLoader.loadHorseIconObject(horseData);
-		iconObj.transform.parent = ((GameObject)parent).transform;
+		iconObj.transform.parent = parent.transform;
 		iconObj.transform.localPosition = SRAIconPos;
 		iconObj.transform.localScale = SRAIconSize;
 
@@ -850,7 +850,7 @@ public class ticket : MonoBehaviour
 		if (enable == true) {
 			// おすすめアイコンを表示
 			if ( !recommend_ ) {
-				recommend_ = (GameObject)GameObject.Instantiate( recommendPrefab_ );
+				recommend_ = GameObject.Instantiate( recommendPrefab_ );
 				recommend_.transform.parent = transform;
 				recommend_.transform.localPosition = RecommendPosition;
 				UIListItemContainer listItem = GetComponent<UIListItemContainer>();
