@@ -788,7 +788,7 @@ public class Scene_Shop : CategoryIconHolder
 
     protected void checkScroll()
     {
-        float scrollDelta = Mathf.Abs((float)(this.menuScroll_.ScrollPosition - this.prevScrollPosition_));
+        float scrollDelta = Mathf.Abs(this.menuScroll_.ScrollPosition - this.prevScrollPosition_);
         this.prevScrollPosition_ = this.menuScroll_.ScrollPosition;
         const float snapThreshold = 0.0005f;
         if (scrollDelta < snapThreshold)
