@@ -26,9 +26,9 @@ public class ClubLeagueResult : CategoryIconHolderSimple
   {
     if (!(this.chara_[index] != null))
       return;
-    GameObject gameObject = Object.Instantiate<GameObject>(this.chara_[index]);
-    gameObject.transform.parent = this.scrollable_.transform;
-    gameObject.transform.localPosition = new Vector3(-326.3682f, 75.73511f, -0.4f);
+    GameObject charaObject = Object.Instantiate<GameObject>(this.chara_[index]);
+    charaObject.transform.parent = this.scrollable_.transform;
+    charaObject.transform.localPosition = new Vector3(-326.3682f, 75.73511f, -0.4f);
   }
 
   private void initialize()
@@ -36,9 +36,9 @@ public class ClubLeagueResult : CategoryIconHolderSimple
     _NetTask.ClubLeagueRewardReceivedInfo rewardReceivedInfo = this.leagueReward_.mClubLeagueRewardReceivedInfo;
     _NetTask.ClubLegueRewardInfo leagueRewardInfo = this.leagueReward_.mLastClubLeagueRewardInfo;
     StringBuilder strBuilder = GameStatic.getTempStrBuilder();
-    System.DateTime dateTime = DOCMTimeUtil.fromUTC(rewardReceivedInfo.mDateStart);
-    System.DateTime local = DOCMTimeUtil.fromUTC(rewardReceivedInfo.mDateEnd);
-    strBuilder.AppendFormat("集計期間：{0}～{1}", dateTime.ToString("MM/dd"), local.ToString("MM/dd"));
+    System.DateTime startDate = DOCMTimeUtil.fromUTC(rewardReceivedInfo.mDateStart);
+    System.DateTime endDate = DOCMTimeUtil.fromUTC(rewardReceivedInfo.mDateEnd);
+    strBuilder.AppendFormat("集計期間：{0}～{1}", startDate.ToString("MM/dd"), endDate.ToString("MM/dd"));
     this.textUpdateDate_.Text = strBuilder.ToString();
     strBuilder.Length = 0;
     strBuilder.AppendFormat("リーグ内順位：{0}位", rewardReceivedInfo.mLeagueRank);
@@ -48,8 +48,7 @@ public class ClubLeagueResult : CategoryIconHolderSimple
     if (rewardReceivedInfo.mLeague == rewardReceivedInfo.mLeagueNew)
     {
       strBuilder.Append("残留");
-      Color color;
-      this.textRank_.Color = this.textResult_.Color = color = new Color(0.0f, 0.8549019f, 0.180392161f);
+      this.textRank_.Color = this.textResult_.Color = new Color(0.0f, 0.8549019f, 0.180392161f);
       if ((int) rewardReceivedInfo.mLeague == 6)
       {
         Object.Instantiate<GameObject>(this.fireworks_, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
@@ -62,19 +61,17 @@ public class ClubLeagueResult : CategoryIconHolderSimple
     {
       strBuilder.Append("昇格");
       Object.Instantiate<GameObject>(this.fireworks_, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
-      Color color;
-      this.textRank_.Color = this.textResult_.Color = color = new Color(255f, 0.9058824f, 0.14901961f);
+      this.textRank_.Color = this.textResult_.Color = new Color(255f, 0.9058824f, 0.14901961f);
       this.showChara(0);
     }
     else
     {
       strBuilder.Append("降格");
-      Color color;
-      this.textRank_.Color = this.textResult_.Color = color = new Color(0.5882353f, 0.5882353f, 0.5882353f);
+      this.textRank_.Color = this.textResult_.Color = new Color(0.5882353f, 0.5882353f, 0.5882353f);
       this.showChara(2);
     }
     this.textResult_.Text = strBuilder.ToString();
-    int num1 = 0;
+    int rankIndex = 0;
     strBuilder.Length = 0;
     if ((int) rewardReceivedInfo.mOwnerGrade <= 0)
     {
@@ -84,31 +81,31 @@ public class ClubLeagueResult : CategoryIconHolderSimple
     {
       int index = (int) rewardReceivedInfo.mOwnerGrade + 6;
       strBuilder.AppendFormat("オーナーランク{0}での賞品を獲得しました！", GameStatic.RankName[index]);
-      num1 = Mathf.Min((int) (rewardReceivedInfo.mOwnerGrade - 1) / 5 + 1, 4);
+      rankIndex = Mathf.Min((int) (rewardReceivedInfo.mOwnerGrade - 1) / 5 + 1, 4);
     }
     this.textRewardTitle_.Text = strBuilder.ToString();
-    _NetTask.ObjectData objectData1;
+    _NetTask.ObjectData reward;
     if ((int) rewardReceivedInfo.mLeagueNew < 6)
     {
-      int num2 = Mathf.Clamp((int) rewardReceivedInfo.mLeagueNew - 1, 0, 5);
-      objectData1 = leagueRewardInfo.mLeague[num2].mRank[num1].mReward;
+      int leagueIndex = Mathf.Clamp((int) rewardReceivedInfo.mLeagueNew - 1, 0, 5);
+      reward = leagueRewardInfo.mLeague[leagueIndex].mRank[rankIndex].mReward;
     }
     else
     {
-      int num2 = (int) Mathf.Clamp((float) (rewardReceivedInfo.mLeagueRank - 1U), 0.0f, (float) (leagueRewardInfo.mMaster.Length - 1));
+      int masterIndex = (int) Mathf.Clamp((float) (rewardReceivedInfo.mLeagueRank - 1U), 0.0f, (float) (leagueRewardInfo.mMaster.Length - 1));
       if ((int) rewardReceivedInfo.mLeague < 6)
-        num2 = 4;
-      objectData1 = leagueRewardInfo.mMaster[num2].mRank[num1].mReward;
+        masterIndex = 4;
+      reward = leagueRewardInfo.mMaster[masterIndex].mRank[rankIndex].mReward;
     }
     GameContext instance = GameContext.instance;
-    if ((int) objectData1.mObjectType != 0)
+    if ((int) reward.mObjectType != 0)
     {
       ObjectParam.ObjectInfo info;
-      if (instance.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE) (int) objectData1.mObjectType, out info))
+      if (instance.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE) (int) reward.mObjectType, out info))
       {
-        this.setItemCard(info, objectData1.mNum);
+        this.setItemCard(info, reward.mNum);
         strBuilder.Length = 0;
-        strBuilder.AppendFormat("「{0}」×{1}", info.mName, objectData1.mNum);
+        strBuilder.AppendFormat("「{0}」×{1}", info.mName, reward.mNum);
         this.textReward_.Text = strBuilder.ToString();
       }
       else
@@ -116,21 +113,21 @@ public class ClubLeagueResult : CategoryIconHolderSimple
     }
     else
       this.textReward_.Text = string.Empty;
-    if ((int) objectData1.mNum == 0)
+    if ((int) reward.mNum == 0)
     {
       this.prizeFrame_.SetActive(false);
       this.buttonOK_.transform.localPosition = new Vector3(0.0f, -440f, -1f);
     }
-    GameObject gameObject = Object.Instantiate<GameObject>(this.clubLeagueInformationPrefab_);
-    gameObject.transform.parent = this.scrollable_.transform;
-    gameObject.transform.localPosition = new Vector3(-317f, 24f, -0.6f);
-    LeagueInformation component = gameObject.GetComponent<LeagueInformation>();
-    _NetTask.CLUB_LEAGUE index1 = (_NetTask.CLUB_LEAGUE) Mathf.Clamp((int) rewardReceivedInfo.mLeagueNew, 1, 6);
-    _NetTask.CLUB_LEAGUE index2 = (_NetTask.CLUB_LEAGUE) Mathf.Clamp((int) rewardReceivedInfo.mLeague, 1, 6);
-    component.ChangeBar((int) index2);
-    component.setRewards(instance, index2, leagueRewardInfo);
-    component.setRank(index2, rewardReceivedInfo.mLeagueRank, rewardReceivedInfo.mLeagueAllNum, leagueRewardInfo);
-    component.setLeagueArrowPosition((int) index1);
+    GameObject informationObject = Object.Instantiate<GameObject>(this.clubLeagueInformationPrefab_);
+    informationObject.transform.parent = this.scrollable_.transform;
+    informationObject.transform.localPosition = new Vector3(-317f, 24f, -0.6f);
+    LeagueInformation component = informationObject.GetComponent<LeagueInformation>();
+    _NetTask.CLUB_LEAGUE newLeague = (_NetTask.CLUB_LEAGUE) Mathf.Clamp((int) rewardReceivedInfo.mLeagueNew, 1, 6);
+    _NetTask.CLUB_LEAGUE league = (_NetTask.CLUB_LEAGUE) Mathf.Clamp((int) rewardReceivedInfo.mLeague, 1, 6);
+    component.ChangeBar((int) league);
+    component.setRewards(instance, league, leagueRewardInfo);
+    component.setRank(league, rewardReceivedInfo.mLeagueRank, rewardReceivedInfo.mLeagueAllNum, leagueRewardInfo);
+    component.setLeagueArrowPosition((int) newLeague);
     component.explainText_.SetActive(false);
     component.buttonRewardDetail_.gameObject.SetActive(false);
   }
