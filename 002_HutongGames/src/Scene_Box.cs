@@ -161,21 +161,21 @@ public class Scene_Box : CategoryIconHolder
 
 		private void setAllGetButton()
 		{
-				uint num = GameContext.instance.mUserData.mPresentBoxNum;
+				uint numPresents = GameContext.instance.mUserData.mPresentBoxNum;
 				bool enabled = (
 						!lock_ &&
 						0 < scrollList_.Count &&
-						num != 0
+						numPresents != 0
 						);
 				ObjectUtil.enableButton(enabled, allGetButton_);
 		}
 
 		private void calcNumPages()
 		{
-				int num = (int)GameContext.instance.mUserData.mPresentBoxNum;
-				numPages_ = num / NumPerPage;
-				int mod = (int)(num - numPages_ * NumPerPage);
-				if(0 < mod || num == 0)
+				int numPresents = (int)GameContext.instance.mUserData.mPresentBoxNum;
+				numPages_ = numPresents / NumPerPage;
+				int mod = (int)(numPresents - numPages_ * NumPerPage);
+				if(0 < mod || numPresents == 0)
 				{
 						numPages_++;
 				}
@@ -188,8 +188,8 @@ public class Scene_Box : CategoryIconHolder
 
 		private void setNumText()
 		{
-				uint num = GameContext.instance.mUserData.mPresentBoxNum;
-				num_.Text = num.ToString();
+				uint numPresents = GameContext.instance.mUserData.mPresentBoxNum;
+				num_.Text = numPresents.ToString();
 		}
 
 		private void setWarnText()
@@ -549,7 +549,7 @@ public class Scene_Box : CategoryIconHolder
 										    out dummy
 								    ) && dummy.IsGatchaRaceHorse())
 								{
-										int num = 0;
+										int numActiveHorses = 0;
 										foreach (var item in context.mUserData.mHorseData)
 										{
 												if (null == item ||
@@ -558,7 +558,7 @@ public class Scene_Box : CategoryIconHolder
 												{
 														continue;
 												}
-												++num;
+												++numActiveHorses;
 										}
 										int max = 0;
 										foreach (var fac in context.mUserData.mFacilities)
@@ -568,7 +568,7 @@ public class Scene_Box : CategoryIconHolder
 														++max;
 												}
 										}
-										if (max < (int)target_.presentBox_.mObject.mNum + num)
+										if (max < (int)target_.presentBox_.mObject.mNum + numActiveHorses)
 										{
 												if (null != target_)
 												{

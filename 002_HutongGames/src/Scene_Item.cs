@@ -443,10 +443,10 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 	{
 		GameContext instance = GameContext.instance;
 
-		uint num = instance.getNumMedals();
+		uint numMedals = instance.getNumMedals();
 
 		StringBuilder s = GameStatic.getTempStrBuilder();
-		s.AppendFormat("[#fbd829]{0}[#d7d8d8]枚", num);
+		s.AppendFormat("[#fbd829]{0}[#d7d8d8]枚", numMedals);
 		string text = s.ToString();
 
 		foreach (SpriteText spriteText in this.totalMedal_)
@@ -846,19 +846,19 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 
 	private void init()
 	{
-		int num = 0;
-		this.bringIn(num);
+		int index = 0;
+		this.bringIn(index);
 		this.checkScrollDelegate_ = checkScrollDummy;
-		IUIListObject item = this.menuScroll_.GetItem(num);
-		this.lastSnapped_ = num;
+		IUIListObject item = this.menuScroll_.GetItem(index);
+		this.lastSnapped_ = index;
 		this.lastSnappedTexture_ = item.gameObject.GetComponent<Renderer>().material.mainTexture;
 		item.gameObject.GetComponent<Renderer>().material.mainTexture = this.snappedTexture_;
 		SpriteText spriteText = item.gameObject.GetComponent<UIListItemContainer>().spriteText;
 		spriteText.Color = Color.white;
-		this.categoryTitle_.Text = CategoryTitleTable[num];
-		this.categorySubtitle_.Text = CategorySubtitleTable[num];
-		this.menuScroll_.ScrollToItem(num, 0.0f);
-		this.createWarnMessage(num);
+		this.categoryTitle_.Text = CategoryTitleTable[index];
+		this.categorySubtitle_.Text = CategorySubtitleTable[index];
+		this.menuScroll_.ScrollToItem(index, 0.0f);
+		this.createWarnMessage(index);
 	}
 
 	private void FixedUpdate()
@@ -887,9 +887,9 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 
 	private void checkScroll()
 	{
-		float num = Mathf.Abs(this.menuScroll_.ScrollPosition - this.prevScrollPosition_);
+		float scrollDelta = Mathf.Abs(this.menuScroll_.ScrollPosition - this.prevScrollPosition_);
 		this.prevScrollPosition_ = this.menuScroll_.ScrollPosition;
-		if (num < 0.0005f)
+		if (scrollDelta < 0.0005f)
 		{
 			this.snapped();
 		}
@@ -1217,9 +1217,9 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 			&& 0 < this.sellBulkDialog_.NumItems)
 		{
 			// 0以外詰めて返す
-			int num = sellBulkDialog_.NumItems;
+			int numItems = sellBulkDialog_.NumItems;
 			var items = sellBulkDialog_.SellItems;
-			for (int i = num; i < items.Length; ++i)
+			for (int i = numItems; i < items.Length; ++i)
 			{
 				items[i] = null;
 			}
@@ -1559,8 +1559,8 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 					case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_BUS:      // 騎乗施設
 					case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_DATACENTER:   // ガチャ施設
 					case ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_COMMUNICATION:     // レクリエーション施設
-						GameObject obj2 = GameObject.Instantiate(mapUnitBuildPrefab_) as GameObject;
-						MapUnitBuildScript component = obj2.GetComponent<MapUnitBuildScript>();
+						GameObject buildObject = GameObject.Instantiate(mapUnitBuildPrefab_) as GameObject;
+						MapUnitBuildScript component = buildObject.GetComponent<MapUnitBuildScript>();
 						component.createFacility((_NetTask.OBJECT_TYPE)obj.mObjectType);
 						this.close();
 						break;
@@ -1648,12 +1648,12 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 
 	uint MenuUserItemInterface.getHarnessUseNum(ushort objectType)
 	{
-		uint num;
-		if(harnessTypeToUseNum_.TryGetValue(objectType,out num))
+		uint useNum;
+		if(harnessTypeToUseNum_.TryGetValue(objectType,out useNum))
 		{
 			// 判定用のビットが入ってるかどうかで生産可能アイテムかどうかを判定してたから削る
-			num &= ~HarnessCreateFlag;
-			return num;
+			useNum &= ~HarnessCreateFlag;
+			return useNum;
 		}
 		return 0;
 	}

@@ -504,7 +504,7 @@ public class Scene_ItemHorse : CategoryIconHolder, MenuUserItemInterface, SellIt
 
 	/// <summary>
 	/// numHorses only sizes the buffer. It must be at least the number of stored horses with this
-	/// retire flag, or tmp[num] overflows.
+	/// retire flag, or tmp[numFound] overflows.
 	/// </summary>
 	IEnumerator updateLoadHorse(int panel, int numHorses, byte retireFlag)
 	{
@@ -519,7 +519,7 @@ public class Scene_ItemHorse : CategoryIconHolder, MenuUserItemInterface, SellIt
 		ItemHorseDataParam horseDataParam = GameContext.instance.mItemHorseDataParam;
 
 		Scene_Item.TmpHorseData[] tmp = new Scene_Item.TmpHorseData[numHorses];
-		int num = 0;
+		int numFound = 0;
 		foreach (_NetTask.ItemHorseData item in itemHorse)
 		{
 			if (item.mUniqueID == 0)
@@ -535,21 +535,21 @@ public class Scene_ItemHorse : CategoryIconHolder, MenuUserItemInterface, SellIt
 			
 			if (horse.mRetired == retireFlag)
 			{
-				tmp[num].horse_    = horse;
-				tmp[num].uniqueID_ = item.mUniqueID;
-				++num;
+				tmp[numFound].horse_    = horse;
+				tmp[numFound].uniqueID_ = item.mUniqueID;
+				++numFound;
 			}
 		}
-		// Only the first num entries are sorted. The rest of tmp stays default.
-		Sort.introsort<Scene_Item.TmpHorseData>(tmp, num, Scene_Item.CompHorseRarityReverse);
+		// Only the first numFound entries are sorted. The rest of tmp stays default.
+		Sort.introsort<Scene_Item.TmpHorseData>(tmp, numFound, Scene_Item.CompHorseRarityReverse);
 	
 		yield return (object)0;
 		
 		//======
 		// 初回ロード時はやや重いのでカットする。
-		DepotItem[] horseGameObjects = new DepotItem[num];
+		DepotItem[] horseGameObjects = new DepotItem[numFound];
 		int count = 0;
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < numFound; i++)
 		{
 			horseGameObjects[i] = createHorseObject(tmp[i]);
 			// Yields once every 11 horses created, which spreads the instantiation cost across
@@ -809,11 +809,11 @@ public class Scene_ItemHorse : CategoryIconHolder, MenuUserItemInterface, SellIt
 		// 一括売却
 		if (null == seqSell_ && sellBulkDialog_.NumItems > 0)
 		{
-			int num = sellBulkDialog_.NumItems;
+			int numItems = sellBulkDialog_.NumItems;
 			DepotItem[] items = sellBulkDialog_.SellItems;
 			// Clears the slots after the selected count, so the sell sequence and
 			// onFinishSellHorses can stop at the first null.
-			for (int i = num; i < items.Length; i++)
+			for (int i = numItems; i < items.Length; i++)
 			{
 				items[i] = null;
 			}
