@@ -198,11 +198,11 @@ public class ClubBBSView : MonoBehaviour
 
 			if ( tra.GetChild(i).gameObject.name == "Button" && visible == true )
 			{
-				bool flag = false;
+				bool isChatEnabled = false;
 
-				flag = GameStatic.getChatFlag();
+				isChatEnabled = GameStatic.getChatFlag();
 				
-				tra.GetChild(i).gameObject.SetActive( flag );
+				tra.GetChild(i).gameObject.SetActive( isChatEnabled );
 			}
 			else
 			if( i < 8 )
@@ -275,9 +275,7 @@ public class ClubBBSView : MonoBehaviour
 		updateCount_ = MaxUpdateCount;
 
 
-		bool flag = false;
-		flag = GameStatic.getChatFlag();
-		chatBtnenable_.SetActive(flag);
+		chatBtnenable_.SetActive(GameStatic.getChatFlag());
 
 		if( enableChat_ )
 		{
@@ -402,14 +400,14 @@ public class ClubBBSView : MonoBehaviour
 
 	public void setTab( int tab )
 	{
-		int num;
+		int numTabs;
 
 		if( enableChat_ )
 		{
 			selectedTab_ = Mathf.Clamp( tab, 0, 2 );
 			ObjectUtil.enableButton( true, tabs_[2] );
 			panels_[2].SetActive(true);
-			num = 3;
+			numTabs = 3;
 		}
 		else
 		{
@@ -419,10 +417,10 @@ public class ClubBBSView : MonoBehaviour
 			}
 			ObjectUtil.enableButton( false, tabs_[2] );
 			panels_[2].SetActive(false);
-			num = 2;
+			numTabs = 2;
 		}
 
-		for( int i = 0; i < num; ++i )
+		for( int i = 0; i < numTabs; ++i )
 		{
 			if( selectedTab_ == i )
 			{
@@ -443,16 +441,16 @@ public class ClubBBSView : MonoBehaviour
 		{
 		case 0:
 			bbsGameObjectCache_.push(globalScroll_);
-			bool flag = isJoinedClub();
+			bool isJoined = isJoinedClub();
 			if(!tutorialEnd)
 			{
 				buttonSend_.gameObject.SetActive(tutorialEnd);
 			}
 			else
 			{
-				ObjectUtil.enableButton(flag, buttonSend_);
+				ObjectUtil.enableButton(isJoined, buttonSend_);
 			}
-			ObjectUtil.enableButton( flag, buttonUpdate_);
+			ObjectUtil.enableButton( isJoined, buttonUpdate_);
 			buttonUpdate_.gameObject.SetActive(true);
 			setClub();
 			updateClub();
