@@ -1183,8 +1183,8 @@ public class Scene_Shop : CategoryIconHolder
         {
             if (ObjectUtil.isItemHorse(data.mBuy.mObjectType))
             {
-                HorseData data2 = ObjectUtil.getHorseDataFromItemID(data.mBuy.mObjectType);
-                if (data2.IsGatchaRaceHorse())
+                HorseData horseData = ObjectUtil.getHorseDataFromItemID(data.mBuy.mObjectType);
+                if (horseData.IsGatchaRaceHorse())
                 {
                     this.needReloadHorses_ = true;
                 }
@@ -1224,30 +1224,30 @@ public class Scene_Shop : CategoryIconHolder
                     bool isRetireFull = GameContext.instance.getMaxRetireHorses() >= 0xc7;
                     for (int k = 0; k < component.Count; k++)
                     {
-                        ItemColumn column2 = component.GetItem(k).gameObject.GetComponent<ItemColumn>();
-                        for (int m = 0; m < column2.NumItems; m++)
+                        ItemColumn column = component.GetItem(k).gameObject.GetComponent<ItemColumn>();
+                        for (int m = 0; m < column.NumItems; m++)
                         {
-                            GameObject itemObject = column2.get(m);
+                            GameObject itemObject = column.get(m);
                             if (null == itemObject)
                             {
                                 continue;
                             }
-                            Item item2 = itemObject.GetComponent<Item>();
-                            if (null == item2)
+                            Item item = itemObject.GetComponent<Item>();
+                            if (null == item)
                             {
                                 continue;
                             }
-                            if (item2.data_.mBuy.mObjectType != 0x3fc)
+                            if (item.data_.mBuy.mObjectType != 0x3fc)
                             {
                                 continue;
                             }
                             if (isRetireFull)
                             {
-                                item2.setSoldOut();
+                                item.setSoldOut();
                             }
                             else
                             {
-                                item2.checkSoldOut();
+                                item.checkSoldOut();
                             }
                         }
                     }
@@ -1256,18 +1256,18 @@ public class Scene_Shop : CategoryIconHolder
                 {
                     for (int n = 0; n < component.Count; n++)
                     {
-                        ItemColumn column3 = component.GetItem(n).gameObject.GetComponent<ItemColumn>();
-                        for (int j = 0; j < column3.NumItems; j++)
+                        ItemColumn column = component.GetItem(n).gameObject.GetComponent<ItemColumn>();
+                        for (int j = 0; j < column.NumItems; j++)
                         {
-                            GameObject itemObject = column3.get(j);
+                            GameObject itemObject = column.get(j);
                             if (null == itemObject)
                             {
                                 continue;
                             }
-                            Item item3 = itemObject.GetComponent<Item>();
-                            if ((item3 != null) && (item3.data_ == data))
+                            Item item = itemObject.GetComponent<Item>();
+                            if ((item != null) && (item.data_ == data))
                             {
-                                item3.checkSoldOut();
+                                item.checkSoldOut();
                                 return;
                             }
                         }

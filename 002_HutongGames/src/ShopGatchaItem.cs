@@ -61,10 +61,10 @@ public class ShopGatchaItem : HorseCardBase
 		// panel and move the icon to x = 0.
 		if (info.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_FOOD)
 		{
-			AddParams.AddParamInfo info2;
-			if (instance.mAddParams.TryGetAddParamInfo((global::_NetTask.OBJECT_TYPE)obj.mObjectType, out info2))
+			AddParams.AddParamInfo addParamInfo;
+			if (instance.mAddParams.TryGetAddParamInfo((global::_NetTask.OBJECT_TYPE)obj.mObjectType, out addParamInfo))
 			{
-				paramText_.Text = DOCMStringUtil.getItemAddParamString(info2);
+				paramText_.Text = DOCMStringUtil.getItemAddParamString(addParamInfo);
 			}
 			ObjectUtil.setItemRarity(rarity_, info);
 			ObjectUtil.setItemRelianceAddString(category_, info.mRelianceValue);
