@@ -105,13 +105,13 @@ public class FriendInfoDialog : PlayDataBase
 	private void resetRequestButton(uint friendID)
 	{
 		Vector3 localPosition = request_.transform.localPosition;
-		bool flag = true;
+		bool isFriend = true;
 		if (null != parent_)
 		{
 			global::_NetTask.FriendData self_data;
-			flag = parent_.findFriendData(friendID, out self_data);
+			isFriend = parent_.findFriendData(friendID, out self_data);
 		}
-		if (flag || fromType_ == FromType.FromRequest)
+		if (isFriend || fromType_ == FromType.FromRequest)
 		{
 			request_.controlIsEnabled = false;
 			request_.RemoveValueChangedDelegate(OnClickRequest);
@@ -353,10 +353,10 @@ public class FriendInfoDialog : PlayDataBase
 		if (visitingData_ != null && visitingData_.mClubInfo.mClubID != 0)
 		{
 			GameContext instance = GameContext.instance;
-			GameObject gameObject = UnityEngine.Object.Instantiate(clubDetailInfoPrefab_);
-			gameObject.transform.parent = base.transform;
-			ObjectUtil.setLocalPosZ(gameObject, -4f);
-			gameObject.GetComponent<ClubMain>().set(null, visitingData_.mClubInfo, onFinishClubInfo);
+			GameObject clubInfoObject = UnityEngine.Object.Instantiate(clubDetailInfoPrefab_);
+			clubInfoObject.transform.parent = base.transform;
+			ObjectUtil.setLocalPosZ(clubInfoObject, -4f);
+			clubInfoObject.GetComponent<ClubMain>().set(null, visitingData_.mClubInfo, onFinishClubInfo);
 			content_.SetActive(false);
 		}
 	}
@@ -399,8 +399,8 @@ public class FriendInfoDialog : PlayDataBase
 			return;
 		}
 		global::_NetTask.FRIEND_STATUS friendStatus = getFriendStatus(visitingData_);
-		bool flag = visitingData_.mSendBravoData.mSendID != 0;
-		if (friendStatus != global::_NetTask.FRIEND_STATUS.FRIEND_STATUS_CONFIRMED && flag)
+		bool hasSentBravo = visitingData_.mSendBravoData.mSendID != 0;
+		if (friendStatus != global::_NetTask.FRIEND_STATUS.FRIEND_STATUS_CONFIRMED && hasSentBravo)
 		{
 			TextTable table = GameStatic.instance.getTable(GameStatic.TableID.CommonText);
 			CommonDialog.createInstance(false, true, false, null, table.get("WarnBravo0"), OnClickAlreadyBravo, null, null, true, -22f, true);
@@ -413,7 +413,7 @@ public class FriendInfoDialog : PlayDataBase
 		}
 		seq_ = UnityEngine.Object.Instantiate(seqBravoPrefab_);
 		seq_.transform.parent = base.transform;
-		float y = (!flag) ? 0f : 60f;
+		float y = (!hasSentBravo) ? 0f : 60f;
 		seq_.transform.localPosition = new Vector3(0f, y, -5f);
 		seq_.GetComponent<SeqBravo>().set(visitingData_.mFriendName, visitingData_.mFriendID, friendStatus, visitingData_.mSendBravoData.mSendID, OnFinishBravo);
 	}
@@ -451,10 +451,10 @@ public class FriendInfoDialog : PlayDataBase
 
 	private void OnCloseForRankingView(bool success)
 	{
-		GameObject gameObject = GameObject.Find(GameContext.SceneRootName[27]);
-		if (null != gameObject)
+		GameObject rankingRoot = GameObject.Find(GameContext.SceneRootName[27]);
+		if (null != rankingRoot)
 		{
-			gameObject.GetComponent<RankingView>().OnCloseFriendInfo(success);
+			rankingRoot.GetComponent<RankingView>().OnCloseFriendInfo(success);
 		}
 	}
 
