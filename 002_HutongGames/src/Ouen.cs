@@ -465,12 +465,12 @@ public class Ouen : MonoBehaviour
             mGameCtx.mRaceParam.TryGetRaceProgram(dprogram.mRaceID, out s);
 
             // ダートターフタイプ
-            int num = getTicketTypeIndex(s.mGroundType);
+            int ticketType = getTicketTypeIndex(s.mGroundType);
 
             GameObject prefab;
 
             // 芝・ダート用のプレハブを使い分ける
-            if (num == (int)ticket.Type.TYPE_DIRT)
+            if (ticketType == (int)ticket.Type.TYPE_DIRT)
             {
                 prefab = GameObject.Instantiate(dirt_scrollPrefab) as GameObject;
             }
@@ -489,16 +489,16 @@ public class Ouen : MonoBehaviour
     /// </summary>
     private int getTicketTypeIndex(DOCMParam.GROUND_TYPE g_type)
     {
-        int num = 0;
+        int typeIndex = 0;
         if (g_type == DOCMParam.GROUND_TYPE.GROUND_TYPE_TURF)
         {
-            num = (int)ticket.Type.TYPE_TURF;
+            typeIndex = (int)ticket.Type.TYPE_TURF;
         }
         else
         {
-            num = (int)ticket.Type.TYPE_DIRT;
+            typeIndex = (int)ticket.Type.TYPE_DIRT;
         }
-        return num;
+        return typeIndex;
     }
     /// <summary>
     /// データマッチ応援

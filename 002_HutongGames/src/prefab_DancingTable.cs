@@ -232,18 +232,18 @@ public class prefab_DancingTable : MonoBehaviour{
 
 		// int型の配列を用意
 		// 桁の位置を記憶するため
-		int[] array = new int[stack.Count];
+		int[] digits = new int[stack.Count];
 		foreach (var item in stack)
 		{    // stackを１つづつ配列に入れる
-			array[_num] = item;
+			digits[_num] = item;
 
 			if (stack.Count - 2 > _num)
 			{   // 右から３つ以上の時は秒でなく分なので0,2,2になる
-				_min = _min + array[_num];
+				_min = _min + digits[_num];
 			}
 			else
 			{   // 0,2,2
-				_sec = _sec + array[_num];
+				_sec = _sec + digits[_num];
 			}
 
 			_num++;
@@ -254,7 +254,7 @@ public class prefab_DancingTable : MonoBehaviour{
 			// 000に分をかけて
 			int min = Convert.ToInt32(_min )/60;
 			// 秒の文字を足して出力　画面上にはこの文字列が出力される
-			return min + "'" + Convert.ToString(sec).PadLeft(2, '0') + "\"" + array[stack.Count - 2] + array[stack.Count - 1];
+			return min + "'" + Convert.ToString(sec).PadLeft(2, '0') + "\"" + digits[stack.Count - 2] + digits[stack.Count - 1];
 		}catch (Exception e){
 			return string.Empty;
 		}
