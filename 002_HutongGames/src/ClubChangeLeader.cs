@@ -49,9 +49,9 @@ public class ClubChangeLeader : MonoBehaviour
 		IconCaches iconCaches = IconCaches.instance;
 		_NetTask.ClubData clubData = parent_.getClubData();
 		
-		int num = Mathf.Min( clubData.mMember.Length, members_.Length );
+		int numMembers = Mathf.Min( clubData.mMember.Length, members_.Length );
 		
-		for( int i = 0; i < num; ++i )
+		for( int i = 0; i < numMembers; ++i )
 		{
 			ClubMain.Member me = members_[ i ];
 			if( 0 == clubData.mMember[ i ].mUserID )
@@ -174,9 +174,9 @@ public class ClubChangeLeader : MonoBehaviour
 			{
 				//削除した場合、ボタンを触れないようにする
 				_NetTask.ClubData data = parent_.getClubData();
-				int num = Mathf.Min( data.mMember.Length, members_.Length );
+				int numMembers = Mathf.Min( data.mMember.Length, members_.Length );
 				
-				for( int i = 0; i < num; ++i )
+				for( int i = 0; i < numMembers; ++i )
 				{
 					ClubMain.Member me = members_[ i ];
 					if( data.mMember[ i ].mUserID == target_.mUserID )

@@ -190,20 +190,20 @@ public class CommTransSyncScript : MonoBehaviour {
 		}
 
 		// 出現数
-		int num = 3;
+		int numHearts = 3;
 		if (MakeCount == GoldRndNum) {
-			num = 1;
+			numHearts = 1;
 		} else if (MakeCount == SilverRndNum) {
-			num = 2;
+			numHearts = 2;
 		}
 		int diff = 0;
-		switch (num) {
+		switch (numHearts) {
 		case 1: diff=2; break; //ゴールド
 		case 2: diff=1; break; //シルバー
 		case 3: default: break;// ブロンズ
 		}
 		// 出現数分を出す
-		for(int i =0; num>i ; i++)
+		for(int i =0; numHearts>i ; i++)
 		{
 			bool lp = true;
 			while(lp){
