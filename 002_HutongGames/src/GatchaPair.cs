@@ -72,9 +72,7 @@ public class GatchaPair {
 	}
 
 	public bool findKakuhen() {
-		bool	ret	= false;
-
-		return ret;
+		return false;
 	}
 
 

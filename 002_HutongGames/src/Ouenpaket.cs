@@ -230,9 +230,7 @@ public class Ouenpaket : MonoBehaviour
         p.mUserID = userID;
         p.mReplayRaceID = raceDataID;
 
-        _NetTask.TaskBase task = new _NetTask.TaskBase(p);
-
-        return task;
+        return new _NetTask.TaskBase(p);
     }
 
 

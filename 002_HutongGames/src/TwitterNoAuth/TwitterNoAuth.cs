@@ -30,8 +30,7 @@ namespace TwitterNoAuth
 		}
 
 		public string createtUserIconURI(WWW www) {
-			string		uri = Parser.findContent(www.text, IDProfileImageURLTag);
-			return uri;
+			return Parser.findContent(www.text, IDProfileImageURLTag);
 		}
 		
 		public WWW createProfileImageRequest(string uri) {
