@@ -666,9 +666,9 @@ public class Scene_ClubRaceSelect : MonoBehaviour
         match.textPrize_.Text = sb1.ToString();
         // The participation, first-place and club-winning rows come from the run, win and
         // rival-win items in that order.
-        setRewardItem(raceInfo.mRunRewardItemID.mObjectType, (uint)raceInfo.mRunRewardItemID.mNum, ref match.prizePerticipation_);
-        setRewardItem(raceInfo.mWinItem.mObjectType, (uint)raceInfo.mWinItem.mNum, ref match.prizeFirst_);
-        setRewardItem(raceInfo.mRivalWinItemID.mObjectType, (uint)raceInfo.mRivalWinItemID.mNum, ref match.prizeClubWinning_);
+        setRewardItem(raceInfo.mRunRewardItemID.mObjectType, raceInfo.mRunRewardItemID.mNum, ref match.prizePerticipation_);
+        setRewardItem(raceInfo.mWinItem.mObjectType, raceInfo.mWinItem.mNum, ref match.prizeFirst_);
+        setRewardItem(raceInfo.mRivalWinItemID.mObjectType, raceInfo.mRivalWinItemID.mNum, ref match.prizeClubWinning_);
         if (match.textAT_)
         {
             // Both AP labels show the same required count from mNeedObject.
