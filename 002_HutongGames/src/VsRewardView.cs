@@ -260,7 +260,7 @@ public class VsRewardView : MonoBehaviour {
 
 	private static float smooth(float x)
 	{
-		return (float)x * x * x * (x * (float)(6.0 * x - 15.0) + 10.0f);
+		return x * x * x * (x * (float)(6.0 * x - 15.0) + 10.0f);
 	}
 
 	//状態キー変数に応じて、隠れている時はStateIdx[0]の位置、表示状態の時は、State[1]に動く
@@ -272,7 +272,7 @@ public class VsRewardView : MonoBehaviour {
 
 		//現在位置と移動する場所の距離(量)を計算
 		Vector3 position = (state_ == State_Close) ? PositionClose : PositionOpen;
-		Vector3 p = (Vector3)transform.localPosition;
+		Vector3 p = transform.localPosition;
 		float d = position.x - p.x;
 		float sx = p.x;
 
@@ -282,7 +282,7 @@ public class VsRewardView : MonoBehaviour {
 				yield return null;
 				float delta = Time.deltaTime;
 				time += delta;
-				float t = VsRewardView.smooth((float)(time / VsRewardView.MoveTime));
+				float t = VsRewardView.smooth(time / VsRewardView.MoveTime);
 				p.x = d * t + sx;
 				transform.localPosition = p;
 
