@@ -139,7 +139,7 @@ public class BAP_GachaItemPopup : MonoBehaviour
 	private void setSE()
 	{
 		AudioDB db = GameContext.instance.mAudioDB;
-		var se = db.get(AudioDB.Category.System, 12);
+		var se = db.get(AudioDB.Category.System, (int)AudioDB.System.window_open_b);
 		StartCoroutine(playSE(se));
 	}
 

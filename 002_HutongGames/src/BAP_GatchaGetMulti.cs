@@ -50,7 +50,7 @@ public class BAP_GatchaGetMulti : ItemGetMultiBase
 			buttonMoveToMedal_.SetValueChangedDelegate(this.onClickMoveToMedal);
 
 			AudioDB db = GameContext.instance.mAudioDB;
-			var se = db.get(AudioDB.Category.System, 3);
+			var se = db.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 			buttonSellHorse_.soundOnClick   = se;
 			buttonMoveToMedal_.soundOnClick = se;
 		} else {

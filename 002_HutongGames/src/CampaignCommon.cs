@@ -38,10 +38,10 @@ public class CampaignCommon : CategoryIconHolderSimple
 
 		AudioDB audio = GameContext.instance.mAudioDB;
 		if(null == button_.soundOnClick) {
-			button_.soundOnClick = audio.get(AudioDB.Category.System, 3);
+			button_.soundOnClick = audio.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		}
 
-		AudioSource se = audio.get(AudioDB.Category.System, 5);
+		AudioSource se = audio.get(AudioDB.Category.System, (int)AudioDB.System.kokuchi);
 		ObjectUtil.PlayOneShot(se);
 	}
 
@@ -540,7 +540,7 @@ public class CampaignCommon : CategoryIconHolderSimple
 		button.scriptWithMethodToInvoke = null;
 		button.methodToInvoke = string.Empty;
 		button.SetValueChangedDelegate(this.OnClickButton2);
-		button.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 3);
+		button.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
 		Vector3 pos = Vector3.zero;
 		pos.y = button_.transform.localPosition.y;

@@ -40,7 +40,7 @@ public class CampaignStamp : CampaignCommon
 
 	protected override void Start()
 	{
-		AudioSource se = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 5);
+		AudioSource se = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.kokuchi);
 		ObjectUtil.PlayOneShot(se);
 	}
 
@@ -106,7 +106,7 @@ public class CampaignStamp : CampaignCommon
 		this.create(loginData_.mReward.Length);
 
         AudioDB audio = GameContext.instance.mAudioDB;
-		button_.soundOnClick = audio.get(AudioDB.Category.System, 3);
+		button_.soundOnClick = audio.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
 		title_.text = loginData_.mTitle;
 		comment_.Text = string.Empty;

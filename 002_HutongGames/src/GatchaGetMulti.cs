@@ -68,7 +68,7 @@ public class GatchaGetMulti : ItemGetMultiBase {
 			buttonSellHorse_ .SetValueChangedDelegate( onClickSellHorse   );
 			buttonMoveToMedal_.SetValueChangedDelegate( onClickMoveToMedal );
 			AudioDB	ad			= GameContext.instance.mAudioDB;
-			AudioSource	audio	= ad.get(AudioDB.Category.System, 3);
+			AudioSource	audio	= ad.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 			buttonSellHorse_ .soundOnClick = audio;
 			buttonMoveToMedal_.soundOnClick = audio;
 		} else {

@@ -29,7 +29,7 @@ public class GatchaStepUpTicket : MonoBehaviour, IGatchaInfo
 		gatchaSetUp_ = gatchaSetUp;
 
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		AudioSource value = audioDB.get(AudioDB.Category.System, 3);
+		AudioSource value = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
 		buttonBuy_.SetValueChangedDelegate(onClickBuy);
 		buttonBuy_.soundOnClick = value;
@@ -48,7 +48,7 @@ public class GatchaStepUpTicket : MonoBehaviour, IGatchaInfo
 		bool flag = Scene_Gatcha.findGatchaAdded(gatchaSetUp);
 
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		AudioSource value = audioDB.get(AudioDB.Category.System, 3);
+		AudioSource value = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		
 		if (flag)
 		{
@@ -77,7 +77,7 @@ public class GatchaStepUpTicket : MonoBehaviour, IGatchaInfo
 		_NetTask.GatchaInfo info = gatchaSetUp_.GatchaInfo;
 		GameContext context = GameContext.instance;
 		buttonDetail_.SetValueChangedDelegate(onClickStepUpDetail);
-		buttonDetail_.soundOnClick = context.mAudioDB.get(AudioDB.Category.System, 3);
+		buttonDetail_.soundOnClick = context.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
 		GameObject loadObj = new GameObject("texload");
 		WebTexture t = loadObj.AddComponent<WebTexture>();

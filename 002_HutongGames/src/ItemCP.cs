@@ -13,7 +13,7 @@ public class ItemCP : MonoBehaviour
 		noah_ = noah;
 
 		buy_.SetValueChangedDelegate(MyInputDelegate);
-		buy_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 3);
+		buy_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 	}
 
 	protected void MyInputDelegate(IUIObject obj)

@@ -102,7 +102,7 @@ public abstract class ItemGetMultiBase : HorseListBase
         button_.SetValueChangedDelegate(OnClick);
 
         AudioDB audioDB = GameContext.instance.mAudioDB;
-        AudioSource audioSource = audioDB.get(AudioDB.Category.System, 3);
+        AudioSource audioSource = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
         button_.soundOnClick = audioSource;
 
         for (int i = 0; i < MaxAnims; ++i) {

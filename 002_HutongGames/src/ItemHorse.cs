@@ -97,7 +97,7 @@ public class ItemHorse : Item
         specialHorseIcon_.SetActive(DOCMParam.checkSpecialHorse(horseData.mItemHorseID));
 
         // 効果音
-        priceButton_.soundOnClick = gameContent.mAudioDB.get(AudioDB.Category.System, 5);
+        priceButton_.soundOnClick = gameContent.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.kokuchi);
     }
 
     /// <summary>

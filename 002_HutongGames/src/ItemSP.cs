@@ -465,7 +465,7 @@ public class ItemSP : Item
 			iconClick_.SetValueChangedDelegate(OnClickIconForSet);
 		}
 
-		priceButton_.soundOnClick = gameContext.mAudioDB.get(AudioDB.Category.System, 5);
+		priceButton_.soundOnClick = gameContext.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.kokuchi);
 	}
 
     public void reset(ShoppingMenu menu) {

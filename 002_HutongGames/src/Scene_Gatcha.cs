@@ -306,7 +306,7 @@ public class Scene_Gatcha : CategoryIconHolder, IScene_Gatcha
 		buttonClose_.SetValueChangedDelegate(new EZValueChangedDelegate(OnClickClose));
 		noahButton_.SetValueChangedDelegate(new EZValueChangedDelegate(onClickBannerNOAH));
 		AudioDB adb = GameContext.instance.mAudioDB;
-		buttonClose_.soundOnClick = adb.get(AudioDB.Category.System,9);
+		buttonClose_.soundOnClick = adb.get(AudioDB.Category.System,(int)AudioDB.System.window_close_a);
 		// A BGM object handed over in Param1 is re-parented to this scene; without one, playBGM
 		// starts a fresh track.
 		if (GameContext.instance.receiveMessageAsGameObject(GameContext.MessageID.Param1,ref bgm_))
@@ -1105,7 +1105,7 @@ public class Scene_Gatcha : CategoryIconHolder, IScene_Gatcha
 	/// </summary>
 	private void initFilterPanelTabs()
 	{
-		AudioSource se = GameContext.instance.mAudioDB.get(AudioDB.Category.System,3);
+		AudioSource se = GameContext.instance.mAudioDB.get(AudioDB.Category.System,(int)AudioDB.System.ok);
 		for(int cnt = 0 ; cnt < filterTabs_.Length; ++cnt)
 		{
 			filterTabs_[cnt].Data = cnt;

@@ -151,9 +151,9 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 		this.closeButton_.SetValueChangedDelegate(OnClickClose);
 
 		AudioDB audioDb = GameContext.instance.mAudioDB;
-		AudioSource push = audioDb.get(AudioDB.Category.System, 3);
+		AudioSource push = audioDb.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		this.buttonBulkSell_.soundOnClick = push;
-		this.closeButton_.soundOnClick = audioDb.get(AudioDB.Category.System, 9);
+		this.closeButton_.soundOnClick = audioDb.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 
 		bgm_ = GameObject.Instantiate(bgmPrefab_) as GameObject;
 		bgm_.transform.parent = this.transform;
@@ -588,7 +588,7 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 
 	private void initFilterPanelTabs()
 	{
-		AudioSource push = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 3);
+		AudioSource push = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		for (int i = 0; i < this.filterTabs_.Length; i++)
 		{
 			this.filterTabs_[i].Data = i;

@@ -145,8 +145,8 @@ public class Scene_Shop : CategoryIconHolder
         this.buttonMoveToItemHorse_.SetValueChangedDelegate(new EZValueChangedDelegate(this.onClickMoveToItemHorse));
         this.buttonMileageDetail_.SetValueChangedDelegate(new EZValueChangedDelegate(this.onClickMileageDetail));
         AudioDB mAudioDB = GameContext.instance.mAudioDB;
-        AudioSource se = mAudioDB.get(AudioDB.Category.System, 3);
-        this.closeButton_.soundOnClick = mAudioDB.get(AudioDB.Category.System, 9);
+        AudioSource se = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
+        this.closeButton_.soundOnClick = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
         this.buttonMoveToItemHorse_.soundOnClick = se;
         this.buttonMileageDetail_.soundOnClick = se;
         GameContext context2 = GameContext.instance;
@@ -388,7 +388,7 @@ public class Scene_Shop : CategoryIconHolder
     private void initFilterPanelTabs()
     {
         AudioDB mAudioDB = GameContext.instance.mAudioDB;
-        AudioSource se = mAudioDB.get(AudioDB.Category.System, 3);
+        AudioSource se = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
         for (int i = 0; i < this.filterTabs_.Length; i++)
         {
             this.filterTabs_[i].Data = i;
@@ -641,7 +641,7 @@ public class Scene_Shop : CategoryIconHolder
         GameObject instance = UnityEngine.Object.Instantiate<GameObject>(this.cpLinePrefab_);
         var cpLineComponent = instance.GetComponentInChildren<UIButton>();
         cpLineComponent.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnCllickCPLine));
-        cpLineComponent.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 3);
+        cpLineComponent.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
         scroll.AddItem(instance);
     }
 

@@ -93,10 +93,10 @@ public class SellDialog : MonoBehaviour
 		builder1_.init((int)index1);
 		builder1_.addSnappedDelegate(OnTenthItemSnappedDelegate);
 
-		close_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 9);	// 戻る.
+		close_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);	// 戻る.
 		close_.SetValueChangedDelegate(OnClickClose);
 
-		ok_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 3);		// OK.
+		ok_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);		// OK.
 		ok_.SetValueChangedDelegate(OnClickOK);
 	}
 
@@ -153,10 +153,10 @@ public class SellDialog : MonoBehaviour
 		builder1_.addSnappedDelegate(OnPrefixSnappedDelegate);
 
 
-		close_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 9);	// 戻る.
+		close_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);	// 戻る.
 		close_.SetValueChangedDelegate(OnClickClose);
 
-		ok_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 3);		// OK.
+		ok_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);		// OK.
 		ok_.SetValueChangedDelegate(OnClickOK);
 
 		setNameComment( userData.mPlayData.mNickName[0], userData.mPlayData.mNickName[1] );
@@ -206,7 +206,7 @@ public class SellDialog : MonoBehaviour
 
 		close_.gameObject.SetActive(false);
 
-		ok_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 3);		// OK.
+		ok_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);		// OK.
 		ok_.SetValueChangedDelegate(OnClickOK);
 		
 		setBirthYearMonthComment( 0, 0 );

@@ -7,7 +7,7 @@ public class SpecialGiftButton : MonoBehaviour
 	private void Start()
 	{
 		AudioDB instance = GameContext.instance.mAudioDB;
-		AudioSource sound = instance.get(AudioDB.Category.System, 3);
+		AudioSource sound = instance.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		buttonSpecialGift_.soundOnClick = sound;
 		buttonSpecialGift_.SetValueChangedDelegate(onClickButtonSpecialGift);
 	}
