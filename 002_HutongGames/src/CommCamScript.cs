@@ -62,14 +62,14 @@ public class CommCamScript : MonoBehaviour
 		addCamID(-1);
 		string name = "LEFT_TURN";
 		m_fsm.Fsm.Event(name);
-		playSE(AudioDB.Category.System,3);
+		playSE(AudioDB.Category.System,(int)AudioDB.System.ok);
 	}
 	public void isRightButton()
 	{
 		addCamID(+1);
 		string name = "RIGHT_TURN";
 		m_fsm.Fsm.Event(name);
-		playSE(AudioDB.Category.System,3);
+		playSE(AudioDB.Category.System,(int)AudioDB.System.ok);
 	}
 
 	private void addCamID(int id)

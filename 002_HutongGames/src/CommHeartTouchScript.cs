@@ -335,7 +335,7 @@ public class CommHeartTouchScript : MonoBehaviour {
             if (0 > audioCount)
             {
                 var setting = GameContext.instance.mAudioDB;
-                var se = setting.get(AudioDB.Category.System, 7);
+                var se = setting.get(AudioDB.Category.System, (int)AudioDB.System.reliance_up);
                 if (se)
                 {
                     se.Play();

@@ -196,7 +196,7 @@ public class CommTouchScript : MonoBehaviour {
 
                 // 効果音
                 AudioDB adb = GameContext.instance.mAudioDB;
-                AudioSource audio= adb.get(AudioDB.Category.System, 8);
+                AudioSource audio= adb.get(AudioDB.Category.System, (int)AudioDB.System.reward_up_02);
                 if ((bool)audio) {
                     audio.Play();
                 }
@@ -280,7 +280,7 @@ public class CommTouchScript : MonoBehaviour {
             if (0 > audioCount)
             {
                 AudioDB adb = GameContext.instance.mAudioDB;
-                AudioSource audio = adb.get(AudioDB.Category.System, 7);
+                AudioSource audio = adb.get(AudioDB.Category.System, (int)AudioDB.System.reliance_up);
                 if ((bool)audio)
                 {
                     audio.Play();

@@ -246,13 +246,13 @@ public class FriendInfoDialog : PlayDataBase
 			}
 		}
 		AudioDB mAudioDB = GameContext.instance.mAudioDB;
-		AudioSource audioSource = mAudioDB.get(AudioDB.Category.System, 3);
+		AudioSource audioSource = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		visit_.soundOnClick = audioSource;
 		horseList_.soundOnClick = audioSource;
 		raceList_.soundOnClick = audioSource;
 		sendBravo_.soundOnClick = audioSource;
 		clubInfo_.soundOnClick = audioSource;
-		close_.soundOnClick = mAudioDB.get(AudioDB.Category.System, 9);
+		close_.soundOnClick = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 		truncateLevelIcon();
 	}
 

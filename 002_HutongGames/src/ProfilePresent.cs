@@ -25,8 +25,8 @@ public class ProfilePresent : CategoryIconHolder
 		closeButton_.SetValueChangedDelegate(OnClickClose);
 		buttonOpenWeb_.SetValueChangedDelegate(onClickOpenWeb);
 		AudioDB mAudioDB = GameContext.instance.mAudioDB;
-		closeButton_.soundOnClick = mAudioDB.get(AudioDB.Category.System, 9);
-		buttonOpenWeb_.soundOnClick = mAudioDB.get(AudioDB.Category.System, 3);
+		closeButton_.soundOnClick = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
+		buttonOpenWeb_.soundOnClick = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		StartCoroutine(updateLoad());
 	}
 

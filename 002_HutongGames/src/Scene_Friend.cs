@@ -121,7 +121,7 @@ public class Scene_Friend : MonoBehaviour {
 		
 		//ボタンコールバック
 		this.buttonReturn_.SetValueChangedDelegate(this.OnClickReturn);
-		this.buttonReturn_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System,3);
+		this.buttonReturn_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System,(int)AudioDB.System.ok);
 		
 		mFriendID = GameContext.instance.mUserData.mUserID;
 		
@@ -197,7 +197,7 @@ public class Scene_Friend : MonoBehaviour {
 				this.friendStatus_.Text	= tt.get("FriendRequest");
 
 				this.buttonFriend_.SetValueChangedDelegate(this.OnClickFriend);
-				this.buttonFriend_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System,3);
+				this.buttonFriend_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System,(int)AudioDB.System.ok);
 			}
 			else if (friend_.mFriendStatus == FRIEND_STATUS.FRIEND_STATUS_REQUEST) {
 				sentBeFriend_ = true;
@@ -263,7 +263,7 @@ public class Scene_Friend : MonoBehaviour {
 			if (!sentBeFriend_) {
 				buttonFriend_.gameObject.SetActive(true);
 				this.buttonFriend_.SetValueChangedDelegate(this.OnClickFriend);
-				this.buttonFriend_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System,3);
+				this.buttonFriend_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System,(int)AudioDB.System.ok);
 			}
 		} else {
 			buttonFriend_.gameObject.SetActive(false);

@@ -194,8 +194,8 @@ public class Scene_InfoFriend : MonoBehaviour
 		this.buttonSearch_.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClickSearch));
 		this.buttonSearchRecommend_.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClickSearchRecommend));
 		AudioDB mAudioDB = GameContext.instance.mAudioDB;
-		this.buttonClose_.soundOnClick = mAudioDB.get(AudioDB.Category.System, 9);
-		AudioSource audioSource = mAudioDB.get(AudioDB.Category.System, 3);
+		this.buttonClose_.soundOnClick = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
+		AudioSource audioSource = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		UIPanelTab[] array = this.panelTabs_;
 		for (int i = 0; i < array.Length; i++)
 		{

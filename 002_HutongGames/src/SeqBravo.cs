@@ -92,10 +92,10 @@ public class SeqBravo : MonoBehaviour
 	private void Start() {
 		this.mode_ = new Mode<SeqBravo, State>(this);
 		AudioDB		audio = GameContext.instance.mAudioDB;
-		AudioSource src = audio.get(AudioDB.Category.System, 3);
+		AudioSource src = audio.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		
 		this.ok_.soundOnClick		= src;
-		this.close_.soundOnClick	= audio.get(AudioDB.Category.System, 11);
+		this.close_.soundOnClick	= audio.get(AudioDB.Category.System, (int)AudioDB.System.window_close_b);
 
 		this.ok_.SetValueChangedDelegate(this.OnClickOK);
 		this.close_.SetValueChangedDelegate(this.OnClickClose);
@@ -239,7 +239,7 @@ public class SeqBravo : MonoBehaviour
 				}
 								
 				
-				AudioSource seSrc = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 13);
+				AudioSource seSrc = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.hanataba);
 				ObjectUtil.PlayOneShot(seSrc);
 				
 				uint nextGP = GameContext.instance.mUserData.mGamePoint.mGP;

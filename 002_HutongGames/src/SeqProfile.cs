@@ -98,9 +98,9 @@ public class SeqProfile : MonoBehaviour
 		this.cancel_.SetValueChangedDelegate(this.OnClickCancel);
 
 		AudioDB audio = GameContext.instance.mAudioDB;
-		ok_.soundOnClick = audio.get(AudioDB.Category.System, 3);
-		cancel_.soundOnClick = audio.get(AudioDB.Category.System, 0);
-		close_.soundOnClick = audio.get(AudioDB.Category.System, 9);
+		ok_.soundOnClick = audio.get(AudioDB.Category.System, (int)AudioDB.System.ok);
+		cancel_.soundOnClick = audio.get(AudioDB.Category.System, (int)AudioDB.System.cancel);
+		close_.soundOnClick = audio.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 	}
 
 	//==============================

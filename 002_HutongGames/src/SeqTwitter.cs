@@ -34,9 +34,9 @@ public class SeqTwitter : MonoBehaviour
 		this.cancel_.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClickCancel));
 		this.close_.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClickCancel));
 		AudioDB expr_49 = GameContext.instance.mAudioDB;
-		AudioSource audioSource = expr_49.get(AudioDB.Category.System, 3);
-		AudioSource audioSource2 = expr_49.get(AudioDB.Category.System, 0);
-		AudioSource audioSource3 = expr_49.get(AudioDB.Category.System, 9);
+		AudioSource audioSource = expr_49.get(AudioDB.Category.System, (int)AudioDB.System.ok);
+		AudioSource audioSource2 = expr_49.get(AudioDB.Category.System, (int)AudioDB.System.cancel);
+		AudioSource audioSource3 = expr_49.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 		this.ok_.soundOnClick = audioSource;
 		this.cancel_.soundOnClick = audioSource2;
 		this.close_.soundOnClick = audioSource3;

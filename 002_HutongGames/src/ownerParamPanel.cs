@@ -186,7 +186,7 @@ public class ownerParamPanel
 	public void initRecordInfo( ) // 目的：実績情報切り替え系を初期化する
 	{
 		GameContext _instance = GameContext.instance;
-		changeRecordInfo_.soundOnClick = _instance.mAudioDB.get( AudioDB.Category.System, 3 );
+		changeRecordInfo_.soundOnClick = _instance.mAudioDB.get( AudioDB.Category.System, (int)AudioDB.System.ok );
 		changeRecordInfo_.SetValueChangedDelegate( onClickChangeRecordInfo );
 		recordInfo_ = DOCMParam.toLocalRaceDifficulty( (_NetTask.RACE_DIFFICULTY_TYPE)_instance.mCurrRaceInfomation.mHardMode );
 	}
