@@ -29,10 +29,10 @@ public class ClubBBSThread : MonoBehaviour
 	{
 		AudioDB	a	= GameContext.instance.mAudioDB;
 		
-		AudioSource	aOK	= a.get(AudioDB.Category.System, 3);
+		AudioSource	aOK	= a.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
-		buttonClose_.soundOnClick	= a.get(AudioDB.Category.System, 10);
-		buttonOK_.soundOnClick		= a.get(AudioDB.Category.System, 3);
+		buttonClose_.soundOnClick	= a.get(AudioDB.Category.System, (int)AudioDB.System.window_open_a);
+		buttonOK_.soundOnClick		= a.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
 		buttonClose_.SetValueChangedDelegate( onClickClose );
 		buttonOK_.SetValueChangedDelegate( onClickOK );

@@ -33,7 +33,7 @@ public class ClubCreate : MonoBehaviour
 	{
 		GameContext context = GameContext.instance;
 		AudioDB audioDB 				= context.mAudioDB;
-		AudioSource audioOnClickSelect 	= audioDB.get(AudioDB.Category.System, 3);
+		AudioSource audioOnClickSelect 	= audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
 		buttonOK_.soundOnClick			= audioOnClickSelect;
 		buttonPolicyLeft_.soundOnClick	= audioOnClickSelect;
@@ -43,7 +43,7 @@ public class ClubCreate : MonoBehaviour
 		
 		if (null != buttonClose_)
 		{
-			buttonClose_.soundOnClick	= audioDB.get(AudioDB.Category.System, 9);
+			buttonClose_.soundOnClick	= audioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 			buttonClose_.SetValueChangedDelegate(onClickClose);
 		}
 		

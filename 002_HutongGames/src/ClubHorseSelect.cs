@@ -88,7 +88,7 @@ public class ClubHorseSelect : MonoBehaviour
 		// コンテキスト取得
 		GameContext context = GameContext.instance;
 		AudioDB adb = context.mAudioDB;
-		AudioSource soundButton = adb.get(AudioDB.Category.System, 3);
+		AudioSource soundButton = adb.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
 		// Clicks toggle the panel through onClickButton, while the raw input delegate detects
 		// drags; both paths end in changeState.
@@ -240,7 +240,7 @@ public class ClubHorseSelect : MonoBehaviour
 
 
 		AudioDB adb = context.mAudioDB;
-		AudioSource soundButton = adb.get(AudioDB.Category.System, 3);
+		AudioSource soundButton = adb.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
 		// 既に上位からポインタ済みの前提
 		int select = -1; // 非選択

@@ -137,7 +137,7 @@ public class ClubLeagueResult : CategoryIconHolderSimple
     this.initialize();
     GameContext instance = GameContext.instance;
     AudioDB mAudioDb = instance.mAudioDB;
-    this.buttonOK_.soundOnClick = mAudioDb.get(AudioDB.Category.System, 3);
+    this.buttonOK_.soundOnClick = mAudioDb.get(AudioDB.Category.System, (int)AudioDB.System.ok);
     this.buttonOK_.SetValueChangedDelegate(new EZValueChangedDelegate(this.onClickOK));
   }
 

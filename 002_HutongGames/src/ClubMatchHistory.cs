@@ -48,8 +48,8 @@ public class ClubMatchHistory : MonoBehaviour
 
         // sound set.
         AudioDB _audioDB      = gameContext_.mAudioDB;
-        AudioSource _seDecide = _audioDB.get(AudioDB.Category.System, 3);
-        buttonClose_.soundOnClick     = _audioDB.get (AudioDB.Category.System, 9);
+        AudioSource _seDecide = _audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
+        buttonClose_.soundOnClick     = _audioDB.get (AudioDB.Category.System, (int)AudioDB.System.window_close_a);
         buttonPageLeft_.soundOnClick  = _seDecide;
         buttonPageRight_.soundOnClick = _seDecide;
 

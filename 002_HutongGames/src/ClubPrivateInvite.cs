@@ -23,8 +23,8 @@ public class ClubPrivateInvite : MonoBehaviour
     {
         var gameContext   = GameContext.instance;
         var audioDB       = gameContext.mAudioDB;
-        AudioSource       ok   = audioDB.get (AudioDB.Category.System, 3);
-        buttonClose_.soundOnClick     = audioDB.get (AudioDB.Category.System, 9);
+        AudioSource       ok   = audioDB.get (AudioDB.Category.System, (int)AudioDB.System.ok);
+        buttonClose_.soundOnClick     = audioDB.get (AudioDB.Category.System, (int)AudioDB.System.window_close_a);
         buttonLine_.soundOnClick      = ok;
         buttonTwitter_.soundOnClick   = ok;
         buttonClipboard_.soundOnClick = ok;

@@ -113,8 +113,8 @@ public class ClubRequest : MonoBehaviour
         // object.
         var gameContext   = GameContext.instance;
         var       audioDB       = gameContext.mAudioDB;
-        AudioSource ok   = audioDB.get (AudioDB.Category.System, 3);
-        buttonClose_.soundOnClick     = audioDB.get (AudioDB.Category.System, 9);
+        AudioSource ok   = audioDB.get (AudioDB.Category.System, (int)AudioDB.System.ok);
+        buttonClose_.soundOnClick     = audioDB.get (AudioDB.Category.System, (int)AudioDB.System.window_close_a);
         buttonPageRight_.soundOnClick = ok;
         buttonPageLeft_.soundOnClick  = ok;
         buttonRefuseAll_.soundOnClick = ok;

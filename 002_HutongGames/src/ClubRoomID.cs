@@ -39,8 +39,8 @@ public class ClubRoomID : MonoBehaviour {
 	void Start () {
 		GameContext gameContext = GameContext.instance;
 		AudioDB audioDB = gameContext.mAudioDB;
-		buttonClose_.soundOnClick = audioDB.get(AudioDB.Category.System, 9);
-		buttonOK_.soundOnClick = audioDB.get(AudioDB.Category.System, 3);
+		buttonClose_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
+		buttonOK_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		buttonClose_.SetValueChangedDelegate(onClickClose);
 		buttonOK_.SetValueChangedDelegate(onClickOK);
 		textField_.SetCommitDelegate(onCommitTextField);

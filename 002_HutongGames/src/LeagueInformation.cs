@@ -71,7 +71,7 @@ public class LeagueInformation : MonoBehaviour
 	{
 		GameContext gameContext = GameContext.instance;
 		AudioDB audioDB = gameContext.mAudioDB;
-		AudioSource soundOnClick = audioDB.get(AudioDB.Category.System,3);
+		AudioSource soundOnClick = audioDB.get(AudioDB.Category.System,(int)AudioDB.System.ok);
 		
 		buttonRewardDetail_.soundOnClick = soundOnClick;
 		buttonRewardDetail_.SetValueChangedDelegate( onClickRewardDetail );

@@ -333,8 +333,8 @@ public class Scene_ClubRaceSelect : MonoBehaviour
 
         // System sound 3 is the shared decide sound for the entry, invite and program buttons; the
         // close button uses sound 9.
-        AudioSource decideSE = audioDB.get(AudioDB.Category.System, 3);
-        buttonClose_.soundOnClick = audioDB.get(AudioDB.Category.System, 9);
+        AudioSource decideSE = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
+        buttonClose_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
         buttonRaceProgram_.soundOnClick = decideSE;
         buttonRaceProgramWorldMatch_.soundOnClick = decideSE;
         buttonRaceProgramPrivateMatch_.soundOnClick = decideSE;
@@ -608,7 +608,7 @@ public class Scene_ClubRaceSelect : MonoBehaviour
 
         setEntryButton(match);
 
-        AudioSource se = gameContext_.mAudioDB.get(AudioDB.Category.System, 3);
+        AudioSource se = gameContext_.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
         match.buttonHelp_.soundOnClick = se;
         match.buttonHelp_.SetValueChangedDelegate(onClickMatchHelp);

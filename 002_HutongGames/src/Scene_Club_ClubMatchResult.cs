@@ -98,7 +98,7 @@ using _NetTask;
         {
             var gameContext   = GameContext.instance;
             var audioDB       = gameContext.mAudioDB;
-            AudioSource ok    = audioDB.get (AudioDB.Category.System, 3);
+            AudioSource ok    = audioDB.get (AudioDB.Category.System, (int)AudioDB.System.ok);
             buttonOK_.soundOnClick = ok;
             buttonOK_.SetValueChangedDelegate (onClickOK);
             buttonOK_.gameObject.SetActive(false);
