@@ -83,7 +83,7 @@ public class DancingTable : MonoBehaviour {
 		}
 
 		AudioDB adb = GameContext.instance.mAudioDB;
-		AudioSource se = adb.get(AudioDB.Category.System, 3);
+		AudioSource se = adb.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		if (this.button_Close != null) {
 			this.button_Close.soundOnClick = se;
 		}

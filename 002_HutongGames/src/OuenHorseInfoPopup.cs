@@ -113,7 +113,7 @@ public class OuenHorseInfoPopup : MonoBehaviour
 		if (parent_ != null)
 		{
 			// 表示音
-			AudioSource audio = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 12);
+			AudioSource audio = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_open_b);
 			if (null != audio)
 			{
 				ObjectUtil.PlayOneShot(audio);
@@ -125,7 +125,7 @@ public class OuenHorseInfoPopup : MonoBehaviour
 		if (parent_ != null || closeDelegate_ != null)
 		{
 			// 表示音
-			AudioSource audio = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 11);
+			AudioSource audio = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_b);
 			if (null != audio)
 			{
 				ObjectUtil.PlayOneShot(audio);
@@ -158,7 +158,7 @@ public class OuenHorseInfoPopup : MonoBehaviour
 		// 表示音
 		if (closeDelegate_ != null && null == parent_)
 		{
-			AudioSource audio = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 10);
+			AudioSource audio = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_open_a);
 			if (null != audio)
 			{
 				ObjectUtil.PlayOneShot(audio);
@@ -167,7 +167,7 @@ public class OuenHorseInfoPopup : MonoBehaviour
 
 		// 決定音
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		AudioSource touchSe = audioDB.get(AudioDB.Category.System, 3);
+		AudioSource touchSe = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
 		horseAbilityHelp_.setup(
 			abilityHelps_,

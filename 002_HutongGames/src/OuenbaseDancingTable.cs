@@ -147,7 +147,7 @@ public class OuenbaseDancingTable : MonoBehaviour
 
 
         AudioDB mAudioDB = GameContext.instance.mAudioDB;
-        AudioSource audioSource = mAudioDB.get(AudioDB.Category.System, 3);
+        AudioSource audioSource = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
         if (backbutton != null)
         {
             backbutton.soundOnClick = audioSource;

@@ -109,7 +109,7 @@ public class Ouenticket : MonoBehaviour
 
         AudioDB mAudioDB = GameContext.instance.mAudioDB;
 
-        AudioSource audioSource = mAudioDB.get(AudioDB.Category.System, 3);
+        AudioSource audioSource = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
         if (_button_Ouen != null)
         {

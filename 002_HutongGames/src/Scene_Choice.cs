@@ -74,7 +74,7 @@ public class Scene_Choice : MonoBehaviour {
 		changeVsDataOpen();
 
 		AudioDB audioDB				= GameContext.instance.mAudioDB;
-		AudioSource	seKettei02		= audioDB.get( AudioDB.Category.System, 3 );	// 決定２
+		AudioSource	seKettei02		= audioDB.get( AudioDB.Category.System, (int)AudioDB.System.ok );	// 決定２
 		AutoRace.soundOnClick			= seKettei02;
 		DataVsRace.soundOnClick			= seKettei02;
 		DataVsRaceRanking.soundOnClick	= seKettei02;

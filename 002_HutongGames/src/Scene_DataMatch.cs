@@ -281,10 +281,10 @@ public class Scene_DataMatch : MonoBehaviour {
         AudioDB adb = gameContext_.mAudioDB;
 
         closeButton_.SetValueChangedDelegate(OnClickClose);
-        closeButton_.soundOnClick = adb.get(AudioDB.Category.System, 9);
+        closeButton_.soundOnClick = adb.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 
         buttonRaceProgram_.SetValueChangedDelegate(OnClickRaceProgram);
-        buttonRaceProgram_.soundOnClick = adb.get(AudioDB.Category.System, 3);
+        buttonRaceProgram_.soundOnClick = adb.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
         menuScroll_.AddItemSnappedDelegate(MyMenuScrollSnappedDelegate);
 

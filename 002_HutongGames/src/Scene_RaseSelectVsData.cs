@@ -408,7 +408,7 @@ public partial class Scene_RaseSelectVsData : MonoBehaviour
     IEnumerator Start()
     {
         AudioDB audioDB = GameContext.instance.mAudioDB;
-        AudioSource kettei02 = audioDB.get(AudioDB.Category.System, 3);
+        AudioSource kettei02 = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
         buttonClose_.soundOnClick = kettei02;
         buttonClose_.SetValueChangedDelegate(OnClickClose);
 
@@ -1083,7 +1083,7 @@ public partial class Scene_RaseSelectVsData : MonoBehaviour
         tmplist.Add(buttonYORU_);
 
         AudioDB db = mGameCtx.mAudioDB;
-        AudioSource kettei02 = db.get(AudioDB.Category.System, 3);
+        AudioSource kettei02 = db.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
 
         buttonASA_.SetValueChangedDelegate(onClickASA_);

@@ -164,7 +164,7 @@ public class Scene_VsData : MonoBehaviour {
 
 
       AudioDB audioDB = GameContext.instance.mAudioDB;
-      AudioSource se = audioDB.get(AudioDB.Category.System, 3);
+      AudioSource se = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
       buttonClose_.soundOnClick = se;
       buttonMonday_.soundOnClick = se;
       buttonTuesday_.soundOnClick = se;

@@ -151,7 +151,7 @@ public class Scene_VsDataHorseEntry : MonoBehaviour
 	void Start ()
 	{
 		AudioDB audDB = GameContext.instance.mAudioDB;
-		AudioSource SE = audDB.get(AudioDB.Category.System,3);
+		AudioSource SE = audDB.get(AudioDB.Category.System,(int)AudioDB.System.ok);
 		
 		buttonClose_.soundOnClick = SE;
 		buttonClose_.SetValueChangedDelegate (OnClickClose);
@@ -247,7 +247,7 @@ public class Scene_VsDataHorseEntry : MonoBehaviour
 	public void setEntryPrefab (HorseData horse)
 	{
 		AudioDB audDB = GameContext.instance.mAudioDB;
-		AudioSource SE = audDB.get(AudioDB.Category.System,3);
+		AudioSource SE = audDB.get(AudioDB.Category.System,(int)AudioDB.System.ok);
 		entryHorseList.Add(horse);
 		// Index of the first free slot, or horses.Length when all five are occupied.
 		int entryNo = checkEntryHorse()	;

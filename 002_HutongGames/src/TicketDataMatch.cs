@@ -194,7 +194,7 @@ public class TicketDataMatch : MonoBehaviour
 		{
 			lockMask_.SetActive(false);
 			selectButton_.SetValueChangedDelegate(OnClick);
-			selectButton_.soundOnClick = audioDB.get(AudioDB.Category.System, 3);
+			selectButton_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		}
 
 		if (2 < numRegulations_)
@@ -202,7 +202,7 @@ public class TicketDataMatch : MonoBehaviour
 			lockText_.Text = tableRaceSelect.get("reg_detail");
 			lockReasonText_ = strBuilder.ToString();
 			buttonDetail_.SetValueChangedDelegate(onClickDetail);
-			buttonDetail_.soundOnClick = audioDB.get(AudioDB.Category.System, 3);
+			buttonDetail_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		}
 		else
 		{
@@ -260,7 +260,7 @@ public class TicketDataMatch : MonoBehaviour
 		{
 			// 条件表示のボタンが効くようになる
 			buttonLockShow_.SetValueChangedDelegate(onClickLockShow);
-			buttonLockShow_.soundOnClick = audioDB.get(AudioDB.Category.System, 3);
+			buttonLockShow_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
 			// ロック時はライバル情報が見えないようになる
 			if (isExpireOver || locked_)

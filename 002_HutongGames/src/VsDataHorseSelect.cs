@@ -36,7 +36,7 @@ public class VsDataHorseSelect : MonoBehaviour {
 
     entry_class = entry.GetComponent<Scene_VsDataHorseEntry>();
     
-    AudioSource se = db.get(AudioDB.Category.System, 3 );
+    AudioSource se = db.get(AudioDB.Category.System, (int)AudioDB.System.ok );
     buttonKnob_.soundOnClick = se;
 
     buttonKnob_.SetValueChangedDelegate( onClickButton );
@@ -156,7 +156,7 @@ public class VsDataHorseSelect : MonoBehaviour {
 
   public int setHorseList( bool rightLimit, bool femaleLimit ) {
     GameContext context = GameContext.instance;
-    AudioSource se = context.mAudioDB.get( AudioDB.Category.System, 3 );
+    AudioSource se = context.mAudioDB.get( AudioDB.Category.System, (int)AudioDB.System.ok );
 
     int         number = -1;
     horseList_.ClearList( true );

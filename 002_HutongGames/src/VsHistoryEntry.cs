@@ -10,7 +10,7 @@ public class VsHistoryEntry : MonoBehaviour
 		gameContext_ = GameContext.instance;
 		{
 			AudioDB		audio	       = gameContext_.mAudioDB;
-			AudioSource sdTabSelectSound = audio.get(AudioDB.Category.System, 3);
+			AudioSource sdTabSelectSound = audio.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		
 			// ボタンのサウンド設定
 			buttonReplay.soundOnClick  = sdTabSelectSound;

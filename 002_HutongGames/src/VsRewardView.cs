@@ -48,10 +48,10 @@ public class VsRewardView : MonoBehaviour {
 	{
 		gameContext_ = GameContext.instance;
 		AudioDB adb = gameContext_.mAudioDB;
-		AudioSource audioDecide =  adb.get(AudioDB.Category.System, 3);
+		AudioSource audioDecide =  adb.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
 		DEFAULT_SCROLL = GameStatic.instance.vsDataParam.GroupeNow - 1;
-		buttonKnob_.soundOnClick = adb.get(AudioDB.Category.System, 10);
+		buttonKnob_.soundOnClick = adb.get(AudioDB.Category.System, (int)AudioDB.System.window_open_a);
 		buttonKnob_.SetValueChangedDelegate(onClickButton);
 		buttonKnob_.AddInputDelegate(knobInputDelegate);
 		for (int i = 0; i < tabs_.Length; ++i) {

@@ -144,7 +144,7 @@ public class ticket : MonoBehaviour
 		}
 
 		AudioDB sndDB = GameContext.instance.mAudioDB;
-		AudioSource ok = sndDB.get( AudioDB.Category.System, 3 );
+		AudioSource ok = sndDB.get( AudioDB.Category.System, (int)AudioDB.System.ok );
 		buttonLockText_.SetValueChangedDelegate(onClickLockText);
 		buttonLockText_.soundOnClick = ok;
 		if (2 < numRegulations_) {
@@ -389,7 +389,7 @@ public class ticket : MonoBehaviour
 		AudioDB sndDB = GameContext.instance.mAudioDB;
 
 		m_select_bt.SetValueChangedDelegate( OnClick );
-		AudioSource ok = sndDB.get( AudioDB.Category.System, 3 );
+		AudioSource ok = sndDB.get( AudioDB.Category.System, (int)AudioDB.System.ok );
 		m_select_bt.soundOnClick = ok;
 		m_select_bt.controlIsEnabled = true;
 		lockMask_.SetActive( false );

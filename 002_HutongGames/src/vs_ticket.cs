@@ -167,7 +167,7 @@ public class vs_ticket : MonoBehaviour
         this.m_hitosi_bt.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClickHITOSI));
         this.m_hitosi_bt_off.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClickHITOSIOFF));
         this.m_pointratio_bt.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClickPOINTRATIO));
-        AudioSource audioSource = mAudioDB.get(AudioDB.Category.System, 3);
+        AudioSource audioSource = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
         this.m_select_bt.soundOnClick = audioSource;
         this.m_select_bt.controlIsEnabled = true;
         this.m_hitosi_bt.soundOnClick = audioSource;
