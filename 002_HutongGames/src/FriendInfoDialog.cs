@@ -451,7 +451,7 @@ public class FriendInfoDialog : PlayDataBase
 
 	private void OnCloseForRankingView(bool success)
 	{
-		GameObject rankingRoot = GameObject.Find(GameContext.SceneRootName[27]);
+		GameObject rankingRoot = GameObject.Find(GameContext.SceneRootName[(int)GameContext.Scene.Ranking]);
 		if (null != rankingRoot)
 		{
 			rankingRoot.GetComponent<RankingView>().OnCloseFriendInfo(success);

@@ -254,17 +254,17 @@ public class Scene_Shop : CategoryIconHolder
 
     private bool callFromTrainingCenter()
     {
-        GameObject sceneRoot = GameObject.Find(GameContext.SceneRootName[3]);
+        GameObject sceneRoot = GameObject.Find(GameContext.SceneRootName[(int)GameContext.Scene.RaceSelect]);
         if (sceneRoot)
         {
             return false;
         }
-        sceneRoot = GameObject.Find(GameContext.SceneRootName[31]);
+        sceneRoot = GameObject.Find(GameContext.SceneRootName[(int)GameContext.Scene.DataMatch]);
         if (sceneRoot)
         {
             return false;
         }
-        sceneRoot = GameObject.Find(GameContext.SceneRootName[0x1d]);
+        sceneRoot = GameObject.Find(GameContext.SceneRootName[(int)GameContext.Scene.AutoTrain]);
         return !sceneRoot;
     }
 
@@ -679,7 +679,7 @@ public class Scene_Shop : CategoryIconHolder
 
     private void restoreBGM()
     {
-        GameObject sceneRoot = GameObject.Find(GameContext.SceneRootName[3]);
+        GameObject sceneRoot = GameObject.Find(GameContext.SceneRootName[(int)GameContext.Scene.RaceSelect]);
         if (sceneRoot)
         {
             Scene_RaceSelect component = sceneRoot.GetComponent<Scene_RaceSelect>();
@@ -688,7 +688,7 @@ public class Scene_Shop : CategoryIconHolder
         }
         else
         {
-            sceneRoot = GameObject.Find(GameContext.SceneRootName[0x1f]);
+            sceneRoot = GameObject.Find(GameContext.SceneRootName[(int)GameContext.Scene.DataMatch]);
             if (sceneRoot)
             {
                 Scene_DataMatch match = sceneRoot.GetComponent<Scene_DataMatch>();
@@ -697,13 +697,13 @@ public class Scene_Shop : CategoryIconHolder
             }
             else
             {
-                sceneRoot = GameObject.Find(GameContext.SceneRootName[0x1d]);
+                sceneRoot = GameObject.Find(GameContext.SceneRootName[(int)GameContext.Scene.AutoTrain]);
                 if (sceneRoot)
                 {
                     sceneRoot.GetComponent<Scene_AutoTrain>().playBGM();
                     return;
                 }
-                sceneRoot = GameObject.Find(GameContext.SceneRootName[40]);
+                sceneRoot = GameObject.Find(GameContext.SceneRootName[(int)GameContext.Scene.MatchRaceSelect]);
                 if (sceneRoot)
                 {
                     sceneRoot.GetComponent<Scene_ClubRaceSelect>().raceBGMManager_.play(RaceBGMAudioManager.BGM.RacingG1);
@@ -722,21 +722,21 @@ public class Scene_Shop : CategoryIconHolder
                 this.bgm_.GetComponent<AudioFadeEffect>().stopOverScene();
                 this.bgm_ = null;
             }
-            GameObject raceSelectRoot = GameObject.Find(GameContext.SceneRootName[3]);
+            GameObject raceSelectRoot = GameObject.Find(GameContext.SceneRootName[(int)GameContext.Scene.RaceSelect]);
             if (raceSelectRoot)
             {
                 Scene_RaceSelect component = raceSelectRoot.GetComponent<Scene_RaceSelect>();
                 component.m_race_bgm_mng_obj.GetComponent<RaceBGMAudioManager>().play(RaceBGMAudioManager.BGM.RaceProgram);
                 component.countRaceTicket();
             }
-            GameObject dataMatchRoot = GameObject.Find(GameContext.SceneRootName[0x1f]);
+            GameObject dataMatchRoot = GameObject.Find(GameContext.SceneRootName[(int)GameContext.Scene.DataMatch]);
             if (dataMatchRoot)
             {
                 Scene_DataMatch match2 = dataMatchRoot.GetComponent<Scene_DataMatch>();
                 match2.raceBGMManager_.play(RaceBGMAudioManager.BGM.RaceProgram);
                 match2.countRaceTicket();
             }
-            GameObject autoTrainRoot = GameObject.Find(GameContext.SceneRootName[0x1d]);
+            GameObject autoTrainRoot = GameObject.Find(GameContext.SceneRootName[(int)GameContext.Scene.AutoTrain]);
             if (autoTrainRoot)
             {
                 autoTrainRoot.GetComponent<Scene_AutoTrain>().playBGM();
