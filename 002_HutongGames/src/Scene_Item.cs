@@ -904,17 +904,17 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 		}
 		if (this.lastSnapped_ >= 0 && this.lastSnappedTexture_ != null)
 		{
-			GameObject gameObject = this.menuScroll_.GetItem(this.lastSnapped_).gameObject;
-			gameObject.GetComponent<Renderer>().material.mainTexture = this.lastSnappedTexture_;
-			SpriteText spriteText = gameObject.GetComponent<UIListItemContainer>().spriteText;
+			GameObject lastItemObject = this.menuScroll_.GetItem(this.lastSnapped_).gameObject;
+			lastItemObject.GetComponent<Renderer>().material.mainTexture = this.lastSnappedTexture_;
+			SpriteText spriteText = lastItemObject.GetComponent<UIListItemContainer>().spriteText;
 			spriteText.Color = Color.black;
 		}
 		int lastSnapped = this.lastSnapped_;
 		this.lastSnapped_ = snappedItem.Index;
 		this.lastSnappedTexture_ = snappedItem.gameObject.GetComponent<Renderer>().material.mainTexture;
 		snappedItem.gameObject.GetComponent<Renderer>().material.mainTexture = this.snappedTexture_;
-		SpriteText spriteText2 = snappedItem.gameObject.GetComponent<UIListItemContainer>().spriteText;
-		spriteText2.Color = Color.white;
+		SpriteText snappedText = snappedItem.gameObject.GetComponent<UIListItemContainer>().spriteText;
+		snappedText.Color = Color.white;
 		if (lastSnapped != snappedItem.Index)
 		{
 			this.bringIn(snappedItem.Index);

@@ -519,13 +519,13 @@ public class Scene_Shop : CategoryIconHolder
         this.itemSps_ = new GameObject[menuSetCount];
         for (int i = 0; i < menuSetCount; i++)
         {
-            GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.itemColumnPrefab_);
-            this.itemSps_[i] = gameObject;
+            GameObject columnObject = UnityEngine.Object.Instantiate<GameObject>(this.itemColumnPrefab_);
+            this.itemSps_[i] = columnObject;
             ObjectData omake = null;
             this.omakeMap_.TryGetValue(menuSets[i].menus_[0].mShoppingMenuID, out omake);
-            ItemSP itemSP = gameObject.GetComponentInChildren<ItemColumn>().setupSP(menuSets[i].menus_, this.itemSPPrefab_, this.shopLevelBreedingItem_, this.shopLevelFeed_, this.shopLevelLand_, this.inTutorial_, this, new Item.OnBuyDelegate(this.OnClickBuy), new ItemSP.OnBuySetDelegate(this.OnClickBuySet), new Item.OnShowInfoDelegate(this.showInfo), new ItemSP.OnShowInfoSetDelegate(this.showInfoSet), this.trainFacilityDoublesIcon_, omake);
+            ItemSP itemSP = columnObject.GetComponentInChildren<ItemColumn>().setupSP(menuSets[i].menus_, this.itemSPPrefab_, this.shopLevelBreedingItem_, this.shopLevelFeed_, this.shopLevelLand_, this.inTutorial_, this, new Item.OnBuyDelegate(this.OnClickBuy), new ItemSP.OnBuySetDelegate(this.OnClickBuySet), new Item.OnShowInfoDelegate(this.showInfo), new ItemSP.OnShowInfoSetDelegate(this.showInfoSet), this.trainFacilityDoublesIcon_, omake);
             this.addItemToTicketList(itemSP, menuSets[i].menus_[0]);
-            this.panelScrolls_[0].AddItem(gameObject);
+            this.panelScrolls_[0].AddItem(columnObject);
             slider.setSliderSize();
             yield return 0;
         }
@@ -564,10 +564,10 @@ public class Scene_Shop : CategoryIconHolder
         {
             set = this.extraFarmList_;
         }
-        GameObject gameObject = !ObjectUtil.isItemHorse(menu.mBuy.mObjectType) ? UnityEngine.Object.Instantiate<GameObject>(this.itemPrefab_) : UnityEngine.Object.Instantiate<GameObject>(this.itemHorsePrefab_);
-        gameObject.transform.parent = base.transform;
-        gameObject.GetComponent<Item>().setup(menu, this.shopLevelBreedingItem_, this.shopLevelFeed_, this.shopLevelLand_, this.inTutorial_, this, new Item.OnBuyDelegate(this.OnClickBuy), new Item.OnShowInfoDelegate(this.showInfo), this.trainFacilityDoublesIcon_, omake, set);
-        return gameObject;
+        GameObject itemObject = !ObjectUtil.isItemHorse(menu.mBuy.mObjectType) ? UnityEngine.Object.Instantiate<GameObject>(this.itemPrefab_) : UnityEngine.Object.Instantiate<GameObject>(this.itemHorsePrefab_);
+        itemObject.transform.parent = base.transform;
+        itemObject.GetComponent<Item>().setup(menu, this.shopLevelBreedingItem_, this.shopLevelFeed_, this.shopLevelLand_, this.inTutorial_, this, new Item.OnBuyDelegate(this.OnClickBuy), new Item.OnShowInfoDelegate(this.showInfo), this.trainFacilityDoublesIcon_, omake, set);
+        return itemObject;
     }
 
     protected void addItemToTicketList(GameObject item, ShoppingMenu menu)
@@ -856,9 +856,9 @@ public class Scene_Shop : CategoryIconHolder
         {
             if ((this.lastSnapped_ >= 0) && !(this.lastSnappedTexture_ == null))
             {
-                GameObject gameObject = this.menuScroll_.GetItem(this.lastSnapped_).gameObject;
-                gameObject.GetComponent<Renderer>().material.mainTexture = this.lastSnappedTexture_;
-                SpriteText text = gameObject.GetComponent<UIListItemContainer>().spriteText;
+                GameObject lastItemObject = this.menuScroll_.GetItem(this.lastSnapped_).gameObject;
+                lastItemObject.GetComponent<Renderer>().material.mainTexture = this.lastSnappedTexture_;
+                SpriteText text = lastItemObject.GetComponent<UIListItemContainer>().spriteText;
                 text.Color = Color.black;
             }
             int menu = this.lastSnapped_;

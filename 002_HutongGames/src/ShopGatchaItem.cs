@@ -151,9 +151,9 @@ public class ShopGatchaItem : HorseCardBase
 		}
 		else
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(lockMaskPrefab_);
-			gameObject.transform.parent = base.transform;
-			gameObject.transform.localPosition = new Vector3(0f, 0f, -0.6f);
+			GameObject lockMask = UnityEngine.Object.Instantiate(lockMaskPrefab_);
+			lockMask.transform.parent = base.transform;
+			lockMask.transform.localPosition = new Vector3(0f, 0f, -0.6f);
 		}
 		base.transform.localScale = new Vector3(0.84f, 0.84f, 1f);
 	}
