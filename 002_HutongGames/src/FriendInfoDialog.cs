@@ -82,17 +82,17 @@ public class FriendInfoDialog : PlayDataBase
 			setClubInfo(visitingData_.mClubRoll, visitingData_.mClubInfo);
 		}
 		IconCaches instance = IconCaches.instance;
-		Texture2D texture2D = instance.find(visitingData_.mFriendID);
-		if (null == texture2D && fromType_ == FromType.FromClub)
+		Texture2D icon = instance.find(visitingData_.mFriendID);
+		if (null == icon && fromType_ == FromType.FromClub)
 		{
-			texture2D = instance.findClubMemberIcon(visitingData_.mFriendID);
+			icon = instance.findClubMemberIcon(visitingData_.mFriendID);
 		}
-		if (null != texture2D)
+		if (null != icon)
 		{
-			ObjectUtil.setTextureToSprite(icon_, texture2D);
+			ObjectUtil.setTextureToSprite(icon_, icon);
 			if (null != listEntry_)
 			{
-				listEntry_.setIconTexture(texture2D);
+				listEntry_.setIconTexture(icon);
 			}
 		}
 		else if (fromType_ != FromType.FromClub || visitingData_.mClubInfo.mClubID != GameContext.instance.mUserData.mClubInfo.mClubID)

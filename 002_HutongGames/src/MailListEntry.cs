@@ -51,9 +51,9 @@ public class MailListEntry : MonoBehaviour
 
         time_.Text = DOCMStringUtil.getTimeStringMultiLine(DOCMTimeUtil.fromUTC(msg.mDateTime));
 
-        Texture2D texture2D = IconCaches.instance.find(msg.mFrom);
+        Texture2D icon = IconCaches.instance.find(msg.mFrom);
 
-        ObjectUtil.setTextureToSprite(icon_, texture2D);
+        ObjectUtil.setTextureToSprite(icon_, icon);
 
         AudioDB db = GameContext.instance.mAudioDB;
         AudioSource src = db.get(AudioDB.Category.System, (int)AudioDB.System.ok);
@@ -100,9 +100,9 @@ public class MailListEntry : MonoBehaviour
 
         message_.Text = bravo_.mComment;
 
-        Texture2D texture2D = IconCaches.instance.find(bravo_.mSendID);
+        Texture2D icon = IconCaches.instance.find(bravo_.mSendID);
 
-        ObjectUtil.setTextureToSprite(icon_, texture2D);
+        ObjectUtil.setTextureToSprite(icon_, icon);
 
         AudioDB db = GameContext.instance.mAudioDB;
         AudioSource src = db.get(AudioDB.Category.System, (int)AudioDB.System.ok);

@@ -100,9 +100,9 @@ public class ProfilePresentCard : MonoBehaviour
 
 	private void setSRAIcon(_NetTask.HorseData horseData)
 	{
-		GameObject gameObject = IconTextureLoader.loadHorseIconObject(horseData);
-		gameObject.transform.parent = base.transform;
-		gameObject.transform.localPosition = SRAIconPos;
-		gameObject.transform.localScale = SRAIconScale;
+		GameObject iconObject = IconTextureLoader.loadHorseIconObject(horseData);
+		iconObject.transform.parent = base.transform;
+		iconObject.transform.localPosition = SRAIconPos;
+		iconObject.transform.localScale = SRAIconScale;
 	}
 }

@@ -33,13 +33,13 @@ public class SeqTwitter : MonoBehaviour
 		this.ok_.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClickOK));
 		this.cancel_.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClickCancel));
 		this.close_.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClickCancel));
-		AudioDB expr_49 = GameContext.instance.mAudioDB;
-		AudioSource audioSource = expr_49.get(AudioDB.Category.System, (int)AudioDB.System.ok);
-		AudioSource audioSource2 = expr_49.get(AudioDB.Category.System, (int)AudioDB.System.cancel);
-		AudioSource audioSource3 = expr_49.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
-		this.ok_.soundOnClick = audioSource;
-		this.cancel_.soundOnClick = audioSource2;
-		this.close_.soundOnClick = audioSource3;
+		AudioDB audioDB = GameContext.instance.mAudioDB;
+		AudioSource okSound = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
+		AudioSource cancelSound = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.cancel);
+		AudioSource closeSound = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
+		this.ok_.soundOnClick = okSound;
+		this.cancel_.soundOnClick = cancelSound;
+		this.close_.soundOnClick = closeSound;
 		this.textField_.textField_.AddCommitDelegate(new EZKeyboardCommitDelegate(this.OnCommit));
 	}
 
