@@ -574,9 +574,9 @@ public class ClubMain : MonoBehaviour {
 				numRequests_.gameObject.SetActive(false);
 				numRequests2_.gameObject.SetActive(false);
 			} else {
-				string num = getRequestUserNumString(clubInfo_.mReqUserNum);
-				numRequests_.Text = num;
-				numRequests2_.Text = num;
+				string numRequestsText = getRequestUserNumString(clubInfo_.mReqUserNum);
+				numRequests_.Text = numRequestsText;
+				numRequests2_.Text = numRequestsText;
 			}
 			if(userData.mClubRoll != _NetTask.CLUB_ROLL.CLUB_ROLL_LEADER) {
 				tabs_[2].gameObject.SetActive(false);

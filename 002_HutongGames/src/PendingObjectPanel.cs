@@ -199,16 +199,16 @@ public class PendingObjectPanel : MonoBehaviour {
 
 	public void checkAllGetBtn(){
 
-		int num = 0;
+		int totalNum = 0;
 		for(int i=0;i<scroll.Count;i++){
 			
 			IUIListObject item = scroll.GetItem(i);
 			Pendingprefab itemdata = item.gameObject.GetComponent<Pendingprefab>();
 			
-			num += (int)itemdata.data.mNum;
+			totalNum += (int)itemdata.data.mNum;
 		}
 		
-		if(num > 0){
+		if(totalNum > 0){
 			btAll.SetControlState(UIButton.CONTROL_STATE.NORMAL);
 		}
 		else{

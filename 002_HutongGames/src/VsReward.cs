@@ -47,20 +47,20 @@ public class VsReward : MonoBehaviour {
 	}
 
 	private int getEntryReward(_NetTask.ObjectData[] rewardList){
-		int num = 0;
+		int numTokens = 0;
 		for (int i = 0; i < rewardList.Length; i++) {
 			//配列の末端にputChallengeTokenが入る
 			//うしろからひとつずつ参照
 			_NetTask.ObjectData data = rewardList[rewardList.Length-i-1];
 			if(data.mObjectType == 11){
 				//超えることはない想定
-				num += (int)data.mNum;
+				numTokens += (int)data.mNum;
 			}else if(data.mObjectType != 0){
 				//中身が入っていたら、特別賞品ありと判断
 				awardFlag = true;
 			}
 		}
-		return num;
+		return numTokens;
 	}
 
 	// Update is called once per frame
