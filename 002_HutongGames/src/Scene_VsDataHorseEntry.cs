@@ -683,8 +683,7 @@ public class Scene_VsDataHorseEntry : MonoBehaviour
 	/// </summary>
 	void OnCommitDelegate(IKeyFocusable control)
 	{
-		string str = getName();
-		setName(str);
+		setName(getName());
 	}
 
 
