@@ -44,7 +44,7 @@ public class DateStringCacher
 
     public void push_front(ulong date, uint id, string name, string str)
     {
-        int num = -1;
+        int insertIndex = -1;
         for (int i = 0; i < this.size_; i++)
         {
             if (this.entries_[i].id_ == id && this.entries_[i].date_ == date)
@@ -54,41 +54,41 @@ public class DateStringCacher
                 return;
             }
 
-            if (num == -1 && this.entries_[i].date_ < date)
+            if (insertIndex == -1 && this.entries_[i].date_ < date)
             {
-                num = i;
+                insertIndex = i;
             }
         }
 
-        if (num == -1)
+        if (insertIndex == -1)
         {
-            num = this.size_;
+            insertIndex = this.size_;
         }
 
-        int num2;
+        int lastIndex;
         if (100 <= this.size_)
         {
-            if (this.size_ <= num)
+            if (this.size_ <= insertIndex)
             {
                 return;
             }
 
-            num2 = this.size_ - 1;
+            lastIndex = this.size_ - 1;
         }
         else
         {
-            num2 = this.size_;
+            lastIndex = this.size_;
         }
 
-        for (int j = num2; num < j; j--)
+        for (int j = lastIndex; insertIndex < j; j--)
         {
             this.entries_[j] = this.entries_[j - 1];
         }
 
-        this.entries_[num].date_ = date;
-        this.entries_[num].id_ = id;
-        this.entries_[num].name_ = name;
-        this.entries_[num].str_ = str;
+        this.entries_[insertIndex].date_ = date;
+        this.entries_[insertIndex].id_ = id;
+        this.entries_[insertIndex].name_ = name;
+        this.entries_[insertIndex].str_ = str;
         this.size_++;
         if (100 < this.size_)
         {
@@ -194,39 +194,39 @@ public class DateStringCacher
                 return true;
             }
 
-            byte[] array = System.IO.File.ReadAllBytes(this.path_);
-            if (array == null || array.Length < 8)
+            byte[] bytes = System.IO.File.ReadAllBytes(this.path_);
+            if (bytes == null || bytes.Length < 8)
             {
                 this.deleteFile();
                 this.clear();
                 return false;
             }
 
-            using (System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(array))
+            using (System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(bytes))
             {
                 using (System.IO.BinaryReader binaryReader = new System.IO.BinaryReader(memoryStream))
                 {
-                    uint num2 = binaryReader.ReadUInt32();
-                    if (num2 != this.clubID_)
+                    uint clubID = binaryReader.ReadUInt32();
+                    if (clubID != this.clubID_)
                     {
                         this.deleteFile();
                         this.clear();
                         return true;
                     }
 
-                    int num3 = binaryReader.ReadInt32();
-                    if (DateStringCacher.MaxEntries < num3)
+                    int count = binaryReader.ReadInt32();
+                    if (DateStringCacher.MaxEntries < count)
                     {
-                        num3 = DateStringCacher.MaxEntries;
+                        count = DateStringCacher.MaxEntries;
                     }
-                    else if (num3 < 0)
+                    else if (count < 0)
                     {
-                        num3 = 0;
+                        count = 0;
                     }
 
-                    this.unreadCount_ = Mathf.Clamp(binaryReader.ReadInt32(), 0, num3);
+                    this.unreadCount_ = Mathf.Clamp(binaryReader.ReadInt32(), 0, count);
                     this.clear();
-                    for (int i = 0; i < num3; i++)
+                    for (int i = 0; i < count; i++)
                     {
                         this.entries_[i].date_ = binaryReader.ReadUInt64();
                         this.entries_[i].id_ = binaryReader.ReadUInt32();
@@ -234,7 +234,7 @@ public class DateStringCacher
                         this.entries_[i].str_ = binaryReader.ReadString();
                     }
 
-                    this.size_ = num3;
+                    this.size_ = count;
                 }
             }
 

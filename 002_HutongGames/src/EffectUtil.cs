@@ -23,8 +23,8 @@ public class EffectUtil
 
         public float proc()
         {
-            float num = 0f;
-            float num2 = 0f;
+            float startValue = 0f;
+            float endValue = 0f;
             EffectUtil.InOutEff.INOUTEFF inout_eff = this.m_inout_eff;
             if (inout_eff != EffectUtil.InOutEff.INOUTEFF.EFF_IN)
             {
@@ -34,20 +34,20 @@ public class EffectUtil
                     {
                         if (inout_eff == EffectUtil.InOutEff.INOUTEFF.EFF_NONE)
                         {
-                            num = 0f;
-                            num2 = 0f;
+                            startValue = 0f;
+                            endValue = 0f;
                         }
                     }
                     else
                     {
-                        num = 1f;
-                        num2 = 1f;
+                        startValue = 1f;
+                        endValue = 1f;
                     }
                 }
                 else
                 {
-                    num = 1f;
-                    num2 = 0f;
+                    startValue = 1f;
+                    endValue = 0f;
                     if (this.m_timer + EffectUtil.InOutEff.TIME_INTER < Time.time)
                     {
                         this.m_inout_eff = EffectUtil.InOutEff.INOUTEFF.EFF_NONE;
@@ -56,15 +56,15 @@ public class EffectUtil
             }
             else
             {
-                num = 0f;
-                num2 = 1f;
+                startValue = 0f;
+                endValue = 1f;
                 if (this.m_timer + EffectUtil.InOutEff.TIME_INTER < Time.time)
                 {
                     this.m_inout_eff = EffectUtil.InOutEff.INOUTEFF.EFF_APPEAR;
                 }
             }
 
-            return Mathf.Lerp(num, num2, Mathf.Clamp01((Time.time - this.m_timer) / EffectUtil.InOutEff.TIME_INTER));
+            return Mathf.Lerp(startValue, endValue, Mathf.Clamp01((Time.time - this.m_timer) / EffectUtil.InOutEff.TIME_INTER));
         }
 
         private float m_timer;
@@ -113,24 +113,24 @@ public class EffectUtil
 
         public Color proc()
         {
-            float num = Time.time - this.m_before_time;
+            float elapsed = Time.time - this.m_before_time;
             this.m_before_time = Time.time;
             if (this.m_appear)
             {
-                this.m_cntf += num * this.m_cnt_scale;
+                this.m_cntf += elapsed * this.m_cnt_scale;
             }
             else
             {
-                this.m_cntf -= num * this.m_cnt_scale;
+                this.m_cntf -= elapsed * this.m_cnt_scale;
             }
 
-            float num2 = this.m_cntf / 255f;
-            if (num2 >= this.m_blink_rate)
+            float level = this.m_cntf / 255f;
+            if (level >= this.m_blink_rate)
             {
                 this.m_appear = false;
                 this.m_cntf = 255f * this.m_blink_rate;
             }
-            else if (num2 < 0f)
+            else if (level < 0f)
             {
                 this.m_appear = true;
                 this.m_cntf = 0f;
@@ -140,17 +140,17 @@ public class EffectUtil
             switch (this.m_blink_color)
             {
                 case EffectUtil.BlinkEff.BLINK_COLOR.COLOR_WHITE:
-                    result.r = num2;
-                    result.g = num2;
-                    result.b = num2;
+                    result.r = level;
+                    result.g = level;
+                    result.b = level;
                     break;
                 case EffectUtil.BlinkEff.BLINK_COLOR.COLOR_RED:
-                    result.r = num2;
+                    result.r = level;
                     result.g = 0f;
                     result.b = 0f;
                     break;
                 case EffectUtil.BlinkEff.BLINK_COLOR.COLOR_ALPHA:
-                    result.a = num2;
+                    result.a = level;
                     break;
             }
 

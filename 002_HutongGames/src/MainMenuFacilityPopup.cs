@@ -86,13 +86,13 @@ public class MainMenuFacilityPopup : MonoBehaviour
 		float r = this.animCount_;
 		Color color = Color.white;
 		color.a = r;
-		GameObject[] array = this.upMasks_;
-		for (int i = 0; i < array.Length; i++)
+		GameObject[] masks = this.upMasks_;
+		for (int i = 0; i < masks.Length; i++)
 		{
-			GameObject gameObject = array[i];
-			if (gameObject != null)
+			GameObject mask = masks[i];
+			if (mask != null)
 			{
-				UIButton component = gameObject.GetComponent<UIButton>();
+				UIButton component = mask.GetComponent<UIButton>();
 				component.SetColor(color);
 			}
 		}
@@ -106,15 +106,15 @@ public class MainMenuFacilityPopup : MonoBehaviour
 	public void setRemoveButton(ObjectParam.ObjectInfo info)
 	{
 		this.mCanRemove = false;
-		int num = this.canRemoveCategory.Length;
-		int num2 = 0;
-		while (num > num2)
+		int categoryCount = this.canRemoveCategory.Length;
+		int index = 0;
+		while (categoryCount > index)
 		{
-			if (info.mObjectCategory == this.canRemoveCategory[num2])
+			if (info.mObjectCategory == this.canRemoveCategory[index])
 			{
 				this.mCanRemove = true;
 			}
-			num2++;
+			index++;
 		}
 		this.DepotButtonObj.SetActive(this.mCanRemove);
 	}
@@ -224,36 +224,36 @@ public class MainMenuFacilityPopup : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 vector = MainMenuFacilityPopup.MaskTopPos;
-		int num = 0;
+		Vector3 maskPos = MainMenuFacilityPopup.MaskTopPos;
+		int slot = 0;
 		for (int j = 0; j < 6; j++)
 		{
 			if (0 < addParamInfo.mAddParam[j])
 			{
-				GameObject gameObject = this.upMasks_[num];
+				GameObject gameObject = this.upMasks_[slot];
 				if (null == gameObject)
 				{
-					this.upMasks_[num] = this.createMask();
-					this.upMasks_[num].transform.localPosition = vector;
+					this.upMasks_[slot] = this.createMask();
+					this.upMasks_[slot].transform.localPosition = maskPos;
 				}
-				gameObject = this.upIcons_[num];
+				gameObject = this.upIcons_[slot];
 				if (null == gameObject)
 				{
-					this.upIcons_[num] = this.createUpIcon();
+					this.upIcons_[slot] = this.createUpIcon();
 				}
-				TrainingIcon component = this.upIcons_[num].GetComponent<TrainingIcon>();
-				Vector3 pos = vector;
+				TrainingIcon component = this.upIcons_[slot].GetComponent<TrainingIcon>();
+				Vector3 pos = maskPos;
 				pos.x += 50f;
 				component.setInitPos(pos);
 				component.reset();
 			}
 			else
 			{
-				ObjectUtil.destroyGameObject(ref this.upMasks_[num]);
-				ObjectUtil.destroyGameObject(ref this.upIcons_[num]);
+				ObjectUtil.destroyGameObject(ref this.upMasks_[slot]);
+				ObjectUtil.destroyGameObject(ref this.upIcons_[slot]);
 			}
-			vector.y -= 17f;
-			num++;
+			maskPos.y -= 17f;
+			slot++;
 		}
 		this.upAbility_.SetActive(true);
 	}

@@ -1628,7 +1628,7 @@ public class Scene_MainMenu : MonoBehaviour {
 	{
 		if (mGameCtx.mQuestMng.isTrainingTutorailEnd())
 		{
-			bool flag = false;
+			bool stampShown = false;
 			if (!clickFlag)
 			{
 				for (int i = 0; i < GameContext.instance.mUserData.mDailyLoginData.Length; i++)
@@ -1636,7 +1636,7 @@ public class Scene_MainMenu : MonoBehaviour {
 					if (GameContext.instance.mUserData.mDailyLoginData[i].mReceiveReward != 0)
 					{
 						clickFlag = true;
-						flag = true;
+						stampShown = true;
 						dialog_ = GameObject.Instantiate(stampPrefab) as GameObject;
 						dialog_.transform.parent = transform;
 						dialog_.transform.localPosition = new Vector3(0f, 0f, DialogZ);
@@ -1644,7 +1644,7 @@ public class Scene_MainMenu : MonoBehaviour {
 						break;
 					}
 				}
-				if (!flag)
+				if (!stampShown)
 				{
 					mode_.Set(MODE.MODE_OWNERRANK);
 				}
@@ -1868,18 +1868,18 @@ public class Scene_MainMenu : MonoBehaviour {
 						break;
 					}
 				}
-				bool flag = true;
+				bool hasNickName = true;
 				if (horseObj != null)
 				{
 					BitArray flags = new BitArray(GameContext.instance.mUserData.mPlayData.mNickNameFlag);
 					int no = horseObj.mObjectType - 15000;
-					flag = flags.Get(no);
+					hasNickName = flags.Get(no);
 				}
 				
 				_NetTask.DataSyncHelper helper = new _NetTask.DataSyncHelper(GameContext.instance.mUserData);
 				helper.Update(request, result);
 				
-				if (flag == false)
+				if (hasNickName == false)
 				{
 					ObjectUtil.destroyGameObject(ref dialog_);
 					dialog_ = ItemGetDialog.createInstance(horseObj, new ItemGetDialog.OnClickButton(onClickDispNickName), true, false, -22f, ItemGetDialog.BackType.Normal);
@@ -3136,8 +3136,8 @@ public class Scene_MainMenu : MonoBehaviour {
 		{
 			_NetTask.GetRewardFixRepPacket result = task_.GetResult() as _NetTask.GetRewardFixRepPacket;
 			
-			_NetTask.DMatchPointInfo[] array = result.mPointInfo;
-			Array.Sort(array, VsDataParam.CompareByInt);
+			_NetTask.DMatchPointInfo[] pointInfos = result.mPointInfo;
+			Array.Sort(pointInfos, VsDataParam.CompareByInt);
 			
 			OwnersCupResultAnimation resultAnimation = null;
 			long insertNum = 0;
@@ -3150,15 +3150,15 @@ public class Scene_MainMenu : MonoBehaviour {
 				rewardNum = long.Parse(rewardCheck);
 			}
 
-			bool flg = array.Length > 0 && array[array.Length - 1].mBlockType == 4;
-			foreach (_NetTask.DMatchPointInfo listdat in array)
+			bool flg = pointInfos.Length > 0 && pointInfos[pointInfos.Length - 1].mBlockType == 4;
+			foreach (_NetTask.DMatchPointInfo listdat in pointInfos)
 			{
 				//報酬アニメーション
 				if (listdat.mBlockType != 0)
 				{
 					string nums = result.mDay.ToString() + listdat.mBlockType.ToString();
-					long num = long.Parse(nums);
-					if (num > rewardNum)
+					long rewardKey = long.Parse(nums);
+					if (rewardKey > rewardNum)
 					{
 						if (resultAnimation == null)
 						{
@@ -3190,7 +3190,7 @@ public class Scene_MainMenu : MonoBehaviour {
 								resultAnimation.AddResult(listdat.mDeckName, (int)listdat.mRanking, listdat.mGroup, false, listdat.mBlockType);
 							}
 						}
-						insertNum = num;
+						insertNum = rewardKey;
 					}
 				}
 			}

@@ -61,23 +61,23 @@ public class UnitTapPanelScript : MonoBehaviour {
 		FacUIScript.setTapAction ( mActionType, FacilityUI.UNIT_ACTION_TYPE.BUTTON_R );
 		this.isPanelActive(false);
 	}
-	public void isPanelActive ( bool flag ) {
-		gameObject.SetActive(flag);
-		bool flag2 = BouquetObj ? BouquetObj.activeSelf : false;
-		if (flag == false) {
-			flag2 = false;
+	public void isPanelActive ( bool isActive ) {
+		gameObject.SetActive(isActive);
+		bool showBouquet = BouquetObj ? BouquetObj.activeSelf : false;
+		if (isActive == false) {
+			showBouquet = false;
 		}
-		BouquetActive (flag2);
-		bool flag3 = CommentObj ? CommentObj.activeSelf : false;
-		if (flag == false) {
-			flag3 = false;
+		BouquetActive (showBouquet);
+		bool showComment = CommentObj ? CommentObj.activeSelf : false;
+		if (isActive == false) {
+			showComment = false;
 		}
-		CommentActive(flag3);
-		bool flag4 = ActionButton ? ActionButton.activeSelf : false;
-		if (flag == false) {
-			flag4 = false;
+		CommentActive(showComment);
+		bool showActionButton = ActionButton ? ActionButton.activeSelf : false;
+		if (isActive == false) {
+			showActionButton = false;
 		}
-		ActionButtonActive(flag4);
+		ActionButtonActive(showActionButton);
 		positionRefresh();
 	}
 	
