@@ -1538,7 +1538,7 @@ public class DOCMStringUtil
   {
     StringBuilder sb = GameStatic.TempStrBuilder;
     sb.Length = 0;
-    int num;
+    int markIndex;
 
     for (int i = 0; i < AddPatternLabel.Length; ++i)
     {
@@ -1546,23 +1546,23 @@ public class DOCMStringUtil
       // Every entry is ▼, so the result is the same for any negative value.
       if (parms.mAddParam[i] < 0)
       {
-        num = ((-parms.mAddParam[i] + 1) >> 1);
-        if (num >= AddPatternMinus.Length)
+        markIndex = ((-parms.mAddParam[i] + 1) >> 1);
+        if (markIndex >= AddPatternMinus.Length)
         {
-          num = AddPatternMinus.Length - 1;
+          markIndex = AddPatternMinus.Length - 1;
         }
-        sb.Append(AddPatternMinus[num]);
+        sb.Append(AddPatternMinus[markIndex]);
       }
       else
       {
         // A non-negative value is halved rounding up. For example, 3 gives (3 + 1) >> 1 = 2 and
         // prints ○, and 9 gives 5, clamped to 3 for ◎.
-        num = ((parms.mAddParam[i] + 1) >> 1);
-        if (num >= AddPatternMark.Length)
+        markIndex = ((parms.mAddParam[i] + 1) >> 1);
+        if (markIndex >= AddPatternMark.Length)
         {
-          num = AddPatternMark.Length - 1;
+          markIndex = AddPatternMark.Length - 1;
         }
-        sb.Append(AddPatternMark[num]);
+        sb.Append(AddPatternMark[markIndex]);
       }
     }
     return sb.ToString();
@@ -1577,28 +1577,28 @@ public class DOCMStringUtil
     StringBuilder sb = GameStatic.TempStrBuilder;
     sb.Length = 0;
     if (preLineFeed) sb.AppendLine();
-    int num;
+    int markIndex;
     for (int i = 0; i < AddPatternLabel.Length; ++i)
     {
       sb.Append(AddPatternLabel[i]);
       sb.Append(':');
       if (parms.mAddParam[i] < 0)
       {
-        num = ((-parms.mAddParam[i] + 1) >> 1);
-        if (num >= AddPatternMinus.Length)
+        markIndex = ((-parms.mAddParam[i] + 1) >> 1);
+        if (markIndex >= AddPatternMinus.Length)
         {
-          num = AddPatternMinus.Length - 1;
+          markIndex = AddPatternMinus.Length - 1;
         }
-        sb.Append(AddPatternMinus[num]);
+        sb.Append(AddPatternMinus[markIndex]);
       }
       else
       {
-        num = ((parms.mAddParam[i] + 1) >> 1);
-        if (num >= AddPatternMark.Length)
+        markIndex = ((parms.mAddParam[i] + 1) >> 1);
+        if (markIndex >= AddPatternMark.Length)
         {
-          num = AddPatternMark.Length - 1;
+          markIndex = AddPatternMark.Length - 1;
         }
-        sb.Append(AddPatternMark[num]);
+        sb.Append(AddPatternMark[markIndex]);
       }
       // No separator after the sixth entry, so the text ends with a mark, not a comma.
       if (i < (AddPatternLabel.Length - 1)) sb.Append(", ");

@@ -685,13 +685,13 @@ public class GameContext : MonoBehaviour
 
 	public uint getNumObjects(OBJECT_TYPE type)
 	{
-		uint num = 0;
+		uint count = 0;
 		foreach (ObjectData data in mUserData.mInventories) {
 			if (data != null && data.mObjectType == (ushort)type) {
-				num += data.mNum;
+				count += data.mNum;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public uint getNumMedals()
@@ -701,13 +701,13 @@ public class GameContext : MonoBehaviour
 
 	public int getNumFriends()
 	{
-		int num = 0;
+		int count = 0;
 		foreach (FriendData data in mUserData.mFriendData) {
 			if (data != null && 0 != data.mUserID) {
-				++num;
+				++count;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public int getMaxFriends()
@@ -718,13 +718,13 @@ public class GameContext : MonoBehaviour
 	/// One horse a stall.
 	public int getMaxActiveHorses()
 	{
-		int num = 0;
+		int count = 0;
 		foreach (FacilityData data in mUserData.mFacilities) {
 			if (data != null && 0 != data.mFacID && data.mType == (ushort)OBJECT_TYPE.BUILD_EXTRA_FAC) {
-				++num;
+				++count;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public int getMaxItemHorses()

@@ -15,8 +15,8 @@ public class HUDFPS : MonoBehaviour
         this.frames++;
         if ((double)this.timeleft <= 0.0)
         {
-            float num = this.accum / (float)this.frames;
-            this.m_spr_txt_comp.Text = string.Format("{0:F2} FPS\nLast {1} msec", num, this.time_);
+            float fps = this.accum / (float)this.frames;
+            this.m_spr_txt_comp.Text = string.Format("{0:F2} FPS\nLast {1} msec", fps, this.time_);
             this.timeleft = 0.5f;
             this.accum = 0f;
             this.frames = 0;

@@ -257,27 +257,27 @@ public class MapManagerScript : MonoBehaviour
 			cursorBallPos = new Vector3 (mouseWorldPos.x, 0.1f, mouseWorldPos.z);
 		}
 		Matrix4x4 originMatrix = mMatrix;
-		Vector3 vector = cursorBallPos;
-		vector = originMatrix.inverse.MultiplyPoint (vector);
-		vector.x = (int)Mathf.Round (vector.x - 0.5f) + 1;
-		vector.y = (int)Mathf.Round (vector.z - 0.5f);
+		Vector3 cursorIndex = cursorBallPos;
+		cursorIndex = originMatrix.inverse.MultiplyPoint (cursorIndex);
+		cursorIndex.x = (int)Mathf.Round (cursorIndex.x - 0.5f) + 1;
+		cursorIndex.y = (int)Mathf.Round (cursorIndex.z - 0.5f);
 
-		if (vector.x >= mapPosMax.x) {
-			vector.x = mapPosMax.x;
+		if (cursorIndex.x >= mapPosMax.x) {
+			cursorIndex.x = mapPosMax.x;
 		}
-		if (mapPosMin.x >= vector.x) {
-			vector.x = mapPosMin.x;
+		if (mapPosMin.x >= cursorIndex.x) {
+			cursorIndex.x = mapPosMin.x;
 		}
-		if (vector.y >= mapPosMax.y) {
-			vector.y = mapPosMax.y;
+		if (cursorIndex.y >= mapPosMax.y) {
+			cursorIndex.y = mapPosMax.y;
 		}
-		if (mapPosMin.y >= vector.y) {
-			vector.y = mapPosMin.y;
+		if (mapPosMin.y >= cursorIndex.y) {
+			cursorIndex.y = mapPosMin.y;
 		}
 		mIsIndexChange = false;
-		if ((mMapIndex.x != vector.x) || (mMapIndex.y != vector.y)) {
-			mMapIndex.x = (int)vector.x;
-			mMapIndex.y = (int)vector.y;
+		if ((mMapIndex.x != cursorIndex.x) || (mMapIndex.y != cursorIndex.y)) {
+			mMapIndex.x = (int)cursorIndex.x;
+			mMapIndex.y = (int)cursorIndex.y;
 			if (mIsCursorUpdate) {
 				updateCursor (mMapIndex);
 			}
@@ -494,7 +494,7 @@ public class MapManagerScript : MonoBehaviour
 	}
 	public GameObject getCollisionHitObj (Int2 pos, int ignoreID)
 	{
-		GameObject hitFacID = null;
+		GameObject hitObj = null;
 		int cx = pos.x - mCursorScale.x;	// cursor
 		int cy = pos.y + mCursorScale.y;	// cursor
 		// 出世ロードの時はまだ生成されていない
@@ -509,14 +509,14 @@ public class MapManagerScript : MonoBehaviour
 					if (pos.x > ux2 && ux >= cx && pos.y < uy2 && uy <= cy) {
 						int facID = (int)ui.mFacilityData.mFacID;
 						if (facID != ignoreID) {
-							hitFacID = ui.gameObject;
+							hitObj = ui.gameObject;
 							break;
 						}
 					}
 				}
 			}
 		}
-		return hitFacID;
+		return hitObj;
 	}
 
 	/// <summary>	
@@ -534,8 +534,8 @@ public class MapManagerScript : MonoBehaviour
 		bool isCollisionHit = false;
 		isCollisionHit = isPositionOut (pos, mCursorScale);
 		if (!isCollisionHit) {
-			int flag = getCollisionHitFacID (pos, ignoreID);
-			if (flag > 0) {
+			int hitFacID = getCollisionHitFacID (pos, ignoreID);
+			if (hitFacID > 0) {
 				isCollisionHit = true;
 			}
 		}
@@ -726,19 +726,19 @@ public class MapManagerScript : MonoBehaviour
 			facilityUI.doubleTrans.gameObject.layer = 8;
 		}
 		facilityUI.is2DObject = true;
-		UIStateToggleBtn b = obj.GetComponent<UIStateToggleBtn>();
-		b.Text = string.Empty;
-		float s = 200.0f / b.width;
+		UIStateToggleBtn button = obj.GetComponent<UIStateToggleBtn>();
+		button.Text = string.Empty;
+		float scale = 200.0f / button.width;
 
-		if(s > 20.0f) {
-			s = 20.0f;
+		if(scale > 20.0f) {
+			scale = 20.0f;
 		}
-		obj.transform.localScale = new Vector3 (s, 1, s);
+		obj.transform.localScale = new Vector3 (scale, 1, scale);
 		obj.transform.parent = mMainFacilityPopupPrefab.transform;
 		float ox = -311.0f;
 		float rod = (float) facilityUI.mPanelSize.x / (float) (facilityUI.mPanelSize.x + facilityUI.mPanelSize.y);
 		ox += 200.0f * rod;
-		float oy = -(b.height * s / 2.0f);
+		float oy = -(button.height * scale / 2.0f);
 		if (info.mObjectCategory != ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_TRAINING_FACILITY) {
 			oy += -22.0f;
 		}
@@ -846,9 +846,9 @@ public class MapManagerScript : MonoBehaviour
 			foreach (FacilityUI ui in facilityUIs_) {
 				if (ui.mFacilityData.mType == (ushort)objType) {
 					Matrix4x4 originMatrix = new Matrix4x4 ();
-					Vector3 vector = new Vector3 (ui.mFacilityData.mPosX, 0, ui.mFacilityData.mPosY);
+					Vector3 facPos = new Vector3 (ui.mFacilityData.mPosX, 0, ui.mFacilityData.mPosY);
 					originMatrix = mMatrix;
-					pos = originMatrix.MultiplyPoint (vector);
+					pos = originMatrix.MultiplyPoint (facPos);
 					break;
 				}
 			}

@@ -96,7 +96,7 @@ public class MapUnitKWSKScript : MonoBehaviour {
         }
 
         // クエスト番号201
-        int i2 = 1;
+        int progress = 1;
         for(int i = 0; i < facs.Length; i++)
         {
             // 施設タイプが配列のタイプと違うね、かつ配列が0以上の値が入っていたら・・・
@@ -104,11 +104,11 @@ public class MapUnitKWSKScript : MonoBehaviour {
                 && facs[i] != 0)
             {
                 // クエスト進捗を加算するね
-                i2++;
+                progress++;
             }
         }
 
-        int i3 = i2;
+        int i3 = progress;
         QuestMng.instance.updateQuestValue(_NetTask.QUEST_ID.QUEST_NORMAL_201, i3);
     }
 

@@ -57,17 +57,17 @@ public class SpriteAnim : MonoBehaviour
 	public void build(Vector2 start, Vector2 cellSize, int cols, int rows, int totalCells)
 	{
 		this.frames_ = new SpriteAnim.Frame[totalCells];
-		int num = 0;
+		int cellIndex = 0;
 		for (int i = 0; i < rows; i++)
 		{
-			for (int j = 0; j < cols && num < totalCells; j++)
+			for (int j = 0; j < cols && cellIndex < totalCells; j++)
 			{
-				this.frames_[num] = default(SpriteAnim.Frame);
-				this.frames_[num].uv_.x = start.x + cellSize.x * (float)j;
-				this.frames_[num].uv_.y = start.y - cellSize.y * (float)i;
-				this.frames_[num].uv_.xMax = this.frames_[num].uv_.x + cellSize.x;
-				this.frames_[num].uv_.yMax = this.frames_[num].uv_.y + cellSize.y;
-				num++;
+				this.frames_[cellIndex] = default(SpriteAnim.Frame);
+				this.frames_[cellIndex].uv_.x = start.x + cellSize.x * (float)j;
+				this.frames_[cellIndex].uv_.y = start.y - cellSize.y * (float)i;
+				this.frames_[cellIndex].uv_.xMax = this.frames_[cellIndex].uv_.x + cellSize.x;
+				this.frames_[cellIndex].uv_.yMax = this.frames_[cellIndex].uv_.y + cellSize.y;
+				cellIndex++;
 			}
 		}
 		this.frame_ = 0;
