@@ -526,7 +526,7 @@ public class FacilityUI : MonoBehaviour {
 			CommonDialog.CommonDialogDB	commonDialogDB = GameContext.instance.mCommonDialogDB;
 			Texture2D texture  = AssetBundleManager.ResourcesLoad("umao_012") as Texture2D;
 			if (texture) {
-				commonDialogDB.setTexture(texture, new Rect(0,0,1,1), (int)texture.width, (int)texture.height, null);
+				commonDialogDB.setTexture(texture, new Rect(0,0,1,1), texture.width, texture.height, null);
 			}
 
 			MainMenuCamera.LockCamera(true);

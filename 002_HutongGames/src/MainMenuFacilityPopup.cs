@@ -96,7 +96,7 @@ public class MainMenuFacilityPopup : MonoBehaviour
 				component.SetColor(color);
 			}
 		}
-		this.animCount_ -= (float)Time.deltaTime;
+		this.animCount_ -= Time.deltaTime;
 		if (this.animCount_ < 0f)
 		{
 			this.animCount_ += 1f;

@@ -124,7 +124,7 @@ public class MainMenuObjectPopup : MonoBehaviour
 			uint num = 0;
 			foreach( _NetTask.ObjectData data in GameContext.instance.mUserData.mInventories ){
 				if( data.mObjectType == (ushort)info_.mObjectType ){
-					num = (uint)data.mNum;
+					num = data.mNum;
 					break;
 				}
 			}

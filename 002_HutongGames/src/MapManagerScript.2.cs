@@ -978,7 +978,7 @@ public class MapManagerScript : MonoBehaviour
 
 			GameObject mapUnitTraining = GameObject.Find (MapUnitTrainingName);
 			if (mapUnitTraining != null) {
-				MapUnitTrainingScript script = mapUnitTraining.GetComponent<MapUnitTrainingScript>() as MapUnitTrainingScript;
+				MapUnitTrainingScript script = mapUnitTraining.GetComponent<MapUnitTrainingScript>();
 				script.showMenu(false);
 			}
 			MainMenuCamera.LockCamera(true);
@@ -994,7 +994,7 @@ public class MapManagerScript : MonoBehaviour
 
 		GameObject mapUnitTraining = GameObject.Find (MapUnitTrainingName);
 		if (mapUnitTraining != null) {
-			MapUnitTrainingScript mapUnitTrainingScript = mapUnitTraining.GetComponent<MapUnitTrainingScript> () as MapUnitTrainingScript;
+			MapUnitTrainingScript mapUnitTrainingScript = mapUnitTraining.GetComponent<MapUnitTrainingScript> ();
 			mapUnitTrainingScript.showMenu (true);
 			switch (status) {
 			case 0:  // Ok

@@ -361,7 +361,7 @@ public class MapUnitFukidashiScript : MonoBehaviour
                     temp = (temp + 1) % _StringList.Count;
                 }
 
-                current_ = (int)temp;
+                current_ = temp;
 
                 FukidashiPrefab.SetActive(true);
                 FukidashiPrefab.GetComponentInChildren<SpriteText>().Text = _StringList[current_].message_;

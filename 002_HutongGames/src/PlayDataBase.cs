@@ -376,7 +376,7 @@ public class PlayDataBase : MonoBehaviour
 
 		// 称号を生成
 		int ownerClass = DOCMParam.getOwnerClass(playData);
-		ownerRank_ = createRank((int)ownerClass);
+		ownerRank_ = createRank(ownerClass);
 		ownerRank_.transform.parent = this.transform;
 		ownerRank_.transform.localPosition = OwnerRankPos;
 		ownerRank_.transform.localScale = OwnerRankScale;

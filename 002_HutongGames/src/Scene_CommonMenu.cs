@@ -1086,7 +1086,7 @@ public class Scene_CommonMenu : MonoBehaviour
         DateTime j = DOCMTimeUtil.getLocalNow();
         ulong timeSec = DOCMTimeUtil.FromDateTime(j);
         int retDocEvent = DOCMParam.GetSpecaialgiftSetting(-1, -1, timeSec);
-        Debug.Log((int)retDocEvent);
+        Debug.Log(retDocEvent);
         if (retDocEvent > 0)
         {
             SpecialGift.SetActive(true);

@@ -2373,7 +2373,7 @@ public class Scene_MainMenu : MonoBehaviour {
 				int no = DOCMParam.getOwnerClass(mGameCtx.mUserData.mPlayData.mOwnerGrade.mOwnerGrade);
 				// entry.comment_ is used as a format string, and its {0} takes the rank name.
 				sb.AppendFormat(entry.comment_, GameStatic.RankName[no]);
-				for (int i = 0; i < (int)info.mNumUnlock; ++i)
+				for (int i = 0; i < info.mNumUnlock; ++i)
 				{
 					ObjectParam.ObjectInfo objInfo;
 					if (mGameCtx.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)info.mUnlock[i].mObjectType, out objInfo))

@@ -11,7 +11,7 @@ public class TextEcho : MonoBehaviour
     // Use this for initialization
 	void Start ()
     {
-        Camera cam = (Camera)(GameObject.Find("GUICamera").GetComponent<Camera>());
+        Camera cam = GameObject.Find("GUICamera").GetComponent<Camera>();
         Vector3 cp = cam.transform.position;
         Vector3 pos = cp + new Vector3( 0.0f, 50.0f, 1.0f );
         transform.position = pos;
