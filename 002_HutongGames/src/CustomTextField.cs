@@ -337,8 +337,7 @@ public class CustomTextField : MonoBehaviour
 
     private string TextConvert(string text)
     {
-        string tmp = text;
-        return tmp;
+        return text;
     }
 
     public void setValueChangedDelegate(EZValueChangedDelegate del)

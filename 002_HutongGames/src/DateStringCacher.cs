@@ -257,7 +257,6 @@ public class DateStringCacher
             return true;
         }
 
-        bool result;
         try
         {
             using (System.IO.FileStream fileStream = new System.IO.FileStream(this.path_, System.IO.FileMode.Create))
@@ -282,13 +281,11 @@ public class DateStringCacher
             }
 
             this.changed_ = false;
-            result = true;
-            return result;
+            return true;
         }
         catch
         {
-            result = false;
-            return result;
+            return false;
         }
         finally
         {

@@ -153,8 +153,7 @@ public class Downloader
             text = this.pathHS_;
         }
 
-        bool result = File.Exists(text);
-        return result;
+        return File.Exists(text);
     }
 
     public void cleanResources()

@@ -1444,9 +1444,7 @@ public class FacilityUI : MonoBehaviour {
 		Vector3	point = new Vector3( mFacilityData.mPosX-mPanelSize.x, 0, mFacilityData.mPosY+mPanelSize.y );
 		mtx = MapManagerScript.mMatrix;
 		
-		Vector3	pos = mtx.MultiplyPoint( point );
-		
-		return pos;
+		return mtx.MultiplyPoint( point );
 	}
 	
 	public Vector3 getCenterPosition()

@@ -826,41 +826,35 @@ public const int MaxExtraFarms = 10;
 	{
 		// Divides the value from Binding.GetUIViewScaleX by Unity's pixel width, so multiplying a
 		// Unity pixel coordinate by the result converts it to that unit.
-		float scaleNative = Binding.GetUIViewScaleX() / UnityEngine.Screen.width;
-		return scaleNative;
+		return Binding.GetUIViewScaleX() / UnityEngine.Screen.width;
 	}
 
 	public static float getScaleYToNative()
 	{
-		float scaleNative = Binding.GetUIViewScaleY() / UnityEngine.Screen.height;
-		return scaleNative;
+		return Binding.GetUIViewScaleY() / UnityEngine.Screen.height;
 	}
 
 	public static float getScaleXFromDefault()
 	{
 		// The real screen width relative to 960. For example, a 1920-pixel-wide screen gives 2.0.
-		float scaleDefault = UnityEngine.Screen.width * (1.0f / DefaultWidth);
-		return scaleDefault;
+		return UnityEngine.Screen.width * (1.0f / DefaultWidth);
 	}
 
 	public static float getScaleYFromDefault()
 	{
-		float scaleDefault = UnityEngine.Screen.height / (float) DefaultHeight;
-		return scaleDefault;
+		return UnityEngine.Screen.height / (float) DefaultHeight;
 	}
 
 	public static float getVirtualScaleXFromDefault()
 	{
 		// Uses the letterboxed virtual size. For example, a 1280x960 screen gets a virtual width
 		// of 1280 and height of 853, giving about 1.333 on both axes.
-		float scaleDefault = VirtualScreenWidth * (1.0f / DefaultWidth);
-		return scaleDefault;
+		return VirtualScreenWidth * (1.0f / DefaultWidth);
 	}
 
 	public static float getVirtualScaleYFromDefault()
 	{
-		float scaleDefault = VirtualScreenHeight / (float) DefaultHeight;
-		return scaleDefault;
+		return VirtualScreenHeight / (float) DefaultHeight;
 	} 
 
 	public static void createInstance()
@@ -1874,8 +1868,7 @@ public const int MaxExtraFarms = 10;
 	public static int getHorseParamTotal(HorseData horse)
 	{
 		// fp
-		int paramTotal = horse.mStart + horse.mCorner + horse.mBox + horse.mCompe + horse.mTenac + horse.mAgility;
-		return paramTotal;
+		return horse.mStart + horse.mCorner + horse.mBox + horse.mCompe + horse.mTenac + horse.mAgility;
 	}
 
 	public static int clampSortHorseType(int type)

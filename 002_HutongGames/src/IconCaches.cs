@@ -397,8 +397,7 @@ public class IconCaches {
         return null;
       }
       try {
-        string content = File.ReadAllText(path);
-        return content;
+        return File.ReadAllText(path);
       } catch  {
       }
       return null;

@@ -677,8 +677,7 @@ public class MapManagerScript : MonoBehaviour
 				facilityUI.addFukidashiComponent ();
 			} else if (trainerInfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_HORSE_GROW_CENTER) {
 				if (mContext.m_grow_center_used == false) {
-					bool flag = isAutoTrainLocked ();
-					if (!flag) {
+					if (!isAutoTrainLocked ()) {
 						facilityUI.addGrowCenterInfoComponent ();
 					}
 				}
@@ -876,8 +875,7 @@ public class MapManagerScript : MonoBehaviour
 			break;
 		}
 		
-		AudioSource horseCall = GameContext.instance.mAudioDB.get (AudioDB.Category.Train, cnt);
-		return horseCall;
+		return GameContext.instance.mAudioDB.get (AudioDB.Category.Train, cnt);
 	}
 	
 	/// <summary>

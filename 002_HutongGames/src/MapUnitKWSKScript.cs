@@ -108,8 +108,7 @@ public class MapUnitKWSKScript : MonoBehaviour {
             }
         }
 
-        int i3 = progress;
-        QuestMng.instance.updateQuestValue(_NetTask.QUEST_ID.QUEST_NORMAL_201, i3);
+        QuestMng.instance.updateQuestValue(_NetTask.QUEST_ID.QUEST_NORMAL_201, progress);
     }
 
     // オブジェクトが消されるとき呼ばれるよ

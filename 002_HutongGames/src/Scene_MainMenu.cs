@@ -134,8 +134,7 @@ public class Scene_MainMenu : MonoBehaviour {
 	{
 		uint n = flagNo / 32;
 		int shift = (int)(flagNo - ( n * 32 ));
-		int flag = flags[n];
-		return ((flag & (1 << shift)) != 0);
+		return ((flags[n] & (1 << shift)) != 0);
 	}
 
 	/// <summary>
@@ -1692,8 +1691,7 @@ public class Scene_MainMenu : MonoBehaviour {
 		{
 			for (uint i = 1; i <= playData.mOwnerClass[0]; ++i )
 			{
-				bool flag = checkFlags(playData.mAchievementFlag, 354u + i);
-				if (!flag)
+				if (!checkFlags(playData.mAchievementFlag, 354u + i))
 				{
 					GameObject prefab = GameObject.Instantiate(seqOwnerRankUpPrefab_) as GameObject;
 					prefab.transform.localPosition = new Vector3(0, 0, DialogZ);
@@ -2057,8 +2055,7 @@ public class Scene_MainMenu : MonoBehaviour {
 		if (rewardItem_ != null && rewardItem_.mObjectType != (ushort)_NetTask.OBJECT_TYPE.NONE)
 		{
 			ObjectParam.ObjectInfo objinfo;
-			bool flag  = mGameCtx.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)rewardItem_.mObjectType, out objinfo);
-			if (!flag)
+			if (!mGameCtx.mObjectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)rewardItem_.mObjectType, out objinfo))
 			{
 				//受け取り済み
 				rewardItem_ = null;
@@ -2069,8 +2066,7 @@ public class Scene_MainMenu : MonoBehaviour {
 			if (objinfo.mObjectCategory == ObjectParam.OBJECT_CATEGORY.OBJ_CATEGORY_ITEM_HORSE)
 			{
 				_NetTask.HorseData itemhorse;
-				bool flag2 = mGameCtx.mItemHorseDataParam.TryGetItemHorseData(ObjectUtil.itemIDToItemHorseID((int)objinfo.mObjectType),out itemhorse);
-				if (!flag2)
+				if (!mGameCtx.mItemHorseDataParam.TryGetItemHorseData(ObjectUtil.itemIDToItemHorseID((int)objinfo.mObjectType),out itemhorse))
 				{
 					//受け取り済み
 					rewardItem_ = null;
@@ -3414,8 +3410,7 @@ public class Scene_MainMenu : MonoBehaviour {
 	/// </summary>
 	void BuildFacilities()
 	{
-		bool flag = mMapManagerScript.isLoadReady();
-		if (flag)
+		if (mMapManagerScript.isLoadReady())
 		{
 			isFacilityLoadEnd = true;
 			return;
