@@ -110,7 +110,7 @@ public class BannerScroll : MonoBehaviour
 
 				if (!inDownload_) {
 					foreach (BannerInfo info in bannerInfos_) {
-						if (info.status_ == -1) {
+						if (info.status_ == Status_Error) {
 							StartCoroutine(download(bannerInfos_));
 							break;
 						}
@@ -241,7 +241,7 @@ public class BannerScroll : MonoBehaviour
 				bannerInfo.order_ = order;
 				bannerInfo.url_ = url2;
 
-				bannerInfo.status_ = 0;
+				bannerInfo.status_ = Status_None;
 				bannerInfo.texture_ = defaultTexture_;
 				bannerInfos_.Add(bannerInfo);
 			}
@@ -365,11 +365,11 @@ public class BannerScroll : MonoBehaviour
 
 			BannerInfo info = infos[i];
 
-			if (info.status_ != -1 && info.status_ != 0) {
+			if (info.status_ != Status_Error && info.status_ != Status_None) {
 				continue;
 			}
 
-			info.status_ = 3;
+			info.status_ = Status_InProgress;
 
 			if (null == info.request_) {
 				GameContext ctx_2 = GameContext.instance;
@@ -395,12 +395,12 @@ public class BannerScroll : MonoBehaviour
 			} while (!info.request_.isDone);
 
 			if (info.request_.exception != null) {
-				info.status_ = -1;
+				info.status_ = Status_Error;
 				info.request_ = null;
 				continue;
 			}
 
-			info.status_ = 1;
+			info.status_ = Status_NotFound;
 
 			int status = info.request_.response.status;
 			if ((200 <= status) && (status < 400)) {
@@ -410,7 +410,7 @@ public class BannerScroll : MonoBehaviour
 					info.texture_ = ObjectUtil.createBannerTexture(bytes);
 
 					if (info.texture_) {
-						info.status_ = 2;
+						info.status_ = Status_Success;
 
 						if (current_ == i) {
 							if (inMove_) {
@@ -423,7 +423,7 @@ public class BannerScroll : MonoBehaviour
 					}
 					else {
 						info.texture_ = defaultTexture_;
-						info.status_ = -1;
+						info.status_ = Status_Error;
 					}
 				}
 			}
@@ -454,7 +454,7 @@ public class BannerScroll : MonoBehaviour
 		BannerInfo info = bannerInfos_[current_];
 		setBannerButton(info);
 
-		if (info.status_ == 1 || info.status_ == 2 || info.status_ == 3) {
+		if (info.status_ == Status_NotFound || info.status_ == Status_Success || info.status_ == Status_InProgress) {
 			if (null != info.texture_) {
 				ObjectUtil.setTextureToSprite(spriteNextBanner_, info.texture_);
 			}
@@ -507,7 +507,7 @@ public class BannerScroll : MonoBehaviour
 		setBannerButton(bannerInfos_[current_]);
 
 		BannerInfo info = bannerInfos_[current_];
-		if (info.status_ == 1 || info.status_ == 2 || info.status_ == 3) {
+		if (info.status_ == Status_NotFound || info.status_ == Status_Success || info.status_ == Status_InProgress) {
 			if (null != info.texture_) {
 				ObjectUtil.setTextureToSprite(spriteNextBanner_, info.texture_);
 			}

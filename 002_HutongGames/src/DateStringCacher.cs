@@ -9,7 +9,7 @@ public class DateStringCacher
         System.Text.StringBuilder tempStrBuilder = GameStatic.getTempStrBuilder();
         tempStrBuilder.AppendFormat("{0}/{1}", temporaryCachePath, filename);
         this.path_ = tempStrBuilder.ToString();
-        this.entries_ = new DateStringCacher.Entry[100];
+        this.entries_ = new DateStringCacher.Entry[DateStringCacher.MaxEntries];
     }
 
     public ulong getDate(int index)
@@ -66,7 +66,7 @@ public class DateStringCacher
         }
 
         int lastIndex;
-        if (100 <= this.size_)
+        if (DateStringCacher.MaxEntries <= this.size_)
         {
             if (this.size_ <= insertIndex)
             {
@@ -90,9 +90,9 @@ public class DateStringCacher
         this.entries_[insertIndex].name_ = name;
         this.entries_[insertIndex].str_ = str;
         this.size_++;
-        if (100 < this.size_)
+        if (DateStringCacher.MaxEntries < this.size_)
         {
-            this.size_ = 100;
+            this.size_ = DateStringCacher.MaxEntries;
         }
 
         this.changed_ = true;

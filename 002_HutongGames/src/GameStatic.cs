@@ -59,8 +59,7 @@ public class GameStatic
 	/// </summary>
 	public const int MaxWinCount = 2147483646;
 	/// <summary>
-	/// The achievement-flag loops below write 17 as a literal, so they must stay in step with this
-	/// size; 17 ints give 544 bits.
+	/// The number of ints that the achievement-flag loops below save and load; 17 ints give 544 bits.
 	/// </summary>
 	private const int AchieveShowFlagSize = 17;			// 完了済実績表示フラグサイズ
 
@@ -1496,8 +1495,8 @@ public const int MaxExtraFarms = 10;
 	{
 		// Uses the shared TempStrBuilder, which clears any text a caller was still building in it.
 		var sb = getTempStrBuilder();
-		int[] temps = new int[17];
-		for ( int i = 0; i < 17; ++i )
+		int[] temps = new int[AchieveShowFlagSize];
+		for ( int i = 0; i < AchieveShowFlagSize; ++i )
 		{
 			sb.Append( userName );
 			// The keys are the user name, then "SA", then 0 to 16. For example, user "abc" gets
@@ -1519,13 +1518,13 @@ public const int MaxExtraFarms = 10;
 	public static void setShowAchieveFlags( string userName, BitArray bitArray )
 	{
 		var sb = getTempStrBuilder();
-		int[] array = new int[17];
+		int[] array = new int[AchieveShowFlagSize];
 
 		// CopyTo needs the array to hold every bit. A BitArray longer than 544 bits throws, and a
 		// shorter one leaves the trailing ints at 0.
 		bitArray.CopyTo( array, 0 );
 
-		for ( int i = 0; i < 17; ++i )
+		for ( int i = 0; i < AchieveShowFlagSize; ++i )
 		{
 			sb.Append( userName );
 			sb.AppendFormat("SA{0}", i );

@@ -4,7 +4,7 @@ public class HUDFPS : MonoBehaviour
 {
     public void Start()
     {
-        this.timeleft = 0.5f;
+        this.timeleft = HUDFPS.updateInterval;
         this.m_spr_txt_comp = base.GetComponent<SpriteText>();
     }
 
@@ -17,7 +17,7 @@ public class HUDFPS : MonoBehaviour
         {
             float fps = this.accum / (float)this.frames;
             this.m_spr_txt_comp.Text = string.Format("{0:F2} FPS\nLast {1} msec", fps, this.time_);
-            this.timeleft = 0.5f;
+            this.timeleft = HUDFPS.updateInterval;
             this.accum = 0f;
             this.frames = 0;
         }

@@ -138,7 +138,7 @@ public class MainMenuFacilityPopup : MonoBehaviour
 	{
 		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.trainIconPrefab_);
 		gameObject.transform.parent = base.transform;
-		gameObject.transform.localScale = new Vector3(0.5f, 0.5f);
+		gameObject.transform.localScale = new Vector3(MainMenuFacilityPopup.UpIconScale, MainMenuFacilityPopup.UpIconScale);
 		TrainingIcon component = gameObject.GetComponent<TrainingIcon>();
 		component.length_ = 14f;
 		return gameObject;
@@ -243,7 +243,7 @@ public class MainMenuFacilityPopup : MonoBehaviour
 				}
 				TrainingIcon component = this.upIcons_[slot].GetComponent<TrainingIcon>();
 				Vector3 pos = maskPos;
-				pos.x += 50f;
+				pos.x += MainMenuFacilityPopup.UpIconXOffset;
 				component.setInitPos(pos);
 				component.reset();
 			}
@@ -252,7 +252,7 @@ public class MainMenuFacilityPopup : MonoBehaviour
 				ObjectUtil.destroyGameObject(ref this.upMasks_[slot]);
 				ObjectUtil.destroyGameObject(ref this.upIcons_[slot]);
 			}
-			maskPos.y -= 17f;
+			maskPos.y -= MainMenuFacilityPopup.MaskYOffset;
 			slot++;
 		}
 		this.upAbility_.SetActive(true);
