@@ -143,17 +143,17 @@ public class Downloader
 
     public bool existCache(int dlNo)
     {
-        string text;
+        string path;
         if (dlNo == 0)
         {
-            text = this.path_;
+            path = this.path_;
         }
         else
         {
-            text = this.pathHS_;
+            path = this.pathHS_;
         }
 
-        return File.Exists(text);
+        return File.Exists(path);
     }
 
     public void cleanResources()
@@ -270,12 +270,12 @@ public class Downloader
 
     private void initDownload(int dlNo)
     {
-        string value;
+        string uri;
         string path;
         if (dlNo == 0)
         {
             path = this.path_;
-            value = this.uri_;
+            uri = this.uri_;
             this.progress_ = 0L;
             this.count_ = 0f;
             this.time_ = 0f;
@@ -284,7 +284,7 @@ public class Downloader
         else
         {
             path = this.pathHS_;
-            value = this.uriHS_;
+            uri = this.uriHS_;
         }
 
         this.state_ = Downloader.State.Download;
@@ -301,7 +301,7 @@ public class Downloader
         }
 
         this.total_ = 103127432L;
-        this.request_ = new Request("GET", value, false);
+        this.request_ = new Request("GET", uri, false);
         this.request_.Send();
     }
 
@@ -469,17 +469,17 @@ public class Downloader
 
     public bool existUnityCache(int dlNo)
     {
-        string text;
+        string path;
         if (dlNo == 0)
         {
-            text = this.path_;
+            path = this.path_;
         }
         else
         {
-            text = this.pathHS_;
+            path = this.pathHS_;
         }
 
-        return Caching.IsVersionCached("file://" + text, 0);
+        return Caching.IsVersionCached("file://" + path, 0);
     }
 
     private const int WriteBlockSize = 8192;

@@ -194,8 +194,8 @@ public class FacilityUI : MonoBehaviour {
 		}
 
         //サブオブジェクト計算
-		int num = mExtUseObj.Length;
-		for( int i = 0; num>i; i++ ){
+		int count = mExtUseObj.Length;
+		for( int i = 0; count>i; i++ ){
 			mExtUseObj[i].SetActive(false);
 		}
 	}

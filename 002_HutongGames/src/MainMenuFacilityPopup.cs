@@ -92,8 +92,8 @@ public class MainMenuFacilityPopup : MonoBehaviour
 			GameObject mask = masks[i];
 			if (mask != null)
 			{
-				UIButton component = mask.GetComponent<UIButton>();
-				component.SetColor(color);
+				UIButton button = mask.GetComponent<UIButton>();
+				button.SetColor(color);
 			}
 		}
 		this.animCount_ -= Time.deltaTime;
@@ -127,21 +127,21 @@ public class MainMenuFacilityPopup : MonoBehaviour
 
 	private GameObject createMask()
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.upMaskPrefab_);
-		UIButton component = gameObject.GetComponent<UIButton>();
-		component.SetMaterial(this.replaceMaterial_);
-		gameObject.transform.parent = base.transform;
-		return gameObject;
+		GameObject mask = UnityEngine.Object.Instantiate<GameObject>(this.upMaskPrefab_);
+		UIButton button = mask.GetComponent<UIButton>();
+		button.SetMaterial(this.replaceMaterial_);
+		mask.transform.parent = base.transform;
+		return mask;
 	}
 
 	private GameObject createUpIcon()
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.trainIconPrefab_);
-		gameObject.transform.parent = base.transform;
-		gameObject.transform.localScale = new Vector3(MainMenuFacilityPopup.UpIconScale, MainMenuFacilityPopup.UpIconScale);
-		TrainingIcon component = gameObject.GetComponent<TrainingIcon>();
-		component.length_ = 14f;
-		return gameObject;
+		GameObject icon = UnityEngine.Object.Instantiate<GameObject>(this.trainIconPrefab_);
+		icon.transform.parent = base.transform;
+		icon.transform.localScale = new Vector3(MainMenuFacilityPopup.UpIconScale, MainMenuFacilityPopup.UpIconScale);
+		TrainingIcon trainingIcon = icon.GetComponent<TrainingIcon>();
+		trainingIcon.length_ = 14f;
+		return icon;
 	}
 
 	private void OnClickToDepot(IUIObject obj)
@@ -241,11 +241,11 @@ public class MainMenuFacilityPopup : MonoBehaviour
 				{
 					this.upIcons_[slot] = this.createUpIcon();
 				}
-				TrainingIcon component = this.upIcons_[slot].GetComponent<TrainingIcon>();
+				TrainingIcon trainingIcon = this.upIcons_[slot].GetComponent<TrainingIcon>();
 				Vector3 pos = maskPos;
 				pos.x += MainMenuFacilityPopup.UpIconXOffset;
-				component.setInitPos(pos);
-				component.reset();
+				trainingIcon.setInitPos(pos);
+				trainingIcon.reset();
 			}
 			else
 			{

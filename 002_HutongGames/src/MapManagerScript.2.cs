@@ -713,8 +713,8 @@ public class MapManagerScript : MonoBehaviour
 		
 		obj.layer = 8;
 		obj.transform.eulerAngles = new Vector3 (270, 0, 0);
-		MeshCollider component = obj.GetComponent<MeshCollider> ();
-		component.enabled = false;
+		MeshCollider meshCollider = obj.GetComponent<MeshCollider> ();
+		meshCollider.enabled = false;
 
 		FacilityUI facilityUI = obj.GetComponent<FacilityUI> ();
 		facilityUI.setFacilityData(fac);
