@@ -358,8 +358,8 @@ public class BootTitle : MonoBehaviour
 			maintenanceCheckTime_ = 10f;
 		} else {
 			maintenanceCheckTime_ = MaintenaceCheckTime;
-			int value = request.response.status;
-			if (200 <= value && value < 400) {
+			int status = request.response.status;
+			if (200 <= status && status < 400) {
 				setMaintenanceButton(true);
 			}
 			else {

@@ -2831,8 +2831,8 @@ public class CommonDialog : MonoBehaviour
 			// The payment object is taken from Lottery.getPayObject. CategoryName is the NAME
 			// field parsed out of the gacha comment by MsgParser.
 			_NetTask.ObjectData payObject = Lottery.getPayObject(info);
-			ObjectParam.ObjectInfo info2 = null;
-			objectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)payObject.mObjectType, out info2);
+			ObjectParam.ObjectInfo payInfo = null;
+			objectParam.TryGetObjectInfo((_NetTask.OBJECT_TYPE)payObject.mObjectType, out payInfo);
 			if(payObject.mObjectType == (ushort)_NetTask.OBJECT_TYPE.OBJECT_CP)
 			{
 				setString(CommonDialog.ParamID.ItemName, "CP");
@@ -2843,13 +2843,13 @@ public class CommonDialog : MonoBehaviour
 			}
 			else
 			{
-				setString(CommonDialog.ParamID.ItemName, info2.mName);
+				setString(CommonDialog.ParamID.ItemName, payInfo.mName);
 			}
 			setString(CommonDialog.ParamID.ItemNum, payObject.mNum);
 			setString(CommonDialog.ParamID.CategoryName, MsgParser.getString(info.mComment, "NAME"));
 			if(loadTexture)
 			{
-				iconTexture_ = IconTextureLoader.loadIcon(info2, out uvRect_, out texWidth_, out texHeight_, 0u, out material_);
+				iconTexture_ = IconTextureLoader.loadIcon(payInfo, out uvRect_, out texWidth_, out texHeight_, 0u, out material_);
 			}
 		}
 		

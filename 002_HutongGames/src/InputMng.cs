@@ -460,7 +460,7 @@ public class InputMng : Photon.MonoBehaviour {
 	/// </returns>
 	public bool AllHorseOneFramePlay(int snapShotNum, bool roundTypeFlag) {
 		int count=0;
-		bool flag=false;
+		bool allDone=false;
 		SnapShotHorse[] snapshot = m_snapshot_horse_list[snapShotNum];
 		for (int i = 0 ; i < 16 ; ++i){
 			var horse = m_plugin_import.GetRaceHorse(i);
@@ -492,14 +492,14 @@ public class InputMng : Photon.MonoBehaviour {
 			}
 		}
 
-		flag=(count == m_horses.Length);
-		if(flag){
+		allDone=(count == m_horses.Length);
+		if(allDone){
 			foreach ( HorseMove hm in m_horses) {
 				hm.ResetMoveCompFlag();
 			}
 		}
 
-		return flag;
+		return allDone;
 	}
 
 	public RaceSceneCamera.MODE getCameraMode() {

@@ -189,7 +189,7 @@ public class MapUnitGradeUpScript : MonoBehaviour {
     {
 		idx++;
 
-		POINTER_INFO.INPUT_EVENT result1 = mMapManagerScript.getInputEvent();
+		POINTER_INFO.INPUT_EVENT inputEvent = mMapManagerScript.getInputEvent();
 
 		Int2 impact = new Int2(mFacilityUI.mFacilityData.mPosX, mFacilityUI.mFacilityData.mPosY);	
 		int id = (int)mFacilityUI.mFacilityData.mFacID;
@@ -201,7 +201,7 @@ public class MapUnitGradeUpScript : MonoBehaviour {
 	
 		mMapManagerScript.updateCursor(impact);
 
-		if((true == mIsCollisionHit) && (result1 == POINTER_INFO.INPUT_EVENT.PRESS))
+		if((true == mIsCollisionHit) && (inputEvent == POINTER_INFO.INPUT_EVENT.PRESS))
 		{
 			mPosBias.x = mPos.x - mFacilityUI.mFacilityData.mPosX;
 			mPosBias.y = mPos.y - mFacilityUI.mFacilityData.mPosY;
@@ -210,7 +210,7 @@ public class MapUnitGradeUpScript : MonoBehaviour {
 			MainMenuCamera.SetCameraMode(MainMenuCamera.CameraMode.FacilityMove);
 		}
 
-		if(result1 == POINTER_INFO.INPUT_EVENT.RELEASE)
+		if(inputEvent == POINTER_INFO.INPUT_EVENT.RELEASE)
 		{
 			mIsMoving = false;
 
@@ -219,7 +219,7 @@ public class MapUnitGradeUpScript : MonoBehaviour {
 
 		mMapManagerScript.isCursorCollisionHit(collissionCheck);
 
-		if((true == mIsMoving) && (result1 == POINTER_INFO.INPUT_EVENT.DRAG))
+		if((true == mIsMoving) && (inputEvent == POINTER_INFO.INPUT_EVENT.DRAG))
 		{
 			mBuildPos = new Int2(mPos.x - mPosBias.x,mPos.y - mPosBias.y);
 			mFacilityUI.setIndex(mBuildPos.x,mBuildPos.y);

@@ -314,8 +314,8 @@ public class MapUnitTrainingScript : MonoBehaviour
 			ObjectUtil.enableButton(enable: false, mButtonRetire);
 			if (null != horseCard_)
 			{
-				HorseButtonUI2 component = horseCard_.GetComponent<HorseButtonUI2>();
-				component.setGrowTime();
+				HorseButtonUI2 horseCard = horseCard_.GetComponent<HorseButtonUI2>();
+				horseCard.setGrowTime();
 			}
 		}
 		else
@@ -432,8 +432,8 @@ public class MapUnitTrainingScript : MonoBehaviour
 		horseCard_ = UnityEngine.Object.Instantiate(horseCardPrefab_);
 		horseCard_.transform.parent = base.transform;
 		horseCard_.transform.position = initPos;
-		HorseButtonUI2 component = horseCard_.GetComponent<HorseButtonUI2>();
-		component.setup(mHorseData, null, IconTextureLoader.loadHorseBase(mHorseData.mFurColor), IconTextureLoader.loadHorseMark(mHorseData.mFaceMarking));
+		HorseButtonUI2 horseCard = horseCard_.GetComponent<HorseButtonUI2>();
+		horseCard.setup(mHorseData, null, IconTextureLoader.loadHorseBase(mHorseData.mFurColor), IconTextureLoader.loadHorseMark(mHorseData.mFaceMarking));
 		StopAllCoroutines();
 		StartCoroutine(procCardAnim(initPos, horseCard_));
 	}
@@ -467,8 +467,8 @@ public class MapUnitTrainingScript : MonoBehaviour
 		}
 		if (null != horseCard_)
 		{
-			HorseButtonUI2 component = horseCard_.GetComponent<HorseButtonUI2>();
-			component.setModeFromHorseStatus();
+			HorseButtonUI2 horseCard = horseCard_.GetComponent<HorseButtonUI2>();
+			horseCard.setModeFromHorseStatus();
 		}
 		mStatus = HorseButtonUI2.getStatus(mHorseData);
 		GameContext instance = GameContext.instance;
@@ -666,11 +666,11 @@ public class MapUnitTrainingScript : MonoBehaviour
 		{
 			return;
 		}
-		GameObject gameObject = new GameObject("Bus");
-		gameObject.layer = 8;
-		gameObject.transform.parent = base.transform;
-		gameObject.transform.localPosition = Vector3.zero;
-		MapUnitBusScript mapUnitBusScript = gameObject.AddComponent<MapUnitBusScript>();
+		GameObject bus = new GameObject("Bus");
+		bus.layer = 8;
+		bus.transform.parent = base.transform;
+		bus.transform.localPosition = Vector3.zero;
+		MapUnitBusScript mapUnitBusScript = bus.AddComponent<MapUnitBusScript>();
 		_NetTask.ADVERTISE_TYPE advType = (_NetTask.ADVERTISE_TYPE)obj.Data;
 		if (advType == _NetTask.ADVERTISE_TYPE.ADV_TYPE_BANNER_VS_EVENT)
 		{
