@@ -2358,7 +2358,7 @@ public class CommonDialog : MonoBehaviour
 		GameObject textObj = new GameObject("text");
 		textObj.transform.parent = newButton.transform;
 		textObj.transform.localPosition = new Vector3(0, 0, -0.1f);
-		newButton.layer = textObj.layer = 8;
+		newButton.layer = textObj.layer = GameStatic.GUILayer;
 		MeshRenderer rend = textObj.AddComponent<MeshRenderer>();
 		rend.sharedMaterial = button0_.spriteText.GetComponent<Renderer>().sharedMaterial;
 		SpriteText text = textObj.AddComponent<SpriteText>();

@@ -473,7 +473,7 @@ public class MainMenuCamera : MonoBehaviour {
 		screenPos_.y = screeny;
 		Ray ray = GUICamera_.ScreenPointToRay( screenPos_ );
 		RaycastHit hit;
-		return Physics.Raycast( ray, out hit, 1000f, ( 1 << 8 ) );
+		return Physics.Raycast( ray, out hit, 1000f, ( 1 << GameStatic.GUILayer ) );
 	}
 	
 	public void setTranslateAnimation( float x0, float z0, float x1, float z1, float time )

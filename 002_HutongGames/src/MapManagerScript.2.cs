@@ -711,7 +711,7 @@ public class MapManagerScript : MonoBehaviour
 		
 		obj = loadFacility (type);
 		
-		obj.layer = 8;
+		obj.layer = GameStatic.GUILayer;
 		obj.transform.eulerAngles = new Vector3 (270, 0, 0);
 		MeshCollider meshCollider = obj.GetComponent<MeshCollider> ();
 		meshCollider.enabled = false;
@@ -722,7 +722,7 @@ public class MapManagerScript : MonoBehaviour
 		facilityUI.mMapManagerScript = this;
 		facilityUI.refreshBuildLevel ();
 		if (facilityUI.doubleTrans != null) {
-			facilityUI.doubleTrans.gameObject.layer = 8;
+			facilityUI.doubleTrans.gameObject.layer = GameStatic.GUILayer;
 		}
 		facilityUI.is2DObject = true;
 		UIStateToggleBtn button = obj.GetComponent<UIStateToggleBtn>();

@@ -667,7 +667,7 @@ public class MapUnitTrainingScript : MonoBehaviour
 			return;
 		}
 		GameObject bus = new GameObject("Bus");
-		bus.layer = 8;
+		bus.layer = GameStatic.GUILayer;
 		bus.transform.parent = base.transform;
 		bus.transform.localPosition = Vector3.zero;
 		MapUnitBusScript mapUnitBusScript = bus.AddComponent<MapUnitBusScript>();
