@@ -196,8 +196,7 @@ public class ButtonActionEff : MonoBehaviour {
                 float deltaT = end * step + start;
                 float return_f = Mathf.Sin(deltaT);
 
-                float add = return_f + 1.0f;
-                float alpha = add;
+                float alpha = return_f + 1.0f;
                 Color my_color = m_inner_color_backup;
                 my_color.a *= alpha;
                 m_inner_comp.Color = my_color;

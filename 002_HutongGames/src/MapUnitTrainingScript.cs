@@ -471,8 +471,7 @@ public class MapUnitTrainingScript : MonoBehaviour
 			horseCard.setModeFromHorseStatus();
 		}
 		mStatus = HorseButtonUI2.getStatus(mHorseData);
-		GameContext instance = GameContext.instance;
-		AudioDB mAudioDB = instance.mAudioDB;
+		AudioDB mAudioDB = GameContext.instance.mAudioDB;
 		AudioSource sound = mAudioDB.get(AudioDB.Category.System, 3);
 		bool showAction = true;
 		switch (mStatus)
@@ -544,8 +543,7 @@ public class MapUnitTrainingScript : MonoBehaviour
 			return;
 		}
 		mButtonVsdata.gameObject.SetActive(value: true);
-		GameContext instance = GameContext.instance;
-		AudioDB mAudioDB = instance.mAudioDB;
+		AudioDB mAudioDB = GameContext.instance.mAudioDB;
 		AudioSource sound = mAudioDB.get(AudioDB.Category.System, 3);
 		mButtonVsdata.soundOnClick = sound;
 		mButtonVsdata.SetValueChangedDelegate(OnClickVsData);
@@ -679,8 +677,7 @@ public class MapUnitTrainingScript : MonoBehaviour
 		}
 		if (advType == _NetTask.ADVERTISE_TYPE.ADV_TYPE_SAKUSAKU_EVENT)
 		{
-			GameContext instance = GameContext.instance;
-			instance.isAutoRace = true;
+			GameContext.instance.isAutoRace = true;
 			mapUnitBusScript.scene_ = MapUnitBusScript.Scene.Race;
 			GameContext.instance.sendMessage(GameContext.MessageID.Param0, obj.Data);
 			return;
@@ -691,8 +688,7 @@ public class MapUnitTrainingScript : MonoBehaviour
 			GameContext.instance.ChangeScene(GameContext.Scene.VsChoice);
 			return;
 		}
-		GameContext instance2 = GameContext.instance;
-		instance2.isAutoRace = false;
+		GameContext.instance.isAutoRace = false;
 		mapUnitBusScript.scene_ = MapUnitBusScript.Scene.Race;
 		GameContext.instance.sendMessage(GameContext.MessageID.Param0, obj.Data);
 	}
@@ -930,7 +926,6 @@ public class MapUnitTrainingScript : MonoBehaviour
 	{
 		if (!lock_)
 		{
-			GameContext instance = GameContext.instance;
 			CommonDialog.CommonDialogDB mCommonDialogDB = GameContext.instance.mCommonDialogDB;
 			DateTime dateTime = DOCMTimeUtil.fromUTC(growHorseData_.mCompleteDate);
 			DateTime localNow = DOCMTimeUtil.getLocalNow();
