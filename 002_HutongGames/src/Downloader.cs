@@ -365,7 +365,7 @@ public class Downloader
             if (this.request_.state != RequestState.Waiting)
             {
                 this.request_.response.takeBytes(this.buffer_);
-                if (8192L <= this.buffer_.Length)
+                if (WriteBlockSize <= this.buffer_.Length)
                 {
                     this.progress_ += this.buffer_.Length;
                     try
