@@ -128,7 +128,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
 	void createDataMatchTitle(DataMatchTitle.Type type)
 	{
-		m_target_obj = GameObject.Instantiate(m_data_match_title_prefab) as GameObject;
+		m_target_obj = GameObject.Instantiate(m_data_match_title_prefab);
 
 		if(type == DataMatchTitle.Type.Start){
 			m_target_obj.GetComponent<DataMatchTitle>().type_ = DataMatchTitle.Type.Start;
@@ -161,7 +161,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	}
 
 	void createClubMatchInfo(){
-		m_target_obj = GameObject.Instantiate(m_club_info_prefab) as GameObject;
+		m_target_obj = GameObject.Instantiate(m_club_info_prefab);
 		m_target_obj.GetComponent<RaceClubInfo>().initialize(m_race_scene_camera_comp.m_camera_comp,m_input, this);
 	}
 
@@ -205,7 +205,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			}else{
 				//dir = 0 : 左
 				//dir = 1 : 右
-				switch((RACE_STATE)m_rs_state.Get()){
+				switch(m_rs_state.Get()){
 				case RACE_STATE.RS_RACE_TARGET:
 					m_rs_state.Set(RACE_STATE.RS_HORSE_INFO);
 					break;
@@ -218,7 +218,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		}else{
 			//dir = 0 : 左
 			//dir = 1 : 右
-			switch((RACE_STATE)m_rs_state.Get()){
+			switch(m_rs_state.Get()){
 			case RACE_STATE.RS_RACE_TARGET:
 				m_rs_state.Set(RACE_STATE.RS_WARM_UP);
 				break;
@@ -280,7 +280,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	
 	
 	void createLive(){
-		GameObject refObj = Instantiate(livePrefab_) as GameObject;
+		GameObject refObj = Instantiate(livePrefab_);
 		refObj.name = LiveName;
 		refObj.transform.parent = this.transform;
 	}
@@ -309,7 +309,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				
 				int prefabnumber =  convUnum2namep(unum);
 				
-				GameObject nameBaru =  UnityEngine.Object.Instantiate(m_name_p_prefab[prefabnumber], nameP.transform.position,nameP.transform.rotation) as GameObject;
+				GameObject nameBaru =  UnityEngine.Object.Instantiate(m_name_p_prefab[prefabnumber], nameP.transform.position,nameP.transform.rotation);
 				nameBaru.transform.parent = m_gui_obj.transform;
 				UnityEngine.Object.Destroy(nameP);
 			}
@@ -317,7 +317,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			if(unum==1){
 				
 			}else{
-				GameObject nameTBaru =  UnityEngine.Object.Instantiate(m_name_pt_prefab[unum-2], nameT.transform.position,nameT.transform.rotation) as GameObject;
+				GameObject nameTBaru =  UnityEngine.Object.Instantiate(m_name_pt_prefab[unum-2], nameT.transform.position,nameT.transform.rotation);
 				
 				nameTBaru.transform.parent = m_gui_obj.transform;
 				UnityEngine.Object.Destroy(nameT);
@@ -388,7 +388,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		m_result_number_obj[0] = obj;
 		
 		for(int i = 1 ; i < 16 ; i++){
-			m_result_number_obj[i] = UnityEngine.Object.Instantiate(m_result_number_prefab[i-1],obj.transform.position,obj.transform.rotation) as GameObject;
+			m_result_number_obj[i] = UnityEngine.Object.Instantiate(m_result_number_prefab[i-1],obj.transform.position,obj.transform.rotation);
 			m_result_number_obj[i].transform.parent = m_result_number_base_obj.transform;
 			m_result_number_obj[i].SetActive(false);
 		}

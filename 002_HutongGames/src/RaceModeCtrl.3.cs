@@ -689,13 +689,13 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 					continue;
 				}
 				// 自分以外の、友達の馬たち
-				num = Mathf.Min(num+1, (int)DOCMParam.USER_GROSTA_MAX+1); 
-				for(int j=1 ; j<(int)DOCMParam.USER_GROSTA_MAX+1 ; j++)
+				num = Mathf.Min(num+1, DOCMParam.USER_GROSTA_MAX+1); 
+				for(int j=1 ; j<DOCMParam.USER_GROSTA_MAX+1 ; j++)
 				{
 					if (_entries[i].horse.favorite < fav_tmp[j])
 					{// 昇順をつくろう
 						
-						for(int k=((int)DOCMParam.USER_GROSTA_MAX) ; k>=j+1 ; k--)
+						for(int k=DOCMParam.USER_GROSTA_MAX ; k>=j+1 ; k--)
 						{// 最後の馬から順にずらしていく
 							fav_tmp[k] = fav_tmp[k-1];
 							param.m_id_list[k] = param.m_id_list[k-1];
@@ -852,7 +852,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 */
 	public RaceModeCtrl.RACE_STATE	getRSState()
 	{
-		return (RaceModeCtrl.RACE_STATE)m_rs_state.Get();
+		return m_rs_state.Get();
 	}
 	
 	/**

@@ -48,7 +48,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
     {
         raceIntroBGMCtrl(true);
 
-        m_target_obj = Instantiate(m_club_match_title_prefab) as GameObject;
+        m_target_obj = Instantiate(m_club_match_title_prefab);
         ClubMatchTitle clubMatchTitle = m_target_obj.GetComponent<ClubMatchTitle>();
         clubMatchTitle.set(mGameCtx.getOwnClubIDForNetRace(), mRaceBeforeSetting.cvcMatcingResult_, mGameCtx.mIsReplay);
 
@@ -328,7 +328,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
         m_cnt = 0;
         m_timer = 0.0f;
 
-        m_program_band_obj = Instantiate(m_race_title_prefab, Vector3.zero, Quaternion.identity) as GameObject;
+        m_program_band_obj = Instantiate(m_race_title_prefab, Vector3.zero, Quaternion.identity);
         m_program_band_comp = m_program_band_obj.GetComponent<ShoukakusenMixer>();
 
         if (mGameCtx.isVsDataRaceReplay)

@@ -71,7 +71,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 				m_rs_state.Set(RACE_STATE.RS_PRE_WINRUN);
 				return;
 			}else{
-				m_common_dialog_obj = (GameObject)GameObject.Instantiate(retryLosePrefab_);
+				m_common_dialog_obj = GameObject.Instantiate(retryLosePrefab_);
 				Transform rootTransform = m_common_dialog_obj.transform.FindChild("TitleBG");
 				Transform siTransform = rootTransform.FindChild("si");
 				Transform paiTransform = rootTransform.FindChild("pai");
@@ -80,9 +80,9 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 			}
 		}else if( isPromoteOwnerGrade(m_plugin_import, m_my_id) ) {
 			// f322 格UpOwnerGrade
-			m_common_dialog_obj = (GameObject)GameObject.Instantiate(ownerRankWinPrefab_);
+			m_common_dialog_obj = GameObject.Instantiate(ownerRankWinPrefab_);
 		} else {
-			m_common_dialog_obj = (GameObject)GameObject.Instantiate(ownerRankLosePrefab_);
+			m_common_dialog_obj = GameObject.Instantiate(ownerRankLosePrefab_);
 		}
 		m_common_dialog_obj.transform.localPosition = Vector3.zero;
 		m_timer = 0;
@@ -344,7 +344,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 	public void RS_WARM_UP_Init() {
 		m_scene = RaceSceneCamera.SCENE.SCENE_WARM_UP;
 		if(null == mWarmUpPanel){
-			var wObj = (GameObject)GameObject.Instantiate(WarmUpPanel);
+			var wObj = GameObject.Instantiate(WarmUpPanel);
 			mWarmUpPanel = wObj.GetComponent<WarmUpPanelScript>();
 			mWarmUpPanel.setPluginImport(m_plugin_import);
 		}else{
@@ -701,7 +701,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 	/// <param name="parent">Parent.</param>
 	/// <param name="prefab">再生エフェクト.</param>
 	public static GameObject createReplayLoadingEffect(Transform parent, GameObject prefab) {
-		GameObject retObject = UnityEngine.Object.Instantiate(prefab) as GameObject;
+		GameObject retObject = UnityEngine.Object.Instantiate(prefab);
 		retObject.transform.parent = parent;
 		ObjectUtil.setLocalPosZ(retObject, (-16.0f));
 

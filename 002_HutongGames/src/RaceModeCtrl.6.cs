@@ -173,7 +173,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 					ai = true;
 				}
 				
-				RACEPLAYER_TYPE pType = (RACEPLAYER_TYPE)(byte)(mGameCtx.m_raceInitData.mPlayerType[entry_num]);
+				RACEPLAYER_TYPE pType = (RACEPLAYER_TYPE)(mGameCtx.m_raceInitData.mPlayerType[entry_num]);
 				if((pType & RACEPLAYER_TYPE.PLAYER_TYPE_RIVAL) == RACEPLAYER_TYPE.PLAYER_TYPE_RIVAL)
 				{
 					ai = true;
@@ -204,7 +204,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	{
 		for(int entry_num = 0;entry_num < 16;++entry_num)
 		{
-			RACEPLAYER_TYPE	pType		= (RACEPLAYER_TYPE)(byte)(mGameCtx.m_raceInitData.mPlayerType[entry_num]);
+			RACEPLAYER_TYPE	pType		= (RACEPLAYER_TYPE)(mGameCtx.m_raceInitData.mPlayerType[entry_num]);
 			
 			if((pType & RACEPLAYER_TYPE.PLAYER_TYPE_RIVAL) == RACEPLAYER_TYPE.PLAYER_TYPE_RIVAL)
 			{
@@ -274,14 +274,14 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	{
 		m_rewardlist_obj[(int)_WIN_REWARD_SEL.RECORD].SetActive(true);
 
-		SpriteText record_time_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.RECORD].transform.Find("text_time").GetComponent<SpriteText>() as SpriteText;
-		m_rewardlist0_comment_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.RECORD].transform.Find("text_comment").GetComponent<SpriteText>() as SpriteText;
+		SpriteText record_time_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.RECORD].transform.Find("text_time").GetComponent<SpriteText>();
+		m_rewardlist0_comment_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.RECORD].transform.Find("text_comment").GetComponent<SpriteText>();
 		m_rewardlist0_comment_comp.Text = string.Empty;
-		SpriteText record_diff_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.RECORD].transform.Find("text_diff").GetComponent<SpriteText>() as SpriteText;
-		SpriteText my_record_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.RECORD].transform.Find("text_myrecord").GetComponent<SpriteText>() as SpriteText;
-		SpriteText update_record_comp = m_rewardlist0_comment_comp.transform.Find("text_updaterecord").GetComponent<SpriteText>() as SpriteText;
-		SpriteText my_horse_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.RECORD].transform.Find("rankHorse").GetComponent<SpriteText>() as SpriteText;
-		SpriteText owner_horse_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.RECORD].transform.Find("ownerHorse").GetComponent<SpriteText>() as SpriteText;
+		SpriteText record_diff_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.RECORD].transform.Find("text_diff").GetComponent<SpriteText>();
+		SpriteText my_record_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.RECORD].transform.Find("text_myrecord").GetComponent<SpriteText>();
+		SpriteText update_record_comp = m_rewardlist0_comment_comp.transform.Find("text_updaterecord").GetComponent<SpriteText>();
+		SpriteText my_horse_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.RECORD].transform.Find("rankHorse").GetComponent<SpriteText>();
+		SpriteText owner_horse_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.RECORD].transform.Find("ownerHorse").GetComponent<SpriteText>();
 
 		owner_horse_comp.Text = mGameCtx.mCurrHorseData.mName;
 
@@ -539,9 +539,9 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	public void WA_EARNING_CALC1_Init()
 	{
 		m_rewardlist_obj[(int)_WIN_REWARD_SEL.EARNING].SetActive(true);
-		m_rewardlist1_prize_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.EARNING].transform.Find("Get_prize/text_getprize").GetComponent<SpriteText>() as SpriteText;
-		m_rewardlist1_horse_earn_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.EARNING].transform.Find("horse_total/text_horse").GetComponent<SpriteText>() as SpriteText;
-		m_rewardlist1_owner_earn_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.EARNING].transform.Find("owner_total/text_horse").GetComponent<SpriteText>() as SpriteText;
+		m_rewardlist1_prize_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.EARNING].transform.Find("Get_prize/text_getprize").GetComponent<SpriteText>();
+		m_rewardlist1_horse_earn_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.EARNING].transform.Find("horse_total/text_horse").GetComponent<SpriteText>();
+		m_rewardlist1_owner_earn_comp = m_rewardlist_obj[(int)_WIN_REWARD_SEL.EARNING].transform.Find("owner_total/text_horse").GetComponent<SpriteText>();
 		m_rewardlist1_prize_comp.Text = DOCMStringUtil.getEarningStr(m_race_result_rep.mRaceReward.mMoney,true,DOCMStringUtil.EARNING_KERNING_TYPE.EARNING_KERNING_TYPE_NONE);
 		m_rewardlist1_horse_earn_comp.Text = string.Empty;
 		m_rewardlist1_horse_earn_comp.Color = Color.white;
@@ -553,7 +553,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		// SE鳴らす
 		mRaceBeforeSetting.RaceSEManager.play(RaceSEAudioManager.SE.Reward);
 
-		m_seq_xp_up_obj = Instantiate(m_seq_xp_up_prefab) as GameObject;
+		m_seq_xp_up_obj = Instantiate(m_seq_xp_up_prefab);
 		Vector3 seq_xp_up_pos = m_seq_xp_up_obj.transform.position;
 		seq_xp_up_pos.x += 400;
 		m_seq_xp_up_obj.transform.position = seq_xp_up_pos;
@@ -564,7 +564,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			onFinishXPEffect, null, null
 		);
 
-		m_seq_gp_up_obj = Instantiate(m_seq_gp_up_prefab) as GameObject;
+		m_seq_gp_up_obj = Instantiate(m_seq_gp_up_prefab);
 		Vector3 seq_gp_up_pos = m_seq_gp_up_obj.transform.position;
 		seq_gp_up_pos.x -= 400;
 		m_seq_gp_up_obj.transform.position = seq_gp_up_pos;
@@ -685,7 +685,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		if(buttonNo >= 0)
 		{
 			Destroy(dialog);
-			switch((WINNING_ACT)m_winning_act.Get())
+			switch(m_winning_act.Get())
 			{
 			case WINNING_ACT.WA_REWARD_GETBONUS:
 				m_winning_act.Set(WINNING_ACT.WA_REWARD_ITEM);
@@ -757,7 +757,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				mGameCtx.mIsGetOwnerGradeReward = true;
 			}
 			
-			m_seq_owner_rnk_up_obj = Instantiate(m_seq_owner_rnk_up_prefab) as GameObject;
+			m_seq_owner_rnk_up_obj = Instantiate(m_seq_owner_rnk_up_prefab);
 			m_seq_owner_rnk_up_obj.GetComponent<SeqOwnerRankUp>().start(m_prev_owner_rank,new_owner_rank,onFinishOwnerRankUp);
 		}
 		else
@@ -988,7 +988,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		}
 		else
 		{
-			GameObject obj = Instantiate(m_twitterDialogPrefab) as GameObject;
+			GameObject obj = Instantiate(m_twitterDialogPrefab);
 			obj.GetComponent<SeqTwitter>().set(m_twitterMsg,OnTwitterResult);
 		}
 	}

@@ -285,7 +285,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			logReqPacket.mLog.mLogID = _NetTask.PLAYLOG_ID.APOLLO_ERROR_COUNT;
 			logReqPacket.mLog.mOperation = _NetTask.LOG_OPERATION.LOG_OPERATION_SET;
 			logReqPacket.mLog.mValueNum = 5u;
-			logReqPacket.mLog.mValue[0] = (long)((ulong)this.mGameCtx.m_raceInitData.mUniqueRaceNumber);
+			logReqPacket.mLog.mValue[0] = (long)this.mGameCtx.m_raceInitData.mUniqueRaceNumber;
 			logReqPacket.mLog.mValue[1] = (long)horseID;
 			logReqPacket.mLog.mValue[2] = (long)((ulong)programID);
 			logReqPacket.mLog.mValue[3] = (long)((ulong)result);
@@ -601,7 +601,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	private void createRank3D(uint rank)
 	{
 		UnityEngine.Quaternion rotation = UnityEngine.Quaternion.Euler(0f, -180f, 0f);
-		this.m_rank_obj = (UnityEngine.Object.Instantiate(this.m_rank_prefab[rank], new UnityEngine.Vector3(-290f, 200f, 100f), rotation) as UnityEngine.GameObject);
+		this.m_rank_obj = UnityEngine.Object.Instantiate(this.m_rank_prefab[rank], new UnityEngine.Vector3(-290f, 200f, 100f), rotation);
 	}
 
 	private void setWinningRun()

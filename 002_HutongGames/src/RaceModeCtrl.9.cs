@@ -20,7 +20,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	{
 		resultTaskProc();
 		m_timer += Time.deltaTime;
-		if ((WINNING_ACT)m_winning_act.Get() == WINNING_ACT.WA_RECORD && 1f < m_timer && isScreenTouch()) {
+		if (m_winning_act.Get() == WINNING_ACT.WA_RECORD && 1f < m_timer && isScreenTouch()) {
 			m_winning_act.Set(WINNING_ACT.WA_EARNING_CALC1);
 		}
 		m_winning_act.Proc();
@@ -51,7 +51,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				return;
 			}
 			// クラブマッチのリプレイ：両クラブの獲得ポイント（OKで終了）
-			m_target_obj = Instantiate(replayResultPrefab_) as GameObject;
+			m_target_obj = Instantiate(replayResultPrefab_);
 			m_target_obj.GetComponent<ClubMatchResult>().set(m_plugin_import, () => m_rs_state.Set(RACE_STATE.RS_TERM),
 				mGameCtx.mRaceReplayRewardClubPoint, mGameCtx.mRaceReplayWinRewardClubPoint, mGameCtx.mRaceReplayWinClubID);
 		}

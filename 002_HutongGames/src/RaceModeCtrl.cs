@@ -616,7 +616,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			{
 				// This header, with race name, club names and league, is built only for non-VsData
 				// replays.
-				GameObject replayGUI = GameObject.Instantiate(replayGUIPrefab_) as GameObject;
+				GameObject replayGUI = GameObject.Instantiate(replayGUIPrefab_);
 				replayGUI.transform.parent = m_gui_obj.transform;
 
 				Transform trans = replayGUI.transform;
@@ -630,7 +630,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				sb.Append(" ");
 				sb.Append(rp.mCourseName);
 				sb.Append(" ");
-				sb.Append(DOCMStringUtil.getGroundTypeStr( (DOCMParam.GROUND_TYPE)rp.mGroundType,(int)rp.mCourseID));
+				sb.Append(DOCMStringUtil.getGroundTypeStr( rp.mGroundType,(int)rp.mCourseID));
 				if (rp.mInOutType == (uint)DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT)
 				{
 					sb.Append(DOCMStringUtil.getInOutTypeStr(DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT));
@@ -692,7 +692,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			// Rows are laid out 34 units apart going down from the base position; row 3, for
 			// example, sits 102 units below row 0.
 			pos.y -= (34.0f * i);
-			GameObject programListEntry = (GameObject)GameObject.Instantiate(ProgramListEntryPrefab, pos, Quaternion.identity);
+			GameObject programListEntry = GameObject.Instantiate(ProgramListEntryPrefab, pos, Quaternion.identity);
 			programListEntry.transform.parent = m_daily_program_obj.transform;
 
 			// The row index i follows m_horses, while entries and user data are indexed by the
@@ -728,7 +728,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			uint npcClubID = userData.mClubID;
 			// On this board the color is chosen using the user ID from the race user data.
 			DOCMStringUtil.PLAYER_USER_TYPE_COLOR playerUserTypeColor = DOCMStringUtil.getPlayerUserTypeColorEnum(
-																							(_NetTask.RACEPLAYER_TYPE)playerType, 
+																							playerType, 
 																							(DOCMParam.USER_TYPE)res_entry.horse.userType, 
 																							userData.mUserID, 
 																							npcClubID, 
@@ -760,7 +760,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		sb.Append(" ");
 		sb.Append(raceProgram.mCourseName);
 		sb.Append(" ");
-		sb.Append(DOCMStringUtil.getGroundTypeStr((DOCMParam.GROUND_TYPE)raceProgram.mGroundType,(int)raceProgram.mCourseID));
+		sb.Append(DOCMStringUtil.getGroundTypeStr(raceProgram.mGroundType,(int)raceProgram.mCourseID));
 		if (raceProgram.mInOutType == (uint)DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT)
 		{
 			sb.Append(DOCMStringUtil.getInOutTypeStr(DOCMParam.INOUT_TYPE.INOUT_TYPE_OUT));
@@ -836,7 +836,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		{
 			Vector3 pos = ResultListEntryBasePos;
 			pos.y -= (34.0f * rank);
-			GameObject resultListEntry = (GameObject)GameObject.Instantiate(ResultListEntryPrefab, pos, Quaternion.identity);
+			GameObject resultListEntry = GameObject.Instantiate(ResultListEntryPrefab, pos, Quaternion.identity);
 			resultListEntry.transform.parent = m_result_program_obj.transform;
 
 			int id = this.getRnk2Id_DOCMCALC_CS_RESULT(rank);
@@ -898,7 +898,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			// On this board the color uses the owner ID from the init entry rather than the race
 			// user data; the rival icon rules match the runner board.
 			DOCMStringUtil.PLAYER_USER_TYPE_COLOR playerUserTypeColor = DOCMStringUtil.getPlayerUserTypeColorEnum(
-																												(_NetTask.RACEPLAYER_TYPE)playerType, 
+																												playerType, 
 																												(DOCMParam.USER_TYPE)res_entry.horse.userType, 
 																												res_entry.owner.ownerID, 
 																												npcClubID, 
