@@ -69,7 +69,7 @@ public class HiHorseTexAcce : MonoBehaviour {
 		if( m_front_hair_obj ) {
 			Destroy( m_front_hair_obj );
 		}
-		m_front_hair_obj = Instantiate( m_front_hair_prefab ) as GameObject;
+		m_front_hair_obj = Instantiate( m_front_hair_prefab );
 		m_front_hair_obj.transform.parent = hair_set.transform;
 		m_front_hair_obj.transform.localPosition = new Vector3 (0, 0, 0);
 		m_front_hair_obj.transform.localRotation = Quaternion.identity;	

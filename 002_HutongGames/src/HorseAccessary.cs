@@ -132,12 +132,12 @@ public class HorseAccessary : MonoBehaviour
                 harnessIndex++;
                 continue;
             }
-            Transform headPosi = ((Component)this).transform.Find("model/_0UMA_NULL/model_posi/horse_model/_0UMA_BODY_NULL/base_null/chest_jnt/neck1_jnt/neck2_jnt/neck3_jnt/neck4_jnt/neck5_jnt/neck6_jnt/head_jnt/head_posi");
+            Transform headPosi = this.transform.Find("model/_0UMA_NULL/model_posi/horse_model/_0UMA_BODY_NULL/base_null/chest_jnt/neck1_jnt/neck2_jnt/neck3_jnt/neck4_jnt/neck5_jnt/neck6_jnt/head_jnt/head_posi");
             Vector3 position = headPosi.position;
             Quaternion rotation = headPosi.rotation;
             m_harness_obj[harnessIndex] = Object.Instantiate<GameObject>(prefab, position, rotation);
-            m_harness_obj[harnessIndex].transform.parent = ((Component)headPosi).transform;
-            Renderer[] renderers = ((Component)m_harness_obj[harnessIndex].transform).GetComponentsInChildren<Renderer>();
+            m_harness_obj[harnessIndex].transform.parent = headPosi.transform;
+            Renderer[] renderers = m_harness_obj[harnessIndex].transform.GetComponentsInChildren<Renderer>();
             foreach (Renderer renderer in renderers)
             {
                 int materialIndex = 0;
@@ -151,7 +151,7 @@ public class HorseAccessary : MonoBehaviour
                                 renderer.materials[0].mainTexture = value.bridle;
                                 break;
                             case 1:
-                                if ((bool)(Object)value.menko)
+                                if ((bool)value.menko)
                                 {
                                     renderer.materials[0].mainTexture = value.menko;
                                 }

@@ -131,67 +131,67 @@ public class HorseAccessary2 : MonoBehaviour
         {
             m_harness_prefab[2] = null;
         }
-        Transform horse1 = ((Component)this).transform.Find("horse1");
-        Transform horse2 = ((Component)this).transform.Find("horse2");
-        Transform horse3 = ((Component)this).transform.Find("horse3");
+        Transform horse1 = this.transform.Find("horse1");
+        Transform horse2 = this.transform.Find("horse2");
+        Transform horse3 = this.transform.Find("horse3");
         if (m_bandage_index <= 0 || m_bandage_index >= m_NowBandageIndex || m_bandageMtrl == null)
         {
-            Material[] materials = ((Component)horse1).GetComponent<Renderer>().materials;
+            Material[] materials = horse1.GetComponent<Renderer>().materials;
             if (materials.Length == 4)
             {
                 materials[1] = materials[0];
-                ((Component)horse1).GetComponent<Renderer>().sharedMaterials = materials;
-                if ((bool)(Object)horse2)
+                horse1.GetComponent<Renderer>().sharedMaterials = materials;
+                if ((bool)horse2)
                 {
-                    ((Component)horse2).GetComponent<Renderer>().sharedMaterials = materials;
+                    horse2.GetComponent<Renderer>().sharedMaterials = materials;
                 }
-                if ((bool)(Object)horse3)
+                if ((bool)horse3)
                 {
-                    ((Component)horse3).GetComponent<Renderer>().sharedMaterials = materials;
+                    horse3.GetComponent<Renderer>().sharedMaterials = materials;
                 }
             }
         }
         else
         {
-            Material[] bandageMaterials = ((Component)horse1).GetComponent<Renderer>().materials;
+            Material[] bandageMaterials = horse1.GetComponent<Renderer>().materials;
             if (m_bandage_index >= 72 && m_bandage_index <= 74)
             {
                 bandageMaterials[1] = m_bandageMetalMtrl;
-                ((Component)horse1).GetComponent<Renderer>().materials = bandageMaterials;
-                if ((bool)(Object)horse2)
+                horse1.GetComponent<Renderer>().materials = bandageMaterials;
+                if ((bool)horse2)
                 {
-                    ((Component)horse2).GetComponent<Renderer>().materials = bandageMaterials;
+                    horse2.GetComponent<Renderer>().materials = bandageMaterials;
                 }
-                if ((bool)(Object)horse3)
+                if ((bool)horse3)
                 {
-                    ((Component)horse3).GetComponent<Renderer>().materials = bandageMaterials;
+                    horse3.GetComponent<Renderer>().materials = bandageMaterials;
                 }
             }
             else
             {
                 bandageMaterials[1] = m_bandageMtrl;
-                ((Component)horse1).GetComponent<Renderer>().materials = bandageMaterials;
-                if ((bool)(Object)horse2)
+                horse1.GetComponent<Renderer>().materials = bandageMaterials;
+                if ((bool)horse2)
                 {
-                    ((Component)horse2).GetComponent<Renderer>().materials = bandageMaterials;
+                    horse2.GetComponent<Renderer>().materials = bandageMaterials;
                 }
-                if ((bool)(Object)horse3)
+                if ((bool)horse3)
                 {
-                    ((Component)horse3).GetComponent<Renderer>().materials = bandageMaterials;
+                    horse3.GetComponent<Renderer>().materials = bandageMaterials;
                 }
             }
             string bandageNo = $"{m_bandage_index:D3}";
-            Material[] currentMaterials = ((Component)horse1).GetComponent<Renderer>().materials;
+            Material[] currentMaterials = horse1.GetComponent<Renderer>().materials;
             Texture bandageTexture = (Texture)AssetBundleManager.ResourcesLoad("Skins/bandage/tack_bandage_fix" + bandageNo);
             currentMaterials[1].mainTexture = bandageTexture;
-            if ((bool)(Object)horse2)
+            if ((bool)horse2)
             {
-                currentMaterials = ((Component)horse2).GetComponent<Renderer>().materials;
+                currentMaterials = horse2.GetComponent<Renderer>().materials;
                 currentMaterials[1].mainTexture = bandageTexture;
             }
-            if ((bool)(Object)horse3)
+            if ((bool)horse3)
             {
-                currentMaterials = ((Component)horse3).GetComponent<Renderer>().materials;
+                currentMaterials = horse3.GetComponent<Renderer>().materials;
                 currentMaterials[1].mainTexture = bandageTexture;
             }
         }
@@ -205,12 +205,12 @@ public class HorseAccessary2 : MonoBehaviour
                 harnessIndex++;
                 continue;
             }
-            Transform headPosi = ((Component)this).transform.Find("model/_0UMA_NULL/model_posi/horse_model/_0UMA_BODY_NULL/base_null/chest_jnt/neck1_jnt/neck2_jnt/neck3_jnt/neck4_jnt/neck5_jnt/neck6_jnt/head_jnt/head_posi");
+            Transform headPosi = this.transform.Find("model/_0UMA_NULL/model_posi/horse_model/_0UMA_BODY_NULL/base_null/chest_jnt/neck1_jnt/neck2_jnt/neck3_jnt/neck4_jnt/neck5_jnt/neck6_jnt/head_jnt/head_posi");
             Vector3 position = headPosi.position;
             Quaternion rotation = headPosi.rotation;
             m_harness_obj[harnessIndex] = Object.Instantiate<GameObject>(prefab, position, rotation);
-            m_harness_obj[harnessIndex].transform.parent = ((Component)headPosi).transform;
-            Renderer[] renderers = ((Component)m_harness_obj[harnessIndex].transform).GetComponentsInChildren<Renderer>();
+            m_harness_obj[harnessIndex].transform.parent = headPosi.transform;
+            Renderer[] renderers = m_harness_obj[harnessIndex].transform.GetComponentsInChildren<Renderer>();
             foreach (Renderer renderer in renderers)
             {
                 int materialIndex = 0;
@@ -224,7 +224,7 @@ public class HorseAccessary2 : MonoBehaviour
                                 renderer.materials[0].mainTexture = value.bridle;
                                 break;
                             case 1:
-                                if ((bool)(Object)value.menko)
+                                if ((bool)value.menko)
                                 {
                                     renderer.materials[0].mainTexture = value.menko;
                                 }

@@ -261,10 +261,10 @@ public class HorseMove : MonoBehaviour
 	/// </summary>
 	private RaceArrow createRaceArrow(GameObject prefab)
 	{
-		m_race_arrow_obj = Instantiate(prefab) as GameObject;
+		m_race_arrow_obj = Instantiate(prefab);
 		m_race_arrow_obj.transform.parent = transform;
 
-		return m_race_arrow_obj.GetComponent<RaceArrow>() as RaceArrow;
+		return m_race_arrow_obj.GetComponent<RaceArrow>();
 	}
 	
 	/// <summary>
@@ -302,14 +302,14 @@ public class HorseMove : MonoBehaviour
 		shadowObject_.transform.position = jockyTrans;
 
 		// アニメーション
-		m_horse_anim_comp = horse123_.GetComponent<Animation>() as Animation;
-		m_jocky_anim_comp = m_jocky_trans.GetComponent<Animation>() as Animation;
+		m_horse_anim_comp = horse123_.GetComponent<Animation>();
+		m_jocky_anim_comp = m_jocky_trans.GetComponent<Animation>();
 
 
 		// 馬アニメーション情報の取得
 		int index = 0;
 
-		Animation anim = m_horse_anim_comp.GetComponent<Animation>() as Animation;
+		Animation anim = m_horse_anim_comp.GetComponent<Animation>();
 		
 		foreach (AnimationState state in anim) {
 			m_horse_anim_state_list[index].init();
@@ -510,7 +510,7 @@ public class HorseMove : MonoBehaviour
 	{
 		if(null == m_fire_comp)
 		{
-			GameObject obj = Instantiate(fireParticlePrefab) as GameObject;
+			GameObject obj = Instantiate(fireParticlePrefab);
 			obj.transform.parent = transform;
 			m_fire_trans = obj.transform;
 			m_fire_comp = obj.GetComponent<ParticleSystem>();
@@ -572,7 +572,7 @@ public class HorseMove : MonoBehaviour
 			return;
 		}
 		
-		GameObject obj = Instantiate( horseHeadNamePrefab ) as GameObject;
+		GameObject obj = Instantiate( horseHeadNamePrefab );
 		
 		if( isBase )
 		{
@@ -591,7 +591,7 @@ public class HorseMove : MonoBehaviour
 			obj.transform.parent = horse123_.transform;
 			obj.transform.localPosition = HorseNameAttr.NameOffset;
 			
-			SpriteText text = obj.GetComponent<SpriteText>() as SpriteText;
+			SpriteText text = obj.GetComponent<SpriteText>();
 			text.anchor = SpriteText.Anchor_Pos.Lower_Center;
 		}
 
@@ -654,7 +654,7 @@ public class HorseMove : MonoBehaviour
 			return;
 		}
 		
-		GameObject obj = Instantiate( horseHeadNamePrefab ) as GameObject;
+		GameObject obj = Instantiate( horseHeadNamePrefab );
 		
 		if( isBase )
 		{
@@ -673,7 +673,7 @@ public class HorseMove : MonoBehaviour
 			obj.transform.parent = horse123_.transform;
 			obj.transform.localPosition = HorseNameAttr.NameOffset;
 			
-			SpriteText text = obj.GetComponent<SpriteText>() as SpriteText;
+			SpriteText text = obj.GetComponent<SpriteText>();
 			text.anchor = SpriteText.Anchor_Pos.Lower_Center;
 		}
 		
@@ -765,7 +765,7 @@ public class HorseMove : MonoBehaviour
 	/// <returns>The owner I.</returns>
 	public uint getOwnerID()
 	{
-		return (uint)m_plugin_import.GetRaceInitOut().entries[m_entry_id].owner.ownerID;
+		return m_plugin_import.GetRaceInitOut().entries[m_entry_id].owner.ownerID;
 	}
 
 

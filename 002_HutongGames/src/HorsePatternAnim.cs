@@ -71,7 +71,7 @@ public class HorsePatternAnim : MonoBehaviour
           foreach (Transform child_transform in m_renderers[r].transform) {
               Vector3 pos = child_transform.transform.position;
               Quaternion quat = child_transform.transform.rotation;
-              m_harness_obj[i][r] = (GameObject)Instantiate(daze_harness_comp, pos, quat);
+              m_harness_obj[i][r] = Instantiate(daze_harness_comp, pos, quat);
               {
                   m_harness_obj[i][r].transform.parent = child_transform.transform;
                   foreach (Transform slave_transform in m_harness_obj[i][r].transform) {

@@ -74,7 +74,7 @@ public class HorseTextureChange2 : MonoBehaviour
 		horse1_renderer.materials[3].mainTexture = m_tex_tail;
 		m_horse1_renderer	= horse1_renderer;
 	
-		m_horse_body_aniso	= GameObject.Instantiate(m_horse_body_aniso_prefab) as Material;
+		m_horse_body_aniso	= GameObject.Instantiate(m_horse_body_aniso_prefab);
 		m_horse_body_aniso.mainTexture	= m_tex_body;
 		
 		if(horse2)

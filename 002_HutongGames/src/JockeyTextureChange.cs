@@ -18,13 +18,13 @@ public class JockeyTextureChange : MonoBehaviour
 	//-----
 	public void callStart()
 	{
-		var tex_body	= (Texture2D)(AssetBundleManager.ResourcesLoad("jockey") as Texture2D);
+		var tex_body	= AssetBundleManager.ResourcesLoad("jockey") as Texture2D;
 		
 		if (m_tex_body != null)
 		{
 			Destroy(m_tex_body);
 		}
-		m_tex_body		= GameObject.Instantiate(tex_body) as Texture2D;
+		m_tex_body		= GameObject.Instantiate(tex_body);
 		//----
 		int width		= m_tex_body.width;
 		int height	= m_tex_body.height;
@@ -51,9 +51,9 @@ public class JockeyTextureChange : MonoBehaviour
 		var pattern_name = string.Format("{0:D2}", m_bodyPatternIndex);
 		var color_name_a = string.Format("{0:D2}", m_bodyColorIndexA);
 		var color_name_b = string.Format("{0:D2}", m_bodyColorIndexB);
-        var tex_pattern	= (Texture2D)(AssetBundleManager.ResourcesLoad("Skins/wear_pattern/jocky_wear_pattern" + pattern_name) as Texture2D);
-        var tex_colorA	= (Texture2D)(AssetBundleManager.ResourcesLoad("Skins/wear_color/jocky_wear_color" + color_name_a) as Texture2D);
-        var tex_colorB	= (Texture2D)(AssetBundleManager.ResourcesLoad("Skins/wear_color/jocky_wear_color" + color_name_b) as Texture2D);
+        var tex_pattern	= AssetBundleManager.ResourcesLoad("Skins/wear_pattern/jocky_wear_pattern" + pattern_name) as Texture2D;
+        var tex_colorA	= AssetBundleManager.ResourcesLoad("Skins/wear_color/jocky_wear_color" + color_name_a) as Texture2D;
+        var tex_colorB	= AssetBundleManager.ResourcesLoad("Skins/wear_color/jocky_wear_color" + color_name_b) as Texture2D;
 		for(j = 0;j < width;j++)
 		{
 			for(i = 0;i < hheight;i++)
@@ -79,7 +79,7 @@ public class JockeyTextureChange : MonoBehaviour
 		}
 		
 		pattern_name	= string.Format("{0:D2}", m_capIndex + 1);
-		var tex_cap		= (Texture2D)(AssetBundleManager.ResourcesLoad("Skins/cap/jocky_helmet_cap" + pattern_name) as Texture2D);
+		var tex_cap		= AssetBundleManager.ResourcesLoad("Skins/cap/jocky_helmet_cap" + pattern_name) as Texture2D;
 		for(j = wwidth;j < width;j++)
 		{
 			for(i = 0;i < hheight;i++)
@@ -105,9 +105,9 @@ public class JockeyTextureChange : MonoBehaviour
         pattern_name = string.Format("{0:D2}", m_sleevePatternIndex);
 		color_name_a = string.Format("{0:D2}", m_sleeveColorIndexA);
 		color_name_b = string.Format("{0:D2}", m_sleeveColorIndexB);
-        tex_pattern	= (Texture2D)(AssetBundleManager.ResourcesLoad("Skins/sleeve_pattern/jocky_sleeve_pattern" + pattern_name) as Texture2D);
-        tex_colorA	= (Texture2D)(AssetBundleManager.ResourcesLoad("Skins/sleeve_color/jocky_sleeve_color" + color_name_a) as Texture2D);
-        tex_colorB	= (Texture2D)(AssetBundleManager.ResourcesLoad("Skins/sleeve_color/jocky_sleeve_color" + color_name_b) as Texture2D);
+        tex_pattern	= AssetBundleManager.ResourcesLoad("Skins/sleeve_pattern/jocky_sleeve_pattern" + pattern_name) as Texture2D;
+        tex_colorA	= AssetBundleManager.ResourcesLoad("Skins/sleeve_color/jocky_sleeve_color" + color_name_a) as Texture2D;
+        tex_colorB	= AssetBundleManager.ResourcesLoad("Skins/sleeve_color/jocky_sleeve_color" + color_name_b) as Texture2D;
 		for(j = 0;j < hwidth;j++)
 		{
 			for(i = 0;i < hheight;i++)
