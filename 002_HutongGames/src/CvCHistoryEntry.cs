@@ -2,7 +2,7 @@ using System;using _NetTask;using System.Text;using UnityEngine;public class CvC
 if(result_.mPoints[opposite_]<=result_.mPoints[own_]){win_.SetActive(true);lose_.SetActive(false);}else{win_.SetActive(false);lose_.SetActive(true);}
 var sb=GameStatic.getTempStrBuilder();sb.AppendFormat("{0}人",result_.mUserNum[own_]);textOwnNum_.Text=sb.ToString();sb.Length=0;sb.AppendFormat("vs {0}",result_.mClubInfo[opposite_].mClubName);textOppositeName_.Text=sb.ToString();sb.Length=0;sb.AppendFormat("{0}人",result_.mUserNum[opposite_]);textOppositeNum_.Text=sb.ToString();var date=DOCMTimeUtil.fromUTC(result_.mCvcInfo.mEntryEnd);textDate_.Text=DOCMStringUtil.getTimeString(date);textRace_.Text=ClubMain.getCourseString(raceProgram,false);if(0<result_.mRaceDataID){ObjectUtil.enableButton(true,buttonReplay_);}else{ObjectUtil.enableButton(false,buttonReplay_);}
 ObjectUtil.setTextureToSprite(clubIcon_,defaultClubIcon_);}
-public uint getClubID(){return result_==null?(uint)0:(uint)result_.mClubInfo[opposite_].mClubID;}
+public uint getClubID(){return result_==null?(uint)0:result_.mClubInfo[opposite_].mClubID;}
 public void setIcon(Texture2D icon){if(null!=icon){ObjectUtil.setTextureToSprite(clubIcon_,icon);}}
 void Start(){var gameContext=GameContext.instance;var db=gameContext.mAudioDB;var sound=db.get(AudioDB.Category.System,3);buttonReplay_.soundOnClick=(sound);buttonReplay_.SetValueChangedDelegate(onClickReplay);}
 void onClickReplay(IUIObject obj){if((result_==null)||(result_.mRaceDataID==0)){return;}

@@ -100,7 +100,7 @@ public class MatchingSequence : Photon.MonoBehaviour
 
 	void OnGUI()
 	{
-		STATE state = (STATE)m_mode.Get();
+		STATE state = m_mode.Get();
 		StringBuilder sb = new StringBuilder();
 		sb.AppendLine("STATE:" + state.ToString());
 
@@ -280,7 +280,7 @@ public class MatchingSequence : Photon.MonoBehaviour
 
 	void STATE_LOBBY_Init() 
 	{
-		print (((STATE)m_mode.Get()).ToString());		
+		print (m_mode.Get().ToString());		
 		mJoinedLobby = false;
 	}
 
@@ -303,7 +303,7 @@ public class MatchingSequence : Photon.MonoBehaviour
 
 	void STATE_FETCH_PARAM_Init() 
 	{
-		print (((STATE)m_mode.Get()).ToString());
+		print (m_mode.Get().ToString());
 
 		_NetTask.FetchNetRaceParamReqPacket packet = new _NetTask.FetchNetRaceParamReqPacket();
 		packet.mUserID = mGameCtx.mUserData.mUserID;
@@ -355,7 +355,7 @@ public class MatchingSequence : Photon.MonoBehaviour
 	}
 
 	void STATE_SELECT_OR_CREATE_Init() {
-		print (((STATE)m_mode.Get()).ToString());
+		print (m_mode.Get().ToString());
 		mCreateRoom = false;
 	}
 
@@ -372,7 +372,7 @@ public class MatchingSequence : Photon.MonoBehaviour
 	#region STATE_HOST_CREATE
 
 	void STATE_HOST_CREATE_Init() {
-		print (((STATE)m_mode.Get()).ToString());
+		print (m_mode.Get().ToString());
 
 		RoomOptions op = new RoomOptions() { maxPlayers = mMaxPlayerNum, isOpen = true, isVisible = true,
 			customRoomProperties = new ExitGames.Client.Photon.Hashtable()
@@ -404,7 +404,7 @@ public class MatchingSequence : Photon.MonoBehaviour
 	}
 
 	void STATE_HOST_WAIT_Init() {
-		print (((STATE)m_mode.Get()).ToString());
+		print (m_mode.Get().ToString());
 	}
 
 	void STATE_HOST_WAIT_Proc() {
@@ -419,7 +419,7 @@ public class MatchingSequence : Photon.MonoBehaviour
 	_NetTask.FetchNetRaceInitDataRepPacket mNetRaceData;
 
 	void STATE_FETCH_RACEDATA_Init() {
-		print (((STATE)m_mode.Get()).ToString());
+		print (m_mode.Get().ToString());
 		
 		_NetTask.FetchNetRaceInitDataReqPacket packet = new _NetTask.FetchNetRaceInitDataReqPacket();
 		packet.mProgramID = UInt16.Parse(PhotonNetwork.room.customProperties ["RaceID"].ToString());
@@ -463,7 +463,7 @@ public class MatchingSequence : Photon.MonoBehaviour
 	List<int> mFetchDone;
 
 	void STATE_HOST_SYNC_WAIT_Init() {
-		print (((STATE)m_mode.Get()).ToString());
+		print (m_mode.Get().ToString());
 
 		base.photonView.RPC ("RaceDataFetchReq", PhotonTargets.Others, mNetRaceData.mRaceDataID.ToString());
 
@@ -499,7 +499,7 @@ public class MatchingSequence : Photon.MonoBehaviour
 	}
 
 	void STATE_CLIENT_JOIN_Init() {
-		print (((STATE)m_mode.Get()).ToString());
+		print (m_mode.Get().ToString());
 		mJoinedRoom = false;
 		PhotonNetwork.JoinRoom(mRoomSelected.name);
 	}
@@ -522,7 +522,7 @@ public class MatchingSequence : Photon.MonoBehaviour
 	#region STATE_CLIENT_WAIT
 
 	void STATE_CLIENT_WAIT_Init() {
-		print (((STATE)m_mode.Get()).ToString());
+		print (m_mode.Get().ToString());
 	}
 
 	void STATE_CLIENT_WAIT_Proc() {
@@ -541,7 +541,7 @@ public class MatchingSequence : Photon.MonoBehaviour
 	#region STATE_CLIENT_RACEDATA
 
 	void STATE_CLIENT_RACEDATA_Init() {
-		print (((STATE)m_mode.Get()).ToString());
+		print (m_mode.Get().ToString());
 
 		_NetTask.FetchNetRaceInitDataReqPacket packet = new _NetTask.FetchNetRaceInitDataReqPacket();
 		packet.mRaceDataID = mRaceDataID;		
@@ -565,7 +565,7 @@ public class MatchingSequence : Photon.MonoBehaviour
 	}
 
 	void STATE_CLIENT_SYNC_WAIT_Init() {
-		print (((STATE)m_mode.Get()).ToString());
+		print (m_mode.Get().ToString());
 		
 		base.photonView.RPC ("FetchDone", PhotonTargets.MasterClient, PhotonNetwork.player.ID.ToString());
 	}
@@ -578,7 +578,7 @@ public class MatchingSequence : Photon.MonoBehaviour
 	#region STATE_END
 	
 	void STATE_END_Init() {
-		print (((STATE)m_mode.Get()).ToString());
+		print (m_mode.Get().ToString());
 		
 		mGameCtx.m_is_p2p = true;
 		mGameCtx.m_p2p_max_player_num = 4;
@@ -594,7 +594,7 @@ public class MatchingSequence : Photon.MonoBehaviour
 				
 		_NetTask.RaceInformation raceinfo = new _NetTask.RaceInformation();
 		raceinfo.mCategory = (int)_NetTask.RaceCategory.RACE_CATEGORY_P2P_PRIVATE;
-		raceinfo.mRaceID = (UInt16) mNetRaceParam.mPrivateRace[0].mRaceID;
+		raceinfo.mRaceID = mNetRaceParam.mPrivateRace[0].mRaceID;
 		raceinfo.mRaceName = "ネット対戦";
 
 		mGameCtx.mCurrRaceInfomation = raceinfo;

@@ -135,7 +135,7 @@ public class Scene_CvCMatch
 			set(ref textSex_, "Sex", trans);
 			set(ref textLeg_, "LegType", trans);
 			set(ref textGround_, "Type", trans);
-			circle_ = (GameObject)Object.Instantiate(loadingCircle);
+			circle_ = Object.Instantiate(loadingCircle);
 			circle_.transform.parent = obj_.transform.parent;
 			circle_.transform.localPosition = Vector3.zero;
 			circle_.transform.localScale = Vector3.one;
@@ -605,7 +605,7 @@ public class Scene_CvCMatch
 	
 	public static GameObject createConnectingEffect(Transform parent, GameObject prefab)
 	{
-		GameObject work = GameObject.Instantiate(prefab) as GameObject;
+		GameObject work = GameObject.Instantiate(prefab);
 		work.transform.parent = parent;
 		ObjectUtil.setLocalPosZ(work, -16.0f);
 		return work;
@@ -1034,7 +1034,7 @@ public class Scene_CvCMatch
 	{
 		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.OnPhotonCreateRoomFailed, "code="+codeAndMsg[0]+", msg="+codeAndMsg[1]); 
 		
-		switch((State)mode_.Get())
+		switch(mode_.Get())
 		{
 		case State.JoinClub: 
 			mode_.Set(State.Error); 
@@ -1097,7 +1097,7 @@ public class Scene_CvCMatch
 		
 		joinRoomFailed_ = true;
 		
-		switch((State)mode_.Get())
+		switch(mode_.Get())
 		{
 		case State.JoinClub: 
 			matchError_ = MatchError.ENTRY_FAIL;

@@ -115,8 +115,8 @@ public class Scene_OpenMatch : DOCMNetClient
 		AudioSource SUCCESS = aud.get(AudioDB.Category.System, 3);
 		buttonClose_.soundOnClick = aud.get(AudioDB.Category.System, 9);
 		buttonStart_.soundOnClick = SUCCESS;
-		buttonClose_.SetValueChangedDelegate((EZValueChangedDelegate)onClickClose);
-		buttonStart_.SetValueChangedDelegate((EZValueChangedDelegate)onClickStart);
+		buttonClose_.SetValueChangedDelegate(onClickClose);
+		buttonStart_.SetValueChangedDelegate(onClickStart);
 
 		gameContext_.m_is_club_match_rocketstart = false;
 		uint numRockets = gameContext_.getNumObjects(_NetTask.OBJECT_TYPE.ROCKET_START);
@@ -125,7 +125,7 @@ public class Scene_OpenMatch : DOCMNetClient
 		textNumRockets_.Text = sb.ToString();
 		if (0 < numRockets) {
 			toggleRocketStart_.soundToPlay = SUCCESS;
-			toggleRocketStart_.SetValueChangedDelegate((EZValueChangedDelegate)onClickRocketStart);
+			toggleRocketStart_.SetValueChangedDelegate(onClickRocketStart);
 			toggleRocketStart_.SetToggleState(0);
 		} else {
 			ObjectUtil.enableButton(false, toggleRocketStart_);
@@ -220,7 +220,7 @@ public class Scene_OpenMatch : DOCMNetClient
 	private void onClickStart(IUIObject obj)
 	{
 		// ロード中は抜ける
-		if ((State)mode_.Get() != State.WaitJoin) {
+		if (mode_.Get() != State.WaitJoin) {
 			return;
 		}
 
@@ -647,7 +647,7 @@ public class Scene_OpenMatch : DOCMNetClient
 	}
 	void OnMasterClientSwitched(PhotonPlayer newMasterClient)
 	{
-		State state = (State)mode_.Get();
+		State state = mode_.Get();
 		switch (state) {
 		case State.WaitJoin:
 			setButtonStart();
@@ -739,7 +739,7 @@ public class Scene_OpenMatch : DOCMNetClient
 
 	private void OnPhotonCreateRoomFailed(object[] codeAndMsg)
 	{
-		State state = (State)mode_.Get();
+		State state = mode_.Get();
 		switch (state) {
 		case State.Create:
 			// join待ちをキャンセルして、join へ復帰
@@ -786,7 +786,7 @@ public class Scene_OpenMatch : DOCMNetClient
 	private void OnPhotonRandomJoinFailed()
 	{
 		Debug.Log("OnPhotonRandomJoinFailed");
-		State state = (State)mode_.Get();
+		State state = mode_.Get();
 		switch (state) {
 		case State.Join:
 			mode_.Set(State.Create);

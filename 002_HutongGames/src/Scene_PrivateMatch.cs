@@ -301,7 +301,7 @@ public class Scene_PrivateMatch : DOCMNetClient
 			textRaceName_.transform.localScale = new Vector3(-1f, 1f, 1f);
 			DOCMStringUtil.raceNameAutoScale(textRaceName_.Text, textRaceName_.gameObject, 13);
 			textCourseName_.Text = ClubMain.getCourseString(racePrm, true);
-			map_.GetComponent<ClubChangeTexture>().LoadEx((uint)racePrm.mCourseID, racePrm.mTrackID);
+			map_.GetComponent<ClubChangeTexture>().LoadEx(racePrm.mCourseID, racePrm.mTrackID);
 			return racePrm;
         }
 		else
@@ -908,7 +908,7 @@ public class Scene_PrivateMatch : DOCMNetClient
 	void OnPhotonCreateRoomFailed(object[] codeAndMsg)
 	{
 		DebugLog.addPhotonEventLog(DebugLog.PhotonEvent.OnPhotonCreateRoomFailed);
-		switch ((State)mode_.Get())
+		switch (mode_.Get())
 		{
 		case State.Create:
 			mode_.Set(State.Error);
