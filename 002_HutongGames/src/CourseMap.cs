@@ -169,7 +169,7 @@ public class CourseMap : MonoBehaviour
 
     public STATE getMode()
     {
-        return (STATE)mMode.Get();
+        return mMode.Get();
     }
 
     public void ArrowEnable(bool flag)
@@ -278,7 +278,7 @@ public class CourseMap : MonoBehaviour
         mCourseMapCamera.enabled = false;    // default state off
 
         //マップのポリゴン
-        GameObject builderObj = GameObject.Instantiate(mCourseMapBuilderPrefab) as GameObject;
+        GameObject builderObj = GameObject.Instantiate(mCourseMapBuilderPrefab);
         builderObj.transform.parent = this.transform;
 
         CourseMapBuilder builder = builderObj.GetComponent<CourseMapBuilder>();
@@ -308,7 +308,7 @@ public class CourseMap : MonoBehaviour
         mArrowModel.SetActive(false);
         
         //コースのモデルデータ
-        mCourseMapModel = GameObject.Instantiate(mCourseMapModelPrefab[(int)mCourseID]) as GameObject;
+        mCourseMapModel = GameObject.Instantiate(mCourseMapModelPrefab[(int)mCourseID]);
         mCourseMapModel.transform.parent = this.transform;
         SetLayerRecursively(mCourseMapModel, LayerMask.NameToLayer("CourseMap"));
 
@@ -339,7 +339,7 @@ public class CourseMap : MonoBehaviour
         int isManual = GameContext.instance.m_race_control;
 
         //カメラ＿初期化
-        GameObject builderObj = GameObject.Instantiate(mCourseMapBuilderPrefab) as GameObject;
+        GameObject builderObj = GameObject.Instantiate(mCourseMapBuilderPrefab);
         builderObj.transform.parent = this.transform;
 
 

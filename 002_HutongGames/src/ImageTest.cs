@@ -241,7 +241,7 @@ public class ImageTest : MonoBehaviour
 
         // コントローラー作成
         GameObject bgmObj =
-            (GameObject)Instantiate(bgmPrefab_);
+            Instantiate(bgmPrefab_);
         bgmObj.transform.parent = transform;
         bgm_ = bgmObj.GetComponent<AudioFadeEffect>();
         if (null == bgm_)
@@ -689,7 +689,7 @@ public class ImageTest : MonoBehaviour
         if (!lock_ && null == dialog_)
         {
             // The single remaining picker button opens the place given by ImagePlaceExternal.
-            OpenPluginImagePicker_((int)ImagePlaceExternal);
+            OpenPluginImagePicker_(ImagePlaceExternal);
         }
     }
 
@@ -697,7 +697,7 @@ public class ImageTest : MonoBehaviour
     {
         if (!lock_ && null == dialog_)
         {
-            OpenPluginImagePicker_((int)ImagePlaceInternal);
+            OpenPluginImagePicker_(ImagePlaceInternal);
         }
     }
 
@@ -974,7 +974,7 @@ public class ImageTest : MonoBehaviour
         {
             // Larger selections are first brought to the largest power of two not above clipSize_,
             // so resize can halve them exactly down to 64.
-            int pow2Size = (int)calcPow2FloorSize(clipSize_);
+            int pow2Size = calcPow2FloorSize(clipSize_);
             int size = pow2Size * pow2Size;
             dstColors = new Color[size];
             

@@ -25,7 +25,7 @@ public class RaceAisacAudioManager : AudioManager
 
 	public static RaceAisacAudioManager create( GameObject prefab )
 	{
-		GameObject go = GameObject.Instantiate( prefab ) as GameObject;
+		GameObject go = GameObject.Instantiate( prefab );
 
 		go.name = prefab.name;
 

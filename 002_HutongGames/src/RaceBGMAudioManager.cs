@@ -52,7 +52,7 @@ public class RaceBGMAudioManager : MonoBehaviour
 		GameObject bgmManagerPrefab = find();
 
 		if ( null == bgmManagerPrefab ){
-			bgmManagerPrefab = GameObject.Instantiate( prefab ) as GameObject;
+			bgmManagerPrefab = GameObject.Instantiate( prefab );
 
 			bgmManagerPrefab.name = prefab.name;
 		}
@@ -80,7 +80,7 @@ public class RaceBGMAudioManager : MonoBehaviour
 		GameObject play = this.BGMPrefabs[index];
 
 		if( null != play ){
-			GameObject go = GameObject.Instantiate( play ) as GameObject;
+			GameObject go = GameObject.Instantiate( play );
 
 			go.transform.parent = this.transform;
 

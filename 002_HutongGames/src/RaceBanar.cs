@@ -12,7 +12,7 @@ public class RaceBanar : MonoBehaviour
 	void Start()
 	{
 		UIButton buttonChoice = GetComponentInChildren<UIButton>();
-		if( (Object)null != buttonChoice ){
+		if( null != buttonChoice ){
 			buttonChoice.SetValueChangedDelegate( OnClick );
 						
             //音
@@ -26,7 +26,7 @@ public class RaceBanar : MonoBehaviour
 	public void OnClick( IUIObject obj )
 	{	
 		GameObject objRace = GameObject.Find("/RaceSelect");
-		if( (Object)null != objRace ){
+		if( null != objRace ){
 			objRace.GetComponent<Scene_RaceSelect>().OnClickRaceDetail(category_, raceGrow_);
 		}
 		

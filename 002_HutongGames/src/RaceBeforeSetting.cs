@@ -215,7 +215,7 @@ public class RaceBeforeSetting : MonoBehaviour {
 						context.m_raceInitData.mPlayerType[0] = 1;
 					}
 		} else {
-			GameObject go = GameObject.Find("NetworkStateSyncPrefab(Clone)") as GameObject;
+			GameObject go = GameObject.Find("NetworkStateSyncPrefab(Clone)");
 			go.transform.parent = this.transform;
 			m_network_state_sync_comp = go.GetComponent<NetworkStateSync>();
 			RaceInit(m_plugin_import, context.m_netRaceInitData.mRaceInitData);
@@ -554,7 +554,7 @@ public class RaceBeforeSetting : MonoBehaviour {
 	public void horseCreate(int i) {
 		GameContext context = GameContext.instance;
 		Vector3 pos = new Vector3(0.0f,0.0f,0.0f);
-		GameObject go = Instantiate(m_horse_prefab, pos, Quaternion.identity) as GameObject;
+		GameObject go = Instantiate(m_horse_prefab, pos, Quaternion.identity);
 		m_horse_moves[i] = go.GetComponent<HorseMove>();
 		m_horse_moves[i].transform.parent = this.transform;
 		HorseMove horseMove = m_horse_moves[i];
@@ -800,10 +800,10 @@ public class RaceBeforeSetting : MonoBehaviour {
 			float rot = csResult.gateMdlRot * 180.0f / 3.14159265358979323846f;
 			Quaternion quat = Quaternion.Euler (0.0f, -rot + 180.0f, 0.0f);
 			if (csResult.roundType == 1) {
-				m_start_gate_obj = Instantiate (m_start_gate_right_prefab, pos, quat) as GameObject;
+				m_start_gate_obj = Instantiate (m_start_gate_right_prefab, pos, quat);
 				m_start_gate_obj.name = "StartGatePrefab";
 			} else {
-				m_start_gate_obj = Instantiate (m_start_gate_left_prefab, pos, quat) as GameObject;
+				m_start_gate_obj = Instantiate (m_start_gate_left_prefab, pos, quat);
 				m_start_gate_obj.name = "StartGatePrefab";
 			}
 
@@ -818,10 +818,10 @@ public class RaceBeforeSetting : MonoBehaviour {
 	public void starterCreate() {
 		Vector3 pos = new Vector3(0,0,0);
 		Quaternion quat = Quaternion.Euler(0,0,0);
-		m_starter_obj = Instantiate(m_starter_prefab, pos, quat) as GameObject;
+		m_starter_obj = Instantiate(m_starter_prefab, pos, quat);
 		m_starter_obj.name = "StarterPrefab";
 		m_starter_obj.transform.parent = this.transform;
-		m_starter_lift_obj = Instantiate(m_starter_lift_prefab, pos, quat) as GameObject;
+		m_starter_lift_obj = Instantiate(m_starter_lift_prefab, pos, quat);
 		m_starter_lift_obj.name = "StarterLiftPrefab";
 		m_starter_lift_obj.transform.parent = this.transform;
 	}

@@ -124,7 +124,7 @@ public class RaceProgramListEntry : MonoBehaviour
 		}
 
         // 人気順
-        favorite_.Text = ((int)(entry.horse.favorite + 1)).ToString();
+        favorite_.Text = (entry.horse.favorite + 1).ToString();
         favorite_.Color = typeColor;
 
         // 馬番ウィンドウ改修
@@ -311,7 +311,7 @@ public class RaceProgramListEntry : MonoBehaviour
 		}
 
         // 人気順
-        favorite_.Text = ((int)(entry.horse.favorite + 1)).ToString();
+        favorite_.Text = (entry.horse.favorite + 1).ToString();
         favorite_.Color = typeColor;
 
         // 馬番ウィンドウ改修

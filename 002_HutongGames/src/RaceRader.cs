@@ -128,7 +128,7 @@ public class RaceRader : MonoBehaviour
 
 		m_line_bar_obj[0] = m_mark_furlong_m;
 		for( int i = 1; i < NB_LINE_BAR; i++ ){
-			m_line_bar_obj[i] = (GameObject)Object.Instantiate( m_mark_furlong_m,m_rader_obj.transform.position, m_rader_obj.transform.rotation);
+			m_line_bar_obj[i] = Object.Instantiate( m_mark_furlong_m,m_rader_obj.transform.position, m_rader_obj.transform.rotation);
 			m_line_bar_obj[i].transform.parent = m_rader_obj.transform;	
 			m_line_bar_obj[i].transform.position = outof_screen;
 		}
@@ -137,7 +137,7 @@ public class RaceRader : MonoBehaviour
 
 		m_furlong_bar_obj[0] = m_mark_furlong;
 		for( int i = 1; i < NB_FURLONG_BAR; i++ ){
-			m_furlong_bar_obj[i] = (GameObject)Object.Instantiate( m_mark_furlong,m_rader_obj.transform.position, m_rader_obj.transform.rotation);
+			m_furlong_bar_obj[i] = Object.Instantiate( m_mark_furlong,m_rader_obj.transform.position, m_rader_obj.transform.rotation);
 			m_furlong_bar_obj[i].transform.parent = m_rader_obj.transform;	
 			m_furlong_bar_obj[i].transform.position = outof_screen;
 		}
@@ -149,7 +149,7 @@ public class RaceRader : MonoBehaviour
 	}
 	void setRaderCircle( GameObject parent, GameObject prefab )
 	{
-		GameObject obj = (GameObject)Instantiate( prefab, new Vector3(0,0,0), Quaternion.identity);
+		GameObject obj = Instantiate( prefab, new Vector3(0,0,0), Quaternion.identity);
 		obj.transform.parent = parent.transform;
 		obj.transform.localPosition = Vector3.zero;
 	}

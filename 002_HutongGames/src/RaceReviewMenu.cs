@@ -28,7 +28,7 @@ public class RaceReviewMenu : StableMenuBase
 	// RaceReviewの中から呼ばれる。
 	public void startHorseTotalUp(float prev, float next, float prevHorsePower, _NetTask.HorseData horse, HorseTotal.OnFinishDelegate onFinishDelegate)
 	{
-		GameObject totalBar = Instantiate(horseTotalPrefab_) as GameObject;
+		GameObject totalBar = Instantiate(horseTotalPrefab_);
 		totalBar.transform.localPosition = new Vector3(0,0,-2);
 		// 具体的に使うのは、level_ TruncateRight
 		GameObject parentRoot = level_.transform.parent.gameObject;

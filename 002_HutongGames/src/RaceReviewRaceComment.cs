@@ -164,7 +164,7 @@ public class RaceReviewScript : PlayMakerCustom.ActionBase {
 		// 助言用.
 			mAdveceCommentObj.SetActive(false);
 
-		GameObject bgmObj = Object.Instantiate(bgmPrefab_) as GameObject;
+		GameObject bgmObj = Object.Instantiate(bgmPrefab_);
 		bgmObj.transform.parent = transform;
 		bgm_ = bgmObj.GetComponent<AudioFadeEffect>();
 		bgm_.play();

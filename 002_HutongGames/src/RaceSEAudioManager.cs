@@ -25,7 +25,7 @@ public class RaceSEAudioManager : AudioManager
 		GameObject seManagerPrefab = find();
 
 		if ( null == seManagerPrefab ){
-			seManagerPrefab = GameObject.Instantiate( prefab ) as GameObject;
+			seManagerPrefab = GameObject.Instantiate( prefab );
 
 			seManagerPrefab.name = prefab.name;
 		}

@@ -148,13 +148,13 @@ public class Scene_DummyRaceSelect : MonoBehaviour
         }
 
         // BGM, SEマネージャをImport
-        m_race_bgm_mng_obj = GameObject.Instantiate(m_race_bgm_mng_prefab) as GameObject;
+        m_race_bgm_mng_obj = GameObject.Instantiate(m_race_bgm_mng_prefab);
         m_race_bgm_mng_obj.name = m_race_bgm_mng_prefab.name;
 
-        m_race_se_mng_obj = GameObject.Instantiate(m_race_se_mng_prefab) as GameObject;
+        m_race_se_mng_obj = GameObject.Instantiate(m_race_se_mng_prefab);
         m_race_se_mng_obj.name = m_race_se_mng_prefab.name;
 
-        m_race_aisac_mng_obj = GameObject.Instantiate(m_race_aisac_mng_prefab) as GameObject;
+        m_race_aisac_mng_obj = GameObject.Instantiate(m_race_aisac_mng_prefab);
         m_race_aisac_mng_obj.name = m_race_aisac_mng_prefab.name;
     }
 

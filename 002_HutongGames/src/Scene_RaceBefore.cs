@@ -388,7 +388,7 @@ public class Scene_RaceBefore : MonoBehaviour
         int loop = 0;
         for(;;)
 		{
-			GameObject courseInfoObj = GameObject.Instantiate(courseInfoDipPrefab_) as GameObject;
+			GameObject courseInfoObj = GameObject.Instantiate(courseInfoDipPrefab_);
 			courseInfoObj.transform.position = courseInfoDipPrefab_.transform.position;
 			courseInfoObj.transform.parent = courseInfoDipPrefab_.transform.parent;
 
@@ -1081,7 +1081,7 @@ public class Scene_RaceBefore : MonoBehaviour
 	{
 		mGameCtx.mUIManager.UnlockInput();
 
-        GameObject race_button_audio_obj = GameObject.Instantiate(m_race_button_audio_prefab) as GameObject;
+        GameObject race_button_audio_obj = GameObject.Instantiate(m_race_button_audio_prefab);
         race_button_audio_obj.transform.parent = this.transform;
         AudioSource race_start_se_audio = race_button_audio_obj.GetComponent<AudioSource>();
         

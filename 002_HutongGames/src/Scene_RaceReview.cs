@@ -82,7 +82,7 @@ public class Scene_RaceReview : MonoBehaviour
 		setScriptIndex( scriptIndex );
 		m_fsm = getScript();
 
-		GameObject bgmObj = Instantiate(bgmPrefab_) as GameObject;
+		GameObject bgmObj = Instantiate(bgmPrefab_);
 		bgmObj.transform.parent = transform;
 		bgm_ = bgmObj.GetComponent<AudioFadeEffect>();
 		bgm_.play();
@@ -309,7 +309,7 @@ public class Scene_RaceReview : MonoBehaviour
 	public void initReviewSelecter()
 	{
 		Vector3 pos = new Vector3( 0, 0, 10 );
-		m_FeedSelectDlg = (GameObject)Instantiate(m_FeedSelectDlgPrefab,pos, Quaternion.identity);			
+		m_FeedSelectDlg = Instantiate(m_FeedSelectDlgPrefab,pos, Quaternion.identity);			
 		
 		m_FeedSelectDlg.transform.parent = transform;
 		

@@ -227,7 +227,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 			m_st_state.Set(STATE.STATE_TUTORIAL_INIT);
 		}
 
-		m_race_bgm_mng_obj = (GameObject)GameObject.Instantiate(m_race_bgm_mng_prefab);
+		m_race_bgm_mng_obj = GameObject.Instantiate(m_race_bgm_mng_prefab);
 		m_race_bgm_mng_obj.name = m_race_bgm_mng_prefab.name;
 
 		if ((m_is_tutorial_room == true)&&(RaceUtil.getRaceAutoTutorialNo() != -1))
@@ -349,7 +349,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
             return;
         }
         // ドキュメントイベント対応
-        int docevent_setting_index = DOCMParam.GetSpecaialgiftSetting((int)Convert.ToInt32(data_.mNeedObject.mNum), (int)data_.mCategory, 0);
+        int docevent_setting_index = DOCMParam.GetSpecaialgiftSetting(Convert.ToInt32(data_.mNeedObject.mNum), (int)data_.mCategory, 0);
 		if (docevent_setting_index > 0)
 		{
 			mGameCtx.mSpecialGiftTarget = new _NetTask.SpecialGiftTarget();
@@ -1161,7 +1161,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 		while (itemCount < tutorial_program.Count)
 		{
 
-			GameObject ticketObj = (GameObject)Instantiate(m_ticket_prefab[4]);
+			GameObject ticketObj = Instantiate(m_ticket_prefab[4]);
 			ticketObj.AddComponent<UIListItemContainer>();
 			ticketObj.GetComponent<tutorialTicketItem>().setup(tutorial_program[itemCount]);
 			if ((cate == 0)&&(itemCount < 4))
@@ -2202,7 +2202,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 
 		if (cate == 0)
 		{
-			banner = (GameObject)Instantiate(m_bannerSPRaceRankLimitPrefab);
+			banner = Instantiate(m_bannerSPRaceRankLimitPrefab);
 			ms_bnner_cate = _NetTask.RaceCategory.RACE_CATEGORY_OWNER_CLASS_MATCH;
 		}
 		else
@@ -2215,19 +2215,19 @@ public partial class Scene_RaceSelect : MonoBehaviour
 					break;
 
 				case 8:
-					banner = (GameObject)Instantiate(m_bannerSPRaceFriendPrefab);
+					banner = Instantiate(m_bannerSPRaceFriendPrefab);
 					ms_bnner_cate = _NetTask.RaceCategory.RACE_CATEGORY_FRIEND_MATCH;
 					break;
 
 				case 9:
                     if (0 < menuList.Count && menuList[0].mRaceGrow != 0)
                     {
-                        banner = (GameObject)Instantiate(m_bannerSPRaceCarnivalGrowPrefab);
+                        banner = Instantiate(m_bannerSPRaceCarnivalGrowPrefab);
                         raceGrow = true;
                     }
                     else
                     {
-                        banner = (GameObject)Instantiate(m_bannerSPRaceCarnivalPrefab);
+                        banner = Instantiate(m_bannerSPRaceCarnivalPrefab);
                     }
 
 					ms_bnner_cate = _NetTask.RaceCategory.RACE_CATEGORY_CARNIVAL_MATCH;
@@ -2244,24 +2244,24 @@ public partial class Scene_RaceSelect : MonoBehaviour
 							DateTime local = DOCMTimeUtil.getLocalNow();
 							if (date_from <= local && local <= date_twrd)
 							{
-								banner = (GameObject)Instantiate(m_bannerSPRaceTimePrefab);
+								banner = Instantiate(m_bannerSPRaceTimePrefab);
 								ms_bnner_cate = _NetTask.RaceCategory.RACE_CATEGORY_EVENT_01;
 								break;
 							}
 						}
 
-						banner = (GameObject)Instantiate(m_bannerSPRaceSpecialPrefab);
+						banner = Instantiate(m_bannerSPRaceSpecialPrefab);
 						ms_bnner_cate = _NetTask.RaceCategory.RACE_CATEGORY_HIGH_ROLLER;
 					}
 					break;
 
 				case 11: // 初心者
-					banner = (GameObject)Instantiate(m_bannerSPBeginnerPrefab);
+					banner = Instantiate(m_bannerSPBeginnerPrefab);
 					ms_bnner_cate = _NetTask.RaceCategory.RACE_CATEGORY_BEGINNER_ONLY;
 					break;
 
 				case 12: // 収集レース
-					banner = (GameObject)Instantiate(m_bannerSPGatheringPrefab);
+					banner = Instantiate(m_bannerSPGatheringPrefab);
 					ms_bnner_cate = _NetTask.RaceCategory.RACE_CATEGORY_GATHERING;
 					break;
 			}
@@ -2313,7 +2313,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 
 			int type_idx = getTicketTypeIndex((_NetTask.RaceCategory)data.mCategory, raceProgram.mGroundType);
 
-			GameObject raceTicket = (GameObject)Instantiate(m_ticket_prefab[type_idx]);
+			GameObject raceTicket = Instantiate(m_ticket_prefab[type_idx]);
 			ticket tick = raceTicket.GetComponent<ticket>();
 			tick.setup(data, raceProgram, this);
 			m_ticketLists[mode, cate].Add(raceTicket);
@@ -3193,7 +3193,7 @@ public partial class Scene_RaceSelect : MonoBehaviour
 			mGameCtx.m_raceInitData.mRaceInitData = mRaceInitData;
 
 			uint ach_id = (uint)m_currTutorialTicket.mAchievementInfo.mAchievementID;
-			uint race_idx = (uint)(ach_id/2);
+			uint race_idx = ach_id/2;
 			DOCMParam.RaceProgram raceProgram;
 			mGameCtx.mRaceParam.TryGetRaceProgram(1000 + race_idx, out raceProgram);
 			mGameCtx.mCurrRaceProgram = raceProgram;

@@ -32,7 +32,7 @@ public class ShoukakusenMixer : MonoBehaviour
 	{
 		GameObject g = m_data[(int)m_type];
 		Quaternion q = Quaternion.Euler(0.0F, -180.0F, 0.0F);
-		m_g = GameObject.Instantiate( g, new Vector3(-654, 248, 210), q ) as GameObject;
+		m_g = GameObject.Instantiate( g, new Vector3(-654, 248, 210), q );
         if(m_type != Type.ClubMatch) {
 			GameObject tb = m_g.transform.Find("TEXTBOX").gameObject;
 			if(tb){
@@ -45,7 +45,7 @@ public class ShoukakusenMixer : MonoBehaviour
         }
 		if( m_shoukakusenFlag == true ){
 			Vector3 point = m_g.transform.position + m_shoukakusen.transform.position;
-			m_s = GameObject.Instantiate( m_shoukakusen, point, q ) as GameObject;
+			m_s = GameObject.Instantiate( m_shoukakusen, point, q );
 			m_s.GetComponent<Animation>().cullingType = AnimationCullingType.AlwaysAnimate;
 			m_s.GetComponent<Animation>().Stop();
 			m_s.SetActive(false);
