@@ -83,12 +83,12 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		}
 		else if (sendMessageRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_FRIEND_ALREADY)
 		{
-			int friendReqHorseId2 = this.getFriendReqHorseId();
-			if (friendReqHorseId2 < 0 || 16 <= friendReqHorseId2)
+			int friendReqHorseId = this.getFriendReqHorseId();
+			if (friendReqHorseId < 0 || 16 <= friendReqHorseId)
 			{
 				this.m_rs_state.Set(RaceModeCtrl.RACE_STATE.RS_RACE_RESULT);
 			}
-			this.updateFriend(this.m_plugin_import.GetRaceHorseResult(friendReqHorseId2).ownerID, this.mGameCtx.m_raceInitData.mRaceUserData[friendReqHorseId2].mUserName, _NetTask.FRIEND_STATUS.FRIEND_STATUS_REQUEST);
+			this.updateFriend(this.m_plugin_import.GetRaceHorseResult(friendReqHorseId).ownerID, this.mGameCtx.m_raceInitData.mRaceUserData[friendReqHorseId].mUserName, _NetTask.FRIEND_STATUS.FRIEND_STATUS_REQUEST);
 			CommonDialog.createInstance(false, true, false, null, "すでにフレンドになっているか、\nフレンド申請中です。", this.OnMaxFriends, null, null, true, -22f, true);
 		}
 		else
@@ -143,31 +143,31 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	private int getFriendReqHorseId()
 	{
 		int result = -1;
-		int result2 = this.m_plugin_import.GetRaceHorseResult(this.m_my_id).result;
-		if (result2 >= 16 || result2 < 0)
+		int myRank = this.m_plugin_import.GetRaceHorseResult(this.m_my_id).result;
+		if (myRank >= 16 || myRank < 0)
 		{
 			return result;
 		}
 		_NetTask.FriendData[] mFriendData = GameContext.instance.mUserData.mFriendData;
-		for (int i = 0; i <= result2; i++)
+		for (int i = 0; i <= myRank; i++)
 		{
 			uint ownerID = this.m_plugin_import.GetRaceHorseResult(i).ownerID;
 			if (ownerID >= 10000u)
 			{
 				if (ownerID != GameContext.instance.mUserData.mUserID)
 				{
-					bool flag = false;
+					bool isFriend = false;
 					_NetTask.FriendData[] array = mFriendData;
 					for (int j = 0; j < array.Length; j++)
 					{
 						_NetTask.FriendData friendData = array[j];
 						if (ownerID == friendData.mUserID)
 						{
-							flag = true;
+							isFriend = true;
 							break;
 						}
 					}
-					if (!flag)
+					if (!isFriend)
 					{
 						result = i;
 						break;
@@ -180,30 +180,30 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
 	private bool VerifyResult()
 	{
-		bool flag = true;
-		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
-		RaceModeCtrl.VerifyData[] array = new RaceModeCtrl.VerifyData[16];
+		bool isValid = true;
+		int favoriteBits = 0;
+		int rankBits = 0;
+		int gateBits = 0;
+		RaceModeCtrl.VerifyData[] byRank = new RaceModeCtrl.VerifyData[16];
 		for (int i = 0; i < 16; i++)
 		{
 			DOCMCALC_CS_RESULT.Horse raceHorseResult = this.m_plugin_import.GetRaceHorseResult(i);
-			num |= 1 << raceHorseResult.favorite;
-			num2 |= 1 << raceHorseResult.result;
-			num3 |= 1 << raceHorseResult.gateNum;
-			array[i].rank = raceHorseResult.result;
-			array[i].time = raceHorseResult.time;
+			favoriteBits |= 1 << raceHorseResult.favorite;
+			rankBits |= 1 << raceHorseResult.result;
+			gateBits |= 1 << raceHorseResult.gateNum;
+			byRank[i].rank = raceHorseResult.result;
+			byRank[i].time = raceHorseResult.time;
 		}
-		flag &= (num == 65535);
-		flag &= (num2 == 65535);
-		flag &= (num3 == 65535);
-		System.Array.Sort<RaceModeCtrl.VerifyData>(array, (RaceModeCtrl.VerifyData data1, RaceModeCtrl.VerifyData data2) => data1.rank - data2.rank);
-		uint num4 = array[0].time;
-		for (int j = 1; j < array.Length; j++)
+		isValid &= (favoriteBits == 65535);
+		isValid &= (rankBits == 65535);
+		isValid &= (gateBits == 65535);
+		System.Array.Sort<RaceModeCtrl.VerifyData>(byRank, (RaceModeCtrl.VerifyData data1, RaceModeCtrl.VerifyData data2) => data1.rank - data2.rank);
+		uint winnerTime = byRank[0].time;
+		for (int j = 1; j < byRank.Length; j++)
 		{
-			if (num4 > array[j].time)
+			if (winnerTime > byRank[j].time)
 			{
-				flag = false;
+				isValid = false;
 				break;
 			}
 		}
@@ -211,18 +211,18 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		DOCMCALC_CS_RESULT raceResult = this.m_plugin_import.GetRaceResult();
 		for (int k = 0; k < 16; k++)
 		{
-			flag &= (raceInitOut.entries[k].horse.uniqueID == raceResult.horse[k].horseID);
-			flag &= (raceInitOut.entries[k].horse.start == raceResult.horse[k].horseParam[0]);
-			flag &= (raceInitOut.entries[k].horse.corner == raceResult.horse[k].horseParam[1]);
-			flag &= (raceInitOut.entries[k].horse.box == raceResult.horse[k].horseParam[2]);
-			flag &= (raceInitOut.entries[k].horse.compe == raceResult.horse[k].horseParam[3]);
-			flag &= (raceInitOut.entries[k].horse.tenac == raceResult.horse[k].horseParam[4]);
-			flag &= (raceInitOut.entries[k].horse.agility == raceResult.horse[k].horseParam[5]);
-			flag &= (raceInitOut.entries[k].horse.userType == raceResult.horse[k].userType);
-			flag &= (raceInitOut.entries[k].horse.favorite == raceResult.horse[k].favorite);
-			flag &= (raceInitOut.entries[k].horse.unum == raceResult.horse[k].gateNum);
+			isValid &= (raceInitOut.entries[k].horse.uniqueID == raceResult.horse[k].horseID);
+			isValid &= (raceInitOut.entries[k].horse.start == raceResult.horse[k].horseParam[0]);
+			isValid &= (raceInitOut.entries[k].horse.corner == raceResult.horse[k].horseParam[1]);
+			isValid &= (raceInitOut.entries[k].horse.box == raceResult.horse[k].horseParam[2]);
+			isValid &= (raceInitOut.entries[k].horse.compe == raceResult.horse[k].horseParam[3]);
+			isValid &= (raceInitOut.entries[k].horse.tenac == raceResult.horse[k].horseParam[4]);
+			isValid &= (raceInitOut.entries[k].horse.agility == raceResult.horse[k].horseParam[5]);
+			isValid &= (raceInitOut.entries[k].horse.userType == raceResult.horse[k].userType);
+			isValid &= (raceInitOut.entries[k].horse.favorite == raceResult.horse[k].favorite);
+			isValid &= (raceInitOut.entries[k].horse.unum == raceResult.horse[k].gateNum);
 		}
-		return flag;
+		return isValid;
 	}
 
 	private void createRaceResult()
@@ -332,7 +332,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		raceResult.mOperationType = (byte)GameContext.instance.m_race_control;
 		raceResult.mRaceDifficulty = (_NetTask.RACE_DIFFICULTY_TYPE)this.mGameCtx.mCurrRaceInfomation.mHardMode;
 		raceResult.mRivalHorseLevel = (byte)this.getRivalHorseLevel();
-		uint value = 999999u;
+		uint time1st = 999999u;
 		for (int i = 0; i < 16; i++)
 		{
 			DOCMCALC_CS_RESULT.Horse raceHorseResult2 = this.m_plugin_import.GetRaceHorseResult(i);
@@ -343,7 +343,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			lastRaceResultEntry.mResult[i].mDiff = raceHorseResult2.diff_enum;
 			if (raceHorseResult2.result == 0u)
 			{
-				value = raceHorseResult2.time;
+				time1st = raceHorseResult2.time;
 			}
 		}
 		byte mIsRecord = 0;
@@ -353,7 +353,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			mIsRecord = 1;
 		}
 		lastRaceResultEntry.mRaceID = raceInitOut.programID;
-		lastRaceResultEntry.mTime1st = value;
+		lastRaceResultEntry.mTime1st = time1st;
 		lastRaceResultEntry.mIsRecord = mIsRecord;
 		lastRaceResultEntry.mCategory = (byte)GameContext.instance.mCurrRaceInfomation.mCategory;
 		lastRaceResultEntry.mDifficulty = (_NetTask.RACE_DIFFICULTY_TYPE)this.mGameCtx.mCurrRaceInfomation.mHardMode;
@@ -377,18 +377,18 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		}
 		for (int j = 0; j < 16; j++)
 		{
-			DOCMParam.USER_TYPE uSER_TYPE = (DOCMParam.USER_TYPE)((byte)this.m_plugin_import.GetRaceInitOut().entries[j].horse.userType);
-			if (uSER_TYPE == DOCMParam.USER_TYPE.USER_TYPE_RACE_USER)
+			DOCMParam.USER_TYPE userType = (DOCMParam.USER_TYPE)((byte)this.m_plugin_import.GetRaceInitOut().entries[j].horse.userType);
+			if (userType == DOCMParam.USER_TYPE.USER_TYPE_RACE_USER)
 			{
 				DOCMCALC_CS_RESULT.Horse raceHorseResult4 = this.m_plugin_import.GetRaceHorseResult(j);
 				userWhipData[j].mHorseID = raceHorseResult4.horseID;
 				userWhipData[j].mUserID = raceHorseResult4.ownerID;
-				byte[] array = new byte[raceHorseResult4.userInput.Length];
+				byte[] userInput = new byte[raceHorseResult4.userInput.Length];
 				for (int k = 0; k < raceHorseResult4.userInput.Length; k++)
 				{
-					array[k] = raceHorseResult4.userInput[k];
+					userInput[k] = raceHorseResult4.userInput[k];
 				}
-				userWhipData[j].mUserInput = array;
+				userWhipData[j].mUserInput = userInput;
 				userWhipData[j].mUserType = this.mGameCtx.m_raceInitData.mPlayerType[j];
 			}
 		}
@@ -399,18 +399,18 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			int horseId = this.m_plugin_import.getUserId2HorseId(this.mGameCtx.m_raceInitData.mTargetUserID);
 			if (raceHorseResult3.result <= 0u || this.m_plugin_import.GetRaceHorseResult(horseId).result > raceHorseResult3.result)
 			{
-				int num = GameStatic.getWinCount(GameStatic.PrefKey.VSWinCount);
-				if (0 < num)
+				int vsWinCount = GameStatic.getWinCount(GameStatic.PrefKey.VSWinCount);
+				if (0 < vsWinCount)
 				{
-					raceResult.mVsBonusWinCount = (uint)Mathf.Min(num - 1, 6);
+					raceResult.mVsBonusWinCount = (uint)Mathf.Min(vsWinCount - 1, 6);
 					raceResult.mRewardInfoFlag |= 8192u;
 				}
 				if ((DOCMTimeUtil.UTCNow() - this.mRaceBeforeSetting.m_race_start_time).TotalMinutes <= 10.0)
 				{
-					num++;
-					GameStatic.setWinCount(num, GameStatic.PrefKey.VSWinCount);
-					ulong winTime_ = DOCMTimeUtil.UTCToSecNow() + (ulong)this.mGameCtx.mUserData.mVsBonusInfo.mBonusCount;
-					GameStatic.setWinTime(winTime_, GameStatic.PrefKey.VSWinTime);
+					vsWinCount++;
+					GameStatic.setWinCount(vsWinCount, GameStatic.PrefKey.VSWinCount);
+					ulong vsWinTime = DOCMTimeUtil.UTCToSecNow() + (ulong)this.mGameCtx.mUserData.mVsBonusInfo.mBonusCount;
+					GameStatic.setWinTime(vsWinTime, GameStatic.PrefKey.VSWinTime);
 				}
 				else
 				{
@@ -425,9 +425,9 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		}
 		if (this.mGameCtx.mIsTimeBonus)
 		{
-			int num2 = Mathf.Max(0, GameStatic.getWinCount(GameStatic.PrefKey.WinCount));
+			int winCount = Mathf.Max(0, GameStatic.getWinCount(GameStatic.PrefKey.WinCount));
 			_NetTask.TimeBonusInfo mTimeBonusInfo = this.mGameCtx.mUserData.mTimeBonusInfo;
-			if (0 < num2)
+			if (0 < winCount)
 			{
 				raceResult.mRewardInfoFlag |= 16384u;
 				this.m_have_timebonus = true;
@@ -437,10 +437,10 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			TimeSpan timeSpan = dest - localNow;
 			if (10.0 <= timeSpan.TotalMinutes && this.isBonus(mTimeBonusInfo))
 			{
-				num2++;
-				GameStatic.setWinCount(num2, GameStatic.PrefKey.WinCount);
-				ulong winTime_2 = DOCMTimeUtil.UTCToSecNow() + (ulong)mTimeBonusInfo.mTimeCount;
-				GameStatic.setWinTime(winTime_2, GameStatic.PrefKey.WinTime);
+				winCount++;
+				GameStatic.setWinCount(winCount, GameStatic.PrefKey.WinCount);
+				ulong winTime = DOCMTimeUtil.UTCToSecNow() + (ulong)mTimeBonusInfo.mTimeCount;
+				GameStatic.setWinTime(winTime, GameStatic.PrefKey.WinTime);
 				this.m_is_gettimebonus = true;
 			}
 			else
@@ -449,13 +449,13 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			}
 			GameStatic.savePrefs();
 		}
-		uint value2;
-		uint value3;
-		uint value4;
-		uint value5;
-		uint value6;
-		uint value7;
-		RaceModeCtrl.getWinCountWithHorseLevel(out value2, out value3, out value4, out value5, out value6, out value7, this.m_plugin_import, this.m_my_id, this.prevOwnerGrade_.mOwnerGrade);
+		uint winNumUpper;
+		uint loseNumUpper;
+		uint winNumSame;
+		uint loseNumSame;
+		uint winNumLower;
+		uint loseNumLower;
+		RaceModeCtrl.getWinCountWithHorseLevel(out winNumUpper, out loseNumUpper, out winNumSame, out loseNumSame, out winNumLower, out loseNumLower, this.m_plugin_import, this.m_my_id, this.prevOwnerGrade_.mOwnerGrade);
 		raceResult.mHorseLevelWinNum = 0;
 		raceResult.mHorseLevelLoseNum = 0;
 		return true;
@@ -480,20 +480,20 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	private T CreatePacket<T>() where T : _NetTask.PacketBase, new()
 	{
 		T t = Activator.CreateInstance<T>();
-		bool flag = false;
+		bool isSet = false;
 		if (typeof(T) == typeof(_NetTask.SendRaceResultReqPacket))
 		{
-			flag = this.setRaceResultForSendRaceResultReqPacket((_NetTask.SendRaceResultReqPacket)((object)t));
+			isSet = this.setRaceResultForSendRaceResultReqPacket((_NetTask.SendRaceResultReqPacket)((object)t));
 		}
 		else if (typeof(T) == typeof(_NetTask.CvcRaceDataReqPacket))
 		{
-			flag = this.setRaceResultForCVCRaceDataReqPacket((_NetTask.CvcRaceDataReqPacket)((object)t));
+			isSet = this.setRaceResultForCVCRaceDataReqPacket((_NetTask.CvcRaceDataReqPacket)((object)t));
 		}
 		else if (typeof(T) == typeof(_NetTask.CvcRaceResultReqPacket))
 		{
-			flag = this.setCVCRaceResultReqPacket((_NetTask.CvcRaceResultReqPacket)((object)t));
+			isSet = this.setCVCRaceResultReqPacket((_NetTask.CvcRaceResultReqPacket)((object)t));
 		}
-		if (!flag)
+		if (!isSet)
 		{
 			return (T)((object)null);
 		}
@@ -502,8 +502,8 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
 	public static void getJockeyPointAdd(out int jp_add, PluginImport pluginImport, int myId, _NetTask.OwnerGradeInfo info)
 	{
-		uint result = pluginImport.GetRaceHorseResult(myId).result;
-		uint num = (uint)GameContext.instance.m_raceInitData.mRaceUserData[myId].mOwnerGrade;
+		uint myRank = pluginImport.GetRaceHorseResult(myId).result;
+		uint myGrade = (uint)GameContext.instance.m_raceInitData.mRaceUserData[myId].mOwnerGrade;
 		jp_add = 0;
 		for (int i = 0; i < 16; i++)
 		{
@@ -512,15 +512,15 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				DOCMINIT_CS_RESULT.Entry entry = pluginImport.GetRaceInitOut().entries[i];
 				if (entry.owner.ownerID > 10000u)
 				{
-					int result2 = pluginImport.GetRaceHorseResult(i).result;
-					int num2 = (int)GameContext.instance.m_raceInitData.mRaceUserData[i].mOwnerGrade;
-					if ((long)((ulong)result) < (long)result2 && (long)((ulong)num) <= (long)num2)
+					int rank = pluginImport.GetRaceHorseResult(i).result;
+					int grade = (int)GameContext.instance.m_raceInitData.mRaceUserData[i].mOwnerGrade;
+					if ((long)((ulong)myRank) < (long)rank && (long)((ulong)myGrade) <= (long)grade)
 					{
-						jp_add += (int)((long)num2 - (long)((ulong)num)) * 10;
+						jp_add += (int)((long)grade - (long)((ulong)myGrade)) * 10;
 					}
-					if (result2 < (long)((ulong)result) && num2 <= (long)((ulong)num))
+					if (rank < (long)((ulong)myRank) && grade <= (long)((ulong)myGrade))
 					{
-						jp_add -= (int)((long)((ulong)num) - (long)num2) * 10;
+						jp_add -= (int)((long)((ulong)myGrade) - (long)grade) * 10;
 					}
 				}
 			}
@@ -529,8 +529,8 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
 	public static void getWinCountWithHorseLevel(out uint win_num_upper, out uint lose_num_upper, out uint win_num_same, out uint lose_num_same, out uint win_num_lower, out uint lose_num_lower, PluginImport pluginImport, int myId, _NetTask.OWNER_GRADE ownerGrade)
 	{
-		uint result = pluginImport.GetRaceHorseResult(myId).result;
-		uint num = (uint)ownerGrade;
+		uint myRank = pluginImport.GetRaceHorseResult(myId).result;
+		uint myGrade = (uint)ownerGrade;
 		uint num2 = 0u;
 		lose_num_upper = (num2 = 0u);
 		win_num_upper = num2;
@@ -547,15 +547,15 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				DOCMINIT_CS_RESULT.Entry entry = pluginImport.GetRaceInitOut().entries[i];
 				if (entry.owner.ownerID > 10000u)
 				{
-					uint result2 = pluginImport.GetRaceHorseResult(i).result;
-					uint num3 = (uint)GameContext.instance.m_raceInitData.mRaceUserData[i].mOwnerGrade;
-					if (result < result2)
+					uint rank = pluginImport.GetRaceHorseResult(i).result;
+					uint grade = (uint)GameContext.instance.m_raceInitData.mRaceUserData[i].mOwnerGrade;
+					if (myRank < rank)
 					{
-						if (num < num3)
+						if (myGrade < grade)
 						{
 							win_num_upper += 1u;
 						}
-						else if (num == num3)
+						else if (myGrade == grade)
 						{
 							win_num_same += 1u;
 						}
@@ -564,11 +564,11 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 							win_num_lower += 1u;
 						}
 					}
-					else if (num < num3)
+					else if (myGrade < grade)
 					{
 						lose_num_upper += 1u;
 					}
-					else if (num == num3)
+					else if (myGrade == grade)
 					{
 						lose_num_same += 1u;
 					}
@@ -677,12 +677,12 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		}
 		this.mTask.Proc();
 		this.m_timer += Time.deltaTime;
-		bool flag = 4f < this.m_timer && this.isScreenTouch();
+		bool isTouched = 4f < this.m_timer && this.isScreenTouch();
 		if (16f < this.m_timer)
 		{
 			this.m_scene = RaceSceneCamera.SCENE.SCENE_DISP_TITLE;
 		}
-		if (15f < this.m_timer || flag)
+		if (15f < this.m_timer || isTouched)
 		{
 			this.m_rs_state.Set(RaceModeCtrl.RACE_STATE.RS_WINNING_RUN);
 		}
