@@ -276,8 +276,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		uint time = raceHorseResult.time;
 		uint condition = raceInitOut.condition;
 		uint favorite = raceHorseResult.favorite;
-		bool flag = this.VerifyResult();
-		if (!flag)
+		if (!this.VerifyResult())
 		{
 			_NetTask.LogReqPacket logReqPacket = new _NetTask.LogReqPacket();
 			logReqPacket.mLog.mMacAddress = LogObject.GetMacAddress();
@@ -646,8 +645,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		this.m_cnt = 0;
 		this.m_scene = RaceSceneCamera.SCENE.SCENE_WINNINGRUN;
 		this.m_horses[this.m_my_index].initTransWinRun(mRank);
-		HorseTextureChange2 component = this.m_horses[this.m_my_index].horse123_.GetComponent<HorseTextureChange2>();
-		component.swapAniso();
+		this.m_horses[this.m_my_index].horse123_.GetComponent<HorseTextureChange2>().swapAniso();
 		this.createRank3D(mRank);
 		this.winingRunSeStart(mRank);
 	}
