@@ -27,7 +27,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	public void WA_FRIEND_REQ_Init()
 	{
 		int friendReqHorseId = this.getFriendReqHorseId();
-		if (friendReqHorseId < 0 || 16 <= friendReqHorseId)
+		if (friendReqHorseId < 0 || MAX_PLAYER_NUM <= friendReqHorseId)
 		{
 			this.m_rs_state.Set(RaceModeCtrl.RACE_STATE.RS_RACE_RESULT);
 			return;
@@ -69,7 +69,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		if (sendMessageRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 		{
 			int friendReqHorseId = this.getFriendReqHorseId();
-			if (friendReqHorseId < 0 || 16 <= friendReqHorseId)
+			if (friendReqHorseId < 0 || MAX_PLAYER_NUM <= friendReqHorseId)
 			{
 				this.m_rs_state.Set(RaceModeCtrl.RACE_STATE.RS_RACE_RESULT);
 			}
@@ -84,7 +84,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		else if (sendMessageRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_FRIEND_ALREADY)
 		{
 			int friendReqHorseId = this.getFriendReqHorseId();
-			if (friendReqHorseId < 0 || 16 <= friendReqHorseId)
+			if (friendReqHorseId < 0 || MAX_PLAYER_NUM <= friendReqHorseId)
 			{
 				this.m_rs_state.Set(RaceModeCtrl.RACE_STATE.RS_RACE_RESULT);
 			}
@@ -144,7 +144,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	{
 		int result = -1;
 		int myRank = this.m_plugin_import.GetRaceHorseResult(this.m_my_id).result;
-		if (myRank >= 16 || myRank < 0)
+		if (myRank >= MAX_PLAYER_NUM || myRank < 0)
 		{
 			return result;
 		}
@@ -184,8 +184,8 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		int favoriteBits = 0;
 		int rankBits = 0;
 		int gateBits = 0;
-		RaceModeCtrl.VerifyData[] byRank = new RaceModeCtrl.VerifyData[16];
-		for (int i = 0; i < 16; i++)
+		RaceModeCtrl.VerifyData[] byRank = new RaceModeCtrl.VerifyData[MAX_PLAYER_NUM];
+		for (int i = 0; i < MAX_PLAYER_NUM; i++)
 		{
 			DOCMCALC_CS_RESULT.Horse raceHorseResult = this.m_plugin_import.GetRaceHorseResult(i);
 			favoriteBits |= 1 << raceHorseResult.favorite;
@@ -209,7 +209,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		}
 		DOCMINIT_CS_RESULT raceInitOut = this.m_plugin_import.GetRaceInitOut();
 		DOCMCALC_CS_RESULT raceResult = this.m_plugin_import.GetRaceResult();
-		for (int k = 0; k < 16; k++)
+		for (int k = 0; k < MAX_PLAYER_NUM; k++)
 		{
 			isValid &= (raceInitOut.entries[k].horse.uniqueID == raceResult.horse[k].horseID);
 			isValid &= (raceInitOut.entries[k].horse.start == raceResult.horse[k].horseParam[0]);
@@ -332,7 +332,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		raceResult.mRaceDifficulty = (_NetTask.RACE_DIFFICULTY_TYPE)this.mGameCtx.mCurrRaceInfomation.mHardMode;
 		raceResult.mRivalHorseLevel = (byte)this.getRivalHorseLevel();
 		uint time1st = 999999u;
-		for (int i = 0; i < 16; i++)
+		for (int i = 0; i < MAX_PLAYER_NUM; i++)
 		{
 			DOCMCALC_CS_RESULT.Horse raceHorseResult2 = this.m_plugin_import.GetRaceHorseResult(i);
 			lastRaceResultEntry.mResult[i].mVsHorseID = raceHorseResult2.horseID;
@@ -374,7 +374,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				masterClientSwitchCount = this.m_network_state_sync_comp.GetMasterClientSwitchCount();
 			}
 		}
-		for (int j = 0; j < 16; j++)
+		for (int j = 0; j < MAX_PLAYER_NUM; j++)
 		{
 			DOCMParam.USER_TYPE userType = (DOCMParam.USER_TYPE)((byte)this.m_plugin_import.GetRaceInitOut().entries[j].horse.userType);
 			if (userType == DOCMParam.USER_TYPE.USER_TYPE_RACE_USER)
@@ -504,7 +504,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		uint myRank = pluginImport.GetRaceHorseResult(myId).result;
 		uint myGrade = (uint)GameContext.instance.m_raceInitData.mRaceUserData[myId].mOwnerGrade;
 		jp_add = 0;
-		for (int i = 0; i < 16; i++)
+		for (int i = 0; i < MAX_PLAYER_NUM; i++)
 		{
 			if (i != myId)
 			{
@@ -539,7 +539,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		num2 = 0u;
 		lose_num_lower = (num2 = num2);
 		win_num_lower = num2;
-		for (int i = 0; i < 16; i++)
+		for (int i = 0; i < MAX_PLAYER_NUM; i++)
 		{
 			if (i != myId)
 			{
@@ -582,7 +582,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
 	public bool isPromoteOwnerGrade(PluginImport pluginImport, int myId)
 	{
-		for (int i = 0; i < 16; i++)
+		for (int i = 0; i < MAX_PLAYER_NUM; i++)
 		{
 			if ((this.mGameCtx.m_raceInitData.mPlayerType[i] & 4) == 4 && this.m_plugin_import.GetRaceHorseResult(this.m_my_id).result < this.m_plugin_import.GetRaceHorseResult(i).result)
 			{
