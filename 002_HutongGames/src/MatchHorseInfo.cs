@@ -153,7 +153,7 @@ public class MatchHorseInfo : MonoBehaviour
 		{
 			this.hallOfFameCardHorse_.SetActive(false);
 		}
-		int num = Convert.ToInt32(this.horseData_.mEvoBonusAt) + Convert.ToInt32(this.horseData_.mEvoBonusCp) + Convert.ToInt32(this.horseData_.mEvoBonusMedal) + Convert.ToInt32(this.horseData_.mEvoBonusNiboshi);
+		int evoBonusCount = Convert.ToInt32(this.horseData_.mEvoBonusAt) + Convert.ToInt32(this.horseData_.mEvoBonusCp) + Convert.ToInt32(this.horseData_.mEvoBonusMedal) + Convert.ToInt32(this.horseData_.mEvoBonusNiboshi);
 		if (this.horseData_.mEvoBonusBomb == 1)
 		{
 			if (this.arousalmarkBomb != null)
@@ -174,7 +174,7 @@ public class MatchHorseInfo : MonoBehaviour
 				this.arousal_.GetComponent<Renderer>().material.mainTexture = this.arousal_textures[(int)this.horseData_.mLimitLv];
 			}
 		}
-		else if (num > 1)
+		else if (evoBonusCount > 1)
 		{
 			if (this.arousalmarkBomb != null)
 			{
@@ -194,7 +194,7 @@ public class MatchHorseInfo : MonoBehaviour
 				this.arousal_.GetComponent<Renderer>().material.mainTexture = this.arousal_textures[(int)this.horseData_.mLimitLv];
 			}
 		}
-		else if (num > 0)
+		else if (evoBonusCount > 0)
 		{
 			if (this.arousalmarkBomb != null)
 			{
@@ -252,14 +252,14 @@ public class MatchHorseInfo : MonoBehaviour
 		this.abilityBars_[5].TruncateRight(DOCMParam.InvMaxAbility * (float)this.horseData_.mAgility);
 		this.setConfidence();
 		this.confidenceAnimTime_ = 1f;
-		bool flag = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SPEED);
-		bool flag2 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_STAMINA);
-		bool flag3 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SHARPNESS);
-		bool flag4 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_GUTS);
-		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 0), this.speedShoes_, flag, DOCMParam.GetPotentialval(this.horseData_, 0));
-		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 1), this.staminaShoes_, flag2, DOCMParam.GetPotentialval(this.horseData_, 1));
-		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 2), this.sharpShoes_, flag3, DOCMParam.GetPotentialval(this.horseData_, 2));
-		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 3), this.gutShoes_, flag4, DOCMParam.GetPotentialval(this.horseData_, 3));
+		bool isSpeedBoosted = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SPEED);
+		bool isStaminaBoosted = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_STAMINA);
+		bool isSharpnessBoosted = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SHARPNESS);
+		bool isGutsBoosted = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_GUTS);
+		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 0), this.speedShoes_, isSpeedBoosted, DOCMParam.GetPotentialval(this.horseData_, 0));
+		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 1), this.staminaShoes_, isStaminaBoosted, DOCMParam.GetPotentialval(this.horseData_, 1));
+		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 2), this.sharpShoes_, isSharpnessBoosted, DOCMParam.GetPotentialval(this.horseData_, 2));
+		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 3), this.gutShoes_, isGutsBoosted, DOCMParam.GetPotentialval(this.horseData_, 3));
 	}
 	
 	public void init_vsData()
@@ -423,14 +423,14 @@ public class MatchHorseInfo : MonoBehaviour
 		this.abilityBars_[5].TruncateRight(DOCMParam.InvMaxAbility * (float)this.horseData_.mAgility);
 		this.setConfidence();
 		this.confidenceAnimTime_ = 1f;
-		bool flag = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SPEED);
-		bool flag2 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_STAMINA);
-		bool flag3 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SHARPNESS);
-		bool flag4 = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_GUTS);
-		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 0), this.speedShoes_, flag, DOCMParam.GetPotentialval(this.horseData_, 0));
-		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 1), this.staminaShoes_, flag2, DOCMParam.GetPotentialval(this.horseData_, 1));
-		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 2), this.sharpShoes_, flag3, DOCMParam.GetPotentialval(this.horseData_, 2));
-		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 3), this.gutShoes_, flag4, DOCMParam.GetPotentialval(this.horseData_, 3));
+		bool isSpeedBoosted = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SPEED);
+		bool isStaminaBoosted = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_STAMINA);
+		bool isSharpnessBoosted = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_SHARPNESS);
+		bool isGutsBoosted = DOCMParam.IsPotentialBoosted(this.horseData_, DOCMParam.POTENTIAL_BOOST.POTENTIAL_BOOST_GUTS);
+		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 0), this.speedShoes_, isSpeedBoosted, DOCMParam.GetPotentialval(this.horseData_, 0));
+		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 1), this.staminaShoes_, isStaminaBoosted, DOCMParam.GetPotentialval(this.horseData_, 1));
+		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 2), this.sharpShoes_, isSharpnessBoosted, DOCMParam.GetPotentialval(this.horseData_, 2));
+		HorseInfoPopup.setPotential(DOCMParam.GetPotentialDigital(this.horseData_, 3), this.gutShoes_, isGutsBoosted, DOCMParam.GetPotentialval(this.horseData_, 3));
 	}
 	
 	private void onclickRockHorse(IUIObject obj)
@@ -439,19 +439,19 @@ public class MatchHorseInfo : MonoBehaviour
 	
 	private void setConfidence()
 	{
-		int num = (int)this.horseData_.mReliance >> 1;
-		int num2 = ((int)this.horseData_.mReliance & 1) * 5;
+		int relianceWhole = (int)this.horseData_.mReliance >> 1;
+		int relianceTenths = ((int)this.horseData_.mReliance & 1) * 5;
 		int relianceMax = OwnerRankExpTable.GetRelianceMax(GameContext.instance.mUserData);
-		int num3 = relianceMax >> 1;
-		if (num >= num3)
+		int relianceMaxWhole = relianceMax >> 1;
+		if (relianceWhole >= relianceMaxWhole)
 		{
-			num = num3;
-			num2 = 0;
+			relianceWhole = relianceMaxWhole;
+			relianceTenths = 0;
 		}
 		GameStatic.TempStrBuilder.Length = 0;
-		GameStatic.TempStrBuilder.AppendFormat("{0}.{1}", num, num2);
+		GameStatic.TempStrBuilder.AppendFormat("{0}.{1}", relianceWhole, relianceTenths);
 		this.confText_.Text = GameStatic.TempStrBuilder.ToString();
-		if (num >= num3)
+		if (relianceWhole >= relianceMaxWhole)
 		{
 			ObjectUtil.setTextureWidthSpriteSize(this.spriteConfidence_, this.texConfidence2_);
 			if (this.confidenceAnim_ == null)
@@ -474,7 +474,7 @@ public class MatchHorseInfo : MonoBehaviour
 			UnityEngine.Object.Destroy(this.confidenceAnim_.gameObject);
 			this.confidenceAnim_ = null;
 		}
-		if (num > 0)
+		if (relianceWhole > 0)
 		{
 			if (this.ManualEntryFlag)
 			{
