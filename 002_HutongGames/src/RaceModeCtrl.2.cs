@@ -602,20 +602,20 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		// レース開始時にランダムで音を鳴らす
 		if(isStart){
 			
-			int num = 7;
+			int gallopCount = 7;
 			
-			m_gallop_play_id = new int[num];
+			m_gallop_play_id = new int[gallopCount];
 			
-			for(int i = 0 ; i < num ; i++){
+			for(int i = 0 ; i < gallopCount ; i++){
 				m_gallop_play_id[i] = i;
 			}
 			
 			// ランダムにシャッフルして選ぶ
 			for (int i = 0 ; i < 4; i++){
-				int i2 = UnityEngine.Random.Range(i, num);
+				int swapIndex = UnityEngine.Random.Range(i, gallopCount);
 				int tmp = m_gallop_play_id[i];
-				m_gallop_play_id[i] = m_gallop_play_id[i2];
-				m_gallop_play_id[i2] = tmp;
+				m_gallop_play_id[i] = m_gallop_play_id[swapIndex];
+				m_gallop_play_id[swapIndex] = tmp;
 			}
 		}
 		

@@ -559,7 +559,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			if (!GameContext.instance.isVsDataRaceReplay)
 			{
 				DOCMINIT_CS_RESULT.Entry[]			_entries = m_plugin_import.GetRaceInitOut().entries;
-				int num = 0;
+				int idCount = 0;
 				{
 					// 1～16着の間で全てのクラブ所属馬をリストアップ
 					for(int i=0;i<_entries.Length;i++)
@@ -569,20 +569,20 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 						{
 							if( mGameCtx.m_raceInitData.mRaceUserData[i].mClubID != 0 )
 							{
-								param.m_id_list[num] = i;
-								++num;
+								param.m_id_list[idCount] = i;
+								++idCount;
 							}
 						}
 					}
 				}
-				param.m_num = num;
+				param.m_num = idCount;
 			}
 			else
 			{
 				// 自分
 				param.m_id_list[0] = m_my_id;
 				DOCMINIT_CS_RESULT.Entry[]			_entries = m_plugin_import.GetRaceInitOut().entries;
-				int num = 1;
+				int idCount = 1;
 				for(int i=0;i<_entries.Length;i++)
 				{
 					if((DOCMParam.USER_TYPE)_entries[i].horse.userType == DOCMParam.USER_TYPE.USER_TYPE_RACE_USERNOOWNERCARD ||
@@ -590,12 +590,12 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 					{
 						if( mGameCtx.m_raceInitData.mRaceUserData[i].mClubID != 0 )
 						{
-							param.m_id_list[num] = i;
-							++num;
+							param.m_id_list[idCount] = i;
+							++idCount;
 						}
 					}
 				}
-				param.m_num = num;
+				param.m_num = idCount;
 			}
 		}
 		else if (mGameCtx.mIsClubMatch)
@@ -603,7 +603,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			// 自分
 			param.m_id_list[0] = m_my_id;
 			DOCMINIT_CS_RESULT.Entry[]			_entries = m_plugin_import.GetRaceInitOut().entries;
-			int num = 1;
+			int idCount = 1;
 			for(int i=0;i<_entries.Length;i++)
 			{
 				// 自分は既に処理済み
@@ -617,19 +617,19 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				{// 友達の馬なら
 					if (mGameCtx.m_raceInitData.mRaceUserData[i].mClubID == 2100)
 					{
-						param.m_id_list[num] = i;
-						++num;
+						param.m_id_list[idCount] = i;
+						++idCount;
 					}
 				}
 				else if (_usertype == DOCMParam.USER_TYPE.USER_TYPE_RACE_USERNOOWNERCARD)
 				{// フォロワーの馬なら
-					param.m_id_list[num] = i;
-					++num;
+					param.m_id_list[idCount] = i;
+					++idCount;
 				}
 
 				
 			}
-			param.m_num = num;				
+			param.m_num = idCount;				
 		}
 		else if (m_is_p2p)
 		{
@@ -638,7 +638,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			DOCMINIT_CS_RESULT.Entry[]			_entries = m_plugin_import.GetRaceInitOut().entries;
 			
 			// 自分以外の、友達の馬を取る
-			int num = 1;
+			int idCount = 1;
 			for(int i=0;i<_entries.Length;i++)
 			{
 				// 自分は既に処理済み
@@ -651,15 +651,15 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				_NetTask.RACEPLAYER_TYPE _raceusertype = (_NetTask.RACEPLAYER_TYPE)mGameCtx.m_raceInitData.mPlayerType[i];
 				if (_usertype == DOCMParam.USER_TYPE.USER_TYPE_RACE_USERNOOWNERCARD || (_raceusertype & _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_FRIEND) == _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_FRIEND || (_raceusertype & _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_MATCH) == _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_MATCH)
 				{// 友達の馬なら
-					param.m_id_list[num] = i;
-					++num;
+					param.m_id_list[idCount] = i;
+					++idCount;
 				}
 
 				
 			}
 			
 			
-			param.m_num = num;	
+			param.m_num = idCount;	
 		}
 		else
 		{
@@ -668,7 +668,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			// 自分
 			param.m_id_list[0] = m_my_id;
 			DOCMINIT_CS_RESULT.Entry[]			_entries = m_plugin_import.GetRaceInitOut().entries;
-			int num = 1;
+			int idCount = 1;
 			for(int i=0;i<_entries.Length;i++)
 			{
 				// 自分は既に処理済み
@@ -689,7 +689,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 					continue;
 				}
 				// 自分以外の、友達の馬たち
-				num = Mathf.Min(num+1, DOCMParam.USER_GROSTA_MAX+1); 
+				idCount = Mathf.Min(idCount+1, DOCMParam.USER_GROSTA_MAX+1); 
 				for(int j=1 ; j<DOCMParam.USER_GROSTA_MAX+1 ; j++)
 				{
 					if (_entries[i].horse.favorite < fav_tmp[j])
@@ -719,13 +719,13 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				_NetTask.RACEPLAYER_TYPE _raceusertype = (_NetTask.RACEPLAYER_TYPE)mGameCtx.m_raceInitData.mPlayerType[i];
 				if ((_raceusertype & _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_MATCH) == _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_MATCH)
 				{// クラブの馬ならば、ラベル表示してもOK
-					param.m_id_list[num] = i;
-					++num;
+					param.m_id_list[idCount] = i;
+					++idCount;
 				}
 			}
 			
 			
-			param.m_num = num;
+			param.m_num = idCount;
 		}
 		
 		if( !GameContext.instance.isVsDataRaceReplay )

@@ -1031,18 +1031,18 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			return;
 		}
 
-		int num = 0;
+		int friendCount = 0;
 		foreach(var f in mGameCtx.mUserData.mFriendData)
 		{
 			if(f.mUserID == 0)
 			{
 				continue;
 			}
-			num += 1;
+			friendCount += 1;
 		}
 		
 		int frie_max = mGameCtx.getMaxFriends();
-		if(num >= frie_max)
+		if(friendCount >= frie_max)
 		{
 			m_rs_state.Set(RACE_STATE.RS_RACE_RESULT);
 			return;

@@ -197,27 +197,27 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	private uint createRewardInfo()
 	{
 		DOCMCALC_CS_RESULT.Horse my = m_plugin_import.GetRaceHorseResult(m_my_id);
-		uint flag = (uint)_NetTask.REWARD_INFO_FLAG.REWARD_INFO_EVERY;
+		uint rewardFlags = (uint)_NetTask.REWARD_INFO_FLAG.REWARD_INFO_EVERY;
 		if (my.result == 0) {
-			flag |= (uint)_NetTask.REWARD_INFO_FLAG.REWARD_INFO_WIN;
+			rewardFlags |= (uint)_NetTask.REWARD_INFO_FLAG.REWARD_INFO_WIN;
 		} else if (my.result == 1) {
-			flag |= (uint)_NetTask.REWARD_INFO_FLAG.REWARD_INFO_GOOD;
+			rewardFlags |= (uint)_NetTask.REWARD_INFO_FLAG.REWARD_INFO_GOOD;
 		} else if (my.result <= 4) {
-			flag |= (uint)_NetTask.REWARD_INFO_FLAG.REWARD_INFO_NOTBAD;
+			rewardFlags |= (uint)_NetTask.REWARD_INFO_FLAG.REWARD_INFO_NOTBAD;
 		}
 		if (mGameCtx.m_raceInitData.mTargetTime >= my.time) {
-			flag |= (uint)_NetTask.REWARD_INFO_FLAG.REWARD_INFO_CLEAR_TIME;
+			rewardFlags |= (uint)_NetTask.REWARD_INFO_FLAG.REWARD_INFO_CLEAR_TIME;
 		}
 		if (mGameCtx.m_raceInitData.mTargetRank >= my.result) {
-			flag |= (uint)_NetTask.REWARD_INFO_FLAG.REWARD_INFO_CLEAR_RANK;
+			rewardFlags |= (uint)_NetTask.REWARD_INFO_FLAG.REWARD_INFO_CLEAR_RANK;
 		}
 		if (isRaceWinRival()) {
-			flag |= (uint)_NetTask.REWARD_INFO_FLAG.REWARD_INFO_WIN_RIVAL;
+			rewardFlags |= (uint)_NetTask.REWARD_INFO_FLAG.REWARD_INFO_WIN_RIVAL;
 		}
 		if ((_NetTask.RaceCategory)mGameCtx.mCurrRaceInfomation.mCategory == _NetTask.RaceCategory.RACE_CATEGORY_HIGH_ROLLER) {
-			flag |= (uint)_NetTask.REWARD_INFO_FLAG.REWARD_INFO_HIGH_ROLLER;
+			rewardFlags |= (uint)_NetTask.REWARD_INFO_FLAG.REWARD_INFO_HIGH_ROLLER;
 		}
-		return flag;
+		return rewardFlags;
 	}
 
 	// タイムボーナス：勝ったとき、mProb（％）の確率で付く
