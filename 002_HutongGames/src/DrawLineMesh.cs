@@ -6,17 +6,17 @@ public class DrawLineMesh : MonoBehaviour
     {
         this.m_camera = camera;
         this.m_width = width;
-        Color[] array = new Color[4];
+        Color[] colors = new Color[4];
         for (int i = 0; i < 4; i++)
         {
-            array[i] = Color.white;
+            colors[i] = Color.white;
         }
 
         this.mesh_ = new Mesh();
         this.m_mesh_obj.GetComponent<MeshFilter>().mesh = this.mesh_;
         this.mesh_.vertices = this.newVertices;
         this.mesh_.triangles = this.newTriangles;
-        this.mesh_.colors = array;
+        this.mesh_.colors = colors;
         Bounds bounds = default(Bounds);
         bounds.center = Vector3.zero;
         bounds.size = new Vector3(10000f, 10000f, 10000f);
@@ -31,25 +31,25 @@ public class DrawLineMesh : MonoBehaviour
 
     public void setEnabled(bool enabled)
     {
-        MeshRenderer component = this.m_mesh_obj.GetComponent<MeshRenderer>();
-        if (component.enabled != enabled)
+        MeshRenderer meshRenderer = this.m_mesh_obj.GetComponent<MeshRenderer>();
+        if (meshRenderer.enabled != enabled)
         {
-            component.enabled = enabled;
+            meshRenderer.enabled = enabled;
         }
     }
 
     public void drawLineMesh()
     {
         Vector3 position = this.m_camera.transform.position;
-        Vector3 vector = this.m_twrd - this.m_from;
-        Vector3 vector2 = position - this.m_from;
-        Vector3 b = Vector3.Cross(vector, vector2).normalized * this.m_width * 0.5f;
+        Vector3 lineDir = this.m_twrd - this.m_from;
+        Vector3 toCamera = position - this.m_from;
+        Vector3 sideOffset = Vector3.Cross(lineDir, toCamera).normalized * this.m_width * 0.5f;
         Vector3[] vertices = new Vector3[]
         {
-            this.m_from + b,
-            this.m_from - b,
-            this.m_twrd - b,
-            this.m_twrd + b
+            this.m_from + sideOffset,
+            this.m_from - sideOffset,
+            this.m_twrd - sideOffset,
+            this.m_twrd + sideOffset
         };
         this.mesh_.vertices = vertices;
     }

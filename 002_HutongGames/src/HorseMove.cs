@@ -2098,8 +2098,8 @@ public class HorseMove : MonoBehaviour
 				// 次の動き
 				MOTION_ID next = MOTION_ID.MID_WIN_GUTS_01;
 
-				int num = UnityEngine.Random.Range(0, 10);
-				if(num > 5)
+				int roll = UnityEngine.Random.Range(0, 10);
+				if(roll > 5)
 				{
 					next = MOTION_ID.MID_WIN_GUTS_01;
 				}

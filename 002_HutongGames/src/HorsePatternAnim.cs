@@ -34,8 +34,8 @@ public class HorsePatternAnim : MonoBehaviour
     {
         int i = 0;
 
-      foreach (Transform transform2 in transform) {
-        Renderer r = transform2.GetComponent<Renderer>();
+      foreach (Transform child in transform) {
+        Renderer r = child.GetComponent<Renderer>();
             r.materials[1].mainTexture = textures.body;
 
         i = 0;
@@ -128,33 +128,33 @@ public class HorsePatternAnim : MonoBehaviour
       this.m_renderers[this.crnt_i].transform.position = pos;
       this.m_renderers[this.crnt_i].transform.rotation = quat;
       i = this.crnt_i;
-      int num = 0;
-      foreach (GameObject gameObject2 in this.m_harness_prefab)
+      int harnessIndex = 0;
+      foreach (GameObject harnessPrefab in this.m_harness_prefab)
       {
-        if (gameObject2 == null)
+        if (harnessPrefab == null)
         {
-          num++;
+          harnessIndex++;
         }
         else
         {
-          for (int j = 0; j < this.m_renderer_comp[num][i].Length; j++)
+          for (int j = 0; j < this.m_renderer_comp[harnessIndex][i].Length; j++)
           {
-            this.m_renderer_comp[num][i][j].enabled = true;
+            this.m_renderer_comp[harnessIndex][i][j].enabled = true;
           }
-          num++;
+          harnessIndex++;
         }
       }
       if (this.crnt_i != this.before_crnt_i) {
           i = this.before_crnt_i;
-          num = 0;
-          foreach (GameObject gameObject3 in this.m_harness_prefab) {
-              if (gameObject3 == null) {
-                  num++;
+          harnessIndex = 0;
+          foreach (GameObject harnessPrefab in this.m_harness_prefab) {
+              if (harnessPrefab == null) {
+                  harnessIndex++;
               } else {
-                  for (int k = 0; k < this.m_renderer_comp[num][i].Length; k++) {
-                      this.m_renderer_comp[num][i][k].enabled = false;
+                  for (int k = 0; k < this.m_renderer_comp[harnessIndex][i].Length; k++) {
+                      this.m_renderer_comp[harnessIndex][i][k].enabled = false;
                   }
-                  num++;
+                  harnessIndex++;
               }
 
           }
@@ -167,21 +167,21 @@ public class HorsePatternAnim : MonoBehaviour
     public void RendererClear()
     {
       this.m_renderers[this.before_crnt_i].enabled = false;
-      int num = this.before_crnt_i;
-      int num2 = 0;
-      foreach (GameObject gameObject in this.m_harness_prefab)
+      int frameIndex = this.before_crnt_i;
+      int harnessIndex = 0;
+      foreach (GameObject harnessPrefab in this.m_harness_prefab)
       {
-        if (gameObject == null)
+        if (harnessPrefab == null)
         {
-          num2++;
+          harnessIndex++;
         }
         else
         {
-          for (int i = 0; i < this.m_renderer_comp[num2][num].Length; i++)
+          for (int i = 0; i < this.m_renderer_comp[harnessIndex][frameIndex].Length; i++)
           {
-            this.m_renderer_comp[num2][num][i].enabled = false;
+            this.m_renderer_comp[harnessIndex][frameIndex][i].enabled = false;
           }
-          num2++;
+          harnessIndex++;
         }
       }
       this.before_crnt_i = this.crnt_i;

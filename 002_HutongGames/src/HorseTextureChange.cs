@@ -5,12 +5,12 @@ public class HorseTextureChange : MonoBehaviour {
 
     public void callStart()
     {
-        const int num = 128;
+        const int otherTexSize = 128;
         string str = string.Format("{0:D2}", this.m_skinIndex);
 
         m_tex_body = AssetBundleManager.loadHorseSkin(m_skinIndex);
         m_tex_tail = (Texture2D)AssetBundleManager.ResourcesLoad("Skins/tailmane/horse_" + str + "_tailmane");
-        m_tex_other = new Texture2D(num, num, TextureFormat.RGBA32, false);
+        m_tex_other = new Texture2D(otherTexSize, otherTexSize, TextureFormat.RGBA32, false);
 
         const int space_girth = 64;
         const int space_saddle = 96;
@@ -19,15 +19,15 @@ public class HorseTextureChange : MonoBehaviour {
         {
             return;
         }
-        Renderer component = trans.GetComponent<Renderer>();
-        if (component == null)
+        Renderer horseRenderer = trans.GetComponent<Renderer>();
+        if (horseRenderer == null)
         {
             return;
         }
 
-        component.materials[0].mainTexture = m_tex_body;
-        component.materials[1].mainTexture = m_tex_other;
-        component.materials[2].mainTexture = this.m_tex_tail;
+        horseRenderer.materials[0].mainTexture = m_tex_body;
+        horseRenderer.materials[1].mainTexture = m_tex_other;
+        horseRenderer.materials[2].mainTexture = this.m_tex_tail;
 
         {
             if (m_zekkenIndex == 0) { m_zekkenIndex = 1; }

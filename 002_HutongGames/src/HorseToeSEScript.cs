@@ -65,8 +65,8 @@ public class horseToeSEScript : MonoBehaviour
 			case toeList.SOUNDTYPE._SE_NONE:
 				break;
 			case toeList.SOUNDTYPE._SE_PLAY:
-				int num = Random.Range(0, 2);
-				audio_[num].Play();
+				int audioIndex = Random.Range(0, 2);
+				audio_[audioIndex].Play();
 				break;
 			case toeList.SOUNDTYPE._SE_HEAVY:
 				this.audio_[2].Play();

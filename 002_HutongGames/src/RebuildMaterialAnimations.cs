@@ -19,16 +19,16 @@ public class RebuildMaterialAnimations : MonoBehaviour
 		for (int i = 0; i < m_max; i++)
 		{
 			ncolor.a = 1.0f - m_nulls[i].localScale.x;
-			for (int num = 0; num < m_mats[i].Count; num++)
+			for (int matIndex = 0; matIndex < m_mats[i].Count; matIndex++)
 			{
-				m_mats[i][num].SetColor("_Color", ncolor);
+				m_mats[i][matIndex].SetColor("_Color", ncolor);
 			}
 
 			ecolor.r = ecolor.g = ecolor.b = m_nulls[i].localScale.y;
 			ecolor.a = 0f;
-			for (int num = 0; num < m_mats[i].Count; num++)
+			for (int matIndex = 0; matIndex < m_mats[i].Count; matIndex++)
 			{
-				m_mats[i][num].SetColor("_Emission", ecolor);
+				m_mats[i][matIndex].SetColor("_Emission", ecolor);
 			}
 		}
 
@@ -46,16 +46,16 @@ public class RebuildMaterialAnimations : MonoBehaviour
 		transform.Translate(0, 10000, 0);
 		Renderer[] ret = GetComponentsInChildren<Renderer>();
 		m_nulls = new Transform[transform.childCount];
-		int num = 0;
+		int nullCount = 0;
 		for (int i = 0; i < transform.childCount; i++)
 		{
 			if (transform.GetChild(i).name != "Root")
 			{
-				m_nulls[num] = transform.GetChild(i);
-				num++;
+				m_nulls[nullCount] = transform.GetChild(i);
+				nullCount++;
 			}
 		}
-		m_max = num;
+		m_max = nullCount;
 		m_mats = new List<Material>[m_max];
 
 		for (int i = 0; i < m_max; i++)
