@@ -107,8 +107,8 @@ public class MatchIconDownloader : MonoBehaviour
 		public Texture2D findIconCache(uint userID)
 		{
 			int i = 0;
-			int num = this.numIconCacheEntries_;
-			while (i < num)
+			int entryCount = this.numIconCacheEntries_;
+			while (i < entryCount)
 			{
 				if (this.iconCacheEntries_[i].userID_ == userID)
 				{
@@ -122,8 +122,8 @@ public class MatchIconDownloader : MonoBehaviour
 		public void removeIconCache(uint userID)
 		{
 			int i = 0;
-			int num = this.numIconCacheEntries_;
-			while (i < num)
+			int entryCount = this.numIconCacheEntries_;
+			while (i < entryCount)
 			{
 				if (this.iconCacheEntries_[i].userID_ == userID)
 				{
@@ -147,8 +147,8 @@ public class MatchIconDownloader : MonoBehaviour
 				return;
 			}
 			int i = 0;
-			int num = this.numIconCacheEntries_;
-			while (i < num)
+			int entryCount = this.numIconCacheEntries_;
+			while (i < entryCount)
 			{
 				if (this.iconCacheEntries_[i].userID_ == userID)
 				{

@@ -117,14 +117,14 @@ public class MatchingSequence : Photon.MonoBehaviour
 					OnCreateRoomButtonPressed();
 				}
 
-				int num = 200;
+				int buttonY = 200;
 				foreach(RoomInfo info in PhotonNetwork.GetRoomList()) 
 				{
 					string str = info.name + " RaceID:" + info.customProperties ["RaceID"] + " Horse:" + info.customProperties ["HorseName"] + " Level:" + info.customProperties ["HorseLevel"];
 
-					if( GUI.Button(new Rect((float)100, (float)num, (float)360, (float)60), str) ) 
+					if( GUI.Button(new Rect((float)100, (float)buttonY, (float)360, (float)60), str) ) 
 						OnRoomSelectButtonPressed(info.name);
-					num += 80;
+					buttonY += 80;
 				}   
 			}
 			break;

@@ -598,7 +598,7 @@ public class RaceBeforeSetting : MonoBehaviour {
 
 		DOCMINIT_CS_RESULT.Entry.Horse csResultHorse = m_plugin_import.GetRaceInitOut().entries[i].horse;
 
-		int num = csResultHorse.unum + 1;
+		int zekkenNumber = csResultHorse.unum + 1;
 		HorseTextureChange2 horseTextureChange2 = horseMove.mHorseTextureChange2;
 		int gradeIndex = 0;
 		switch(context.mCurrRaceProgram.mRaceGrade){
@@ -619,11 +619,11 @@ public class RaceBeforeSetting : MonoBehaviour {
 		}
 		horseTextureChange2.m_raceGradeIndex = gradeIndex;
 		horseTextureChange2.m_skinIndex = m_plugin_import.GetRaceInitOut().entries[i].horse.furColor;
-		horseTextureChange2.m_zekkenIndex = num;
+		horseTextureChange2.m_zekkenIndex = zekkenNumber;
 		horseTextureChange2.callStart();
 
 		JockeyTextureChange2 jtc = horseMove.mJockeyTextureChange2;
-		jtc.m_capIndex = indexTbl[num - 1, 0];
+		jtc.m_capIndex = indexTbl[zekkenNumber - 1, 0];
 		bool jockeyUniform = (PluginImport.instance.GetRaceInitOut().entries[i].owner.mUniformEnable != 0);
 		if (jockeyUniform) {
 			jtc.m_bodyPatternIndex = PluginImport.instance.GetRaceInitOut().entries[i].owner.mUniformBodyPattern;
@@ -633,7 +633,7 @@ public class RaceBeforeSetting : MonoBehaviour {
 			jtc.m_sleeveColorIndexA = PluginImport.instance.GetRaceInitOut().entries[i].owner.mUniformSleeveBaseCol;
 			jtc.m_sleeveColorIndexB = PluginImport.instance.GetRaceInitOut().entries[i].owner.mUniformSleevePatternCol;
 		} else {
-			jtc.m_bodyColorIndexA = jtc.m_bodyColorIndexB = jtc.m_sleeveColorIndexA = jtc.m_sleeveColorIndexB = indexTbl[num - 1, 1];
+			jtc.m_bodyColorIndexA = jtc.m_bodyColorIndexB = jtc.m_sleeveColorIndexA = jtc.m_sleeveColorIndexB = indexTbl[zekkenNumber - 1, 1];
 		}
 		jtc.SetJockeyTexture();
 		HorseAccessary2 ha = horseMove.horse123_.GetComponent<HorseAccessary2>();

@@ -523,17 +523,17 @@ public class RaceReviewScript : PlayMakerCustom.ActionBase {
 			setComment( comment );
 			
 			if( mAddReliance > 0 ) {
-				int num = ( mAddReliance >> 1 );	// 1/2.
+				int heartCount = ( mAddReliance >> 1 );	// 1/2.
 				bool isHalf = ( ( mAddReliance & 1 ) != 0 ) ? true : false;	// 半分なら.
 				if( isHalf ) {
 					// 次番号を取得.
-					num ++;
+					heartCount ++;
 				}
-				if( 1 > num )  {
-					num = 1;
+				if( 1 > heartCount )  {
+					heartCount = 1;
 				}
 
-				resultHeartMakeObj.GetComponent<ResultHeartScript>().StandBy( num, isHalf );
+				resultHeartMakeObj.GetComponent<ResultHeartScript>().StandBy( heartCount, isHalf );
 			}
 		}
 

@@ -514,12 +514,12 @@ public class RaceUtil
 	
 		public static bool isLegJustdist (DOCMParam.LEG_TYPE leg, DOCMParam.DISTANCE_TYPE dist)
 		{
-				bool flag = false;
+				bool isJust = false;
 			
 				switch (leg) {
 				case DOCMParam.LEG_TYPE.LEG_TYPE_FRONT_RUNNER:
 						if (dist == DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_SHORT) {
-								flag = true;
+								isJust = true;
 						}
 						break;
 						
@@ -527,18 +527,18 @@ public class RaceUtil
 				case DOCMParam.LEG_TYPE.LEG_TYPE_LAST_SPURT:
 				case DOCMParam.LEG_TYPE.LEG_TYPE_ALMIGHTY:
 						if (dist == DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_MIDDLE) {
-								flag = true;
+								isJust = true;
 						}
 						break;
 						
 				case DOCMParam.LEG_TYPE.LEG_TYPE_STRETCH_RUNNER:
 						if (dist == DOCMParam.DISTANCE_TYPE.DISTANCE_TYPE_LONG) {
-								flag = true;
+								isJust = true;
 						}
 						break;
 				}
 			
-				return flag;
+				return isJust;
 		}
 
 		public static int getCourseStringId (uint courseID, uint programid)
@@ -632,15 +632,15 @@ public class RaceUtil
 				DOCMParam.RaceProgram race_prog;
 				GameContext.instance.mRaceParam.TryGetRaceProgram (GameContext.instance.mCurrRaceProgram.mRaceID, out race_prog);
 				DOCMParam.GRADE grade = race_prog.mRaceGrade;
-				bool flag = false;
+				bool isZelkova = false;
 		
 				if (PluginImport.instance.GetRaceInitOut ().course == (uint)DOCMParam.COURSE.COURSE_TOKYO) {
 						if (grade == DOCMParam.GRADE.RACE_GRADE_G1) {
-								flag = true;
+								isZelkova = true;
 						}
 				}
 		
-				return flag;
+				return isZelkova;
 		}
 	
 		public static float getToLastStraightDist ()

@@ -59,12 +59,12 @@ public class Scene_Match : MonoBehaviour {
 
 		if (mGhostMatch != null)
 		{
-			int num = 0;
+			int yOffset = 0;
 			for (int i = 0; i < this.mGhostMatch.Length; i++)
 			{
 				_NetTask.MatchInfo mi  = this.mGhostMatch[i];
 				System.String str = mi.mRaceInfo.mRaceName + "\n" + mi.mRaceUser.mUserName + "\n" + mi.mHorseData.mName + " (" + DOCMParam.GetHorsePower(mi.mHorseData) + ")";
-				if (GUI.Button(new Rect((float)100, (float)(100 + (num = num + 80)), (float)300, (float)80), str))
+				if (GUI.Button(new Rect((float)100, (float)(100 + (yOffset = yOffset + 80)), (float)300, (float)80), str))
 				{
 					StartCoroutine(FetchData(mi));
 				}

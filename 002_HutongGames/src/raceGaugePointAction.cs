@@ -222,18 +222,18 @@ public class raceGaugePointAction : MonoBehaviour {
 		// ゲージによるコメント制御
 		if (mIsGaugeCommentEnable) {
 			if (mGaugeChangeCount > 0.5f) {
-				int num = 0;
+				int commentIndex = 0;
 				if (f_legval > 0.05f) {
-					num++;
+					commentIndex++;
 				}
 				if (f_legval > 0.4f) {
-					num++;
+					commentIndex++;
 				}
 				if (f_legval > 0.7f) {
-					num++;
+					commentIndex++;
 				}
-				if (mGaugeCommentIndex != num) {
-					mGaugeCommentIndex = num;
+				if (mGaugeCommentIndex != commentIndex) {
+					mGaugeCommentIndex = commentIndex;
 					string[] keyArray = {"level1", "level3", "level2", "level1"};
 					if (mGaugeCommentIndex != 0) {
 						mGaugeComment.SetToggleState(keyArray[mGaugeCommentIndex]);
