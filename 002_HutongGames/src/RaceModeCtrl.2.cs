@@ -681,8 +681,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
 	void finalStraightStart()
 	{
-		GameObject obj = m_result_number_base_obj;
-		obj.SetActive(false);
+		m_result_number_base_obj.SetActive(false);
 		m_result_number_obj[m_before_rank_id].SetActive(false);
 		m_race_rader_ctrl_comp.upStart();
 		for(int i = 0 ; i < 16 ; i++){

@@ -327,8 +327,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 	}
 
 	public int getMyRnk(){
-		int myRnk = m_plugin_import.GetRaceHorse(m_my_id).rnk;
-		return myRnk;
+		return m_plugin_import.GetRaceHorse(m_my_id).rnk;
 	}
 
 	private int getMyResult() {

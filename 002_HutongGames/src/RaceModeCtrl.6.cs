@@ -988,8 +988,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		}
 		else
 		{
-			GameObject obj = Instantiate(m_twitterDialogPrefab);
-			obj.GetComponent<SeqTwitter>().set(m_twitterMsg,OnTwitterResult);
+			Instantiate(m_twitterDialogPrefab).GetComponent<SeqTwitter>().set(m_twitterMsg,OnTwitterResult);
 		}
 	}
 	

@@ -8,8 +8,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		_NetTask.UserData mUserData = GameContext.instance.mUserData;
 		_NetTask.SendMessageReqPacket sendMessageReqPacket = new _NetTask.SendMessageReqPacket();
 		sendMessageReqPacket.mFriendReqType = _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_FROM_RACE;
-		_NetTask.MessageBody mMessageBody = sendMessageReqPacket.mMessageBody;
-		_NetTask.MessageHeader mHeader = mMessageBody.mHeader;
+		_NetTask.MessageHeader mHeader = sendMessageReqPacket.mMessageBody.mHeader;
 		mHeader.mSubject = FriendRequestBeFriend.MsgBeFriend;
 		mHeader.mMessageID = 0uL;
 		mHeader.mReplyTo = mUserData.mUserID;
@@ -78,8 +77,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		}
 		else if (sendMessageRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_FRIEND_NUM_MAX)
 		{
-			CommonDialog.CommonDialogDB mCommonDialogDB = GameContext.instance.mCommonDialogDB;
-			mCommonDialogDB.createDialog(CommonDialog.ID.ConfirmFullFriendOther, this.OnMaxFriends, true, -22f);
+			GameContext.instance.mCommonDialogDB.createDialog(CommonDialog.ID.ConfirmFullFriendOther, this.OnMaxFriends, true, -22f);
 		}
 		else if (sendMessageRepPacket.mServerResult.reply_code == _NetTask.SERVER_RESULT.SERVER_RESULT_NG_FRIEND_ALREADY)
 		{
@@ -128,8 +126,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
 	public void WA_FRIEND_END_Init()
 	{
-		CommonDialog.CommonDialogDB mCommonDialogDB = GameContext.instance.mCommonDialogDB;
-		this.m_common_dialog_obj = mCommonDialogDB.createDialog(CommonDialog.ID.RaceFriendCreateEnd, new CommonDialog.OnClickButton(this.friendCreateEnde_OnClick), true, -15f);
+		this.m_common_dialog_obj = GameContext.instance.mCommonDialogDB.createDialog(CommonDialog.ID.RaceFriendCreateEnd, new CommonDialog.OnClickButton(this.friendCreateEnde_OnClick), true, -15f);
 	}
 
 	public void WA_FRIEND_END_Proc()
