@@ -88,15 +88,13 @@ public class MatchHorseInfo : MonoBehaviour
 		if (this.horseData_.mSexType != 1)
 		{
 			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.femaleLinePrefab_);
-			UIAutoSpriteAnim component = this.back_;
-			gameObject.transform.parent = component.transform;
+			gameObject.transform.parent = this.back_.transform;
 			gameObject.transform.localPosition = HorseButtonUI2.FemaleLinePos;
 		}
 		this.nomalCardHorse_.SetActive(true);
 		if (this.horseData_.IsGatchaRaceHorse())
 		{
-			UIAutoSpriteAnim component2 = this.back_.GetComponent<UIAutoSpriteAnim>();
-			component2.PlayAnim(1);
+			this.back_.GetComponent<UIAutoSpriteAnim>().PlayAnim(1);
 		}
 		if (DOCMParam.checkSpecialHorse(this.horseData_.mItemHorseID))
 		{
@@ -347,8 +345,7 @@ public class MatchHorseInfo : MonoBehaviour
 			if (this.back_.transform.FindChild("HorseFemaleLinePrefab(Clone)") == null)
 			{
 				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.femaleLinePrefab_);
-				UIAutoSpriteAnim component = this.back_;
-				gameObject.transform.parent = component.transform;
+				gameObject.transform.parent = this.back_.transform;
 				gameObject.transform.localPosition = HorseButtonUI2.FemaleLinePos;
 			}
 		}
@@ -359,26 +356,22 @@ public class MatchHorseInfo : MonoBehaviour
 				Transform transform = (Transform)obj;
 				if (transform.gameObject.name == "HorseFemaleLinePrefab(Clone)")
 				{
-					GameObject gameObject2 = this.back_.transform.FindChild("HorseFemaleLinePrefab(Clone)").gameObject;
-					UnityEngine.Object.Destroy(gameObject2);
+					UnityEngine.Object.Destroy(this.back_.transform.FindChild("HorseFemaleLinePrefab(Clone)").gameObject);
 				}
 			}
 		}
 		if (this.horseData_.IsGatchaRaceHorse())
 		{
-			UIAutoSpriteAnim component2 = this.back_.GetComponent<UIAutoSpriteAnim>();
-			component2.PlayAnim(1);
+			this.back_.GetComponent<UIAutoSpriteAnim>().PlayAnim(1);
 		}
 		else
 		{
-			UIAutoSpriteAnim component3 = this.back_.GetComponent<UIAutoSpriteAnim>();
-			component3.PlayAnim(0);
+			this.back_.GetComponent<UIAutoSpriteAnim>().PlayAnim(0);
 		}
 		this.nomalCardHorse_.SetActive(true);
 		if (this.horseData_.IsGatchaRaceHorse())
 		{
-			UIAutoSpriteAnim component4 = this.back_.GetComponent<UIAutoSpriteAnim>();
-			component4.PlayAnim(1);
+			this.back_.GetComponent<UIAutoSpriteAnim>().PlayAnim(1);
 			if (this.horseData_.mEvoFuncFlag > 0 && this.horseData_.mEvoHeredityFlag == 1 && this.horseData_.mEvoBreedingLimit == 1)
 			{
 				if (this.hallOfFameCardHorse_ != null)
@@ -462,15 +455,13 @@ public class MatchHorseInfo : MonoBehaviour
 				localPosition.z -= 0.1f;
 				gameObject.transform.localPosition = localPosition;
 				this.confidenceAnim_ = gameObject.GetComponent<SimpleSprite>();
-				UIListItemContainer component = base.GetComponent<UIListItemContainer>();
-				component.AddChild(gameObject);
+				base.GetComponent<UIListItemContainer>().AddChild(gameObject);
 			}
 			return;
 		}
 		if (this.confidenceAnim_ != null)
 		{
-			UIListItemContainer component2 = base.GetComponent<UIListItemContainer>();
-			component2.RemoveChild(this.confidenceAnim_.gameObject);
+			base.GetComponent<UIListItemContainer>().RemoveChild(this.confidenceAnim_.gameObject);
 			UnityEngine.Object.Destroy(this.confidenceAnim_.gameObject);
 			this.confidenceAnim_ = null;
 		}
