@@ -161,13 +161,11 @@ public class AssistButtonGradation : MonoBehaviour
 
     public float getStartDegree()
     {
-        float start = m_startRadian * Mathf.Rad2Deg - offsetDegree;
-        return start;
+        return m_startRadian * Mathf.Rad2Deg - offsetDegree;
     }
 
     public float getEndDegree()
     {
-        float end = m_endRadian * Mathf.Rad2Deg - offsetDegree;
-        return end;
+        return m_endRadian * Mathf.Rad2Deg - offsetDegree;
     }
 };

@@ -157,8 +157,7 @@ public class ImageTest : MonoBehaviour
     /// </summary>
     private byte[] GetPluginImageRawBytes_()
     {
-        byte[] bytes = Binding.utilClass_.CallStatic<byte[]>("getImageRawBytes");
-        return bytes;
+        return Binding.utilClass_.CallStatic<byte[]>("getImageRawBytes");
     }
     #endregion OpenConnect
 

@@ -774,8 +774,7 @@ public class RaceBeforeSetting : MonoBehaviour {
 	}
 
 	public AsyncOperation skyCreate(int skyID) {
-		AsyncOperation async = SceneManager.LoadSceneAsync(m_sky_s[skyID], LoadSceneMode.Additive);
-		return async;
+		return SceneManager.LoadSceneAsync(m_sky_s[skyID], LoadSceneMode.Additive);
 	}
 
 	public UnityEngine.WWW skyBundleLoad(int skyID){

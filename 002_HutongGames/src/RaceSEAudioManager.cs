@@ -43,8 +43,7 @@ public class RaceSEAudioManager : AudioManager
 	}
 	
 	public GameObject play( SE se ) {
-		GameObject obj = play( this.AudioObjects[(int)se], 1f );
-		return obj;
+		return play( this.AudioObjects[(int)se], 1f );
 	}
 
 	public void setMuteRaceButtonSE() {

@@ -623,8 +623,7 @@ public class RaceUtil
 				float max = 3600.0f;
 				float min = 1000.0f;
 		
-				float ratio = (CourseDistance - min) / (max - min);
-				return ratio;
+				return (CourseDistance - min) / (max - min);
 		}
 
 		public static bool isTokyoZelkova ()

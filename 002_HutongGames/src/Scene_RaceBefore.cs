@@ -765,8 +765,7 @@ public class Scene_RaceBefore : MonoBehaviour
 
 		Debug.Log("★commentID:" + tbl_name);
 		
-		string comment = common_dialog.getText(tbl.get(tbl_name));
-        return comment;
+		return common_dialog.getText(tbl.get(tbl_name));
 	}
 
 	// 仲間の切り替え設定

@@ -47,7 +47,6 @@ public class VFRCalc
 
 		double diff = current_time - m_start_time;
 		double diff_frame = diff * 60.0;
-		int ret = Mathf.RoundToInt((float)diff_frame);
-		return ret;
+		return Mathf.RoundToInt((float)diff_frame);
 	}
 }
