@@ -87,9 +87,9 @@ public class MatchHorseInfo : MonoBehaviour
 		}
 		if (this.horseData_.mSexType != 1)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.femaleLinePrefab_);
-			gameObject.transform.parent = this.back_.transform;
-			gameObject.transform.localPosition = HorseButtonUI2.FemaleLinePos;
+			GameObject femaleLine = UnityEngine.Object.Instantiate<GameObject>(this.femaleLinePrefab_);
+			femaleLine.transform.parent = this.back_.transform;
+			femaleLine.transform.localPosition = HorseButtonUI2.FemaleLinePos;
 		}
 		this.nomalCardHorse_.SetActive(true);
 		if (this.horseData_.IsGatchaRaceHorse())
@@ -344,17 +344,17 @@ public class MatchHorseInfo : MonoBehaviour
 		{
 			if (this.back_.transform.FindChild("HorseFemaleLinePrefab(Clone)") == null)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.femaleLinePrefab_);
-				gameObject.transform.parent = this.back_.transform;
-				gameObject.transform.localPosition = HorseButtonUI2.FemaleLinePos;
+				GameObject femaleLine = UnityEngine.Object.Instantiate<GameObject>(this.femaleLinePrefab_);
+				femaleLine.transform.parent = this.back_.transform;
+				femaleLine.transform.localPosition = HorseButtonUI2.FemaleLinePos;
 			}
 		}
 		else
 		{
 			foreach (object obj in this.back_.transform)
 			{
-				Transform transform = (Transform)obj;
-				if (transform.gameObject.name == "HorseFemaleLinePrefab(Clone)")
+				Transform child = (Transform)obj;
+				if (child.gameObject.name == "HorseFemaleLinePrefab(Clone)")
 				{
 					UnityEngine.Object.Destroy(this.back_.transform.FindChild("HorseFemaleLinePrefab(Clone)").gameObject);
 				}
@@ -449,13 +449,13 @@ public class MatchHorseInfo : MonoBehaviour
 			ObjectUtil.setTextureWidthSpriteSize(this.spriteConfidence_, this.texConfidence2_);
 			if (this.confidenceAnim_ == null)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.confidenceAnimPrefab_);
-				gameObject.transform.parent = base.transform;
+				GameObject confidenceAnimObj = UnityEngine.Object.Instantiate<GameObject>(this.confidenceAnimPrefab_);
+				confidenceAnimObj.transform.parent = base.transform;
 				Vector3 localPosition = this.spriteConfidence_.transform.localPosition;
 				localPosition.z -= 0.1f;
-				gameObject.transform.localPosition = localPosition;
-				this.confidenceAnim_ = gameObject.GetComponent<SimpleSprite>();
-				base.GetComponent<UIListItemContainer>().AddChild(gameObject);
+				confidenceAnimObj.transform.localPosition = localPosition;
+				this.confidenceAnim_ = confidenceAnimObj.GetComponent<SimpleSprite>();
+				base.GetComponent<UIListItemContainer>().AddChild(confidenceAnimObj);
 			}
 			return;
 		}

@@ -251,10 +251,10 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		}
 		if (this.m_is_p2p)
 		{
-			foreach (PhotonPlayer current in PhotonNetwork.otherPlayers)
+			foreach (PhotonPlayer player in PhotonNetwork.otherPlayers)
 			{
-				uint item = uint.Parse(current.customProperties["UserID"].ToString());
-				this.mDisconnectUserIDList.Remove(item);
+				uint userID = uint.Parse(player.customProperties["UserID"].ToString());
+				this.mDisconnectUserIDList.Remove(userID);
 			}
 			packet.mDisconnectUserCount = this.mDisconnectUserIDList.Count;
 			this.mDisconnectUserIDList.CopyTo(packet.mDisconnectUserIDs, 0);
