@@ -244,8 +244,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		{
 			packet.mSpecialGiftID = this.mGameCtx.mSpecialGiftTarget.mSpecialGiftID;
 		}
-		bool result = this.setRaceResult(packet.mRaceResult, packet.mLastResult, packet.mHelperItem, packet.mUserWhipData, ref packet.mIsMasterClient, ref packet.mClubID, ref packet.mMasterClientSwitchCount);
-		if (!result)
+		if (!this.setRaceResult(packet.mRaceResult, packet.mLastResult, packet.mHelperItem, packet.mUserWhipData, ref packet.mIsMasterClient, ref packet.mClubID, ref packet.mMasterClientSwitchCount))
 		{
 			return false;
 		}
