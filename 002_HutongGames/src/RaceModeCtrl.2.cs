@@ -90,7 +90,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			bool isRival = false;
 			string name_rival = string.Empty;
 			
-			for(int i = 0 ; i < 16 ; i++){
+			for(int i = 0 ; i < MAX_PLAYER_NUM ; i++){
 				_NetTask.RACEPLAYER_TYPE type_ = (_NetTask.RACEPLAYER_TYPE)mGameCtx.m_raceInitData.mPlayerType[i];
 				
 				if((type_ & _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_RIVAL) == _NetTask.RACEPLAYER_TYPE.PLAYER_TYPE_RIVAL){
@@ -387,7 +387,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		
 		m_result_number_obj[0] = obj;
 		
-		for(int i = 1 ; i < 16 ; i++){
+		for(int i = 1 ; i < MAX_PLAYER_NUM ; i++){
 			m_result_number_obj[i] = UnityEngine.Object.Instantiate(m_result_number_prefab[i-1],obj.transform.position,obj.transform.rotation);
 			m_result_number_obj[i].transform.parent = m_result_number_base_obj.transform;
 			m_result_number_obj[i].SetActive(false);

@@ -90,7 +90,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			}
 
 			//土煙停止
-			for( int i=0 ; i<16 ; i++ )
+			for( int i=0 ; i<MAX_PLAYER_NUM ; i++ )
 			{
 				m_horses[i].setDustEmit(false);
 			}

@@ -213,7 +213,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
         {
             m_scene = RaceSceneCamera.SCENE.SCENE_NORMAL_START;
 
-            for (int i = 0; i < 16; ++i)
+            for (int i = 0; i < MAX_PLAYER_NUM; ++i)
             {
                 m_horses[i].setActive(false);
             }
@@ -269,7 +269,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
         }
 
         // 出走馬の表示
-        for (int i = 0; i < 16; ++i)
+        for (int i = 0; i < MAX_PLAYER_NUM; ++i)
         {
             m_horses[i].setActive(true);
         }
@@ -627,7 +627,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
     private void setDirectTrans()
     {
-        for (int i = 0; i < 16; ++i)
+        for (int i = 0; i < MAX_PLAYER_NUM; ++i)
         {
             int uma_num = m_plugin_import.GetRaceInitOut().entries[i].horse.unum;
             m_plugin_import.calcOfsPosData(uma_num, 0f);
@@ -777,7 +777,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
     public void RS_GATEIN_Proc()
     {
-        for (int i = 0; i < 16; ++i)
+        for (int i = 0; i < MAX_PLAYER_NUM; ++i)
         {
             m_horses[i].motionUpdate((HorseMove.MOTION_ID)UnityEngine.Random.Range(0, 2));
         }
@@ -843,7 +843,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
         if (!m_is_tutorial && mGameCtx.mRaceReplayDataID == 0 /* 非リプレイの時*/)
         {
             // 着順表示を非表示に
-            for (int i = 1; i < 16; ++i)
+            for (int i = 1; i < MAX_PLAYER_NUM; ++i)
             {
                 m_result_number_obj[i].SetActive(false);
             }
@@ -937,7 +937,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
         }
 
         // 土煙設定
-        for (int i = 0; i < 16; ++i)
+        for (int i = 0; i < MAX_PLAYER_NUM; ++i)
         {
             m_horses[i].setDustEmit(true);
         }

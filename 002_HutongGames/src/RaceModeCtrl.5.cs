@@ -236,7 +236,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 			DebugLog.setMaster(isMaster);
 			var goalHorseIndexList = m_input_mng_comp.GoalHorseIndex;
 			var raceResultStr = ";Cat:"+mGameCtx.mCurrRaceInfomation.mCategory+",Rid:"+mGameCtx.m_raceInitData.mUniqueRaceNumber+",MCSC:"+switchCount+";";
-			for (int i = 0; i < 16; i++) {
+			for (int i = 0; i < MAX_PLAYER_NUM; i++) {
 				var horseVal = m_plugin_import.GetRaceHorse(i);
 				var horseResult = m_plugin_import.GetRaceHorseResult(i);
 				var isCPU = "f";
@@ -244,7 +244,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 					isCPU = "t";
 				}
 				var goalNum = -1;
-				for (int j = 0; j < 16; j++) {
+				for (int j = 0; j < MAX_PLAYER_NUM; j++) {
 					if(goalHorseIndexList[j] == i){
 						goalNum = j;
 						break;
@@ -447,7 +447,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 			mWarmUpPanel.setPrevClear();
 		}
 
-		for (int i = 0; i < 16; i++) {
+		for (int i = 0; i < MAX_PLAYER_NUM; i++) {
 			m_horses[i].updateTransWarmUpRun(mRunCount, 0, i);
 		}
 		if (camLookID != -1) {
@@ -464,7 +464,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 		int id = 0;
 		int count = 0;
 
-		for (int i = 0; 16 > i; i++) {
+		for (int i = 0; MAX_PLAYER_NUM > i; i++) {
 			id = favoriteID[i];
 			if (-1 != id) {
 				if (count == mChangeCamID) {
@@ -474,7 +474,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 			}
 		}
 		Texture2D icon = null;
-		for (int i = 0; i < 16; i++) {
+		for (int i = 0; i < MAX_PLAYER_NUM; i++) {
 			bool isLook = (id == m_horses[i].getEntryID());
 			m_horses[i].setActive(isLook);
 			m_horses[i].setWarmUp(HorseMove.MOTION_ID.MID_WARM_UP);
@@ -511,7 +511,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 	}
 
 	public void RS_WARM_UP_Term () {
-		for (int i = 0; i < 16; i++) {
+		for (int i = 0; i < MAX_PLAYER_NUM; i++) {
 			m_horses[i].setActive(true);
 			m_horses[i].setWarmUp(HorseMove.MOTION_ID.MID_GATE_00);
 			HorseTextureChange2 htc = m_horses[i].horse123_.GetComponent<HorseTextureChange2>();

@@ -136,7 +136,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		mTotalFavorite = 0;
 		if(m_is_p2p)
 		{
-			for(int i = 0;i < 16;++i)
+			for(int i = 0;i < MAX_PLAYER_NUM;++i)
 			{
 				DOCMINIT_CS_RESULT.Entry entry = m_plugin_import.GetRaceInitOut().entries[i];
 				
@@ -163,7 +163,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		}
 		else
 		{
-			for(int entry_num = 0;entry_num < 16;++entry_num)
+			for(int entry_num = 0;entry_num < MAX_PLAYER_NUM;++entry_num)
 			{
 				int		favorite	= m_plugin_import.GetRaceInitOut().entries[entry_num].horse.favorite;
 				bool	ai			= false;
@@ -202,7 +202,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	#region WINNING RUN
 	private bool isRaceWinRival()
 	{
-		for(int entry_num = 0;entry_num < 16;++entry_num)
+		for(int entry_num = 0;entry_num < MAX_PLAYER_NUM;++entry_num)
 		{
 			RACEPLAYER_TYPE	pType		= (RACEPLAYER_TYPE)(mGameCtx.m_raceInitData.mPlayerType[entry_num]);
 			

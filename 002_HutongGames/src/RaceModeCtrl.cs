@@ -83,7 +83,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	/// Arrays of 16 here and below line up with the 16 entries that every loop in this class walks
 	/// over.
 	/// </summary>
-	private GameObject[] m_result_number_obj = new GameObject[16]; // 数字オブジェクト
+	private GameObject[] m_result_number_obj = new GameObject[MAX_PLAYER_NUM]; // 数字オブジェクト
 	public GameObject[] m_number_obj; // 表示する数字オブジェクト
 	private Vector3[] m_number_pos = new Vector3[3]; // 数字表示位置（１桁目、２桁目、終わり）
 	private int[] m_before_number = new int[3]; // 数字表示用
@@ -102,7 +102,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	/// The index is the row order of the runner board; horseListGUIStartInit maps row i to the race
 	/// entry through m_horses[i].getID().
 	/// </summary>
-	HorseMove[] m_horses = new HorseMove[16]; // ウマの参照
+	HorseMove[] m_horses = new HorseMove[MAX_PLAYER_NUM]; // ウマの参照
 
 	// アシストボタン
 	public GameObject m_assist_button_obj;
@@ -118,7 +118,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	public UIButton m_cam_btn;
 	public raceGaugePointAction m_race_gauge_point_act_comp; // ハートアニメ用
 	private StatusHeartEffect m_heart_eff_comp; // ハートのエフェクトコンポーネント
-	public int[] favoriteID = new int[16];
+	public int[] favoriteID = new int[MAX_PLAYER_NUM];
 
 	// 決まり手ロゴ
 	public GameObject m_race_title_prefab; // 中央タイトルプレハブ（-- ＲＡＣＥ --）
@@ -479,7 +479,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	{
 		// A linear scan over the 16 race entries returns the first ID whose horse number equals
 		// unum, or -1 when none does.
-		for (int id = 0; id < 16; id++)
+		for (int id = 0; id < MAX_PLAYER_NUM; id++)
 		{
 			if (unum == pluginImport.GetRaceInitOut().entries[id].horse.unum)
 			{
@@ -496,7 +496,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		// returns the first matching ID, or -1. resultListGUIInit passes ranks 0 to 15, so those
 		// are the values matched.
 		int result = -1;
-		for (int id = 0; id < 16; id++)
+		for (int id = 0; id < MAX_PLAYER_NUM; id++)
 		{
 			if (rnk == m_plugin_import.GetRaceHorseResult(id).result)
 			{
@@ -677,7 +677,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		// 一覧取得
 		m_dp_ibcomp = GameObject.Find("DailyProgram/IconBlinkCtrlPrefab").GetComponent<IconBlinkCtrl>();
 		// One slot per row, and rows are filled in order 0 to 15.
-		m_dp_ibcomp.init(16);
+		m_dp_ibcomp.init(MAX_PLAYER_NUM);
 
 		// 条件表示
 		DOCMParam.GRCOND rgAll = (DOCMParam.GRCOND)m_plugin_import.GetRaceInitOut().condition;
@@ -686,7 +686,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		condition.Text = DOCMStringUtil.getRgcondStr(rgAll);
 		uint ownClubID = mGameCtx.getOwnClubIDForNetRace();
 		
-		for (int i = 0; i < 16; i++)
+		for (int i = 0; i < MAX_PLAYER_NUM; i++)
 		{
 			Vector3 pos = ProgramListEntryBasePos;
 			// Rows are laid out 34 units apart going down from the base position; row 3, for
@@ -805,7 +805,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		m_rp_ibcomp = GameObject.Find("ResultProgram/IconBlinkCtrlPrefab").GetComponent<IconBlinkCtrl>();
 		// Found with GameObject.Find, so ResultProgram, hidden by resultListGUIStartInit, must be
 		// active again before this runs.
-		m_rp_ibcomp.init(16);
+		m_rp_ibcomp.init(MAX_PLAYER_NUM);
 		// 条件表示
 		DOCMParam.GRCOND rgAll = (DOCMParam.GRCOND)m_plugin_import.GetRaceInitOut().condition;
 		
@@ -832,7 +832,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		uint ownClubID = mGameCtx.getOwnClubIDForNetRace();
 		// Rows are walked by rank, and getRnk2Id_DOCMCALC_CS_RESULT turns each rank into a race ID
 		// used for every lookup below.
-		for (int rank = 0; rank < 16; rank++)
+		for (int rank = 0; rank < MAX_PLAYER_NUM; rank++)
 		{
 			Vector3 pos = ResultListEntryBasePos;
 			pos.y -= (34.0f * rank);
