@@ -59,7 +59,7 @@ public class DefaultPorationLogic : InterporationLogic
 		// Delta diff_pos, inc = Fade(diff_pos, fadeRate);
 		// pos += vel * deltaTime + inc;
 		// diff_pos -= inc;
-		for(int i = 0; i < 16; i++) {
+		for(int i = 0; i < RaceParam.RACE_HORSE_NUM; i++) {
 			m_curr_pos[i] += m_vel[i] * deltaT;
 			m_curr_pos[i] += m_diff_pos[i] * m_interpolation_rate;
 			m_diff_pos[i] *= (1.0f - m_interpolation_rate);
@@ -93,7 +93,7 @@ public class DefaultPorationLogic : InterporationLogic
 		syncFrameCnt = m_sync_cnt;
 
 		Vector3 pos = Vector3.zero;		
-		for(int i = 0; i < 16; i++) {
+		for(int i = 0; i < RaceParam.RACE_HORSE_NUM; i++) {
 			pos.x = (float)stream.ReceiveNext();
 			pos.y = (float)stream.ReceiveNext();
 			pos.z = (float)stream.ReceiveNext();

@@ -133,7 +133,7 @@ public class InterporationLogic2 : InterporationLogic
 		// Delta diff_pos, inc = Fade(diff_pos, fadeRate);
 		// pos += vel * deltaTime + inc;
 		// diff_pos -= inc;
-		for(int i = 0; i < 16; i++) {
+		for(int i = 0; i < RaceParam.RACE_HORSE_NUM; i++) {
 			m_curr_pos[i] += m_vel[i] * deltaT;
 			m_curr_pos[i] += m_diff_pos[i] * configInterporationRate;
 			m_diff_pos[i] *= (1.0f - configInterporationRate);
@@ -165,7 +165,7 @@ public class InterporationLogic2 : InterporationLogic
 		syncFrameCnt = m_last_recv_frame;
 
 		Vector3 pos = Vector3.zero;		
-		for(int i = 0; i < 16; i++) {
+		for(int i = 0; i < RaceParam.RACE_HORSE_NUM; i++) {
 			pos.x = (float)stream.ReceiveNext();
 			pos.y = (float)stream.ReceiveNext();
 			pos.z = (float)stream.ReceiveNext();

@@ -59,7 +59,7 @@ public class NetPhotoReplaySync : Photon.MonoBehaviour
                     stream.SendNext(mFirstHorseRemDis);
                     string mFirstHorseLocStr = string.Empty;
                     for(int i = 0; i < m_input_mng_comp.GetSnapshotHorseList().Count; i++) {
-                        for(int j = 0; j < 16; j++) {
+                        for(int j = 0; j < RaceParam.RACE_HORSE_NUM; j++) {
 							float x = m_input_mng_comp.GetSnapshotHorseList()[i][j].x;
 							float y = m_input_mng_comp.GetSnapshotHorseList()[i][j].y;
 							float z = m_input_mng_comp.GetSnapshotHorseList()[i][j].z;
@@ -74,7 +74,7 @@ public class NetPhotoReplaySync : Photon.MonoBehaviour
 
                     mFirstHorseLocStr = string.Empty;
                     for(int i = 0; i < m_input_mng_comp.GetSnapshotHorseList().Count; i++) {
-                        for(int j = 0; j < 16; j++) {
+                        for(int j = 0; j < RaceParam.RACE_HORSE_NUM; j++) {
                             string mHorseAnimName = m_input_mng_comp.GetSnapshotHorseList()[i][j].horseAnimName;
 							float mHorseAnimTime = m_input_mng_comp.GetSnapshotHorseList()[i][j].horseAnimTime;
                             string mJockyAnimName = m_input_mng_comp.GetSnapshotHorseList()[i][j].jockyAnimName;
@@ -102,7 +102,7 @@ public class NetPhotoReplaySync : Photon.MonoBehaviour
                 string mFirstHorseLocStr = (string)stream.ReceiveNext();
                 string[] mFirstHorseLocs = mFirstHorseLocStr.Split(';');
                 for(int i = 0; i < mFirstHorseLocs.Length; i++) {
-                    InputMng.SnapShotHorse[] mSnapShotHorse = new InputMng.SnapShotHorse[16];
+                    InputMng.SnapShotHorse[] mSnapShotHorse = new InputMng.SnapShotHorse[RaceParam.RACE_HORSE_NUM];
                     string[] mFirstHorseLoc = mFirstHorseLocs[i].Split('/');
                     int mLocCount = Mathf.Min(mFirstHorseLoc.Length, mSnapShotHorse.Length);
                     for(int j = 0; j < mLocCount; j++) {

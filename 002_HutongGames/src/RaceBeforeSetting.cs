@@ -13,7 +13,7 @@ public class RaceBeforeSetting : MonoBehaviour {
 	public GameObject m_starter_prefab;
 	public GameObject m_starter_lift_prefab;
 
-	public Texture2D[] m_icons = new Texture2D[16];
+	public Texture2D[] m_icons = new Texture2D[RaceParam.RACE_HORSE_NUM];
 	public Texture2D[] m_club_icons = new Texture2D[2];
 
 	private HorseMove[] m_horse_moves;
@@ -356,8 +356,8 @@ public class RaceBeforeSetting : MonoBehaviour {
 
 		startGateCreate();
 	
-		m_horse_moves = new HorseMove[16];
-		for (int i = 0; i < 16; i+=2) {
+		m_horse_moves = new HorseMove[RaceParam.RACE_HORSE_NUM];
+		for (int i = 0; i < RaceParam.RACE_HORSE_NUM; i+=2) {
 			horseCreate(i);
 			horseCreate(i + 1);
 		}
@@ -414,7 +414,7 @@ public class RaceBeforeSetting : MonoBehaviour {
 		object                  result = null;
 		context.receiveMessage(GameContext.MessageID.VisitingData, ref result);
 		Texture2D iconTex = result as Texture2D;
-		for (int i = 0;i < 16; ++i) {
+		for (int i = 0;i < RaceParam.RACE_HORSE_NUM; ++i) {
 			HorseMove hm = m_horse_moves[i];
 			uint owner = hm.getOwnerID();
 			var playerType = (_NetTask.RACEPLAYER_TYPE)context.m_raceInitData.mPlayerType[hm.getEntryID()];
@@ -432,7 +432,7 @@ public class RaceBeforeSetting : MonoBehaviour {
 			result = null;
 			if(context.receiveMessage(GameContext.MessageID.Gatcha, ref result) && result is MatchIconDownloader.IconCache) {
 				MatchIconDownloader.IconCache iconData = result as MatchIconDownloader.IconCache;
-				for (int i = 0;i < 16; ++i) {
+				for (int i = 0;i < RaceParam.RACE_HORSE_NUM; ++i) {
 					uint owner = m_horse_moves[i].getOwnerID();
 					if (0 == owner) {
 						continue;
@@ -444,7 +444,7 @@ public class RaceBeforeSetting : MonoBehaviour {
 				}
 			}
 
-			for (int i = 0;i < 16; ++i) {
+			for (int i = 0;i < RaceParam.RACE_HORSE_NUM; ++i) {
 				if (null != m_icons[i]) {
 					continue;
 				}
@@ -452,13 +452,13 @@ public class RaceBeforeSetting : MonoBehaviour {
 				uint owner = hm.getOwnerID();
 				m_icons[i] = iconObjCache.findClubMemberIcon(owner);
 			}
-			for (int i = 0;i < 16; ++i) {
+			for (int i = 0;i < RaceParam.RACE_HORSE_NUM; ++i) {
 				m_horse_moves[i].setIconTexture(m_icons[i]);
 			}
 		}
 		context.clearMessages();
 
-		for (int i = 0;i < 16; ++i) {
+		for (int i = 0;i < RaceParam.RACE_HORSE_NUM; ++i) {
 			m_horse_moves[i].mJockeyTextureChange2.ApplyJockeyTexture();
 		}
 
@@ -498,7 +498,7 @@ public class RaceBeforeSetting : MonoBehaviour {
 			}
 		}
 
-		for (m_iconProcess = 0; m_iconProcess < 16; ++m_iconProcess) {
+		for (m_iconProcess = 0; m_iconProcess < RaceParam.RACE_HORSE_NUM; ++m_iconProcess) {
 			if (null != m_icons[m_iconProcess]) {
 				continue;
 			}

@@ -475,7 +475,7 @@ public class RaceUtil
 				if (native != null) {
 						int level = 0;
 						int maxLevel = 0;
-						for (int i = 0; i < 16; i++) {
+						for (int i = 0; i < RaceParam.RACE_HORSE_NUM; i++) {
 								if (native.m_init.entries [i].owner.ownerID == GameContext.instance.mUserData.mUserID) {
 										level = native.m_init.entries [i].horse.horseLevel;
 								} else {
