@@ -330,20 +330,20 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		uint time1st = 999999u;
 		for (int i = 0; i < MAX_PLAYER_NUM; i++)
 		{
-			DOCMCALC_CS_RESULT.Horse raceHorseResult2 = this.m_plugin_import.GetRaceHorseResult(i);
-			lastRaceResultEntry.mResult[i].mVsHorseID = raceHorseResult2.horseID;
-			lastRaceResultEntry.mResult[i].mVsUserID = raceHorseResult2.ownerID;
-			lastRaceResultEntry.mResult[i].mRank = raceHorseResult2.result;
-			lastRaceResultEntry.mResult[i].mFavorite = raceHorseResult2.favorite;
-			lastRaceResultEntry.mResult[i].mDiff = raceHorseResult2.diff_enum;
-			if (raceHorseResult2.result == 0u)
+			DOCMCALC_CS_RESULT.Horse horseResult = this.m_plugin_import.GetRaceHorseResult(i);
+			lastRaceResultEntry.mResult[i].mVsHorseID = horseResult.horseID;
+			lastRaceResultEntry.mResult[i].mVsUserID = horseResult.ownerID;
+			lastRaceResultEntry.mResult[i].mRank = horseResult.result;
+			lastRaceResultEntry.mResult[i].mFavorite = horseResult.favorite;
+			lastRaceResultEntry.mResult[i].mDiff = horseResult.diff_enum;
+			if (horseResult.result == 0u)
 			{
-				time1st = raceHorseResult2.time;
+				time1st = horseResult.time;
 			}
 		}
 		byte mIsRecord = 0;
-		DOCMCALC_CS_RESULT.Horse raceHorseResult3 = this.m_plugin_import.GetRaceHorseResult(this.m_my_id);
-		if (raceHorseResult3.time < GameContext.instance.m_raceInitData.mMyRecord || GameContext.instance.m_raceInitData.mMyRecord == 0u)
+		DOCMCALC_CS_RESULT.Horse myHorseResult = this.m_plugin_import.GetRaceHorseResult(this.m_my_id);
+		if (myHorseResult.time < GameContext.instance.m_raceInitData.mMyRecord || GameContext.instance.m_raceInitData.mMyRecord == 0u)
 		{
 			mIsRecord = 1;
 		}
@@ -352,7 +352,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		lastRaceResultEntry.mIsRecord = mIsRecord;
 		lastRaceResultEntry.mCategory = (byte)GameContext.instance.mCurrRaceInfomation.mCategory;
 		lastRaceResultEntry.mDifficulty = (_NetTask.RACE_DIFFICULTY_TYPE)this.mGameCtx.mCurrRaceInfomation.mHardMode;
-		raceResult.mReliance = raceHorseResult3.reliance;
+		raceResult.mReliance = myHorseResult.reliance;
 		if (RaceBeforeSetting.instance.m_rocket_start)
 		{
 			helperItem[0].mObjectType = 2422;
@@ -375,13 +375,13 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			DOCMParam.USER_TYPE userType = (DOCMParam.USER_TYPE)((byte)this.m_plugin_import.GetRaceInitOut().entries[j].horse.userType);
 			if (userType == DOCMParam.USER_TYPE.USER_TYPE_RACE_USER)
 			{
-				DOCMCALC_CS_RESULT.Horse raceHorseResult4 = this.m_plugin_import.GetRaceHorseResult(j);
-				userWhipData[j].mHorseID = raceHorseResult4.horseID;
-				userWhipData[j].mUserID = raceHorseResult4.ownerID;
-				byte[] userInput = new byte[raceHorseResult4.userInput.Length];
-				for (int k = 0; k < raceHorseResult4.userInput.Length; k++)
+				DOCMCALC_CS_RESULT.Horse whipHorseResult = this.m_plugin_import.GetRaceHorseResult(j);
+				userWhipData[j].mHorseID = whipHorseResult.horseID;
+				userWhipData[j].mUserID = whipHorseResult.ownerID;
+				byte[] userInput = new byte[whipHorseResult.userInput.Length];
+				for (int k = 0; k < whipHorseResult.userInput.Length; k++)
 				{
-					userInput[k] = raceHorseResult4.userInput[k];
+					userInput[k] = whipHorseResult.userInput[k];
 				}
 				userWhipData[j].mUserInput = userInput;
 				userWhipData[j].mUserType = this.mGameCtx.m_raceInitData.mPlayerType[j];
@@ -392,7 +392,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		if (this.mGameCtx.mIsWinningStreakBonus)
 		{
 			int horseId = this.m_plugin_import.getUserId2HorseId(this.mGameCtx.m_raceInitData.mTargetUserID);
-			if (raceHorseResult3.result <= 0u || this.m_plugin_import.GetRaceHorseResult(horseId).result > raceHorseResult3.result)
+			if (myHorseResult.result <= 0u || this.m_plugin_import.GetRaceHorseResult(horseId).result > myHorseResult.result)
 			{
 				int vsWinCount = GameStatic.getWinCount(GameStatic.PrefKey.VSWinCount);
 				if (0 < vsWinCount)
