@@ -62,10 +62,10 @@ public class MatchHorseInfo : MonoBehaviour
 	
 	private void Start()
 	{
-		Texture2D texture = IconTextureLoader.loadHorseBase(this.horseData_.mFurColor);
-		Texture2D texture2 = IconTextureLoader.loadHorseMark(this.horseData_.mFaceMarking);
-		ObjectUtil.setTextureToSprite(this.spriteBase_, texture);
-		ObjectUtil.setTextureToSprite(this.spriteMark_, texture2);
+		Texture2D baseTexture = IconTextureLoader.loadHorseBase(this.horseData_.mFurColor);
+		Texture2D markTexture = IconTextureLoader.loadHorseMark(this.horseData_.mFaceMarking);
+		ObjectUtil.setTextureToSprite(this.spriteBase_, baseTexture);
+		ObjectUtil.setTextureToSprite(this.spriteMark_, markTexture);
 		if (this.back2 != null)
 		{
 			if (!this.ManualEntryFlag)
@@ -262,8 +262,8 @@ public class MatchHorseInfo : MonoBehaviour
 	
 	public void init_vsData()
 	{
-		Texture2D texture = IconTextureLoader.loadHorseBase(this.horseData_.mFurColor);
-		Texture2D texture2 = IconTextureLoader.loadHorseMark(this.horseData_.mFaceMarking);
+		Texture2D baseTexture = IconTextureLoader.loadHorseBase(this.horseData_.mFurColor);
+		Texture2D markTexture = IconTextureLoader.loadHorseMark(this.horseData_.mFaceMarking);
 		if (this.matchRunText_ != null)
 		{
 			if (this.matchRunText_.gameObject.activeSelf)
@@ -271,8 +271,8 @@ public class MatchHorseInfo : MonoBehaviour
 				this.matchRunText_.gameObject.SetActive(false);
 			}
 		}
-		ObjectUtil.setTextureToSprite(this.spriteBase_, texture);
-		ObjectUtil.setTextureToSprite(this.spriteMark_, texture2);
+		ObjectUtil.setTextureToSprite(this.spriteBase_, baseTexture);
+		ObjectUtil.setTextureToSprite(this.spriteMark_, markTexture);
 		if (GameStatic.instance.vsDataParam.MLockedHorseIDList.Count != 0)
 		{
 			for (int i = 0; i < GameStatic.instance.vsDataParam.MLockedHorseIDList.Count; i++)
