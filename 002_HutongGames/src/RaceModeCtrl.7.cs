@@ -5,21 +5,21 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 {
 	private _NetTask.SendMessageReqPacket createRequestPacket(int horseId)
 	{
-		_NetTask.UserData mUserData = GameContext.instance.mUserData;
+		_NetTask.UserData userData = GameContext.instance.mUserData;
 		_NetTask.SendMessageReqPacket sendMessageReqPacket = new _NetTask.SendMessageReqPacket();
 		sendMessageReqPacket.mFriendReqType = _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_FROM_RACE;
-		_NetTask.MessageHeader mHeader = sendMessageReqPacket.mMessageBody.mHeader;
-		mHeader.mSubject = FriendRequestBeFriend.MsgBeFriend;
-		mHeader.mMessageID = 0uL;
-		mHeader.mReplyTo = mUserData.mUserID;
-		mHeader.mTo = this.m_plugin_import.GetRaceHorseResult(horseId).ownerID;
-		mHeader.mFrom = mUserData.mUserID;
-		mHeader.mFromUserName = mUserData.mUserName;
-		mHeader.mTwitterID = mUserData.mTwitterID;
-		mHeader.mDateTime = DOCMTimeUtil.UTCToSecNow();
-		mHeader.mFlags = 0u;
-		mHeader.mMessageType = _NetTask.MESSAGE_TYPE.REQUEST_BE_MY_FRIEND;
-		mHeader.mRequestID = 0uL;
+		_NetTask.MessageHeader header = sendMessageReqPacket.mMessageBody.mHeader;
+		header.mSubject = FriendRequestBeFriend.MsgBeFriend;
+		header.mMessageID = 0uL;
+		header.mReplyTo = userData.mUserID;
+		header.mTo = this.m_plugin_import.GetRaceHorseResult(horseId).ownerID;
+		header.mFrom = userData.mUserID;
+		header.mFromUserName = userData.mUserName;
+		header.mTwitterID = userData.mTwitterID;
+		header.mDateTime = DOCMTimeUtil.UTCToSecNow();
+		header.mFlags = 0u;
+		header.mMessageType = _NetTask.MESSAGE_TYPE.REQUEST_BE_MY_FRIEND;
+		header.mRequestID = 0uL;
 		return sendMessageReqPacket;
 	}
 
@@ -145,7 +145,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		{
 			return result;
 		}
-		_NetTask.FriendData[] mFriendData = GameContext.instance.mUserData.mFriendData;
+		_NetTask.FriendData[] friends = GameContext.instance.mUserData.mFriendData;
 		for (int i = 0; i <= myRank; i++)
 		{
 			uint ownerID = this.m_plugin_import.GetRaceHorseResult(i).ownerID;
@@ -154,7 +154,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				if (ownerID != GameContext.instance.mUserData.mUserID)
 				{
 					bool isFriend = false;
-					_NetTask.FriendData[] array = mFriendData;
+					_NetTask.FriendData[] array = friends;
 					for (int j = 0; j < array.Length; j++)
 					{
 						_NetTask.FriendData friendData = array[j];
@@ -341,15 +341,15 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				time1st = horseResult.time;
 			}
 		}
-		byte mIsRecord = 0;
+		byte isRecord = 0;
 		DOCMCALC_CS_RESULT.Horse myHorseResult = this.m_plugin_import.GetRaceHorseResult(this.m_my_id);
 		if (myHorseResult.time < GameContext.instance.m_raceInitData.mMyRecord || GameContext.instance.m_raceInitData.mMyRecord == 0u)
 		{
-			mIsRecord = 1;
+			isRecord = 1;
 		}
 		lastRaceResultEntry.mRaceID = raceInitOut.programID;
 		lastRaceResultEntry.mTime1st = time1st;
-		lastRaceResultEntry.mIsRecord = mIsRecord;
+		lastRaceResultEntry.mIsRecord = isRecord;
 		lastRaceResultEntry.mCategory = (byte)GameContext.instance.mCurrRaceInfomation.mCategory;
 		lastRaceResultEntry.mDifficulty = (_NetTask.RACE_DIFFICULTY_TYPE)this.mGameCtx.mCurrRaceInfomation.mHardMode;
 		raceResult.mReliance = myHorseResult.reliance;
@@ -421,7 +421,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		if (this.mGameCtx.mIsTimeBonus)
 		{
 			int winCount = Mathf.Max(0, GameStatic.getWinCount(GameStatic.PrefKey.WinCount));
-			_NetTask.TimeBonusInfo mTimeBonusInfo = this.mGameCtx.mUserData.mTimeBonusInfo;
+			_NetTask.TimeBonusInfo timeBonusInfo = this.mGameCtx.mUserData.mTimeBonusInfo;
 			if (0 < winCount)
 			{
 				raceResult.mRewardInfoFlag |= 16384u;
@@ -430,11 +430,11 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			DateTime dest = DOCMTimeUtil.fromUTC(this.mGameCtx.mUserData.mEventSchedule.mPlayEnd);
 			DateTime localNow = DOCMTimeUtil.getLocalNow();
 			TimeSpan timeSpan = dest - localNow;
-			if (10.0 <= timeSpan.TotalMinutes && this.isBonus(mTimeBonusInfo))
+			if (10.0 <= timeSpan.TotalMinutes && this.isBonus(timeBonusInfo))
 			{
 				winCount++;
 				GameStatic.setWinCount(winCount, GameStatic.PrefKey.WinCount);
-				ulong winTime = DOCMTimeUtil.UTCToSecNow() + (ulong)mTimeBonusInfo.mTimeCount;
+				ulong winTime = DOCMTimeUtil.UTCToSecNow() + (ulong)timeBonusInfo.mTimeCount;
 				GameStatic.setWinTime(winTime, GameStatic.PrefKey.WinTime);
 				this.m_is_gettimebonus = true;
 			}
@@ -601,7 +601,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 
 	private void setWinningRun()
 	{
-		uint mRank = 0u;
+		uint rank = 0u;
 		if (this.isClubMatch)
 		{
 			if (this.mTask == null)
@@ -609,7 +609,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				this.SendPacket<_NetTask.CvcRaceResultReqPacket>();
 			}
 			DOCMCALC_CS_RESULT.Horse raceHorseResult = this.m_plugin_import.GetRaceHorseResult(this.m_my_id);
-			mRank = raceHorseResult.result;
+			rank = raceHorseResult.result;
 		}
 		else
 		{
@@ -630,7 +630,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			{
 				sendRaceResultReqPacket = (this.mTask.GetRequest() as _NetTask.SendRaceResultReqPacket);
 			}
-			mRank = sendRaceResultReqPacket.mRaceResult.mRank;
+			rank = sendRaceResultReqPacket.mRaceResult.mRank;
 			Debug.Log("***packet.mAutoRaceFlag=" + sendRaceResultReqPacket.mAutoRaceFlag);
 		}
 		if (this.mGameCtx.isAutoRace)
@@ -640,10 +640,10 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		this.m_timer = 0f;
 		this.m_cnt = 0;
 		this.m_scene = RaceSceneCamera.SCENE.SCENE_WINNINGRUN;
-		this.m_horses[this.m_my_index].initTransWinRun(mRank);
+		this.m_horses[this.m_my_index].initTransWinRun(rank);
 		this.m_horses[this.m_my_index].horse123_.GetComponent<HorseTextureChange2>().swapAniso();
-		this.createRank3D(mRank);
-		this.winingRunSeStart(mRank);
+		this.createRank3D(rank);
+		this.winingRunSeStart(rank);
 	}
 
 	private void rotateRankObj()
@@ -682,12 +682,12 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		}
 		DOCMCALC_CS_RESULT.Horse raceHorseResult = this.m_plugin_import.GetRaceHorseResult(this.m_my_id);
 		uint result = raceHorseResult.result;
-		int mVictory = 0;
+		int victory = 0;
 		if (RaceUtil.isWinnerAction((int)result))
 		{
-			mVictory = 1;
+			victory = 1;
 		}
-		this.m_horses[this.m_my_index].updateTransWinRun(this.m_cnt, mVictory);
+		this.m_horses[this.m_my_index].updateTransWinRun(this.m_cnt, victory);
 		this.m_cnt += 2;
 		this.rotateRankObj();
 	}
