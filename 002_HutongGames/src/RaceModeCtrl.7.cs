@@ -59,8 +59,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			return;
 		}
 		this.mResultTask.Proc();
-		_NetTask.TaskBase.TASK_STAT stat = this.mResultTask.GetStat();
-		if (stat != _NetTask.TaskBase.TASK_STAT.STAT_DONE)
+		if (this.mResultTask.GetStat() != _NetTask.TaskBase.TASK_STAT.STAT_DONE)
 		{
 			return;
 		}
@@ -154,10 +153,9 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 				if (ownerID != GameContext.instance.mUserData.mUserID)
 				{
 					bool isFriend = false;
-					_NetTask.FriendData[] array = friends;
-					for (int j = 0; j < array.Length; j++)
+					for (int j = 0; j < friends.Length; j++)
 					{
-						_NetTask.FriendData friendData = array[j];
+						_NetTask.FriendData friendData = friends[j];
 						if (ownerID == friendData.mUserID)
 						{
 							isFriend = true;
