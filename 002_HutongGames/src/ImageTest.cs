@@ -135,20 +135,17 @@ public class ImageTest : MonoBehaviour
 
     private int GetPluginImageWidth_()
     {
-        int width = Binding.utilClass_.CallStatic<int>("getImageWidth");
-        return width;
+        return Binding.utilClass_.CallStatic<int>("getImageWidth");
     }
 
     private int GetPluginImageHeight_()
     {
-        int height = Binding.utilClass_.CallStatic<int>("getImageHeight");
-        return height;
+        return Binding.utilClass_.CallStatic<int>("getImageHeight");
     }
 
     private int GetImageRowBytes_()
     {
-        int bytes = Binding.utilClass_.CallStatic<int>("getImageRowBytes");
-        return bytes;
+        return Binding.utilClass_.CallStatic<int>("getImageRowBytes");
     }
 
     /// <summary>

@@ -716,8 +716,7 @@ public class RaceBeforeSetting : MonoBehaviour {
 	}
 
 	public AsyncOperation courseCreate(int courseID) {
-		AsyncOperation async = SceneManager.LoadSceneAsync(m_course_s[courseID], LoadSceneMode.Additive);
-		return async;
+		return SceneManager.LoadSceneAsync(m_course_s[courseID], LoadSceneMode.Additive);
 	}
 
 	public UnityEngine.WWW courseBundleLoad(int courseID){
