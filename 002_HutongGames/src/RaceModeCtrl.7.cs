@@ -606,8 +606,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			{
 				this.SendPacket<_NetTask.CvcRaceResultReqPacket>();
 			}
-			DOCMCALC_CS_RESULT.Horse raceHorseResult = this.m_plugin_import.GetRaceHorseResult(this.m_my_id);
-			rank = raceHorseResult.result;
+			rank = this.m_plugin_import.GetRaceHorseResult(this.m_my_id).result;
 		}
 		else
 		{
@@ -678,8 +677,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 		{
 			this.m_rs_state.Set(RaceModeCtrl.RACE_STATE.RS_WINNING_RUN);
 		}
-		DOCMCALC_CS_RESULT.Horse raceHorseResult = this.m_plugin_import.GetRaceHorseResult(this.m_my_id);
-		uint result = raceHorseResult.result;
+		uint result = this.m_plugin_import.GetRaceHorseResult(this.m_my_id).result;
 		int victory = 0;
 		if (RaceUtil.isWinnerAction((int)result))
 		{
