@@ -1,5 +1,5 @@
 /*
- * The rest of RaceModeCtrl that the other six parts use: its state enums, the lag meter of a
+ * The rest of RaceModeCtrl that the other parts use: its state enums, the lag meter of a
  * network race, the camera button, the dialog state, the list layout and the result checks.
  * RACE_STATE runs m_rs_state and follows the race in order: the intro screens, the start, the
  * race, the goal, the result and the end. Update feeds the race input while the state is before
