@@ -7,7 +7,7 @@
  * tag (the main camera, the map manager, the quest menu) are made beside it. The boot scene also holds the object
  * "GameContext" with its sound table (a pack per category, holding a sound object per name) and the UI's camera "GUICamera", and Scene_Boot's server address
  * is the --server setting (default 127.0.0.1), its web and icon servers that host's port 55002 (the server stand-in's web pages); the common menu holds its movable parts (mover_), the match race select its three match panels,
- * the race select its race-mode list's three items and its menu list (the list its builder fills, items of a textured sprite, a text and a button). The game's data files are read from 002_HutongGames/Resources,
+ * the race select its race-mode list's three items and its menu list (the list its builder fills, items of a textured sprite, a text and a button). The game's data files are read from Resources,
  * copied beside the program; missing OBB files and other assets load blank, but the prefab
  * NetworkStateSyncPrefab holds its PhotonView and NetworkStateSync. The serialized arrays that a job
  * needs filled are as long as sSceneArrays says, with a blank placeholder in each slot.
