@@ -19,7 +19,7 @@ namespace _NetTask
 		// パケットをデータに書き込む
 		public override byte[] ToArray()
 		{
-			MemoryStream		ms			= new MemoryStream(DATA_SIZE);
+			MemoryStream		ms			= new MemoryStream(24);
 			BinaryWriter		bw			= new BinaryWriter(ms);
 
 			bw.Write(base.ToArray());

@@ -13,13 +13,13 @@ namespace _NetTask
 
 		public uint mShoppingMenuID;
 
-		public CheckPurchaseLimitReqPacket() : base(PACKET_ID.PACKET_ID_CHECK_PURCHASE_LIMIT_REQ, DATA_SIZE)
+		public CheckPurchaseLimitReqPacket() : base(PACKET_ID.PACKET_ID_CHECK_PURCHASE_LIMIT_REQ, 36)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(DATA_SIZE);
+			MemoryStream ms = new MemoryStream(36);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mUserID);
@@ -61,18 +61,18 @@ namespace _NetTask
 
 		public string mTitle = string.Empty;
 
-		public CheckPurchaseLimitRepPacket() : base(PACKET_ID.PACKET_ID_CHECK_PURCHASE_LIMIT_REP, DATA_SIZE)
+		public CheckPurchaseLimitRepPacket() : base(PACKET_ID.PACKET_ID_CHECK_PURCHASE_LIMIT_REP, 612)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream ms = new MemoryStream(DATA_SIZE);
+			MemoryStream ms = new MemoryStream(612);
 			BinaryWriter bw = new BinaryWriter(ms);
 			bw.Write(base.ToArray());
 			bw.Write(this.mServerResult.ToArray());
-			bw.Write(Conv.StringToByte(this.mMessage, mMessageLen));
-			bw.Write(Conv.StringToByte(this.mTitle, mTitleLen));
+			bw.Write(Conv.StringToByte(this.mMessage, 512));
+			bw.Write(Conv.StringToByte(this.mTitle, 64));
 			bw.Write(this.mCurrentYYYYMM);
 			return ms.ToArray();
 		}
@@ -89,8 +89,8 @@ namespace _NetTask
 		{
 			base.FromBR(br);
 			this.mServerResult.FromBR(br);
-			this.mMessage = Conv.GetString(br, mMessageLen);
-			this.mTitle = Conv.GetString(br, mTitleLen);
+			this.mMessage = Conv.GetString(br, 512);
+			this.mTitle = Conv.GetString(br, 64);
 			this.mCurrentYYYYMM = br.ReadUInt32();
 		}
 	}

@@ -21,7 +21,7 @@ namespace _NetTask
 
 		public HorseData[] mHorseData = new HorseData[16];
 
-		public ShoppingBuyRepPacket() : base(PACKET_ID.PACKET_ID_SHOPPING_BUY_REP, DATA_SIZE)
+		public ShoppingBuyRepPacket() : base(PACKET_ID.PACKET_ID_SHOPPING_BUY_REP, 4258)
 		{
 			for (int i = 0; i < 16; i++)
 			{
@@ -39,7 +39,7 @@ namespace _NetTask
 
 		public override byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
+			MemoryStream memoryStream = new MemoryStream(4258);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(base.ToArray());
 			binaryWriter.Write(this.mServerResult.ToArray());

@@ -9,13 +9,13 @@ namespace _NetTask
 
 		public uint mShoppingMenuID;
 
-		public ShoppingBuyReqPacket() : base(PACKET_ID.PACKET_ID_SHOPPING_BUY_REQ, DATA_SIZE)
+		public ShoppingBuyReqPacket() : base(PACKET_ID.PACKET_ID_SHOPPING_BUY_REQ, 32)
 		{
 		}
 
 		public override byte[] ToArray()
 		{
-			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
+			MemoryStream memoryStream = new MemoryStream(32);
 			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 			binaryWriter.Write(base.ToArray());
 			binaryWriter.Write(this.mUserID);
