@@ -1,0 +1,41 @@
+using System.IO;
+namespace _NetTask
+{
+	public class RetireHorseRepPacket : PacketBase
+	{
+		public const int DATA_SIZE = 277;
+
+		public PacketResult mServerResult = new PacketResult();
+
+		public HorseData mHorseData = new HorseData();
+
+		public RetireHorseRepPacket() : base(PACKET_ID.PACKET_ID_RETIRE_HORSE_REP, DATA_SIZE)
+		{
+		}
+
+		public override byte[] ToArray()
+		{
+			MemoryStream memoryStream = new MemoryStream(DATA_SIZE);
+			BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
+			binaryWriter.Write(base.ToArray());
+			binaryWriter.Write(this.mServerResult.ToArray());
+			binaryWriter.Write(this.mHorseData.ToArray());
+			return memoryStream.ToArray();
+		}
+
+		public override void FromArray(byte[] data)
+		{
+			using (BinaryReader binaryReader = new BinaryReader(new MemoryStream(data)))
+			{
+				this.FromBR(binaryReader);
+			}
+		}
+
+		public override void FromBR(BinaryReader br)
+		{
+			base.FromBR(br);
+			this.mServerResult.FromBR(br);
+			this.mHorseData.FromBR(br);
+		}
+	}
+}
