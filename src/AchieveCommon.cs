@@ -47,9 +47,9 @@ public class AchieveCommon : MonoBehaviour
 		this.bgm_ = bgmObj.GetComponent<AudioFadeEffect>();
 		this.bgm_.play();
 		AudioDB instance = GameContext.instance.mAudioDB;
-		this.closeButton_.soundOnClick = instance.get(AudioDB.Category.System, 9);
-		this.m_ButtonAcheive.soundOnClick = instance.get(AudioDB.Category.System, 12);
-		this.m_ButtonDailyMission.soundOnClick = instance.get(AudioDB.Category.System, 12);
+		this.closeButton_.soundOnClick = instance.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
+		this.m_ButtonAcheive.soundOnClick = instance.get(AudioDB.Category.System, (int)AudioDB.System.window_open_b);
+		this.m_ButtonDailyMission.soundOnClick = instance.get(AudioDB.Category.System, (int)AudioDB.System.window_open_b);
 		gameContext.setMainCamera(this.mainCamera_);
 		this.m_ObjAchieveScene.SetActive(true);
 		this.m_ObjDailyMissionScene.SetActive(false);

@@ -158,7 +158,7 @@ public class BreedingSelectDrink : BreedingInfoManage
 		EvoAmuret_flag = false;
 		// SE_ボタン音
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		AudioSource sound_btn = audioDB.get(AudioDB.Category.System, 3);
+		AudioSource sound_btn = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		resetButton_.soundOnClick = sound_btn;
 		startButton_.soundOnClick = sound_btn;
 		shopButton_.soundOnClick = sound_btn;
@@ -171,7 +171,7 @@ public class BreedingSelectDrink : BreedingInfoManage
 			buttons[i].arousalButton_.soundOnClick = sound_btn;
 		}
 
-		AudioSource sound_return = audioDB.get(AudioDB.Category.System, 0);
+		AudioSource sound_return = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.cancel);
 		returnButton_.soundOnClick = sound_return;
 	}
 

@@ -111,7 +111,7 @@ public class BreedingSelectParent : BreedingInfoManage {
 		this.sortFemaleButton_.SetToggleState(sortBreedFemale);
 		this.calcNumBreedRights();
 		var audioDB=GameContext.instance.mAudioDB;
-		var audio=audioDB.@get(AudioDB.Category.System,3);
+		var audio=audioDB.@get(AudioDB.Category.System,(int)AudioDB.System.ok);
 		this.buttonNext_.soundOnClick=audio;
 		this.sortMaleButton_.soundToPlay=audio;
 		this.sortFemaleButton_.soundToPlay=audio;

@@ -956,7 +956,7 @@ public class CommonDialog : MonoBehaviour
 			//ショップならSEが違う
 			if( activeButton0 )
 			{
-				button0_.soundOnClick = spriteDB.get( AudioDB.Category.System, 0 );
+				button0_.soundOnClick = spriteDB.get( AudioDB.Category.System, (int)AudioDB.System.cancel );
 			}
 			if( activeButton1 )
 			{
@@ -964,22 +964,22 @@ public class CommonDialog : MonoBehaviour
 			}
 			if( activeClose )
 			{
-				close_.soundOnClick = spriteDB.get( AudioDB.Category.System, 11 );
+				close_.soundOnClick = spriteDB.get( AudioDB.Category.System, (int)AudioDB.System.window_close_b );
 			}
 		}
 		else
 		{
 			if( activeButton0 )
 			{
-				button0_.soundOnClick = spriteDB.get( AudioDB.Category.System, 0 );
+				button0_.soundOnClick = spriteDB.get( AudioDB.Category.System, (int)AudioDB.System.cancel );
 			}
 			if( activeButton1 )
 			{
-				button1_.soundOnClick = spriteDB.get( AudioDB.Category.System, 3 );
+				button1_.soundOnClick = spriteDB.get( AudioDB.Category.System, (int)AudioDB.System.ok );
 			}
 			if( activeClose )
 			{
-				close_.soundOnClick = spriteDB.get( AudioDB.Category.System, 11 );
+				close_.soundOnClick = spriteDB.get( AudioDB.Category.System, (int)AudioDB.System.window_close_b );
 			}
 		}
 	}
@@ -1209,7 +1209,7 @@ public class CommonDialog : MonoBehaviour
 			//ショップならSEが違う
 			if( activeButton0 )
 			{
-				button0_.soundOnClick = spriteDB.get( AudioDB.Category.System, 0 );
+				button0_.soundOnClick = spriteDB.get( AudioDB.Category.System, (int)AudioDB.System.cancel );
 			}
 			if( activeButton1 )
 			{
@@ -1217,22 +1217,22 @@ public class CommonDialog : MonoBehaviour
 			}
 			if( activeClose )
 			{
-				close_.soundOnClick = spriteDB.get( AudioDB.Category.System, 11 );
+				close_.soundOnClick = spriteDB.get( AudioDB.Category.System, (int)AudioDB.System.window_close_b );
 			}
 		}
 		else
 		{
 			if( activeButton0 )
 			{
-				button0_.soundOnClick = spriteDB.get( AudioDB.Category.System, 0 );
+				button0_.soundOnClick = spriteDB.get( AudioDB.Category.System, (int)AudioDB.System.cancel );
 			}
 			if( activeButton1 )
 			{
-				button1_.soundOnClick = spriteDB.get( AudioDB.Category.System, 3 );
+				button1_.soundOnClick = spriteDB.get( AudioDB.Category.System, (int)AudioDB.System.ok );
 			}
 			if( activeClose )
 			{
-				close_.soundOnClick = spriteDB.get( AudioDB.Category.System, 11 );
+				close_.soundOnClick = spriteDB.get( AudioDB.Category.System, (int)AudioDB.System.window_close_b );
 			}
 		}
 
@@ -2371,7 +2371,7 @@ public class CommonDialog : MonoBehaviour
 		button.scriptWithMethodToInvoke = null;
 		button.methodToInvoke = string.Empty;
 		button.SetValueChangedDelegate(onClickButton2);
-		button.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 3);
+		button.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		// 位置をあわせる
 		Vector3 pos = Vector3.zero;
 		pos.z = -0.1f;

@@ -139,8 +139,8 @@ public class CommonMenuPanel : MonoBehaviour
 
 		{
 			AudioDB audio = context.mAudioDB;
-			AudioSource systemSE = audio.get(AudioDB.Category.System, 10);
-            AudioSource homeSE = audio.get(AudioDB.Category.System, 4);
+			AudioSource systemSE = audio.get(AudioDB.Category.System, (int)AudioDB.System.window_open_a);
+            AudioSource homeSE = audio.get(AudioDB.Category.System, (int)AudioDB.System.kettei_huka);
 			buttonDepo_.soundOnClick = systemSE;
 			buttonFarm_.soundOnClick = systemSE;
 			buttonMove_.soundOnClick = systemSE;

@@ -81,7 +81,7 @@ public class CommonWarning : MonoBehaviour
 				UIButton shopButton = button_.GetComponent<UIButton>();
 				shopButton.SetValueChangedDelegate(OnClick);
 
-                AudioSource systemSE = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 3);
+                AudioSource systemSE = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
                 shopButton.soundOnClick = systemSE;
             }

@@ -4,7 +4,7 @@ var sb=GameStatic.getTempStrBuilder();sb.AppendFormat("{0}人",result_.mUserNum[
 ObjectUtil.setTextureToSprite(clubIcon_,defaultClubIcon_);}
 public uint getClubID(){return result_==null?(uint)0:result_.mClubInfo[opposite_].mClubID;}
 public void setIcon(Texture2D icon){if(null!=icon){ObjectUtil.setTextureToSprite(clubIcon_,icon);}}
-void Start(){var gameContext=GameContext.instance;var db=gameContext.mAudioDB;var sound=db.get(AudioDB.Category.System,3);buttonReplay_.soundOnClick=(sound);buttonReplay_.SetValueChangedDelegate(onClickReplay);}
+void Start(){var gameContext=GameContext.instance;var db=gameContext.mAudioDB;var sound=db.get(AudioDB.Category.System,(int)AudioDB.System.ok);buttonReplay_.soundOnClick=(sound);buttonReplay_.SetValueChangedDelegate(onClickReplay);}
 void onClickReplay(IUIObject obj){if((result_==null)||(result_.mRaceDataID==0)){return;}
 var gameContext=GameContext.instance;var db=gameContext.mCommonDialogDB;db.createDialog(CommonDialog.ID.ClubReplayConfirm,onClickReplayConfirm);}
 void onClickReplayConfirm(UnityEngine.GameObject dialog,int buttonNo){if(buttonNo>=0){UnityEngine.Object.Destroy(dialog);if(buttonNo==1){parent_.fetchReplayData(onResultFetchReplayData,result_.mRaceDataID);}}

@@ -140,7 +140,7 @@ public class DailyMissionEntry : MonoBehaviour
 		UIButton button = this.button_.GetComponent<UIButton>();
 		button.SetValueChangedDelegate(new EZValueChangedDelegate(this.OnClick));
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		button.soundOnClick = audioDB.get(AudioDB.Category.System, 3);
+		button.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 	}
 
 	private void OnClick(IUIObject obj)

@@ -166,12 +166,12 @@ public class DailyMissionMain : PlayDataBase
 			nextRewardButton_.SetValueChangedDelegate( OnClickNextReward );
 
 			AudioDB adb = GameContext.instance.mAudioDB;
-			AudioSource nextSE = closeButton_.soundOnClick = adb.get(AudioDB.Category.System, 3);
+			AudioSource nextSE = closeButton_.soundOnClick = adb.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 			sraButton_.soundOnClick = nextSE;
 			commentButton_.soundOnClick = nextSE;
 			nextRewardButton_.soundOnClick = nextSE;
 
-			closeButton_.soundOnClick = adb.get(AudioDB.Category.System, 9);
+			closeButton_.soundOnClick = adb.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 		// 処理を開始
 
 		StartCoroutine(checkUnlockCreateOwnerIcon());
@@ -202,8 +202,8 @@ public class DailyMissionMain : PlayDataBase
 		AudioDB adb = GameContext.instance.mAudioDB;
 
 		iconUploadButton_.soundOnClick = unlockCreateOwnerIcon_
-			? adb.get(AudioDB.Category.System, 3)
-			: adb.get(AudioDB.Category.System, 4);
+			? adb.get(AudioDB.Category.System, (int)AudioDB.System.ok)
+			: adb.get(AudioDB.Category.System, (int)AudioDB.System.kettei_huka);
 	}
 
 

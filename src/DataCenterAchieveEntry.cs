@@ -96,7 +96,7 @@ public class DataCenterAchieveEntry : MonoBehaviour {
 		var uiButton = button_.GetComponent<UIButton>();
 		uiButton.SetValueChangedDelegate( OnClick );
        	AudioDB adb = GameContext.instance.mAudioDB;
-        uiButton.soundOnClick = adb.get(AudioDB.Category.System, 3);
+        uiButton.soundOnClick = adb.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 	}
 
 	// 受け取りボタンをクリック

@@ -539,9 +539,9 @@ public class FacilityUI : MonoBehaviour {
 			pos.z = -15.0f;
 			instance.transform.localPosition = pos;
 			UIButton mask = instance.transform.FindChild("Mask").GetComponent<UIButton>();
-			mask.soundOnClick = audioDB.get(AudioDB.Category.System, 9);
+			mask.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 			mask.SetValueChangedDelegate(onClickGrowOrQuickStart);
-			AudioSource sndOkCancel = audioDB.get(AudioDB.Category.System, 3);	// ボタン押した時
+			AudioSource sndOkCancel = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);	// ボタン押した時
 			// 成長
 			UIButton grow = instance.transform.FindChild(NameButtonAutoTrain).GetComponent<UIButton>();
 			bool isLocked = MapManagerScript.isAutoTrainLocked();
@@ -720,11 +720,11 @@ public class FacilityUI : MonoBehaviour {
 	public	void	setTapAction( UNIT_ACTION_TYPE action, UNIT_ACTION_TYPE buttonID )
 	{
 		if (buttonID == UNIT_ACTION_TYPE.BUTTON_L) {
-			playSE(AudioDB.Category.System, 3);
+			playSE(AudioDB.Category.System, (int)AudioDB.System.ok);
 			m_st_mode.Set(MODE.MODE_KWSK);
 		} else if(buttonID == UNIT_ACTION_TYPE.BUTTON_R)
 		{
-			playSE(AudioDB.Category.System, 3);
+			playSE(AudioDB.Category.System, (int)AudioDB.System.ok);
 			switch( action ){
 				case UNIT_ACTION_TYPE.UAT_GRADEUP:
 					if( canLevelUp() ) {
@@ -1344,7 +1344,7 @@ public class FacilityUI : MonoBehaviour {
         if( mActionPanelObj!=null ){
             UnitTapPanelScript	script = mActionPanelObj.GetComponent<UnitTapPanelScript>();
             if( flag ){
-				playSE(AudioDB.Category.System, 3);
+				playSE(AudioDB.Category.System, (int)AudioDB.System.ok);
 				
 				lookUnit();
             }

@@ -62,7 +62,7 @@ public class FeedFoodCard : MonoBehaviour {
 	void Start() {
 		if(null != feedButton_) {
 			AudioDB audioDB = GameContext.instance.mAudioDB;
-			AudioSource se = audioDB.get(AudioDB.Category.System, 3);
+			AudioSource se = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 			
 			feedButton_.soundOnClick = se;
 			feedButton_.SetValueChangedDelegate(OnClick);

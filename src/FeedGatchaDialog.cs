@@ -100,7 +100,7 @@ public class FeedGatchaDialog : Scene_Shop, IScene_Gatcha {
 	protected override void postStart() {
 		
 		close_.SetValueChangedDelegate(OnClickClose);
-		close_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 9);
+		close_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 		
 		shopLevelFeed_		= OwnerRankExpTable.GetShopLevelFeed(GameContext.instance.mUserData);
 		shopLevelBreedingItem_	= OwnerRankExpTable.GetShopLevelBreedingItem(GameContext.instance.mUserData);

@@ -72,7 +72,7 @@ public class FeedShopDialog : Scene_Shop, IScene_Gatcha
 		closeButton_.SetValueChangedDelegate(OnClickClose);
 		menuScroll_.AddItemSnappedDelegate(MyMenuScrollSnappedDelegate);
 		AudioDB aDB = GameContext.instance.mAudioDB;
-		closeButton_.soundOnClick = aDB.get(AudioDB.Category.System, 9);
+		closeButton_.soundOnClick = aDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 		shopLevelFeed_ = OwnerRankExpTable.GetShopLevelFeed(GameContext.instance.mUserData);
 		shopLevelBreedingItem_ = OwnerRankExpTable.GetShopLevelBreedingItem(GameContext.instance.mUserData);
 		shopLevelLand_ = OwnerRankExpTable.GetShopLevelLand(GameContext.instance.mUserData);

@@ -43,7 +43,7 @@ public class HarnessItem : MonoBehaviour
 		button_.SetValueChangedDelegate(OnClickUse);
 		button2_.SetValueChangedDelegate(OnClickUse);
 
-		AudioSource data0 = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 3);
+		AudioSource data0 = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		button_.soundOnClick = data0;
 		button2_.soundOnClick = data0;
 		UIButton button = GetComponent<UIButton>();

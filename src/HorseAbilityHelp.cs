@@ -20,7 +20,7 @@ public class HorseAbilityHelp : MonoBehaviour
 	public void setup(UIButton[] abilityHelps, UIButton[] potentialHelps, ObjectUtil.OnFinishDelegate onStartDelegate, ObjectUtil.OnFinishDelegate onFinishDelegate)
 	{
 		AudioDB audio = GameContext.instance.mAudioDB;
-		AudioSource se = audio.get(AudioDB.Category.System, 3);
+		AudioSource se = audio.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		for(int i=0; i<abilityHelps.Length; ++i) {
 			abilityHelps[i].data = i;
 			abilityHelps[i].SetValueChangedDelegate(onClickAbility);

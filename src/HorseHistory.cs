@@ -292,8 +292,8 @@ public class HorseHistory : MonoBehaviour
 	{
 		buttonClose_.SetValueChangedDelegate(onClickClose);
 		AudioDB audioDB	= GameContext.instance.mAudioDB;
-		AudioSource popupOpenSound	= audioDB.get(AudioDB.Category.System, 3);
-		AudioSource popupCloseSound	= audioDB.get(AudioDB.Category.System,  9);
+		AudioSource popupOpenSound	= audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
+		AudioSource popupCloseSound	= audioDB.get(AudioDB.Category.System,  (int)AudioDB.System.window_close_a);
 		buttonClose_.soundOnClick	= popupCloseSound;
 		this.map_ = GameObject.Find( "/MainMenu/tra_ground_Prefab" );
 		this.units_ = GameObject.Find( "/UnitGroup" );

@@ -86,7 +86,7 @@ public class HorseInfoPopup : MonoBehaviour
 		if (parent_ != null)
 		{
 			//----------------------SE：馬情報---------------------
-			AudioSource se = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 12);
+			AudioSource se = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_open_b);
 			if(null != se) {
 					ObjectUtil.PlayOneShot(se);
 			}
@@ -98,7 +98,7 @@ public class HorseInfoPopup : MonoBehaviour
 	{
 		if (parent_ != null || closeDelegate_ != null)
 		{
-			AudioSource se = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 11);
+			AudioSource se = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_b);
 			if(null != se) {
 					ObjectUtil.PlayOneShot(se);
 			}
@@ -138,7 +138,7 @@ public class HorseInfoPopup : MonoBehaviour
 	{
 		if (closeDelegate_ != null && parent_ == null)
 		{
-			AudioSource se = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 10);
+			AudioSource se = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_open_a);
 			if(null != se) {
 					ObjectUtil.PlayOneShot(se);
 			}
@@ -147,7 +147,7 @@ public class HorseInfoPopup : MonoBehaviour
 		switch_.SetValueChangedDelegate(OnClickSwitch);
 		
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		AudioSource se2 = audioDB.get(AudioDB.Category.System,   3); 
+		AudioSource se2 = audioDB.get(AudioDB.Category.System,   (int)AudioDB.System.ok); 
 		//----------------------SE：EZButton3---------------------
 		switch_.soundOnClick = se2;
 		buttonLegType_.soundOnClick = se2;

@@ -112,7 +112,7 @@ public class MainMenuATProgress : MonoBehaviour
 		if (enable && enableToShop_) {
 			toShop_.gameObject.SetActive(enable);
 			toShop_.SetValueChangedDelegate(this.OnClickToShop);
-			toShop_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 10);
+			toShop_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_open_a);
 			progress_.transform.localPosition = new Vector3(124f, 0f, -0.2f);
 		} else {
 			toShop_.gameObject.SetActive(false);

@@ -70,10 +70,10 @@ public class MainMenuFacilityPopup : MonoBehaviour
 	{
 		this.animCount_ = 1f;
 		AudioDB expr_16 = GameContext.instance.mAudioDB;
-		this.close_.soundOnClick = expr_16.get(AudioDB.Category.System, 11);
+		this.close_.soundOnClick = expr_16.get(AudioDB.Category.System, (int)AudioDB.System.window_close_b);
 		if (this.toDepot_ != null)
 		{
-			this.toDepot_.soundOnClick = expr_16.get(AudioDB.Category.System, 3);
+			this.toDepot_.soundOnClick = expr_16.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		}
 	}
 
@@ -146,14 +146,14 @@ public class MainMenuFacilityPopup : MonoBehaviour
 
 	private void OnClickToDepot(IUIObject obj)
 	{
-		this.playSE(AudioDB.Category.System, 3);
+		this.playSE(AudioDB.Category.System, (int)AudioDB.System.ok);
 		this._isDecide = true;
 		this._isDepot = true;
 	}
 
 	private void OnClickClose(IUIObject obj)
 	{
-		this.playSE(AudioDB.Category.System, 0);
+		this.playSE(AudioDB.Category.System, (int)AudioDB.System.cancel);
 		this._isDecide = true;
 		this._isClose = true;
 	}

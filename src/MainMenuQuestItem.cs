@@ -42,7 +42,7 @@ public class MainMenuQuestItem : MonoBehaviour
 		button_.SetValueChangedDelegate( OnClick );
 		
 		AudioDB db = GameContext.instance.mAudioDB;
-		button_.soundOnClick    = db.get( AudioDB.Category.System, 12 );
+		button_.soundOnClick    = db.get( AudioDB.Category.System, (int)AudioDB.System.window_open_b );
 		
 		if( newAnim_ )
 		{

@@ -51,7 +51,7 @@ public class MainMenuRaceList : MonoBehaviour
             sb.AppendFormat("WinRace/wr{0}", ObjectUtil.itemHorseIDToItemIDUInt32(horseData.mItemHorseID));
             TextAsset txt = AssetBundleManager.LoadFromAdditonalOrResources(sb.ToString(), typeof(TextAsset)) as TextAsset;
             winHistroyCont.Text = (null == txt) ? string.Empty : txt.text;
-            AudioSource clickSound = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 3);
+            AudioSource clickSound = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
             prev_.soundOnClick = clickSound;
             next_.soundOnClick = clickSound;
             prev_.SetValueChangedDelegate(onClick);

@@ -77,7 +77,7 @@ public class MainMenuSRAPopupBase : MonoBehaviour
     {
         // A null lookup result skips playback, so a missing audio entry leaves the popup silent
         // instead of throwing.
-        AudioSource audioSource = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 12);
+        AudioSource audioSource = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_open_b);
         if (null != audioSource)
         {
             ObjectUtil.PlayOneShot(audioSource);
@@ -86,7 +86,7 @@ public class MainMenuSRAPopupBase : MonoBehaviour
 
     private void OnDisable()
     {
-        AudioSource audioSource = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 11);
+        AudioSource audioSource = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_b);
         if (null != audioSource)
         {
             ObjectUtil.PlayOneShot(audioSource);

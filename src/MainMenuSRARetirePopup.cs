@@ -40,7 +40,7 @@ public class MainMenuSRARetirePopup : MainMenuSRAPopupBase
 
     void OnEnable()
     {
-        AudioSource audio = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 12);
+        AudioSource audio = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_open_b);
         if (null != audio)
         {
             ObjectUtil.PlayOneShot(audio);
@@ -49,7 +49,7 @@ public class MainMenuSRARetirePopup : MainMenuSRAPopupBase
 
     void OnDisable()
     {
-        AudioSource audio = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 11);
+        AudioSource audio = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_b);
         if (null != audio)
         {
             ObjectUtil.PlayOneShot(audio);

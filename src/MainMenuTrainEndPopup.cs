@@ -45,8 +45,8 @@ public class MainMenuTrainEndPopup : MonoBehaviour
     private void Start()
     {
         AudioDB adb = GameContext.instance.mAudioDB;
-        feedButton_.soundOnClick = adb.get(AudioDB.Category.System, 3);
-        AudioSource popupSE = adb.get(AudioDB.Category.System, 12);
+        feedButton_.soundOnClick = adb.get(AudioDB.Category.System, (int)AudioDB.System.ok);
+        AudioSource popupSE = adb.get(AudioDB.Category.System, (int)AudioDB.System.window_open_b);
         ObjectUtil.PlayOneShot(popupSE);
     }
 
@@ -76,7 +76,7 @@ public class MainMenuTrainEndPopup : MonoBehaviour
         if (parent_ == null)
             Destroy(this.gameObject);
 
-        AudioSource popupClose = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 11);
+        AudioSource popupClose = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_b);
         ObjectUtil.PlayOneShot(popupClose);
     }
 

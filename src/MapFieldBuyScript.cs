@@ -216,12 +216,12 @@ public class MapFieldBuyScript : MonoBehaviour
         {
           if (isGroundTile)
           {
-            playSE(AudioDB.Category.System, 3);
+            playSE(AudioDB.Category.System, (int)AudioDB.System.ok);
             m_st_mode.Set(MODE.MODE_WIPE_OUT);
           }
           else
           {
-            playSE(AudioDB.Category.System, 0);
+            playSE(AudioDB.Category.System, (int)AudioDB.System.cancel);
           }
         }
       }
@@ -234,7 +234,7 @@ public class MapFieldBuyScript : MonoBehaviour
     
     if(mIsDecide == true && mIsButtonOk == false)
     {
-      playSE(AudioDB.Category.System, 0);
+      playSE(AudioDB.Category.System, (int)AudioDB.System.cancel);
       m_st_mode.Set(MODE.MODE_CANCEL);
     }
   }
@@ -311,12 +311,12 @@ public class MapFieldBuyScript : MonoBehaviour
     {
       if (mIsButtonOk)
       {
-        playSE(AudioDB.Category.System, 3);
+        playSE(AudioDB.Category.System, (int)AudioDB.System.ok);
         m_st_mode.Set(MODE.MODE_SEND_PACKET);
       }
       else
       {
-        playSE(AudioDB.Category.System, 0);
+        playSE(AudioDB.Category.System, (int)AudioDB.System.cancel);
         mMapManagerScript.isCursorDisp(false);
         mMapManagerScript.isMapCollisionUP(true);
         m_st_mode.Set(MODE.MODE_CANCEL_WIPE_OUT);

@@ -80,8 +80,8 @@ public class MapUnitBuildScript : MonoBehaviour
 		if( null != commonMenu_ ){commonMenu_.setMoveOut ();}
 
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		cancel_.soundOnClick = audioDB.get (AudioDB.Category.System, 0);
-		ok_.soundOnClick = audioDB.get (AudioDB.Category.System, 3);
+		cancel_.soundOnClick = audioDB.get (AudioDB.Category.System, (int)AudioDB.System.cancel);
+		ok_.soundOnClick = audioDB.get (AudioDB.Category.System, (int)AudioDB.System.ok);
 
 		mMapManagerScript.UnitFukidashiActive(false);
 		mMapManagerScript.enableDetailPanel = false;
@@ -245,7 +245,7 @@ public class MapUnitBuildScript : MonoBehaviour
 
                 if (isCollisionHit) {
 					mIsDecide = false;
-					playSE(AudioDB.Category.System, 4);
+					playSE(AudioDB.Category.System, (int)AudioDB.System.kettei_huka);
 				}
 				else {
 					// Buy成功処理
@@ -275,7 +275,7 @@ public class MapUnitBuildScript : MonoBehaviour
 				}
 			} else {
 				m_st_mode.Set(MODE.MODE_CANCEL);
-				playSE(AudioDB.Category.System, 0);
+				playSE(AudioDB.Category.System, (int)AudioDB.System.cancel);
 			}
 		}
 	}

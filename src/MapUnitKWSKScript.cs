@@ -293,7 +293,7 @@ public class MapUnitKWSKScript : MonoBehaviour {
                 sync.Update(reqPacket, p);
 
                 // CONFIRMのSE
-                playSE(AudioDB.Category.System, 0);
+                playSE(AudioDB.Category.System, (int)AudioDB.System.cancel);
 
                 // 倉庫のモードを表示をする
                 m_st_mode.Set(MODE.MODE_REMOVE_SUCCESS);

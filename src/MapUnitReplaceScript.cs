@@ -114,7 +114,7 @@ public class MapUnitReplaceScript : MonoBehaviour {
 
         // 決定ボタンのSE
         AudioDB audioDB = GameContext.instance.mAudioDB;
-        ok_.soundOnClick = audioDB.get (AudioDB.Category.System, 3);
+        ok_.soundOnClick = audioDB.get (AudioDB.Category.System, (int)AudioDB.System.ok);
 
         // 施設のポップアップを消去をする
         mMapManagerScript.UnitFukidashiActive(false);
@@ -279,7 +279,7 @@ public class MapUnitReplaceScript : MonoBehaviour {
                         // カーソル移動判定の基準カーソル位置
                         mBasePos.x = mFacilityUI.mFacilityData.mPosX;
                         mBasePos.y = mFacilityUI.mFacilityData.mPosY;
-                        playSE(AudioDB.Category.System, 3);
+                        playSE(AudioDB.Category.System, (int)AudioDB.System.ok);
                         m_st_mode.Set(MODE.MODE_MOVE_UNIT);
                     }
                 }
@@ -287,7 +287,7 @@ public class MapUnitReplaceScript : MonoBehaviour {
 
                 else
                 {
-                    playSE(AudioDB.Category.System, 0);
+                    playSE(AudioDB.Category.System, (int)AudioDB.System.cancel);
 
                 }
             }
@@ -308,7 +308,7 @@ public class MapUnitReplaceScript : MonoBehaviour {
             }
             else
             {
-                playSE(AudioDB.Category.System, 0);
+                playSE(AudioDB.Category.System, (int)AudioDB.System.cancel);
                 m_st_mode.Set(MODE.MODE_CANCEL);
             }
         }
@@ -480,7 +480,7 @@ public class MapUnitReplaceScript : MonoBehaviour {
                     // カーソル移動判定の基準カーソル位置
                     mBasePos.x = mFacilityUI.mFacilityData.mPosX;
                     mBasePos.y = mFacilityUI.mFacilityData.mPosY;
-                    playSE(AudioDB.Category.System, 3);
+                    playSE(AudioDB.Category.System, (int)AudioDB.System.ok);
                     m_st_mode.Set(MODE.MODE_MOVE_UNIT);
                 }
             }

@@ -210,7 +210,7 @@ public class MapUnitTrainingScript : MonoBehaviour
 		if (mHorseData != null)
 		{
 			AudioDB mAudioDB = GameContext.instance.mAudioDB;
-			AudioSource sound = mAudioDB.get(AudioDB.Category.System, 3);
+			AudioSource sound = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 			mButtonHorseGrowCenter.SetValueChangedDelegate(onClickHorseGrowCenter);
 			mButtonHorseGrowCenter.soundOnClick = sound;
 			mButtonRaceRightsRecovery.SetValueChangedDelegate(onClickRacePrivilegeNumRecovery);
@@ -256,7 +256,7 @@ public class MapUnitTrainingScript : MonoBehaviour
 				setGrowTime();
 				m_st_mode.Set(MODE.MODE_GROW);
 			}
-			mButtonCancel.soundOnClick = mAudioDB.get(AudioDB.Category.System, 0);
+			mButtonCancel.soundOnClick = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.cancel);
 			setHorseRetireStatus(tutorialEnd);
 		}
 	}
@@ -472,7 +472,7 @@ public class MapUnitTrainingScript : MonoBehaviour
 		}
 		mStatus = HorseButtonUI2.getStatus(mHorseData);
 		AudioDB mAudioDB = GameContext.instance.mAudioDB;
-		AudioSource sound = mAudioDB.get(AudioDB.Category.System, 3);
+		AudioSource sound = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		bool showAction = true;
 		switch (mStatus)
 		{
@@ -544,7 +544,7 @@ public class MapUnitTrainingScript : MonoBehaviour
 		}
 		mButtonVsdata.gameObject.SetActive(value: true);
 		AudioDB mAudioDB = GameContext.instance.mAudioDB;
-		AudioSource sound = mAudioDB.get(AudioDB.Category.System, 3);
+		AudioSource sound = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		mButtonVsdata.soundOnClick = sound;
 		mButtonVsdata.SetValueChangedDelegate(OnClickVsData);
 	}
@@ -559,7 +559,7 @@ public class MapUnitTrainingScript : MonoBehaviour
 		}
 		GameContext instance = GameContext.instance;
 		AudioDB mAudioDB = instance.mAudioDB;
-		AudioSource sound = mAudioDB.get(AudioDB.Category.System, 3);
+		AudioSource sound = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		int bannerCount = 0;
 		DateTime localNow = DOCMTimeUtil.getLocalNow();
 		foreach (_NetTask.AdvertiseInfo item in instance.mUserData.mAdvertiseInfo)

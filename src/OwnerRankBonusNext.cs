@@ -22,7 +22,7 @@ public class OwnerRankBonusNext : CategoryIconHolderSimple
 	{
 		this.button_.SetValueChangedDelegate(buttonDelegate);
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		this.button_.soundOnClick = audioDB.get(AudioDB.Category.System, 3);
+		this.button_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 	}
 
 	private GameObject createItemCard(_NetTask.ObjectData objData)

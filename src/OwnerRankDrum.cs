@@ -54,7 +54,7 @@ public class OwnerRankDrum : MonoBehaviour
 
 	private void Start()
 	{
-		buttonOK_.soundOnClick = GameContext.instance.mAudioDB.get( AudioDB.Category.System, 3 ); // 基本ボタン
+		buttonOK_.soundOnClick = GameContext.instance.mAudioDB.get( AudioDB.Category.System, (int)AudioDB.System.ok ); // 基本ボタン
 		buttonOK_.gameObject.SetActive( false );
 
 		animClipName_ = ( prev_ < next_ ? "AnimDrumUp" : "AnimDrumDown" );

@@ -61,7 +61,7 @@ public class OwnerRankPoint : MonoBehaviour
 		jockeyPoint_.Text = OwnerRankResult.getJockeyPoint( (uint)( (long)ownerGradeInfo.mJockeyPoint - (long)ownerGradeInfo.mFloorPoint ), (uint)sub, lockDispFlag );
 
 		buttonOK_.SetValueChangedDelegate( onClick );
-		buttonOK_.soundOnClick = gameContext.mAudioDB.get( AudioDB.Category.System, 3 ); // 基本ボタン
+		buttonOK_.soundOnClick = gameContext.mAudioDB.get( AudioDB.Category.System, (int)AudioDB.System.ok ); // 基本ボタン
 	}
 
 	private void onClick( IUIObject obj )
@@ -192,7 +192,7 @@ public class OwnerRankPoint : MonoBehaviour
 		if( null != ownerGradeRewardInfo_ )
 		{
 			buttonReward_.SetValueChangedDelegate( onClickRewardButton );
-			buttonReward_.soundOnClick = gameContext.mAudioDB.get( AudioDB.Category.System, 3 ); // 基本ボタン
+			buttonReward_.soundOnClick = gameContext.mAudioDB.get( AudioDB.Category.System, (int)AudioDB.System.ok ); // 基本ボタン
 		}
 		else
 		{

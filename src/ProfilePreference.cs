@@ -128,7 +128,7 @@ public class ProfilePreference : MonoBehaviour
 		clubMatchNortification_ = ((GameStatic.isClubMatchNortification()) ? 1 : 0);
 		closeButton_.SetValueChangedDelegate(OnClickClose);
 		AudioDB mAudioDB = GameContext.instance.mAudioDB;
-		AudioSource audioSource = mAudioDB.get(AudioDB.Category.System, 3);
+		AudioSource audioSource = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		revivalScroll_.AddItemSnappedDelegate(OnItemSnappedRevival);
 		revivalOnButton_.SetValueChangedDelegate(OnClickRevivalOn);
 		revivalOffButton_.SetValueChangedDelegate(OnClickRevivalOff);
@@ -199,7 +199,7 @@ public class ProfilePreference : MonoBehaviour
 			ObjectUtil.setLocalPosZ(vibrationObject_, 20f);
 			vibrationObject_.SetActive(false);
 		}
-		closeButton_.soundOnClick = mAudioDB.get(AudioDB.Category.System, 9);
+		closeButton_.soundOnClick = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 	}
 
 	private void updateScroll(UIScrollList scrollList)

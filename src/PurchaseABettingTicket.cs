@@ -31,7 +31,7 @@ public class PurchaseABettingTicket : MonoBehaviour
 	{
 		if (buttonPurchase_ != null) {
 			buttonPurchase_.SetValueChangedDelegate(OnClickPurchase);
-			buttonPurchase_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 3);
+			buttonPurchase_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		}
 	}
 

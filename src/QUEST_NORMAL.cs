@@ -172,7 +172,7 @@ public class QUEST_NORMAL : FieldQuestBase
 	{
 		m_questDialog[2] = createDialog(QuestName, mText02, mIcon03, false);
 
-    AudioSource se = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 13);
+    AudioSource se = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.hanataba);
     se_ = Instantiate(se.gameObject) as GameObject;
     se_.transform.parent = transform;
     AudioFadeEffect afe = se_.AddComponent<AudioFadeEffect>();

@@ -17,7 +17,7 @@ public class RaceBanar : MonoBehaviour
 						
             //音
 			AudioDB audioDB = GameContext.instance.mAudioDB;
-			AudioSource se = audioDB.get( AudioDB.Category.System, 3 );	
+			AudioSource se = audioDB.get( AudioDB.Category.System, (int)AudioDB.System.ok );	
 			buttonChoice.soundOnClick = se;
 		}	
         

@@ -151,7 +151,7 @@ public class RaceClubInfo : MonoBehaviour
 		raceBeforeSetting_ = RaceBeforeSetting.instance;
 
 		AudioDB audioDB = ctx.mAudioDB;
-		AudioSource asDecide = audioDB.get(AudioDB.Category.System, 3);
+		AudioSource asDecide = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 
 		buttonNext_.soundOnClick = asDecide;
 		buttonNext_.SetValueChangedDelegate(onClickNext);

@@ -401,14 +401,14 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 				bool __next = mWarmUpPanel.isNext();
 				if (__next == true && 0.5f < mCamChangeCount) {
 					AudioDB audio_list = GameContext.instance.mAudioDB;
-					AudioSource audio = audio_list.get(AudioDB.Category.System, 3);
+					AudioSource audio = audio_list.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 					audio.Play();
 					next = true;
 				} else {
 					bool __prev = mWarmUpPanel.isPrev();
 					if (__prev == true && 0.5f < mCamChangeCount) {
 						AudioDB audio_list = GameContext.instance.mAudioDB;
-						AudioSource audio = audio_list.get(AudioDB.Category.System, 3);
+						AudioSource audio = audio_list.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 						audio.Play();
 						prev = true;
 					}

@@ -527,7 +527,7 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 			m_replay_button.SetValueChangedDelegate(OnClickFinishReplay);
 			// In replay, the retire button is reused as the finish-replay button with a system
 			// sound from the audio DB.
-			m_replay_button.soundOnClick = mGameCtx.mAudioDB.get(AudioDB.Category.System, 9);
+			m_replay_button.soundOnClick = mGameCtx.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 			m_replay_button.tag = "Return";
 		}else{
 			// リプレイボタン削除

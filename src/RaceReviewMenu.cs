@@ -81,8 +81,8 @@ public class RaceReviewMenu : StableMenuBase
 	public void setButton()
 	{
 		AudioDB adb = GameContext.instance.mAudioDB;
-		nextButton_.soundOnClick = adb.get(AudioDB.Category.System,3);
-		returnButton_.soundOnClick = adb.get(AudioDB.Category.System,3);
+		nextButton_.soundOnClick = adb.get(AudioDB.Category.System,(int)AudioDB.System.ok);
+		returnButton_.soundOnClick = adb.get(AudioDB.Category.System,(int)AudioDB.System.ok);
     	
 		nextButton_.controlIsEnabled	= true;
 		returnButton_.controlIsEnabled	= true;

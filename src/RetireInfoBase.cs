@@ -80,7 +80,7 @@ public class RetireInfoBase : MonoBehaviour {
 		}
 
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		AudioSource clickSound = audioDB.get(AudioDB.Category.System, 3);
+		AudioSource clickSound = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		if (null != buttonHistory_)
 		{
 			buttonHistory_.SetValueChangedDelegate(onClickHistory);

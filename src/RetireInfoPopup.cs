@@ -15,7 +15,7 @@ public class RetireInfoPopup : RetireInfoBase
 
 	void OnEnable()
 	{
-		AudioSource bgmClip = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 12);
+		AudioSource bgmClip = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_open_b);
 		if (null != bgmClip)
 		{
 			ObjectUtil.PlayOneShot(bgmClip);
@@ -24,7 +24,7 @@ public class RetireInfoPopup : RetireInfoBase
 	}
 	void OnDisable()
 	{
-		AudioSource bgmClip = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 11);
+		AudioSource bgmClip = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_b);
 		if (null != bgmClip)
 		{
 			ObjectUtil.PlayOneShot(bgmClip);

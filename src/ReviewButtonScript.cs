@@ -57,7 +57,7 @@ public class ReviewButtonScript: PlayMakerCustom.ActionBase
 	private void playClickSE()
 	{
 		AudioDB adb = GameContext.instance.mAudioDB;
-		AudioSource sound = adb.get(AudioDB.Category.System,3);
+		AudioSource sound = adb.get(AudioDB.Category.System,(int)AudioDB.System.ok);
 		sound.Play();
 	}
 

@@ -119,7 +119,7 @@ public class Scene_Harness : CategoryIconHolder {
 		{
 			// 汎用帰るボタンのSEで
 			AudioDB db = GameContext.instance.mAudioDB;
-			closeButton_.soundOnClick = db.get(AudioDB.Category.System, 9);
+			closeButton_.soundOnClick = db.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 		}
 
 		bgm_ = (GameObject)Instantiate(bgmPrefab_);

@@ -54,7 +54,7 @@ public class Scene_InfoRetire : InfoListBase
 		this.sortButton_.SetValueChangedDelegate(new EZValueChangedDelegate(this.onClickSort));
 		this.sortButton_.SetToggleState(GameStatic.clampSortRetireHorseType(GameStatic.getPrefInt(GameStatic.PrefKey.SortRetireHorse, 0)));
 		AudioDB mAudioDB = GameContext.instance.mAudioDB;
-		UnityEngine.AudioSource audioSource = mAudioDB.get(AudioDB.Category.System, 3);
+		UnityEngine.AudioSource audioSource = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		this.manageButton_.soundToPlay = audioSource;
 		this.sortButton_.soundToPlay = audioSource;
 		this.entryMode_ = RetireListEntry.Mode.Move;

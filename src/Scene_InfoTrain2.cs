@@ -255,11 +255,11 @@ public class Scene_InfoTrain2 : MonoBehaviour
 		bgm_.play();
 		{
 			AudioDB db = context.mAudioDB;
-			AudioSource source = db.get(AudioDB.Category.System, 3);
+			AudioSource source = db.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 			reset_.soundOnClick = source;
 			shop_.soundOnClick = source;
 			finish_.soundOnClick = source;
-			close_.soundOnClick = db.get(AudioDB.Category.System, 9);
+			close_.soundOnClick = db.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 		}
 
 		initTrainUp(context.mUserData.mTrainingBoost);

@@ -25,10 +25,10 @@ public class Scene_Invite : MonoBehaviour
 		buttonPresent_.SetValueChangedDelegate(OnClickPresent);
 		buttonClose_.SetValueChangedDelegate(OnClickClose);
 		AudioDB mAudioDB = GameContext.instance.mAudioDB;
-		AudioSource audioSource = mAudioDB.get(AudioDB.Category.System, 3);
+		AudioSource audioSource = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		buttonMail_.soundOnClick = audioSource;
 		buttonPresent_.soundOnClick = audioSource;
-		buttonClose_.soundOnClick = mAudioDB.get(AudioDB.Category.System, 9);
+		buttonClose_.soundOnClick = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 	}
 
 	// 特典一覧を出している間は招待画面を隠す

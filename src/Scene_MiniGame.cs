@@ -22,7 +22,7 @@ public class Scene_MiniGame : MonoBehaviour
 			GameContext.instance.setMainCamera(mainCamera_);
 			buttonClose_.gameObject.SetActive(true);
 			buttonClose_.SetValueChangedDelegate(onClickClose);
-			buttonClose_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 9);
+			buttonClose_.soundOnClick = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 			mainCamera_.GetComponent<AudioListener>().enabled = false;
 		}
 	}

@@ -123,7 +123,7 @@ public class Scene_MoveRetire : MonoBehaviour
 
 		// オーディオ
 		AudioDB audio				= gameContext.mAudioDB;
-		closeButton_.soundOnClick	= audio.get(AudioDB.Category.System, 9);
+		closeButton_.soundOnClick	= audio.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 
 		// コルーチン起動
 		StartCoroutine(load(0, leftId_));

@@ -112,8 +112,8 @@ public class Scene_OpenMatch : DOCMNetClient
 		mode_.Init(State.None);
 
 		AudioDB aud = gameContext_.mAudioDB;
-		AudioSource SUCCESS = aud.get(AudioDB.Category.System, 3);
-		buttonClose_.soundOnClick = aud.get(AudioDB.Category.System, 9);
+		AudioSource SUCCESS = aud.get(AudioDB.Category.System, (int)AudioDB.System.ok);
+		buttonClose_.soundOnClick = aud.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 		buttonStart_.soundOnClick = SUCCESS;
 		buttonClose_.SetValueChangedDelegate(onClickClose);
 		buttonStart_.SetValueChangedDelegate(onClickStart);

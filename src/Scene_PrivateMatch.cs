@@ -112,8 +112,8 @@ public class Scene_PrivateMatch : DOCMNetClient
 		mode_.Init(State.None);
 
 		AudioDB db = gameContext_.mAudioDB;
-		AudioSource objCancel = db.get(AudioDB.Category.System, 3);
-		buttonClose_.soundOnClick = db.get(AudioDB.Category.System, 9);
+		AudioSource objCancel = db.get(AudioDB.Category.System, (int)AudioDB.System.ok);
+		buttonClose_.soundOnClick = db.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 		buttonRace_.soundOnClick = objCancel;
 
 		buttonClose_.SetValueChangedDelegate(onClickClose);

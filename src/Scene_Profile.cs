@@ -33,8 +33,8 @@ public class Scene_Profile : MonoBehaviour
 		buttonPreference_.SetValueChangedDelegate(OnClickPreference);
 		buttonClose_.SetValueChangedDelegate(OnClickClose);
 		AudioDB mAudioDB = GameContext.instance.mAudioDB;
-		buttonPreference_.soundOnClick = mAudioDB.get(AudioDB.Category.System, 3);
-		buttonClose_.soundOnClick = mAudioDB.get(AudioDB.Category.System, 9);
+		buttonPreference_.soundOnClick = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
+		buttonClose_.soundOnClick = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 		mode_.Init(State.Main);
 	}
 

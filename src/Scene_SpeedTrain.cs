@@ -225,13 +225,13 @@ public class Scene_SpeedTrain : MonoBehaviour {
 		AudioDB audioDB = context_.mAudioDB;
 		// Most buttons share one confirm sound from the System category, while the close button
 		// gets a different entry.
-		AudioSource ok = audioDB.get(AudioDB.Category.System, 3);
+		AudioSource ok = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		this.nextButton_.soundOnClick = ok;
 		this.returnButton_.soundOnClick = ok;
 		this.shopButton_.soundOnClick = ok;
 		this.gatchaButton_.soundOnClick = ok;
 		this.tapButton_.soundOnClick = ok;
-		this.closeButton_.soundOnClick = audioDB.get(AudioDB.Category.System, 9);
+		this.closeButton_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 		
         this.closeButton_.SetValueChangedDelegate(this.onClickClose);
         this.nextButton_.SetValueChangedDelegate(this.onClickNext);
@@ -853,7 +853,7 @@ public class Scene_SpeedTrain : MonoBehaviour {
                 var dialogDB = this.context_.mCommonDialogDB;
                 dialogDB.setString(CommonDialog.ParamID.ItemName, info.mName);
                 this.dialog_ = dialogDB.createDialog(CommonDialog.ID.WarnSpeedTickets, this.onClickCheckTickets, true, -22f);
-				this.dialog_.transform.FindChild("Button0").GetComponent<UIButton>().soundOnClick = context_.mAudioDB.get(AudioDB.Category.System, 3);
+				this.dialog_.transform.FindChild("Button0").GetComponent<UIButton>().soundOnClick = context_.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 			}
             else
             {
@@ -861,11 +861,11 @@ public class Scene_SpeedTrain : MonoBehaviour {
                 {
 					this.dialog_ = Object.Instantiate(this.speedTrainDialog_) as GameObject;
                     UIButton yesButton = this.dialog_.transform.FindChild("ButtonCP").GetComponent<UIButton>();
-                    yesButton.soundOnClick = context_.mAudioDB.get(AudioDB.Category.System, 3);
+                    yesButton.soundOnClick = context_.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
                     yesButton.SetValueChangedDelegate(this.onClickConfirm);
 
                     UIButton noButton = this.dialog_.transform.FindChild("Close").GetComponent<UIButton>();
-                    noButton.soundOnClick = context_.mAudioDB.get(AudioDB.Category.System, 0);
+                    noButton.soundOnClick = context_.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.cancel);
                     noButton.SetValueChangedDelegate(this.onClickConfirmClose);
 				}
 			}
@@ -1068,7 +1068,7 @@ public class Scene_SpeedTrain : MonoBehaviour {
 		yield return 0;
 		
 		AudioDB audioDB = context_.mAudioDB;
-		AudioSource ok = audioDB.get(AudioDB.Category.System, 3);
+		AudioSource ok = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		
 		this.foods_ = new SpeedTrainEntry[numFoods_];
 		int count = 0;

@@ -89,7 +89,7 @@ public class SeqBootAccount : MonoBehaviour
 		}
 
 		var audioDB = GameContext.instance.mAudioDB;
-		var systemAudio = audioDB.get(AudioDB.Category.System, 3);
+		var systemAudio = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		login_.soundOnClick = systemAudio;
 		UserIDcopyButton_.soundOnClick = systemAudio;
 		changePass_.soundOnClick = systemAudio;
@@ -98,7 +98,7 @@ public class SeqBootAccount : MonoBehaviour
 		InfoButton_.soundOnClick = systemAudio;
 		WindowButton_.soundOnClick = systemAudio;
 
-		close_.soundOnClick = audioDB.get(AudioDB.Category.System, 9);
+		close_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 
 		if (GameContext.instance.Status != string.Empty)
 		{

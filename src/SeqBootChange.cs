@@ -48,10 +48,10 @@ public class SeqBootChange : MonoBehaviour
 		change_.SetValueChangedDelegate(OnClickChange);
 
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		change_.soundOnClick = audioDB.get(AudioDB.Category.System, 3);
-		cancel_.soundOnClick = audioDB.get(AudioDB.Category.System, 0);
+		change_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
+		cancel_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.cancel);
 
-		close_.soundOnClick = audioDB.get(AudioDB.Category.System, 9);
+		close_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 	}
 
 	private void Update()

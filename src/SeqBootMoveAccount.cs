@@ -248,9 +248,9 @@ public class SeqBootMoveAccount : MonoBehaviour
 				UIButton closeBtn = dialog_.transform.FindChild("Close").GetComponent<UIButton>();
 				
 				AudioDB audioDB = GameContext.instance.mAudioDB;
-				contBtn.soundOnClick = audioDB.get (AudioDB.Category.System, 3);
-				retBtn.soundOnClick = audioDB.get (AudioDB.Category.System, 0);
-				closeBtn.soundOnClick = audioDB.get (AudioDB.Category.System, 9);				
+				contBtn.soundOnClick = audioDB.get (AudioDB.Category.System, (int)AudioDB.System.ok);
+				retBtn.soundOnClick = audioDB.get (AudioDB.Category.System, (int)AudioDB.System.cancel);
+				closeBtn.soundOnClick = audioDB.get (AudioDB.Category.System, (int)AudioDB.System.window_close_a);				
 				contBtn.SetValueChangedDelegate (onClickConfirmContinue);
 				retBtn.SetValueChangedDelegate (onClickConfirmReturn);
 				closeBtn.SetValueChangedDelegate (onClickConfirmClose);
@@ -361,7 +361,7 @@ public class SeqBootMoveAccount : MonoBehaviour
 				UIButton btn = dialog_.transform.FindChild("Button").GetComponent<UIButton>();
 
 				AudioDB audioDB = GameContext.instance.mAudioDB;
-				btn.soundOnClick = audioDB.get (AudioDB.Category.System, 3);
+				btn.soundOnClick = audioDB.get (AudioDB.Category.System, (int)AudioDB.System.ok);
 				btn.SetValueChangedDelegate(onClickLoginButton);
 				state_ = State.Success;
 		}
@@ -391,8 +391,8 @@ public class SeqBootMoveAccount : MonoBehaviour
 				UIButton closeBtn = dialog_.transform.FindChild("Close").GetComponent<UIButton>();
 
 				AudioDB audioDB = GameContext.instance.mAudioDB;
-				btn.soundOnClick = audioDB.get(AudioDB.Category.System, 3);
-				closeBtn.soundOnClick = audioDB.get(AudioDB.Category.System, 9);
+				btn.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
+				closeBtn.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 				btn.SetValueChangedDelegate(onClickErrorButton);
 				closeBtn.SetValueChangedDelegate(onClickErrorButton);
 				state_ = State.Error;

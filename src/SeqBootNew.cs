@@ -218,8 +218,8 @@ public class SeqBootNew : MonoBehaviour
 		create_.SetValueChangedDelegate(OnClickCreate);
 		
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		create_.soundOnClick = audioDB.get(AudioDB.Category.System, 2);
-		close_.soundOnClick = audioDB.get(AudioDB.Category.System, 9);
+		create_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.kettei);
+		close_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 		
 		state_ = State.Proc;
 	}
@@ -450,7 +450,7 @@ public class SeqBootNew : MonoBehaviour
 		create_.SetValueChangedDelegate(onClickGuestCreate);
 		
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		create_.soundOnClick = audioDB.get(AudioDB.Category.System, 2);
+		create_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.kettei);
 		
 		state_ = State.Guest_Proc;
 	}

@@ -45,8 +45,8 @@ public class SeqBootReissue : MonoBehaviour
 		reissue_.SetValueChangedDelegate(OnClickReissue);
 		
 		AudioDB ad = GameContext.instance.mAudioDB;
-		reissue_.soundOnClick = ad.get(AudioDB.Category.System, 3);
-		close_.soundOnClick = ad.get(AudioDB.Category.System, 9);
+		reissue_.soundOnClick = ad.get(AudioDB.Category.System, (int)AudioDB.System.ok);
+		close_.soundOnClick = ad.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 	}
 	
 	// Update is called once per frame

@@ -57,7 +57,7 @@ public class SeqBreeding : MonoBehaviour
 		closeButton_.SetValueChangedDelegate(OnClickClose);
 		closeButton_.controlIsEnabled = false;
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		closeButton_.soundOnClick = audioDB.get(AudioDB.Category.System, 9);
+		closeButton_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 
 		mode_ = new Util.Mode<SeqBreeding, State>(this);
 		mode_.Set( State.Init );

@@ -464,7 +464,7 @@ public class SeqOwnerRankUp : CategoryIconHolderSimple
 	private void setOKButtonSE(UIButton button)
 	{
 		AudioDB mAudioDB = GameContext.instance.mAudioDB;
-		button.soundOnClick = mAudioDB.get(AudioDB.Category.System, 3);
+		button.soundOnClick = mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 	}
 
 	protected GameObject createItemCard(_NetTask.ObjectData objData)

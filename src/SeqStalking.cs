@@ -144,7 +144,7 @@ public class SeqStalking : BreedingInfoManage
 		int v = GameStatic.clampSortBreedType(GameStatic.getPrefInt(GameStatic.PrefKey.SortStalkHorse, 0));
 		this.sortHorseButton_.SetToggleState(v);
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		AudioSource s = audioDB.get(AudioDB.Category.System, 3);
+		AudioSource s = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		this.sortHorseButton_.soundToPlay = s;
 		this.gatchaButton_.soundOnClick = s;
 		resetSRAParamText();
@@ -200,8 +200,8 @@ public class SeqStalking : BreedingInfoManage
 		this.closeButton_.SetValueChangedDelegate(OnClickClose);
 		this.startButton_.SetValueChangedDelegate(OnClickStart);
 		AudioDB audioDB = this.gameContext_.mAudioDB;
-		this.closeButton_.soundOnClick = audioDB.get(AudioDB.Category.System, 9);
-		this.startButton_.soundOnClick = audioDB.get(AudioDB.Category.System, 3);
+		this.closeButton_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
+		this.startButton_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		StartCoroutine(this.updateLoad());
 	}
 

@@ -78,7 +78,7 @@ public class SpeedTrainShop : Scene_Shop , IScene_Gatcha {
 		menuScroll_.AddItemSnappedDelegate(MyMenuScrollSnappedDelegate);
 		
 		AudioDB audioDB = GameContext.instance.mAudioDB;
-		closeButton_.soundOnClick = audioDB.get(AudioDB.Category.System, 9);
+		closeButton_.soundOnClick = audioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 
 		// These shop levels are read once and passed into every item set built by loadSpecial.
 		shopLevelFeed_ = OwnerRankExpTable.GetShopLevelFeed(GameContext.instance.mUserData);

@@ -118,7 +118,7 @@ public class	TrainingLegType : MonoBehaviour {
 
 						setAlpha( ref texType_[prevType_], 0.0f);
 						setAlpha( ref texTypeW_[nextType_], 1.0f);
-						AudioSource audio = GameContext.instance.mAudioDB.get(AudioDB.Category.System, 5);
+						AudioSource audio = GameContext.instance.mAudioDB.get(AudioDB.Category.System, (int)AudioDB.System.kokuchi);
 						ObjectUtil.PlayOneShot(audio);
 					}
 					break;

@@ -128,8 +128,8 @@ public	enum ResultStep
         setForFeeding();
 		{
 			AudioDB	audioDB	= GameContext.instance.mAudioDB;
-			feedButton_.soundOnClick	= audioDB.get(AudioDB.Category.System, 3);
-			closeButton_.soundOnClick	= audioDB.get(AudioDB.Category.System, 9);
+			feedButton_.soundOnClick	= audioDB.get(AudioDB.Category.System, (int)AudioDB.System.ok);
+			closeButton_.soundOnClick	= audioDB.get(AudioDB.Category.System, (int)AudioDB.System.window_close_a);
 		}
 	}
 	

@@ -78,7 +78,7 @@ public class UseSPRaceCountRecoverForHorseListEntry : DraggableScrollListItem
 		buttonUseItem2_.SetValueChangedDelegate(OnClickUseItem2);
 
 		AudioDB se = GameContext.instance.mAudioDB;
-		AudioSource ac = se.get(AudioDB.Category.System, 3);
+		AudioSource ac = se.get(AudioDB.Category.System, (int)AudioDB.System.ok);
 		buttonUseItem1_.soundOnClick = ac;
 		buttonUseItem2_.soundOnClick = ac;
 	}

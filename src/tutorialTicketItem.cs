@@ -72,7 +72,7 @@ public class tutorialTicketItem : MonoBehaviour
 		m_select_bt.SetValueChangedDelegate(OnClick);
 
 		// クリック音は自動再生
-		m_select_bt.soundOnClick = audioDB.get( AudioDB.Category.System, 3 );
+		m_select_bt.soundOnClick = audioDB.get( AudioDB.Category.System, (int)AudioDB.System.ok );
 
 
 		GameObject obj;
