@@ -323,7 +323,7 @@ public class QUEST_NORMAL_106_2 : MonoBehaviour
 		Scene_CommonMenu scene_CommonMenu = Scene_CommonMenu.findInstance();
 		if ((bool)scene_CommonMenu && (bool)scene_CommonMenu.m_HorseScroll)
 		{
-			GameObject mainMenuRoot = GameObject.Find(GameContext.SceneRootName[1]);
+			GameObject mainMenuRoot = GameObject.Find(GameContext.SceneRootName[(int)GameContext.Scene.Main]);
 			if (null != mainMenuRoot)
 			{
 				mainMenu_ = mainMenuRoot.GetComponent<Scene_MainMenu>();

@@ -118,7 +118,7 @@ public class SeqRetire
 			++numActive_;
 		}
 
-		var root = GameObject.Find(GameContext.SceneRootName[1]);
+		var root = GameObject.Find(GameContext.SceneRootName[(int)GameContext.Scene.Main]);
 		if (null != root)
 		{
 			mainMenu_ = root.GetComponent<Scene_MainMenu>();
