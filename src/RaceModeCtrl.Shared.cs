@@ -14,7 +14,7 @@ using UnityEngine;
 
 public partial class RaceModeCtrl : Photon.MonoBehaviour
 {
-	private const int MAX_PLAYER_NUM = 16;	// 出走頭数
+	private const int MAX_PLAYER_NUM = RaceParam.RACE_HORSE_NUM;	// 出走頭数
 
 	public Vector3 ProgramListEntryBasePos;	// 出走馬一覧の先頭行の位置
 	public Vector3 ResultListEntryBasePos;	// 結果一覧の先頭行の位置
