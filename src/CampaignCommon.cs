@@ -524,7 +524,7 @@ public class CampaignCommon : CategoryIconHolderSimple
 		GameObject txt = new GameObject("text");
 		txt.transform.parent = go.transform;
 		txt.transform.localPosition = new Vector3(0.0f, 0.0f, -0.1f);
-		go.layer = txt.layer = 8;
+		go.layer = txt.layer = GameStatic.GUILayer;
 
 		MeshRenderer meshRenderer = txt.AddComponent<MeshRenderer>();
 		meshRenderer.sharedMaterial = button_.spriteText.GetComponent<Renderer>().sharedMaterial;

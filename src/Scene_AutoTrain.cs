@@ -327,7 +327,7 @@ public class Scene_AutoTrain : MonoBehaviour
 	private UIListItemContainer createContainer()
 	{
 		var rowObject = new GameObject("row");
-		rowObject.layer = 8;
+		rowObject.layer = GameStatic.GUILayer;
 		return rowObject.AddComponent<UIListItemContainer>();
 	}
 

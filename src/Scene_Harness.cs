@@ -130,7 +130,7 @@ public class Scene_Harness : CategoryIconHolder {
 
 	private void createColumn(UIScrollList scroll, CustomSlider slider, Entry[] items, int start, int count) {
 		GameObject column = new GameObject("row");
-		column.layer = 8;
+		column.layer = GameStatic.GUILayer;
 		column.AddComponent<UIListItemContainer>();
 
 		DepotItemColumn list = column.AddComponent<DepotItemColumn>();

@@ -487,7 +487,7 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 
 			row = new GameObject(NameRow);
 			// set layer 8
-			row.layer = 8;
+			row.layer = GameStatic.GUILayer;
 			row.AddComponent<UIListItemContainer>();
 			row.AddComponent<DepotItemColumn>().set(go0, go1, go2);
 			scroll.AddItem(row);
@@ -514,7 +514,7 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 			}
 			row = new GameObject(NameRow);
 			// set layer 8
-			row.layer = 8;
+			row.layer = GameStatic.GUILayer;
 			row.AddComponent<UIListItemContainer>();
 			row.AddComponent<DepotItemColumn>().set(go0, go1, go2);
 			scroll.AddItem(row);
@@ -550,7 +550,7 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 			{
 				row = new GameObject(NameRow);
 				// set layer 8
-				row.layer = 8;
+				row.layer = GameStatic.GUILayer;
 				row.AddComponent<UIListItemContainer>();
 				itemColumn = row.AddComponent<DepotItemColumn>();
 			}
@@ -770,7 +770,7 @@ public class Scene_Item : CategoryIconHolder, MenuUserItemInterface, SellItemInt
 		}
 		GameObject row = new GameObject(NameRow);
 		// set layer 8
-		row.layer = 8;
+		row.layer = GameStatic.GUILayer;
 		row.AddComponent<UIListItemContainer>();
 		row.AddComponent<DepotItemColumn>().set(go0, go1, go2);
 		return row;
