@@ -193,6 +193,7 @@ public class CommonMenuPanel : MonoBehaviour
 
             if (getLotteryNumberResultTastStat != TaskBase.TASK_STAT.STAT_DONE)
             {
+                yield return null;
                 continue;
             }
 

@@ -358,6 +358,34 @@ public class MenuTests : IDisposable
 		}
 	}
 
+	// The lottery button's request is polled a frame at a time: the menu runs on while the server is slow to answer,
+	// and the owner's numbers show once it does.
+	[Fact]
+	public void LotteryButtonWaitsForItsNumbersFrameByFrame()
+	{
+		using (GameRun run = new GameRun()) {
+			ManualResetEventSlim release = new ManualResetEventSlim();
+			bool answered = false;
+			run.Server.Answer = (req, rep) => {
+				GetUserDataRepPacket user = rep as GetUserDataRepPacket;
+				if (user != null) {
+					user.mUserData.mInventories = new ObjectData[] { new ObjectData { mObjectType = 18, mNum = 1 } };
+					user.mUserData.mInventoriesLen = 1;
+				}
+				if (rep is GetLoterieIDRepPacket) {
+					release.Wait(3000);
+					answered = true;
+				}
+				return true;
+			};
+			CommonMenuPanel panel = OpenMenuPanel(ToCommonMenu(run));
+			GameRun.Tap(panel.buttonLottery_);
+			Assert.False(answered, "the tap waited for the server's answer");
+			release.Set();
+			Assert.True(GameRun.RunUntil(() => panel.bgLottery_.activeSelf, 5), "numbers");
+		}
+	}
+
 	// Buying land: the depot's deed of land starts the land buyer (its prefab's MapFieldBuyScript); a touch on the map
 	// where the land for sale is drawn picks it, and the buyer's OK sends the land's removal.
 	[Fact]
