@@ -665,6 +665,28 @@ public class GuideTests
 		}
 	}
 
+	// PlayAnimationLayer on an object without the horse model's child (model/_0UMA_NULL): its body clip's end still
+	// moves the FSM on.
+	[Fact]
+	public void PlayAnimationLayerEndsItsStateOnAnObjectWithoutTheModelsChild()
+	{
+		using (GameRun run = new GameRun()) {
+			GameObject go = new GameObject("actor");
+			go.SetActive(false);
+			Object.DontDestroyOnLoad(go);
+			go.AddComponent<Animation>();
+			PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
+			fsm.Fsm.States = new FsmState[] {
+				new FsmState("Play", new FsmStateAction[] { new PlayAnimationLayer { gameObject = new FsmOwnerDefault(), faceAnimName = "face",
+						bodyAnimName = "body", bodyWrapMode = WrapMode.Default, finishEvent = new FsmEvent("end") } },
+					new FsmTransition[] { new FsmTransition("end", "End") }),
+				new FsmState("End", new FsmStateAction[0], new FsmTransition[0]) };
+			fsm.Fsm.StartState = "Play";
+			go.SetActive(true);
+			Assert.True(GameRun.RunUntil(() => fsm.ActiveStateName == "End", 2));
+		}
+	}
+
 	// The race tutorial's end (Tutorial_03's sendRaceResult, the auto tutorial's result that the race left in
 	// GameContext): a refused result still lets its FSM go on.
 	[Fact]

@@ -181,7 +181,8 @@ namespace HutongGames.PlayMaker.Actions
             if (init && go != null)
             {
                 m_nullTran = go.transform.FindChild("model/_0UMA_NULL");
-                mOldPos = m_nullTran.transform.position;
+                if (m_nullTran != null)
+                    mOldPos = m_nullTran.transform.position;
                 init = false;
             }
             if (go == null || anim == null)
@@ -197,7 +198,7 @@ namespace HutongGames.PlayMaker.Actions
 				Fsm.Event(finishEvent);
 				Finish();
                 mPos = new Vector3(0, 0, 0);
-			}else
+			}else if (m_nullTran != null)
             {
                 var newPos = m_nullTran.transform.position;
                 mPos += (mOldPos - newPos);
