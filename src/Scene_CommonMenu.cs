@@ -678,7 +678,7 @@ public class Scene_CommonMenu : MonoBehaviour
                     {
                         mGameCtx.ChangeScene(GameContext.Scene.VsChoice);
                     }
-                    if (nextRaceFlag == true)
+                    else if (nextRaceFlag == true)
                     {
                         mGameCtx.ChangeScene(GameContext.Scene.VsSelect);
                     }
@@ -686,7 +686,6 @@ public class Scene_CommonMenu : MonoBehaviour
                     {
                         mGameCtx.ChangeScene(GameContext.Scene.VsChoice);
                     }
-                    mGameCtx.ChangeScene(GameContext.Scene.VsSelect);
                 }
                 else
                 {

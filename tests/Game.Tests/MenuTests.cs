@@ -701,6 +701,38 @@ public class MenuTests : IDisposable
 		}
 	}
 
+	// On a weekday, with a deck entered whose horses have no entry left, the data-match button opens the choice scene,
+	// not the race select, though the next race still takes entries.
+	[Fact]
+	public void DataMatchButtonOpensTheChoiceOnceTheDecksEntriesAreUsed()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				if (rep is GetUserDataRepPacket) {
+					((GetUserDataRepPacket)rep).mUserData.mDatamatchAvailable = (int)VSDATA_OPENFLAG.OPEN_NOW;
+				}
+				GetDatamatchProgramRepPacket program = rep as GetDatamatchProgramRepPacket;
+				if (program != null) {
+					program.mBlock[0] = new DMatchBlock { mDMatchBlockID = 1, mBlockType = 1, mEntryPerHorse = 1 };
+					program.mProgram = new DMatchProgram[] { new DMatchProgram { mDMatchProgramID = 1, mGroup = 1, mDMatchBlockID = 1, mEntryTwrd = 4102444800, mRaceTime = 4102448400 } };
+					program.mProgramLen = 1;
+				}
+				GetDatamatchDeckRepPacket deck = rep as GetDatamatchDeckRepPacket;
+				if (deck != null) {
+					deck.mDeck = new DMatchDeck[] { new DMatchDeck { mDMatchDeckID = 9, mHorseID0 = 101 } };
+					deck.mDeckLen = 1;
+					deck.mEntryInfo = new DMatchEntry[] { new DMatchEntry { mDMatchProgramID = 1, mDMatchDeckID = 9, mHorseID = 101 } };
+					deck.mEntryInfoLen = 1;
+				}
+				return true;
+			};
+			Scene_CommonMenu menu = ToCommonMenu(run);
+			GameRun.Tap(menu.buttonVsDataMode_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.VsChoice), 5), "choice");
+			Assert.Equal(GameContext.Scene.VsChoice, GameContext.instance.mCurrentScene);
+		}
+	}
+
 	// Worship at a facility: its panel's right button asks for the helping hand (RECEIVE_HELPING_HAND) and shows
 	// what the server gives.
 	[Fact]
