@@ -75,8 +75,8 @@ public class FieldQuestBase : QuestBase
 
 	public void allMask(bool isActive)
 	{
-		activeMask(isActive);
 		setMask(new Int2(0, 0), new Int2(0, 0));
+		activeMask(isActive);
 	}
 
 	public void FieldMaskOn_Enter()

@@ -665,6 +665,24 @@ public class GuideTests
 		}
 	}
 
+	// A field quest's mask: all of it on covers the map, all of it off hides it again (the tutorials' allMask).
+	[Fact]
+	public void FieldQuestsMaskOffHidesTheMask()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			GameObject mask = new GameObject("mask");
+			mask.AddComponent<MapUnitMaskScript>().collisionPlus = new GameObject("collisionPlus");
+			FieldQuestBase quest = new GameObject("quest").AddComponent<FieldQuestBase>();
+			quest.mMapUnitMaskObj = mask;
+			quest.makeMask();
+			quest.allMask(true);
+			Assert.True(quest.transform.GetChild(0).gameObject.activeSelf);
+			quest.allMask(false);
+			Assert.False(quest.transform.GetChild(0).gameObject.activeSelf);
+		}
+	}
+
 	// PlayAnimationLayer on an object without the horse model's child (model/_0UMA_NULL): its body clip's end still
 	// moves the FSM on.
 	[Fact]
