@@ -421,10 +421,9 @@ public class Scene_Gatcha : CategoryIconHolder, IScene_Gatcha
 					if(packet.mServerResult.reply_code==_NetTask.SERVER_RESULT.SERVER_RESULT_OK)
 					{
 						GameContext.instance.setKakuhenGachaInfo(packet.mGatchaKakuhenInfo,packet.mKakuhenOmakeInfo,packet.mUserKakuhenInfo);
-
-						task_.Term();
-						task_=null;
 					}
+					task_.Term();
+					task_=null;
 				}
 				break;
 				

@@ -803,6 +803,33 @@ public class ShopTests
 		}
 	}
 
+	// The gacha's first visit with old shop data fetches it and then Get_Kakuhen_Info; a kakuhen info that the server
+	// refuses (its reply code) ends that fetch all the same: the input is unlocked and the lottery shown.
+	[Fact]
+	public void KakuhenInfoRefusedByTheServerStillShowsTheGacha()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				FetchShopDataRepPacket shop = rep as FetchShopDataRepPacket;
+				if (shop != null) {
+					shop.mGatchaInfo = new GatchaInfo[] { Gacha(3, 10) };
+					shop.mGatchaInfoLen = 1;
+					shop.mGatchaObjMenu = new GatchaObjMenu[] { new GatchaObjMenu { mCategory = 3 } };
+					shop.mGatchaObjMenuLen = 1;
+				}
+				if (rep is Get_Kakuhen_InfoRepPacket) {
+					((Get_Kakuhen_InfoRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_RESULT_NG_UNKNOWN;
+				}
+				return true;
+			};
+			ToMainMenu(run);
+			GameContext.instance.mShopUpdateTime = DOCMTimeUtil.getLocalNow().AddHours(-1);
+			GameRun.Tap(GameObject.Find("/buttonGatcha_").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Lottery>() != null), "lottery shown");
+			Assert.False(UIManager.instance.blockInput);
+		}
+	}
+
 	// A draw the server refuses for want of DP (its reply code) shows the game's dialog, and no draw counts.
 	[Fact]
 	public void DrawRefusedByTheServerShowsNotEnoughDp()
