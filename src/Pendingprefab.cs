@@ -307,10 +307,10 @@ public class Pendingprefab : MonoBehaviour {
 
 
 						packetFlag = true; //受け取り完了
-						testTask.Term();
-						testTask = null;
-						packetCheck = false;
 					} 
+					testTask.Term();
+					testTask = null;
+					packetCheck = false;
 					break;
 				}
 

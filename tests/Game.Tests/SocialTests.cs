@@ -532,6 +532,40 @@ public class SocialTests
 		}
 	}
 
+	// The medals refused by the server (its reply code) stay pending; the task ends, so "all" then takes the others.
+	[Fact]
+	public void PendingObjectRefusedByTheServerStaysAndAllTakesTheOthers()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				_NetTask.GetPendingObjectRepPacket pending = rep as _NetTask.GetPendingObjectRepPacket;
+				if (pending != null) {
+					pending.mPendingObj = new _NetTask.ObjectData[] { Objects(15, 30), Objects(16, 4), Objects(17, 2) };
+				}
+				_NetTask.ReceivePendingObjectRepPacket taken = rep as _NetTask.ReceivePendingObjectRepPacket;
+				if (taken != null && ((_NetTask.ReceivePendingObjectReqPacket)req).mObjectType == 16) {
+					taken.mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_INVENTORY_FULL;
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			GameContext.instance.mUserData.mInventories = new _NetTask.ObjectData[] { Objects(15, 30), Objects(16, 4), Objects(17, 2), Objects(12, 1), Objects(2111, 0) };
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null), "common menu");
+			GameRun.Tap(GameRun.Find<Scene_CommonMenu>().buttonMenuPanel_);
+			PendingObjectPanel panel = GameRun.Find<CommonMenuPanel>().pending;
+			Assert.True(GameRun.RunUntil(() => panel.scroll.Count == 3), "pending objects listed");
+			Pendingprefab medals = panel.scroll.GetItem(1).gameObject.GetComponent<Pendingprefab>();
+			GameRun.Tap(medals.btn);
+			Assert.True(GameRun.RunUntil(() => !medals.packetCheck), "refusal answered");
+			Assert.False(medals.packetFlag);
+			Assert.Equal("4枚", medals.item_num.Text);
+			GameRun.Tap(panel.btAll);
+			Pendingprefab last = panel.scroll.GetItem(2).gameObject.GetComponent<Pendingprefab>();
+			Assert.True(GameRun.RunUntil(() => last.packetFlag), "the others taken");
+			Assert.Equal("0個", last.item_num.Text);
+		}
+	}
+
 	// The comment screen over the data center's owner page; gives the page, the screen open.
 	static DataCenterMain OpenComment()
 	{
