@@ -1661,6 +1661,7 @@ public class MixHorse : CategoryIconHolderSimple
 					task.Term();
 					task = null;
 				} else {
+					task.Term();
 					switch(result.mServerResult.reply_code){
 					case _NetTask.SERVER_RESULT.SERVER_ERROR_DB_DATA_NOT_FOUND:
 						backNextButton.gameObject.SetActive(false);
