@@ -125,11 +125,11 @@ public class FriendListEntry : MonoBehaviour
 	
 	public void setFriendDataOnSearch(_NetTask.FriendData friendData, _NetTask.APOLLO_FRIEND_REQ_TYPE type, Scene_InfoFriend parent)
 	{
+		this.onSearch_ = true;
 		this.setFriendData(friendData, type, parent);
 
 		// 検索画面中は仕様が異なるので、その対策
 		this.buttonDelete_.Text = "申請";
-		this.onSearch_ = true;
 	}
     
     //==========================================================================

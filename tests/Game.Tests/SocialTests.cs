@@ -67,6 +67,31 @@ public class SocialTests
 		}
 	}
 
+	// An owner found by name who was already asked keeps the request's status, and the entry hides its request
+	// button (behind the entry), as it does once a request is sent.
+	[Fact]
+	public void OwnerFoundByNameAlreadyAskedHidesTheRequestButton()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			run.Server.Answer = (req, rep) => {
+				_NetTask.SearchUserRepPacket found = rep as _NetTask.SearchUserRepPacket;
+				if (found != null) {
+					found.mFriendData[0] = Rival(_NetTask.FRIEND_STATUS.FRIEND_STATUS_REQUEST);
+				}
+				return true;
+			};
+			TapTab(friends, Scene_InfoFriend.Panel.Search);
+			friends.textFieldSearch_.Text = "rival";
+			GameRun.Tap(friends.buttonSearch_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqSearchFriend>() == null), "search answered");
+			FriendListEntry entry = friends.scrolls_[(int)Scene_InfoFriend.Panel.Search].GetItem(0).gameObject.GetComponent<FriendListEntry>();
+			Assert.Equal("フレンド申請中", entry.textStatus_.Text);
+			Assert.Equal(1.0f, entry.buttonDelete_.transform.localPosition.z);
+		}
+	}
+
 	[Fact]
 	public void EmptySearchIsRefusedWithTheErrorDialog()
 	{
