@@ -79,7 +79,7 @@ public class CreateTweetMessage
     var prev = new System.Collections.BitArray( prevRaceWinFlag );
     var next = new System.Collections.BitArray( nextRaceWinFlag );
 
-    DOCMParam.GRADE gradeTweet = DOCMParam.GRADE.RACE_GRADE_G1;
+    DOCMParam.GRADE gradeTweet = DOCMParam.GRADE.RACE_GRADE_MAX;
     AutoTweet.ID tweet = AutoTweet.ID.G1All;
     for( int i = 0; i < next.Count; ++i ){
       if( !prev.Get(i) && next.Get(i) ){
@@ -98,12 +98,15 @@ public class CreateTweetMessage
             case DOCMParam.GRADE.RACE_GRADE_OPEN_SP:
             tweet = AutoTweet.ID.OPSPAll;
             break;
-            case DOCMParam.GRADE.RACE_GRADE_MAX:
+            default:
             return string.Empty;
           }
           break;
         }
       }
+    }
+    if( gradeTweet == DOCMParam.GRADE.RACE_GRADE_MAX ){
+      return string.Empty;
     }
     for( int i = 0; i < next.Count; ++i ){
       if( race.TryGetRaceProgram( (uint)i, out program ) ){

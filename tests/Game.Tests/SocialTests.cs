@@ -358,6 +358,33 @@ public class SocialTests
 		}
 	}
 
+	// The owner's win flags (a bit a race) with the races of the grades given set.
+	static int[] WinFlags(params DOCMParam.GRADE[] grades)
+	{
+		int[] flags = new int[32];
+		DOCMParam.RaceProgram program;
+		for (int id = 0; id < 1024; id++) {
+			if (GameContext.instance.mRaceParam.TryGetRaceProgram((uint)id, out program) && System.Array.IndexOf(grades, program.mRaceGrade) >= 0) {
+				flags[id / 32] |= 1 << (id % 32);
+			}
+		}
+		return flags;
+	}
+
+	// The owner's "all races of a grade won" tweet comes with the first win that completes a grade that has one:
+	// not again after a race that adds no first win, nor for a grade without such a tweet (the allowance races).
+	[Fact]
+	public void OwnersAllWinsTweetComesOnlyWithANewWinOfItsGrade()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			int[] g1 = WinFlags(DOCMParam.GRADE.RACE_GRADE_G1);
+			Assert.Equal("TwtG1", CreateTweetMessage.checkOwnerWinAndPost(new int[32], g1));
+			Assert.Equal(string.Empty, CreateTweetMessage.checkOwnerWinAndPost(g1, g1));
+			Assert.Equal(string.Empty, CreateTweetMessage.checkOwnerWinAndPost(g1, WinFlags(DOCMParam.GRADE.RACE_GRADE_G1, DOCMParam.GRADE.RACE_GRADE_ALLOWANCE)));
+		}
+	}
+
 	[Fact]
 	public void TweetThatIsNotPostedEndsInTheErrorDialogAndAFailedResult()
 	{
