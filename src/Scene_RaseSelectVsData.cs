@@ -2398,6 +2398,7 @@ public partial class Scene_RaseSelectVsData : MonoBehaviour
             TaskBase.TASK_STAT stat = testTask.GetStat();
             if (stat != TaskBase.TASK_STAT.STAT_DONE)
             {
+                yield return null;
                 continue;
             }
             GetDatamatchHorseDataRepPacket recv = testTask.GetResult() as GetDatamatchHorseDataRepPacket;

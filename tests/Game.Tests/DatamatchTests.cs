@@ -370,10 +370,22 @@ public class DatamatchTests
 		}
 	}
 
+	// A server slow over the deck's horses leaves the race select's frames running meanwhile (the game does
+	// not freeze); their reply then shows the race tickets.
+	[Fact]
+	public void RaceSelectRunsItsFramesWhileTheDecksHorsesAreAsked()
+	{
+		using (GameRun run = new GameRun()) {
+			ToRaceSelect(run, _NetTask.SERVER_RESULT.SERVER_RESULT_OK, 0, 1000);
+			Assert.True(framesWhileAsked_ > 0, "frames while the horses are asked");
+		}
+	}
+
 	// The race select of the final block's deck (horse 7), once its race tickets are shown; the server's
 	// entries are kept in entries_, its answer to them is the code given. The races' entries open at
-	// entryFrom (unix seconds; 0: open).
-	static Scene_RaseSelectVsData ToRaceSelect(GameRun run, _NetTask.SERVER_RESULT entryReply, ulong entryFrom = 0)
+	// entryFrom (unix seconds; 0: open). The server takes horsesDelay milliseconds over the deck's horses,
+	// and framesWhileAsked_ counts the game's frames meanwhile.
+	static Scene_RaseSelectVsData ToRaceSelect(GameRun run, _NetTask.SERVER_RESULT entryReply, ulong entryFrom = 0, int horsesDelay = 0)
 	{
 		_NetTask.DMatchDeck deck = new _NetTask.DMatchDeck();
 		deck.mDMatchDeckID = 5;
@@ -392,6 +404,9 @@ public class DatamatchTests
 		run.Server.Answer = (req, rep) => {
 			if (rep is _NetTask.GetDatamatchHorseDataRepPacket) {
 				((_NetTask.GetDatamatchHorseDataRepPacket)rep).mHorseData[0] = horse;
+				int frame = Time.frameCount;
+				System.Threading.Thread.Sleep(horsesDelay);
+				framesWhileAsked_ = Time.frameCount - frame;
 			}
 			if (rep is _NetTask.EntryDatamatchRepPacket) {
 				lock (entries_) {
@@ -409,6 +424,7 @@ public class DatamatchTests
 	}
 
 	static System.Collections.Generic.List<_NetTask.EntryDatamatchReqPacket> entries_ = new System.Collections.Generic.List<_NetTask.EntryDatamatchReqPacket>();
+	static int framesWhileAsked_;
 
 	// Picks the race of the ticket for the deck's horse (a tentative registration), then enters it and says
 	// yes to registering.
