@@ -500,7 +500,7 @@ public class Scene_VsDataHorseEntry : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Builds the request, then advances the network task once per frame until a handled reply
+	/// Builds the request, then advances the network task once per frame until its reply
 	/// arrives.
 	/// </summary>
 	IEnumerator RegistDatamatchDeckPacket (GameObject dialog)
@@ -595,7 +595,11 @@ public class Scene_VsDataHorseEntry : MonoBehaviour
 					DialogNotHorse ("不正デッキ名", "デッキ名を変更して\n再度エントリーしてください。");
 					testTask.Term ();
 					testTask = null;
-				} 
+				} else {
+					DialogNotHorse ("エラー", "\n登録できませんでした。\n" + response.mServerResult.reply_code);
+					testTask.Term ();
+					testTask = null;
+				}
 			
 				break;
 

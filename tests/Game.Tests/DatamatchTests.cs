@@ -730,6 +730,25 @@ public class DatamatchTests
 		}
 	}
 
+	// A deck that the server refuses for another reason (a deck already registered) ends in the game's error
+	// dialog with the reply's code and is not kept.
+	[Fact]
+	public void HorseEntryRefusedForAnotherReasonShowsTheError()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_VsDataHorseEntry entry = ToHorseEntry(run, new _NetTask.HorseData());
+			run.Server.Answer = (req, rep) => {
+				if (rep is _NetTask.RegistDatamatchDeckRepPacket) {
+					((_NetTask.RegistDatamatchDeckRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_DECK_ALREADY_REGISTERED;
+				}
+				return true;
+			};
+			EnterFirstHorse(entry);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.Contains("SERVER_RESULT_DECK_ALREADY_REGISTERED")), "refused");
+			Assert.Empty(GameStatic.instance.vsDataParam.MDeck);
+		}
+	}
+
 	// Horses picked into the deck's slots are all taken out by the cancel-all button: the deck and its slots
 	// emptied, the average power back to none.
 	[Fact]
