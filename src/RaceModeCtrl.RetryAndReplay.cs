@@ -322,6 +322,9 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour {
 				case SERVER_RESULT.SERVER_ERROR_SERVER_TOOBUSY:
 					GotoDialoDisplay(DIALOG_MODE.RACE_RESULT_REQUEST_TIMEOUT);
 					break;
+				default:
+					GotoDialoDisplay(DIALOG_MODE.RACE_DATA_IS_INVALID);
+					break;
 			}
 		}
 	}

@@ -259,6 +259,48 @@ public class MatchTests
 		}
 	}
 
+	// A club match's result that the server refuses (neither OK nor busy): after the goal the race data is invalid,
+	// its dialog shows and the race goes no further.
+	[Fact]
+	public void ClubMatchResultRefusedShowsTheInvalidDataDialog()
+	{
+		using (GameRun run = new GameRun()) {
+			ToClubMatch(run, DOCMTimeUtil.UTCToSecNow() + 3);
+			// no special gifts; the owner past the first tutorial
+			DOCMParam.mSetting = new _NetTask.SpecialGiftSetting[0];
+			int done = (int)_NetTask.ACHIEVEMENT_ID.TUTORIAL_00_2;
+			GameContext.instance.mUserData.mPlayData.mAchievementFlag[done / 32] |= 1 << (done % 32);
+			System.Func<_NetTask.PacketBase, _NetTask.PacketBase, bool> match = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				bool answer = match(req, rep);
+				_NetTask.FetchNetRaceInitDataRepPacket init = rep as _NetTask.FetchNetRaceInitDataRepPacket;
+				if (init != null) {
+					// the race of the program, a gate each
+					DOCMINIT_CS_RESULT race = new DOCMINIT_CS_RESULT();
+					race.distance = 1600;
+					race.programID = 3;
+					for (int i = 0; i < race.entries.Length; i++) {
+						race.entries[i].gateNum = (byte)i;
+					}
+					byte[] data = race.ToArray();
+					System.Array.Resize(ref data, init.mRaceInitData.Length);
+					init.mRaceInitData = data;
+				}
+				if (rep is _NetTask.CvcRaceDataRepPacket) {
+					((_NetTask.CvcRaceDataRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_USER_ID_NOT_FOUND;
+				}
+				return answer;
+			};
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.RaceMain), 30), "before the race");
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<RaceModeCtrl>() != null, 90), "the race");
+			RaceModeCtrl race = GameRun.Find<RaceModeCtrl>();
+			Assert.True(RaceTests.TouchUntil(() => race.getRSState() >= RaceModeCtrl.RACE_STATE.RS_RACE_MAIN), "start");
+			Assert.True(GameRun.RunUntil(() => race.getRSState() == RaceModeCtrl.RACE_STATE.RS_DIALOG_DISPLAY, 120), "dialog");
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null), "dialog shown");
+			Assert.Contains("RaceDataIsInvalid", GameRun.Find<CommonDialog>().text_.Text);
+		}
+	}
+
 	// A club match is entered in its last ten minutes only.
 	[Fact]
 	public void ClubMatchMoreThanTenMinutesAheadEndsInTheMatchingError()

@@ -311,7 +311,7 @@ public class RaceTests
 	}
 
 	// Touches the screen each frame until done: the race's screens each pass on a touch.
-	static bool TouchUntil(Func<bool> done)
+	internal static bool TouchUntil(Func<bool> done)
 	{
 		bool reached = GameRun.RunUntil(() => {
 			Input.sTouches.Clear();
