@@ -1147,13 +1147,18 @@ public partial class Scene_RaceSelect : MonoBehaviour
 
 	private IEnumerator updateLoadTutorialTicket(int category)
 	{
-
-		yield return new WaitForSeconds(0.2f);
-
 		int cate = category;
 
 		List<_TutorialTicket.TutorialTicket>[] tutorial_menu = m_tutorial_str.m_lists;
 		List<_TutorialTicket.TutorialTicket> tutorial_program = tutorial_menu[cate];
+		// 自動チュートリアルのチケットは待つ前に入れる(STATE_TUTORIAL_ROOM_SELECT_Init がすぐ読むため)
+		for (int i = 0; (cate == 0) && (i < tutorial_program.Count) && (i < 4); i++)
+		{
+			m_autoTutorialTicket[i] = tutorial_program[i];
+		}
+
+		yield return new WaitForSeconds(0.2f);
+
 		UIScrollList scroll = panels_[cate].GetComponent<UIScrollList>();
 		CustomSlider slider = scroll.GetComponent<CustomSlider>();
 
@@ -1164,10 +1169,6 @@ public partial class Scene_RaceSelect : MonoBehaviour
 			GameObject ticketObj = Instantiate(m_ticket_prefab[4]);
 			ticketObj.AddComponent<UIListItemContainer>();
 			ticketObj.GetComponent<tutorialTicketItem>().setup(tutorial_program[itemCount]);
-			if ((cate == 0)&&(itemCount < 4))
-			{
-				m_autoTutorialTicket[itemCount] = tutorial_program[itemCount];
-			}
 
 			// panelにfor文で加えていく
 			scroll.AddItem(ticketObj);

@@ -159,6 +159,18 @@ public class RaceTests
 		}
 	}
 
+	// An owner who has not had the first tutorial: the tutorial room starts its first ticket's tutorial by itself.
+	[Fact]
+	public void TheTutorialRoomStartsTheAutoTutorialForANewOwner()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			GameContext.instance.ChangeScene(GameContext.Scene.TutorialRoom);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.RaceMain)), "before the race");
+			Assert.NotNull(GameObject.Find("TUTORIAL_03_1(Clone)"));
+		}
+	}
+
 	// Race select lists the server's programs as tickets; a ticket's button fetches the race's init data
 	// for the horse and goes on to the race.
 	[Fact]
