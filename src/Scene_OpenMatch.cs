@@ -178,10 +178,12 @@ public class Scene_OpenMatch : DOCMNetClient
 
 		mode_.Set(state);
 
-		switch (raceInformation_.mCategory) {
-		case (ushort)_NetTask.RaceCategory.RACE_CATEGORY_P2P_WORLD_GROW:
-			raceCat_.Text = "育成レース";
-			break;
+		if (raceInformation_ != null) {
+			switch (raceInformation_.mCategory) {
+			case (ushort)_NetTask.RaceCategory.RACE_CATEGORY_P2P_WORLD_GROW:
+				raceCat_.Text = "育成レース";
+				break;
+			}
 		}
 
 		raceBGMManager_ = RaceBGMAudioManager.create(raceBGMManagerPrefab_);

@@ -80,9 +80,12 @@ public class MatchTests
 	public void OpenMatchWithoutARaceEndsInTheMatchingError()
 	{
 		using (GameRun run = new GameRun()) {
+			PhotonNetwork.player.customProperties.Clear();
 			ToMatch(run, GameContext.Scene.OpenMatch, null);
 			Assert.True(MatchingError());
 			Assert.False(PhotonNetwork.inRoom);
+			// the scene's start went on past the missing race: the owner's player properties are set
+			Assert.True(PhotonNetwork.player.customProperties.ContainsKey(DOCMNetClient.KeyUserNickName));
 		}
 	}
 
