@@ -474,8 +474,8 @@ public partial class RaceModeCtrl : Photon.MonoBehaviour
 	{
 		bool ret = false;
 		if((m_before_course_map_tex_state == COURSE_MAP_TEX.TEX1_ON) &&
-		   (m_plugin_import.GetRaceInitOut().entries[m_my_id].horse.legType == (uint)DOCMParam.LEG_TYPE.LEG_TYPE_STRETCH_RUNNER) ||
-		 (m_plugin_import.GetRaceInitOut().entries[m_my_id].horse.legType == (uint)DOCMParam.LEG_TYPE.LEG_TYPE_LAST_SPURT)){
+		   ((m_plugin_import.GetRaceInitOut().entries[m_my_id].horse.legType == (uint)DOCMParam.LEG_TYPE.LEG_TYPE_STRETCH_RUNNER) ||
+		 (m_plugin_import.GetRaceInitOut().entries[m_my_id].horse.legType == (uint)DOCMParam.LEG_TYPE.LEG_TYPE_LAST_SPURT))){
 			ret = true;
 		}
 		return ret;
