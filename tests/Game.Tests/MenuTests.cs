@@ -358,6 +358,34 @@ public class MenuTests : IDisposable
 		}
 	}
 
+	// The lottery button's request is polled a frame at a time: the menu runs on while the server is slow to answer,
+	// and the owner's numbers show once it does.
+	[Fact]
+	public void LotteryButtonWaitsForItsNumbersFrameByFrame()
+	{
+		using (GameRun run = new GameRun()) {
+			ManualResetEventSlim release = new ManualResetEventSlim();
+			bool answered = false;
+			run.Server.Answer = (req, rep) => {
+				GetUserDataRepPacket user = rep as GetUserDataRepPacket;
+				if (user != null) {
+					user.mUserData.mInventories = new ObjectData[] { new ObjectData { mObjectType = 18, mNum = 1 } };
+					user.mUserData.mInventoriesLen = 1;
+				}
+				if (rep is GetLoterieIDRepPacket) {
+					release.Wait(3000);
+					answered = true;
+				}
+				return true;
+			};
+			CommonMenuPanel panel = OpenMenuPanel(ToCommonMenu(run));
+			GameRun.Tap(panel.buttonLottery_);
+			Assert.False(answered, "the tap waited for the server's answer");
+			release.Set();
+			Assert.True(GameRun.RunUntil(() => panel.bgLottery_.activeSelf, 5), "numbers");
+		}
+	}
+
 	// Buying land: the depot's deed of land starts the land buyer (its prefab's MapFieldBuyScript); a touch on the map
 	// where the land for sale is drawn picks it, and the buyer's OK sends the land's removal.
 	[Fact]
@@ -670,6 +698,38 @@ public class MenuTests : IDisposable
 			Assert.True(QuestMng.instance.isTrainingTutorailEnd());
 			Assert.Equal(0, (int)GameContext.instance.mUserData.mDatamatchAvailable);
 			Assert.False(menu.buttonVsDataMode_.gameObject.activeSelf);
+		}
+	}
+
+	// On a weekday, with a deck entered whose horses have no entry left, the data-match button opens the choice scene,
+	// not the race select, though the next race still takes entries.
+	[Fact]
+	public void DataMatchButtonOpensTheChoiceOnceTheDecksEntriesAreUsed()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				if (rep is GetUserDataRepPacket) {
+					((GetUserDataRepPacket)rep).mUserData.mDatamatchAvailable = (int)VSDATA_OPENFLAG.OPEN_NOW;
+				}
+				GetDatamatchProgramRepPacket program = rep as GetDatamatchProgramRepPacket;
+				if (program != null) {
+					program.mBlock[0] = new DMatchBlock { mDMatchBlockID = 1, mBlockType = 1, mEntryPerHorse = 1 };
+					program.mProgram = new DMatchProgram[] { new DMatchProgram { mDMatchProgramID = 1, mGroup = 1, mDMatchBlockID = 1, mEntryTwrd = 4102444800, mRaceTime = 4102448400 } };
+					program.mProgramLen = 1;
+				}
+				GetDatamatchDeckRepPacket deck = rep as GetDatamatchDeckRepPacket;
+				if (deck != null) {
+					deck.mDeck = new DMatchDeck[] { new DMatchDeck { mDMatchDeckID = 9, mHorseID0 = 101 } };
+					deck.mDeckLen = 1;
+					deck.mEntryInfo = new DMatchEntry[] { new DMatchEntry { mDMatchProgramID = 1, mDMatchDeckID = 9, mHorseID = 101 } };
+					deck.mEntryInfoLen = 1;
+				}
+				return true;
+			};
+			Scene_CommonMenu menu = ToCommonMenu(run);
+			GameRun.Tap(menu.buttonVsDataMode_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.VsChoice), 5), "choice");
+			Assert.Equal(GameContext.Scene.VsChoice, GameContext.instance.mCurrentScene);
 		}
 	}
 

@@ -67,6 +67,31 @@ public class SocialTests
 		}
 	}
 
+	// An owner found by name who was already asked keeps the request's status, and the entry hides its request
+	// button (behind the entry), as it does once a request is sent.
+	[Fact]
+	public void OwnerFoundByNameAlreadyAskedHidesTheRequestButton()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			run.Server.Answer = (req, rep) => {
+				_NetTask.SearchUserRepPacket found = rep as _NetTask.SearchUserRepPacket;
+				if (found != null) {
+					found.mFriendData[0] = Rival(_NetTask.FRIEND_STATUS.FRIEND_STATUS_REQUEST);
+				}
+				return true;
+			};
+			TapTab(friends, Scene_InfoFriend.Panel.Search);
+			friends.textFieldSearch_.Text = "rival";
+			GameRun.Tap(friends.buttonSearch_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqSearchFriend>() == null), "search answered");
+			FriendListEntry entry = friends.scrolls_[(int)Scene_InfoFriend.Panel.Search].GetItem(0).gameObject.GetComponent<FriendListEntry>();
+			Assert.Equal("フレンド申請中", entry.textStatus_.Text);
+			Assert.Equal(1.0f, entry.buttonDelete_.transform.localPosition.z);
+		}
+	}
+
 	[Fact]
 	public void EmptySearchIsRefusedWithTheErrorDialog()
 	{
@@ -333,6 +358,33 @@ public class SocialTests
 		}
 	}
 
+	// The owner's win flags (a bit a race) with the races of the grades given set.
+	static int[] WinFlags(params DOCMParam.GRADE[] grades)
+	{
+		int[] flags = new int[32];
+		DOCMParam.RaceProgram program;
+		for (int id = 0; id < 1024; id++) {
+			if (GameContext.instance.mRaceParam.TryGetRaceProgram((uint)id, out program) && System.Array.IndexOf(grades, program.mRaceGrade) >= 0) {
+				flags[id / 32] |= 1 << (id % 32);
+			}
+		}
+		return flags;
+	}
+
+	// The owner's "all races of a grade won" tweet comes with the first win that completes a grade that has one:
+	// not again after a race that adds no first win, nor for a grade without such a tweet (the allowance races).
+	[Fact]
+	public void OwnersAllWinsTweetComesOnlyWithANewWinOfItsGrade()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			int[] g1 = WinFlags(DOCMParam.GRADE.RACE_GRADE_G1);
+			Assert.Equal("TwtG1", CreateTweetMessage.checkOwnerWinAndPost(new int[32], g1));
+			Assert.Equal(string.Empty, CreateTweetMessage.checkOwnerWinAndPost(g1, g1));
+			Assert.Equal(string.Empty, CreateTweetMessage.checkOwnerWinAndPost(g1, WinFlags(DOCMParam.GRADE.RACE_GRADE_G1, DOCMParam.GRADE.RACE_GRADE_ALLOWANCE)));
+		}
+	}
+
 	[Fact]
 	public void TweetThatIsNotPostedEndsInTheErrorDialogAndAFailedResult()
 	{
@@ -529,6 +581,40 @@ public class SocialTests
 			Assert.Equal(2u, user.mInventories[4].mNum);
 			Assert.Equal(30u, user.mGamePoint.mCP);
 			Assert.Equal(UIButton.CONTROL_STATE.DISABLED, panel.btAll.controlState);
+		}
+	}
+
+	// The medals refused by the server (its reply code) stay pending; the task ends, so "all" then takes the others.
+	[Fact]
+	public void PendingObjectRefusedByTheServerStaysAndAllTakesTheOthers()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				_NetTask.GetPendingObjectRepPacket pending = rep as _NetTask.GetPendingObjectRepPacket;
+				if (pending != null) {
+					pending.mPendingObj = new _NetTask.ObjectData[] { Objects(15, 30), Objects(16, 4), Objects(17, 2) };
+				}
+				_NetTask.ReceivePendingObjectRepPacket taken = rep as _NetTask.ReceivePendingObjectRepPacket;
+				if (taken != null && ((_NetTask.ReceivePendingObjectReqPacket)req).mObjectType == 16) {
+					taken.mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_INVENTORY_FULL;
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			GameContext.instance.mUserData.mInventories = new _NetTask.ObjectData[] { Objects(15, 30), Objects(16, 4), Objects(17, 2), Objects(12, 1), Objects(2111, 0) };
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_CommonMenu>() != null), "common menu");
+			GameRun.Tap(GameRun.Find<Scene_CommonMenu>().buttonMenuPanel_);
+			PendingObjectPanel panel = GameRun.Find<CommonMenuPanel>().pending;
+			Assert.True(GameRun.RunUntil(() => panel.scroll.Count == 3), "pending objects listed");
+			Pendingprefab medals = panel.scroll.GetItem(1).gameObject.GetComponent<Pendingprefab>();
+			GameRun.Tap(medals.btn);
+			Assert.True(GameRun.RunUntil(() => !medals.packetCheck), "refusal answered");
+			Assert.False(medals.packetFlag);
+			Assert.Equal("4枚", medals.item_num.Text);
+			GameRun.Tap(panel.btAll);
+			Pendingprefab last = panel.scroll.GetItem(2).gameObject.GetComponent<Pendingprefab>();
+			Assert.True(GameRun.RunUntil(() => last.packetFlag), "the others taken");
+			Assert.Equal("0個", last.item_num.Text);
 		}
 	}
 
