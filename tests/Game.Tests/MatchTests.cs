@@ -278,16 +278,7 @@ public class MatchTests
 				bool answer = match(req, rep);
 				_NetTask.FetchNetRaceInitDataRepPacket init = rep as _NetTask.FetchNetRaceInitDataRepPacket;
 				if (init != null) {
-					// the race of the program, a gate each
-					DOCMINIT_CS_RESULT race = new DOCMINIT_CS_RESULT();
-					race.distance = 1600;
-					race.programID = 3;
-					for (int i = 0; i < race.entries.Length; i++) {
-						race.entries[i].gateNum = (byte)i;
-					}
-					byte[] data = race.ToArray();
-					System.Array.Resize(ref data, init.mRaceInitData.Length);
-					init.mRaceInitData = data;
+					init.mRaceInitData = RaceTests.RaceInitData(3, init.mRaceInitData.Length);
 				}
 				if (rep is _NetTask.CvcRaceDataRepPacket) {
 					((_NetTask.CvcRaceDataRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_USER_ID_NOT_FOUND;

@@ -84,17 +84,23 @@ public class RaceTests
 	{
 		_NetTask.FetchRaceInitDataRepPacket init = rep as _NetTask.FetchRaceInitDataRepPacket;
 		if (init != null) {
-			DOCMINIT_CS_RESULT race = new DOCMINIT_CS_RESULT();
-			race.distance = 1600;
-			race.programID = RaceID;
-			for (int i = 0; i < race.entries.Length; i++) {
-				race.entries[i].gateNum = (byte)i;	// a gate each
-			}
-			byte[] data = race.ToArray();
-			Array.Resize(ref data, init.mRaceInitData.Length);
-			init.mRaceInitData = data;
+			init.mRaceInitData = RaceInitData(RaceID, init.mRaceInitData.Length);
 		}
 		return Programs(req, rep);
+	}
+
+	// The race engine's init data for a 1600 m race of the program given, as long as the reply's field.
+	internal static byte[] RaceInitData(ushort programID, int length)
+	{
+		DOCMINIT_CS_RESULT race = new DOCMINIT_CS_RESULT();
+		race.distance = 1600;
+		race.programID = programID;
+		for (int i = 0; i < race.entries.Length; i++) {
+			race.entries[i].gateNum = (byte)i;	// a gate each
+		}
+		byte[] data = race.ToArray();
+		Array.Resize(ref data, length);
+		return data;
 	}
 
 	// The requests that reached the server, as the test's Answer saw them.
