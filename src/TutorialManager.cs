@@ -163,6 +163,11 @@ public class TutorialManager : MonoBehaviour
 
                             }
                             break;
+                        case _NetTask.TaskBase.TASK_STAT.STAT_ERROR:
+                            task.Term();
+                            task = null;
+                            Destroy(dialog.gameObject);
+                            break;
                     }
 
 
@@ -207,6 +212,10 @@ public class TutorialManager : MonoBehaviour
                             task.Term();
                             task = null;
                         }
+                        break;
+                    case _NetTask.TaskBase.TASK_STAT.STAT_ERROR:
+                        task.Term();
+                        task = null;
                         break;
                 }
 

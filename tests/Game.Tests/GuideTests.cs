@@ -92,6 +92,25 @@ public class GuideTests
 		}
 	}
 
+	// The check of the tutorial help's commit that the server refuses (under maintenance) comes back, the help not
+	// known as seen.
+	[Fact]
+	public void TutorialHelpCheckRefusedByTheServerComesBack()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				if (rep is TutorialInfoRepPacket) {
+					((TutorialInfoRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_ERROR_SERVER_MAINTENANCE;
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			System.Threading.Tasks.Task<bool> check = System.Threading.Tasks.Task.Run(() => TutorialManager.checkTutorialID(TutorialManager.TutorialID.VSDATA_RASESELECT));
+			Assert.True(check.Wait(5000), "the check came back");
+			Assert.False(check.Result);
+		}
+	}
+
 	// The quest of the menu's first button, its prefab (as the player holds it) run by its FSM: its first comment, the check of its clear,
 	// the finish proceeded on the server, the reward, and its end; or the error.
 	static PlayMakerFSM StartClearedQuest(GameRun run, System.Func<PacketBase, PacketBase, bool> answer)
@@ -417,6 +436,26 @@ public class GuideTests
 			dialog.OnClickButton1();	// the OK button as the dialog's prefab wires it
 			Assert.True(GameRun.RunUntil(() => dialog == null));
 			Assert.True(TutorialManager.checkPrefsVal(TutorialManager.TutorialID.VSDATA_RASESELECT));
+		}
+	}
+
+	// The tutorial help's commit that the server refuses (under maintenance): the OK comes back, its dialog closes
+	// and the network error reboots the game.
+	[Fact]
+	public void TutorialHelpCommitRefusedByTheServerEndsInTheReboot()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				if (rep is TutorialCommitRepPacket) {
+					((TutorialCommitRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_ERROR_SERVER_MAINTENANCE;
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			TutorialManager.startTutorialWIS(TutorialManager.TutorialID.VSDATA_RASESELECT);
+			CommonDialog dialog = GameRun.Find<CommonDialog>();
+			Assert.True(System.Threading.Tasks.Task.Run(() => dialog.OnClickButton1()).Wait(5000), "the OK came back");
+			Assert.True(GameRun.RunUntil(() => dialog == null && GameRun.Loaded(GameContext.Scene.Boot)));
 		}
 	}
 
