@@ -75,14 +75,14 @@ public class RadioControl : MonoBehaviour
         float radioHeight = radioButtonPrefab_.height + padding_;
 		
 		// With BaseHeight 20, height 40 and padding 10, the first button sits at y = (-20 - 40) *
-		// 0.5 - 10 = -40, and the rest follow at -90, -140 and so on.
+		// 0.5 - 10 = -40 from the control, and the rest follow at -90, -140 and so on.
 		Vector3 basePosition = new Vector3( 0, ( ( -titleOfs ) - radioButtonPrefab_.height ) * 0.5f - padding_, -0.1f );
 
         // buttons
         for( int i = 0; i < numRadioButtons_; i++ )
         {
             // 配置
-            radioButtons_[ i ].transform.position = basePosition;
+            radioButtons_[ i ].transform.position = transform.position + basePosition;
             // Position is set in world space before parenting, and assigning parent keeps the
             // world position.
             radioButtons_[ i ].transform.parent = this.gameObject.transform;
@@ -100,11 +100,11 @@ public class RadioControl : MonoBehaviour
         button.height = ( radioButtonPrefab_.height + padding_ ) * numRadioButtons_ + frameWidth_ * 2 + titleOfs;
         
         basePosition.x = 0;
-        // Continuing that example, the frame centre goes to -90 + 20 = -70.
+        // Continuing that example, the frame centre goes to -90 + 20 = -70 from the control.
         basePosition.y = -button.height * 0.5f + titleOfs;
         basePosition.z = 0;
         
-        button.transform.position = basePosition;
+        button.transform.position = transform.position + basePosition;
 	}	
 
     // Use this for initialization

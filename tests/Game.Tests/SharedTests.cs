@@ -141,4 +141,34 @@ public class SharedTests
 		Assert.Equal("http://127.0.0.1:8080/help/index.php?" + user, GameContext.createHelpWebURL());
 		Assert.Equal("http://127.0.0.1:8080/vsDataProgram/program.php?" + user + "&id=5", GameContext.createVsDataProgram(5));
 	}
+
+	// A radio control away from the world's origin lays its buttons and its frame out under itself, below its
+	// title: title 20 high, buttons 40 high with 10 between them, a frame of 5.
+	[Fact]
+	public void RadioControlLaysItsButtonsAndFrameOutUnderItself()
+	{
+		Engine.Reset();
+		UIRadioBtn prefab = new GameObject("radio").AddComponent<UIRadioBtn>();
+		prefab.width = 100;
+		prefab.height = 40;
+		GameObject go = new GameObject("control");
+		go.SetActive(false);
+		go.transform.position = new Vector3(100, 50, 0);
+		SpriteText title = new GameObject("Text").AddComponent<SpriteText>();
+		title.characterSize = 20;
+		title.transform.parent = go.transform;
+		new GameObject("Background").AddComponent<UIButton>().transform.parent = go.transform;
+		RadioControl control = go.AddComponent<RadioControl>();
+		control.radioButtonPrefab_ = prefab;
+		control.numRadioButtons_ = 2;
+		control.padding_ = 10;
+		control.frameWidth_ = 5;
+		go.SetActive(true);
+
+		UIRadioBtn[] buttons = go.GetComponentsInChildren<UIRadioBtn>();
+		Assert.Equal(2, buttons.Length);
+		Assert.Equal(new Vector3(0, -40, -0.1f), buttons[0].transform.localPosition);
+		Assert.Equal(new Vector3(0, -90, -0.1f), buttons[1].transform.localPosition);
+		Assert.Equal(new Vector3(0, -45, 0), go.transform.FindChild("Background").localPosition);
+	}
 }
