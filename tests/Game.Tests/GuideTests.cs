@@ -744,6 +744,38 @@ public class GuideTests
 		}
 	}
 
+	// PlayAnimationLayer entered again after the model's child (model/_0UMA_NULL) moved between its runs: the move
+	// made while it was out of the state is not gathered as the child's motion.
+	[Fact]
+	public void PlayAnimationLayerEnteredAgainFollowsTheChildFromWhereItStands()
+	{
+		using (GameRun run = new GameRun()) {
+			GameObject go = new GameObject("actor");
+			go.SetActive(false);
+			Object.DontDestroyOnLoad(go);
+			go.AddComponent<Animation>();
+			GameObject model = new GameObject("model");
+			model.transform.parent = go.transform;
+			GameObject child = new GameObject("_0UMA_NULL");
+			child.transform.parent = model.transform;
+			PlayAnimationLayer play = new PlayAnimationLayer { gameObject = new FsmOwnerDefault(), faceAnimName = "face",
+				bodyAnimName = "body", bodyWrapMode = WrapMode.Loop };
+			PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
+			fsm.Fsm.States = new FsmState[] {
+				new FsmState("Play", new FsmStateAction[] { play }, new FsmTransition[] { new FsmTransition("stop", "Idle") }),
+				new FsmState("Idle", new FsmStateAction[0], new FsmTransition[] { new FsmTransition("again", "Play") }) };
+			fsm.Fsm.StartState = "Play";
+			go.SetActive(true);
+			Engine.Step(1f / 30f);
+			fsm.Fsm.Event("stop");
+			child.transform.position = new Vector3(0, 0, 2);
+			fsm.Fsm.Event("again");
+			Engine.Step(1f / 30f);
+			Assert.Equal("Play", fsm.ActiveStateName);
+			Assert.Equal(Vector3.zero, play.mPos);
+		}
+	}
+
 	// The race tutorial's end (Tutorial_03's sendRaceResult, the auto tutorial's result that the race left in
 	// GameContext): a refused result still lets its FSM go on.
 	[Fact]

@@ -73,6 +73,9 @@ namespace HutongGames.PlayMaker.Actions
 		public override void OnEnter()
 		{
 			prevAnimTime = 0f;
+            // A later run follows the child from where it stands now, not from the last run's end.
+            if (m_nullTran != null)
+                mOldPos = m_nullTran.transform.position;
 
 			// Passed as the speed argument, so both states play at normal speed 1.
 			FsmFloat blendTime = 1.0f;
