@@ -52,9 +52,8 @@ public class SeqGetMessage : MonoBehaviour
 					{
 						_NetTask.GetMessageHeadersReqPacket req = task_.GetRequest() as _NetTask.GetMessageHeadersReqPacket;
 						new _NetTask.DataSyncHelper(GameContext.instance.mUserData).Update(req, result);
-
-						onFinishDelegate_(gameObject);
 					}
+					onFinishDelegate_(gameObject);
 					task_.Term();
 					task_ = null;
 					break;

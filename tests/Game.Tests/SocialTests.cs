@@ -816,6 +816,28 @@ public class SocialTests
 		}
 	}
 
+	// Messages that the server refuses (a reply code other than OK) end the fetch: the tab lists what the owner's
+	// data holds (nothing here) and shows its warning.
+	[Fact]
+	public void MessagesRefusedByTheServerEndTheFetch()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			run.Server.Answer = (req, rep) => {
+				_NetTask.GetMessageHeadersRepPacket headers = rep as _NetTask.GetMessageHeadersRepPacket;
+				if (headers != null) {
+					headers.mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_USER_ID_NOT_FOUND;
+				}
+				return true;
+			};
+			TapTab(friends, Scene_InfoFriend.Panel.Message);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqGetMessage>() == null), "fetch ended");
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonWarning>() != null && GameRun.Find<CommonWarning>().text_.Text == GameStatic.instance.getTable(GameStatic.TableID.CommonText).get(CommonWarning.MessageKey[(int)CommonWarning.KeyID.WarnMail])), "no messages");
+			Assert.Equal(0, friends.scrolls_[(int)Scene_InfoFriend.Panel.Message].Count);
+		}
+	}
+
 	// The owner's last race on the friends' race tab: its rows in their order, and a rival's row asks the rival
 	// to be a friend (the owner's own row offers no request).
 	[Fact]
