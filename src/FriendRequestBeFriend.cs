@@ -214,8 +214,7 @@ public class FriendRequestBeFriend : MonoBehaviour
 
 	private void ALREADY_Init()
 	{
-		CommonDialog.CommonDialogDB mCommonDialogDB = GameContext.instance.mCommonDialogDB;
-		mCommonDialogDB.createDialog(CommonDialog.ID.ConfirmFullFriendMine, OnMaxFriends);
+		CommonDialog.createInstance(false, true, false, null, MsgAlreadyFriend, OnMaxFriends, null, null, true, CommonDialog.DefaultZOffset, true);
 	}
 
 	private void ERROR_Init()

@@ -429,6 +429,34 @@ public class SocialTests
 		}
 	}
 
+	// A request to an owner whom the server finds already a friend says so, and keeps the owner as a friend.
+	[Fact]
+	public void RequestToAnOwnerAlreadyAFriendSaysSo()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			run.Server.Answer = (req, rep) => {
+				_NetTask.SendMessageRepPacket sent = rep as _NetTask.SendMessageRepPacket;
+				if (sent != null) {
+					sent.mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_FRIEND_ALREADY;
+				}
+				return true;
+			};
+			Scene_InfoFriend friends = OpenFriends();
+			Assert.True(GameRun.RunUntil(() => {
+				friends.OnRequestBeFriend(Rival(_NetTask.FRIEND_STATUS.FRIEND_STATUS_NONE), _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_FROM_SEARCH_DEFAULT);
+				return GameRun.Find<CommonDialog>() != null;
+			}), "confirm");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text == FriendRequestBeFriend.MsgAlreadyFriend), "already friends");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<FriendRequestBeFriend>() == null), "closed");
+			Assert.True(System.Array.Exists(GameContext.instance.mUserData.mFriendData, f => f != null && f.mUserID == 88 && f.mFriendStatus == _NetTask.FRIEND_STATUS.FRIEND_STATUS_CONFIRMED));
+			// the friend's icon is fetched in the background: let it end before the run stops
+			GameRun.RunUntil(() => !IconCacheUpdater.exist(), 3);
+		}
+	}
+
 	// A present of DP in the box, as the server lists it.
 	static _NetTask.PresentBox Present(ulong id, uint dp)
 	{
