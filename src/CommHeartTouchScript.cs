@@ -119,7 +119,7 @@ public class CommHeartTouchScript : MonoBehaviour {
 
 	void makeBall()
 	{
-		transform.parent = transform;
+		transform.parent = mCommTransSyncScript.collisionUnit[mID].collisionChipObj.transform;
 		transform.localPosition = new Vector3(0,0,0);
 		transform.localRotation = Quaternion.identity;
 	}

@@ -236,6 +236,35 @@ public class SocialTests
 		}
 	}
 
+	// The touch game's hearts stay on their collision chips as they start to take touches, with no engine error.
+	[Fact]
+	public void TouchGamesHeartsStayOnTheirChips()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			GameContext.instance.mCurrHorseData = new _NetTask.HorseData { mUniqueID = 77, mName = "Umao" };
+			GameContext.instance.ChangeScene(GameContext.Scene.Communication);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Communication) && GameRun.Find<CommSceneScript>() != null), "communication");
+			CommSceneScript comm = GameRun.Find<CommSceneScript>();
+			Assert.True(GameRun.RunUntil(() => comm.commMenu_.nextButton_.gameObject.activeSelf), "the welcome");
+			System.IO.TextWriter err = Debug.sErr;
+			System.IO.StringWriter log = new System.IO.StringWriter();
+			Debug.sErr = log;
+			try {
+				GameRun.Tap(comm.commMenu_.nextButton_);
+				Assert.True(GameRun.RunUntil(() => GameRun.Find<CommHeartTouchScript>() != null, 20), "a heart");
+				// its wait (20 frames) before it takes touches
+				GameRun.RunUntil(() => false, 1);
+			}
+			finally {
+				Debug.sErr = err;
+			}
+			CommHeartTouchScript heart = GameRun.Find<CommHeartTouchScript>();
+			Assert.Same(heart.mCommTransSyncScript.collisionUnit[heart.mID].collisionChipObj.transform, heart.transform.parent);
+			Assert.DoesNotContain("child of itself", log.ToString());
+		}
+	}
+
 	static _NetTask.FriendData Rival(_NetTask.FRIEND_STATUS status)
 	{
 		_NetTask.FriendData rival = new _NetTask.FriendData();
