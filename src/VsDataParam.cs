@@ -327,7 +327,7 @@ public class VsDataParam : MonoBehaviour
             return GameContext.instance.mUserData.mGamePoint.mCPFree.ToString() + "枚";
 
         if( id == _NetTask.OBJECT_TYPE.ATTRACT_POINT_FREE )              //AP(AT)
-            return ( GameContext.instance.mUserData.mGamePoint.mAP + GameContext.instance.mUserData.mGamePoint.mAP ).ToString() + "枚";
+            return ( GameContext.instance.mUserData.mGamePoint.mAP + GameContext.instance.mUserData.mGamePoint.mExAP ).ToString() + "枚";
 
         if( id == _NetTask.OBJECT_TYPE.ATTRACT_POINT )                   //AP(AT)
             return GameContext.instance.mUserData.mGamePoint.mAP.ToString() + "枚";
@@ -353,7 +353,7 @@ public class VsDataParam : MonoBehaviour
             return (int)GameContext.instance.mUserData.mGamePoint.mCPFree;
 
         if (id == _NetTask.OBJECT_TYPE.ATTRACT_POINT_FREE)              //AP(AT)
-            return (int)(GameContext.instance.mUserData.mGamePoint.mAP + GameContext.instance.mUserData.mGamePoint.mAP);
+            return (int)(GameContext.instance.mUserData.mGamePoint.mAP + GameContext.instance.mUserData.mGamePoint.mExAP);
 
         if (id == _NetTask.OBJECT_TYPE.ATTRACT_POINT)                   //AP(AT)
             return (int)GameContext.instance.mUserData.mGamePoint.mAP;
