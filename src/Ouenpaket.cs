@@ -53,6 +53,7 @@ public class Ouenpaket : MonoBehaviour
                     loop = false;
                     break;
             }
+            yield return null;
         }
         while (loop);
 
@@ -105,6 +106,7 @@ public class Ouenpaket : MonoBehaviour
                     loop = false;
                     break;
                     }
+            yield return null;
         }
         while (loop);
         yield return 0;
@@ -145,6 +147,7 @@ public class Ouenpaket : MonoBehaviour
                     break;
 
             }
+            yield return null;
         }
         while (loop);
 
@@ -182,6 +185,7 @@ public class Ouenpaket : MonoBehaviour
                     break;
 
             }
+            yield return null;
         }
         while (loop);
         yield return 0;

@@ -560,6 +560,31 @@ public class DatamatchTests
 		}
 	}
 
+	// A server slow over the yell history and the yell races leaves the yells' frames running meanwhile (the
+	// game does not freeze); their replies then show the rank's ticket.
+	[Fact]
+	public void OuenRunsItsFramesWhileTheYellsAreAsked()
+	{
+		using (GameRun run = new GameRun()) {
+			int historyFrames = 0;
+			int yellFrames = 0;
+			ToYellTicket(run, (req, rep) => {
+				if (rep is _NetTask.GetYellHistoryRepPacket || rep is _NetTask.GetDatamatchYellRepPacket) {
+					int frame = Time.frameCount;
+					System.Threading.Thread.Sleep(500);
+					if (rep is _NetTask.GetYellHistoryRepPacket) {
+						historyFrames = Time.frameCount - frame;
+					} else {
+						yellFrames = Time.frameCount - frame;
+					}
+				}
+				return true;
+			});
+			Assert.True(historyFrames > 0, "frames while the yell history is asked");
+			Assert.True(yellFrames > 0, "frames while the yell races are asked");
+		}
+	}
+
 	// The yells of the open data match: two races, of the first and second group, on program 1 (the first with
 	// Raijin at gate 1); the yells' rank button shows the first group's ticket. The server's other replies go
 	// through answer.
