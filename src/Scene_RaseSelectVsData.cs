@@ -3086,6 +3086,7 @@ public partial class Scene_RaseSelectVsData : MonoBehaviour
             {
                 loop = false;
             }
+            yield return null;
         } while (loop);
 
         if (result == null)

@@ -383,9 +383,9 @@ public class DatamatchTests
 
 	// The race select of the final block's deck (horse 7), once its race tickets are shown; the server's
 	// entries are kept in entries_, its answer to them is the code given. The races' entries open at
-	// entryFrom (unix seconds; 0: open). The server takes horsesDelay milliseconds over the deck's horses,
-	// and framesWhileAsked_ counts the game's frames meanwhile.
-	static Scene_RaseSelectVsData ToRaceSelect(GameRun run, _NetTask.SERVER_RESULT entryReply, ulong entryFrom = 0, int horsesDelay = 0)
+	// entryFrom (unix seconds; 0: open). The server takes horsesDelay milliseconds over the deck's horses
+	// and entryDelay over an entry, and framesWhileAsked_ counts the game's frames meanwhile.
+	static Scene_RaseSelectVsData ToRaceSelect(GameRun run, _NetTask.SERVER_RESULT entryReply, ulong entryFrom = 0, int horsesDelay = 0, int entryDelay = 0)
 	{
 		_NetTask.DMatchDeck deck = new _NetTask.DMatchDeck();
 		deck.mDMatchDeckID = 5;
@@ -414,6 +414,9 @@ public class DatamatchTests
 				}
 				((_NetTask.EntryDatamatchRepPacket)rep).mServerResult.reply_code = entryReply;
 				((_NetTask.EntryDatamatchRepPacket)rep).mGamePoint.mAP = 7;
+				int frame = Time.frameCount;
+				System.Threading.Thread.Sleep(entryDelay);
+				framesWhileAsked_ = Time.frameCount - frame;
 			}
 			return open(req, rep);
 		};
@@ -507,6 +510,18 @@ public class DatamatchTests
 			Assert.False(ticket.lockMask_.activeSelf, "open");
 			GameRun.Tap(ticket.m_select_bt);
 			Assert.Equal("仮受付", ticket.button_text_.Text);
+		}
+	}
+
+	// A server slow over an entry leaves the race select's frames running meanwhile (the game does not
+	// freeze); its reply then tells that the entry is done.
+	[Fact]
+	public void RaceSelectRunsItsFramesWhileTheEntryIsSent()
+	{
+		using (GameRun run = new GameRun()) {
+			EnterRace(ToRaceSelect(run, _NetTask.SERVER_RESULT.SERVER_RESULT_OK, 0, 0, 500));
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.Contains("受付完了")), "entered");
+			Assert.True(framesWhileAsked_ > 0, "frames while the entry is sent");
 		}
 	}
 
