@@ -1806,7 +1806,7 @@ public partial class Scene_RaseSelectVsData : MonoBehaviour
         }
 
         GameObject horseObj = HorseSelect_.horseList_check(horseID);
-        ulong entryTime = set_race_time_select(mDMatchProgramID);
+        ulong entryTime = set_race_time_select(Convert.ToUInt32(raceID));
         int eventTime = vs_TIme_Data.nowEventtime(entryTime);
         HorseSelect_.HorseRamp(horseObj, horseID, Convert.ToUInt32(raceID), rampNum_master, eventTime);
         SetNums(false);
