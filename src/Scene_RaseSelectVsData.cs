@@ -1739,7 +1739,7 @@ public partial class Scene_RaseSelectVsData : MonoBehaviour
             {
                 testc_ = 0;
                 test_f = 20;
-                race_cancel(racelimit_time);
+                racelimit_time = race_cancel(racelimit_time);
             }
             else
             {
@@ -1831,6 +1831,7 @@ public partial class Scene_RaseSelectVsData : MonoBehaviour
                 racelimit_count = index;
                 racelimit_time = racelist[index].mEntryTwrd;
                 nextLimit = racelimit_time;
+                break;
             }
             index++;
         }

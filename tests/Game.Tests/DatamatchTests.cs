@@ -513,6 +513,24 @@ public class DatamatchTests
 		}
 	}
 
+	// A race picked tentatively is let go once its entries close, after another race's entries closed
+	// before it: the AT of the picks falls back to none.
+	[Fact]
+	public void RaceSelectLetsGoAPickWhoseEntriesClosedAfterAnEarlierRace()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_RaseSelectVsData select = ToRaceSelect(run, _NetTask.SERVER_RESULT.SERVER_RESULT_OK);
+			Engine.Step(1f);
+			vs_ticket ticket = select.raceList_check(2).GetComponent<vs_ticket>();	// its entries close in five hours, race 1's in two
+			GameRun.Tap(ticket.m_select_bt);
+			Assert.Equal("3枚", select.atNumText.Text);
+			DOCMTimeUtil.setServerTime(DOCMTimeUtil.UTCToSecNow() + 6 * 3600);
+			Engine.Step(2f * 3600f);	// the wait for race 1's close
+			Engine.Step(21f);
+			Assert.Equal("0枚", select.atNumText.Text);
+		}
+	}
+
 	// A server slow over an entry leaves the race select's frames running meanwhile (the game does not
 	// freeze); its reply then tells that the entry is done.
 	[Fact]
