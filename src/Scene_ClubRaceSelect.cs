@@ -1223,8 +1223,9 @@ public class Scene_ClubRaceSelect : MonoBehaviour
     /// The guards run in order: a running fetch, a live task, or nextFetchTime_ still ahead returns
     /// without changes. Past them, isFetchRaceparam is set, which disables the buttons even when
     /// the throttle then returns because less than 0.5 s has built up; at a deltaTime of 0.016 that
-    /// takes 32 calls. When calcNextFetchTime gave MinValue, this path runs on every Update, so
-    /// fetches repeat about every half second and the buttons stay disabled between them.
+    /// takes 32 calls. Once nextFetchTime_ has passed (MinValue before the first reply), this path
+    /// runs on every Update until a reply succeeds, so fetches repeat about every half second and
+    /// the buttons stay disabled between them.
     /// </summary>
     private void startFetchNetRaceProgram()
     {
@@ -1256,8 +1257,8 @@ public class Scene_ClubRaceSelect : MonoBehaviour
 
     /// <summary>
     /// Returns the end of the first non-empty private entry that has not ended, so the next fetch
-    /// waits until that private window closes. With no such entry or no reply, it returns MinValue,
-    /// which lets fetching resume at once.
+    /// waits until that private window closes. With no such entry it returns MaxValue, so no fetch
+    /// follows until the app resumes; with no reply, it returns MinValue, which allows one at once.
     /// </summary>
     private DateTime calcNextFetchTime()
     {
@@ -1289,7 +1290,7 @@ public class Scene_ClubRaceSelect : MonoBehaviour
                 return end;
             }
         }
-        return DateTime.MinValue;
+        return DateTime.MaxValue;
     }
 
     /// <summary>

@@ -427,14 +427,19 @@ public class ClubTests
 	}
 
 	// The match race select (the club's race select) of an owner with a horse ready to race: the program that
-	// it fetches holds an open and a private match of this hour, race 3 of the race program table.
-	static Scene_ClubRaceSelect ToRaceSelect(GameRun run)
+	// it fetches holds an open and a private match of this hour (or only the open one), race 3 of the race
+	// program table.
+	static Scene_ClubRaceSelect ToRaceSelect(GameRun run, bool privateMatch = true)
 	{
 		run.Server.Answer = (req, rep) => {
 			FetchNetRaceParamRepPacket program = rep as FetchNetRaceParamRepPacket;
 			if (program != null) {
 				MatchTests.Race(program.mGrowRace[0]);
-				MatchTests.Race(program.mPrivateRace[0]);
+				if (privateMatch) {
+					MatchTests.Race(program.mPrivateRace[0]);
+				} else {
+					program.mPrivateRace[0].mRaceID = 0;
+				}
 			}
 			return true;
 		};
@@ -448,7 +453,7 @@ public class ClubTests
 		context.ChangeScene(GameContext.Scene.MatchRaceSelect);
 		Assert.True(GameRun.RunUntil(() => GameRun.Find<Scene_ClubRaceSelect>() != null), "the race select");
 		Scene_ClubRaceSelect select = GameRun.Find<Scene_ClubRaceSelect>();
-		Assert.True(GameRun.RunUntil(() => select.matches_[2].textRaceName_.Text != string.Empty), "the private race");
+		Assert.True(GameRun.RunUntil(() => select.matches_[privateMatch ? 2 : 1].textRaceName_.Text != string.Empty), "the program");
 		return select;
 	}
 
@@ -466,6 +471,27 @@ public class ClubTests
 			// no club match this hour
 			Assert.Equal(string.Empty, select.matches_[0].textRaceName_.Text);
 			Assert.False(select.matches_[0].isEntryButtonEnabled);
+		}
+	}
+
+	// With no private match in the program, the program is not fetched again and again: the open match's
+	// entry stays open.
+	[Fact]
+	public void MatchRaceSelectWithoutAPrivateMatchKeepsItsEntryOpen()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_ClubRaceSelect select = ToRaceSelect(run, false);
+			int fetches = 0;
+			System.Func<PacketBase, PacketBase, bool> program = run.Server.Answer;
+			run.Server.Answer = (req, rep) => {
+				if (rep is FetchNetRaceParamRepPacket) {
+					System.Threading.Interlocked.Increment(ref fetches);
+				}
+				return program(req, rep);
+			};
+			Assert.True(GameRun.RunUntil(() => select.matches_[1].buttonEntry_.controlIsEnabled), "the open match's entry");
+			Assert.False(GameRun.RunUntil(() => !select.matches_[1].buttonEntry_.controlIsEnabled, 3), "entry closed");
+			Assert.Equal(0, fetches);
 		}
 	}
 
