@@ -3051,15 +3051,16 @@ public partial class Scene_RaceSelect : MonoBehaviour
 			mRaceInformation = packet.mRacePrograms;
 			mCategoryInfomation = packet.mCategoryInfo;
 			mRaceEventData = packet.mRaceEvent;
+			m_st_state.Set(STATE.STATE_SELECT);
 		}
 		else
 		{
+			m_st_state.Set(STATE.STATE_NETWORK_ERROR);
+			closeButton_.SetValueChangedDelegate(OnClickClose);
 			WarningDisp.instance.ServerResult = packet.mServerResult.reply_code;
 		}
 		mTask.Term();
 		mTask = null;
-
-		m_st_state.Set(STATE.STATE_SELECT);
 	}
 
 	/**

@@ -248,6 +248,38 @@ public class RaceTests
 		}
 	}
 
+	// A program list that the server refused (a reply code other than OK) shows the server's warning and lists no
+	// race; the close button still goes back to the main menu.
+	[Fact]
+	public void ARefusedProgramListShowsTheWarningAndTheCloseButtonGoesBack()
+	{
+		using (GameRun run = new GameRun()) {
+			Record(run, (req, rep) => {
+				if (rep is _NetTask.FetchRaceProgramsRepPacket) {
+					((_NetTask.FetchRaceProgramsRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_UNKNOWN;
+				}
+				return true;
+			});
+			run.ToMainMenu();
+			Assert.True(GameRun.RunUntil(() => DOCMParam.mSetting != null), "special gifts");
+			ReadyHorse();
+			StringWriter log = new StringWriter();
+			TextWriter err = UnityEngine.Debug.sErr;
+			UnityEngine.Debug.sErr = log;
+			try {
+				GameContext.instance.ChangeScene(GameContext.Scene.RaceSelect);
+				Assert.True(GameRun.RunUntil(() => GameRun.Find<WarningDisp>() != null && GameRun.Find<WarningDisp>().mText == "不明なエラーです。"), "warning");
+				GameRun.RunUntil(() => false, 0.5);
+			} finally {
+				UnityEngine.Debug.sErr = err;
+			}
+			Assert.DoesNotContain("Exception", log.ToString());
+			Assert.Null(GameRun.Find<ticket>());
+			GameRun.Tap(GameRun.Find<Scene_RaceSelect>().closeButton_);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Main) && !GameRun.Loaded(GameContext.Scene.RaceSelect)), "main menu");
+		}
+	}
+
 	// A race that costs more AP than the owner holds (AP and extra AP) shows the AP error and is not entered.
 	[Fact]
 	public void ARaceCostingMoreAPThanHeldIsRefused()
