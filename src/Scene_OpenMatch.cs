@@ -473,7 +473,7 @@ public class Scene_OpenMatch : DOCMNetClient
 			ObjectUtil.enableButton(false, buttonStart_);
 		}
 		
-		ObjectUtil.enableButton(true, buttonStart_);	// デバッグ用に常に押せるように変更
+		ObjectUtil.enableButton(PhotonNetwork.isMasterClient, buttonStart_);	// マスターなら自分しかいなくても押せる
 	}
 
 	private void WaitJoin_Init()
