@@ -408,7 +408,7 @@ public class MatchingSequence : Photon.MonoBehaviour
 	}
 
 	void STATE_HOST_WAIT_Proc() {
-		if(mGotoRace) {
+		if(mGotoRace && Array.TrueForAll(PhotonNetwork.otherPlayers, p => p.customProperties ["UserID"] != null && p.customProperties ["HorseID"] != null)) {
 			m_mode.Set (STATE.STATE_FETCH_RACEDATA);
 		}
 	}
