@@ -1739,7 +1739,7 @@ public partial class Scene_RaseSelectVsData : MonoBehaviour
             {
                 testc_ = 0;
                 test_f = 20;
-                race_cancel(racelimit_time);
+                racelimit_time = race_cancel(racelimit_time);
             }
             else
             {
@@ -1806,7 +1806,7 @@ public partial class Scene_RaseSelectVsData : MonoBehaviour
         }
 
         GameObject horseObj = HorseSelect_.horseList_check(horseID);
-        ulong entryTime = set_race_time_select(mDMatchProgramID);
+        ulong entryTime = set_race_time_select(Convert.ToUInt32(raceID));
         int eventTime = vs_TIme_Data.nowEventtime(entryTime);
         HorseSelect_.HorseRamp(horseObj, horseID, Convert.ToUInt32(raceID), rampNum_master, eventTime);
         SetNums(false);
@@ -1831,6 +1831,7 @@ public partial class Scene_RaseSelectVsData : MonoBehaviour
                 racelimit_count = index;
                 racelimit_time = racelist[index].mEntryTwrd;
                 nextLimit = racelimit_time;
+                break;
             }
             index++;
         }
@@ -3086,6 +3087,7 @@ public partial class Scene_RaseSelectVsData : MonoBehaviour
             {
                 loop = false;
             }
+            yield return null;
         } while (loop);
 
         if (result == null)

@@ -383,9 +383,9 @@ public class DatamatchTests
 
 	// The race select of the final block's deck (horse 7), once its race tickets are shown; the server's
 	// entries are kept in entries_, its answer to them is the code given. The races' entries open at
-	// entryFrom (unix seconds; 0: open). The server takes horsesDelay milliseconds over the deck's horses,
-	// and framesWhileAsked_ counts the game's frames meanwhile.
-	static Scene_RaseSelectVsData ToRaceSelect(GameRun run, _NetTask.SERVER_RESULT entryReply, ulong entryFrom = 0, int horsesDelay = 0)
+	// entryFrom (unix seconds; 0: open). The server takes horsesDelay milliseconds over the deck's horses
+	// and entryDelay over an entry, and framesWhileAsked_ counts the game's frames meanwhile.
+	static Scene_RaseSelectVsData ToRaceSelect(GameRun run, _NetTask.SERVER_RESULT entryReply, ulong entryFrom = 0, int horsesDelay = 0, int entryDelay = 0)
 	{
 		_NetTask.DMatchDeck deck = new _NetTask.DMatchDeck();
 		deck.mDMatchDeckID = 5;
@@ -414,6 +414,9 @@ public class DatamatchTests
 				}
 				((_NetTask.EntryDatamatchRepPacket)rep).mServerResult.reply_code = entryReply;
 				((_NetTask.EntryDatamatchRepPacket)rep).mGamePoint.mAP = 7;
+				int frame = Time.frameCount;
+				System.Threading.Thread.Sleep(entryDelay);
+				framesWhileAsked_ = Time.frameCount - frame;
 			}
 			return open(req, rep);
 		};
@@ -510,6 +513,36 @@ public class DatamatchTests
 		}
 	}
 
+	// A race picked tentatively is let go once its entries close, after another race's entries closed
+	// before it: the AT of the picks falls back to none.
+	[Fact]
+	public void RaceSelectLetsGoAPickWhoseEntriesClosedAfterAnEarlierRace()
+	{
+		using (GameRun run = new GameRun()) {
+			Scene_RaseSelectVsData select = ToRaceSelect(run, _NetTask.SERVER_RESULT.SERVER_RESULT_OK);
+			Engine.Step(1f);
+			vs_ticket ticket = select.raceList_check(2).GetComponent<vs_ticket>();	// its entries close in five hours, race 1's in two
+			GameRun.Tap(ticket.m_select_bt);
+			Assert.Equal("3枚", select.atNumText.Text);
+			DOCMTimeUtil.setServerTime(DOCMTimeUtil.UTCToSecNow() + 6 * 3600);
+			Engine.Step(2f * 3600f);	// the wait for race 1's close
+			Engine.Step(21f);
+			Assert.Equal("0枚", select.atNumText.Text);
+		}
+	}
+
+	// A server slow over an entry leaves the race select's frames running meanwhile (the game does not
+	// freeze); its reply then tells that the entry is done.
+	[Fact]
+	public void RaceSelectRunsItsFramesWhileTheEntryIsSent()
+	{
+		using (GameRun run = new GameRun()) {
+			EnterRace(ToRaceSelect(run, _NetTask.SERVER_RESULT.SERVER_RESULT_OK, 0, 0, 500));
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text.Contains("受付完了")), "entered");
+			Assert.True(framesWhileAsked_ > 0, "frames while the entry is sent");
+		}
+	}
+
 	// An entry the server refuses (its time is over) tells why and keeps no entry.
 	[Fact]
 	public void RaceSelectEntryRefusedByTheServerTellsWhy()
@@ -557,6 +590,31 @@ public class DatamatchTests
 			GameRun.RunUntil(() => false, 0.3);
 			Assert.Single(Object.FindObjectsOfType(typeof(Ouenticket)));
 			Assert.Equal(2u, (uint)GameStatic.instance.vsDataParam.mDMatchYellSetting.mYellLen);
+		}
+	}
+
+	// A server slow over the yell history and the yell races leaves the yells' frames running meanwhile (the
+	// game does not freeze); their replies then show the rank's ticket.
+	[Fact]
+	public void OuenRunsItsFramesWhileTheYellsAreAsked()
+	{
+		using (GameRun run = new GameRun()) {
+			int historyFrames = 0;
+			int yellFrames = 0;
+			ToYellTicket(run, (req, rep) => {
+				if (rep is _NetTask.GetYellHistoryRepPacket || rep is _NetTask.GetDatamatchYellRepPacket) {
+					int frame = Time.frameCount;
+					System.Threading.Thread.Sleep(500);
+					if (rep is _NetTask.GetYellHistoryRepPacket) {
+						historyFrames = Time.frameCount - frame;
+					} else {
+						yellFrames = Time.frameCount - frame;
+					}
+				}
+				return true;
+			});
+			Assert.True(historyFrames > 0, "frames while the yell history is asked");
+			Assert.True(yellFrames > 0, "frames while the yell races are asked");
 		}
 	}
 

@@ -92,6 +92,25 @@ public class GuideTests
 		}
 	}
 
+	// The check of the tutorial help's commit that the server refuses (under maintenance) comes back, the help not
+	// known as seen.
+	[Fact]
+	public void TutorialHelpCheckRefusedByTheServerComesBack()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				if (rep is TutorialInfoRepPacket) {
+					((TutorialInfoRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_ERROR_SERVER_MAINTENANCE;
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			System.Threading.Tasks.Task<bool> check = System.Threading.Tasks.Task.Run(() => TutorialManager.checkTutorialID(TutorialManager.TutorialID.VSDATA_RASESELECT));
+			Assert.True(check.Wait(5000), "the check came back");
+			Assert.False(check.Result);
+		}
+	}
+
 	// The quest of the menu's first button, its prefab (as the player holds it) run by its FSM: its first comment, the check of its clear,
 	// the finish proceeded on the server, the reward, and its end; or the error.
 	static PlayMakerFSM StartClearedQuest(GameRun run, System.Func<PacketBase, PacketBase, bool> answer)
@@ -420,6 +439,26 @@ public class GuideTests
 		}
 	}
 
+	// The tutorial help's commit that the server refuses (under maintenance): the OK comes back, its dialog closes
+	// and the network error reboots the game.
+	[Fact]
+	public void TutorialHelpCommitRefusedByTheServerEndsInTheReboot()
+	{
+		using (GameRun run = new GameRun()) {
+			run.Server.Answer = (req, rep) => {
+				if (rep is TutorialCommitRepPacket) {
+					((TutorialCommitRepPacket)rep).mServerResult.reply_code = SERVER_RESULT.SERVER_ERROR_SERVER_MAINTENANCE;
+				}
+				return true;
+			};
+			run.ToMainMenu();
+			TutorialManager.startTutorialWIS(TutorialManager.TutorialID.VSDATA_RASESELECT);
+			CommonDialog dialog = GameRun.Find<CommonDialog>();
+			Assert.True(System.Threading.Tasks.Task.Run(() => dialog.OnClickButton1()).Wait(5000), "the OK came back");
+			Assert.True(GameRun.RunUntil(() => dialog == null && GameRun.Loaded(GameContext.Scene.Boot)));
+		}
+	}
+
 	// The item table that the game reads from its data file ObjectInfoData: one object of the test, given before
 	// the game starts.
 	static void GiveObjectInfo(OBJECT_TYPE type, ObjectParam.OBJECT_CATEGORY category, string name)
@@ -702,6 +741,38 @@ public class GuideTests
 			fsm.Fsm.StartState = "Play";
 			go.SetActive(true);
 			Assert.True(GameRun.RunUntil(() => fsm.ActiveStateName == "End", 2));
+		}
+	}
+
+	// PlayAnimationLayer entered again after the model's child (model/_0UMA_NULL) moved between its runs: the move
+	// made while it was out of the state is not gathered as the child's motion.
+	[Fact]
+	public void PlayAnimationLayerEnteredAgainFollowsTheChildFromWhereItStands()
+	{
+		using (GameRun run = new GameRun()) {
+			GameObject go = new GameObject("actor");
+			go.SetActive(false);
+			Object.DontDestroyOnLoad(go);
+			go.AddComponent<Animation>();
+			GameObject model = new GameObject("model");
+			model.transform.parent = go.transform;
+			GameObject child = new GameObject("_0UMA_NULL");
+			child.transform.parent = model.transform;
+			PlayAnimationLayer play = new PlayAnimationLayer { gameObject = new FsmOwnerDefault(), faceAnimName = "face",
+				bodyAnimName = "body", bodyWrapMode = WrapMode.Loop };
+			PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
+			fsm.Fsm.States = new FsmState[] {
+				new FsmState("Play", new FsmStateAction[] { play }, new FsmTransition[] { new FsmTransition("stop", "Idle") }),
+				new FsmState("Idle", new FsmStateAction[0], new FsmTransition[] { new FsmTransition("again", "Play") }) };
+			fsm.Fsm.StartState = "Play";
+			go.SetActive(true);
+			Engine.Step(1f / 30f);
+			fsm.Fsm.Event("stop");
+			child.transform.position = new Vector3(0, 0, 2);
+			fsm.Fsm.Event("again");
+			Engine.Step(1f / 30f);
+			Assert.Equal("Play", fsm.ActiveStateName);
+			Assert.Equal(Vector3.zero, play.mPos);
 		}
 	}
 

@@ -236,6 +236,35 @@ public class SocialTests
 		}
 	}
 
+	// The touch game's hearts stay on their collision chips as they start to take touches, with no engine error.
+	[Fact]
+	public void TouchGamesHeartsStayOnTheirChips()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			GameContext.instance.mCurrHorseData = new _NetTask.HorseData { mUniqueID = 77, mName = "Umao" };
+			GameContext.instance.ChangeScene(GameContext.Scene.Communication);
+			Assert.True(GameRun.RunUntil(() => GameRun.Loaded(GameContext.Scene.Communication) && GameRun.Find<CommSceneScript>() != null), "communication");
+			CommSceneScript comm = GameRun.Find<CommSceneScript>();
+			Assert.True(GameRun.RunUntil(() => comm.commMenu_.nextButton_.gameObject.activeSelf), "the welcome");
+			System.IO.TextWriter err = Debug.sErr;
+			System.IO.StringWriter log = new System.IO.StringWriter();
+			Debug.sErr = log;
+			try {
+				GameRun.Tap(comm.commMenu_.nextButton_);
+				Assert.True(GameRun.RunUntil(() => GameRun.Find<CommHeartTouchScript>() != null, 20), "a heart");
+				// its wait (20 frames) before it takes touches
+				GameRun.RunUntil(() => false, 1);
+			}
+			finally {
+				Debug.sErr = err;
+			}
+			CommHeartTouchScript heart = GameRun.Find<CommHeartTouchScript>();
+			Assert.Same(heart.mCommTransSyncScript.collisionUnit[heart.mID].collisionChipObj.transform, heart.transform.parent);
+			Assert.DoesNotContain("child of itself", log.ToString());
+		}
+	}
+
 	static _NetTask.FriendData Rival(_NetTask.FRIEND_STATUS status)
 	{
 		_NetTask.FriendData rival = new _NetTask.FriendData();
@@ -426,6 +455,34 @@ public class SocialTests
 			GameRun.Find<CommonDialog>().OnClickButton1();
 			Assert.True(GameRun.RunUntil(() => GameRun.Find<FriendRequestBeFriend>() == null), "closed");
 			Assert.False(System.Array.Exists(GameContext.instance.mUserData.mFriendData, f => f != null && f.mUserID == 88));
+		}
+	}
+
+	// A request to an owner whom the server finds already a friend says so, and keeps the owner as a friend.
+	[Fact]
+	public void RequestToAnOwnerAlreadyAFriendSaysSo()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			run.Server.Answer = (req, rep) => {
+				_NetTask.SendMessageRepPacket sent = rep as _NetTask.SendMessageRepPacket;
+				if (sent != null) {
+					sent.mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_FRIEND_ALREADY;
+				}
+				return true;
+			};
+			Scene_InfoFriend friends = OpenFriends();
+			Assert.True(GameRun.RunUntil(() => {
+				friends.OnRequestBeFriend(Rival(_NetTask.FRIEND_STATUS.FRIEND_STATUS_NONE), _NetTask.APOLLO_FRIEND_REQ_TYPE.AFRT_FROM_SEARCH_DEFAULT);
+				return GameRun.Find<CommonDialog>() != null;
+			}), "confirm");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonDialog>() != null && GameRun.Find<CommonDialog>().text_.Text == FriendRequestBeFriend.MsgAlreadyFriend), "already friends");
+			GameRun.Find<CommonDialog>().OnClickButton1();
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<FriendRequestBeFriend>() == null), "closed");
+			Assert.True(System.Array.Exists(GameContext.instance.mUserData.mFriendData, f => f != null && f.mUserID == 88 && f.mFriendStatus == _NetTask.FRIEND_STATUS.FRIEND_STATUS_CONFIRMED));
+			// the friend's icon is fetched in the background: let it end before the run stops
+			GameRun.RunUntil(() => !IconCacheUpdater.exist(), 3);
 		}
 	}
 
@@ -813,6 +870,28 @@ public class SocialTests
 			TapTab(friends, Scene_InfoFriend.Panel.Message);
 			Assert.True(GameRun.RunUntil(() => GameContext.instance.mCurrentScene == GameContext.Scene.Boot && GameRun.Loaded(GameContext.Scene.Boot)), "rebooted");
 			Assert.Null(GameRun.Find<Scene_InfoFriend>());
+		}
+	}
+
+	// Messages that the server refuses (a reply code other than OK) end the fetch: the tab lists what the owner's
+	// data holds (nothing here) and shows its warning.
+	[Fact]
+	public void MessagesRefusedByTheServerEndTheFetch()
+	{
+		using (GameRun run = new GameRun()) {
+			run.ToMainMenu();
+			Scene_InfoFriend friends = OpenFriends();
+			run.Server.Answer = (req, rep) => {
+				_NetTask.GetMessageHeadersRepPacket headers = rep as _NetTask.GetMessageHeadersRepPacket;
+				if (headers != null) {
+					headers.mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_RESULT_NG_USER_ID_NOT_FOUND;
+				}
+				return true;
+			};
+			TapTab(friends, Scene_InfoFriend.Panel.Message);
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<SeqGetMessage>() == null), "fetch ended");
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<CommonWarning>() != null && GameRun.Find<CommonWarning>().text_.Text == GameStatic.instance.getTable(GameStatic.TableID.CommonText).get(CommonWarning.MessageKey[(int)CommonWarning.KeyID.WarnMail])), "no messages");
+			Assert.Equal(0, friends.scrolls_[(int)Scene_InfoFriend.Panel.Message].Count);
 		}
 	}
 
