@@ -58,7 +58,7 @@ public class Ouenpaket : MonoBehaviour
         while (loop);
 
         yield return 0;
-        GetDatamatchYellCoroutine(true);
+        GetDatamatchYellCoroutine(this.task_.GetStat() == TaskBase.TASK_STAT.STAT_DONE);
 
     }
 
@@ -96,7 +96,7 @@ public class Ouenpaket : MonoBehaviour
                             YellDatamatchHorseCoroutine(true);
                             yield return 0;
                         }
-                        else if (result.mServerResult.reply_code == SERVER_RESULT.SERVER_RESULT_YELL_OUT_OF_TIME)
+                        else
                         {
                             YellDatamatchHorseCoroutine(false);
                         }
@@ -104,6 +104,7 @@ public class Ouenpaket : MonoBehaviour
                     }
                     case TaskBase.TASK_STAT.STAT_ERROR:
                     loop = false;
+                    YellDatamatchHorseCoroutine(false);
                     break;
                     }
             yield return null;

@@ -593,6 +593,26 @@ public class DatamatchTests
 		}
 	}
 
+	// A rank whose yell races the server does not give (it timed out) shows no ticket under the retry dialog: the
+	// races of the earlier fetch are not listed as that rank's.
+	[Fact]
+	public void OuenRankWhoseYellRacesFailShowsNoTicket()
+	{
+		using (GameRun run = new GameRun()) {
+			bool fail = false;
+			Ouenticket rank1 = ToYellTicket(run, (req, rep) => {
+				if (fail && rep is _NetTask.GetDatamatchYellRepPacket) {
+					((_NetTask.GetDatamatchYellRepPacket)rep).mServerResult.reply_code = _NetTask.SERVER_RESULT.SERVER_ERROR_TIME_OUT;
+				}
+				return true;
+			});
+			fail = true;
+			GameRun.Tap(GameObject.Find("/button_rank02").GetComponent<UIButton>());
+			Assert.True(GameRun.RunUntil(() => GameRun.Find<NativeMsgReceiver>() != null), "retry dialog");
+			Assert.False(GameRun.RunUntil(() => System.Array.Exists(Object.FindObjectsOfType(typeof(Ouenticket)), t => t != rank1), 1), "a ticket listed");
+		}
+	}
+
 	// A server slow over the yell history and the yell races leaves the yells' frames running meanwhile (the
 	// game does not freeze); their replies then show the rank's ticket.
 	[Fact]
